@@ -1,0 +1,16 @@
+namespace SELRABEX.Common.DataStructures
+{
+    /// <summary>
+    /// None = 0 is the default of an uninitialized field.
+    /// </summary>
+    public enum PriceType : sbyte
+    {
+
+        None = 0,
+        QUO = 1,
+        SWAP = 2,
+        RATE = 3,
+        YLD = 4,
+        CUP = 5
+    }
+}

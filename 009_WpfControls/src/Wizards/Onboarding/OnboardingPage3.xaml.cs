@@ -1,0 +1,28 @@
+using System.Diagnostics;
+using System.Windows;
+using System.Windows.Documents;
+
+namespace WpfControls.Wizards.Onboarding;
+
+/// <summary>
+/// Interaction logic for OnboardingPage3.xaml
+/// </summary>
+public partial class OnboardingPage3
+{
+    /// <summary>
+    /// Hosts a single hyperlink whose Tag holds the address to open.
+    /// </summary>
+    public OnboardingPage3()
+    {
+        InitializeComponent();
+    }
+
+    /// <summary>
+    /// Opens the clicked hyperlink's Tag through the shell, so the Tag must be set on every
+    /// hyperlink wired to this handler.
+    /// </summary>
+    private void Hyperlink_Click(object sender, RoutedEventArgs e)
+    {
+        Process.Start((sender as Hyperlink)!.Tag.ToString()!);
+    }
+}

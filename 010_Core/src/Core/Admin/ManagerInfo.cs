@@ -1,0 +1,8 @@
+namespace Core.Admin
+{
+    /// <summary>
+    /// Has no members.
+    /// </summary>
+    public class ManagerInfo
+    { }
+}

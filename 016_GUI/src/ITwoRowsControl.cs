@@ -1,0 +1,50 @@
+namespace GUI
+{
+    using System.Drawing;
+
+    using DevExpress.Utils;
+
+    public interface ITwoRowsControlSettings
+    {
+        #region Public Properties
+
+        /// <summary>
+        /// The size properties go with the Font properties; the Default fonts give the values used
+        /// before any change.
+        /// </summary>
+        int FirstRowFontSize { get; set; }
+
+        int SecondRowFontSize { get; set; }
+
+        Font FirstRowFont { get; set; }
+
+        Font FirstRowFontDefault { get; }
+
+        Font SecondRowFont { get; set; }
+
+        Font SecondRowFontDefault { get; }
+
+        Color FirstRowColor { get; set; }
+
+        Color SecondRowColor { get; set; }
+
+        /// <summary>
+        /// Vertical alignment of each row within the cell.
+        /// </summary>
+        VertAlignment FirstRowVertAlignment { get; set; }
+
+        VertAlignment SecondRowVertAlignment { get; set; }
+
+        #endregion
+    }
+
+    public interface ITwoRowsControl
+    {
+        /// <summary>
+        /// Settings for the two text rows drawn in each cell of GridView.
+        /// </summary>
+        ITwoRowsControlSettings ControlSettings { get; }
+
+        ADGridView GridView { get; }
+    }
+}

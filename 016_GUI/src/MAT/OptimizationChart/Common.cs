@@ -1,0 +1,5 @@
+namespace GUI.MAT.OptimizationChart
+{
+	// Делегат для события смены цветовой схемы 
+	public delegate void ColorSchemaChangedEventHandler(object sender, ColorSchemaChangedEventArgs e);
+}

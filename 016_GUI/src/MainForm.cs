@@ -1,0 +1,122 @@
+namespace GUI {
+	using System;
+	using System.Net.Http;
+	using System.Runtime.Versioning;
+	using System.Security.Principal;
+	using System.Windows.Forms;
+	using System.Windows.Interop;
+	using LordaRex;
+	using LordaRex.Infrastructure;
+	using ADir;
+	using ADir.BaseStructures;
+	using ADir.ClientStructures.Commands;
+	using ADir.Module;
+	using ADir.NetProtocol;
+	using ADir.Templates;
+	using ADir.GUI.Events;
+	using ADir.GUIBase.GUIPopupActions;
+	using ADir.GUIBase.GUIPopupActions.Factories;
+	using ADir.GUIBase.ViewModels;
+	using ADir.MarketDepth;
+	using ADir.Mobile;
+	using ADir.Mobile.Models;
+	using ADir.Mobile.ViewModels;
+	using ADir.Portfolio;
+	using ADir.SignalPortfolio;
+	using ADir.GUI;
+	using ADir.GUI.DiscussionForm;
+	using ADir.GUI.ForecastPanel;
+	using ADir.GUI.ForecastPanel.AddThreadDialog;
+	using ADir.GUI.ForecastPanel.EditForecastThreadDetailsTypeStrategy;
+	using ADir.GUI.ForecastPanel.PanelViewModels;
+	using ADir.GUIBase.ViewModels.Base;
+	using ADir.CompanyHierarchy;
+	using ADir.DataOrchestration;
+	using ADir.DataOrchestration.Models;
+	using ADir.Diagnostics.WinFormsDiagnostics;
+	using ADir.GUI.BusinessProcess;
+	using ADir.GUI.WinFormMainPageRefreshServices;
+	using ADir.Models.AzureChat;
+	using ADir.NotificationsEventArgs;
+	using ADir.Security;
+	using ADir.SentimentIndex;
+	using ADir.Services;
+	using ADir.WatchList;
+	using DataFormats;
+	using DataStorageShared.Models;
+	using DevExpress.RichEdit.Export;
+	using DevExpress.RichEdit.Export.Html;
+	using DevExpress.Utils;
+	using DevExpress.Utils.Menu;
+	using DevExpress.Utils.Runtime;
+	using DevExpress.XtraBars;
+	using DevExpress.XtraBars.Docking;
+	using DevExpress.XtraBars.Docking2010.Views.Widget;
+	using DevExpress.XtraCharts;
+	using DevExpress.XtraCharts.Titles;
+	using DevExpress.XtraEditors;
+	using DevExpress.XtraEditors.DXErrorProvider;
+	using DevExpress.XtraEditors.Repository;
+	using DevExpress.XtraGrid;
+	using DevExpress.XtraGrid.Columns;
+	using DevExpress.XtraGrid.Views.Base;
+	using DevExpress.XtraGrid.Views.Grid;
+	using DevExpress.XtraGrid.Views.Grid.ViewInfo;
+	using DevExpress.XtraGrid.Views.Layout;
+	using DevExpress.XtraGrid.Views.Layout.ViewInfo;
+	using DevExpress.XtraTreeList;
+	using DevExpress.XtraTreeList.Columns;
+	using DevExpress.XtraWizard;
+	using Equat.FriendlyDictionary;
+	using GUI.CompanyHierarchy.ViewModels;
+	using GUI.DiscussionForm;
+	using Microsoft.Win32;
+	using Microsoft.Web.WebView2.Core;
+	using Microsoft.Web.WebView2.WinForms;
+	using Newtonsoft.Json;
+	using WindowsFormsAero.TaskDialog;
+	using WpfControls.Editors;
+
+	public partial class MainForm : ADForm,
+        LordaRex.Infrastructure.IOpenFileDialogHost {
+
+
+        #region Constans
+
+        /// <summary>
+        /// Public static and not readonly, so any assignment changes the height every later reader
+        /// sees.
+        /// </summary>
+        public static int MainHeight = 34;
+
+        /// <summary>
+        /// Zero or more digits with no anchors, so the empty string matches, and Regex.IsMatch
+        /// finds a match inside any input unless the caller anchors the pattern.
+        /// </summary>
+        public static readonly string AccountOnly = @"\d*";
+        /// <summary>
+        /// The doubled braces escape String.Format, so the pattern becomes \d*(\-\d{3})?: an
+        /// account number optionally followed by a dash and exactly three sub-account digits, e.g.
+        /// "12345-001" or "12345".
+        /// </summary>
+        public static readonly string AccountSubAccountRegExp = String.Format(@"{0}(\-\d{{3}})?", AccountOnly);
+
+        #endregion // Constants
+
+        #region Nested Type: DesktopAttachType
+
+        /// <summary>
+        /// None is 2 rather than 0, so default(DesktopAttachType) and uninitialised fields mean
+        /// Top, not undocked.
+        /// </summary>
+        public enum DesktopAttachType {
+            Top = 0,
+
+            Bottom = 1,
+
+            None = 2
+        }
+
+        #endregion
+    }
+}

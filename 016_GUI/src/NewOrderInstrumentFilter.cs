@@ -1,0 +1,28 @@
+namespace GUI
+{
+    /// <summary>
+    /// фильтр инструментов таблицы инструментов окна нового ордера
+    /// </summary>
+    public enum NewOrderInstrumentFilter
+    {
+        /// <summary>
+        /// Стандартный фильтр.
+        /// </summary>
+        Standard,
+
+        /// <summary>
+        /// все фильтры кроме Repo и RPS.
+        /// </summary>
+        StandardPlus,
+
+        /// <summary>
+        /// Filter for the blank window.
+        /// </summary>
+        Repo,
+
+        /// <summary>
+        /// Share futures, Multiple futures
+        /// </summary>
+        RPS
+    }
+}

@@ -1,0 +1,6 @@
+namespace GUI
+{
+    using SELRABEX.Common.DataStructures;
+
+    public delegate void OrderBuySellChangedHandler(OrderDirection buySell);
+}

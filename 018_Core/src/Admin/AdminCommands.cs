@@ -1,0 +1,40 @@
+namespace Core.Admin
+{
+    using SELRABEX.Common.DataStructures;
+
+    /// <summary>
+    /// Each description is the path segment after "ps/" in the request URI, so renaming one changes
+    /// which service endpoint is called.
+    /// </summary>
+    public enum AdminCommands {
+        /// <summary>
+        /// Поиск пользователей (из CRM) - для фильтра
+        /// </summary>
+        [EnumDescription("SearchUser")]
+        SearchUser,
+
+        /// <summary>
+        /// Проверка/Получение сессии
+        /// </summary>
+        [EnumDescription("GetSession")]
+        GetSession,
+
+        /// <summary>
+        /// Старт сессии
+        /// </summary>
+        [EnumDescription("Start")]
+        StartSession,
+
+        /// <summary>
+        /// Окончание сессии
+        /// </summary>
+        [EnumDescription("Stop")]
+        StopSession,
+
+        /// <summary>
+        /// Issues a one-time password; the reply maps to PhonePasswordDto.
+        /// </summary>
+        [EnumDescription("RandomPassword")]
+        GetPassword
+    }
+}

@@ -1,0 +1,159 @@
+using System.Collections.Generic;
+using System.IO;
+using System.Threading;
+
+namespace Core
+{
+	/// <summary>
+	/// Each known path gets its own reader-writer lock, and _lockFiles guards only the dictionary.
+	/// ReadFile and WriteFile release _lockFiles before they take the per-file lock.
+	/// </summary>
+	public class FileCache
+    {
+        private readonly Dictionary<string, ReaderWriterLockSlim> _Files = new Dictionary<string, ReaderWriterLockSlim>();
+        private readonly ReaderWriterLockSlim _lockFiles = new ReaderWriterLockSlim();
+
+        public FileCache(string path)
+        {
+            // Only files present at construction are registered. Keys are exact path strings, so
+            // the same file spelled differently is not found and ReadFile returns null.
+            foreach (string file in Directory.EnumerateFiles(path, "*", SearchOption.AllDirectories))
+			{
+				_Files.Add(file, new ReaderWriterLockSlim());
+			}
+        }
+
+        public byte[] ReadFile(string path)
+        {
+            ReaderWriterLockSlim rwLock;
+            _lockFiles.EnterReadLock();
+            try
+            {
+                if (!_Files.TryGetValue(path, out rwLock))
+                    return null;
+            }
+            finally
+            {
+                _lockFiles.ExitReadLock();
+            }
+            
+            rwLock.EnterReadLock();
+            try
+            {
+                return File.ReadAllBytes(path);
+            }
+            catch
+            {
+				// The entry is dropped only when the file is gone, so a failed read of an existing
+				// file keeps its lock.
+				_lockFiles.EnterWriteLock();
+				try
+				{
+					if (!File.Exists(path))
+					{
+						_Files.Remove(path);
+					}
+				}
+				finally
+				{
+					_lockFiles.ExitWriteLock();
+				}
+                return null;
+            }
+            finally
+            {
+                rwLock.ExitReadLock();
+            }
+
+        }
+
+        public void WriteFile(string path, byte[] bytes)
+        {
+            ReaderWriterLockSlim rwLock;
+            _lockFiles.EnterUpgradeableReadLock();
+            try
+            {
+                if (!_Files.TryGetValue(path, out rwLock))
+                {
+                    _lockFiles.EnterWriteLock();
+                    try
+					{
+						if (!_Files.TryGetValue(path, out rwLock))
+						{
+							_Files[path] = rwLock = new ReaderWriterLockSlim();
+						}
+					}
+					finally
+					{
+						_lockFiles.ExitWriteLock();
+					}
+				}
+			}
+			finally
+			{
+				_lockFiles.ExitUpgradeableReadLock();
+			}
+
+			// The exclusive lock blocks readers of this path only. Other paths are unaffected.
+			rwLock.EnterWriteLock();
+			try
+			{
+				string dir = Path.GetDirectoryName(path);
+				if(dir != null)
+					Directory.CreateDirectory(dir);
+				// Errors are ignored, so the caller cannot tell whether the write succeeded. The
+				// path stays registered either way.
+				File.WriteAllBytes(path, bytes);
+			}
+			catch { }
+			finally
+			{
+				rwLock.ExitWriteLock();
+			}
+		}
+
+		public void DeleteFile(string path)
+        {
+            _lockFiles.EnterUpgradeableReadLock();
+            try
+			{
+				ReaderWriterLockSlim rwLock;
+				if (_Files.TryGetValue(path, out rwLock))
+				{
+					_lockFiles.EnterWriteLock();
+					try
+					{
+						// The entry is removed first so new readers miss it. Taking the write lock
+						// then waits for reads already in progress.
+						_Files.Remove(path);
+						rwLock.EnterWriteLock();
+						try
+						{
+							File.Delete(path);
+						}
+						finally
+						{
+							rwLock.ExitWriteLock();
+						}
+					}
+					finally
+					{
+						_lockFiles.ExitWriteLock();
+					}
+				}
+				else
+				{
+					// Unregistered paths are still deleted from disk.
+					File.Delete(path);
+				}
+			}
+            finally
+            {
+                _lockFiles.ExitUpgradeableReadLock();
+            }
+        }
+
+
+
+    }
+}

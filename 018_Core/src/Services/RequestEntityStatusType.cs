@@ -1,0 +1,13 @@
+namespace Core.Services
+{
+    /// <summary>
+    /// Outcome of a simple request; a timeout is kept apart from other failures.
+    /// </summary>
+    public enum RequestEntityStatusType
+    {
+        None,
+        Success,
+        Failed,
+        FailedByTimeout
+    }
+}

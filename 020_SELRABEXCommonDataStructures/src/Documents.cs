@@ -1,0 +1,391 @@
+using System;
+using System.ComponentModel;
+using System.Linq.Expressions;
+using System.Reflection;
+using System.Xml.Serialization;
+using Action = System.Action;
+using Binder = System.Reflection.Binder;
+
+namespace SELRABEX.Common.DataStructures
+{
+    /// <summary>
+    /// Values are fixed explicitly because the type is serializable. Renumbering a member changes
+    /// how stored or transmitted statuses are read back.
+    /// </summary>
+    [Serializable]
+    public enum OrderStatus
+    {
+        None = 0,
+        Parked = 1,
+        New = 2,
+        Offer = 3,
+        Sign = 4,
+        HiddenTime = 5,
+        HiddenOrder = 6,
+        HiddenB = 7,
+        HiddenPrice = 8,
+        Limit = 9,
+        Accepted = 10,
+        Transit = 11,
+        HiddenPeriod = 12,
+        HiddenZ = 13,
+        Working = 14,
+        Kill = 15,
+        Deleting = 16,
+        ExchangeDeleted = 17,
+        Rejected = 18,
+        ExchangeFilled = 19,
+        Filled = 20,
+        Cancelled = 21,
+        Verify = 22,
+        Edit = 23,
+        Moving = 24,
+        ExchangeRejected = 25,
+        ExchangeRemoved = 26,
+    }
+
+    /// <summary>
+    /// Sell is -1 and Buy is 1, so the sign of a casted value gives the side. For example, 10 lots
+    /// times (short)Sell is -10. Undefined yields 0.
+    /// </summary>
+    [Serializable]
+    public enum OrderDirection : short
+    {
+        Undefined = 0,
+        Sell = -1,
+        Buy = 1,
+    }
+
+    /// <summary>
+    /// The underlying type is sbyte, so values must stay within -128..127.
+    /// </summary>
+    public enum OrderType : sbyte
+    {
+        None = 0,
+        /// <summary>
+        /// Заявка «по лучшей цене»
+        /// </summary>
+        [EnumDescription("Маркет", OrderType.MKT)]
+        MKT = 1,
+        /// <summary>
+        /// Лимитная заявка
+        /// </summary>
+        [EnumDescription("Лимит", OrderType.LMT)]
+        LMT = 2,
+        /// <summary>
+        /// Codes 3 to 6 have no description attribute.
+        /// </summary>
+        LWA = 3,
+        NOS = 4,
+        MIT = 5,
+        LIT = 6,
+        /// <summary>
+        /// Стоп-заявка «по лучшей цене» (Стоп-Маркет)
+        /// </summary>
+        [EnumDescription("Стоп-Маркет", OrderType.STP)]
+        STP = 7,
+        /// <summary>
+        /// Стоп-заявка «по лимитной цене» (Стоп-Лимит)
+        /// </summary>
+        [EnumDescription("Стоп-Лимит", OrderType.STL)]
+        STL = 8,
+        /// <summary>
+        /// Тейк-профит заявка сопряженная со стоп-заявкой «по лучшей цене»
+        /// </summary>
+        TRL = 9,
+        /// <summary>
+        /// Тейк-профит заявка сопряженная со стоп-заявкой «по лимитной цене»
+        /// </summary>
+        TRS = 10,
+        /// <summary>
+        /// Тейк-профит заявка сопряженная с лимитной заявкой
+        /// </summary>
+        TSL = 11,
+        /// <summary>
+        /// Стоп-заявка «по лучшей цене» сопряженная с тейк-профит заявкой
+        /// </summary>
+        BRS = 12,
+        /// <summary>
+        /// Стоп-заявка «по лимитной цене» сопряженная с тейк-профит заявкой
+        /// </summary>
+        BSL = 13,
+        /// <summary>
+        /// Заявка на исполнение (репо часть ПОРВ)
+        /// </summary>
+        RPS = 14,
+        INT = 15,
+        SMU = 16,
+        SMX = 17,
+        VDP = 18,
+        MDP = 19,
+        /// <summary>
+        /// Заявка на перевод бумаг
+        /// </summary>
+        REES = 20,
+        /// <summary>
+        /// Заявка на перевод денег
+        /// </summary>
+        CLMON = 21,
+        /// <summary>
+        /// Заявка на вывод денег
+        /// </summary>
+        DUMON = 22,
+        /// <summary>
+        /// Тех. заявка (РЕПО часть ПОРВ)
+        /// </summary>
+        TechRPS = 23,
+        /// <summary>
+        /// Своп
+        /// </summary>
+        SWAP = 24,
+        /// <summary>
+        /// Тех. своп
+        /// </summary>
+        TechSWAP = 25,
+        /// <summary>
+        /// РЕПО
+        /// </summary>
+        REPO = 26,
+        /// <summary>
+        /// Тех. РЕПО
+        /// </summary>
+        TechREPO = 27,
+    }
+
+    /// <summary>
+    /// The sign gives the activation price's side relative to the limit price.
+    /// </summary>
+    public enum OrderStopPriceDirection : short
+    {
+        //activation < limit price
+        Lower = -1,
+        Undefined = 0,
+        //activation > limit price
+        Upper = 1,
+    }
+
+    /// <summary>
+    /// Every member carries a DescriptionAttribute, which DescriptionAttr returns as display text.
+    /// D30 is implicitly 9.
+    /// </summary>
+    public enum LifeTime : sbyte
+    {
+        [Description("Неопределённость")]
+        None = 0,
+        /// <summary>
+        /// Исполнить немедленно и снять остаток
+        /// </summary>
+        [Description("Немедленно или отменить")]
+        IMM = 1,
+        /// <summary>
+        /// Аукцион закрытия
+        /// </summary>
+        [Description("На закрытии")]
+        CLS = 2,
+        /// <summary>
+        /// Аукцион открытия
+        /// </summary>
+        [Description("На открытии")]
+        OPN = 3,
+        /// <summary>
+        /// Аукцион (любой)
+        /// </summary>
+        [Description("На аукционе")]
+        AU = 4,
+        /// <summary>
+        /// До конца текущей торговой сессии
+        /// </summary>
+        [Description("Сессия")]
+        DAY = 5,
+        /// <summary>
+        /// До указанной даты
+        /// </summary>
+        [Description("До даты")]
+        GTD = 6,
+        /// <summary>
+        /// До указанного времени
+        /// </summary>
+        [Description("До даты/времени")]
+        GTT = 7,
+        /// <summary>
+        /// Финализировать позицию в указанные дату и время
+        /// </summary>
+        [Description("Финализировать в дату/время")]
+        FIN = 8,
+        /// <summary>
+        /// До 30 дней
+        /// </summary>
+        [Description("30 дней")]
+        D30
+    }
+
+    /// <summary>
+    /// Тип контроля цены
+    /// </summary>
+    public enum PriceControlType : sbyte
+    {
+        /// <summary>
+        /// Like the other sbyte enums here, 0 means "not set".
+        /// </summary>
+        None = 0,
+        /// <summary>
+        /// Индикативный ( воздействует только на базовый актив )
+        /// </summary>
+        LIND = 1,
+        /// <summary>
+        /// Котировка ( покупка по Ask/продажа по BId )
+        /// </summary>
+        QUOTE = 2,
+        /// <summary>
+        /// Ссылка на цену последней сделки
+        /// </summary>
+        LAST = 3,
+        /// <summary>
+        /// Дельта к цене последней сделки в цене
+        /// </summary>
+        GLAST = 4,
+        /// <summary>
+        /// Ссылка на доходность (yield) последней сделки
+        /// </summary>
+        LYLD = 5,
+        /// <summary>
+        /// Дельта к доходности (yield) последней сделки
+        /// </summary>
+        GLYLD = 6,
+        /// <summary>
+        /// Ссылка на лучшую цену покупки (BID)
+        /// </summary>
+        BID = 7,
+        /// <summary>
+        /// Дельта к BID в цене
+        /// </summary>
+        GBID = 8,
+        /// <summary>
+        /// Ссылка на доходность (yield) BID
+        /// </summary>
+        BYLD = 9,
+        /// <summary>
+        /// Дельта к доходности BID
+        /// </summary>
+        GBYLD = 10,
+        /// <summary>
+        /// Ссылка на цену Offer (ASK)
+        /// </summary>
+        ASK = 11,
+        /// <summary>
+        /// Дельта к ASK в цене
+        /// </summary>
+        GASK = 12,
+        /// <summary>
+        /// Ссылка на доходность (yield) ASK
+        /// </summary>
+        AYLD = 13,
+        /// <summary>
+        /// Дельта к доходности ASK
+        /// </summary>
+        GAYLD = 14,
+    }
+
+    /// <summary>
+    /// Вид объема Заявки
+    /// </summary>
+    public enum QuantityType : sbyte
+    {
+        /// <summary>
+        /// QTY starts at 1. Codes are explicit, so members can be added without shifting existing
+        /// values.
+        /// </summary>
+        None = 0,
+        /// <summary>
+        /// Основной тип
+        /// </summary>
+        QTY = 1,
+        /// <summary>
+        /// Включающий все
+        /// </summary>
+        AON = 2,
+        /// <summary>
+        /// Один сквозь другой
+        /// </summary>
+        OTO = 3,
+        /// <summary>
+        /// Айсберг
+        /// </summary>
+        ICE = 4,
+        /// <summary>
+        /// Reverse Айсберг
+        /// </summary>
+        REV = 5,
+        /// <summary>
+        /// Объем в валюте инструмента
+        /// </summary>
+        VAL = 6,
+        /// <summary>
+        /// Объем в единицах базового актива
+        /// </summary>
+        QVAL = 7,
+        /// <summary>
+        /// Объем выделяемый видимой частью заявки в количественном выражении
+        /// </summary>
+        QDISC = 8,
+        /// <summary>
+        /// Объем выделяемый видимой частью заявки в валютном выражении
+        /// </summary>
+        VDISC = 9,
+        /// <summary>
+        /// Минимально-допустимая сумма исполнения (включение в адресную книгу)
+        /// </summary>
+        PSUB = 10,
+        /// <summary>
+        /// Доступный остаток (включение в положение)
+        /// </summary>
+        PPOS = 11,
+        /// <summary>
+        /// Минимальный размер исполнения (включение в заявки)
+        /// </summary>
+        PORD = 12,
+        /// <summary>
+        /// Минимальный размер лота сделки(заключения)
+        /// </summary>
+        PTRD = 13
+    }
+
+    /// <summary>
+    /// Тип котировки
+    /// </summary>
+    public enum PriceType : sbyte
+    {
+        /// <summary>
+        /// The underlying type is sbyte, and 0 means no price kind is set.
+        /// </summary>
+        None = 0,
+        /// <summary>
+        /// Котируемая цена инструмента
+        /// </summary>
+        QUO = 1,
+        /// <summary>
+        /// Свопная точка
+        /// </summary>
+        SWAP = 2,
+        /// <summary>
+        /// Курс
+        /// </summary>
+        RATE = 3,
+        /// <summary>
+        /// Доходность к погашению облигации
+        /// </summary>
+        YLD = 4,
+        /// <summary>
+        /// Цена инструмента в процентах от номинала
+        /// </summary>
+        CUP = 5,
+    }
+
+    /// <summary>
+    /// Carries the number the front end assigned to an item.
+    /// </summary>
+    public interface IFromFrontEnd
+    {
+        int FromFrontEndNumber { get; set; }
+    }
+}

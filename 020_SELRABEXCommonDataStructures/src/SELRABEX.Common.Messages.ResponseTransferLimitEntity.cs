@@ -1,0 +1,28 @@
+using System;
+using System.Runtime.Serialization;
+using SELRABEX.Common.Helpers;
+
+namespace SELRABEX.Common.DataStructures
+{
+    [DataContract]
+    [Serializable]
+    public sealed class ResponseTransferLimitEntity : RequestTransferLimitEntity
+    {
+        public override EntityType TypeID
+        {
+            get
+            {
+                return EntityType.MC313_ResponseTransferLimitEntity;
+            }
+        }
+
+        [DataMember]
+        public double Amount { get; set; }
+
+        [DataMember]
+        public Messages ErrorCode { get; set; }
+
+        [DataMember]
+        public string ErrorText { get; set; }
+    }
+}

@@ -1,0 +1,153 @@
+using SELRABEX.Common.Helpers;
+using StrategyControlsCommon;
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Xml;
+using System.Xml.Serialization;
+
+namespace MTS
+{
+	public class TemplatesList
+	{
+		/// <summary>
+		/// Static, so all TemplatesList instances share one lock around the templates file.
+		/// </summary>
+		protected static object lockMtsTemplates = new object();
+
+		private const string FileName = "Templates.xml";
+
+		[XmlArray]
+		[XmlArrayItem(ElementName = "Template")]
+		public List<TemplateOfMTS> Templates = new List<TemplateOfMTS>();
+
+		private void Save()
+		{
+			string path = Path.Combine(ApplicationPaths.MTS, FileName);
+			if (!Directory.Exists(ApplicationPaths.MTS))
+			{
+				Directory.CreateDirectory(ApplicationPaths.MTS);
+			}
+
+			lock (lockMtsTemplates)
+			{
+				try
+				{
+					XmlSerializer xmlSerializer = new XmlSerializer(typeof(TemplatesList));
+					XmlWriterSettings settings = new XmlWriterSettings {Encoding = System.Text.Encoding.UTF8};
+					using (XmlWriter xmlWriter = XmlWriter.Create(path, settings))
+					{
+						XmlSerializerNamespaces xmlNs = new XmlSerializerNamespaces();
+						xmlNs.Add("", "");
+						xmlSerializer.Serialize(xmlWriter, this, xmlNs);
+						xmlWriter.Close();
+					}
+
+				}
+				catch (Exception ex)
+				{
+					LogFileManager.AddError(ex.ToString());
+				}
+			}
+		}
+
+		/// <summary>
+		/// Always returns a list. A missing file gives an empty list, and an unreadable file is
+		/// deleted rather than retried.
+		/// </summary>
+		public static TemplatesList Load()
+		{
+			TemplatesList res = null;
+			
+			lock (lockMtsTemplates)
+			{
+				string path = Path.Combine(ApplicationPaths.MTS, FileName);
+				if (!Directory.Exists(ApplicationPaths.MTS))
+				{
+					Directory.CreateDirectory(ApplicationPaths.MTS);
+				}
+				XmlSerializer xmlSerializer = new XmlSerializer(typeof(TemplatesList));
+				if (File.Exists(path))
+				{
+					bool needDelete = false;
+					using (StreamReader streamReader = new StreamReader(path))
+					{
+						try
+						{
+							res = xmlSerializer.Deserialize(streamReader) as TemplatesList;
+						}
+						catch (Exception)
+						{
+							needDelete = true;
+						}
+					}
+					if (needDelete)
+					{
+						try
+						{
+							File.Delete(path);
+						}
+						catch 
+						{
+						}
+					}
+				}
+			}
+			return res ?? (new TemplatesList());
+		}
+
+		/// <summary>
+		/// Stores two templates per strategy, one test and one live, from the current worker
+		/// settings. The opposite-kind copy keeps its earlier slippage, limits and start capital
+		/// when one existed.
+		/// </summary>
+		public void AddToTemplates(MTSWorker mts)
+		{
+			lock (lockMtsTemplates)
+			{
+				// Keyed by the Test flag; two saved templates with the same name and flag would
+				// make ToDictionary throw.
+				var nonTestParams = Templates.Where(x => x.TemplateByName(mts)).ToDictionary(key => key.Test, val => new { slip = val.OrderSlippage, max = val.MaxLong, min = val.MinShort, startCap = val.StartCapital });
+				Templates.RemoveAll(x => x.TemplateByName(mts));
+				var test2 = mts.GetParametersOfMTS() as TemplateOfMTS;
+				Templates.Add(test2);
+
+				// A second call, so the opposite-kind template does not share state with the one
+				// just added.
+				var nonTest2 = mts.GetParametersOfMTS() as TemplateOfMTS;
+				nonTest2.Test = !nonTest2.Test;
+
+				if (nonTestParams.ContainsKey(nonTest2.Test))
+				{
+					nonTest2.OrderSlippage = nonTestParams[nonTest2.Test].slip;
+					nonTest2.MaxLong = nonTestParams[nonTest2.Test].max;
+					nonTest2.MinShort = nonTestParams[nonTest2.Test].min;
+					nonTest2.StartCapital = nonTestParams[nonTest2.Test].startCap;
+				}
+
+				Templates.Add(nonTest2);
+			}
+
+			Save();
+		}
+
+		public void RemoveTemplateByName(string templateName)
+		{
+			lock (lockMtsTemplates)
+			{
+				Templates.RemoveAll(x => x.Name == templateName);
+			}
+			Save();
+		}
+
+		public void ApplyTemplate(MTSWorker mts, IList<ITimeManagementRule> list)
+		{
+			var template = Templates.FirstOrDefault(x => x.TemplateByNameAndTest(mts));
+			if (template != null)
+			{
+				template.Apply(mts, list);
+			}
+		}
+	}
+}

@@ -1,0 +1,97 @@
+using System;
+using System.Collections.Generic;
+
+namespace TA.Script.MultiInput
+{
+	/// <summary>
+	/// Used when a strategy has several inputs. Each input's current bar is located by its last
+	/// closed time, so the strategy reacts only on bars.
+	/// </summary>
+	public class MultiInputStrategy : IInputStrategy
+	{
+		private ScriptedStrategy code;
+		private Dictionary<string, string> inputNames = new Dictionary<string, string>();
+		private LastClosePoints lastClosedPoints = null;
+		private TimesByNames timesByNames;
+
+		public MTSReaction ReactionMode
+		{
+			get { return MTSReaction.OnBar; }
+		}
+
+		public bool IsReady
+		{
+			get 
+			{ 
+				// Not ready until SetLastClosedPoints has supplied a non-null set.
+				return lastClosedPoints != null && code.Times.Count > 0;
+			}
+		}
+
+		public MultiInputStrategy(ScriptedStrategy code)
+		{
+			this.code = code;
+			timesByNames = new TimesByNames(code);
+		}
+
+		/// <summary>
+		/// A stream name such as "X.Close" maps to input "X". Results are cached per name.
+		/// </summary>
+		private string GetInputName(string name)
+		{
+			string name0;
+			if (!inputNames.TryGetValue(name, out name0))
+			{
+				name0 = name.Split('.')[0];
+				inputNames.Add(name, name0);
+			}
+			return name0;
+		}
+
+		public int GetCurrentIndex(string name)
+		{
+			var name0 = GetInputName(name);
+			var lastClosedPoint = lastClosedPoints.GetLastClosedPoint(name0);
+			var dic = GetTimesDic(name0);
+			// The last closed time must be a key in the input's time map, otherwise the lookup
+			// throws. This includes MinValue for inputs with no closed point yet.
+			var currentIndex = dic[lastClosedPoint];
+            return currentIndex;
+		}
+
+		public long GetLongTime(string name, int index)
+		{
+			var name0 = GetInputName(name);
+			var currentIndex = GetCurrentIndex(name0);
+            // The sign of index is ignored, so 3 and -3 both mean three bars back. For example,
+            // current 10 and index -3 give 7. Anything below zero returns 0.
+            var shiftedIndex = currentIndex - Math.Abs(index);
+			if (shiftedIndex < 0)
+			{
+				return 0;
+			}
+
+			var arr = code.GetOhlcvKeys(name0);
+			return arr[shiftedIndex];
+		}
+
+		public bool FastReturnInTest { get { return false; } }
+
+		public Dictionary<DateTime, int> GetTimesDic(string name)
+		{
+			var name0 = GetInputName(name);
+			return timesByNames.GetTimesDic(name0, code.GetOhlcTimeIndex(name0)).Dic;
+		}
+
+		public IList<DateTime> GetTimes(string name)
+		{
+			var name0 = GetInputName(name);
+			return timesByNames.GetTimesDic(name0, code.GetOhlcTimeIndex(name0)).List;
+		}
+
+		public void SetLastClosedPoints(LastClosePoints lastClosedPoints)
+		{
+			this.lastClosedPoints = lastClosedPoints;
+		}
+	}
+}
