@@ -4,9 +4,7 @@ using DevExpress.Utils.Drawing.Helpers;
 using System.Windows.Forms;
 using System.Collections.Generic;
 using System.Linq;
-using GUI.Common;
 using SELRABEX.Common.Helpers;
-using GUI.TranslationSubsystem;
 using ADMessageBox = GUI.Controls.ADMessageBox;
 using GUI.Charting;
 namespace GUI

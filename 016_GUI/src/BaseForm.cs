@@ -7,17 +7,6 @@ using System.Runtime.InteropServices;
 using System.Windows.Forms;
 using SELRABEX.Common.DataStructures;
 using SELRABEX.Common.Helpers;
-using ADClient.Administration.Interface;
-using ADClient.Administration.GUI;
-using ADir.BaseStructures;
-using ADir.ClientStructures;
-using ADir.DataCollections;
-using ADir.NetProtocol.NetMessages;
-using ADir.NetProtocol.NetStructures;
-using ADirTemplateCh0;
-using ADTerminal.CaptureTimeSeries;
-using ADUtils;
-using ADValuesCommon.NetMessages;
 using ChartEngines.Interfaces;
 using DevExpress.Skins.XtraForm;
 using DevExpress.XtraBars;
@@ -25,15 +14,12 @@ using DevExpress.XtraEditors;
 using DevExpress.XtraGrid.Columns;
 using DevExpress.XtraGrid.Views.BandedGrid;
 using GUI.BaseFormControls;
-using GUI.BaseFormControls.NewsControl;
 using GUI.Charting;
 using GUI.Helpers;
 using GUI.Services;
 using GUI.MAT;
 using GUI.Views;
-using GUI.Views.Controls;
 using MTS;
-using ADTerminal.ChartsSimple;
 using Core.DataAggregation;
 using Core;
 using Core.Enums.MetricaEnums;
@@ -42,10 +28,6 @@ using Core.Model.InvestIdea;
 
 namespace GUI
 {
-    public delegate bool FormCaptionButtonHandler(ADCaptionButton button);
-    public delegate bool FormCaptionSystemButtonHandler(ADCaptionButtonSystem button);
-    public delegate bool CustomButtonsInitedHandler(BaseForm form);
-    public delegate void DrawOnButton(ADCaptionButton button, Graphics canvas, out bool draw);
 
     public class BaseForm : ADForm
     {
@@ -193,7 +175,7 @@ namespace GUI
         /// </summary>
         private string _codeSubAccount;
         [SaveInConfig]
-        [ADTerminal.CaptureTimeSeries.NotSaveInTemplate]
+        [GUI.NotSaveInTemplate]
         public string codeSubAccount
         {
             get { return _codeSubAccount; }
@@ -201,7 +183,7 @@ namespace GUI
         }
         private string _codeSubAccountOrigin;
         [SaveInConfig]
-        [ADTerminal.CaptureTimeSeries.NotSaveInTemplate]
+        [GUI.NotSaveInTemplate]
         public string codeSubAccountOrigin
         {
             get { return _codeSubAccountOrigin; }
@@ -1131,7 +1113,7 @@ namespace GUI
                     HelpButton = false;
                     break;
                 case FormType.News:
-                    GUI.BaseFormControls.NewsControl.NewsControl news = new GUI.BaseFormControls.NewsControl.NewsControl(this);
+                    GUI.NewsControl news = new GUI.NewsControl(this);
                     GridControl = news.gridControl;
                     control = news;
                     Text = ProjectResources.NewsFormCaption;
@@ -1690,7 +1672,7 @@ namespace GUI
             {
                 // Settings are copied by saving this form's template into a fresh XmlConfig and
                 // applying it to the new form, so nothing touches the main config.
-                ADTerminal.CaptureTimeSeries.Templates ct = new ADTerminal.CaptureTimeSeries.Templates(new XmlConfig());
+                GUI.Templates ct = new GUI.Templates(new XmlConfig());
                 ct.SaveTemplate(this);
                 ct.ApllyTemplate(newForm);
 

@@ -6,7 +6,6 @@ using DevExpress.XtraEditors;
 using SELRABEX.Common;
 using DevExpress.Skins;
 using DevExpress.XtraBars;
-using AD;
 using Core;
 using SELRABEX.Common.Helpers;
 using DevExpress.Utils.Drawing;

@@ -7,11 +7,7 @@ using DevExpress.XtraGrid.Columns;
 using DevExpress.XtraGrid.Views.BandedGrid;
 using DevExpress.XtraGrid.Views.Grid.ViewInfo;
 using SELRABEX.Common.DataStructures;
-using SELRABEX.Common.Enums;
 using SELRABEX.Common.Helpers;
-using SELRABEX.Common.Utils;
-using AD.Properties;
-using AD.ServerDataStructures;
 
 namespace GUI
 {

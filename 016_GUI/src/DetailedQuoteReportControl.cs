@@ -3,10 +3,6 @@ using System.Linq;
 using System.Drawing;
 using System.Windows.Forms;
 
-using BaseStructures;
-using ClientStructures;
-using DataCollections;
-using ADUtils;
 
 using DevExpress.Data;
 using DevExpress.Utils;

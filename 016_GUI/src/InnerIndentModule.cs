@@ -1,6 +1,5 @@
 using System.Windows.Forms;
 using DevExpress.XtraEditors;
-using SytaNia;
 
 namespace GUI
 {

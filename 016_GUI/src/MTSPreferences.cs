@@ -1,5 +1,4 @@
 using System;
-using SytaNia;
 using DevExpress.XtraEditors;
 
 namespace GUI

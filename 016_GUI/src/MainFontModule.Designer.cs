@@ -1,4 +1,3 @@
-using ADUtils;
 
 namespace GUI
 {

@@ -5,7 +5,7 @@ using System.Drawing;
 using System.Windows.Forms;
 using DevExpress.XtraBars;
 using DevExpress.XtraEditors;
-using ADForm = ADUtils.ADForm;
+using ADForm = GUI.ADForm;
 using GUI.Controls;
 
 #endregion
@@ -97,7 +97,7 @@ namespace GUI
         System.Windows.Forms.ToolTip toolTip;
 
         NotifyIcon trayIcon;
-        ADUtils.ADPopupControlContainer newsPopupControl;
+        ADPopupControlContainer newsPopupControl;
         BarManager barManager1;
         BarDockControl barDockControlTop;
         BarDockControl barDockControlBottom;
@@ -189,7 +189,7 @@ namespace GUI
         BarButtonItem bbiQueueControlSimple;
 
         PopupMenu popupMenu1;
-        ADUtils.ADPopupControlContainer popupControl;
+        ADPopupControlContainer popupControl;
 
         PopupMenu popupMenuBase;
 
@@ -208,7 +208,7 @@ namespace GUI
 			this.ButtonClose = new GUI.ButtonPicture();
 			this.ButtonMinimize = new GUI.ButtonPicture();
 			this.trayIcon = new System.Windows.Forms.NotifyIcon(this.components);
-			this.newsPopupControl = new ADUtils.ADPopupControlContainer(this.components);
+			this.newsPopupControl = new ADPopupControlContainer(this.components);
 			this.barManager1 = new DevExpress.XtraBars.BarManager(this.components);
 			this.barDockControlTop = new DevExpress.XtraBars.BarDockControl();
 			this.barDockControlBottom = new DevExpress.XtraBars.BarDockControl();
@@ -299,7 +299,7 @@ namespace GUI
 			this.barButtonItem12 = new DevExpress.XtraBars.BarButtonItem();
 			this.barButtonItemChatSupport = new DevExpress.XtraBars.BarButtonItem();
 			this.popupMenu1 = new DevExpress.XtraBars.PopupMenu(this.components);
-			this.popupControl = new ADUtils.ADPopupControlContainer(this.components);
+			this.popupControl = new ADPopupControlContainer(this.components);
 			this.panelControl1 = new DevExpress.XtraEditors.PanelControl();
 			this.labelTime = new System.Windows.Forms.Label();
 			this.labelLogin = new System.Windows.Forms.Label();

@@ -1,15 +1,8 @@
 using SELRABEX.Common.DataStructures;
-using SELRABEX.Common.DesignPatterns;
 using SELRABEX.Common.Helpers;
-using BondsPrice;
-using ChartEngines.Core;
 using Core;
 using Core.Commissions;
-using Core.ExlusiveTimeouts;
 using Core.Helpers;
-using Core.Model.Content;
-using Core.Model.Items;
-using Core.Model.SpecialWarning;
 using Core.Services;
 using DevExpress.XtraBars;
 using DevExpress.XtraEditors;

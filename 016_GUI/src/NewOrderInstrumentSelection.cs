@@ -11,15 +11,10 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Windows.Forms;
 using SELRABEX.Common.DataStructures;
-using SELRABEX.Common.DataStructures.Qualifiers;
 using SELRABEX.Common.Helpers;
-using SELRABEX.Common.Helpers.Extensions;
 using Core.Commissions;
-using Administration.Interface;
 using LordaRex;
-using LordaRex.Infrastructure.ViewModels;
 using DevExpress.XtraGrid.Columns;
-using WebViewMessage;
 
 namespace GUI
 {

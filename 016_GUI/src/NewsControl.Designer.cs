@@ -1,9 +1,5 @@
 using System;
 using DevExpress.XtraEditors;
-using AD.GUI.Controls;
-using AD.GUI.Controls.ControlsEx.NestedGrid;
-using AD.BaseForms.Controls;
-using AD.BaseForms.Controls.ControlsEx;
 
 namespace GUI
 {

@@ -3,17 +3,9 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Windows.Forms;
 
-using AD.GUI.Controls;
-using AD.GUI.Controls.ControlsEx.NestedGrid;
-using AD.WorkStationConfig;
-using AD.BaseForms.Controls;
-using AD.BaseForms.Controls.ControlsEx;
 using SELRABEX.Common.DataStructures;
-using SELRABEX.Common.Interfaces;
 using SELRABEX.Common.Helpers;
-using AD.BaseForms;
 
-using GUI.ControlsEx;
 using DevExpress.Utils;
 
 namespace GUI
@@ -72,7 +64,7 @@ namespace GUI
 		private int clickedNewsId = -1;
 		private int LastRequestId = -1;
 
-		public NewsControl(AD.BaseForms.BaseForm parent) : base( parent ) // STD_CONTROL
+		public NewsControl(BaseForm parent) : base( parent ) // STD_CONTROL
 		{
 			this.InitializeComponent();
 			this.GridControl = this.gridControl;

@@ -1,6 +1,5 @@
 namespace GUI
 {
-    using SELRABEX.Common.Repository;
 
     using TA.Script;
 

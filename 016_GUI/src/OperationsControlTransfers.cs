@@ -1,18 +1,4 @@
-using SytaNia;
-using SytaNia.ReportsSystem;
-using DataStorage.ObjectSerialization;
 using DevExpress.XtraEditors.Controls;
-using Ecommerce;
-using Ecommerce.DataCollections;
-using Ecommerce.ReportUtils;
-using GUI.Forms.Controls.Transactions;
-using GUI.ProcessModes;
-using GUI.ReportUtils;
-using GUI.Utils;
-using GUI.ViewModels.ViewModelsFilters;
-using Logic.EconomicEntities;
-using Logic.NomenclatureEntities;
-using Logic.Operations;
 using System;
 using System.Windows.Forms;
 

@@ -3,10 +3,7 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
-using ADChatHolder.Structs;
 using Core;
-using ADGUIClientStructures.CustomClientStructures;
-using ADGUIClientStructures.EnumTypes;
 using DevExpress.CodeParser;
 using DevExpress.Utils;
 using DevExpress.XtraEditors;
@@ -14,7 +11,6 @@ using DevExpress.XtraGrid.Columns;
 using DevExpress.XtraGrid.Views.BandedGrid;
 using DevExpress.XtraGrid.Views.Grid;
 using DevExpress.XtraGrid.Views.Grid.ViewInfo;
-using Filter;
 
 namespace GUI
 {

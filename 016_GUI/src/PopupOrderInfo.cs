@@ -4,7 +4,6 @@ using System.Drawing;
 using System.Windows.Forms;
 using SELRABEX.Common.DataStructures;
 using SELRABEX.Common.Helpers;
-using GUI.Properties;
 using Core.Extensions.EntityExtensions;
 using System.Globalization;
 

@@ -2,7 +2,6 @@ namespace GUI
 {
     using SELRABEX.Common.DataStructures;
     using SELRABEX.Common.Helpers;
-    using ADUtils;
     using Core;
     using Core.Enums.MetricaEnums;
     using Core.Helpers;

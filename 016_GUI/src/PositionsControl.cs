@@ -8,7 +8,6 @@ using System.Threading;
 using System.Windows.Forms;
 using SELRABEX.Common.DataStructures;
 using SELRABEX.Common.Helpers;
-using ADControlsNew.DataStructures;
 using Core;
 using Core.Enums;
 using Core.Enums.MetricaEnums;

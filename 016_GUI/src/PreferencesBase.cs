@@ -1,4 +1,3 @@
-using ADir.BaseStructures;
 using DevExpress.XtraEditors;
 using System;
 using System.ComponentModel;

@@ -1,7 +1,6 @@
 #pragma warning disable 108,1591
 
 using System;
-using TorlafenControls.Controls;
 using DevExpress.Skins;
 namespace GUI
 {
@@ -41,7 +40,7 @@ namespace GUI
             this.HeaderFontSize = new DevExpress.XtraEditors.ComboBoxEdit();
             this.HeaderFontUseBold = new DevExpress.XtraEditors.CheckButton();
             this.checkEditShowColumnHeaders = new DevExpress.XtraEditors.CheckEdit();
-            this._settingsItems = new TorlafenControls.Controls.TorlafenList();
+            this._settingsItems = new GUI.TorlafenList();
             this.alignmentPanelControl = new DevExpress.XtraEditors.PanelControl();
             this.alignRight = new DevExpress.XtraEditors.CheckButton();
             this.alignCenter = new DevExpress.XtraEditors.CheckButton();
@@ -181,7 +180,7 @@ namespace GUI
             this._settingsItems.OnlyOneItemVisible = true;
             this._settingsItems.Size = new System.Drawing.Size(384, 422);
             this._settingsItems.TabIndex = 110;
-            this._settingsItems.OnItemRemove += new System.Action<TorlafenControls.Controls.TorlafenListItem>(this.torlafenList1_OnItemRemove);
+            this._settingsItems.OnItemRemove += new System.Action<GUI.TorlafenListItem>(this.torlafenList1_OnItemRemove);
             // 
             // alignmentPanelControl
             // 

@@ -8,7 +8,6 @@ using DevExpress.XtraGrid.Views.BandedGrid;
 using System.Globalization;
 using System.Drawing;
 using System.Collections;
-using AD.Updater;
 using SELRABEX.Common.Helpers;
 
 namespace GUI

@@ -7,21 +7,13 @@ using DevExpress.UserSkins;
 using DevExpress.XtraEditors;
 using DevExpress.XtraTreeList.Nodes;
 
-using GUI.GUI.Core;
 using Core.Managers.MultiMarketAssetsManager;
 
-using GUI.Macros.MacroObjects;
 
 using Core;
 
-using ADChat.Controller;
-using WindowsFormsIntegration.Structures;
-using AD;
-using AD.OrderRouter.Structures;
 using SELRABEX.Common.Helpers;
-using AD.DataStructures.Options;
 using SELRABEX.Common.DataStructures;
-using SELRABEX.Common.DataStructures.Collections;
 
 namespace GUI
 {

@@ -3,15 +3,6 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Windows.Forms;
 using System.Drawing.Drawing2D;
-using ADir.BaseStructures;
-using LordaRex.Infrastructure.ViewModels;
-using ADir.BaseStructures.Templates;
-using ADir.BaseStructures.Templates.Sources;
-using ADir.BaseStructures.Templates.Sources.Filters;
-using ADir.BaseStructures.ProtocolEnums;
-using ADir.ClientStructures;
-using ADir.ClientStructures.Templates;
-using ADir.NetProtocol;
 using DevExpress.Data;
 using DevExpress.XtraEditors;
 using DevExpress.XtraEditors.Controls;
@@ -20,10 +11,6 @@ using DevExpress.XtraGrid.Views.Grid;
 using DevExpress.XtraGrid.Views.Grid.ViewInfo;
 using DevExpress.XtraTreeList;
 using GUI.Services;
-using Helpers;
-using QuickMenu;
-using ADir.Templates;
-using ADir.Grid;
 
 
 namespace GUI

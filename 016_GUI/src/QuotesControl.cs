@@ -8,8 +8,6 @@ using DevExpress.XtraGrid;
 using DevExpress.XtraGrid.Columns;
 using DevExpress.XtraGrid.Views.BandedGrid;
 using DevExpress.XtraGrid.Views.Base;
-using GUI.Colors;
-using GUI.Quotes;
 using GUI.Services;
 
 namespace GUI

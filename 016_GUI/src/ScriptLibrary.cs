@@ -9,13 +9,11 @@ using System.Windows;
 using Core;
 using TA;
 using TA.Script;
-using TA.SpecialScripts;
 using ChartEngines.Interfaces;
 using System.Threading;
 using GUI.Charting;
 using System.CodeDom.Compiler;
 using MTS;
-using GUI.Messages;
 
 namespace GUI
 {

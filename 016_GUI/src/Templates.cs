@@ -7,7 +7,6 @@ using System.Xml;
 using System.Drawing;
 using SELRABEX.Common.Helpers;
 using GUI.Charting;
-using QueueControl;
 using ChartEngines.Interfaces;
 
 namespace GUI
@@ -690,7 +689,7 @@ namespace GUI
 
                 case FormType.News:
                     {
-                        return typeof(BaseFormControls.NewsControl.NewsControl);
+                        return typeof(NewsControl);
                     }
 
                 case FormType.Queue:

@@ -128,5 +128,4 @@ namespace GUI
 
     }
 
-    public delegate void ButtonVisibilityChangedHandler(ToolBarActionAndData action, bool visibility);
 }

@@ -4,7 +4,6 @@ using System.ComponentModel;
 using System.Dynamic;
 using SELRABEX.Common.DataStructures;
 using SELRABEX.Common.DataStructures.Admin;
-using SELRABEX.Common.DataStructures.Interfaces;
 using SELRABEX.Common.Helpers;
 using Core;
 

@@ -1,4 +1,3 @@
-using ADUtils;
 using ChartEngines.Interfaces;
 
 namespace GUI.Charting

@@ -2,8 +2,6 @@ using DevExpress.XtraEditors.Repository;
 using GUI.Charting.Controls;
 using System.Collections.Generic;
 using System.Windows.Forms;
-using TA.Charting;
-using TA.Charting.Config;
 using TA.Script;
 
 namespace GUI.Charting

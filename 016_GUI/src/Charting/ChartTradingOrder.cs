@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
 
-using SELRABEX.Common.Logic;
 using SELRABEX.Common.DataStructures;
 using SELRABEX.Common.Helpers;
 

@@ -5,8 +5,6 @@ using System.Globalization;
 using System.Linq;
 using ChartEngines.Interfaces;
 using SELRABEX.Common.DataStructures;
-using SELRABEX.Common.BaseForms;
-using SELRABEX.Common.Logic;
 using SELRABEX.Common.Helpers;
 
 using Core;

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using SytaNia.DataCollections;
 using SELRABEX.Common.DataStructures;
 using Core;
 using ChartEngines;
@@ -10,11 +9,8 @@ using GUI.Charting.Controls;
 using GUI;
 using GUI.Services;
 using GUI.Controls;
-using SytaNia.BaseStructures;
 using SELRABEX.Common.Helpers;
-using SytaNia.NetProtocol;
 using DevExpress.XtraCharts;
-using GUI.Misc;
 
 namespace GUI.Charting
 {

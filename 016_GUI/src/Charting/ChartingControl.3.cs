@@ -8,22 +8,12 @@ using System.Reflection;
 using System.Threading.Tasks;
 
 using SELRABEX.Common.Helpers;
-using AD.BaseStructures;
 using SELRABEX.Common.DataStructures;
 using DevExpress.XtraCharts;
 using ChartEngines;
 using ChartEngines.Interfaces;
-using AD.ClientDataCollections.Data;
-using AD.ClientDataCollections;
-using GUI.Charting.AcEvents;
-using AD.ClientStructures.Constructs;
-using AD.NetProtocol.Responses;
-using AD.NetProtocol.Requests;
-using ADir.ClientStructures;
 using Core;
 using GUI.Controls;
-using AD.ClientTemplates.Data;
-using Core.TwoWayMessaging;
 using GUI.Helpers;
 
 namespace GUI.Charting

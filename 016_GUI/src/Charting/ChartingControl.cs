@@ -11,44 +11,26 @@ using System.Collections.Concurrent;
 using ChartEngines;
 using ChartEngines.Interfaces;
 using Core;
-using Core.CalcParams;
 using Core.Extensions;
 using Core.Model;
-using Core.Model.Indicator;
-using Core.Model.Indicators;
 using Core.Services;
-using Core.Services.Parallel.Task;
 using Core.Enums;
-using Core.Model.Localization;
-using Core.Model.Localization.Controls;
-using Core.Settings;
-using Core.UserControlIntermediary;
 using DevExpress.XtraBars;
 using DevExpress.XtraBars.Docking;
 using DevExpress.XtraEditors;
 using DevExpress.XtraEditors.Repository;
 using DevExpress.XtraGrid.Columns;
 using DevExpress.XtraGrid.Views.Grid;
-using GUI.Forms;
-using GUI.Forms.FilterControls.SingleControls;
-using Core.Model.Diagnostics;
-using GUI.Model;
 
-using Template;
 
-using GUI.Messages;
 using GUI.Services;
-using GUI.UserControl;
 
 using SELRABEX.Common.DataStructures;
 using SELRABEX.Common.Helpers;
-using SELRABEX.Common.InOut;
-using SELRABEX.Common.MetaInformation;
 using Control = System.Windows.Forms.Control;
 using ControlManager = GUI.Controls.ControlManager;
 using Size = System.Drawing.Size;
 
-using TradingTerminal.Localizables;
 
 namespace GUI.Charting
 {

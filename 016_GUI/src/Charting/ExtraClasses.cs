@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Reflection;
 using System.Windows.Forms;
-using SELRABEX.Common.DataAggregation;
 using SELRABEX.Common.DataStructures;
 using ChartEngines.Interfaces;
 using Core;

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using TA;
 using ChartEngines.Interfaces;
-using ADUtils;
 using ChartEngines;
 using System.Drawing;
 using SELRABEX.Common.Helpers;

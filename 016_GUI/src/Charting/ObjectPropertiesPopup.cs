@@ -4,8 +4,6 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
-using Fenveto;
-using AD;
 using SELRABEX.Common.Helpers;
 using DevExpress.Skins;
 using DevExpress.Utils;

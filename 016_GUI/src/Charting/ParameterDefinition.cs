@@ -1,4 +1,3 @@
-using ADUtils;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;

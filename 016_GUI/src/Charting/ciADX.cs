@@ -1,10 +1,8 @@
 using ChartEngines;
 using TA;
-using ADComAPI.DataObjects;
 using GUI.Charting.Controls;
 using ChartEngines.Interfaces;
 using SELRABEX.Common.DataStructures;
-using AD.Client.Central;
 
 namespace GUI.Charting
 {

@@ -6,7 +6,6 @@ using System.Windows.Forms;
 using SELRABEX.Common.Helpers;
 using DevExpress.XtraBars;
 using DevExpress.XtraTab;
-using General;
 
 namespace GUI.Controls
 {

@@ -1,5 +1,4 @@
 using GUI.Controls;
-using ADUtils;
 using DevExpress.LookAndFeel;
 using DevExpress.XtraBars;
 using DevExpress.XtraEditors;

@@ -1,5 +1,3 @@
-using AD;
-using AD.Math;
 using DevExpress.Utils;
 
 namespace GUI.MAT

@@ -1,5 +1,4 @@
 using MTS;
-using ChartAC3;
 using DevExpress.Skins;
 using DevExpress.LookAndFeel;
 using System;
@@ -15,10 +14,6 @@ using DevExpress.XtraTreeList.Nodes;
 using SELRABEX.Common.Helpers;
 using Core.Extensions;
 using GUI.MAT.StopRuleControls;
-using MTS.Files;
-using MTS.StopRules;
-using MTS.TimeIntervalsControl;
-using MTS.TradeSubscribe;
 using TA.Script;
 
 namespace GUI.MAT

@@ -1,4 +1,3 @@
-using ADUtils;
 using DevExpress.XtraBars;
 using DevExpress.XtraCharts;
 using DevExpress.XtraEditors;
@@ -8,7 +7,6 @@ using DevExpress.XtraGrid;
 using DevExpress.XtraGrid.Columns;
 using DevExpress.XtraGrid.Views.Grid;
 using GUI.MAT;
-using GUI.Properties;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;

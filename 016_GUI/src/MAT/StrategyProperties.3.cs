@@ -1,9 +1,5 @@
 using System.Drawing;
 using System.Windows.Forms;
-using ADControls;
-using ADir.BaseStructures;
-using ADir.ClientStructures;
-using ADir.Templates;
 using DevExpress.XtraEditors;
 using DevExpress.XtraEditors.Controls;
 using DevExpress.XtraEditors.Repository;

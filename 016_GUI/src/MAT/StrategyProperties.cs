@@ -4,7 +4,6 @@ using System.Drawing;
 using System.Windows.Forms;
 using System.Linq;
 using System.Xml.Linq;
-using ADChat.ChatIntegration;
 using DevExpress.Utils;
 using DevExpress.XtraEditors;
 using DevExpress.XtraEditors.DXErrorProvider;
@@ -17,23 +16,15 @@ using DevExpress.XtraVerticalGrid.Rows;
 using DevExpress.XtraWizard;
 using Core.Events;
 using GUI.Charting.Controls;
-using GUI.Common.Controls;
 using GUI.MAT.CheckForm.InitFromReport;
 using GUI.MAT.Helper;
 using GUI.MAT.StopRuleControls;
 using MTS;
-using MTS.Infrastructure;
 using DevExpress.XtraVerticalGrid;
-using UniversalWfChart;
 using TA;
-using AD.Expert.ADRobotLive;
-using AD;
 using SELRABEX.Common;
 using SELRABEX.Common.DataStructures;
-using ADUtils;
-using Core.Trading;
 using Core;
-using Core.Infrastructure.EventsLogger;
 
 namespace GUI.MAT
 {

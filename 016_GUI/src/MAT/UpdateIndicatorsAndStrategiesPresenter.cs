@@ -1,10 +1,8 @@
-using Administration.Interface;
 using SELRABEX.Common.DataStructures;
 using Core;
 using DevExpress.XtraBars;
 using DevExpress.XtraEditors;
 using DevExpress.XtraGrid.Columns;
-using GUI.Entity;
 using GUI.MAT;
 
 namespace GUI.MAT

@@ -4,7 +4,6 @@ using GUI.MAT;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using TA.Model;
 using TA.Script;
 
 namespace GUI.MAT

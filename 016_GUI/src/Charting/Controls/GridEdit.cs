@@ -1,6 +1,5 @@
 using System;
 using System.Windows.Forms;
-using Core.WorkArea.Tools;
 using DevExpress.XtraEditors;
 
 namespace GUI.Charting.Controls

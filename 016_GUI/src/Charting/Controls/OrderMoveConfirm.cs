@@ -1,10 +1,7 @@
 using System;
 using System.Windows.Forms;
 using SELRABEX.Common.Helpers;
-using ChartEngines.Interactions;
 using Core.Enums.MetricaEnums;
-using Core.Trading;
-using Core.WorkArea.Tools;
 using DevExpress.XtraBars;
 using GUI.Controls;
 

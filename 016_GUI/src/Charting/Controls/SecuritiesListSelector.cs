@@ -2,12 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
 using SELRABEX.Common.Helpers;
-using Core.Portfolio;
-using Core.WorkArea.Tools;
 using DevExpress.XtraEditors;
 using DevExpress.XtraEditors.Controls;
-using GUI.Lib.Controls.SelectSignleInstrument;
-using GUI.Panes;
 using TA;
 using TA.Script;
 

@@ -1,8 +1,6 @@
-using ADir.Templates;
 using Core;
 using Core.Classes;
 using GUI.Charting;
-using GUI.MAT.Forms;
 using GUI.MAT.Helper;
 using InputSource = MTS.Parameters.InputSource;
 
@@ -18,24 +16,15 @@ using System.Windows.Media;
 using DevExpress.XtraEditors.Repository;
 using DevExpress.XtraGrid.Columns;
 using DevExpress.XtraGrid.Views.Grid;
-using TA.Charting.Data;
-using TA.Charting.Indicator;
 using SELRABEX.Common.DataStructures;
 using SELRABEX.Common.Helpers;
 using TA.Script;
-using SELRABEX.Common.Web;
 
-using AD.Charting.DataStructures;
 using DevExpress.XtraGrid.Views.Base;
 using DevExpress.XtraTreeList.Localization;
 using DevExpress.XtraEditors;
 using ChartEngines;
-using GUI.MAT.Interval;
-using SELRABEX.Common.DataStructures.Policy;
 using InputDataSource = MTS.Parameters.InputDataSource;
-using SELRABEX.Common.Interfaces;
-using GUI.MAT.Controls;
-using SELRABEX.Common.Security;
 
 namespace GUI.MAT.Helper
 {

@@ -1,5 +1,4 @@
 using SELRABEX.Common.DataStructures;
-using GUI.MAT.CandlesFileLoad;
 using TA.Script;
 
 namespace GUI.MAT.Helper

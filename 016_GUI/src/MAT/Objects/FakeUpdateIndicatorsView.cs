@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using CCGGUI;
 
 namespace GUI.MAT.Objects {
 	/// <summary>

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using CCGGUI;
 using GUI.MAT;
 
 namespace GUI.MAT.Objects {

@@ -2,7 +2,6 @@
 
 using System.Windows.Forms;
 using Core.Extensions;
-using Core.Settings;
 using DevExpress.Data.Filtering;
 using DevExpress.XtraEditors.Controls;
 using TA;

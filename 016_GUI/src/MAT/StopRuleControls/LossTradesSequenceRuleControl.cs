@@ -1,7 +1,5 @@
 using System;
 using DevExpress.XtraEditors;
-using SytaNia.BaseStructures;
-using GUI.MAT.MetaStructures;
 using MTS;
 using System.Windows.Forms;
 
