@@ -8,41 +8,41 @@ namespace GUI
     /// </summary>
     public enum AdSubMenus
     {
-        [ToolBarGroupAttribute(Core.ToolBarAction.ChartMenuTimeframes)]
+        [ToolBarGroupAttribute(ToolBarAction.ChartMenuTimeframes)]
         asmTimeFrames = 0,
-        [ToolBarGroupAttribute(Core.ToolBarAction.None)]
+        [ToolBarGroupAttribute(ToolBarAction.None)]
         asmTimeFramesMPV = 1,
-        [ToolBarGroupAttribute(Core.ToolBarAction.None)]
+        [ToolBarGroupAttribute(ToolBarAction.None)]
         asmSeconds = 2,
-        [ToolBarGroupAttribute(Core.ToolBarAction.None)]
+        [ToolBarGroupAttribute(ToolBarAction.None)]
         asmMinutes = 3,
-        [ToolBarGroupAttribute(Core.ToolBarAction.None)]
+        [ToolBarGroupAttribute(ToolBarAction.None)]
         asmHours = 4,
-        [ToolBarGroupAttribute(Core.ToolBarAction.Indicators)]
+        [ToolBarGroupAttribute(ToolBarAction.Indicators)]
         asmIndicators = 5,
-        [ToolBarGroupAttribute(Core.ToolBarAction.Drawing)]
+        [ToolBarGroupAttribute(ToolBarAction.Drawing)]
         asmDrawing = 6,
-        [ToolBarGroupAttribute(Core.ToolBarAction.None)]
+        [ToolBarGroupAttribute(ToolBarAction.None)]
         asmArrows = 7,
-        [ToolBarGroupAttribute(Core.ToolBarAction.None)]
+        [ToolBarGroupAttribute(ToolBarAction.None)]
         asmDisplayAs = 8,
-        [ToolBarGroupAttribute(Core.ToolBarAction.None)]
+        [ToolBarGroupAttribute(ToolBarAction.None)]
         asmAsLines = 9,
-        [ToolBarGroupAttribute(Core.ToolBarAction.None)]
+        [ToolBarGroupAttribute(ToolBarAction.None)]
         asmNavigation = 10,
-        [ToolBarGroupAttribute(Core.ToolBarAction.None)]
+        [ToolBarGroupAttribute(ToolBarAction.None)]
         asmDays = 11,
-        [ToolBarGroupAttribute(Core.ToolBarAction.None)]
+        [ToolBarGroupAttribute(ToolBarAction.None)]
         asmPrices = 12,
-        [ToolBarGroupAttribute(Core.ToolBarAction.None)]
+        [ToolBarGroupAttribute(ToolBarAction.None)]
         asmUnused = 13,
-        [ToolBarGroupAttribute(Core.ToolBarAction.None)]
+        [ToolBarGroupAttribute(ToolBarAction.None)]
         asmRight = 14,
-        [ToolBarGroupAttribute(Core.ToolBarAction.None)]
+        [ToolBarGroupAttribute(ToolBarAction.None)]
         asmScripts = 15,
-        [ToolBarGroupAttribute(Core.ToolBarAction.None)]
+        [ToolBarGroupAttribute(ToolBarAction.None)]
         asmLeft = 0x10,
-        [ToolBarGroupAttribute(Core.ToolBarAction.None)]
+        [ToolBarGroupAttribute(ToolBarAction.None)]
         asmSystem = 0x11
     }
 }

@@ -226,7 +226,7 @@ namespace GUI.Charting
             // 
             // sbCloseList
             // 
-            this.sbCloseList.Image = global::GUI.Properties.ProjectResources.Close;
+            this.sbCloseList.Image = global::GUI.ProjectResources.Close;
             this.sbCloseList.ImageLocation = DevExpress.XtraEditors.ImageLocation.MiddleCenter;
             this.sbCloseList.Location = new System.Drawing.Point(343, 2);
             this.sbCloseList.Name = "sbCloseList";
