@@ -277,7 +277,7 @@ namespace GUI
 		{
 			// When the first data row is also the first visible row, the list is taken as sorted
 			// newest-first and scrolls to the top; otherwise it scrolls to the bottom.
-			this.AutoScroll(gridView.GetDataSourceRowIndex(0) == gridView.GetVisibleIndex(0) ? ADAutoScrollDirection.ToTop : ADAutoScrollDirection.ToBottom);
+			this.AutoScroll(gridView.GetDataSourceRowIndex(0) == gridView.GetVisibleIndex(0) ? ADAutoScrollDirection.Descending : ADAutoScrollDirection.Ascending);
 			this.gridView.FoucusedRowChangedOutside();
 		}
 

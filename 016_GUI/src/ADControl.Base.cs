@@ -1,0 +1,644 @@
+namespace GUI
+{
+    using System;
+    using System.Collections.Generic;
+    using System.Data;
+    using System.Drawing;
+    using System.Drawing.Printing;
+    using System.IO;
+    using System.Linq;
+    using System.Text;
+    using System.Windows.Forms;
+    using Core;
+    using DevExpress.XtraBars;
+    using DevExpress.XtraEditors;
+    using DevExpress.XtraGrid.Views.BandedGrid;
+
+    /// <summary>
+    /// Base of every window content hosted by a BaseForm: it knows its form and form type, holds
+    /// the grid (if any) with the look settings the preference modules edit and the layout saves
+    /// ([SaveInConfig]), the caption toolbar actions, and the window's context menu (popupMenuBase)
+    /// whose standard items BaseForm shows or hides per form type.
+    /// </summary>
+    public class ADControl : XtraUserControl
+    {
+        private ADGridControl _gridControl;
+        private ADGridView _gridView;
+        private string _mainFont = "Tahoma";
+        private double _mainFontSize = 8.25;
+        private Color _mainFontColor = Color.White;
+        private Color _rowColor = Color.FromArgb(35, 35, 35);
+        private bool _popupInited;
+
+        #region Context menu
+
+        protected BarManager barManagerBase;
+        public PopupMenu popupMenuBase;
+        public BarButtonItem bbiNewOrder;
+        public BarButtonItem bbiInstrument;
+        public BarButtonItem bbiCenterQueue;
+        public BarButtonItem bbiAutoScroll;
+        public BarButtonItem _addInstrumentItem;
+        public BarButtonItem _removeInstrumentItem;
+        public BarButtonItem bbiBestFit;
+        public BarButtonItem bbiRobotEdit;
+        public BarButtonItem bbiRobotRemove;
+        public BarButtonItem bbiStrategiesLibrary;
+        public BarButtonItem bbiKillStrategy;
+        public BarButtonItem bbiTest;
+        public BarButtonItem bbiOptimize;
+        public BarSubItem barSubItemMove;
+        public BarButtonItem barButtonItemClone;
+        public BarButtonItem barButtonItemExport;
+        public BarButtonItem barButtonItemPrint;
+        public BarButtonItem barButtonItemClipboard;
+        public BarButtonItem barButtonItemOptions;
+        public BarButtonItem bbiAttach;
+        public BarButtonItem bbiClose;
+
+        #endregion
+
+        public ADControl()
+        {
+            InfoPopus = new List<string>();
+            Actions = new Dictionary<string, OnClickAction>();
+            CreatePopupMenu();
+            DragDrop += ADControl_DragDrop;
+        }
+
+        public ADControl(BaseForm parent)
+            : this()
+        {
+            BaseForm = parent;
+        }
+
+        public BaseForm BaseForm { get; set; }
+
+        public FormType Type { get; set; }
+
+        public Filter Filter { get; set; }
+
+        #region Grid
+
+        /// <summary>
+        /// The window's grid. Its right-click menu is this control's context menu.
+        /// </summary>
+        public ADGridControl GridControl
+        {
+            get { return _gridControl; }
+            set
+            {
+                if (_gridControl == value)
+                    return;
+                if (_gridControl != null && _gridControl.MainView is ADGridView)
+                    ((ADGridView)_gridControl.MainView).ShowPopup -= GridView_ShowPopup;
+                _gridControl = value;
+                if (_gridControl != null && _gridControl.MainView is ADGridView)
+                    ((ADGridView)_gridControl.MainView).ShowPopup += GridView_ShowPopup;
+            }
+        }
+
+        /// <summary>
+        /// The grid's view; a window with its own view arrangement overrides it.
+        /// </summary>
+        public virtual ADGridView GridView
+        {
+            get { return _gridView ?? (_gridControl == null ? null : _gridControl.MainView as ADGridView); }
+        }
+
+        public ADGridView gridView
+        {
+            get { return GridView; }
+            set { _gridView = value; }
+        }
+
+        /// <summary>
+        /// Layout parts restored from a saved grid layout; null restores all of it.
+        /// </summary>
+        public virtual DevExpress.Utils.OptionsLayoutGrid LoadOptions
+        {
+            get { return null; }
+        }
+
+        private void GridView_ShowPopup(Point location)
+        {
+            BaseForm_ShowPopup(_gridControl.PointToScreen(location));
+        }
+
+        protected Font GetDefaultCellFont(BandedGridColumn column)
+        {
+            var view = GridView;
+            return view != null && view.Appearance.Row.Font != null
+                       ? view.Appearance.Row.Font
+                       : new Font(MainFont, (float)MainFontSize);
+        }
+
+        #endregion
+
+        #region Look settings
+
+        public event EventHandler MainFontChanged;
+        public event EventHandler MainFontColorChanged;
+        public event EventHandler MainFontSizeChanged;
+
+        [SaveInConfig]
+        public string MainFont
+        {
+            get { return _mainFont; }
+            set
+            {
+                if (_mainFont == value || string.IsNullOrEmpty(value))
+                    return;
+                _mainFont = value;
+                OnSetMainFont();
+                if (MainFontChanged != null)
+                    MainFontChanged(this, EventArgs.Empty);
+            }
+        }
+
+        [SaveInConfig]
+        public double MainFontSize
+        {
+            get { return _mainFontSize; }
+            set
+            {
+                if (_mainFontSize == value || value <= 0)
+                    return;
+                _mainFontSize = value;
+                OnSetMainFont();
+                if (MainFontSizeChanged != null)
+                    MainFontSizeChanged(this, EventArgs.Empty);
+            }
+        }
+
+        [SaveInConfig]
+        public Color MainFontColor
+        {
+            get { return _mainFontColor; }
+            set
+            {
+                if (_mainFontColor == value)
+                    return;
+                _mainFontColor = value;
+                OnSetMainFontColor();
+                if (MainFontColorChanged != null)
+                    MainFontColorChanged(this, EventArgs.Empty);
+            }
+        }
+
+        [SaveInConfig]
+        public Color RowColor
+        {
+            get { return _rowColor; }
+            set
+            {
+                if (_rowColor == value)
+                    return;
+                _rowColor = value;
+                OnRowColorSet();
+            }
+        }
+
+        [SaveInConfig] public Color OddRowColor { get; set; } = Color.FromArgb(30, 30, 30);
+        [SaveInConfig] public bool UseZevra { get; set; }
+        [SaveInConfig] public bool UseRowColor { get; set; } = true;
+        [SaveInConfig] public bool UseGradient { get; set; }
+        [SaveInConfig] public Color FocusedRowColor { get; set; } = Color.CornflowerBlue;
+        [SaveInConfig] public Color InactiveRowColor { get; set; } = Color.Gray;
+        [SaveInConfig] public Color BuyColor { get; set; } = Color.Lime;
+        [SaveInConfig] public Color SellColor { get; set; } = Color.Red;
+        [SaveInConfig] public Color MainBuyColor { get; set; } = Color.LimeGreen;
+        [SaveInConfig] public Color MainSellColor { get; set; } = Color.Crimson;
+        [SaveInConfig] public Color MainProfitColor { get; set; } = Color.Lime;
+        [SaveInConfig] public Color MainLossColor { get; set; } = Color.Crimson;
+        [SaveInConfig] public double ColumnHeadersFontSize { get; set; }
+        [SaveInConfig] public int MinRowHeightCorrection { get; set; }
+        [SaveInConfig] public int HorizontalIndent { get; set; }
+        [SaveInConfig] public int InnerIndent { get; set; }
+        [SaveInConfig] public bool ShowHorizontalLine { get; set; }
+
+        /// <summary>
+        /// Scroll to the newest row when rows arrive.
+        /// </summary>
+        [SaveInConfig] public bool ADAutoScroll { get; set; }
+
+        #endregion
+
+        #region Row information popup (informer)
+
+        /// <summary>
+        /// Names of the columns the row information popup shows; _infoPopups holds the columns.
+        /// </summary>
+        [SaveInConfig] public List<string> InfoPopus { get; set; }
+        public readonly List<BandedGridColumn> _infoPopups = new List<BandedGridColumn>();
+
+        [SaveInConfig] public int InformerRowInterval { get; set; }
+        [SaveInConfig] public Font InformerValueFont { get; set; } = new Font("Tahoma", 8.25F, FontStyle.Bold);
+        [SaveInConfig] public Color InformerValueColor { get; set; } = Color.Gray;
+        [SaveInConfig] public Font InformerColumnFont { get; set; } = new Font("Tahoma", 8.25F);
+        [SaveInConfig] public Color InformerColumnColor { get; set; } = Color.Gray;
+        [SaveInConfig] public Color InformerBackColor { get; set; } = Color.FromArgb(65, 65, 65);
+
+        public void InfoPopupsAdd(BandedGridColumn column)
+        {
+            if (column == null || _infoPopups.Contains(column))
+                return;
+            _infoPopups.Add(column);
+            if (!InfoPopus.Contains(column.Name))
+                InfoPopus.Add(column.Name);
+        }
+
+        #endregion
+
+        #region Double-click actions
+
+        /// <summary>
+        /// Action done on a double click in a column, by column name (PreferencesOnClickSetup).
+        /// </summary>
+        public Dictionary<string, OnClickAction> Actions { get; private set; }
+
+        /// <summary>
+        /// Does the action set for a column on the row clicked: opens the window of the row's
+        /// instrument; trading actions are the windows' own (they override this).
+        /// </summary>
+        protected virtual void OnClickActionHandler(OnClickAction action, Rectangle cellRect, object row, ADGridView gridView)
+        {
+            FormType type;
+            switch (action)
+            {
+                case OnClickAction.ShowDetailedQuote: type = FormType.DetailedQuote; break;
+                case OnClickAction.ShowQueue: type = FormType.Queue; break;
+                case OnClickAction.ShowTimeAndSales: type = FormType.TimeAndSales; break;
+                case OnClickAction.ShowChart: type = FormType.Chart; break;
+                case OnClickAction.ShowOrderLog: type = FormType.OrderLog; break;
+                default: return;
+            }
+            int idFi;
+            var dataRow = row as DataRow;
+            if (dataRow == null || !dataRow.Table.Columns.Contains("IdFI") || !int.TryParse(Convert.ToString(dataRow["IdFI"]), out idFi))
+                return;
+            var filter = new Filter();
+            filter.PapersList.Add(idFi);
+            BaseForm.BuildForm(type, filter).Show();
+        }
+
+        #endregion
+
+        #region Toolbar actions
+
+        private List<ToolBarActionAndData> _allowedActions;
+
+        /// <summary>
+        /// The caption toolbar actions this window offers.
+        /// </summary>
+        public virtual IEnumerable<ToolBarActionAndData> GetAllowedActions()
+        {
+            return new List<ToolBarActionAndData>();
+        }
+
+        public List<ToolBarActionAndData> AllowedActions
+        {
+            get { return _allowedActions ?? (_allowedActions = GetAllowedActions().ToList()); }
+            set { _allowedActions = value; }
+        }
+
+        /// <summary>
+        /// The actions shown as caption buttons; null shows all allowed actions.
+        /// </summary>
+        public List<ToolBarActionAndData> VisibleActions { get; set; }
+
+        /// <summary>
+        /// Keeps the chosen actions and rebuilds the caption buttons of the form.
+        /// </summary>
+        public void SetVisibleActions(List<ToolBarActionAndData> actions)
+        {
+            VisibleActions = actions;
+            if (BaseForm != null)
+            {
+                BaseForm.InitCustomButtons();
+                BaseForm.RedrawButtonsPublic();
+            }
+        }
+
+        public virtual object ToolBarItemChecked(ToolBarActionAndData action, bool IsChecked, bool Up)
+        {
+            return null;
+        }
+
+        public virtual string ToolBarItemEdited(ToolBarActionAndData action, string Value)
+        {
+            return Value;
+        }
+
+        #endregion
+
+        #region Window life
+
+        /// <summary>
+        /// Caption of the form; null keeps the form's own text.
+        /// </summary>
+        public virtual string GetCaption(string text)
+        {
+            return null;
+        }
+
+        public virtual string GetCaptionForMenu(string text)
+        {
+            return GetCaption(text);
+        }
+
+        /// <summary>
+        /// Applies the look settings to the grid and redraws.
+        /// </summary>
+        public virtual void RefreshControl()
+        {
+            var view = GridView;
+            if (view != null)
+            {
+                view.BeginUpdate();
+                try
+                {
+                    view.Appearance.Row.Font = new Font(MainFont, (float)MainFontSize);
+                    view.Appearance.Row.ForeColor = MainFontColor;
+                    if (UseRowColor)
+                    {
+                        view.Appearance.Row.BackColor = RowColor;
+                        view.Appearance.Row.Options.UseBackColor = true;
+                    }
+                    view.Appearance.OddRow.BackColor = OddRowColor;
+                    view.Appearance.OddRow.Options.UseBackColor = UseZevra;
+                    view.OptionsView.EnableAppearanceOddRow = UseZevra;
+                    view.MinRowHeightCorrection = MinRowHeightCorrection;
+                    view.ShowHorizontalLine = ShowHorizontalLine;
+                    view.CellPaddingLeft = HorizontalIndent;
+                    view.CellPaddingRight = HorizontalIndent;
+                }
+                finally
+                {
+                    view.EndUpdate();
+                }
+            }
+            Invalidate(true);
+        }
+
+        public virtual void RefreshControlAfterConfig()
+        {
+        }
+
+        public virtual IEnumerable<PreferencesItem> GetPreferencesControls()
+        {
+            return new PreferencesItem[0];
+        }
+
+        protected virtual void OnSetMainFont()
+        {
+            var view = GridView;
+            if (view != null)
+                view.Appearance.Row.Font = new Font(MainFont, (float)MainFontSize);
+        }
+
+        protected virtual void OnSetMainFontColor()
+        {
+            var view = GridView;
+            if (view != null)
+                view.Appearance.Row.ForeColor = MainFontColor;
+        }
+
+        protected virtual void OnRowColorSet()
+        {
+            var view = GridView;
+            if (view != null && UseRowColor)
+                view.Appearance.Row.BackColor = RowColor;
+        }
+
+        /// <summary>
+        /// The link group of the form chose another group (portfolio, account).
+        /// </summary>
+        public virtual void LinkedGroupChanged(GridGroupType groupType, int IdGroup)
+        {
+        }
+
+        public virtual bool NeedToSaveToConfig()
+        {
+            return true;
+        }
+
+        /// <summary>
+        /// False cancels the closing of the form.
+        /// </summary>
+        public virtual bool FormClosing(object sender, FormClosingEventArgs e)
+        {
+            return true;
+        }
+
+        /// <summary>
+        /// Called once the form is closed and left its page.
+        /// </summary>
+        public virtual void ProcessClosing()
+        {
+        }
+
+        /// <summary>
+        /// The preferences button of the caption (and the menu item) of the window.
+        /// </summary>
+        public virtual void OnPrefenrecesButtonClick()
+        {
+        }
+
+        protected virtual void ADControl_DragDrop(object sender, DragEventArgs e)
+        {
+        }
+
+        /// <summary>
+        /// Shows the newest row: the last one for rows in ascending order, the first for
+        /// descending order.
+        /// </summary>
+        public void AutoScroll(ADAutoScrollDirection direction)
+        {
+            var view = GridView;
+            if (view == null || view.RowCount == 0)
+                return;
+            int handle = direction == ADAutoScrollDirection.Descending ? view.GetVisibleRowHandle(0) : view.GetVisibleRowHandle(view.RowCount - 1);
+            view.MakeRowVisible(handle);
+        }
+
+        #endregion
+
+        #region Context menu
+
+        public event ShowPopupEvent ShowPopup;
+
+        private void CreatePopupMenu()
+        {
+            barManagerBase = new BarManager();
+            barManagerBase.Form = this;
+            popupMenuBase = new PopupMenu();
+            popupMenuBase.Manager = barManagerBase;
+
+            bbiNewOrder = NewItem("Новая заявка", (s, e) => BaseForm.BuildForm(FormType.NewOrder, Filter ?? (BaseForm == null ? null : BaseForm.Filter)).Show());
+            bbiInstrument = NewItem("Выбрать инструмент", null);
+            bbiCenterQueue = NewItem("Центрировать", null);
+            bbiAutoScroll = NewItem("Автопрокрутка", (s, e) => ADAutoScroll = !ADAutoScroll);
+            _addInstrumentItem = NewItem("Добавить инструмент", null);
+            _removeInstrumentItem = NewItem("Удалить инструмент", null);
+            bbiBestFit = NewItem("Подбор ширины колонок", (s, e) => { if (GridView != null) GridView.BestFitColumns(); });
+            bbiRobotEdit = NewItem("Редактировать робота", null);
+            bbiRobotRemove = NewItem("Удалить робота", null);
+            bbiStrategiesLibrary = NewItem("Библиотека стратегий", (s, e) => BaseForm.BuildForm(FormType.StrategiesLibrary, null).Show());
+            bbiKillStrategy = NewItem("Удалить", null);
+            bbiTest = NewItem("Тестировать", null);
+            bbiOptimize = NewItem("Оптимизировать", null);
+            barSubItemMove = new BarSubItem { Caption = "Переместить", Visibility = BarItemVisibility.Never };
+            barManagerBase.Items.Add(barSubItemMove);
+            barButtonItemClone = NewItem("Клонировать окно", (s, e) => { if (BaseForm != null) BaseForm.BuildForm(Type, BaseForm.Filter).Show(); });
+            barButtonItemExport = NewItem("Экспорт", (s, e) => ExportControl());
+            barButtonItemPrint = NewItem("Печатать", (s, e) => PrintControl());
+            barButtonItemClipboard = NewItem("Копировать в буфер", (s, e) => CopyToClipboard());
+            barButtonItemOptions = NewItem("Настройки", (s, e) => OnPrefenrecesButtonClick());
+            bbiAttach = NewItem("Закрепить окно", null);
+            bbiClose = NewItem("Закрыть", null);
+        }
+
+        private BarButtonItem NewItem(string caption, ItemClickEventHandler click)
+        {
+            var item = new BarButtonItem { Caption = caption, Visibility = BarItemVisibility.Never };
+            if (click != null)
+                item.ItemClick += click;
+            barManagerBase.Items.Add(item);
+            return item;
+        }
+
+        /// <summary>
+        /// Puts the standard items in the menu, in their order; windows add their own items
+        /// around them.
+        /// </summary>
+        protected virtual void InitPopupMenu()
+        {
+            foreach (BarItem item in new BarItem[]
+                         {
+                             bbiNewOrder, bbiInstrument, _addInstrumentItem, _removeInstrumentItem, bbiCenterQueue, bbiAutoScroll,
+                             bbiBestFit, bbiRobotEdit, bbiRobotRemove, bbiStrategiesLibrary, bbiKillStrategy, bbiTest, bbiOptimize,
+                             barSubItemMove, barButtonItemClone, barButtonItemExport, barButtonItemPrint, barButtonItemClipboard,
+                             barButtonItemOptions, bbiAttach, bbiClose
+                         })
+                popupMenuBase.ItemLinks.Add(item);
+        }
+
+        public BarItem AddPopupMenuItem(BarItem item)
+        {
+            if (!barManagerBase.Items.Contains(item))
+                barManagerBase.Items.Add(item);
+            popupMenuBase.ItemLinks.Add(item);
+            return item;
+        }
+
+        /// <summary>
+        /// Puts the item in the menu just before another item (at the end when that one is not
+        /// in the menu).
+        /// </summary>
+        public BarItem AddPopupMenuItemBefore(BarItem item, BarItem before, bool beginGroup)
+        {
+            if (!barManagerBase.Items.Contains(item))
+                barManagerBase.Items.Add(item);
+            int index = -1;
+            for (int i = 0; i < popupMenuBase.ItemLinks.Count; i++)
+                if (popupMenuBase.ItemLinks[i].Item == before)
+                {
+                    index = i;
+                    break;
+                }
+            BarItemLink link = index < 0 ? popupMenuBase.ItemLinks.Add(item) : popupMenuBase.ItemLinks.Insert(index, item);
+            link.BeginGroup = beginGroup;
+            return item;
+        }
+
+        public void HidePopupMenuItem(BarItem item)
+        {
+            if (item != null)
+                item.Visibility = BarItemVisibility.Never;
+        }
+
+        /// <summary>
+        /// Shows the context menu at a screen point (built on first use).
+        /// </summary>
+        public void BaseForm_ShowPopup(Point p)
+        {
+            if (!_popupInited)
+            {
+                _popupInited = true;
+                InitPopupMenu();
+            }
+            popupMenuBase.ShowPopup(p);
+        }
+
+        #endregion
+
+        #region Export
+
+        /// <summary>
+        /// Table columns left out of exports and copies.
+        /// </summary>
+        protected virtual IEnumerable<DataColumn> GetNotExportingColumns()
+        {
+            return null;
+        }
+
+        private string TableText()
+        {
+            var view = GridView;
+            if (view == null)
+                return "";
+            var columns = view.ExportColumns(true, GetNotExportingColumns()).ToList();
+            var text = new StringBuilder();
+            text.AppendLine(view.ColumnCaptions("\t", columns));
+            foreach (var line in view.TableValues("\t", columns))
+                text.AppendLine(line);
+            return text.ToString();
+        }
+
+        /// <summary>
+        /// Copies the grid (captions and rows, tab-separated) to the clipboard.
+        /// </summary>
+        public void CopyToClipboard()
+        {
+            string text = TableText();
+            if (text.Length > 0)
+                Clipboard.SetText(text);
+        }
+
+        /// <summary>
+        /// Saves the grid as a text file with tab-separated columns.
+        /// </summary>
+        public void ExportControl()
+        {
+            using (var dialog = new SaveFileDialog { Filter = "Текст (*.txt)|*.txt|Все файлы|*.*" })
+            {
+                if (dialog.ShowDialog(this) == DialogResult.OK)
+                    File.WriteAllText(dialog.FileName, TableText(), Encoding.UTF8);
+            }
+        }
+
+        /// <summary>
+        /// Prints a picture of the window.
+        /// </summary>
+        public void PrintControl()
+        {
+            var bitmap = new Bitmap(Math.Max(1, Width), Math.Max(1, Height));
+            DrawToBitmap(bitmap, new Rectangle(0, 0, bitmap.Width, bitmap.Height));
+            using (var document = new PrintDocument())
+            using (var dialog = new PrintDialog { Document = document })
+            {
+                document.PrintPage += (s, e) =>
+                {
+                    float scale = Math.Min(1f, Math.Min((float)e.MarginBounds.Width / bitmap.Width, (float)e.MarginBounds.Height / bitmap.Height));
+                    e.Graphics.DrawImage(bitmap, e.MarginBounds.Left, e.MarginBounds.Top, bitmap.Width * scale, bitmap.Height * scale);
+                };
+                if (dialog.ShowDialog(this) == DialogResult.OK)
+                    document.Print();
+            }
+            bitmap.Dispose();
+        }
+
+        #endregion
+    }
+}
