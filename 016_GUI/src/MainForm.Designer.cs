@@ -32,7 +32,7 @@ namespace GUI
         /// <summary>
         /// Label of Time.
         /// </summary>
-        Label labelTime;
+        internal Label labelTime;
 
         /// <summary>
         /// Picture of Bell.
@@ -47,7 +47,7 @@ namespace GUI
         /// <summary>
         /// Label of Login.
         /// </summary>
-        Label labelLogin;
+        internal Label labelLogin;
 
         /// <summary>
         /// PictureBoxFE1.
@@ -62,7 +62,7 @@ namespace GUI
         /// <summary>
         /// Label of Version.
         /// </summary>
-        Label labelVersion;
+        internal Label labelVersion;
 
         /// <summary>
         /// PictureBoxFE3.
