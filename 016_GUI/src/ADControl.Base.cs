@@ -468,12 +468,22 @@ namespace GUI
 
         public event ShowPopupEvent ShowPopup;
 
+        /// <summary>
+        /// Raised before the context menu opens (it may be cancelled).
+        /// </summary>
+        public event System.ComponentModel.CancelEventHandler BeforePopup;
+
         private void CreatePopupMenu()
         {
             barManagerBase = new BarManager();
             barManagerBase.Form = this;
             popupMenuBase = new PopupMenu();
             popupMenuBase.Manager = barManagerBase;
+            popupMenuBase.BeforePopup += (s, e) =>
+            {
+                if (BeforePopup != null)
+                    BeforePopup(this, e);
+            };
 
             bbiNewOrder = NewItem("Новая заявка", (s, e) => BaseForm.BuildForm(FormType.NewOrder, Filter ?? (BaseForm == null ? null : BaseForm.Filter)).Show());
             bbiInstrument = NewItem("Выбрать инструмент", null);

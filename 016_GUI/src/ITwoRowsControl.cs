@@ -35,6 +35,13 @@ namespace GUI
 
         VertAlignment SecondRowVertAlignment { get; set; }
 
+        /// <summary>
+        /// Layout rows a band gives the first and the second row (TwoRowsControlExtension).
+        /// </summary>
+        int FirstRowRows { get; }
+
+        int SecondRowRows { get; }
+
         #endregion
     }
 
