@@ -61,7 +61,7 @@ namespace GUI.Charting.Controls
                     if (control is DevExpress.XtraEditors.CheckButton)
                     {
                         ToolBarAction tba = (ToolBarAction)(control as DevExpress.XtraEditors.CheckButton).Tag;
-                        ToolbarActionAttribute attr = GUI.GUIObjectPropertiesControl.GetDescriptionAttribute<ToolbarActionAttribute>(tba);
+                        ToolbarActionAttribute attr = GUI.Charting.GUIObjectPropertiesControl.GetDescriptionAttribute<ToolbarActionAttribute>(tba);
 
                         (control as DevExpress.XtraEditors.CheckButton).Click += new System.EventHandler(this.ClickTimeframe);
                         (control as DevExpress.XtraEditors.CheckButton).CheckedChanged += new System.EventHandler(this.CheckedChanged);
