@@ -91,7 +91,7 @@ namespace GUI.Charting
     #region Delegates
 	public delegate void AdItemClickEventHandler(System.Windows.Forms.Control where, DevExpress.XtraBars.ItemClickEventArgs e);
     public delegate void FactorChangedHandler(AdSeriesBase series);
-    public delegate bool FillGuiObjects(GUIObjectsInspector inspector, object active);
+    public delegate bool FillGuiObjects(ChartFormPreferences inspector, object active);
 
     /// <summary>
     /// The bool result and the out flag are separate outputs. A handler must assign deleted on

@@ -187,7 +187,7 @@ namespace GUI.Charting
 
                 Chart._chartEngine.Invalidate();
 
-                GUIObjectPropertiesControl pc = GUIObjectsInspector.Instance.GetPropertiesControl(obj, pnlObjectProperties);
+                GUIObjectPropertiesControl pc = ChartFormPreferences.Instance.GetPropertiesControl(obj, pnlObjectProperties);
                 if (pc != null)
                 {
                     // Only one properties control is visible at a time. The previous one is
