@@ -35,8 +35,8 @@ namespace GUI.MAT
             this.MainTabs = new DevExpress.XtraTab.XtraTabControl();
             this.PageSummary = new DevExpress.XtraTab.XtraTabPage();
             this.panelSummary = new DevExpress.XtraEditors.PanelControl();
-            this.GridTradesSummary = new GUI.MAT.ADGridControl();
-            this.gridViewTradesSummary = new GUI.MAT.ADGridView();
+            this.GridTradesSummary = new GUI.ADGridControl();
+            this.gridViewTradesSummary = new GUI.ADGridView();
             this.BandTrades = new DevExpress.XtraGrid.Views.BandedGrid.GridBand();
             this.labelSPL = new DevExpress.XtraGrid.Views.BandedGrid.BandedGridColumn();
             this.labelQty = new DevExpress.XtraGrid.Views.BandedGrid.BandedGridColumn();
@@ -78,10 +78,10 @@ namespace GUI.MAT
             this.lossMaxSequence = new DevExpress.XtraGrid.Views.BandedGrid.BandedGridColumn();
             this.lossAverageSequence = new DevExpress.XtraGrid.Views.BandedGrid.BandedGridColumn();
             this.repositoryItemRichTextEdit3 = new DevExpress.XtraEditors.Repository.RepositoryItemRichTextEdit();
-            this.complexGrid = new GUI.MAT.ADControlsNamespace.ComplexGrid();
+            this.complexGrid = new GUI.MAT.ComplexGrid();
             this.PageTrades = new DevExpress.XtraTab.XtraTabPage();
-            this.TradesGrid = new GUI.MAT.ADGridControl();
-            this.gridViewInner = new GUI.MAT.ADGridView();
+            this.TradesGrid = new GUI.ADGridControl();
+            this.gridViewInner = new GUI.ADGridView();
             this.bandTradeID = new DevExpress.XtraGrid.Views.BandedGrid.GridBand();
             this.ExitTradeID = new DevExpress.XtraGrid.Views.BandedGrid.BandedGridColumn();
             this.EnterTradeID = new DevExpress.XtraGrid.Views.BandedGrid.BandedGridColumn();
@@ -112,8 +112,8 @@ namespace GUI.MAT
             this.Signal = new DevExpress.XtraGrid.Views.BandedGrid.BandedGridColumn();
             this.ID = new DevExpress.XtraGrid.Views.BandedGrid.BandedGridColumn();
             this.PageSignals = new DevExpress.XtraTab.XtraTabPage();
-            this.SignalsGrid = new GUI.MAT.ADGridControl();
-            this.gridView = new GUI.MAT.ADGridView();
+            this.SignalsGrid = new GUI.ADGridControl();
+            this.gridView = new GUI.ADGridView();
             this.gbSignalID = new DevExpress.XtraGrid.Views.BandedGrid.GridBand();
             this.SID = new DevExpress.XtraGrid.Views.BandedGrid.BandedGridColumn();
             this.bandedGridColumn3 = new DevExpress.XtraGrid.Views.BandedGrid.BandedGridColumn();
@@ -392,7 +392,7 @@ namespace GUI.MAT
             this.gridViewTradesSummary.Appearance.OddRow.Options.UseBackColor = true;
             this.gridViewTradesSummary.Appearance.ViewCaption.BackColor = System.Drawing.Color.DarkTurquoise;
             this.gridViewTradesSummary.Appearance.ViewCaption.Options.UseBackColor = true;
-            this.gridViewTradesSummary.AutoScrollDirection = GUI.MAT.ADAutoScrollDirection.Ascending;
+            this.gridViewTradesSummary.AutoScrollDirection = GUI.ADAutoScrollDirection.Ascending;
             this.gridViewTradesSummary.Bands.AddRange(new DevExpress.XtraGrid.Views.BandedGrid.GridBand[] {
             this.BandTrades,
             this.BandAllTrades,
@@ -1309,7 +1309,7 @@ namespace GUI.MAT
             this.complexGrid.TabIndex = 32;
             this.complexGrid.TradingArea = GUI.MAT.ADControlsNamespace.TradingArea.MainTable;
             this.complexGrid.TradingAreaLeft = 0;
-            this.complexGrid.Type = GUI.MAT.ADControlsNamespace.FormType.None;
+            this.complexGrid.Type = GUI.FormType.None;
             this.complexGrid.UseGradient = true;
             this.complexGrid.UseRowColor = true;
             this.complexGrid.UseZevra = false;
@@ -1341,7 +1341,7 @@ namespace GUI.MAT
             // gridViewInner
             // 
             this.gridViewInner.Appearance.Row.TextOptions.Trimming = DevExpress.Utils.Trimming.None;
-            this.gridViewInner.AutoScrollDirection = GUI.MAT.ADAutoScrollDirection.Ascending;
+            this.gridViewInner.AutoScrollDirection = GUI.ADAutoScrollDirection.Ascending;
             this.gridViewInner.Bands.AddRange(new DevExpress.XtraGrid.Views.BandedGrid.GridBand[] {
             this.bandTradeID,
             this.gbSignal,
@@ -1763,7 +1763,7 @@ namespace GUI.MAT
             this.gridView.Appearance.OddRow.GradientMode = System.Drawing.Drawing2D.LinearGradientMode.Vertical;
             this.gridView.Appearance.Row.GradientMode = System.Drawing.Drawing2D.LinearGradientMode.Vertical;
             this.gridView.Appearance.Row.TextOptions.Trimming = DevExpress.Utils.Trimming.None;
-            this.gridView.AutoScrollDirection = GUI.MAT.ADAutoScrollDirection.Ascending;
+            this.gridView.AutoScrollDirection = GUI.ADAutoScrollDirection.Ascending;
             this.gridView.Bands.AddRange(new DevExpress.XtraGrid.Views.BandedGrid.GridBand[] {
             this.gbSignalID,
             this.gbAction,

@@ -516,7 +516,7 @@ namespace GUI.MAT
             this.strategyParameters1.TabIndex = 4;
             this.strategyParameters1.TradingArea = 0;
             this.strategyParameters1.TradingAreaLeft = 0;
-            this.strategyParameters1.Type = GUI.MAT.FormType.None;
+            this.strategyParameters1.Type = GUI.FormType.None;
             this.strategyParameters1.UseGradient = false;
             this.strategyParameters1.UseRowColor = true;
             this.strategyParameters1.UseZevra = false;

@@ -7,7 +7,7 @@ namespace GUI.MAT.OptimizationChart
 		/// </summary>
 		private System.ComponentModel.IContainer components = null;
 		private DevExpress.XtraEditors.PanelControl _colorSchemaSettings;
-		private Core.Settings.TorlafenList _itemsList;
+		private GUI.TorlafenList _itemsList;
 		private System.Windows.Forms.TableLayoutPanel tableLayoutPanel1;
 		private ExtendedColorEdit _colorUpperZero;
 		private ExtendedColorEdit _colorUpperEnd;
@@ -42,16 +42,16 @@ namespace GUI.MAT.OptimizationChart
 		{
             this._colorSchemaSettings = new DevExpress.XtraEditors.PanelControl();
             this.tableLayoutPanel1 = new System.Windows.Forms.TableLayoutPanel();
-            this._colorUpperZero = new GUI.MAT.OptimizationChart.ExtendedColorEdit();
-            this._colorUpperEnd = new GUI.MAT.OptimizationChart.ExtendedColorEdit();
-            this._colorLowerZero = new GUI.MAT.OptimizationChart.ExtendedColorEdit();
-            this._colorLowerEnd = new GUI.MAT.OptimizationChart.ExtendedColorEdit();
+            this._colorUpperZero = new GUI.ExtendedColorEdit();
+            this._colorUpperEnd = new GUI.ExtendedColorEdit();
+            this._colorLowerZero = new GUI.ExtendedColorEdit();
+            this._colorLowerEnd = new GUI.ExtendedColorEdit();
             this._rangeSettings = new DevExpress.XtraEditors.PanelControl();
             this.tableLayoutPanel2 = new System.Windows.Forms.TableLayoutPanel();
             this._minValueSpin = new DevExpress.XtraEditors.SpinEdit();
             this._maxValueSpin = new DevExpress.XtraEditors.SpinEdit();
             this._middleValueSpin = new DevExpress.XtraEditors.SpinEdit();
-            this._itemsList = new Core.Settings.TorlafenList();
+            this._itemsList = new GUI.TorlafenList();
             DevExpress.XtraEditors.LabelControl labelControl1 = new DevExpress.XtraEditors.LabelControl();
             DevExpress.XtraEditors.LabelControl labelControl2 = new DevExpress.XtraEditors.LabelControl();
             DevExpress.XtraEditors.LabelControl labelControl3 = new DevExpress.XtraEditors.LabelControl();
