@@ -29,6 +29,8 @@ namespace GUI
         private Color _mainFontColor = Color.White;
         private Color _rowColor = Color.FromArgb(35, 35, 35);
         private bool _popupInited;
+        private readonly System.ComponentModel.Container _menuComponents = new System.ComponentModel.Container();
+        private readonly List<BarItem> _menuItems = new List<BarItem>();
 
         #region Context menu
 
@@ -475,9 +477,9 @@ namespace GUI
 
         private void CreatePopupMenu()
         {
-            barManagerBase = new BarManager();
+            barManagerBase = new BarManager(_menuComponents);
             barManagerBase.Form = this;
-            popupMenuBase = new PopupMenu();
+            popupMenuBase = new PopupMenu(_menuComponents);
             popupMenuBase.Manager = barManagerBase;
             popupMenuBase.BeforePopup += (s, e) =>
             {
@@ -499,7 +501,7 @@ namespace GUI
             bbiTest = NewItem("Тестировать", null);
             bbiOptimize = NewItem("Оптимизировать", null);
             barSubItemMove = new BarSubItem { Caption = "Переместить", Visibility = BarItemVisibility.Never };
-            barManagerBase.Items.Add(barSubItemMove);
+            AddManagerItem(barSubItemMove);
             barButtonItemClone = NewItem("Клонировать окно", (s, e) => { if (BaseForm != null) BaseForm.BuildForm(Type, BaseForm.Filter).Show(); });
             barButtonItemExport = NewItem("Экспорт", (s, e) => ExportControl());
             barButtonItemPrint = NewItem("Печатать", (s, e) => PrintControl());
@@ -514,8 +516,16 @@ namespace GUI
             var item = new BarButtonItem { Caption = caption, Visibility = BarItemVisibility.Never };
             if (click != null)
                 item.ItemClick += click;
-            barManagerBase.Items.Add(item);
+            AddManagerItem(item);
             return item;
+        }
+
+        private void AddManagerItem(BarItem item)
+        {
+            if (_menuItems.Contains(item))
+                return;
+            _menuItems.Add(item);
+            barManagerBase.Items.Add(item);
         }
 
         /// <summary>
@@ -536,8 +546,7 @@ namespace GUI
 
         public BarItem AddPopupMenuItem(BarItem item)
         {
-            if (!barManagerBase.Items.Contains(item))
-                barManagerBase.Items.Add(item);
+            AddManagerItem(item);
             popupMenuBase.ItemLinks.Add(item);
             return item;
         }
@@ -548,15 +557,8 @@ namespace GUI
         /// </summary>
         public BarItem AddPopupMenuItemBefore(BarItem item, BarItem before, bool beginGroup)
         {
-            if (!barManagerBase.Items.Contains(item))
-                barManagerBase.Items.Add(item);
-            int index = -1;
-            for (int i = 0; i < popupMenuBase.ItemLinks.Count; i++)
-                if (popupMenuBase.ItemLinks[i].Item == before)
-                {
-                    index = i;
-                    break;
-                }
+            AddManagerItem(item);
+            int index = popupMenuBase.ItemLinks.OfType<BarItemLink>().ToList().FindIndex(l => l.Item == before);
             BarItemLink link = index < 0 ? popupMenuBase.ItemLinks.Add(item) : popupMenuBase.ItemLinks.Insert(index, item);
             link.BeginGroup = beginGroup;
             return item;

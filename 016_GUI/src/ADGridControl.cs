@@ -23,11 +23,6 @@ namespace GUI
         /// grid loses focus.
         /// </summary>
         public bool EnableFocusRowEx { get; set; }
-
-        protected override BaseView CreateDefaultView()
-        {
-            return new ADGridView(this);
-        }
     }
 
     /// <summary>
@@ -94,7 +89,7 @@ namespace GUI
             int width = 0;
             for (int row = 0; row < BandedView.RowCount; row++)
             {
-                string text = BandedView.GetRowCellDisplayText(row, column);
+                string text = FormatValue(BandedView.GetRowCellValue(row, column), column);
                 if (!string.IsNullOrEmpty(text))
                     width = Math.Max(width, TextRenderer.MeasureText(text, font).Width);
             }
@@ -132,7 +127,11 @@ namespace GUI
                 if (GetControlText(column, rowHandle, out text))
                     return text;
             }
-            object value = row[column.FieldName];
+            return FormatValue(row[column.FieldName], column);
+        }
+
+        private static string FormatValue(object value, GridColumn column)
+        {
             string format = column.DisplayFormat.FormatString;
             var formattable = value as IFormattable;
             if (formattable != null && !string.IsNullOrEmpty(format))

@@ -66,7 +66,8 @@ namespace GUI
             _names = names;
             _control.Updating = true;
             if (!append)
-                _control.TabControl.TabPages.Clear();
+                while (_control.TabControl.TabPages.Count > 0)
+                    _control.TabControl.TabPages.RemoveAt(0);
         }
 
         public override IDictionary<int, TabPageHeader> Names

@@ -268,8 +268,7 @@ namespace GUI
             var view = GridView;
             if (view == null || columnHandle < 0)
                 return null;
-            object row = view.GetRow(rowHandle);
-            var dataRow = row is DataRowView ? ((DataRowView)row).Row : row as DataRow;
+            DataRow dataRow = view.GetDataRow(rowHandle);
             if (dataRow == null || columnHandle >= dataRow.Table.Columns.Count)
                 return null;
             return dataRow[columnHandle];
@@ -330,14 +329,14 @@ namespace GUI
             {
                 _pressedRow = hit.RowHandle;
                 _pressedColumn = hit.Column;
-                _hookedView.InvalidateRowCell(hit.RowHandle, hit.Column);
+                if (GridControl != null) GridControl.Invalidate();
             }
         }
 
         private void View_MouseUp(object sender, System.Windows.Forms.MouseEventArgs e)
         {
             if (_pressedColumn != null)
-                _hookedView.InvalidateRowCell(_pressedRow, _pressedColumn);
+                if (GridControl != null) GridControl.Invalidate();
             _pressedRow = int.MinValue;
             _pressedColumn = null;
         }
@@ -379,8 +378,7 @@ namespace GUI
                 {
                     using (var pen = new Pen(Color.FromArgb(pressed ? 160 : 90, color)))
                         g.DrawRectangle(pen, 0, 0, bitmap.Width - 1, bitmap.Height - 1);
-                    object row = _hookedView.GetRow(e.RowHandle);
-                    var dataRow = row is DataRowView ? ((DataRowView)row).Row : row as DataRow;
+                    DataRow dataRow = _hookedView.GetDataRow(e.RowHandle);
                     DrawDetailsForButton(g, bitmap, buttonRect, e.Column, ColumnsInUse.IndexOf(e.Column), focused, pressed, dataRow, color);
                 }
                 e.Graphics.DrawImageUnscaled(bitmap, buttonRect.Location);
