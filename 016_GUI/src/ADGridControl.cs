@@ -11,10 +11,14 @@ namespace GUI
     using DevExpress.XtraGrid.Views.BandedGrid;
     using DevExpress.XtraGrid.Views.BandedGrid.Handler;
     using DevExpress.XtraGrid.Views.BandedGrid.ViewInfo;
+    using DevExpress.XtraGrid.Registrator;
     using DevExpress.XtraGrid.Views.Base;
+    using DevExpress.XtraGrid.Views.Base.Handler;
+    using DevExpress.XtraGrid.Views.Base.ViewInfo;
 
     /// <summary>
-    /// The terminal's grid: a GridControl whose default view is an ADGridView.
+    /// The terminal's grid: a GridControl that knows the ADGridView kind of view ("MyGridView"),
+    /// so its views get their ADGridViewInfo layout and ADGridHandler input handling.
     /// </summary>
     public class ADGridControl : GridControl
     {
@@ -23,6 +27,38 @@ namespace GUI
         /// grid loses focus.
         /// </summary>
         public bool EnableFocusRowEx { get; set; }
+
+        protected override void RegisterAvailableViewsCore(InfoCollection collection)
+        {
+            base.RegisterAvailableViewsCore(collection);
+            collection.Add(new ADGridInfoRegistrator());
+        }
+    }
+
+    /// <summary>
+    /// Makes the parts of an ADGridView (its ViewName is "MyGridView").
+    /// </summary>
+    public class ADGridInfoRegistrator : AdvBandedGridInfoRegistrator
+    {
+        public override string ViewName
+        {
+            get { return "MyGridView"; }
+        }
+
+        public override BaseView CreateView(GridControl grid)
+        {
+            return new ADGridView(grid);
+        }
+
+        public override BaseViewInfo CreateViewInfo(BaseView view)
+        {
+            return new ADGridViewInfo((AdvBandedGridView)view);
+        }
+
+        public override BaseViewHandler CreateHandler(BaseView view)
+        {
+            return new ADGridHandler((AdvBandedGridView)view);
+        }
     }
 
     /// <summary>
