@@ -18,6 +18,10 @@ namespace NetProtocol.Converting
         /// </summary>
         protected const BindingFlags FullFlags = BindingFlags.IgnoreCase | BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic;
         /// <summary>
+        /// Finds the entities' protected SerializeMask and MaskN fields and their public static New.
+        /// </summary>
+        protected const BindingFlags INSTANCE_PUBLIC_FIELDS = BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic;
+        /// <summary>
         /// Matches the parameter types exactly and returns null when no overload fits.
         /// </summary>
         protected static MethodInfo GetMethod<T>(string name, params Type[] types)

@@ -5,7 +5,6 @@ using System.Linq.Expressions;
 using System.Text;
 using NetProtocol.Entities;
 using NetProtocol.Interfaces;
-using NetProtocol.Internal;
 
 namespace NetProtocol.Converting
 {
@@ -784,7 +783,7 @@ namespace NetProtocol.Converting
 			{
 				Assign(temp, item),
 				IfThen(
-					GreaterThan(Add(pm.TextWriterPos, Property(pm.String, "Length")),
+					Expression.GreaterThan(Add(pm.TextWriterPos, Expression.Property(pm.String, "Length")),
 						Convert<int>(Multiply(pm.TextWriterLen, Expression.Constant(0.8)))),
 					Block(list)),
 			};

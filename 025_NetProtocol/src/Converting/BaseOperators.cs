@@ -10,6 +10,7 @@ using System.Threading;
 using System.Runtime.InteropServices;
 using System.IO;
 using NetProtocol.Entities;
+using NetProtocol.Interfaces;
 using NetProtocol.Managers;
 using System.Configuration;
 
@@ -216,7 +217,7 @@ namespace NetProtocol.Converting
             var builder = GetModule().DefineEnum(enumMapping.Name, TypeAttributes.Public, type);
             // Each index is converted to the underlying type. An index out of that type's range
             // makes ChangeType throw, e.g. 300 for a 1-byte unsigned width.
-            enumMapping.ForEachMember(o => builder.DefineLiteral(o.Name, System.Convert.ChangeType(o.Index, type)));
+            enumMapping.ForEachMember(o => builder.DefineLiteral(o.Name, global::System.Convert.ChangeType(o.Index, type)));
             return builder.CreateType();
         }
         private static Type MakeCollectionType(Type baseType)
@@ -738,7 +739,7 @@ namespace NetProtocol.Converting
         /// Folding here only returns an operand; no conversion is done, so both operands must
         /// already suit Expression.RightShift.
         /// </summary>
-        public Expression RightShift(Expression left, Expression right)
+        public static Expression RightShift(Expression left, Expression right)
         {
             if (left.NodeType == ExpressionType.Constant && left.Type == typeof(int) && (int)((ConstantExpression)left).Value == 0)
             {

@@ -278,7 +278,7 @@ namespace NetProtocol.Converting
             // size characters, right-aligned.
             if (value < -2147483648.0 || value > 2147483647.0)
             {
-                string str = value.ToString(System.Globalization.NumberFormatInfo.CurrentInfo);
+                string str = value.ToString(global::System.Globalization.NumberFormatInfo.CurrentInfo);
                 if (str.Length < size)
                     size = str.Length;
                 str.CopyTo(0, chars, charPos - size, size);

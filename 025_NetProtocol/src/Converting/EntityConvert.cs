@@ -78,10 +78,10 @@ namespace NetProtocol.Converting
                         BaseOperators.Equal(
                             Expression.Call(
                                 BaseOperators.Convert<object>( left ),
-                                "ToString" ),
+                                "ToString", null ),
                             Expression.Call(
                                 BaseOperators.Convert<object>( right ),
-                                "ToString" ) ) ) );
+                                "ToString", null ) ) ) );
 
             return true;
         }
@@ -154,12 +154,12 @@ namespace NetProtocol.Converting
                         parameterManager.LabelState,
                         Expression.Call(
                             parameterManager.LabelStack,
-                            "Pop" ) ),
+                            "Pop", null ) ),
                     BaseOperators.Assign(
                         parameterManager.EntityState,
                         Expression.Call(
                             parameterManager.EntityStack,
-                            "Pop" ) )
+                            "Pop", null ) )
                 };
 
             if (withStart)
@@ -168,7 +168,7 @@ namespace NetProtocol.Converting
                         parameterManager.StartState,
                         Expression.Call(
                             parameterManager.StartStack,
-                            "Pop" ) ) );
+                            "Pop", null ) ) );
 
             if (withIndex)
                 blockCodes.Add(
@@ -176,7 +176,7 @@ namespace NetProtocol.Converting
                         parameterManager.IndexState,
                         Expression.Call(
                             parameterManager.IndexStack,
-                            "Pop" ) ) );
+                            "Pop", null ) ) );
 
             if (withLength)
                 blockCodes.Add(
@@ -184,7 +184,7 @@ namespace NetProtocol.Converting
                         parameterManager.LengthState,
                         Expression.Call(
                             parameterManager.LengthStack,
-                            "Pop" ) ) );
+                            "Pop", null ) ) );
 
             return BaseOperators.Block( blockCodes );
         }

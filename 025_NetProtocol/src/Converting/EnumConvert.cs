@@ -172,7 +172,7 @@ namespace NetProtocol.Converting
             var dict = Enum.GetValues(member.Type).OfType<Object>()
                 .Distinct()
                 .ToDictionary(
-                    o => Convert.ChangeType(o, member.Type),
+                    o => global::System.Convert.ChangeType(o, member.Type),
                     o => o.ToString());
             // Flags combinations can render longer than any single name, so a fixed 32 columns is
             // used; otherwise the longest name plus one space, for example 7 + 1 = 8.
@@ -226,7 +226,7 @@ namespace NetProtocol.Converting
             var dict = Enum.GetValues(member.Type).OfType<Object>()
                 .Distinct()
                 .ToDictionary(
-                    o => Convert.ChangeType(o, member.Type),
+                    o => global::System.Convert.ChangeType(o, member.Type),
                     o => o.ToString());
             //Switch statement is more efficient than dictionary.
             var switchCases = dict.Select(o => Expression.SwitchCase(

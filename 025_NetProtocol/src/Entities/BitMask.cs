@@ -8,6 +8,10 @@ namespace NetProtocol.Entities
 {
 	public sealed class BitMask:BaseOperators
 	{
+		/// <summary>
+		/// Name of the entities' mask byte array member.
+		/// </summary>
+		public const string SerializeMask = "SerializeMask";
 		public readonly byte FieldsCount;
 		public readonly int Size;
 		public readonly ParameterExpression[] Masks;

@@ -135,7 +135,7 @@ namespace NetProtocol.Managers
             return mask;
         }
 
-        public Dictionary<uint, string> GetMessages()
+        public Dictionary<int, Message> GetMessages()
         {
             return _readerAdFile.GetMessages(_pathAdFile);
         }

@@ -218,7 +218,7 @@ namespace NetProtocol.Managers
 			expressions.Add(
 				Expression.Call(
 					this.String, BaseConstants.StringCopyTo, 
-					new[] {
+					new Expression[] {
 						BaseConstants.ConstantZero,
 						this.TextWriterBuffer,
 						this.TextWriterPos,
@@ -410,7 +410,7 @@ namespace NetProtocol.Managers
 		/// UseEmit is forced to false just above, so the later checks keep the builder in Run mode
 		/// with a plain in-memory module and no directory is created.
 		/// </summary>
-		public ParameterManager(bool debug, string assemblyName = null)
+		public ParameterManager(bool debug = false, string assemblyName = null)
 		{
 			this.Debug = debug;
 			this.Unsafe = false;

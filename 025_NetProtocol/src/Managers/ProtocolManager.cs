@@ -66,7 +66,7 @@ namespace NetProtocol.Managers
                     // Final fallback when neither the argument nor the "NetProtocol.AdPath" app
                     // setting names an existing file: ad.xml beside the executing assembly. Its
                     // existence is not checked here.
-                    _protocolPath = string.Format(@"{0}\ad.xml", Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location));
+                    _protocolPath = string.Format(@"{0}\ad.xml", Path.GetDirectoryName(global::System.Reflection.Assembly.GetExecutingAssembly().Location));
                 }
             }
             // An explicit version wins; otherwise the version is read from the mapping file just

@@ -786,18 +786,18 @@ namespace NetProtocol.Managers
             return result;
         }
 
-        public Dictionary<uint, string> GetMessages(string fileName)
+        public Dictionary<int, Interfaces.Message> GetMessages(string fileName)
         {
             var xmlDocument = GetXmlDocument(fileName);
-            // Reads the Messages enum as a value-to-comment catalogue; items without a comment or
-            // a uint value are skipped.
+            // Reads the Messages enum as a value-to-message catalogue (comment and link); items
+            // without a comment or an int value are skipped.
             var xpathQuery = string.Format("./specification/enums/enum[{0}]/item", XpathConditionForEntityName("Messages"));
             var messages = xmlDocument.SelectNodes(xpathQuery);
             if (messages == null)
             {
                 throw new Exception(string.Format("Коллекция 'messages' не найдена в файле '{0}'.", fileName));
             }
-            var result = new Dictionary<uint, string>(messages.Count);
+            var result = new Dictionary<int, Interfaces.Message>(messages.Count);
             foreach (XmlNode item in messages.OfType<XmlNode>())
             {
                 if (item.Attributes == null)
@@ -806,13 +806,14 @@ namespace NetProtocol.Managers
                 }
                 var attrName = item.Attributes["value"];
                 var attrValue = item.Attributes["comment"];
-                uint type;
-                if (attrName == null || attrValue == null || !uint.TryParse(attrName.Value, out type))
+                var attrLink = item.Attributes["link"];
+                int type;
+                if (attrName == null || attrValue == null || !int.TryParse(attrName.Value, out type))
                 {
                     continue;
                 }
                 // Add throws on a duplicated value within the enum.
-                result.Add(type, attrValue.Value);
+                result.Add(type, new Interfaces.Message { Text = attrValue.Value, Link = attrLink?.Value });
             }
             return result;
         }
