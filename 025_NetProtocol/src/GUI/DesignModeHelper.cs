@@ -11,5 +11,13 @@ namespace GUI
 			{
 			ReaderAdFile.DesignMode= value;
 			}
+
+		/// <summary>
+		/// Turns design mode on (the program starts in it; login turns it off).
+		/// </summary>
+		public static void ApplyDesignMode()
+			{
+			ReaderAdFile.DesignMode = true;
+			}
 		}
 	}

@@ -160,15 +160,20 @@ namespace NetProtocol.Managers
 			}
 		}
 		/// <summary>
-		/// charPos, charLen and charBuffer are private StreamWriter fields bound by name, so a
-		/// runtime that renames them breaks these expressions when the tree is built.
+		/// charPos, charLen, charBuffer and stream are private StreamWriter fields bound by name;
+		/// Mono's StreamWriter names them with a leading underscore (_charPos ...).
 		/// </summary>
+		private MemberExpression TextWriterField(string name)
+		{
+			return Expression.Field(this.TextWriter, typeof(StreamWriter).GetField(name,
+				BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.IgnoreCase) != null ? name : "_" + name);
+		}
 		public MemberExpression TextWriterPos
 		{
 			get
 			{
 				return this._textWriterPos ??
-					(this._textWriterPos = Expression.Field(this.TextWriter, "charPos"));
+					(this._textWriterPos = TextWriterField("charPos"));
 			}
 		}
 		public MemberExpression TextWriterLen
@@ -176,7 +181,7 @@ namespace NetProtocol.Managers
 			get
 			{
 				return this._textWriterLen ??
-					(this._textWriterLen = Expression.Field(this.TextWriter, "charLen"));
+					(this._textWriterLen = TextWriterField("charLen"));
 			}
 		}
 		public MemberExpression TextWriterBuffer
@@ -184,7 +189,7 @@ namespace NetProtocol.Managers
 			get
 			{
 				return this._textWriterBuffer ??
-					(this._textWriterBuffer = Expression.Field(this.TextWriter, "charBuffer"));
+					(this._textWriterBuffer = TextWriterField("charBuffer"));
 			}
 		}
 		public MemberExpression TextWriterStreamPosition
@@ -193,7 +198,7 @@ namespace NetProtocol.Managers
 			{
 				return this._textWriterStreamPosition ??
 					(this._textWriterStreamPosition = Expression.Property(
-					Expression.Field(this.TextWriter, "Stream"), "Position"));
+					TextWriterField("Stream"), "Position"));
 			}
 		}
 		/// <summary>
