@@ -176,7 +176,7 @@ namespace NetProtocol.Entities
                 // For T[] other than byte[], MaxSize is left at 0.
                 if (t.IsArray) {
                     IsArray = true;
-                    Width = 65535;
+                    Width = GetTypeWidth(t.GetElementType());
                     SourceType = GetTypeName(t.GetElementType(), addReference);
                     return;
                 }

@@ -1,4 +1,5 @@
 using System;
+using System.Text;
 using NetProtocol.Managers;
 using Xunit;
 
@@ -11,6 +12,12 @@ namespace DormeVio.Tests.NetProtocol
 			AdFile.EnsureBesideAssembly();
 		}
 
+		public class Leg
+		{
+			public int Side;
+			public string Account;
+		}
+
 		public class Quote
 		{
 			public int Id;
@@ -19,21 +26,38 @@ namespace DormeVio.Tests.NetProtocol
 			public DateTime Time;
 			public bool Active;
 			public long Volume;
+			public Leg Leg;
+			public int[] Levels;
 		}
 
-		[Fact]
-		public void WriteThenReadGivesTheSameEntity()
-		{
-			var builder = new ConvertBuilder<Quote>(useProtocolFile: false, protocolVersion: new Version(1, 0));
-			var types = new[] { typeof(Quote) };
-			var quote = new Quote { Id = 7, Name = "ABC", Price = 12.5, Time = new DateTime(2024, 1, 2, 3, 4, 5), Active = true, Volume = 1L << 40 };
+		private static readonly Type[] Types = { typeof(Quote), typeof(Leg) };
 
-			var size = builder.GetSizeOf(null, types)(quote, typeof(Quote));
+		private static ConvertBuilder<object> NewBuilder()
+		{
+			return new ConvertBuilder<object>(useProtocolFile: false, protocolVersion: new Version(1, 0));
+		}
+
+		public static TheoryData<Quote> Quotes => new TheoryData<Quote>
+		{
+			new Quote { Id = 7, Name = "ABC", Price = 12.5, Time = new DateTime(2024, 1, 2, 3, 4, 5), Active = true, Volume = 1L << 40,
+				Leg = new Leg { Side = 2, Account = "Счёт 1" }, Levels = new[] { 1, -2, 3 } },
+			new Quote { Id = -1, Name = null, Price = -0.25, Time = DateTime.MinValue, Active = false, Volume = long.MinValue,
+				Leg = null, Levels = null },
+			new Quote { Id = int.MaxValue, Name = "", Price = double.MaxValue, Time = DateTime.MaxValue, Levels = new int[0] },
+		};
+
+		[Theory]
+		[MemberData(nameof(Quotes))]
+		public void WriteThenReadGivesTheSameEntity(Quote quote)
+		{
+			var builder = NewBuilder();
+
+			var size = builder.GetSizeOf(null, Types)(quote, typeof(Quote));
 			var bytes = new byte[size];
 			var start = 0;
-			builder.GetWrite(null, types)(quote, bytes, ref start, typeof(Quote));
+			builder.GetWrite(null, Types)(quote, bytes, ref start, typeof(Quote));
 			var position = 0;
-			var read = builder.GetRead(null, types)(bytes, ref position);
+			var read = (Quote)builder.GetRead(null, Types)(bytes, ref position);
 
 			Assert.Equal(size, start);
 			Assert.Equal(size, position);
@@ -43,6 +67,34 @@ namespace DormeVio.Tests.NetProtocol
 			Assert.Equal(quote.Time, read.Time);
 			Assert.Equal(quote.Active, read.Active);
 			Assert.Equal(quote.Volume, read.Volume);
+			Assert.Equal(quote.Leg?.Side, read.Leg?.Side);
+			Assert.Equal(quote.Leg?.Account, read.Leg?.Account);
+			Assert.Equal(quote.Levels, read.Levels);
+		}
+
+		[Fact]
+		public void CopyMakesEqualAndEqualsSeesAChange()
+		{
+			var builder = NewBuilder();
+			var source = new Quote { Id = 3, Name = "X", Price = 1.5, Volume = 10, Leg = new Leg { Side = 1, Account = "A" }, Levels = new[] { 4 } };
+			var target = new Quote();
+
+			builder.GetCopy(null, Types)(target, source, typeof(Quote));
+			var equals = builder.GetEquals(null, Types);
+
+			Assert.True(equals(target, source, typeof(Quote)));
+			target.Price = 2.5;
+			Assert.False(equals(target, source, typeof(Quote)));
+		}
+
+		[Fact]
+		public void ToStringNamesTheValues()
+		{
+			var text = new StringBuilder();
+			NewBuilder().GetToString(null, Types)(text, new Quote { Id = 42, Name = "Bond" }, typeof(Quote));
+
+			Assert.Contains("42", text.ToString());
+			Assert.Contains("Bond", text.ToString());
 		}
 	}
 }
