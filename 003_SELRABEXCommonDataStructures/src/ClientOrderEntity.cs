@@ -1,7 +1,6 @@
 using System;
 using NetProtocol.Managers;
 using SELRABEX.Common.Helpers;
-using SELRABEX.Common.Interfaces;
 
 #pragma warning disable 1591 // Между комментариями к элементам
 //Описание полей есть в документе Отчет по заказам

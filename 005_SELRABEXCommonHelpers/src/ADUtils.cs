@@ -1,5 +1,4 @@
 using SELRABEX.Common.DataStructures;
-using ADir.DataCollections;
 using System;
 using System.Diagnostics.CodeAnalysis;
 using System.Drawing;

@@ -1,5 +1,4 @@
 using System.Collections.Concurrent;
-using SELRABEX.Common.Objects;
 
 namespace SELRABEX.Common.Helpers
 {

@@ -1,5 +1,4 @@
 using System.Collections.Concurrent;
-using SELRABEX.Common.Interfaces;
 
 namespace SELRABEX.Common.Helpers {
     public sealed class QueueManager {

@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using SELRABEX.Common.Helpers;
-using NetProtocol.Base;
 
 namespace SELRABEX.Common.DataStructures
 {

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.InteropServices;
 using SELRABEX.Common.Helpers;
-using SELRABEX.Common.Interfaces;
 
 namespace SELRABEX.Common.DataStructures
 {

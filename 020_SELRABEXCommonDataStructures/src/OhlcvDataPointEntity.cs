@@ -1,7 +1,6 @@
 using System;
 using System.Runtime.InteropServices;
 using SELRABEX.Common.Helpers;
-using SELRABEX.Common.Interfaces;
 using NetProtocol.Managers;
 
 namespace SELRABEX.Common.DataStructures

@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.Text;
 using System.Threading;
 using SELRABEX.Common.Helpers;
-using SELRABEX.Common.SerializersHelpers;
-using NetProtocol.SerializersHelper;
 using NetProtocol.Managers;
 
 namespace SELRABEX.Common.DataStructures
@@ -810,7 +808,7 @@ namespace SELRABEX.Common.DataStructures
 
         static OrderEntity()
         {
-            orderStatuses = SELRABEX.Common.SerializersHelpers.EnumExtensions.GetDictionary<OrderStatus>();
+            orderStatuses = EnumExtensions.GetDictionary<OrderStatus>();
             // The mask layout is registered with the pack manager once per type, before any
             // instance is serialized.
             PackManager.Instance.InitMask<OrderEntity>(false);

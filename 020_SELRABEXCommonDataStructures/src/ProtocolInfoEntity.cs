@@ -1,9 +1,5 @@
 using SELRABEX.Common;
-using SELRABEX.Common.Enums;
 using SELRABEX.Common.Helpers;
-using SELRABEX.Common.OST.Entities;
-using SELRABEX.Common.OSTEnums;
-using SELRABEX.Common.ProtocolEnums;
 
 namespace SELRABEX.Common.DataStructures
 {

@@ -2,7 +2,6 @@ namespace SELRABEX.Common.DataStructures
 {
     using System;
     using SELRABEX.Common.Helpers;
-    using SELRABEX.Common.Infrastructures.Host.Globalization;
     using NetProtocol;
 
     /// <summary>

@@ -1,4 +1,3 @@
-using AD.BaseStructures;
 using SELRABEX.Common.Helpers;
 using SELRABEX.Common.Helpers.Interfaces;
 using System;

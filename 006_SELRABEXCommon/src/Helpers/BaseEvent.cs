@@ -34,6 +34,34 @@ namespace SELRABEX.Common.Helpers
         /// </summary>
         public object[] Args { get; set; }
 
+        /// <summary>
+        /// Level the event is logged at: errors (an exception, the "error" log or an ErrorEvent),
+        /// trace for debug events, info otherwise.
+        /// </summary>
+        public EventsLoggingLevels LoggingLevel
+        {
+            get
+            {
+                if (Exception != null || TypeID == EntityType.ErrorEvent || string.Equals(Name, "error", StringComparison.OrdinalIgnoreCase))
+                    return EventsLoggingLevels.Error;
+                return TypeID == EntityType.DebugEvent ? EventsLoggingLevels.Trace : EventsLoggingLevels.Info;
+            }
+        }
+
+        public BaseEvent()
+        {
+        }
+
+        protected BaseEvent(string text, string name, EventDestination destination)
+        {
+            Populate(name, text);
+        }
+
+        protected BaseEvent(string text, string name, params object[] args)
+        {
+            Populate(name, text, null, args);
+        }
+
         public override string ToString()
         {
             return Text;

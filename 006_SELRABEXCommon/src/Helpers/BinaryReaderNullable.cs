@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Text;
-using Hal.Server.Client;
 
 namespace SELRABEX.Common.Helpers {
     /// <summary>

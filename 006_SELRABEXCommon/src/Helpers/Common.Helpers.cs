@@ -1,5 +1,3 @@
-using Common.BusinesObject;
-using Common.Logging;
 
 namespace SELRABEX.Common.Helpers
 {

@@ -1,8 +1,4 @@
 using System;
-using AD.ClassExtentions;
-using AD.ClassExtentions.Collections;
-using SELRABEX.Common.Constants;
-using SELRABEX.Common.Interfaces;
 
 namespace SELRABEX.Common.Helpers
 {
@@ -38,11 +34,11 @@ namespace SELRABEX.Common.Helpers
 
         #region Overrides
 
-        protected override void Serialize_(BinaryWriterNullable writer, EntityType typeId)
+        protected void Serialize_(BinaryWriterNullable writer, EntityType typeId)
         {
         }
 
-        protected override void Deserialize_(BinaryReaderNullable reader, EntityType typeId)
+        protected void Deserialize_(BinaryReaderNullable reader, EntityType typeId)
         {
         }
 

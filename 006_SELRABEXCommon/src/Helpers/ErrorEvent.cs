@@ -1,9 +1,5 @@
 using System;
 
-using SELRABEX.BaseStructures;
-using SELRABEX.BaseStructures.Collections;
-using SELRABEX.General;
-using SELRABEX.General.BaseStructs;
 
 /// <summary>
 /// Error event.

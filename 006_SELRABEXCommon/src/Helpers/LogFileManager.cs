@@ -64,7 +64,7 @@ namespace SELRABEX.Common.Helpers {
         private EventsLoggingLevels _loggingLevel;
         private uint _sizeLimit;
         public static bool MemorySavingsIsNotImportant = false;
-        public static readonly ILogFileManager Instance = new LogFileManager();
+        public static ILogFileManager Instance = new LogFileManager();
 
         public Func<BaseEvent, EventDestination, bool> EventHandler;
         private long _currentFreeDiscSpaceLeft;
