@@ -42,6 +42,17 @@ namespace SELRABEX.Common.DataStructures
         Moving = 24,
         ExchangeRejected = 25,
         ExchangeRemoved = 26,
+        /// <summary>
+        /// States of the orders kept on the client (OrderEntityEx).
+        /// </summary>
+        UnExeced = 27,
+        PartFilled = 28,
+        Placed = 29,
+        Pending = 30,
+        Activated = 31,
+        Replacing = 32,
+        Cancelling = 33,
+        Suspended = 34
     }
 
     /// <summary>
@@ -54,6 +65,7 @@ namespace SELRABEX.Common.DataStructures
         Undefined = 0,
         Sell = -1,
         Buy = 1,
+        btDirSell = Sell
     }
 
     /// <summary>
@@ -284,6 +296,16 @@ namespace SELRABEX.Common.DataStructures
         /// Дельта к доходности ASK
         /// </summary>
         GAYLD = 14,
+        /// <summary>
+        /// Names of the quote prices: best bid = last price, limit bid = BID, limit offer = ASK; the _LPP
+        /// variants are the G ones.
+        /// </summary>
+        BestBid = LAST,
+        BestBid_LPP = GLAST,
+        Limit_Bid = BID,
+        Limit_Bid_LPP = GBID,
+        Limit_Offer = ASK,
+        Limit_Offer_LPP = GASK
     }
 
     /// <summary>

@@ -64,6 +64,11 @@ namespace SELRABEX.Common.DataStructures
         /// <summary>
         /// SPBEX
         /// </summary>
-        SPBEX = 20
+        SPBEX = 20,
+        /// <summary>
+        /// No gate yet: the first quote or aggregate sets it.
+        /// </summary>
+        Neutral = None,
+        NoGate = None
     }
 }

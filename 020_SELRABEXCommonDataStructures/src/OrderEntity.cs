@@ -221,7 +221,8 @@ namespace SELRABEX.Common.DataStructures
             Backwards,
             StatusOnly,
             ExceptStatus,
-            UpdateInitiated
+            UpdateInitiated,
+            Compare
         }
         
         /// <summary>
@@ -805,6 +806,11 @@ namespace SELRABEX.Common.DataStructures
         /// afterwards, so threads share them.
         /// </summary>
         private static readonly Dictionary<OrderStatus, string> orderStatuses;
+
+        /// <summary>
+        /// Second presence mask, for the fields derived orders add (OrderEntityEx, bits 0x10000 up).
+        /// </summary>
+        protected int Mask2;
 
         static OrderEntity()
         {

@@ -44,6 +44,8 @@ namespace SELRABEX.Common.Helpers
 
         // Summary:
         //     Всё.
-        All = 255
+        All = 255,
+        Log = 0x20,
+        Queue = 0x40
     }
 }

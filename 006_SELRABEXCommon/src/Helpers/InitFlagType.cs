@@ -8,6 +8,22 @@ namespace SELRABEX.Common.Helpers
         None = 0,
         IsInit = 1,
         IsStartRecord = 2,
-        IsAllChanged = 3
+        IsAllChanged = 3,
+        /// <summary>
+        /// Names the quote, order book and aggregate streams use: an ordinary update is None, the
+        /// initial snapshot IsInit, a full replacement IsAllChanged; the rest are commands of their own.
+        /// </summary>
+        Neutral = None,
+        Update = None,
+        Updated = None,
+        Init = IsInit,
+        Full = IsAllChanged,
+        Clear = 4,
+        Customized = 5,
+        PartialAggregateRequest = 6,
+        FullAggregateRequest = 7,
+        New = 8,
+        Purge = 9,
+        UpdateQuotes = 10
     }
 }

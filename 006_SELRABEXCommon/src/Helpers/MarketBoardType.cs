@@ -316,6 +316,11 @@ namespace SELRABEX.Common.Helpers
         /// Test boards also sit at 300 and 301, apart from the main ranges.
         /// </summary>
         EQxxUAT = 300, // EQxxUAT-Тестовый режим торгов ЦБ (основной)
-        TQusdUAT = 301, // TQusdUAT-Тестовый режим торгов в инвалюте на "Moscow Exchange Technology"
+        TQusdUAT = 301, // TQusdUAT-Тестовый режим торгов в инвалюте на "Moscow Exchange Technology",
+        /// <summary>
+        /// No board yet: the first quote or aggregate sets it.
+        /// </summary>
+        KE_Neutral = None,
+        NoBoard = None
     }
 }

@@ -15,5 +15,28 @@ namespace SELRABEX.Common.Helpers
         InitFinished=3,
         DoNotSave =128,
 
+        /// <summary>
+        /// Other names callers use: the same three changes under other words, and the commands
+        /// of snapshots and streams.
+        /// </summary>
+        Insert = Inserted,
+        Add = Inserted,
+        New = Inserted,
+        Delete = Deleted,
+        Remove = Deleted,
+        Update = Updated,
+        Edit = Updated,
+        Replace = 4,
+        Clear = 5,
+        Clean = Clear,
+        LoadAll = 6,
+        Full = 7,
+        Custom = 8,
+        Error = 9,
+        NoOper = 10,
+        Nothing = NoOper,
+        Unsubscribe = 11,
+        JustInserted = 12,
+
     }
 }

@@ -9,5 +9,11 @@ namespace SELRABEX.Common.Helpers
         Packet = 1,
         Entity = 2,
         Subscriber = 3,
+        /// <summary>
+        /// Commands to the quote and order book managers.
+        /// </summary>
+        Update = 4,
+        Create = 5,
+        Request = 6
     }
 }
