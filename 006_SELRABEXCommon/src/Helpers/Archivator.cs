@@ -25,8 +25,8 @@ namespace SELRABEX.Common.Helpers
                 Compress(packet, Packer.PacketHeaderSize, memoryStream);
 
                 byte[] result = memoryStream.ToArray();
-                result[3] |= 0x80;	// Set archived flag
                 BitConverter.GetBytes(result.Length).CopyTo(result, 0);
+                result[3] |= 0x80;	// Set archived flag
 
                 return result;
             }
