@@ -31,11 +31,13 @@ namespace DormeVio.Tests.Common
 		{
 			var fi = new FinInfoEntity { IdFiWithMask = 42, LastWithMask = 101.25, IdTradePeriodStatusWithMask = TradePeriodType.Trdng };
 			var order = new OrderEntity { IdAccountWithMask = 7, PriceWithMask = 99.5, RestWithMask = 3 };
-			var message = new ClientMessageEntity { MessageId = Messages.FrontEndAuthenticationFailed, IdLogin = 12 };
+			var message = new ClientMessageEntity { MessageId = Messages.FrontEndAuthenticationFailed, IdLogin = 12, Objects = new List<object> { "abc", 5 } };
+			var answer = new ClientSdkAnswerEntity { RequestId = 9, IsFinal = true, Data = new List<IADSerializable> { Heartbeat(6), new ClientMessageEntity { IdLogin = 13 } } };
+			var book = new OrderBookEntity { IdFI = 42, Data = new[] { new OrderBookLevelEntity { Price = 10.5, BuyQty = 3 }, new OrderBookLevelEntity { Price = 11, SellQty = 4 } } };
 
-			var read = Unpack<IADSerializable>(Packer.CreatePacket<IADSerializable>(new IADSerializable[] { Heartbeat(5), fi, order, message }));
+			var read = Unpack<IADSerializable>(Packer.CreatePacket<IADSerializable>(new IADSerializable[] { Heartbeat(5), fi, order, message, book, answer }));
 
-			Assert.Equal(4, read.Count);
+			Assert.Equal(6, read.Count);
 			var hb = Assert.IsType<HeartbeatEntity>(read[0]);
 			Assert.Equal(new DateTime(2024, 5, 6, 7, 8, 9), hb.SendTime);
 			Assert.Equal(5, hb.ReceiveTime);
@@ -54,6 +56,16 @@ namespace DormeVio.Tests.Common
 			var message2 = Assert.IsType<ClientMessageEntity>(read[3]);
 			Assert.Equal(Messages.FrontEndAuthenticationFailed, message2.MessageId);
 			Assert.Equal(12, message2.IdLogin);
+			Assert.Equal(new object[] { "abc", 5 }, message2.Objects);
+			var book2 = Assert.IsType<OrderBookEntity>(read[4]);
+			Assert.Equal(42, book2.IdFI);
+			Assert.Equal(new[] { 10.5, 11 }, book2.Data.Select(l => l.Price));
+			Assert.Equal(new[] { 3, 0 }, book2.Data.Select(l => l.BuyQty));
+			Assert.Equal(new[] { 0, 4 }, book2.Data.Select(l => l.SellQty));
+			var answer2 = Assert.IsType<ClientSdkAnswerEntity>(read[5]);
+			Assert.Equal(9u, answer2.RequestId);
+			Assert.Equal(6, Assert.IsType<HeartbeatEntity>(answer2.Data[0]).ReceiveTime);
+			Assert.Equal(13, Assert.IsType<ClientMessageEntity>(answer2.Data[1]).IdLogin);
 		}
 
 		[Fact]
