@@ -2,7 +2,6 @@ using System;
 using System.Collections.Concurrent;
 using SELRABEX.Common.DataStructures;
 using SELRABEX.Common.Helpers;
-using SELRABEX.Common.QueriesInDb;
 
 namespace Core
 {

@@ -1,7 +1,6 @@
 using System;
 using System.Runtime.InteropServices;
 using SELRABEX.Common.DataStructures;
-using SocketUtils;
 using SELRABEX.Common.Helpers;
 
 namespace ADClientSDK

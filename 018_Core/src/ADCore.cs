@@ -6,11 +6,8 @@ using System.Threading;
 using SELRABEX.Common.Helpers;
 using Core.Classes;
 using Core.DataAggregation;
-using Core.Views.Chart;
-using DataStorageShared;
 using Templates;
 using SELRABEX.Common.DataStructures;
-using ADUtils;
 namespace Core
 {
     public class ADCore
@@ -34,7 +31,7 @@ namespace Core
             raiseEventThread.Start();
             var chartThread = CoreHelper.GetThread(ChartSavingThread, true, "ADCoreChartSavingThread");
             chartThread.Start();
-            DataStorageShared.DataStorageShared.OnTableLoaded += Dictionaries_OnTableLoaded;
+            DataStorageShared.OnTableLoaded += Dictionaries_OnTableLoaded;
             ConnectionManager.Instance.SocketDisconnected += Instance_SocketDisconnected;
             TextOrder.DataStorage = new DataStorageImplementation();
             CertificateTemplates.DataStorage = new DataStorageCertificatesImplementation();
@@ -219,7 +216,7 @@ namespace Core
                     // задержка накопления обновлений
                     Thread.Sleep(AppConfig.Common.DataBaseWriteDelay);
                     newDataEvent1.Reset();
-                    DataStorageShared.DataStorageShared.SaveDBData();
+                    DataStorageShared.SaveDBData();
                 }
             }
             catch (ThreadAbortException)
@@ -273,34 +270,34 @@ namespace Core
 #pragma warning disable CD001 // Combine nested 'lock' blocks
             // Every cache is cleared and saved under the shared storage lock, so other users of
             // that lock never see a half-cleared state.
-            lock (DataStorageShared.DataStorageShared.Locker)
+            lock (DataStorageShared.Locker)
 #pragma warning restore CD001 // Combine nested 'lock' blocks
             {
                 #region DataStorage
-                DataStorageShared.DataStorageShared.ObjectTypes.Clear();
-                DataStorageShared.DataStorageShared.ClearObjects();
-                DataStorageShared.DataStorageShared.ObjectGroups.Clear();
-                DataStorageShared.DataStorageShared.Markets.Clear();
-                DataStorageShared.DataStorageShared.MarketBoards.Clear();
-                DataStorageShared.DataStorageShared.Exchanges.Clear();
-                DataStorageShared.DataStorageShared.FinInstruments.Clear();
-                DataStorageShared.DataStorageShared.TradePeriodStatuses.Clear();
-                DataStorageShared.DataStorageShared.SettleCodes.Clear();
-                DataStorageShared.DataStorageShared.AllowOrderStatuses.Clear();
-                DataStorageShared.DataStorageShared.NewsFlows.Clear();
-                DataStorageShared.DataStorageShared.Contragents.Clear();
-                DataStorageShared.DataStorageShared.AllowedDiscountTypes.Clear();
-                DataStorageShared.DataStorageShared.AllowedPriceControlTypes.Values.Clear();
-                DataStorageShared.DataStorageShared.AllowedPenaltyTypes.Clear();
-                DataStorageShared.DataStorageShared.AllowedSettleTypes.Clear();
-                DataStorageShared.DataStorageShared.DelayedTableParamsDictionary.Clear();
+                DataStorageShared.ObjectTypes.Clear();
+                DataStorageShared.ClearObjects();
+                DataStorageShared.ObjectGroups.Clear();
+                DataStorageShared.Markets.Clear();
+                DataStorageShared.MarketBoards.Clear();
+                DataStorageShared.Exchanges.Clear();
+                DataStorageShared.FinInstruments.Clear();
+                DataStorageShared.TradePeriodStatuses.Clear();
+                DataStorageShared.SettleCodes.Clear();
+                DataStorageShared.AllowOrderStatuses.Clear();
+                DataStorageShared.NewsFlows.Clear();
+                DataStorageShared.Contragents.Clear();
+                DataStorageShared.AllowedDiscountTypes.Clear();
+                DataStorageShared.AllowedPriceControlTypes.Values.Clear();
+                DataStorageShared.AllowedPenaltyTypes.Clear();
+                DataStorageShared.AllowedSettleTypes.Clear();
+                DataStorageShared.DelayedTableParamsDictionary.Clear();
                 // Only tables loaded from the server are emptied. Tables with other sources keep
                 // their rows.
-                foreach (var tableParams in DataStorageShared.DataStorageShared.TableParamsDictionary.Where(tableParams => tableParams.Value.LoadFromServer))
+                foreach (var tableParams in DataStorageShared.TableParamsDictionary.Where(tableParams => tableParams.Value.LoadFromServer))
                 {
                     tableParams.Value.Clear();
                 }
-                DataStorageShared.DataStorageShared.SaveDBData();
+                DataStorageShared.SaveDBData();
                 #endregion
             }
             // вызываем асинхронно события единоразово, чтобы последующие запросы с сервера не дожидались окончания обработки

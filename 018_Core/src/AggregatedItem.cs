@@ -8,7 +8,6 @@ using System.Linq;
 using System.Text;
 using System.Threading;
 using SELRABEX.Common;
-using SELRABEX.Common.DataCollections;
 using SELRABEX.Common.DataStructures;
 using SELRABEX.Common.Helpers;
 using Core.DataAggregation;

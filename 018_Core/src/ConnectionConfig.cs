@@ -1,7 +1,6 @@
 using System;
 using System.Text;
 using Core.Classes;
-using Core.Loader;
 
 namespace Core
 {

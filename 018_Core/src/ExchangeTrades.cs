@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using SELRABEX.Common.DataStructures;
-using Core.Transport;
 using SELRABEX.Common.Helpers;
 
 namespace Core

@@ -1,12 +1,7 @@
 using System.Collections;
 using System.Collections.Generic;
-using SELRABEX.Common.Configuration;
 using SELRABEX.Common.DataStructures;
-using AD.UIComponents;
 using System.Windows.Forms;
-using AD.UIComponents.Windows;
-using SELRABEX.Common.Windows;
-using Core.SettingsStorage;
 using Core.Archive;
 
 namespace Core

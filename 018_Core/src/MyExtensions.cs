@@ -8,9 +8,7 @@ using System.Text;
 using System.Threading;
 using System.Xml.Linq;
 using SELRABEX.Common.DataStructures;
-using SELRABEX.Common.Enums;
 using SELRABEX.Common.Helpers;
-using SELRABEX.Common.Interface;
 using Core.DataAggregation;
 
 

@@ -2,7 +2,6 @@ using SELRABEX.Common;
 using SELRABEX.Common.DataStructures;
 using SELRABEX.Common.Helpers;
 using Newtonsoft.Json;
-using SocketUtils;
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;

@@ -1,6 +1,5 @@
 using SELRABEX.Common.DataStructures;
 using SELRABEX.Common.Helpers;
-using Core.Application;
 using Core.DataAggregation;
 using System;
 using System.Collections.Concurrent;

@@ -1,5 +1,4 @@
 using SELRABEX.Common.DataStructures;
-using SELRABEX.Common.Configuration;
 using Core.Model;
 
 namespace Core.Classes

@@ -1,9 +1,7 @@
 using System;
 using SELRABEX.Common.DataStructures;
 using Core.Archive;
-using SELRABEX.Common.Configuration;
 using SELRABEX.Common.Helpers;
-using SELRABEX.Common.Win32;
 
 namespace Core.DataAggregation
 {

@@ -11,9 +11,7 @@ using Core.Model.InvestIdea;
 using Core.Services;
 using Core.Services.RestApi;
 using Core.Services.RestApi.Base;
-using DataStorageShared;
 using Newtonsoft.Json;
-using Sytania.Templates;
 
 namespace Core.Managers
 {

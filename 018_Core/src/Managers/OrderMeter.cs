@@ -5,9 +5,6 @@ using System.Linq;
 using System.Runtime.CompilerServices;
 using SELRABEX.Common.DataStructures;
 using SELRABEX.Common.Helpers;
-using Administration.Interface;
-using Core.Models.PositionsHistory;
-using Sytania.Templates;
 
 #pragma warning disable CA1707
 

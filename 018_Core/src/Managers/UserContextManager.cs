@@ -1,4 +1,3 @@
-using SELRABEX.Common.AppCore;
 using SELRABEX.Common.DataStructures;
 
 namespace Core.Managers

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Threading;
 using System.Threading.Tasks;
 using SELRABEX.Common.Helpers;
-using SELRABEX.Common.Helpers.Service.Base;
 
 namespace Core.Services
 {

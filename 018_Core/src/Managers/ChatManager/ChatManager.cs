@@ -1,10 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using ADir.Common.DataManager;
 using SELRABEX.Common.DataStructures;
 using SELRABEX.Common.Helpers;
-using Core.Connection;
 
 namespace Core.Managers.ChatManager
 {

@@ -1,6 +1,5 @@
 using SELRABEX.Common.DataStructures;
 using SELRABEX.Common.Helpers;
-using Core.Managers.MultiMarketAssets;
 using Core.Model.MultiMarketAssets;
 using Core.Services.Interfaces;
 using Core.Services.RestApi;

@@ -1,5 +1,4 @@
 using Core.Helpers;
-using Core.Model.Chat.Enum;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Converters;
 

@@ -1,4 +1,3 @@
-using SELRABEX.Common.Candles;
 namespace SELRABEX.Common.DataStructures
 {
 	/// <summary>

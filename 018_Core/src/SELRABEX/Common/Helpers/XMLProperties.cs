@@ -1,6 +1,5 @@
 using System;
 using System.Runtime.InteropServices;
-using SELRABEX.Common.DataCollections;
 using System.Runtime.InteropServices.ComTypes;
 using SELRABEX.Common.Helpers.CompoundFile;
 

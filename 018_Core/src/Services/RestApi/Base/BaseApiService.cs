@@ -7,7 +7,6 @@ using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
 using SELRABEX.Common.Helpers;
-using SELRABEX.Common.Helpers.Api;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Serialization;
 
