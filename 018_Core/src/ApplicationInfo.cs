@@ -7,6 +7,7 @@ using System.Net;
 using System.IO;
 using System.Collections.Concurrent;
 using SELRABEX.Common.DataStructures.Admin;
+using Core.Admin;
 
 namespace Core
 {

@@ -2,7 +2,6 @@ namespace Core {
 	using SELRABEX.Common.DataStructures;
 	using System;
 	using System.Collections.Generic;
-	using ADUtils;
 	using System.Timers;
 	using SELRABEX.Common.Helpers;
 

@@ -1,7 +1,6 @@
 namespace Core {
 	using SELRABEX.Common.DataStructures;
 	using SELRABEX.Common.Helpers;
-	using ADUtils;
 	using System;
 	using System.Collections.Generic;
 	using System.IO;

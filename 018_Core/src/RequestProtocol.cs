@@ -1,6 +1,5 @@
 namespace Core {
 	using System;
-	using ADUtils;
 	using SELRABEX.Common.DataStructures;
 
 	/// <summary>

@@ -5,7 +5,6 @@ namespace Core
     using System.Linq;
     using SELRABEX.Common.DataStructures;
     using SELRABEX.Common.Helpers;
-    using Connectors;
     using System.Diagnostics;
 
     public class TorlafenCandlesProvider : CandlesProvider

@@ -12,6 +12,8 @@ namespace SELRABEX.Common.DataStructures
         public string Text;
         public object Value;
 
+        public EnumDescriptionAttribute(string text) : this(text, null) { }
+
         public EnumDescriptionAttribute(string text, object value)
         {
             Text = text;

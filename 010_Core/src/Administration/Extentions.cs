@@ -6,6 +6,7 @@ using System.Threading.Tasks;
 using System.Web;
 using SELRABEX.Common.DataStructures;
 using SELRABEX.Common.DataStructures.Admin;
+using Core.Admin;
 
 namespace Administration
 {

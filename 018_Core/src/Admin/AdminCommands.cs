@@ -35,6 +35,57 @@ namespace Core.Admin
         /// Issues a one-time password; the reply maps to PhonePasswordDto.
         /// </summary>
         [EnumDescription("RandomPassword")]
-        GetPassword
+        GetPassword,
+
+        [EnumDescription("AskForPassword")]
+        AskForPassword,
+
+        [EnumDescription("BeginClientSession")]
+        BeginClientSession,
+
+        [EnumDescription("CreateClientAccessPassword")]
+        CreateClientAccessPassword,
+
+        [EnumDescription("EndClientSession")]
+        EndClientSession,
+
+        [EnumDescription("GetClientAccount")]
+        GetClientAccount,
+
+        [EnumDescription("GetManagersNames")]
+        GetManagersNames,
+
+        [EnumDescription("GetMarginCallUser")]
+        GetMarginCallUser,
+
+        [EnumDescription("GetPhoneSession")]
+        GetPhoneSession,
+
+        [EnumDescription("GetSessionState")]
+        GetSessionState,
+
+        [EnumDescription("HasAccess")]
+        HasAccess,
+
+        [EnumDescription("SetClientAccount")]
+        SetClientAccount,
+
+        [EnumDescription("StartMarginCall")]
+        StartMarginCall,
+
+        [EnumDescription("StartPhoneSession")]
+        StartPhoneSession,
+
+        [EnumDescription("StopMarginCall")]
+        StopMarginCall,
+
+        [EnumDescription("TurnOffClientSession")]
+        TurnOffClientSession,
+
+        [EnumDescription("TurnOnClientSession")]
+        TurnOnClientSession,
+
+        [EnumDescription("UserHasRights")]
+        UserHasRights
     }
 }

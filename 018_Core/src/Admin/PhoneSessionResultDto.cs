@@ -5,7 +5,7 @@ namespace Core.Admin {
     /// <summary>
     /// Результат работы PhoneSessionDto
     /// </summary>
-    public class PhoneSessionResultDto : PhoneSessionDynamic {
+    public class PhoneSessionResultDto : PhoneSessionDynamic, SELRABEX.Common.DataStructures.Admin.IAdminResult {
         /// <summary>
         /// A single shared instance backs Empty, so it must not be modified.
         /// </summary>

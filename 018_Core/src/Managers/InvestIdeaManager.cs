@@ -6,6 +6,7 @@ using System.Threading.Tasks;
 using SELRABEX.Common.DataStructures;
 using SELRABEX.Common.Helpers;
 using Core.Enums;
+using InvestIdeaEnums = Core.Enums.InvestIdeaEnums;
 using Core.Extensions;
 using Core.Model.InvestIdea;
 using Core.Services;

@@ -2,6 +2,7 @@ using SELRABEX.Common.DataStructures;
 using SELRABEX.Common.Helpers;
 
 using Core.Enums;
+using Core.Enums.MetricaEnums;
 using Core.Extensions;
 using Core.Model.InvestIdea;
 using Core.Services.TorlafenMetrica;

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using Core.Enums;
+using InvestIdeaEnums = Core.Enums.InvestIdeaEnums;
 using Core.Model.InvestIdea;
 using Core.Services.Interfaces;
 using Core.Services.RestApi.Base;

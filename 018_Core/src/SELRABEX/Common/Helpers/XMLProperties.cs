@@ -1,7 +1,6 @@
 using System;
 using System.Runtime.InteropServices;
 using System.Runtime.InteropServices.ComTypes;
-using SELRABEX.Common.Helpers.CompoundFile;
 
 namespace SELRABEX.Common.Helpers
 {
