@@ -1,5 +1,6 @@
 namespace Core {
 	using SELRABEX.Common.DataStructures;
+	using SELRABEX.Common.Helpers;
 	using System;
 	using System.Collections.Generic;
 

@@ -14,5 +14,26 @@ namespace SELRABEX.Common.Helpers
         /// </summary>
         RealTimeBirzInfoDelayedServer = 31,
         BirzArchAndMediaServer = 4, 
+
+        // Names the client code and ConnectionInfo.cfg (DataCenter) use for the same roles.
+        Trade = AuthAndOperInitServer,
+        Level1 = AuthAndOperInitServer,
+        Core = AuthAndOperInitServer,
+        Server = AuthAndOperInitServer,
+        Orders = OperServer,
+        Info = RealTimeBirzInfoServer,
+        DataFlow = RealTimeBirzInfoServer,
+        Plaza2 = RealTimeBirzInfoServer,
+        GFInfo = RealTimeBirzInfoServer,
+        ElteRex = RealTimeBirzInfoServer,
+        InfoDelayed = RealTimeBirzInfoDelayedServer,
+        Arch = BirzArchAndMediaServer,
+        Smart = BirzArchAndMediaServer,
+        HistoryLoader = BirzArchAndMediaServer,
+        News = BirzArchAndMediaServer,
+        /// <summary>
+        /// веб-фронт-энд авторизации (HTTP)
+        /// </summary>
+        Web = 10,
     }
 }
