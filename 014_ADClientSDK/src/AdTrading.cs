@@ -65,7 +65,7 @@ namespace ADClientSDK
 					case (EntityType.ClientMessageEntity):
 						var message = (ClientMessageEntity)entity;
 						// Any other client message type is dropped here.
-						if (message.MessageId == ClientMessageType.INT_CreateOrderResponse)
+						if (message.MessageId == Messages.OrderIDEvent)
 						{
 							// The reply is matched to its waiter by the send number in element 0.
 							// The cast fails if Objects is not a list whose first item is a boxed

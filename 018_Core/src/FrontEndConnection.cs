@@ -1463,7 +1463,7 @@ namespace Core
         /// </summary>
         /// <param name="entity">посылаемый пакет</param>
         /// <returns></returns>
-        public bool SendPacketToFrontEnd(IADSerializable entity, PacketFlags packetFlags = PacketFlags.PacketNoFlags)
+        public bool SendPacketToFrontEnd(IADSerializable entity, PacketFlags packetFlags = PacketFlags.Nothing)
         {
             // Goes through the current sending mode, idle or restricted. With no mode set, false
             // is returned.

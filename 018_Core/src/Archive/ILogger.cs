@@ -7,7 +7,7 @@ namespace Core.Archive
 		ILogger CreateLogger();
 	}
 
-	public interface ILogger
+	public interface ILogger : SELRABEX.Common.Helpers.ILogger
 	{
 		/// <summary>
 		/// Text is a delegate, so the string is built only when invoked.

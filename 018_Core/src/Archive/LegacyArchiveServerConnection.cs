@@ -81,7 +81,7 @@ namespace Core.Archive
 
         private void Handle(ClientMessageEntity entity)
         {
-            if (entity.MessageId != CoreMessageType.Error)
+            if (entity.MessageId != Messages.ArchiveRequestError)
                 return;
             var handler = ErrorReceived;
             if (handler == null)

@@ -41,6 +41,16 @@ namespace Core.Archive
         {
             LogFileManager.AddError(text.Invoke(), exception, fileName);
         }
+
+        public void AddTrace(Func<string> text, LogDestinationCategory category)
+        {
+            AddTrace(text);
+        }
+
+        public void AddError(Func<string> text, Exception exception, LogDestinationCategory category)
+        {
+            AddError(text, exception);
+        }
     }
 
     public class LoggerFactory : ILoggerFactory
