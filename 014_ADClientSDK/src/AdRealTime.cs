@@ -14,6 +14,7 @@ namespace ADClientSDK {
 		private readonly ConcurrentDictionaryEx<int, object> _finInfoDict = new ConcurrentDictionaryEx<int, object>();
 		private readonly DictionaryBase<int, object> _queueDict = new DictionaryBase<int, object>();
 		private readonly DictionaryBase<int, object> _marketTradesDict = new DictionaryBase<int, object>();
+		private readonly ConcurrentDictionaryEx<int, OrderBookEntity> _lastQueues = new ConcurrentDictionaryEx<int, OrderBookEntity>();
 
 		public AdRealTime() {
 			// Every incoming entity is checked against the key sets, so updates for unsubscribed
@@ -38,6 +39,8 @@ namespace ADClientSDK {
 					case EntityType.OrderBookEntity:
 						OrderBookEntity queue = (OrderBookEntity)entity;
 
+						if (_queueDict.ContainsKey(queue.IdFI))
+							_lastQueues[queue.IdFI] = queue;
 						if (OnQueueChanged != null && _queueDict.ContainsKey(queue.IdFI)) {
 							OnQueueChanged(queue);
 						}
@@ -119,7 +122,16 @@ namespace ADClientSDK {
 		/// <param name="idFi">Id ц/б.</param>
 		public void UnSubscribeQueue(int idFi) {
 			_queueDict.Remove(idFi);
+			_lastQueues.Remove(idFi);
 			SharedConnection.Instance.UnsubscribeQueue(idFi);
+		}
+
+		/// <summary>
+		/// Последний полученный стакан по ц/б (после SubscribeQueue); null, пока он не пришёл.
+		/// </summary>
+		public IQueue GetQueue(int idFi) {
+			var queue = _lastQueues[idFi];
+			return queue == null ? null : new Queue(queue);
 		}
 		#endregion //Queue
 

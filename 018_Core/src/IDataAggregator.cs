@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using SELRABEX.Common.DataStructures;
+using GUI.Charting;
 
 namespace Core
 {

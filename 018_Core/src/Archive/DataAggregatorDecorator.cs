@@ -1,4 +1,5 @@
 using SELRABEX.Common.DataStructures;
+using GUI.Charting;
 using Core.DataAggregation;
 using System;
 using System.Collections.Generic;
