@@ -77,6 +77,11 @@ namespace Core
         }
 
         //--- Информация по заявкам (для проверок)
+        public System.Collections.Generic.Dictionary<uint, long> GetOrderNumbersBySubAccount(int idSubAccount)
+        {
+            return OrdersManager.Instance.GetOrderNumbersBySubAccount(idSubAccount);
+        }
+
         public OrderEntity GetOrderEntity(int idSubAccount, Int64 numEDocument)
         {
             return GetOrderEntityInternal(idSubAccount, numEDocument);
