@@ -51,7 +51,11 @@ namespace Core
         MarketTrades,
         MarketTradesWithInits,
         News,
-        FinInfoExt
+        FinInfoExt,
+        FinInfo,
+        Balance,
+        BestCurrentPrice,
+        PositionBalance
     }
 
     public enum SubscribeIndexNumber

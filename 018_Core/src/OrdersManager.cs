@@ -165,9 +165,11 @@ namespace Core
             var changed = new List<OrderEntityEx>();
             foreach (var entity in entities)
             {
-                if (entity is InitFinishedEntity)
+                var initFinished = entity as InitFinishedEntity;
+                if (initFinished != null)
                 {
-                    IsInitFinished = true;
+                    if (initFinished.Command == EntityType.OrdersTablePart)
+                        IsInitFinished = true;
                     continue;
                 }
                 var update = entity as OrderEntity;

@@ -15,6 +15,13 @@ namespace SELRABEX.Common.DataStructures
 
         public string Login { get; set; }
         public string FullName { get; set; }
+        /// <summary>
+        /// PIN of the client and the passport tokens the web front end hands out with the
+        /// credentials (ConnectionManager keeps the tokens).
+        /// </summary>
+        public string Pin { get; set; }
+        public string AccessToken { get; set; }
+        public string RefreshToken { get; set; }
         public Messages MessageId { get; set; }
 
         public string ProtocolVersion { get; set; }
