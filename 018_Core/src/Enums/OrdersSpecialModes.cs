@@ -6,6 +6,7 @@ namespace Core.Enums
     public enum OrdersSpecialModes
     {
         User,
+        None = User,
         PhoneSession,
         MarginCall
     }
