@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Globalization;
 
-using ADir.BaseStructures;
 using SELRABEX.Common.DataStructures;
 using ChartEngines.Interfaces;
 namespace ChartEngines

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Drawing;
 using SELRABEX.Common.DataStructures;
 using SELRABEX.Common.Helpers;
-using ADUtils;
 using ChartEngines.Interfaces;
 
 namespace ChartEngines

@@ -4,8 +4,6 @@ using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Windows.Forms;
 using ChartEngines.Interfaces;
-using ADir.ClientStructures;
-using ADir.BaseStructures;
 
 namespace ChartEngines
 {

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
 using System.Text;
-using SytaNia.DataCollections;
 using ChartEngines.Interfaces;
 using Math = System.Math;
 using System.Collections.Concurrent;

@@ -4,13 +4,6 @@ using System.Drawing;
 using System.Collections.Generic;
 using System.Windows.Forms;
 
-using SytaNia;
-using SytaNia.BaseStructures;
-using SytaNia.ClientStructures.Enums;
-using SytaNia.ClientStructures.Interfaces;
-using SytaNia.ClientStructures.Quotes;
-using SytaNia.Forms;
-using SytaNia.ClientStructures.Misc;
 using System.Drawing.Drawing2D;
 
 using ChartEngines.Interfaces;
@@ -21,7 +14,6 @@ using System.Reflection;
 using System.Linq;
 
 using SELRABEX.Common.DataStructures;
-using SELRABEX.Common.Constants;
 using SELRABEX.Common.Helpers;
 
 namespace ChartEngines

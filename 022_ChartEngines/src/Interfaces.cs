@@ -6,13 +6,6 @@ using System.Drawing.Drawing2D;
 using System.Windows.Forms;
 using SELRABEX.Common;
 using SELRABEX.Common.DataStructures;
-using SELRABEX.Common.Structures;
-using SytaNia.DataCollections;
-using SytaNia.BaseStructures;
-using ADUtils;
-using SytaNia.ClientStructures;
-using Message = SELRABEX.Common.DataStructures.Message;
-using QuoteStruct = SELRABEX.Common.DataStructures.Quote_c;
 using ChartEngines.Interfaces;
 using System.Collections.Concurrent;
 

@@ -2,7 +2,6 @@ using System.Drawing.Drawing2D;
 using System.Drawing.Design;
 using System.Drawing.Printing;
 using System.Windows.Forms;
-using SELRABEX.Common.Structures;
 using ChartEngines.Interfaces;
 using SELRABEX.Common.DataStructures;
 

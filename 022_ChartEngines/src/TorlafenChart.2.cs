@@ -11,8 +11,6 @@ using System.Windows.Forms;
 using System.Windows.Forms.VisualStyles;
 using SELRABEX.Common.DataStructures;
 using SELRABEX.Common.Helpers;
-using SELRABEX.Common.Models;
-using AD.Extensions;
 using ChartEngines.Interfaces;
 using Brush = System.Drawing.Brush;
 using Font = System.Drawing.Font;

@@ -8,7 +8,6 @@ using System.Drawing.Drawing2D;
 using System.Drawing.Text;
 using System.Linq;
 using System.Windows.Forms;
-using ADir.ClientStructures.Systems;
 using SELRABEX.Common.DataStructures;
 using SELRABEX.Common.Helpers;
 

@@ -8,7 +8,6 @@ using System.Drawing.Drawing2D;
 using System.Linq;
 using System.Threading;
 using System.Windows.Forms;
-using SELRABEX.Common.Trading;
 using SELRABEX.Common.Helpers;
 using SELRABEX.Common.DataStructures;
 using ChartEngines.Interfaces;

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using SELRABEX.Common.DataStructures;
-using SELRABEX.Common.Events;
 
 namespace TA
 {

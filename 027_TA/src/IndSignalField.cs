@@ -4,7 +4,6 @@ using System.Linq;
 
 using SELRABEX.Common.DataStructures;
 using TA.Script;
-using SELRABEX.Common.DataClients;
 using ChartEngines.Interfaces;
 
 namespace TA {

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using Core.Extensions;
 using SELRABEX.Common.DataStructures;
-using ADS;
 
 namespace TA.Script
 {

@@ -4,11 +4,8 @@ using System.ComponentModel;
 using System.Drawing;
 using SELRABEX.Common.DataStructures;
 using SELRABEX.Common.Helpers;
-using AD.DataCollections.DataStructures;
-using AD.Interfaces;
 using ChartEngines.Interfaces;
 using TA;
-using TA.Method;
 
 namespace TA.Script
 {

@@ -1,5 +1,4 @@
 using ChartEngines.Interfaces;
-using ADUtils;
 using Microsoft.JScript;
 using System.Drawing;
 

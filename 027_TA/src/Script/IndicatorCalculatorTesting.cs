@@ -2,10 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Forms;
-using ADir.ChartEngines.Interfaces;
-using ADir.ClientStructures.FunctionParameters;
-using ADir.TradeTerminal.Strategies.Resources;
-using ADir.ChartEngines;
 
 
 

@@ -1,6 +1,3 @@
-using ADir.BaseStructures;
-using ADir.ClientStructures;
-using ADUtils;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using SELRABEX.Common.DataStructures;
-using DataNodes;
 namespace TA.Script
 {
     /// <summary>

@@ -1,4 +1,3 @@
-using SELRABEX.Common.Extensions;
 
 namespace TA.Script
 {

@@ -5,7 +5,6 @@ using System.Reflection;
 using SELRABEX.Common.DataStructures;
 using SELRABEX.Common.Helpers;
 using Core;
-using Serialization;
 
 namespace TA.Script
 {

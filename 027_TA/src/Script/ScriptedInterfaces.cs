@@ -10,11 +10,9 @@ namespace TA.Script
     using SELRABEX.Common.DataStructures;
 
     using Core;
-    using Core.ClientPlugins;
 
     using TA.Script.MultiInput;
 
-    using TASharpEngines;
     #endregion
 
     /// <summary>

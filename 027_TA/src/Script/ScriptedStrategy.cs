@@ -8,7 +8,6 @@ namespace TA.Script
     using System.Windows.Forms;
     using SELRABEX.Common.DataStructures;
     using SELRABEX.Common.Helpers;
-    using SytaNia.ClientStructures;
     using Core;
 
     using TA.Script.MultiInput;

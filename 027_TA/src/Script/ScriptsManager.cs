@@ -5,8 +5,6 @@ using System.IO;
 using System.Reflection;
 using SELRABEX.Common.Helpers;
 using Core;
-using Serialization;
-using TA.Reports;
 
 namespace TA.Script
 {

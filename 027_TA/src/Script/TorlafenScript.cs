@@ -3,11 +3,8 @@ using System.ComponentModel;
 using System.Reflection;
 using System.Xml.Serialization;
 using SELRABEX.Common.DataStructures;
-using SELRABEX.Common.Loaders;
 using Core;
 using Core.Extensions;
-using Core.ScriptsLoaders;
-using Core.Protocols.LTP;
 
 namespace TA.Script
 {

@@ -3,7 +3,6 @@ namespace TA.Script.MultiInput
     using System;
     using System.Collections.Generic;
 
-    using TASharpEngines;
 
     /// <summary>
     /// The i input strategy.
