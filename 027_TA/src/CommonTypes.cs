@@ -106,6 +106,46 @@ namespace TA
 
         [Indicator("Idea", "Idea", null)]
         ilIdea = 10103,
+
+        // Names the chart window (016) uses: the same numbers where TA has the indicator, since
+        // ToolBarAction values are cast to IndicatorsList; the others follow from 10200.
+        MACD = ilMACD,
+        Bollinger = ilBollinger,
+        Stochastic = ilStochasticOscillator,
+        RSI = ilRSI,
+        Volumes = ilVolume,
+        MFI = ilMFI,
+        Envelopes = ilEnvelopes,
+        ADX = ilADX,
+        ATR = ilATR,
+        FromUserScript = ilFromUserScript,
+        SAR = ilParabolicSAR,
+        CompositeIndicator = ilComposite,
+        AC = 10200,
+        AD = 10201,
+        Accumulation = 10202,
+        Alligator = 10203,
+        AskPrice = 10204,
+        BidAskLevels = 10205,
+        BidPrice = 10206,
+        BullsPower = 10207,
+        CustomMA = 10208,
+        DeMarker = 10209,
+        DrawingEMA = 10210,
+        DrawingMA = 10211,
+        Force = 10212,
+        GenericComplex = 10213,
+        OBV = 10214,
+        OsMA = 10215,
+        Price = 10216,
+        PriceLevel = 10217,
+        RVI = 10218,
+        StdDev = 10219,
+        Stochastic2 = 10220,
+        StrategySignal = 10221,
+        SubAccountSignal = 10222,
+        Volumes2 = 10223,
+        WPR = 10224,
     }
 
     /// <summary>

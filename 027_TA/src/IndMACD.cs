@@ -1,6 +1,7 @@
 namespace TA
 {
     using ChartEngines.Interfaces;
+    using SELRABEX.Common.DataStructures;
     using System;
     using System.Collections.Generic;
     using System.Diagnostics;

@@ -2,7 +2,6 @@ using System.Drawing;
 
 using ChartEngines;
 using ChartEngines.Interfaces;
-using ADIntrFacesScripts;
 using System.Windows.Forms;
 
 namespace TA.Script

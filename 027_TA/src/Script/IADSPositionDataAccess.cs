@@ -96,7 +96,6 @@ namespace TA.Script
         /// When this returns true, type holds the type of the matched variable.
         /// </summary>
         bool ContainsVariable(AdsFuncParameter param, out Type type);
-        bool ContainsInput(AdsInput inp, out DataPointsEnum type);
         bool LookForIndicator(List<AdsIndicatorDefinition> indicators);
         bool IsTheSame(IConditionable value);
         enumGroupsOfConditions Group { get; set; }

@@ -9,9 +9,7 @@ namespace TA.Script
     using System.Windows.Forms;
     using SELRABEX.Common.Helpers;
     using SELRABEX.Common.DataStructures;
-    using ADSharedCollection;
     using ADIntrFacesBaseStructures.DataCollections;
-    using ADSharedClientStructures;
     using Core.Extensions;
 
     public partial class MTSItem : ScriptItem

@@ -36,11 +36,11 @@ namespace TA.Script
 		/// <summary>
 		/// These assemblies are referenced by every script build, including the initializer builds.
 		/// </summary>
-		private static readonly string[] ReferencedLibraries = { "System.dll", "System.drawing.dll", "mscorlib.dll", "TA.dll", "SytaNia.ClientStructures.dll", "System.Core.dll", "SytaNia.BaseStructures.dll", "SytaNia.NetProtocol.dll", };
+		private static readonly string[] ReferencedLibraries = { "System.dll", "System.Drawing.dll", "mscorlib.dll", typeof(ScriptedCode).Assembly.Location, "System.Core.dll", };
 		private static readonly int FirstRowsCount = 12;
 
 		private static readonly string Header = "using System;\n" +
-			"using AD.Common.DataStructures;\n" +
+			"using SELRABEX.Common.DataStructures;\n" +
 			"using System.Drawing;\n" +
 			"using System.Collections.Generic;\n" +
 			"using System.Linq;\n" +

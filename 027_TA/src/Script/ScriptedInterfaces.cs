@@ -816,7 +816,17 @@ namespace TA.Script
 
         [Description("Не определен")]
         [EnumDescription("WorkingModes.Undefined", 4)]
-        Undefined
+        Undefined,
+
+        // Modes the MTS workers and the robot manager use (024, 016).
+        Real,
+        Replay,
+        Auto,
+        Testing,
+        Visualization,
+        FromFile,
+        OnlySgl,
+        Report
     }
 
     /// <summary>

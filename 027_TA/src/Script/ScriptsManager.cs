@@ -21,7 +21,7 @@ namespace TA.Script
         /// </summary>
         static ScriptsManager()
         {
-            _dataHashing = new XMD5();
+            _dataHashing = new MicrosoftMD5();
             instance = new ScriptsManager();
         }
 
