@@ -30,7 +30,8 @@ namespace ChartEngines.Interfaces
         DashBig,
         DashSmall,
         Dot,
-        Undefined
+        Undefined,
+        DashDot
     }
 
     public enum HorizontalCursorModes

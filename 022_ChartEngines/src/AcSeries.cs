@@ -15,6 +15,7 @@ using System.Linq;
 
 using SELRABEX.Common.DataStructures;
 using SELRABEX.Common.Helpers;
+using BuySellPoint = ChartEngines.Interfaces.BuySellPoint;
 
 namespace ChartEngines
 {

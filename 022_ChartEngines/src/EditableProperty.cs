@@ -31,7 +31,7 @@ namespace ChartEngines
         /// Defaults to visible, not artificial, left offset 0; linked defaults to an empty string
         /// instead of null.
         /// </summary>
-        public EditableProperty(string f_label, string f_description, object[] f_values, int f_order, int f_size, int f_height, bool f_critical, string linked2 = "")
+        public EditableProperty(string f_label, string f_description, object[] f_values, int f_order, int f_size, int f_height = 23, bool f_critical = false, string linked2 = "")
         {
             description = f_description;
             label = f_label;

@@ -9,7 +9,6 @@ namespace TA.Script
     using System.Windows.Forms;
     using SELRABEX.Common.Helpers;
     using SELRABEX.Common.DataStructures;
-    using ADIntrFacesBaseStructures.DataCollections;
     using Core.Extensions;
 
     public partial class MTSItem : ScriptItem
