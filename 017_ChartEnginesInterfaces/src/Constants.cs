@@ -26,7 +26,11 @@ namespace ChartEngines.Interfaces
 
         [Description("Стрелка вправо")]
         [EnumDescription("Стрелка вправо", ChartingSymbols.ArrowRight)]
-        ArrowRight          = 103
+        ArrowRight          = 103,
+        Up = ArrowUp,
+        Down = ArrowDown,
+        Left = ArrowLeft,
+        Right = ArrowRight,
     }
 
     /// <summary>
@@ -41,7 +45,15 @@ namespace ChartEngines.Interfaces
         dmsFinished,
         dmsObjectMoving,
         dmsPointMoving,
-        dmsNarrowing
+        dmsNarrowing,
+        dmsNone = dmsUndefined,
+        dmsMovingSecondPoint = 10,
+        Adding = 11,
+        DoubleAdditional = 12,
+        Drag = 13,
+        Move = 14,
+        MovingPoint = 15,
+        MovingWholePrimitive = 16,
     }
 }
 namespace ChartEngines

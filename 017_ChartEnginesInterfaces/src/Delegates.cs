@@ -47,6 +47,9 @@ namespace ChartEngines.Interfaces
         accSeriesLine,
         accSeriesUp,
         accSeriesDown,
-        accPrimitive
+        accPrimitive,
+        Line = accSeriesLine,
+        BullCandle = accSeriesUp,
+        BearCandle = accSeriesDown,
     }
 }

@@ -18,7 +18,13 @@ namespace ChartEngines.Interfaces
         Down,
         Left,
         Right,
-        Bar
+        Bar,
+        Rectangle,
+        Histogramma,
+        Arrow_Up,
+        Arrow_Down,
+        Arrow_Left,
+        Arrow_Right,
     }
 
     /// <summary>
@@ -42,7 +48,8 @@ namespace ChartEngines.Interfaces
         STL1,
         STL2,
         STP,
-        Undefined
+        Undefined,
+        OnPriceConfirmed,
     }
 
     /// <summary>
@@ -213,7 +220,10 @@ namespace ChartEngines.Interfaces
         /// <summary>Веер</summary>
         fvFan,
         /// <summary>Дуга</summary>
-        fvArc
+        fvArc,
+        fvBasic,
+        fvFull,
+        WithLines,
     }
 
     /// <summary>Детализированный тип примитива.</summary>
@@ -256,6 +266,10 @@ namespace ChartEngines.Interfaces
         /// <summary>Стрелка вправо.</summary>
         ArrowRight,
         /// <summary>Символ.</summary>
-        Symbol
+        Symbol,
+        Vertical = VerticalLine,
+        TrendSimple = Trend,
+        TrendRay = Ray,
+        TrendRange = Range,
     }
 }

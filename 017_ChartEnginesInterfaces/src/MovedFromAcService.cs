@@ -49,6 +49,47 @@ namespace ChartEngines.Interfaces
         mmZooming = 26,
         mmValueAxisDrag = 27,
         mmPanelMoving = 28,
+        Normal = 100,
+        None = 101,
+        Cross = 102,
+        HAir = 103,
+        Label = 104,
+        MoveCyrcle = 105,
+        MoveTo = 106,
+        Moving = 107,
+        DeleteObject = 108,
+        ShowObjInfo = 109,
+        Symbol = 110,
+        ZoomRectMode = 111,
+        DrawingAndrewPitchfork = 112,
+        DrawingChannel = 113,
+        DrawingFibo = 114,
+        DrawingHorizLevel = 115,
+        DrawingShape = 116,
+        DrawingSuperLabel = 117,
+        DrawingSymbolOnChart = 118,
+        DrawingText = 119,
+        DrawingTrend = 120,
+        DrawingVerticalLine = 121,
+        mmAxis = 122,
+        mmChannelEqual = 123,
+        mmChannelLinearRegression = 124,
+        mmChart = 125,
+        mmCreateLine = 126,
+        mmDragCursor = 127,
+        mmDrawing = 128,
+        mmHorizontal = 129,
+        mmLabel = 130,
+        mmLevel = 131,
+        mmLine = 132,
+        mmLink = 133,
+        mmMoveIt = 134,
+        mmNone = 135,
+        mmOnLink = 136,
+        mmPrimitive = 137,
+        mmResizing = 138,
+        mmSliderMove = 139,
+        mmVerical = 140,
     }
     public delegate void MouseOnCaptionHandler(IChartEngine chart, object series);
     public delegate void MouseOnSystemButtonHandler(IChartEngine chart, IAcPanel panel);
@@ -80,7 +121,22 @@ namespace ChartEngines.Interfaces
         Start = 0,
         Finish = 1,
         Any = 2,
-        Extra = 3
+        Extra = 3,
+        SecondPoint = Finish,
+        secondPoint = Finish,
+        End = Finish,
+        Absent = Nowhere,
+        Empty = Nowhere,
+        None = Nowhere,
+        none = Nowhere,
+        NoPart = Nowhere,
+        NotInPrimitive = Nowhere,
+        WholeLine = 100,
+        WholeObject = 101,
+        Line = 102,
+        Body = 103,
+        AllPrimitive = 104,
+        Base = 105,
     }
     public enum PointTypes
     {
@@ -92,27 +148,46 @@ namespace ChartEngines.Interfaces
         ptBuySell = 105,
         ptAllTrades = 106,
         ptSignal = 107,
-        ptOperation = 108
+        ptOperation = 108,
+        Value = ptSimple,
+        OHLCV = ptCandle,
+        Any = ptAll,
+        MPV = ptMPV,
+        FI = ptFI,
+        BuySell = ptBuySell,
+        Bars = 200,
+        DayCandles = 201,
+        Instrument = 202,
+        Mpv = 203,
+        News = 204,
+        OHLC = 205,
+        Profile = 206,
     }
     public delegate void PointsHadler(IChartEngine chart);
     public delegate List<AcPoint> PointsList(IAcValueAxis axis, IAcSeries series, object flag, long from, long to);
     /// <summary>
-    /// Members are single bits that combine with '|'. Any is zero and sets no bit, so a flag test
-    /// against it is always true.
+    /// Members are single bits that combine with '|'; All covers every bit.
     /// </summary>
     [Flags]
     public enum PrimitiveTypes
     {
-        Any = 0,
-        HorizontalLine = 1,
-        TrendLine = 2,
-        Label = 4,
+        // One bit per kind a value axis keeps primitives under. HorizontalLine and TrendLine name the
+        // level and trend kinds with the Alias bit added, so a filter by either name finds them.
+        HorizontalLevel = 1,
+        Trend = 2,
+        Text = 4,
         Fibonacci = 8,
         Shape = 0x10,
         Channel = 0x20,
         Symbol = 0x40,
         SuperLabel = 0x80,
-        VerticalLine = 0x100
+        Vertical = 0x100,
+        Andrews = 0x200,
+        pyMainTool = 0x400,
+        Alias = 0x10000,
+        HorizontalLine = HorizontalLevel | Alias,
+        TrendLine = Trend | Alias,
+        All = 0x1FFFF
     }
     public delegate void PrimitiveWasDrawnHandler(IAcPrimitive primitive);
     public delegate Rectangle RectangleValueHandler();
@@ -177,7 +252,53 @@ namespace ChartEngines.Interfaces
         [SeriesStyleDescription("Triangle", new PointTypes[] { PointTypes.ptOperation }, SeriesStyle.ssTriangle)]
         ssTriangle = 244,
 
-        ssCustom = 245
+        ssCustom = 245,
+        // Names the engine, indicators and chart window use: the same number where the style is the same,
+        Line = ssLine,
+        Histogram = ssHistogram,
+        Bar_Candle = ssCandle,
+        Bar_Bar = ssBar,
+        Bar_Open = ssLineOpen,
+        Bar_High = ssLineHigh,
+        Bar_Low = ssLineLow,
+        Bar_Close = ssLineClose,
+        Bar_Stock = ssHlcBar,
+        BuySell = ssBuySell,
+        Bar_MpvProfesional = ssMPV,
+        Signal = ssSignal,
+        Triangle = ssTriangle,
+        Custom = ssCustom,
+        Lines = ssMultiLine,
+        Bar_FiDiff = ssFiBidAsk,
+        Bar_FiNum = ssFiNumBidAsk,
+        Bar_FiSum = ssFiSumBidAsk,
+        Trade = ssFiBidAsk,
+        Trades = ssFiNumBidAsk,
+        BidAsk = ssFiSumBidAsk,
+        Bar = 300,
+        Bar_Area = 301,
+        Bar_CandleStick = 302,
+        Bar_Contrast = 303,
+        Bar_Positive = 304,
+        Bar_Step = 305,
+        Bars = 306,
+        CandleStickHollow = 307,
+        CandleSticks = 308,
+        CurveLock = 309,
+        Heikin_Ashi = 310,
+        Hidden = 311,
+        Idea = 312,
+        Line_Heikin_Ashi = 313,
+        Line_Median = 314,
+        Map = 315,
+        OHLC = 316,
+        OnlyClose = 317,
+        OnlyOpen = 318,
+        Point = 319,
+        Renko = 320,
+        Stair = 321,
+        VolumeBars = 322,
+        ssExtendedLine = 323,
     }
 
     public enum ShapeView
@@ -185,7 +306,9 @@ namespace ChartEngines.Interfaces
         svRectangle,
         svEllipse,
         svTriangle,
-        svPoligon
+        svPoligon,
+        Rectangle = svRectangle,
+        Ellipse = svEllipse,
     }
     public delegate List<Color> SkinColors();
     public enum SymbolsSize
@@ -198,7 +321,11 @@ namespace ChartEngines.Interfaces
         Medium = 101,
         [Description("Большой")]
         [EnumDescription("Большой", SymbolsSize.Large)]
-        Large = 102
+        Large = 102,
+        Middle = Medium,
+        ssMedium = Medium,
+        Big = Large,
+        Size100 = 103,
     }
     public delegate long TimeByIndex(IAcValueAxis axis, long from, int index);
     public enum TrendType
@@ -206,6 +333,9 @@ namespace ChartEngines.Interfaces
         Trend,
         Ray,
         Range,
-        Unknown
+        Unknown,
+        Simple,
+        LeftRightRay,
+        FiboRange,
     }
 }

@@ -153,7 +153,7 @@ namespace ChartEngines
 
                     DrawInfoPanels(canvas);
 
-                    if (ShowTradingObjects != TradingPresentationType.None)
+                    if (ShowTradingObjects != ShowTradingModes.No)
                     {
                         // The trading area spans the right strip of the first panel, from the top
                         // of the first panel to the bottom of the last.

@@ -1196,7 +1196,7 @@ namespace ChartEngines
 
         #region - Project - Labels drawing -
 
-        public ITimeLineFormat TimeLineFormat { get; set; }
+        public ITimeLineFormat TimeLineFormat { get; set; } = new AcTimeLineFormat();
 
         public ChartEngines.Interfaces.CorrectValueHandler CorrectRight;
         /// <summary>
@@ -1480,7 +1480,7 @@ namespace ChartEngines
         /// <summary>
         /// получить цвет по индексу
         /// </summary>
-        public ChartEngines.Interfaces.ColorByIndex GetColorByIndex;
+        public ChartEngines.Interfaces.ColorByIndex GetColorByIndex { get; set; }
         /// <summary>
         /// получить индекс цвета
         /// </summary>
