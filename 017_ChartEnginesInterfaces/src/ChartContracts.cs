@@ -15,6 +15,7 @@ namespace ChartEngines.Interfaces
     /// </summary>
     public interface IChartEngine
     {
+        int RightPadding { get; set; }
         int Accuracy { get; }
         void AddObjectWithArea(object obj, Rectangle area, int key);
         AddPrefixToPanelCaptionHandler AddPrefixToPanelCaption { get; set; }
@@ -151,6 +152,9 @@ namespace ChartEngines.Interfaces
 
     public interface IAcSeries
     {
+        bool ShowLastValue { get; set; }
+        int ZBuffer { get; }
+        int PanelIndex { get; set; }
         IAcAggregatedSeries Aggregate { get; set; }
         IAcValueAxis Axis { get; set; }
         string Caption { get; }
@@ -173,6 +177,8 @@ namespace ChartEngines.Interfaces
 
     public interface IAcValue
     {
+        void DrawLabel(IGraphics canvas, Rectangle area, IAcValue value, Font font, List<double> LValue, string format);
+        IAcValue Shift(int delta);
         Rectangle Area { get; set; }
         Point Center { get; set; }
         int Direction { get; set; }
@@ -191,6 +197,10 @@ namespace ChartEngines.Interfaces
 
     public interface IAcValueAxis
     {
+        void DrawLabel(IGraphics canvas, Rectangle area, Brush backBrush, double val, Font font, Brush fontBrush, string format = null);
+        bool OnlyPositive { get; set; }
+        void AddPrimitive(IAcPrimitive primitive);
+        bool RemovePrimitive(IAcPrimitive primitive);
         IAcPrimitive AddAndrewsPitchfork(Pen pen, AcPoint[] points, Color color);
         T AddChannel<T>(Pen pen, Color color, Color back, params object[] extentions) where T: IAcPrimitive;
         IAcPrimitive AddFibonacciLine(List<double> fibonacci, List<double> lines, AcPoint start, AcPoint last, Pen pen, FibonacciView viewas, Color color);

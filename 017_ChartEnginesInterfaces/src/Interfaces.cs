@@ -267,9 +267,19 @@ namespace ChartEngines.Interfaces
         ArrowRight,
         /// <summary>Символ.</summary>
         Symbol,
+        // Names the primitives use for the kinds above.
         Vertical = VerticalLine,
         TrendSimple = Trend,
         TrendRay = Ray,
         TrendRange = Range,
+        dptAndrewsPitchfork = AndrewsPitchfork,
+        linearRegressionChannel = RegressionChannel,
+        linearRegression = RegressionChannel,
+        SuperLabel = Label,
+        SymbolUp = ArrowUp,
+        SymbolDown = ArrowDown,
+        SymbolLeft = ArrowLeft,
+        SymbolRight = ArrowRight,
+        SymbolCircle = Symbol
     }
 }

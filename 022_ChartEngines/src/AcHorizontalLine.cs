@@ -28,6 +28,11 @@ namespace ChartEngines
         }
 
         /// <summary>
+        /// A hidden level is neither drawn nor hit.
+        /// </summary>
+        public bool Visible { get; set; } = true;
+
+        /// <summary>
         /// Draw with the owner series' pen rather than the line's own.
         /// </summary>
         public bool UseOwnersPen { get; set; }
@@ -63,7 +68,7 @@ namespace ChartEngines
         private bool GetScreenY(out int y)
         {
             y = 0;
-            if (Axis == null || !Axis.MinMaxInited() || Value > Axis.FMax || Value < Axis.FMin)
+            if (!Visible || Axis == null || !Axis.MinMaxInited() || Value > Axis.FMax || Value < Axis.FMin)
             {
                 return false;
             }

@@ -755,7 +755,7 @@ namespace ChartEngines
 
         public virtual AcDrawingMode GetDrawingMode(int x, int y, PrimitiveAtMousePosition primitive)
         {
-            return new AcDrawingMode(Chart, Axis, x, y, PointsCount, (int)MouseModes.None, (uint)DrawingModes.NonEmptyPrimitive);
+            return new AcDrawingMode(Chart, Axis, x, y, PointsCount, (int)MouseModes.None, (int)DrawingModes.NonEmptyPrimitive);
         }
 
         public void MouseDown(MouseModes mode, object parameter = null)

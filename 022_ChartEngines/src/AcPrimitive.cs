@@ -30,6 +30,21 @@ namespace ChartEngines
 
         public virtual bool IsSelected { get; set; }
 
+        /// <summary>
+        /// The primitive exists on the chart (not only a gesture being drawn).
+        /// </summary>
+        public bool Created { get; set; } = true;
+
+        /// <summary>
+        /// The screen area the primitive took in the last draw; hit tests of labels use it.
+        /// </summary>
+        public Rectangle Area;
+
+        /// <summary>
+        /// Draw the plain figure only (no frame or text).
+        /// </summary>
+        public bool SimpleDrawing { get; set; }
+
         public Color Color
         {
             get { return _color; }
@@ -89,6 +104,11 @@ namespace ChartEngines
                     }
                 }
             }
+        }
+
+        public void DrawSelection(IGraphics canvas, IChartEngine chart, long leftBound, long rightBound, Point[] line)
+        {
+            DrawSelection(canvas, chart, leftBound, rightBound, line == null ? null : new[] { line });
         }
 
         public virtual PrimitiveAtMousePosition AtPosition(int x, int y)

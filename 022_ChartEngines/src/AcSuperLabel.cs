@@ -278,7 +278,7 @@ namespace ChartEngines
                     point2.X = (long)num2;
                     AcPoint[] array;
                     LineEquasion lineEquasion;
-                    line = AcLinePrimitive.GetLine(this.Chart, area, ref point, ref point2, false, false, right, out array, out lineEquasion);
+                    line = GetLine(this.Chart, area, ref point, ref point2, false, false, right, out array, out lineEquasion);
                 }
                 if (line != null)
                 {
@@ -390,7 +390,7 @@ namespace ChartEngines
                             acPoint2.X = (long)num4;
                             LineEquasion lineEquasion;
                             AcPoint[] array2;
-                            array = AcLinePrimitive.GetLine(parent, area, ref acPoint, ref acPoint2, false, false, num2, out array2, out lineEquasion);
+                            array = GetLine(parent, area, ref acPoint, ref acPoint2, false, false, num2, out array2, out lineEquasion);
                         }
                     }
                     Point point2 = new Point(0, 0);

@@ -85,6 +85,11 @@ namespace ChartEngines
             return (int)result == -1;
         }
 
+        public static long SecondsFromDateTime(this DateTime time)
+        {
+            return DataPoint.SecondsFromDateTime(time);
+        }
+
         public static void DrawLabel(this DataPoint point, IAcSeries series, IGraphics canvas, Rectangle area,
             Brush backBrush, double val, Font font, Brush fontBrush, string format)
         {

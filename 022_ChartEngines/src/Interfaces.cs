@@ -126,3 +126,15 @@ namespace ChartEngines
 		Position = 2
 	}
 }
+
+namespace ChartEngines
+{
+	/// <summary>
+	/// An indicator that owns a series and may give each of its values its own brush (null: the
+	/// series' own).
+	/// </summary>
+	public interface IIndicator
+	{
+		System.Drawing.Brush GetBrush(ChartEngines.Interfaces.IAcValue value, int seriesId);
+	}
+}

@@ -868,12 +868,21 @@ namespace ChartEngines
         }
 
         /// <summary>
-        /// Screen point of a bar index (counted from the first visible bar) and a value.
+        /// Screen point of a bar index (counted from the first visible bar, as TryGetIndexOfTime
+        /// gives it) and a value.
         /// </summary>
         public bool IndexedPoint2ScreenPoint(IAcValueAxis axis, int index, double value, out Point screen)
         {
-            screen = new Point(Index2Screen(LeftArea, index - _leftPointIndex), axis.GetY(value));
+            screen = new Point(GetXByIndex(index), axis.GetY(value));
             return axis.MinMaxInited();
+        }
+
+        /// <summary>
+        /// Screen x of a bar index counted from the first visible bar.
+        /// </summary>
+        public int GetXByIndex(int index)
+        {
+            return Index2Screen(LeftArea, index);
         }
 
         /// <summary>

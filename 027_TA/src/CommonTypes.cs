@@ -180,7 +180,8 @@ namespace TA
         No,
         OnlyName,
         DifferentValues,
-        Equal
+        Equal,
+        Different = No
     }
 }
 
@@ -190,7 +191,8 @@ namespace TA.Script
     {
         Undefined, ///< Not-defined. Default value.
         New, ///< Create new axes.
-        Parent ///< Inherites the axes of the parent.
+        Parent, ///< Inherites the axes of the parent.
+        ByOwner ///< Takes the axes kind of the owning script indicator.
     }
 
     public enum AxisType
@@ -207,6 +209,7 @@ namespace TA.Script
     {
         Line = 201, // see TDataLineParameters.Shape in Chartfx6.bpl
         Histogram = 204, // see TDataImpulsParameters.DataShape in Chartfx6.bpl
+        Lines = 214, // several lines (SeriesStyle.ssMultiLine)
         Custom = 245 // see TDataParameters.DataShape in Chartfx6.bpl
     }
     public enum DrawPointAs

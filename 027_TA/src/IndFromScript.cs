@@ -99,7 +99,7 @@ namespace TA
                 points.Add(pair.Key, new SortedList<long, double>());
                 if (pair.Value.Visible)
                 {
-                    drawing.Add(pair.Key, new AdsSeriesDrawing(true, pair.Value.Style, new object[] { pair.Value.Color }));
+                    drawing.Add(pair.Key, new AdsSeriesDrawing(true, (SeriesStyle)pair.Value.Style, new object[] { pair.Value.Color }));
                 }
             }
         }

@@ -44,7 +44,7 @@ namespace TA
             // The queue holds at most 10 sounds; a further request is dropped, and each dequeue
             // waits 500 ms.
             queueOfSounds = 
-                new LimitedBaseQueue<SoundRequest>("SoundsQueue", LogFileManager.AddError, 10, 500);
+                new LimitedBaseQueue<SoundRequest>("SoundsQueue", (text, exc, log) => LogFileManager.AddError(text, exc, log), 10, 500);
             // потоков только один
             queueOfSounds.SetDataOutThreads(new DataOutput<SoundRequest>(PlaySoundRequestProcess), 1);
         }

@@ -93,7 +93,7 @@ namespace TA.Script
             parType = enumAllowedTypes.Boolean;
             Description = description;
         }
-        public AdsFuncParameter(string name, enumAllowedTypes type, double value, double mult, string description = null) : this(name, value)
+        public AdsFuncParameter(string name, enumAllowedTypes type, double value, double mult = 1, string description = null) : this(name, value)
 		{
 			parType = type;
 			multiplier = mult;

@@ -92,13 +92,13 @@ namespace TA.Script
                     // An unknown drawing type leaves the drawing argument empty.
                     switch (dr.Drawing)
                     {
-                        case (int)enumDrawingTypes.Line:
+                        case (int)DrawAs.Line:
                             drawing = "DrawAs.Line";
                             break;
-                        case (int)enumDrawingTypes.Histogram:
+                        case (int)DrawAs.Histogram:
                             drawing = "DrawAs.Histogram";
                             break;
-                        case (int)enumDrawingTypes.Lines:
+                        case (int)DrawAs.Lines:
                             drawing = "DrawAs.Lines";
                             break;
                         default:

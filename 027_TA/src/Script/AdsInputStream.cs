@@ -71,6 +71,13 @@ namespace TA.Script
             StreamType = type;
         }
 
+        /// <summary>
+        /// A stream of the input's own type.
+        /// </summary>
+        public AdsInputStream(AdsInput baseInput, string name) : this(baseInput, name, baseInput.Type)
+        {
+        }
+
         public string Name
         {
             // Returns null when no base input is set.

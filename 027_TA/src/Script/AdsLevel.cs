@@ -68,7 +68,7 @@ namespace TA.Script
         {
             _Color = value;
             if (RealLevel != null)
-                RealLevel.VirtualPen = new AcPen(Color, Width, Style);
+                RealLevel.VirtualPen = new AcPen(Color, Width, (ExtLineStyles)Style);
         }
 
         private LineStyles _Style;
@@ -87,7 +87,7 @@ namespace TA.Script
         {
             _Style = value;
             if (RealLevel != null)
-                RealLevel.VirtualPen = new AcPen(Color, Width, Style);
+                RealLevel.VirtualPen = new AcPen(Color, Width, (ExtLineStyles)Style);
         }
 
         private int _Width;
@@ -106,7 +106,7 @@ namespace TA.Script
         {
             _Width = value;
             if (RealLevel != null)
-                RealLevel.VirtualPen = new AcPen(Color, Width, Style);
+                RealLevel.VirtualPen = new AcPen(Color, Width, (ExtLineStyles)Style);
         }
 
         /// <summary>

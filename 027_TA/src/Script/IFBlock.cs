@@ -329,7 +329,7 @@ namespace TA.Script
         /// int.MaxValue when there is no '('. With trim set, the field stops at the first
         /// non-alphanumeric character; without it, the field runs to the end of the text.
         /// </summary>
-        static public FunctionBlock ExtractFunctionAndParameters(string src, out int last, bool trim)
+        static public FunctionBlock ExtractFunctionAndParameters(string src, out int last, bool trim = false)
         {
             FunctionBlock res = null;
             last = int.MaxValue;

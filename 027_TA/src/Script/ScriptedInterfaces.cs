@@ -251,7 +251,7 @@ namespace TA.Script
         /// Category and initiator go with every message, so robot log entries can be filtered by
         /// kind and by source.
         /// </summary>
-        void Log(string text, RobotMessageCategory category, RobotMessageInitiator initiator);
+        void Log(string text, RobotMessageCategory category, RobotMessageInitiator initiator = RobotMessageInitiator.TradingAlgorithms);
         /// <summary>
         /// Writes to a named log file. When no fileName is given, the default name "robotInfo" is
         /// used.
