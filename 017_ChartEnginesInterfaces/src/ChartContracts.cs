@@ -16,6 +16,7 @@ namespace ChartEngines.Interfaces
     public interface IChartEngine
     {
         int RightPadding { get; set; }
+        int GetXByIndex(int index);
         int Accuracy { get; }
         void AddObjectWithArea(object obj, Rectangle area, int key);
         AddPrefixToPanelCaptionHandler AddPrefixToPanelCaption { get; set; }

@@ -34,6 +34,8 @@ namespace ChartEngines
 		[EnumDescription("Standard Deviation", ChannelMethod.cmStandardDeviation)]
 		cmStandardDeviation = 1,
 		[EnumDescription("Standard Error", ChannelMethod.cmStandardError)]
-		cmStandardError = 2
+		cmStandardError = 2,
+		[EnumDescription("Max Deviation", ChannelMethod.cmMax)]
+		cmMax = 3
 	}
 }

@@ -44,7 +44,8 @@ namespace ChartEngines
         mmAndrewsPitchfork,
         mmSuperLabel,
         mmZooming,
-        mmSearchForSelectedObject
+        mmSearchForSelectedObject,
+        mmSearchForSelectedObject0
     }
 
     /// <summary>
