@@ -4,8 +4,6 @@ using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Windows.Forms;
 using ChartEngines.Interfaces;
-using ADir.ClientStructures;
-using ADir.BaseStructures;
 
 namespace ChartEngines
 {
@@ -757,7 +755,7 @@ namespace ChartEngines
 
         public virtual AcDrawingMode GetDrawingMode(int x, int y, PrimitiveAtMousePosition primitive)
         {
-            return new AcDrawingMode(Chart, Axis, x, y, PointsCount, (int)MouseModes.None, (uint)DrawingModes.NonEmptyPrimitive);
+            return new AcDrawingMode(Chart, Axis, x, y, PointsCount, (int)MouseModes.None, (int)DrawingModes.NonEmptyPrimitive);
         }
 
         public void MouseDown(MouseModes mode, object parameter = null)

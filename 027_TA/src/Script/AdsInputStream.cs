@@ -4,11 +4,8 @@ using System.ComponentModel;
 using System.Drawing;
 using SELRABEX.Common.DataStructures;
 using SELRABEX.Common.Helpers;
-using AD.DataCollections.DataStructures;
-using AD.Interfaces;
 using ChartEngines.Interfaces;
 using TA;
-using TA.Method;
 
 namespace TA.Script
 {
@@ -72,6 +69,13 @@ namespace TA.Script
             BaseInput = baseInput;
             streamName = name;
             StreamType = type;
+        }
+
+        /// <summary>
+        /// A stream of the input's own type.
+        /// </summary>
+        public AdsInputStream(AdsInput baseInput, string name) : this(baseInput, name, baseInput.Type)
+        {
         }
 
         public string Name

@@ -10,11 +10,9 @@ namespace TA.Script
     using SELRABEX.Common.DataStructures;
 
     using Core;
-    using Core.ClientPlugins;
 
     using TA.Script.MultiInput;
 
-    using TASharpEngines;
     #endregion
 
     /// <summary>
@@ -253,7 +251,7 @@ namespace TA.Script
         /// Category and initiator go with every message, so robot log entries can be filtered by
         /// kind and by source.
         /// </summary>
-        void Log(string text, RobotMessageCategory category, RobotMessageInitiator initiator);
+        void Log(string text, RobotMessageCategory category, RobotMessageInitiator initiator = RobotMessageInitiator.TradingAlgorithms);
         /// <summary>
         /// Writes to a named log file. When no fileName is given, the default name "robotInfo" is
         /// used.
@@ -818,7 +816,17 @@ namespace TA.Script
 
         [Description("Не определен")]
         [EnumDescription("WorkingModes.Undefined", 4)]
-        Undefined
+        Undefined,
+
+        // Modes the MTS workers and the robot manager use (024, 016).
+        Real,
+        Replay,
+        Auto,
+        Testing,
+        Visualization,
+        FromFile,
+        OnlySgl,
+        Report
     }
 
     /// <summary>

@@ -5,8 +5,6 @@ using System.IO;
 using System.Reflection;
 using SELRABEX.Common.Helpers;
 using Core;
-using Serialization;
-using TA.Reports;
 
 namespace TA.Script
 {
@@ -23,7 +21,7 @@ namespace TA.Script
         /// </summary>
         static ScriptsManager()
         {
-            _dataHashing = new XMD5();
+            _dataHashing = new MicrosoftMD5();
             instance = new ScriptsManager();
         }
 
