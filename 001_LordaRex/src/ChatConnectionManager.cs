@@ -8,7 +8,7 @@ namespace LordaRex
     /// <summary>
     /// Предоставляет доступ к учетным данным авторизованного пользователя.
     /// </summary>
-    public class ChatConnectionManager : IConnectionManager
+    public class ChatConnectionManager : LordaRex.Infrastructure.IConnectionManager
     {
         /// <summary>
         /// Pin клиента.

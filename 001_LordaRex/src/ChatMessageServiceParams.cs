@@ -11,17 +11,17 @@ namespace LordaRex
         /// <summary>
         /// Время ожидания перед следующей попыткой переподключиться в миллисекундах.
         /// </summary>
-        public int WaitInterval => AppConfig.Chat.ReconnectInterval;
+        public int WaitInterval => AppConfig.Chat.ReconnectInterval * 1000;
 
         /// <summary>
         /// Период ожидания перед завершением работы с чатом в миллисекундах.
         /// </summary>
-        public int ReconnectTimeout => AppConfig.Chat.ReconnectTimeout;
+        public int ReconnectTimeout => AppConfig.Chat.ReconnectTimeout * 1000;
 
         /// <summary>
         /// Интервал между запросами непрочитанных сообщений от клиентов в миллисекундах.
         /// </summary>
-        public int MessageCheckInterval => AppConfig.Chat.CheckInterval;
+        public int MessageCheckInterval => AppConfig.Chat.CheckInterval * 1000;
 
         /// <summary>
         /// Адрес истории сообщений.
