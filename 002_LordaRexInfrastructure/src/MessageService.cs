@@ -33,6 +33,7 @@ namespace LordaRex.Infrastructure
         private readonly StompMessageSerializer serializer = new StompMessageSerializer();
         private readonly object sync = new object();
         private List<Message> undelivered = new List<Message>();
+        private readonly HashSet<Guid> sentOnConnection = new HashSet<Guid>();
         private string user;
 
         public MessageService(
@@ -173,13 +174,16 @@ namespace LordaRex.Infrastructure
         }
 
         /// <summary>
-        /// Offline, the message waits for the next connection.
+        /// Offline, the message waits for the next connection; on one connection it goes out once.
         /// </summary>
         private async Task Deliver(Message message)
         {
-            if (stompClient.Status != ConnectionStatus.Authorized)
+            lock (sync)
             {
-                return;
+                if (stompClient.Status != ConnectionStatus.Authorized || !sentOnConnection.Add(message.MessageId))
+                {
+                    return;
+                }
             }
 
             try
@@ -197,6 +201,10 @@ namespace LordaRex.Infrastructure
             catch (Exception e)
             {
                 log.Error(e, "chat message {0} not sent", message.MessageId);
+                lock (sync)
+                {
+                    sentOnConnection.Remove(message.MessageId);
+                }
             }
         }
 
@@ -298,6 +306,11 @@ namespace LordaRex.Infrastructure
         {
             if (e.Content == ConnectionStatus.Authorized)
             {
+                lock (sync)
+                {
+                    sentOnConnection.Clear();
+                }
+
                 _ = Connected();
             }
         }

@@ -25,7 +25,6 @@ namespace LordaRex.Infrastructure.Websocket
         private readonly StompMessageSerializer serializer = new StompMessageSerializer();
         private readonly SemaphoreSlim sendLock = new SemaphoreSlim(1, 1);
         private ClientWebSocket socket;
-        private CancellationTokenSource cancellation;
         private ConnectionStatus status;
         private bool tokenRejected;
 
@@ -57,10 +56,9 @@ namespace LordaRex.Infrastructure.Websocket
             tokenRejected = false;
             var address = new Uri(Address);
             var ws = new ClientWebSocket();
-            var cts = new CancellationTokenSource();
             try
             {
-                await ws.ConnectAsync(address, cts.Token);
+                await ws.ConnectAsync(address, CancellationToken.None);
             }
             catch
             {
@@ -69,10 +67,9 @@ namespace LordaRex.Infrastructure.Websocket
             }
 
             socket = ws;
-            cancellation = cts;
             log.Info("chat connected to {0}", Address);
             SetStatus(ConnectionStatus.Connected);
-            _ = Receive(ws, cts.Token);
+            _ = Receive(ws);
             await SendFrame(ws, new StompMessage("CONNECT", string.Empty, new Dictionary<string, string>
             {
                 ["accept-version"] = "1.2",
@@ -137,7 +134,7 @@ namespace LordaRex.Infrastructure.Websocket
             MessageSent?.Invoke(this, new EventArgs<string>(text));
         }
 
-        private async Task Receive(ClientWebSocket ws, CancellationToken token)
+        private async Task Receive(ClientWebSocket ws)
         {
             var buffer = new byte[8192];
             var data = new MemoryStream();
@@ -145,7 +142,7 @@ namespace LordaRex.Infrastructure.Websocket
             {
                 while (ws.State == WebSocketState.Open)
                 {
-                    var result = await ws.ReceiveAsync(new ArraySegment<byte>(buffer), token);
+                    var result = await ws.ReceiveAsync(new ArraySegment<byte>(buffer), CancellationToken.None);
                     if (result.MessageType == WebSocketMessageType.Close)
                     {
                         break;
@@ -172,7 +169,8 @@ namespace LordaRex.Infrastructure.Websocket
             }
             catch (Exception e)
             {
-                if (!token.IsCancellationRequested)
+                // A socket this client dropped itself is no loss.
+                if (socket == ws)
                 {
                     log.Error(e, "chat connection to {0} lost", Address);
                 }
@@ -216,7 +214,7 @@ namespace LordaRex.Infrastructure.Websocket
                 return;
             }
 
-            cancellation.Cancel();
+            ws.Abort();
             SetStatus(ConnectionStatus.Disconnected);
         }
 

@@ -167,6 +167,21 @@ namespace DormeVio.Tests.Wpf
             WaitFor(() => connection.Status == ServiceConnectionStatus.CriticalError);
         }
 
+        [Fact]
+        public void ConnectionIndicatorFollowsConnection()
+        {
+            StartService();
+            var indicator = new LordaRex.ChatSupportViewModel(connection);
+            WaitFor(() => indicator.IsConnected);
+
+            server.Dispose();
+            WaitFor(() => !indicator.IsConnected);
+            indicator.IgnoreConnectionStatus = true;
+
+            Assert.True(indicator.IsConnected);
+            Assert.Equal(ServiceConnectionStatus.Disconnected, indicator.ConnectionStatus);
+        }
+
         private static Message ClientMessage(string type, Body body)
         {
             return new Message
