@@ -180,7 +180,8 @@ namespace LordaRex.Infrastructure
         {
             lock (sync)
             {
-                if (stompClient.Status != ConnectionStatus.Authorized || !sentOnConnection.Add(message.MessageId))
+                if (stompClient.Status != ConnectionStatus.Authorized
+                    || (message.MessageId != Guid.Empty && !sentOnConnection.Add(message.MessageId)))
                 {
                     return;
                 }
