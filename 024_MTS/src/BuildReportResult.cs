@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using TA.OptimizationResult;
+using static TA.OptimizationResult;
 
 namespace MTS
 {

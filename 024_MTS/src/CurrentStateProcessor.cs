@@ -15,7 +15,7 @@ namespace MTS
             this.workerReport = workerReport;
         }
 
-        public void Init(int currentPosition)
+        public void Init(int currentPosition = 0)
         {
             CurrentPosition = currentPosition;
         }

@@ -2,12 +2,8 @@ using System.Collections.Generic;
 using System.Windows.Forms;
 using TA;
 using TA.Script;
-using DataStorageShared;
-using SELRABEX.Common.CustomProviders.Helpers;
 using MTS.Parameters;
-using DataStages;
 using SELRABEX.Common.DataStructures;
-using SELRABEX.Common.CustomProviders;
 
 namespace MTS
 {

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using TA;
 using TA.Script;
-using AD.Utils;
 
 namespace MTS
 {

@@ -2,9 +2,6 @@ namespace MTS
 {
 	using TA;
 	
-	using ADUtils;
-	using ADir.DataCollections;
-	using Dv.Helpers;
 
 	/// <summary>
 	/// Has no members.

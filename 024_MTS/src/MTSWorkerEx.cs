@@ -5,9 +5,6 @@ namespace MTS
     using TA;
     using SELRABEX.Common.DataStructures;
     using SELRABEX.Common.Helpers;
-    using ADir.DataCollections;
-    using Optimization.Interfaces;
-    using Dv.Helpers;
 
     /// <summary>
     /// Carries one progress snapshot of a backtest or optimization run; fields are set only by the

@@ -2,10 +2,8 @@ namespace MTS
 {
     using Core;
     using Core.Classes;
-    using Core.Interfaces;
     using Core.Managers;
     using SELRABEX.Common.DataStructures;
-    using SELRABEX.Common.DataCollections;
     using System.Collections.Generic;
     using System.Linq;
     using TA.Script;

@@ -6,7 +6,6 @@ namespace MTS
     using System.Collections.Generic;
     using System.Linq;
     using SELRABEX.Common.DataStructures;
-    using SELRABEX.Common.DataCollections;
     using TA.Script;
     using Core.Managers;
 

@@ -11,7 +11,6 @@ namespace MTS
     using Core.Helpers;
     using Core.Model.InvestIdea;
 
-    using TA.Types;
 
     public class RealOrderManager : IOrderManager
     {

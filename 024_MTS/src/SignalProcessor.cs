@@ -1273,7 +1273,7 @@ namespace MTS
         /// Test runs use the in-memory savers, so nothing is persisted. Advisers and real robots
         /// get persistent savers, and a serious error from them stops the worker.
         /// </summary>
-        internal SignalSaverType Init(int _signalID, int lastSignalID)
+        internal SignalSaverType Init(int _signalID = 1, int lastSignalID = -1)
         {
             LastProcessed = DateTime.MinValue;
             this._signalID = _signalID;

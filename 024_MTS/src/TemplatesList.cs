@@ -1,5 +1,4 @@
 using SELRABEX.Common.Helpers;
-using StrategyControlsCommon;
 using System;
 using System.Collections.Generic;
 using System.IO;

@@ -1,6 +1,5 @@
 namespace MTS
 {
-    using SELRABEX.Common.Constants;
     using SELRABEX.Common.Helpers;
     using System;
     using System.Collections.Generic;

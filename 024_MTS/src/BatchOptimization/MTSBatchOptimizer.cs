@@ -4,7 +4,6 @@ using System.Linq;
 using SELRABEX.Common.DataStructures;
 using SELRABEX.Common.Helpers;
 using Core.Classes;
-using DataStorageShared;
 using MTS.Parameters;
 using MTS.Saving;
 using TA;

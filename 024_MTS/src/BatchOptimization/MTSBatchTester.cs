@@ -2,13 +2,11 @@ using SELRABEX.Common.DataStructures;
 using SELRABEX.Common.Helpers;
 using Core;
 using Core.Classes;
-using Core.Strategies;
 using MTS.Saving;
 using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using TA.OptimizatonModes;
 using TA.Script;
 
 namespace MTS.BatchOptimization

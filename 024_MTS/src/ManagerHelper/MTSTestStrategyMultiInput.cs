@@ -1,17 +1,12 @@
 using SELRABEX.Common.DataStructures;
-using SignalFusion.Bots;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
 using TA.Script;
-using TA.Script.Multicurrency;
 using Core;
-using Core.Automation;
-using Core.Automation.DbInteract;
-using Core.Config;
+using static Core.Config;
 using MTS.Saving;
-using ScriptLanguage;
 using TA.Script.MultiInput;
 
 namespace MTS.ManagerHelper

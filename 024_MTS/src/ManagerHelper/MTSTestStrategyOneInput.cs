@@ -1,6 +1,5 @@
 using SELRABEX.Common.DataStructures;
 using Core;
-using Core.Strategies;
 using System;
 using System.Collections.Generic;
 using System.Threading;

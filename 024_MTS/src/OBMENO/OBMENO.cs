@@ -7,7 +7,7 @@ using Core.Extensions;
 using TA;
 using TA.Script;
 
-namespace OBMENO
+namespace MTS
 {
 
     /// <summary>
@@ -257,7 +257,7 @@ namespace OBMENO
 
         public decimal Increment => CurrentPositionCounter.GetMinValue(LotSize);
 
-        public void SetBalance(OBMENOWorker worker)
+        public void SetBalance(MTSWorker worker)
         {
             decimal balance = default(decimal);
             if (worker.IsTest)

@@ -1,6 +1,6 @@
 using SELRABEX.Common.DataStructures;
 using Core;
-using Core.TrustedIntervalsStorage;
+using static Core.TrustedIntervalsStorage;
 using MTS;
 using System;
 using System.Collections.Concurrent;

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using TA.Data;
 using TA.Script;
 
 namespace MTS.Saving

@@ -1,6 +1,6 @@
 using TA.Script;
 
-namespace OBMENO.WorkerHelper {
+namespace MTS.WorkerHelper {
 
     public class HistoryBarsCounter {
 
