@@ -178,7 +178,7 @@ namespace MTS
 
             // Read before parameters are reset and restored afterwards, so the run starts from the
             // default global variables.
-            List<AdsPropertyStr> defaultGlobalVariables = Mts.Strategy.GetGlobalVariables();
+            List<AdsPropertyStr> defaultGlobalVariables = Mts.Strategy.GetGlobalVariables(Mts.MTSID);
 
             Mts.InitParameters();
 
@@ -299,7 +299,7 @@ namespace MTS
             Dictionary<string, AdsInput> inputs = new Dictionary<string, AdsInput>();
 
             int currentIndex = 0;
-            List<AdsPropertyStr> defaultGlobalVariables = Mts.Strategy.GetGlobalVariables();
+            List<AdsPropertyStr> defaultGlobalVariables = Mts.Strategy.GetGlobalVariables(Mts.MTSID);
             Mts.CheckIfCancel();
             DoChangeOptimizationProgressBar(ProgressState.Initialization);
             AppendDataForTest(Mts, assignedData, out times, out currentIndex);

@@ -573,7 +573,18 @@ namespace MTS
             }
         }
 
-        public virtual WorkingModes WorkingMode => WorkingModes.Auto;
+        private WorkingModes workingMode = WorkingModes.Undefined;
+
+        /// <summary>
+        /// The mode a template worker is set to, which picks the kind of robot made from it; the
+        /// robots themselves answer with their own mode.
+        /// </summary>
+        public virtual WorkingModes WorkingMode
+        {
+            get { return workingMode; }
+            set { workingMode = value; }
+        }
+
         public virtual bool IsTest => false;
         public virtual bool IsAdviser => false;
         public virtual bool IsReal => false;
@@ -723,17 +734,18 @@ namespace MTS
 
         /// <summary>
         /// Runs the strategy on bar index of the appended test data. signals is false while the
-        /// bars only warm the strategy up. Returns the time of the bar the strategy ran on.
+        /// bars only warm the strategy up; a multi-input test passes the closed time of each input.
+        /// Returns the time of the bar the strategy ran on.
         /// </summary>
-        public DateTime ExecuteFromTest(DateTime nextBarTime, bool signals, bool calculate, int index)
+        public DateTime ExecuteFromTest(DateTime nextBarTime, bool signals, bool calculate, int index, LastClosePoints lastClosePoints = null)
         {
             foreach (var input in Inputs)
             {
-                lastClosedPoints[input.Name] = LastClosedPoint;
+                lastClosedPoints[input.Name] = lastClosePoints != null ? lastClosePoints.GetLastClosedPoint(input.Name) : LastClosedPoint;
             }
 
             Strategy.SetNewBar(newBars ?? new Dictionary<string, bool>());
-            return Strategy.DoExecution(index, signals, calculate, GetLastClosePoints());
+            return Strategy.DoExecution(index, signals, calculate, lastClosePoints ?? GetLastClosePoints());
         }
 
         public virtual void ProcessSignal(DateTime time, double price, AvailableActions action, int quantity, bool stop = false)
@@ -1024,7 +1036,7 @@ namespace MTS
 
         #region Instrument and market
 
-        public AdsSecurity TradingSecurity { get; protected set; }
+        public AdsSecurity TradingSecurity { get; set; }
         public int IdSubAccount { get; set; }
         public string Account { get; set; }
 

@@ -283,5 +283,74 @@ namespace MTS
         public void SetCurrentPosition(decimal price, int newCurrentPosition)
         {
         }
+
+        private StopRulesList stopRules;
+        private TimeManagementRulesList timeManagementList;
+
+        public void SetStopRules(StopRulesList stopRules)
+        {
+            this.stopRules = stopRules;
+        }
+
+        public string GetStopRulesSerialized()
+        {
+            return stopRules?.Serialize() ?? string.Empty;
+        }
+
+        public List<string[]> GetStopRulesStrings()
+        {
+            return stopRules?.GetStopRules().Select(r => r.RuleNameDescription()).ToList() ?? new List<string[]>();
+        }
+
+        /// <summary>
+        /// The template keeps the rules and, for saving, their period names.
+        /// </summary>
+        public void SetTimeManagementList(TimeManagementRulesList timeManagementList, bool init = false)
+        {
+            this.timeManagementList = timeManagementList;
+            TimeManagementPeriods = timeManagementList?.GetTimeManagementRulesStrings().Select(sa => sa.First()).ToArray();
+        }
+
+        public string GetTimeManagementListSerialized()
+        {
+            return timeManagementList?.Serialize() ?? string.Empty;
+        }
+
+        /// <summary>
+        /// A template loaded from file has only the period names.
+        /// </summary>
+        public List<string[]> GetTimeManagementListStrings()
+        {
+            return timeManagementList?.GetTimeManagementRulesStrings()
+                ?? TimeManagementPeriods?.Select(p => new[] { p }).ToList()
+                ?? new List<string[]>();
+        }
+
+        /// <summary>
+        /// A template has no trades, so there is nothing to recalculate.
+        /// </summary>
+        public void ChangeReportTypeAndRecalc(ReportType reportType)
+        {
+            ReportType = reportType;
+        }
+
+        /// <summary>
+        /// A template does not run: the message only goes to the log.
+        /// </summary>
+        public void StopByNonCorrect(bool logAndStop, string msg, bool setError = true)
+        {
+            if (logAndStop)
+            {
+                LogFileManager.AddError($"Template {Name}: {msg}", null, "error");
+            }
+        }
+
+        /// <summary>
+        /// A template has no strategy data window to move.
+        /// </summary>
+        public bool UpdateStrategyRayStartDate(AdsInput ip, long minPointsDate)
+        {
+            return false;
+        }
     }
 }

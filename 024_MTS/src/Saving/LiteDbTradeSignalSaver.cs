@@ -35,7 +35,6 @@ namespace MTS.Saving
             BsonMapper mapper = LiteDB.BsonMapper.Global;
             mapper.Entity<SignalPoint>()
                 .Id(sp => sp.SignalID, false)
-                .Index(sp => sp.SignalID, unique: true)
                 .Ignore(s => s.MTS)
                 .Ignore(s => s.Signal)
                 .Ignore(s => s.Portfolio)
@@ -143,7 +142,7 @@ namespace MTS.Saving
 
                 using (LiteDatabase db = GetDbConnection())
                 {
-                    LiteCollection<SignalPoint> signals = db.GetCollection<SignalPoint>(CollectionNameSignals);
+                    ILiteCollection<SignalPoint> signals = db.GetCollection<SignalPoint>(CollectionNameSignals);
                     signals.Insert(items);
                 };
             }
@@ -166,7 +165,7 @@ namespace MTS.Saving
 
                     using (LiteDatabase db = GetDbConnection())
                     {
-                        LiteCollection<SignalPoint> signals = db.GetCollection<SignalPoint>(CollectionNameSignals);
+                        ILiteCollection<SignalPoint> signals = db.GetCollection<SignalPoint>(CollectionNameSignals);
                         // Looks the signal up by SignalID, its document id, so that adding and
                         // updating both end in a single stored document per signal, whichever of
                         // the two is called.

@@ -58,11 +58,13 @@ namespace MTS.Saving
             // string, so it reads back as empty, not null.
             mapper.RegisterType<TA.Script.AdsPropertyStr>
             (
-                serialize: (aps) => new BsonDocument()
-                    .Add("MTSID", aps.MTSID)
-                    .Add("Name", aps.Name)
-                    .Add("Type", aps.Type.ToString())
-                    .Add("ValueStr", aps.ValueStr ?? string.Empty),
+                serialize: (aps) => new BsonDocument
+                {
+                    ["MTSID"] = aps.MTSID,
+                    ["Name"] = aps.Name,
+                    ["Type"] = aps.Type.ToString(),
+                    ["ValueStr"] = aps.ValueStr ?? string.Empty
+                },
                 deserialize: (bson) =>
                 {
                     // Non-document values deserialize to null rather than throwing.
@@ -81,8 +83,7 @@ namespace MTS.Saving
              */
 
             mapper.Entity<WorkerSaveObject>()
-                .Id(x => x.MTSID, false)
-                .Index(x => x.MTSID, true);
+                .Id(x => x.MTSID, false);
         }
 
         #endregion
@@ -187,7 +188,7 @@ namespace MTS.Saving
                         // from the list also disappear from the database.
                         if (!isSlyChanges)
                         {
-                            gvsItems.Delete(Query.EQ("MTSID", mtsid));
+                            gvsItems.DeleteMany(Query.EQ("MTSID", mtsid));
                             gvsItems.Insert(globalVars);
                         }
                     }
@@ -556,7 +557,7 @@ namespace MTS.Saving
                     {
                         WorkerSaveObject objectForSave = GetObjectForSave(worker);
 
-                        LiteCollection<WorkerSaveObject> parentCollection = db.GetCollection<WorkerSaveObject>(CollectionNameWorkers);
+                        ILiteCollection<WorkerSaveObject> parentCollection = db.GetCollection<WorkerSaveObject>(CollectionNameWorkers);
 
                         // Сохранить объекты (будет автоматически создана коллекция)
                         parentCollection.Insert(objectForSave);
@@ -665,7 +666,7 @@ namespace MTS.Saving
 
                         // Удалить глобальные переменные
                         var gvCollection = db.GetCollection(CollectionNameGlobalVars);
-                        gvCollection.Delete(Query.EQ("MTSID", worker.MTSID));
+                        gvCollection.DeleteMany(Query.EQ("MTSID", worker.MTSID));
                     }
                 }
                 #endregion               
