@@ -300,10 +300,10 @@ namespace MTS
 			// Entries that share an ExitTradeID are merged into one point. The point takes the
 			// last entry's equity and exit time, so one closing trade gives one point on the
 			// curve.
-			List<c<long, double, double, DateTime>> list2 = (from g in reportValues.GroupBy((Signal4Report rv) => rv.ExitTradeID)
-			select new c<long, double, double, DateTime>(g.Key, g.Last().Equity, g.Last().EquityAfterCommission, g.Last().exitTime)).ToList();
+			var list2 = (from g in reportValues.GroupBy((Signal4Report rv) => rv.ExitTradeID)
+			select new { Id = g.Key, SumEquity = g.Last().Equity, SumEquityAfterCommission = g.Last().EquityAfterCommission, Date = g.Last().exitTime }).ToList();
 			Dictionary<DateTime, int> dictionary = new Dictionary<DateTime, int>();
-			foreach (c<long, double, double, DateTime> item in list2)
+			foreach (var item in list2)
 			{
 				// The x value is the 1-based index of the closing trade, not time, so the slope K
 				// is equity change per trade.

@@ -73,7 +73,7 @@ namespace MTS
             }
         }
 
-        private LifeTime _lifeTime = LifeTime.GTC;
+        private LifeTime _lifeTime = LifeTime.GoodTillCancel;
 
         #endregion
 
