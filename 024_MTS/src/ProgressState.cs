@@ -38,6 +38,10 @@ namespace MTS
         /// </summary>
         Calculate,
         /// <summary>
+        /// Завершено
+        /// </summary>
+        End,
+        /// <summary>
         /// Ожидание
         /// </summary>
         None

@@ -9,8 +9,8 @@ namespace MTS
         /// Bit values, so one status can combine a direction with pending orders.
         /// </summary>
         None = 0,
-        Buy = 1,
-        Sell = 2,
+        ByingOrder = 1,
+        SellingOrder = 2,
         ActiveOrder = 4,
         WaitingOperations = 8
     }
