@@ -790,18 +790,18 @@ namespace GUI
         {           
             MTSWorker workerObject = null;
 
-            template.SignalSaverType = GUI.MTS.MtsObjectsFactory.Instance.DefaultSignalSaverType;
+            template.SignalSaverType = MTS.MtsObjectsFactory.Instance.DefaultSignalSaverType;
 
             // Создаем инстанс объекта воркера - в зависимости от его типа
             switch (template.WorkingMode)
             {
                 case WorkingModes.Adviser:                    
-                        workerObject = new GUI.MTS.MTSWorkerAdviser(WorkerHelper.WorkerConstructorParams.Empty, template);
+                        workerObject = new MTS.MTSWorkerAdviser(MTS.WorkerHelper.WorkerConstructorParams.Empty, template);
                     break;
 
 
                 case WorkingModes.Real:
-                    workerObject = new GUI.MTS.MTSWorkerReal(WorkerHelper.WorkerConstructorParams.Empty, null, template);
+                    workerObject = new MTS.MTSWorkerReal(MTS.WorkerHelper.WorkerConstructorParams.Empty, null, template);
                     break;
             }
 

@@ -1274,6 +1274,15 @@ namespace MTS
 
         #endregion
 
+        /// <summary>
+        /// The robot's name on its equity chart: pseudonym (or strategy name) and instrument.
+        /// </summary>
+        public string GetCaption()
+        {
+            string name = string.IsNullOrEmpty(StrategyPseudonym) ? StrategyName : StrategyPseudonym;
+            return $"{name} ({GetSecurityCodeWithTimeframeName()})";
+        }
+
         public override string ToString()
         {
             return $"{StrategyName} [{MTSID}]";
