@@ -186,7 +186,8 @@ namespace MTS
         }
 
         /// <summary>
-        /// Takes strategy, inputs, parameter values and every run setting from the template.
+        /// Takes strategy, inputs, parameter values and every run setting from the template; the
+        /// strategy is a new object over the template's data (optimization runs clones side by side).
         /// </summary>
         public virtual void CopyRunParameters(MTSWorker template)
         {
@@ -195,6 +196,12 @@ namespace MTS
             if (template.Item != null)
             {
                 SetItem(template.Item, false, false);
+            }
+
+            // The new strategy object shares the template's inputs, points and parameters.
+            if (Strategy != null && template.Strategy != null)
+            {
+                Strategy.ApplyTemplate(template.Strategy);
             }
 
             Inputs.Clear();

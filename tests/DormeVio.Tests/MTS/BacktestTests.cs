@@ -1,17 +1,19 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Core;
 using MTS;
 using SELRABEX.Common.DataStructures;
+using TA;
 using TA.Script;
 using Xunit;
 
 namespace DormeVio.Tests.MTS
 {
     /// <summary>
-    /// Backtests of a small strategy over four daily bars made here: it buys when a bar closes up
-    /// and sells when one closes down. Market orders fill at the next bar's open, so the one trade
-    /// is bought at 102 (open of bar 3) and sold at 98 (open of bar 4): P/L -4 on 1 lot.
+    /// Backtests of a small strategy over four daily bars made here: it buys Lots when a bar closes
+    /// up and sells them when one closes down. Market orders fill at the next bar's open, so the
+    /// one trade is bought at 102 (open of bar 3) and sold at 98 (open of bar 4): -4 a lot.
     /// </summary>
     public class BacktestTests
     {
@@ -19,36 +21,58 @@ namespace DormeVio.Tests.MTS
         private static readonly DateTime Day0 = new DateTime(2020, 3, 2);
 
         /// <summary>
-        /// Strategy of the test: long on an up close, flat on a down close.
+        /// The strategy: long Lots on an up close, flat on a down close.
         /// </summary>
         private class UpDownStrategy : ScriptedStrategy
         {
+            private int lots = 1;
+
+            public override void SetParameter(AdsFuncParameter param, bool updateIndicators = true)
+            {
+                if (param.parName == "Lots")
+                    lots = (int)param.parValue;
+                base.SetParameter(param, updateIndicators);
+            }
+
             public override void OnUpdate()
             {
                 if (CurrentPosition() == 0 && Close(0) > Close(1))
-                    EnterLong(1);
+                    EnterLong(lots);
                 else if (CurrentPosition() > 0 && Close(0) < Close(1))
-                    CloseLong(1);
+                    CloseLong(lots);
             }
         }
 
         /// <summary>
-        /// Test worker running UpDownStrategy on one daily input.
+        /// Compiled form of the strategy, as a strategy item holds it.
         /// </summary>
-        private class Worker : MTSWorkerTesting
+        private class UpDownScript : TorlafenScript
         {
-            public Worker()
+            public override string GetClassName() => nameof(UpDownStrategy);
+
+            public override ScriptedCode CreateObject(ISoundManager soundManager, IMessagesManager messagesManager)
             {
-                Strategy = new UpDownStrategy { Name = "UpDown" };
-                AddInput(new AdsInput("Input1", (int)DataPointsEnum.DpOhlcv, 1440, IdFi) { IsForTrading = true });
-                TradingSecurity = new AdsSecurity { IdFI = IdFi, LotSize = 1, PriceStep = 0.01, PriceStepCost = 0.01, SymbolObject = "TST", WasInited = true };
-                StartCapital = 1000;
-                MaxLong = 1;
-                MinShort = 0;
-                HistoryStart = Day0;
-                HistoryEnd = Day0.AddDays(10);
-                ReportType = ReportType.Fifo;
+                return new UpDownStrategy { Name = "UpDown" };
             }
+        }
+
+        private static MTSWorkerTesting CreateWorker()
+        {
+            var item = new MTSItem("UpDown", "", new UpDownScript { Name = "UpDown" }, ScriptCategory.scMyMTS, null, null, null);
+            item.AddInput(new AdsInput("Input1", (int)DataPointsEnum.DpOhlcv, 1440, IdFi) { IsForTrading = true });
+            item.AddParameter(new AdsFuncParameter("Lots", 1d));
+            var worker = new MTSWorkerTesting(Guid.NewGuid(), item)
+            {
+                TradingSecurity = new AdsSecurity { IdFI = IdFi, LotSize = 1, PriceStep = 0.01, PriceStepCost = 0.01, SymbolObject = "TST", WasInited = true },
+                LimitType = LimitsControl.ByQuantity,
+                MaxLong = 2,
+                MinShort = 0,
+                StartCapital = 1000,
+                HistoryStart = Day0,
+                HistoryEnd = Day0.AddDays(10),
+                ReportType = ReportType.Fifo
+            };
+            return worker;
         }
 
         private static OhlcvDataPointEntity Bar(int day, double open, double close)
@@ -71,9 +95,9 @@ namespace DormeVio.Tests.MTS
             };
         }
 
-        private static Worker RunTest()
+        private static MTSWorkerTesting RunTest()
         {
-            var worker = new Worker();
+            var worker = CreateWorker();
             new MTSTestOptimize(worker, Bars(), null, null).RunTestTaskNotShowReport();
             return worker;
         }
@@ -90,8 +114,10 @@ namespace DormeVio.Tests.MTS
             Assert.Equal(-4, trade.ProfitLoss, 6);
             Assert.Equal(-4, report.ReportDraft.sumPL, 6);
             Assert.Equal(0, worker.CurrentPosition);
-            // Yield on the start capital: -4 / 1000 = -0.4 %.
+            // Yield on the start capital: -4 / 1000 = -0.4 %; the drawdown is equity 996 less the
+            // peak 1000.
             Assert.Equal(-0.4, report.ReportDraft.yieldPercent, 6);
+            Assert.Equal(-4, report.ReportDraft.maxDD, 6);
         }
 
         [Theory]
@@ -110,6 +136,23 @@ namespace DormeVio.Tests.MTS
                 worker.StopByRule(action);
                 Assert.Equal(WorkingStates.Stopped, worker.StateOfWork);
             }
+        }
+
+        [Fact]
+        public void Optimization_OverTwoLotSizes_PicksTheLotThatLosesLess()
+        {
+            var worker = CreateWorker();
+            var grid = new List<OptimizatonParameters>
+            {
+                new OptimizatonParameters { Name = "Lots", Minimum = 1, Maximum = 2, Step = 1, Selected = true }
+            };
+
+            var results = new MTSTestOptimize(worker, Bars(), null, null).DoOptimization(grid, false);
+
+            var best = results.OrderByDescending(r => r.Report[OptimizationResult.Kind.YieldPercent]).First();
+            Assert.Equal(2, results.Count);
+            Assert.Equal(1, best.Parameters[0]);
+            Assert.Equal(-0.4, best.Report[OptimizationResult.Kind.YieldPercent], 6);
         }
     }
 }
