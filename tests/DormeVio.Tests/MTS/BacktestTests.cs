@@ -154,5 +154,31 @@ namespace DormeVio.Tests.MTS
             Assert.Equal(1, best.Parameters[0]);
             Assert.Equal(-0.4, best.Report[OptimizationResult.Kind.YieldPercent], 6);
         }
+
+        [Fact]
+        public void Worker_SavedToLiteDbAndLoadedBack_KeepsItsParameters()
+        {
+            var worker = CreateWorker();
+            worker.MTSID = 900000 + new Random().Next(90000);
+            worker.Parameters["Lots"].Value = 2;
+            worker.StrategyPseudonym = "UpDown test";
+            var saver = new global::MTS.Saving.LiteDbWorkerSaver(new MTSManagerLogger());
+            saver.AddWorker(worker);
+            try
+            {
+                var loaded = new global::MTS.Saving.LiteDbWorkerSaver(new MTSManagerLogger()).GetAllWorkers().Single(w => w.MTSID == worker.MTSID);
+
+                Assert.IsType<MTSWorkerTesting>(loaded);
+                Assert.Equal(2, loaded.Parameters["Lots"].Value);
+                Assert.Equal("Input1", Assert.Single(loaded.Inputs).Name);
+                Assert.Equal(worker.MaxLong, loaded.MaxLong);
+                Assert.Equal(worker.LimitType, loaded.LimitType);
+                Assert.Equal("UpDown test", loaded.StrategyPseudonym);
+            }
+            finally
+            {
+                saver.RemoveWorker(worker);
+            }
+        }
     }
 }
