@@ -198,10 +198,11 @@ namespace MTS
                 SetItem(template.Item, false, false);
             }
 
-            // The new strategy object shares the template's inputs, points and parameters.
+            // The new strategy object shares the template's inputs, points, bar times and parameters.
             if (Strategy != null && template.Strategy != null)
             {
                 Strategy.ApplyTemplate(template.Strategy);
+                Strategy.Times = template.Strategy.Times;
             }
 
             Inputs.Clear();

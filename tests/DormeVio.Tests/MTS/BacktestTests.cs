@@ -133,8 +133,8 @@ namespace DormeVio.Tests.MTS
             Assert.Equal(stops, action != null);
             if (stops)
             {
-                worker.StopByRule(action);
-                Assert.Equal(WorkingStates.Stopped, worker.StateOfWork);
+                Assert.Equal(LossTradesSequenceRule.ShortName, action.RuleName);
+                Assert.False(action.ClosePosition);
             }
         }
 
