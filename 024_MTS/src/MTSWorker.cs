@@ -121,15 +121,25 @@ namespace MTS
         public string ItemName => Item != null ? Item.Name : StrategyName;
         public string StrategyPseudonym { get; set; }
 
+        /// <summary>
+        /// Names the worker's strategy; with createStrategy a worker that has none yet gets it from
+        /// the loaded strategies (its inputs and parameters come from elsewhere: the template or
+        /// the saved worker). An empty name (WorkerConstructorParams.Empty) keeps the current one.
+        /// </summary>
         protected void SetStrategyName(string strategyName, bool createStrategy)
         {
+            if (string.IsNullOrEmpty(strategyName))
+            {
+                return;
+            }
+
             StrategyName = strategyName;
-            if (createStrategy && Item == null && !string.IsNullOrEmpty(strategyName))
+            if (createStrategy && Item == null)
             {
                 var item = ScriptsManager.Instance.ObtainLoadedStrategy(strategyName);
                 if (item != null)
                 {
-                    SetItem(item, true, false);
+                    SetItem(item, false, false);
                 }
             }
         }

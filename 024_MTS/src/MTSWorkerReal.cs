@@ -21,7 +21,7 @@ namespace MTS
             : base(template)
         {
             this.orderManager = orderManager ?? new RealOrderManager();
-            SetStrategyName(string.IsNullOrEmpty(workerConstructorParams.StrategyName) ? StrategyName : workerConstructorParams.StrategyName, true);
+            SetStrategyName(workerConstructorParams.StrategyName, true);
             StartCapital = 0;
             SignalsCountDb = workerConstructorParams.SignalsCountDb;
             _stateOfWork = workerConstructorParams.WorkingState;
