@@ -49,7 +49,7 @@ namespace MTS.Overrides
         public Core.CandleAppearance barAppearance => dataAggregator.barAppearance;
 
         public event Action<IList<PointWithPeriod>> OnDataAggregated;
-        public event DataAggregation.OnArchiveDataAggregatedEventHandler OnArchiveDataAggregated;
+        public event Core.DataAggregation.OnArchiveDataAggregatedEventHandler OnArchiveDataAggregated;
 
         public int GetIndexOfTime(List<int> idfis, DataPointsEnum type, int timeframe, long from, long time)
         {
