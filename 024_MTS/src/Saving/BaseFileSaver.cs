@@ -46,7 +46,7 @@ namespace MTS.Saving
                 writer.Write(existСount); //обновим позже
                 foreach (SignalPoint sp in signals)
                 {
-                    sp.Serialize(writer);
+                    sp.Serialize(writer, sp.TypeID);
                     existСount++;
                 }
 

@@ -127,7 +127,7 @@ namespace MTS.Saving
                 for (int i = 0; i < signalCount; i++)
                 {
                     SignalPoint signal = new SignalPoint();
-                    signal.Deserialize(reader);
+                    signal.Deserialize(reader, signal.TypeID);
                     // Each signal is attached to this worker before the ownership check below
                     // reads its fields.
                     signal.SetMTS(workerReport, "Deserialize");
