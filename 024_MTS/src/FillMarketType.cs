@@ -10,6 +10,8 @@ namespace MTS
         [Description("На закрытии")]
         OnClose = 0,
         [Description("На открытии")]
-        OnOpen = 1
+        OnOpen = 1,
+        [Description("На текущем баре")]
+        CurrentBar = 2
     }
 }
