@@ -79,7 +79,7 @@ namespace MTS.Saving
                         var collection = db.GetCollection<ActiveOrderParameters>(CollectionNameActiveOrders);
                         collection.DeleteAll();
                         if (activeOrders != null && activeOrders.Count > 0)
-                            collection.InsertBulk(activeOrders);
+                            collection.Upsert(activeOrders);
                     }
                 }
             };
