@@ -43,7 +43,7 @@ namespace MTS
         private readonly Dictionary<string, DateTime> lastClosedPoints = new Dictionary<string, DateTime>();
         private StopRulesList stopRules = new StopRulesList(new List<IStopRule>());
         private TimeManagementRulesList timeManagementList = new TimeManagementRulesList(new List<ITimeManagementRule>());
-        private ReportType reportType = ReportType.Fifo;
+        private ReportType reportType = ReportType.NotSpecified;
         private FillMarketType fillMarketType = FillMarketType.OnClose;
         private int pokeCount;
         private bool disposed;
