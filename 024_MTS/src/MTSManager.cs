@@ -45,11 +45,23 @@ namespace MTS
         public event OnWorkerKilledDelegate OnWorkerKilled;
         public event Action<MTSWorker, OptimizationResult> OnOptimizationResultReady;
 
+        /// <summary>
+        /// Starts the service loop and the batch task threads, and takes in the robots saved by the
+        /// last session.
+        /// </summary>
         private MTSManager()
         {
             mtsLogger = new MTSLogger(GetRobotName);
             doService = new DoService(mtsLogger, StratDownloader);
             taskProcessor = new TaskProcessor();
+            try
+            {
+                LoadWorkers();
+            }
+            catch (Exception ex)
+            {
+                LogFileManager.AddError("MTSManager.LoadWorkers", ex, "error");
+            }
         }
 
         #region Workers
