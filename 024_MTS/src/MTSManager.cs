@@ -253,7 +253,7 @@ namespace MTS
                 {
                     if (point.Value is OhlcvDataPointEntity bar)
                     {
-                        bars[point.Key] = bar;
+                        bars[DataPoint.SecondsFromDateTime(bar.DateTime)] = bar;
                     }
                 }
 
