@@ -658,20 +658,16 @@ namespace MTS
             return true;
         }
 
+        /// <summary>
+        /// The window's last bar is still forming: the bar before it is the last closed one, unless
+        /// the bar is taken live.
+        /// </summary>
         private void UpdateDataProcessor_UpdateInputEvent(AdsInput input, LinkedList<DataPoint> points, bool live)
         {
-            var list = points.ToList();
-            if (!live && list.Count > 0)
-            {
-                list.RemoveAt(list.Count - 1);
-            }
-
-            Points[input.Name] = list;
-            if (list.Count > 0)
-            {
-                lastClosedPoints[input.Name] = list[list.Count - 1].DateTime;
-                LastClosedPoint = lastClosedPoints.Values.Max();
-            }
+            Points[input.Name] = points.ToList();
+            var closed = live || points.Count < 2 ? points.Last : points.Last.Previous;
+            lastClosedPoints[input.Name] = closed.Value.DateTime;
+            LastClosedPoint = lastClosedPoints.Values.Max();
         }
 
         private void UpdateDataProcessor_NewBarEvent(Dictionary<string, bool> newBars, DateTime before, DateTime after)
