@@ -46,6 +46,7 @@ namespace MTS
         private ReportType reportType = ReportType.NotSpecified;
         private FillMarketType fillMarketType = FillMarketType.OnClose;
         private int pokeCount;
+        private bool saversReady;
         private bool disposed;
 
         protected MTSWorker()
@@ -628,6 +629,14 @@ namespace MTS
 
         public virtual void StartWorkingThread()
         {
+            // A new robot gets its signal and order savers here; a loaded one got them with its
+            // saved signals.
+            if (!saversReady)
+            {
+                SignalSaverType = signalProcessor.Init(signalProcessor._SignalID, signalProcessor.LastSignalID);
+                saversReady = true;
+            }
+
             updateDataProcessor = new UpdateDataProcessor(this, this, MtsObjectsFactory.Instance.GetDataGetter(this));
             updateDataProcessor.UpdateInputEvent += UpdateDataProcessor_UpdateInputEvent;
             updateDataProcessor.UpdateLastPriceEvent += (point, input) => LastPrices[input.IdFI] = ((OhlcvDataPointEntity)point).Close;
@@ -830,6 +839,7 @@ namespace MTS
         {
             IdSubAccount = idSubAccount;
             SignalSaverType = signalProcessor.Init(signalID, lastSignalID);
+            saversReady = true;
             signalProcessor.LoadSignals();
             signalProcessor.LoadTrades();
             stateProcessor.Init(currentPosition);
