@@ -1,0 +1,184 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Core;
+using MTS;
+using SELRABEX.Common.DataStructures;
+using TA;
+using TA.Script;
+using Xunit;
+
+namespace DormeVio.Tests.MTS
+{
+    /// <summary>
+    /// Backtests of a small strategy over four daily bars made here: it buys Lots when a bar closes
+    /// up and sells them when one closes down. Market orders fill at the next bar's open, so the
+    /// one trade is bought at 102 (open of bar 3) and sold at 98 (open of bar 4): -4 a lot.
+    /// </summary>
+    public class BacktestTests
+    {
+        private const int IdFi = 7;
+        private static readonly DateTime Day0 = new DateTime(2020, 3, 2);
+
+        /// <summary>
+        /// The strategy: long Lots on an up close, flat on a down close.
+        /// </summary>
+        private class UpDownStrategy : ScriptedStrategy
+        {
+            private int lots = 1;
+
+            public override void SetParameter(AdsFuncParameter param, bool updateIndicators = true)
+            {
+                if (param.parName == "Lots")
+                    lots = (int)param.parValue;
+                base.SetParameter(param, updateIndicators);
+            }
+
+            public override void OnUpdate()
+            {
+                if (CurrentPosition() == 0 && Close(0) > Close(1))
+                    EnterLong(lots);
+                else if (CurrentPosition() > 0 && Close(0) < Close(1))
+                    CloseLong(lots);
+            }
+        }
+
+        /// <summary>
+        /// Compiled form of the strategy, as a strategy item holds it.
+        /// </summary>
+        private class UpDownScript : TorlafenScript
+        {
+            public override string GetClassName() => nameof(UpDownStrategy);
+
+            public override ScriptedCode CreateObject(ISoundManager soundManager, IMessagesManager messagesManager)
+            {
+                return new UpDownStrategy { Name = "UpDown" };
+            }
+        }
+
+        private static MTSWorkerTesting CreateWorker()
+        {
+            var item = new MTSItem("UpDown", "", new UpDownScript { Name = "UpDown" }, ScriptCategory.scMyMTS, null, null, null);
+            item.AddInput(new AdsInput("Input1", (int)DataPointsEnum.DpOhlcv, 1440, IdFi) { IsForTrading = true });
+            item.AddParameter(new AdsFuncParameter("Lots", 1d));
+            var worker = new MTSWorkerTesting(Guid.NewGuid(), item)
+            {
+                TradingSecurity = new AdsSecurity { IdFI = IdFi, LotSize = 1, PriceStep = 0.01, PriceStepCost = 0.01, SymbolObject = "TST", WasInited = true },
+                LimitType = LimitsControl.ByQuantity,
+                MaxLong = 2,
+                MinShort = 0,
+                StartCapital = 1000,
+                HistoryStart = Day0,
+                HistoryEnd = Day0.AddDays(10),
+                ReportType = ReportType.Fifo
+            };
+            return worker;
+        }
+
+        private static OhlcvDataPointEntity Bar(int day, double open, double close)
+        {
+            return new OhlcvDataPointEntity(Day0.AddDays(day), close, 100, 0, 0, day)
+            {
+                Open = open,
+                High = Math.Max(open, close) + 1,
+                Low = Math.Min(open, close) - 1,
+                Close = close
+            };
+        }
+
+        private static Dictionary<string, Dictionary<long, OhlcvDataPointEntity>> Bars()
+        {
+            var bars = new[] { Bar(0, 100, 100), Bar(1, 100, 101), Bar(2, 102, 99), Bar(3, 98, 98) };
+            return new Dictionary<string, Dictionary<long, OhlcvDataPointEntity>>
+            {
+                { "Input1", bars.ToDictionary(b => DataPoint.SecondsFromDateTime(b.DateTime), b => b) }
+            };
+        }
+
+        private static MTSWorkerTesting RunTest()
+        {
+            var worker = CreateWorker();
+            new MTSTestOptimize(worker, Bars(), null, null).RunTestTaskNotShowReport();
+            return worker;
+        }
+
+        [Fact]
+        public void Backtest_PairsTheTradeFifoAndReportsItsLoss()
+        {
+            var worker = RunTest();
+
+            var report = worker.CurrentReportFullRebuilded;
+            var trade = Assert.Single(report.Trades.Values);
+            Assert.Equal(102, trade.EnterPrice, 6);
+            Assert.Equal(98, trade.ExitPrice, 6);
+            Assert.Equal(-4, trade.ProfitLoss, 6);
+            Assert.Equal(-4, report.ReportDraft.sumPL, 6);
+            Assert.Equal(0, worker.CurrentPosition);
+            // Yield on the start capital: -4 / 1000 = -0.4 %; the drawdown is equity 996 less the
+            // peak 1000.
+            Assert.Equal(-0.4, report.ReportDraft.yieldPercent, 6);
+            Assert.Equal(-4, report.ReportDraft.maxDD, 6);
+        }
+
+        [Theory]
+        [InlineData(1, true)]
+        [InlineData(2, false)]
+        public void LossSequenceRule_StopsTheWorkerAfterTheLossesItNames(int losses, bool stops)
+        {
+            var worker = RunTest();
+            worker.SetStopRules(new StopRulesList(new List<IStopRule> { new LossTradesSequenceRule(losses, false) }));
+
+            StopRuleAction action = worker.CheckStopRules();
+
+            Assert.Equal(stops, action != null);
+            if (stops)
+            {
+                Assert.Equal(LossTradesSequenceRule.ShortName, action.RuleName);
+                Assert.False(action.ClosePosition);
+            }
+        }
+
+        [Fact]
+        public void Optimization_OverTwoLotSizes_PicksTheLotThatLosesLess()
+        {
+            var worker = CreateWorker();
+            var grid = new List<OptimizatonParameters>
+            {
+                new OptimizatonParameters { Name = "Lots", Minimum = 1, Maximum = 2, Step = 1, Selected = true }
+            };
+
+            var results = new MTSTestOptimize(worker, Bars(), null, null).DoOptimization(grid, false);
+
+            var best = results.OrderByDescending(r => r.Report[OptimizationResult.Kind.YieldPercent]).First();
+            Assert.Equal(2, results.Count);
+            Assert.Equal(1, best.Parameters[0]);
+            Assert.Equal(-0.4, best.Report[OptimizationResult.Kind.YieldPercent], 6);
+        }
+
+        [Fact]
+        public void Worker_SavedToLiteDbAndLoadedBack_KeepsItsParameters()
+        {
+            var worker = CreateWorker();
+            worker.MTSID = 900000 + new Random().Next(90000);
+            worker.Parameters["Lots"].Value = 2;
+            worker.StrategyPseudonym = "UpDown test";
+            var saver = new global::MTS.Saving.LiteDbWorkerSaver(new MTSManagerLogger());
+            saver.AddWorker(worker);
+            try
+            {
+                var loaded = new global::MTS.Saving.LiteDbWorkerSaver(new MTSManagerLogger()).GetAllWorkers().Single(w => w.MTSID == worker.MTSID);
+
+                Assert.IsType<MTSWorkerTesting>(loaded);
+                Assert.Equal(2, loaded.Parameters["Lots"].Value);
+                Assert.Equal("Input1", Assert.Single(loaded.Inputs).Name);
+                Assert.Equal(worker.MaxLong, loaded.MaxLong);
+                Assert.Equal(worker.LimitType, loaded.LimitType);
+                Assert.Equal("UpDown test", loaded.StrategyPseudonym);
+            }
+            finally
+            {
+                saver.RemoveWorker(worker);
+            }
+        }
+    }
+}
