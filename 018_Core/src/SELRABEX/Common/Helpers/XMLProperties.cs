@@ -1,8 +1,6 @@
 using System;
 using System.Runtime.InteropServices;
-using SELRABEX.Common.DataCollections;
 using System.Runtime.InteropServices.ComTypes;
-using SELRABEX.Common.Helpers.CompoundFile;
 
 namespace SELRABEX.Common.Helpers
 {
