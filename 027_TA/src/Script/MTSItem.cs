@@ -1,4 +1,3 @@
-using SELRABEX.Common.Extensions;
 
 namespace TA.Script
 {
@@ -10,9 +9,6 @@ namespace TA.Script
     using System.Windows.Forms;
     using SELRABEX.Common.Helpers;
     using SELRABEX.Common.DataStructures;
-    using ADSharedCollection;
-    using ADIntrFacesBaseStructures.DataCollections;
-    using ADSharedClientStructures;
     using Core.Extensions;
 
     public partial class MTSItem : ScriptItem
