@@ -205,7 +205,7 @@ namespace GUI
 
             switch (objGr.IdObjectGroup)
             {
-                case ObjectGroup.Index:
+                case ObjectGroup.Indexes:
                     {
                         var board = DataStorageShared.MarketBoards[finInstrument.IdMarketBoard];
                         // Rows whose board is missing or has board type 0 are not shown.
@@ -343,7 +343,7 @@ namespace GUI
             }
         }
 
-        protected override ObjectGroup ObjectGroup => ObjectGroup.Index;
+        protected override ObjectGroup ObjectGroup => ObjectGroup.Indexes;
 
         protected override void ApplyOptionChanged()
         {

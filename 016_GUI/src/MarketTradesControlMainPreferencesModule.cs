@@ -15,7 +15,7 @@ namespace GUI {
         public void LoadSettings(BaseForm form) {
             // This throws InvalidCastException unless form.control is a MarketTradesControl, so
             // the page works only for that window.
-            MarketTradesControl wind = (MarketTradesControl)(((BaseControl)form.control));
+            MarketTradesControl wind = (MarketTradesControl)form.control;
             MarketTradesBidColor.Color = wind.BidColor;
             MarketTradesAskColor.Color = wind.AskColor;
             MarketTradesBidSizeColor.Color = wind.BidSizeColor;
@@ -28,7 +28,7 @@ namespace GUI {
         }
 
         public void StoreSettings(BaseForm form) {
-            MarketTradesControl wind = (MarketTradesControl)(((BaseControl)form.control));
+            MarketTradesControl wind = (MarketTradesControl)form.control;
             wind.BidColor = MarketTradesBidColor.Color;
             wind.AskColor = MarketTradesAskColor.Color;
             wind.BidSizeColor = MarketTradesBidSizeColor.Color;

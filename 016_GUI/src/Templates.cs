@@ -8,6 +8,7 @@ using System.Drawing;
 using SELRABEX.Common.Helpers;
 using GUI.Charting;
 using ChartEngines.Interfaces;
+using QueueIndicator = GUI.QueueControl.QueueIndicator;
 
 namespace GUI
 {
@@ -694,7 +695,7 @@ namespace GUI
 
                 case FormType.Queue:
                     {
-                        return typeof(QueueControl.QueueControl);
+                        return typeof(QueueControl);
                     }
 
                 case FormType.FinInfo:

@@ -1,0 +1,19 @@
+using Core;
+
+namespace GUI
+{
+    /// <summary>
+    /// Торговый стакан (DOM): the queue of one instrument without the histogram and the market
+    /// mood.
+    /// </summary>
+    public class QueueControlSimple : QueueControl
+    {
+        public QueueControlSimple(BaseForm parent, IDataAggregator aggregator)
+            : base(parent, aggregator)
+        {
+            Type = FormType.QueueSimple;
+            ShowBuySellHistogram = false;
+            TradesCount = 0;
+        }
+    }
+}
