@@ -1,19 +1,15 @@
-using System;
-using System.IO;
-using NetProtocol.Managers;
 using SELRABEX.Common.Helpers;
 using Xunit;
 
-// The protocol engine, the protocol file and LogFileManager.Instance are process-wide: test classes
-// that set them up must not run side by side.
+// The protocol engine's singletons (built in a fixed order on first touch) and
+// LogFileManager.Instance are process-wide: test classes that set them up must not run side by side.
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 namespace DormeVio.Tests.Common
 {
 	/// <summary>
 	/// Sets the protocol up as the program's start does (ApplicationInfo: the client factory, then
-	/// Packer.Initialize on ad.xml) before a test touches an entity. The runner shadow-copies the
-	/// assemblies, so the ad.xml the build puts beside the product assembly is copied beside the copy.
+	/// Packer.Initialize on the ad.xml beside the program) before a test touches an entity.
 	/// </summary>
 	internal static class CommonSetup
 	{
@@ -26,13 +22,8 @@ namespace DormeVio.Tests.Common
 			{
 				if (_done)
 					return;
-				var source = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "ad.xml");
-				var target = Path.Combine(Path.GetDirectoryName(typeof(PackManager).Assembly.Location), "ad.xml");
-				if (!string.Equals(Path.GetFullPath(source), Path.GetFullPath(target), StringComparison.Ordinal)
-					&& (!File.Exists(target) || File.GetLastWriteTimeUtc(target) < File.GetLastWriteTimeUtc(source)))
-					File.Copy(source, target, true);
 				Packer.ADFactory = new ClientADFactoryWithSDK();
-				Packer.Initialize(target);
+				Packer.Initialize(System.IO.Path.Combine(ApplicationPaths.Bin, "ad.xml"));
 				_done = true;
 			}
 		}
