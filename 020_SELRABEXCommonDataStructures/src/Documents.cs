@@ -52,7 +52,21 @@ namespace SELRABEX.Common.DataStructures
         Activated = 31,
         Replacing = 32,
         Cancelling = 33,
-        Suspended = 34
+        Suspended = 34,
+        /// <summary>
+        /// States the robots (MTS) follow.
+        /// </summary>
+        Canceled = Cancelled,
+        PartiallyFilled = PartFilled,
+        UserCanceled = 35,
+        ReplaceCanceled = 36,
+        Expired = 37,
+        GivenAway = 38,
+        ConditionalConfirmed = 39,
+        AcceptedByStopOrder = 40,
+        StopActivated = 41,
+        Refused = 42,
+        PartialAccept = 43
     }
 
     /// <summary>
@@ -305,7 +319,11 @@ namespace SELRABEX.Common.DataStructures
         Limit_Bid = BID,
         Limit_Bid_LPP = GBID,
         Limit_Offer = ASK,
-        Limit_Offer_LPP = GASK
+        Limit_Offer_LPP = GASK,
+        Last = LAST,
+        LastPrice = LAST,
+        Bid = BID,
+        Ask = ASK
     }
 
     /// <summary>

@@ -69,6 +69,16 @@ namespace SELRABEX.Common.DataStructures
         /// No gate yet: the first quote or aggregate sets it.
         /// </summary>
         Neutral = None,
-        NoGate = None
+        NoGate = None,
+        /// <summary>
+        /// Names other callers use for the exchange gates; SpbexFix (fixing) and CurexFast are gates of
+        /// their own.
+        /// </summary>
+        Micex = MICEX,
+        Spbex = SPBEX,
+        SPB = SPBEX,
+        SpbexFD = SPBEX,
+        SpbexFix = 21,
+        CurexFast = 22
     }
 }
