@@ -175,7 +175,7 @@ namespace NetProtocol.Converting
 
             // RunAndSave lets the generated assembly be written to this folder under the logger's
             // path, as CreateType.dll.
-            var path = Path.Combine(Logger.Instace.LogPath, "Assemblies");
+            var path = Path.Combine(Managers.Logger.Instace.LogPath, "Assemblies");
             return _module ??
                    (_module =
                     AppDomain.CurrentDomain.DefineDynamicAssembly(new AssemblyName(name), AssemblyBuilderAccess.RunAndSave, path)
@@ -915,7 +915,7 @@ namespace NetProtocol.Converting
         /// </summary>
         public Expression TryCatch(IList<Expression> expressions, Expression exceptionPath, params Expression[] addLogEvent)
         {
-            Func<Expression, Expression> addLog = e => Expression.Call(Expression.Constant(Logger.Instace), "AddInfo", null, e, exceptionPath);
+            Func<Expression, Expression> addLog = e => Expression.Call(Expression.Constant(Managers.Logger.Instace), "AddInfo", null, e, exceptionPath);
             var catchParameters = new List<Expression> { addLog(ExceptionToString) };
             catchParameters.AddRange(addLogEvent.Select(o => addLog(o)));
             return Expression.TryCatch(Block(expressions), Expression.Catch(Exception, Block(catchParameters)));

@@ -190,7 +190,7 @@ namespace NetProtocol.Entities
                 }
                 // Types matching no branch are only logged, and the row is left without a
                 // SourceType.
-                Logger.Instace.AddInfo(t.ToString(), "MapRow");
+                Managers.Logger.Instace.AddInfo(t.ToString(), "MapRow");
             }
         }
 

@@ -165,6 +165,10 @@ namespace NetProtocol.Managers
 						{
 						assembly = Assembly.GetEntryAssembly();
 						}
+					if (assembly == null)
+						{
+						continue;
+						}
 					}
 				try
 					{
