@@ -6,14 +6,13 @@ using System.Threading.Tasks;
 using SELRABEX.Common.DataStructures;
 using SELRABEX.Common.Helpers;
 using Core.Enums;
+using InvestIdeaEnums = Core.Enums.InvestIdeaEnums;
 using Core.Extensions;
 using Core.Model.InvestIdea;
 using Core.Services;
 using Core.Services.RestApi;
 using Core.Services.RestApi.Base;
-using DataStorageShared;
 using Newtonsoft.Json;
-using Sytania.Templates;
 
 namespace Core.Managers
 {
