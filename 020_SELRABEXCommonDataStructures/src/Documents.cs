@@ -56,8 +56,6 @@ namespace SELRABEX.Common.DataStructures
         /// <summary>
         /// States the robots (MTS) follow.
         /// </summary>
-        Canceled = Cancelled,
-        PartiallyFilled = PartFilled,
         UserCanceled = 35,
         ReplaceCanceled = 36,
         Expired = 37,

@@ -1686,7 +1686,7 @@ namespace MTS
                                         orderUpdate.Quantity - orderUpdate.Rest), RobotMessageCategory.Warning, RobotMessageInitiator.System);
                                 }
                                 break;
-                            case OrderStatus.Canceled:
+                            case OrderStatus.Cancelled:
                             case OrderStatus.UserCanceled:
                             case OrderStatus.ReplaceCanceled:
                             case OrderStatus.Expired:
@@ -2292,7 +2292,7 @@ namespace MTS
                                 // the whole remaining OperationRest.
                                 switch (realPair.Order.IdOrderStatus)
                                 {
-                                    case OrderStatus.PartiallyFilled:
+                                    case OrderStatus.PartFilled:
                                     case OrderStatus.Refused:
                                     case OrderStatus.Rejected:
                                     case OrderStatus.PartialAccept:
