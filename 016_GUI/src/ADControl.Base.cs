@@ -20,7 +20,7 @@ namespace GUI
     /// ([SaveInConfig]), the caption toolbar actions, and the window's context menu (popupMenuBase)
     /// whose standard items BaseForm shows or hides per form type.
     /// </summary>
-    public class ADControl : XtraUserControl
+    public class ADControl : XtraUserControl, GUI.Services.IHotkeyReceiver
     {
         private ADGridControl _gridControl;
         private ADGridView _gridView;
@@ -322,6 +322,17 @@ namespace GUI
             }
         }
 
+        /// <summary>
+        /// The allowed actions by caption group, and those shown now (ToolBarSettings).
+        /// </summary>
+        public bool GetMenuStructure(out Dictionary<AdSubMenus, List<ToolBarActionAndData>> actions, out List<ToolBarActionAndData> selectedActions)
+        {
+            var allowed = (BaseForm != null ? BaseForm.GetAllowedActions() : GetAllowedActions()).ToList();
+            actions = allowed.GroupBy(a => a.SubMenu).ToDictionary(g => g.Key, g => g.ToList());
+            selectedActions = VisibleActions != null ? new List<ToolBarActionAndData>(VisibleActions) : new List<ToolBarActionAndData>(allowed);
+            return allowed.Count > 0;
+        }
+
         public virtual object ToolBarItemChecked(ToolBarActionAndData action, bool IsChecked, bool Up)
         {
             return null;
@@ -455,6 +466,31 @@ namespace GUI
         /// Shows the newest row: the last one for rows in ascending order, the first for
         /// descending order.
         /// </summary>
+        /// <summary>
+        /// Window hotkeys: column widths, window settings, export and cloning; windows handle
+        /// their own and pass the rest here.
+        /// </summary>
+        public virtual void OnHotkey(GUI.Services.HotkeyAction hotkeyAction)
+        {
+            switch (hotkeyAction)
+            {
+                case GUI.Services.HotkeyAction.AutoWidthColumn:
+                    if (GridView != null)
+                        GridView.BestFitColumns();
+                    break;
+                case GUI.Services.HotkeyAction.WindowSetting:
+                    OnPrefenrecesButtonClick();
+                    break;
+                case GUI.Services.HotkeyAction.Export:
+                    ExportControl();
+                    break;
+                case GUI.Services.HotkeyAction.Clone:
+                    if (BaseForm != null)
+                        BaseForm.BuildForm(Type, BaseForm.Filter).Show();
+                    break;
+            }
+        }
+
         public void AutoScroll(ADAutoScrollDirection direction)
         {
             var view = GridView;

@@ -10,6 +10,11 @@ namespace GUI
     public class ADForm : XtraForm
     {
         /// <summary>
+        /// Makes the web browsers the terminal's windows show pages in.
+        /// </summary>
+        internal static readonly GUI.Controls.Browser.IBrowserFactory BrowserFactory = new GUI.Controls.Browser.BrowserFactory();
+
+        /// <summary>
         /// Raises the window above the others without hiding or re-showing it; a hidden window
         /// stays hidden.
         /// </summary>

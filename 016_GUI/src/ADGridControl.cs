@@ -5,20 +5,17 @@ namespace GUI
     using System.Data;
     using System.Drawing;
     using System.Linq;
+    using System.Reflection;
     using System.Windows.Forms;
     using DevExpress.XtraGrid;
     using DevExpress.XtraGrid.Columns;
     using DevExpress.XtraGrid.Views.BandedGrid;
     using DevExpress.XtraGrid.Views.BandedGrid.Handler;
     using DevExpress.XtraGrid.Views.BandedGrid.ViewInfo;
-    using DevExpress.XtraGrid.Registrator;
     using DevExpress.XtraGrid.Views.Base;
-    using DevExpress.XtraGrid.Views.Base.Handler;
-    using DevExpress.XtraGrid.Views.Base.ViewInfo;
 
     /// <summary>
-    /// The terminal's grid: a GridControl that knows the ADGridView kind of view ("MyGridView"),
-    /// so its views get their ADGridViewInfo layout and ADGridHandler input handling.
+    /// The terminal's grid (its views are ADGridViews).
     /// </summary>
     public class ADGridControl : GridControl
     {
@@ -28,36 +25,78 @@ namespace GUI
         /// </summary>
         public bool EnableFocusRowEx { get; set; }
 
-        protected override void RegisterAvailableViewsCore(InfoCollection collection)
-        {
-            base.RegisterAvailableViewsCore(collection);
-            collection.Add(new ADGridInfoRegistrator());
-        }
-    }
+        /// <summary>
+        /// Raised after the grid has painted itself.
+        /// </summary>
+        public event OnPaintHandler OnPaintDone;
 
-    /// <summary>
-    /// Makes the parts of an ADGridView (its ViewName is "MyGridView").
-    /// </summary>
-    public class ADGridInfoRegistrator : AdvBandedGridInfoRegistrator
-    {
-        public override string ViewName
+        protected override void OnPaint(PaintEventArgs e)
         {
-            get { return "MyGridView"; }
+            base.OnPaint(e);
+            if (OnPaintDone != null)
+                OnPaintDone(e);
         }
 
-        public override BaseView CreateView(GridControl grid)
+        private IEnumerable<GridColumn> ViewColumns
         {
-            return new ADGridView(grid);
+            get
+            {
+                var view = MainView as ColumnView;
+                return view == null ? Enumerable.Empty<GridColumn>() : view.Columns.OfType<GridColumn>();
+            }
         }
 
-        public override BaseViewInfo CreateViewInfo(BaseView view)
+        private static string ColumnKey(GridColumn column, DataTableFields fields)
         {
-            return new ADGridViewInfo((AdvBandedGridView)view);
+            switch (fields)
+            {
+                case DataTableFields.ByFieldName: return column.FieldName;
+                case DataTableFields.ByCaption: return column.Caption;
+                default: return column.Name;
+            }
         }
 
-        public override BaseViewHandler CreateHandler(BaseView view)
+        private static Type ColumnType(Type type)
         {
-            return new ADGridHandler((AdvBandedGridView)view);
+            return Nullable.GetUnderlyingType(type) ?? type;
+        }
+
+        /// <summary>
+        /// A table with a column for each public property of the entity type (ControlTableUpdater
+        /// fills its rows); the grid columns matching a property (by name, field name or caption,
+        /// any case) are bound to it.
+        /// </summary>
+        public DataTable GenerateDataTable(Type entityType, DataTableFields fields)
+        {
+            var table = new DataTable(entityType.Name);
+            foreach (PropertyInfo property in entityType.GetProperties(BindingFlags.Public | BindingFlags.Instance))
+            {
+                if (property.GetIndexParameters().Length > 0 || table.Columns.Contains(property.Name))
+                    continue;
+                table.Columns.Add(property.Name, ColumnType(property.PropertyType));
+                foreach (var column in ViewColumns.Where(c => string.Equals(ColumnKey(c, fields), property.Name, StringComparison.OrdinalIgnoreCase)))
+                    column.FieldName = property.Name;
+            }
+            return table;
+        }
+
+        /// <summary>
+        /// Adds to the table the columns of another entity's own properties (not inherited) that
+        /// grid columns show (by name), so its rows can carry that entity's values too.
+        /// </summary>
+        public void AssignDataTable(Type entityType, DataTable table)
+        {
+            foreach (PropertyInfo property in entityType.GetProperties(BindingFlags.Public | BindingFlags.Instance | BindingFlags.DeclaredOnly))
+            {
+                if (property.GetIndexParameters().Length > 0)
+                    continue;
+                foreach (var column in ViewColumns.Where(c => string.Equals(c.Name, property.Name, StringComparison.OrdinalIgnoreCase)))
+                {
+                    if (!table.Columns.Contains(property.Name))
+                        table.Columns.Add(property.Name, ColumnType(property.PropertyType));
+                    column.FieldName = property.Name;
+                }
+            }
         }
     }
 
@@ -184,6 +223,24 @@ namespace GUI
         public ADGridHandler(AdvBandedGridView gridView)
             : base(gridView)
         {
+        }
+
+        /// <summary>
+        /// Starts resizing the band from the mouse position (band view).
+        /// </summary>
+        public void StartBandSizing(GridBand band, Point location)
+        {
+            if (band != null)
+                View.Painter.StartSizing(band, location.X);
+        }
+
+        /// <summary>
+        /// Starts resizing the column from the mouse position.
+        /// </summary>
+        public void StartColumnSizing(BandedGridColumn column, Point location)
+        {
+            if (column != null)
+                View.Painter.StartSizing(column, location.X);
         }
     }
 

@@ -553,6 +553,8 @@ namespace GUI
 		}
 
 		protected override string ViewName { get { return "MyGridView"; } }
+		protected override GridViewInfo CreateViewInfo() { return new ADGridViewInfo(this); }
+		protected override DevExpress.XtraGrid.Views.Grid.BaseGridHandler CreateHandler() { return new ADGridHandler(this); }
 		#region Calc Position Helpers
 		private bool PointsNear(Point point1, Point point2)
 		{

@@ -22,7 +22,7 @@ namespace GUI
             Enter += (s, e) =>
             {
                 if (NeedSelectAll)
-                    BeginInvoke(new Action(SelectAll));
+                    BeginInvoke(new Action(() => Select(0, Text.Length)));
             };
         }
 

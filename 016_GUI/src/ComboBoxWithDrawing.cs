@@ -25,9 +25,19 @@ namespace GUI
             set
             {
                 _imageForeColor = value;
-                Invalidate();
+                if (DoRecalculation)
+                    Refresh();
+                else
+                    Invalidate();
             }
         }
+
+        public Color ImageBackColor { get; set; }
+
+        /// <summary>
+        /// When set, the items are redrawn whenever the colours change.
+        /// </summary>
+        public bool DoRecalculation { get; set; }
 
         public DashStyle DashStyle { get; set; }
 

@@ -37,6 +37,18 @@ namespace GUI
         /// Windows build a new list of actions on every call, so two items are the same command
         /// when action and data match.
         /// </summary>
+        /// <summary>
+        /// The action's full name, shown as the caption button's tooltip.
+        /// </summary>
+        public string ToolbarCaption
+        {
+            get
+            {
+                var attribute = GUI.Charting.GUIObjectPropertiesControl.GetToolBarActionAttribute(Action);
+                return attribute != null ? attribute.FullName : Action.ToString();
+            }
+        }
+
         public override bool Equals(object obj)
         {
             var other = obj as ToolBarActionAndData;
