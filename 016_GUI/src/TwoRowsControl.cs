@@ -194,6 +194,11 @@ namespace GUI
         };
 
         /// <summary>
+        /// The table the window's grid shows.
+        /// </summary>
+        protected DataTable dataTable;
+
+        /// <summary>
         /// The columns whose cells are buttons.
         /// </summary>
         public readonly List<GridColumn> ColumnsInUse = new List<GridColumn>();
