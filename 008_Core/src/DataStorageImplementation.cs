@@ -2,7 +2,6 @@ using System;
 using System.Collections.Concurrent;
 using SELRABEX.Common.DataStructures;
 using SELRABEX.Common.Helpers;
-using SELRABEX.Common.QueriesInDb;
 
 namespace Core
 {
@@ -78,6 +77,11 @@ namespace Core
         }
 
         //--- Информация по заявкам (для проверок)
+        public System.Collections.Generic.Dictionary<uint, long> GetOrderNumbersBySubAccount(int idSubAccount)
+        {
+            return OrdersManager.Instance.GetOrderNumbersBySubAccount(idSubAccount);
+        }
+
         public OrderEntity GetOrderEntity(int idSubAccount, Int64 numEDocument)
         {
             return GetOrderEntityInternal(idSubAccount, numEDocument);

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using SELRABEX.Common.DataStructures;
-using SELRABEX.Common.Configuration;
+using GUI.Charting;
 
 namespace Core
 {
