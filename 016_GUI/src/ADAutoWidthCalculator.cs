@@ -3,17 +3,12 @@ using DevExpress.Data;
 using DevExpress.XtraGrid.Columns;
 using DevExpress.XtraGrid.Views.BandedGrid.ViewInfo;
 using DevExpress.XtraGrid.Views.Base.ViewInfo;
-using DevExpress.XtraGrid.Views.Grid.Handler;
 using DevExpress.XtraGrid.Views.Grid.ViewInfo;
-using DevExpress.XtraGrid.Columns.Helpers;
 using DevExpress.XtraGrid.Views.BandedGrid;
 using DevExpress.XtraGrid.Views.BandedGrid.Handler;
 using DevExpress.XtraGrid;
 using DevExpress.Utils;
-using DevExpress.XtraGrid.Drawing;
-using DevExpress.XtraEditors.ViewInfo;
 using DevExpress.XtraEditors;
-using DevExpress.Data.Helpers;
 
 namespace GUI
 {

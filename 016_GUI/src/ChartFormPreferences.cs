@@ -8,7 +8,6 @@ using ChartEngines;
 using ChartEngines.Interfaces;
 using SELRABEX.Common.Helpers;
 using GUI.Charting;
-using DevExpress.XtraCharts.Printing;
 using System.Linq;
 using Newtonsoft.Json.Linq;
 using DevExpress.Utils;

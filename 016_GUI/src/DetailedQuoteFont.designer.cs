@@ -1,5 +1,4 @@
 using DevExpress.XtraEditors;
-using DevExpress.XtraLayout.Utils;
 
 namespace GUI
 {

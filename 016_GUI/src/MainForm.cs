@@ -44,16 +44,9 @@ namespace GUI {
 	using ADir.WatchList;
 	using DataFormats;
 	using DataStorageShared.Models;
-	using DevExpress.RichEdit.Export;
-	using DevExpress.RichEdit.Export.Html;
 	using DevExpress.Utils;
 	using DevExpress.Utils.Menu;
-	using DevExpress.Utils.Runtime;
 	using DevExpress.XtraBars;
-	using DevExpress.XtraBars.Docking;
-	using DevExpress.XtraBars.Docking2010.Views.Widget;
-	using DevExpress.XtraCharts;
-	using DevExpress.XtraCharts.Titles;
 	using DevExpress.XtraEditors;
 	using DevExpress.XtraEditors.DXErrorProvider;
 	using DevExpress.XtraEditors.Repository;
@@ -62,8 +55,6 @@ namespace GUI {
 	using DevExpress.XtraGrid.Views.Base;
 	using DevExpress.XtraGrid.Views.Grid;
 	using DevExpress.XtraGrid.Views.Grid.ViewInfo;
-	using DevExpress.XtraGrid.Views.Layout;
-	using DevExpress.XtraGrid.Views.Layout.ViewInfo;
 	using DevExpress.XtraTreeList;
 	using DevExpress.XtraTreeList.Columns;
 	using DevExpress.XtraWizard;

@@ -4,7 +4,6 @@ using System.Xml.Serialization;
 using Core;
  using DevExpress.XtraBars;
  using DevExpress.XtraEditors;
- using DevExpress.XtraEditors.Designer.Utils;
  using GUI.Preferences;
 using System.Collections;
 using System.Collections.Generic;

@@ -7,7 +7,6 @@ using ADChatHolder.Structs;
 using Core;
 using ADGUIClientStructures.CustomClientStructures;
 using ADGUIClientStructures.EnumTypes;
-using DevExpress.CodeParser;
 using DevExpress.Utils;
 using DevExpress.XtraEditors;
 using DevExpress.XtraGrid.Columns;

@@ -217,6 +217,8 @@ namespace DevExpress.XtraBars
         internal BarItemLink(BarItem item, object owner) { Item = item; Owner = owner; }
         public BarItem Item { get; }
         public object Owner { get; }
+        /// <summary>The item (a submenu) whose links hold this link, or null on a bar or popup menu.</summary>
+        public BarItem OwnerItem { get { return Owner as BarItem; } }
         public bool BeginGroup { get; set; }
         public string Caption { get; set; }
         public bool Visible { get; set; } = true;
@@ -519,8 +521,10 @@ namespace DevExpress.XtraBars
     }
 
     /// <summary>A panel shown as a popup (in a tool strip drop-down) at a screen point.</summary>
-    public class PopupControlContainer : Panel
+    public class PopupControlContainer : Panel, IDXDropDownControl
     {
+        void IDXDropDownControl.Show(IDXMenuManager manager, Control control, Point pos) { ShowPopup(control.PointToScreen(pos)); }
+
         ToolStripDropDown dropDown; XtraEditors.Controls.BorderStyles borderStyle;
         public PopupControlContainer() { Visible = false; }
         public PopupControlContainer(IContainer container) : this() { container?.Add(this); }
@@ -553,9 +557,11 @@ namespace DevExpress.XtraBars
                 shown.Items.Remove(host);
                 CloseUp?.Invoke(this, EventArgs.Empty);
             };
-            Popup?.Invoke(this, EventArgs.Empty);
+            OnPopup();
             dropDown.Show(screenPoint);
         }
+
+        protected virtual void OnPopup() { Popup?.Invoke(this, EventArgs.Empty); }
 
         public void HidePopup() { dropDown?.Close(); }
     }

@@ -263,7 +263,7 @@ namespace DevExpress.XtraEditors.Repository
         public UserLookAndFeel LookAndFeel { get; } = new UserLookAndFeel(null);
         public bool AutoHeight { get; set; } = true;
         public bool AllowFocused { get; set; } = true;
-        public bool AllowHtmlDraw { get; set; }
+        public DefaultBoolean AllowHtmlDraw { get; set; }
         bool readOnly;
         public bool ReadOnly { get { return readOnly; } set { readOnly = value; OnPropertiesChanged(); } }
         public BorderStyles BorderStyle { get; set; }
@@ -322,7 +322,8 @@ namespace DevExpress.XtraEditors.Repository
         public bool UseSystemPasswordChar { get; set; }
         public CharacterCasing CharacterCasing { get; set; }
         public HorzAlignment HAlignment { get; set; }
-        public bool AllowNullInput { get; set; } = true;
+        public DefaultBoolean AllowNullInput { get; set; }
+        public string EditMask { get { return Mask.EditMask; } set { Mask.EditMask = value; } }
         public event KeyPressEventHandler KeyPress;
         protected internal void RaiseKeyPress(object sender, KeyPressEventArgs e) { KeyPress?.Invoke(sender, e); }
     }
@@ -388,6 +389,7 @@ namespace DevExpress.XtraEditors.Repository
         public bool ImmediatePopup { get; set; }
         public bool UseCtrlScroll { get; set; }
         public bool HighlightedItemStyle { get; set; }
+        public bool CaseSensitiveSearch { get; set; }
         public event MeasureItemEventHandler MeasureItem;
         public event ListBoxDrawItemEventHandler DrawItem;
         public event EventHandler SelectedIndexChanged;
@@ -452,7 +454,7 @@ namespace DevExpress.XtraEditors.Repository
         public RepositoryItemTimeEdit CalendarTimeProperties { get; } = new RepositoryItemTimeEdit();
         public DevExpress.XtraEditors.Repository.VistaCalendarViewStyle VistaCalendarViewStyle { get; set; }
         public DefaultBoolean VistaDisplayMode { get; set; }
-        public bool VistaEditTime { get; set; }
+        public DefaultBoolean VistaEditTime { get; set; }
     }
 
     [Flags] public enum VistaCalendarViewStyle { Default = 0, MonthView = 1, YearView = 2, YearsGroupView = 4, CenturyView = 8 }
@@ -486,7 +488,6 @@ namespace DevExpress.XtraEditors.Repository
         public decimal MinValue { get { return minValue; } set { minValue = value; OnPropertiesChanged(); } }
         public decimal Increment { get { return increment; } set { increment = value; OnPropertiesChanged(); } }
         public bool IsFloatValue { get { return isFloatValue; } set { isFloatValue = value; OnPropertiesChanged(); } }
-        public new DefaultBoolean AllowNullInput { get; set; }
         public bool AllowMouseWheel { get; set; } = true;
         public SpinStyles SpinStyle { get; set; }
     }
@@ -562,11 +563,23 @@ namespace DevExpress.XtraEditors.Repository
     public class RepositoryItemLookUpEdit : RepositoryItemLookUpEditBase
     {
         public LookUpColumnInfoCollection Columns { get; } = new LookUpColumnInfoCollection();
+        public int SortColumnIndex { get; set; }
     }
 
     public class RepositoryItemGridLookUpEdit : RepositoryItemLookUpEditBase
     {
         public XtraGrid.Views.Grid.GridView View { get; set; }
+
+        /// <summary>The DataSource row whose ValueMember equals the key.</summary>
+        public object GetRowByKeyValue(object keyValue)
+        {
+            var list = ListFromSource(DataSource);
+            if (list == null || string.IsNullOrEmpty(ValueMember)) return null;
+            var vp = ListBindingHelper.GetListItemProperties(list).Find(ValueMember, true);
+            if (vp == null) return null;
+            foreach (var row in list) if (Equals(vp.GetValue(row), keyValue)) return row;
+            return null;
+        }
     }
 
     public class RepositoryItemTreeListLookUpEdit : RepositoryItemLookUpEditBase
@@ -613,10 +626,12 @@ namespace DevExpress.XtraEditors.Repository
     {
         public PictureSizeMode SizeMode { get; set; }
         public System.Drawing.Drawing2D.InterpolationMode PictureInterpolationMode { get; set; }
-        public DefaultBoolean AllowScrollViaMouseDrag { get; set; }
-        public bool AllowZoomOnMouseWheel { get; set; }
+        public bool AllowScrollViaMouseDrag { get; set; }
+        public DefaultBoolean AllowZoomOnMouseWheel { get; set; }
+        public double ZoomPercent { get; set; } = 100;
+        public ContextMenuStrip ContextMenuStrip { get; set; }
         public CameraMenuItemVisibility ShowCameraMenuItem { get; set; }
-        public DefaultBoolean ShowScrollBars { get; set; }
+        public bool ShowScrollBars { get; set; }
         public DefaultBoolean ShowZoomSubMenu { get; set; }
         public float ZoomAccelerationFactor { get; set; } = 1;
         public ZoomingOperationMode ZoomingOperationMode { get; set; }

@@ -70,13 +70,17 @@ namespace DevExpress.XtraEditors
         public DefaultBoolean AllowFormSkin { get; set; }
         public AppearanceObject Appearance { get; } = new AppearanceObject();
         /// <summary>The painter of the caption area (FormPainter subclasses set by the project).</summary>
-        public virtual Skins.XtraForm.FormPainter FormPainter { get; protected set; }
+        Skins.XtraForm.FormPainter formPainter;
+        /// <summary>The painter of the caption area: what CreateFormBorderPainter gives (subclasses return their own).</summary>
+        public virtual Skins.XtraForm.FormPainter FormPainter { get { return formPainter ?? (formPainter = CreateFormBorderPainter()); } protected set { formPainter = value; } }
+        protected virtual bool SupportAdvancedTitlePainting { get { return true; } }
         protected virtual Skins.XtraForm.FormPainter CreateFormBorderPainter() { return null; }
     }
 
     public class XtraUserControl : UserControl
     {
         public XtraUserControl() { }
+        protected virtual AppearanceDefault DefaultAppearance { get { return new AppearanceDefault(ForeColor, BackColor); } }
         public UserLookAndFeel LookAndFeel { get; } = new UserLookAndFeel(null);
         public AppearanceObject Appearance { get; } = new AppearanceObject();
     }
@@ -169,6 +173,15 @@ namespace DevExpress.XtraEditors
         public bool AllowFocus { get { return GetStyle(ControlStyles.Selectable); } set { SetStyle(ControlStyles.Selectable, value); } }
         public ImageLocation ImageLocation { get; set; }
         public int GroupIndex { get { return groupIndex; } set { groupIndex = value; AutoCheck = true; } }
+        ToolTip tip; string toolTip; bool showToolTips;
+        public string ToolTip { get { return toolTip; } set { toolTip = value; UpdateTip(); } }
+        public bool ShowToolTips { get { return showToolTips; } set { showToolTips = value; UpdateTip(); } }
+        void UpdateTip()
+        {
+            if (tip == null) tip = new ToolTip();
+            tip.SetToolTip(this, showToolTips ? toolTip : null);
+        }
+        protected override void Dispose(bool disposing) { if (disposing) tip?.Dispose(); base.Dispose(disposing); }
         public void Toggle() { Checked = !Checked; }
 
         protected override void OnClick(EventArgs e)
@@ -299,6 +312,8 @@ namespace DevExpress.XtraEditors
         public virtual object EditValue { get { return Text; } set { Text = value == null || value is DBNull ? "" : Properties.GetDisplayText(value); } }
         public event EventHandler EditValueChanged;
         public event ChangingEventHandler EditValueChanging;
+        public bool IsEditorActive { get { return Focused; } }
+        public bool DoValidate() { var e = new CancelEventArgs(); OnValidating(e); if (!e.Cancel) OnValidated(EventArgs.Empty); return !e.Cancel; }
 
         protected virtual void ApplyProperties()
         {
@@ -489,6 +504,7 @@ namespace DevExpress.XtraEditors
         public new RepositoryItemDateEdit Properties { get { return (RepositoryItemDateEdit)base.Properties; } }
         protected override RepositoryItemTextEdit CreateProperties() { return new RepositoryItemDateEdit(); }
         public DateTime DateTime { get { return value ?? DateTime.MinValue; } set { EditValue = value; } }
+        public event EventHandler DateTimeChanged;
         public override object EditValue
         {
             get { return value.HasValue ? (object)value.Value : null; }
@@ -498,6 +514,7 @@ namespace DevExpress.XtraEditors
                 else if (value is DateTime d) this.value = d;
                 else if (DateTime.TryParse(Convert.ToString(value), out var p)) this.value = p;
                 Text = this.value.HasValue ? Properties.GetDisplayText(this.value.Value) : "";
+                DateTimeChanged?.Invoke(this, EventArgs.Empty);
             }
         }
 
@@ -565,6 +582,9 @@ namespace DevExpress.XtraEditors
         public IDXMenuManager MenuManager { get; set; }
         public string ToolTip { get; set; }
         public bool IsPopupOpen { get { return DroppedDown; } }
+        public new virtual object SelectedItem { get { return base.SelectedItem; } set { base.SelectedItem = value; } }
+        /// <summary>The drop-down window (the WinForms combo box has none of its own: null).</summary>
+        protected Control PopupForm { get { return null; } }
         public virtual object EditValue
         {
             get { return SelectedItem ?? (object)Text; }
@@ -797,6 +817,7 @@ namespace DevExpress.XtraEditors
         public RepositoryItemSpinEdit Properties { get; } = new RepositoryItemSpinEdit();
         public IDXMenuManager MenuManager { get; set; }
         public string ToolTip { get; set; }
+        public bool DoValidate() { ValidateEditText(); return true; }
         public object EditValue
         {
             get { return Value; }
@@ -958,6 +979,18 @@ namespace DevExpress.XtraEditors
         public PictureEdit() { SizeMode = PictureBoxSizeMode.Zoom; }
         public RepositoryItemPictureEdit Properties { get; } = new RepositoryItemPictureEdit();
         public ScrollBarStub HScrollBar { get; } = new ScrollBarStub();
+        public float HorizontalScrollPosition { get; set; }
+        public float VerticalScrollPosition { get; set; }
+
+        /// <summary>The image point under a point of the control (zoomed picture, centred).</summary>
+        public Point ViewportToImage(Point p)
+        {
+            if (Image == null || Width == 0 || Height == 0) return p;
+            float scale = Math.Min((float)ClientSize.Width / Image.Width, (float)ClientSize.Height / Image.Height);
+            if (scale <= 0) return p;
+            float ox = (ClientSize.Width - Image.Width * scale) / 2, oy = (ClientSize.Height - Image.Height * scale) / 2;
+            return new Point((int)((p.X - ox) / scale), (int)((p.Y - oy) / scale));
+        }
         public ScrollBarStub VScrollBar { get; } = new ScrollBarStub();
         public object EditValue
         {
@@ -998,11 +1031,15 @@ namespace DevExpress.XtraEditors
     public class CheckedListBoxItemCollection : System.Collections.ObjectModel.Collection<CheckedListBoxItem>
     {
         internal event EventHandler Changed;
+        int updates;
+        public void BeginUpdate() { updates++; }
+        public void EndUpdate() { if (--updates <= 0) { updates = 0; Changed?.Invoke(this, EventArgs.Empty); } }
         public void AddRange(CheckedListBoxItem[] items) { foreach (var i in items) Add(i); }
         public void Add(object value, bool isChecked) { Add(new CheckedListBoxItem(value, isChecked)); }
-        protected override void InsertItem(int index, CheckedListBoxItem item) { base.InsertItem(index, item); Changed?.Invoke(this, EventArgs.Empty); }
-        protected override void RemoveItem(int index) { base.RemoveItem(index); Changed?.Invoke(this, EventArgs.Empty); }
-        protected override void ClearItems() { base.ClearItems(); Changed?.Invoke(this, EventArgs.Empty); }
+        void Fire() { if (updates == 0) Changed?.Invoke(this, EventArgs.Empty); }
+        protected override void InsertItem(int index, CheckedListBoxItem item) { base.InsertItem(index, item); Fire(); }
+        protected override void RemoveItem(int index) { base.RemoveItem(index); Fire(); }
+        protected override void ClearItems() { base.ClearItems(); Fire(); }
     }
 
     public class CheckedListBoxControl : CheckedListBox

@@ -339,6 +339,12 @@ namespace DevExpress.XtraGrid.Views.Card
     }
     public delegate void CardCaptionImageEventHandler(object sender, CardCaptionImageEventArgs e);
 
+    public class CardHitInfo : GridHitInfo
+    {
+        public bool InCard { get { return InRow; } }
+        public bool InCardCaption { get { return HitTest == GridHitTest.RowIndicator; } }
+    }
+
     /// <summary>A view of cards (one per row). The stand-in shows it as a table of its columns.</summary>
     public class CardView : GridView
     {
@@ -353,6 +359,8 @@ namespace DevExpress.XtraGrid.Views.Card
         public event CardCaptionCustomDrawEventHandler CustomDrawCardCaption;
         public event RowCellCustomDrawEventHandler CustomDrawCardField;
         public event CardCaptionImageEventHandler CustomCardCaptionImage;
+        protected override GridHitInfo CreateHitInfo() { return new CardHitInfo(); }
+        public new CardHitInfo CalcHitInfo(Point pt) { return (CardHitInfo)CalcGridHitInfo(pt); }
         protected void RaiseCardEvents(CardCaptionCustomDrawEventArgs a, RowCellCustomDrawEventArgs b, CardCaptionImageEventArgs c)
         { CustomDrawCardCaption?.Invoke(this, a); CustomDrawCardField?.Invoke(this, b); CustomCardCaptionImage?.Invoke(this, c); }
     }

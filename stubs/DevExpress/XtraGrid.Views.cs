@@ -124,6 +124,7 @@ namespace DevExpress.XtraGrid.Views.Base
         public virtual void EndInit() { IsLoading = false; EndUpdate(); }
         public virtual void LayoutChanged() { if (updateCount == 0 && GridControl != null && GridControl.MainView == this) GridControl.Grid.Rebuild(); }
         public virtual void Invalidate() { GridControl?.Grid.Invalidate(); }
+        public virtual void RefreshData() { GridControl?.Grid.RefreshRows(); }
         public virtual void Refresh() { GridControl?.Grid.Refresh(); }
         public void Focus() { GridControl?.Grid.Focus(); }
 
@@ -137,6 +138,12 @@ namespace DevExpress.XtraGrid.Views.Base
         public event KeyEventHandler KeyUp;
         public event KeyPressEventHandler KeyPress;
         public event EventHandler GotFocus;
+        public event EventHandler MouseLeave;
+        public event EventHandler MouseEnter;
+        public event EventHandler RowCountChanged;
+        internal void RaiseMouseLeave() { MouseLeave?.Invoke(this, EventArgs.Empty); }
+        internal void RaiseMouseEnter() { MouseEnter?.Invoke(this, EventArgs.Empty); }
+        protected void RaiseRowCountChanged() { RowCountChanged?.Invoke(this, EventArgs.Empty); }
         public event EventHandler LostFocus;
         public event EventHandler DataSourceChanged;
         internal void RaiseMouseDown(MouseEventArgs e) { MouseDown?.Invoke(this, e); }
@@ -199,7 +206,8 @@ namespace DevExpress.XtraGrid.Views.Base
         public virtual int GroupCount { get; set; }
         public string FindFilterText { get; set; }
         public bool IsEditing { get; protected set; }
-        public RepositoryItem ActiveEditor { get { return null; } }
+        /// <summary>The in-place editor (the stand-in edits no cells in place).</summary>
+        public XtraEditors.BaseEdit ActiveEditor { get { return null; } }
 
         public CriteriaOperator ActiveFilterCriteria { get { return filterCriteria; } set { filterCriteria = value; RefreshData(); } }
         public bool ActiveFilterEnabled { get { return activeFilterEnabled; } set { activeFilterEnabled = value; RefreshData(); } }
@@ -301,13 +309,15 @@ namespace DevExpress.XtraGrid.Views.Base
         protected virtual void RaiseCustomRowFilter(RowFilterEventArgs e) { }
         protected virtual void RaiseCustomColumnSort(CustomColumnSortEventArgs e) { }
 
-        public virtual void RefreshData()
+        public override void RefreshData()
         {
             int focusedList = GetDataSourceRowIndex(focusedRowHandle);
             BuildRows();
             if (focusedList >= 0) { int h = rows.IndexOf(focusedList); if (h >= 0) focusedRowHandle = h; }
             if (focusedRowHandle >= rows.Count) focusedRowHandle = rows.Count - 1;
+            int before = GridControl?.Grid.RowCount ?? -1;
             GridControl?.Grid.RefreshRows();
+            if (before != rows.Count) RaiseRowCountChanged();
         }
 
         public override void EndDataUpdate() { base.EndDataUpdate(); RefreshData(); }
@@ -323,6 +333,8 @@ namespace DevExpress.XtraGrid.Views.Base
         public int GetDataSourceRowIndex(int rowHandle) { return IsValidRowHandle(rowHandle) ? rows[rowHandle] : -1; }
         public int GetRowHandle(int dataSourceIndex) { int h = rows.IndexOf(dataSourceIndex); return h >= 0 ? h : GridControl.InvalidRowHandle; }
         public int GetVisibleIndex(int rowHandle) { return IsValidRowHandle(rowHandle) ? rowHandle : -1; }
+        public int GetNextVisibleRow(int visibleIndex) { return visibleIndex + 1 < RowCount ? visibleIndex + 1 : GridControl.InvalidRowHandle; }
+        public int GetPrevVisibleRow(int visibleIndex) { return visibleIndex > 0 ? visibleIndex - 1 : GridControl.InvalidRowHandle; }
         public int GetVisibleRowHandle(int visibleIndex) { return IsValidRowHandle(visibleIndex) ? visibleIndex : GridControl.InvalidRowHandle; }
         public object GetRow(int rowHandle) { return dataController.GetRow(GetDataSourceRowIndex(rowHandle)); }
         public DataRow GetDataRow(int rowHandle) { return (GetRow(rowHandle) as DataRowView)?.Row; }
@@ -592,12 +604,12 @@ namespace DevExpress.XtraGrid.Views.Base
         public bool ShowAllTableValuesInCheckedFilterPopup { get; set; } = true;
         public bool AllowFilter { get; set; } = true;
         public bool AllowAutoFilter { get; set; } = true;
-        public bool AllowFilterModeChanging { get; set; }
+        public DefaultBoolean AllowFilterModeChanging { get; set; }
         public FilterPopupMode FilterPopupMode { get; set; }
-        public bool FilterBySortField { get; set; }
+        public DefaultBoolean FilterBySortField { get; set; }
         public bool ImmediateUpdateAutoFilter { get; set; } = true;
-        public bool ImmediateUpdatePopupDateFilterOnCheck { get; set; }
-        public bool ImmediateUpdatePopupDateFilterOnDateChange { get; set; }
+        public DefaultBoolean ImmediateUpdatePopupDateFilterOnCheck { get; set; }
+        public DefaultBoolean ImmediateUpdatePopupDateFilterOnDateChange { get; set; }
         public bool ShowEmptyDateFilter { get; set; }
     }
 
@@ -821,7 +833,7 @@ namespace DevExpress.XtraGrid.Views.Grid
         public bool ShowBands { get; set; } = true;
         public ShowFilterPanelMode ShowFilterPanelMode { get; set; }
         public bool ShowDetailButtons { get; set; } = true;
-        public bool ShowPreviewRowLines { get; set; } = true;
+        public DefaultBoolean ShowPreviewRowLines { get; set; }
         public bool ShowGroupExpandCollapseButtons { get; set; } = true;
         public ShowButtonModeEnum ShowButtonMode { get; set; }
         public bool EnableAppearanceEvenRow { get; set; }
@@ -1222,7 +1234,7 @@ namespace DevExpress.XtraGrid.Views.Grid
 
         internal override void OnGridHeaderClick(GridColumn column)
         {
-            if (column == null || !column.OptionsColumn.AllowSort || !OptionsCustomization.AllowSort) return;
+            if (column == null || column.OptionsColumn.AllowSort == DefaultBoolean.False || !OptionsCustomization.AllowSort) return;
             var order = column.SortOrder == ColumnSortOrder.Ascending ? ColumnSortOrder.Descending : ColumnSortOrder.Ascending;
             SortInfo.ClearAndAddRange(new[] { new GridColumnSortInfo(column, order) });
         }

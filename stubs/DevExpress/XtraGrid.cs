@@ -225,26 +225,6 @@ namespace DevExpress.XtraGrid
         public void AddRange(StyleFormatCondition[] conditions) { foreach (var c in conditions) Add(c); }
     }
 
-    public class GridColumnSortInfo
-    {
-        public GridColumnSortInfo() { }
-        public GridColumnSortInfo(GridColumn column, ColumnSortOrder sortOrder) { Column = column; SortOrder = sortOrder; }
-        public GridColumn Column { get; set; }
-        public ColumnSortOrder SortOrder { get; set; }
-    }
-
-    public class GridColumnSortInfoCollection : System.Collections.ObjectModel.Collection<GridColumnSortInfo>
-    {
-        internal event EventHandler Changed;
-        public void AddRange(GridColumnSortInfo[] infos) { foreach (var i in infos) base.Add(i); Changed?.Invoke(this, EventArgs.Empty); }
-        public void ClearAndAddRange(GridColumnSortInfo[] infos) { base.ClearItems(); AddRange(infos); }
-        public void ClearAndAddRange(GridColumnSortInfo[] infos, int groupCount) { ClearAndAddRange(infos); }
-        public GridColumnSortInfo Add(GridColumn column, ColumnSortOrder order) { var i = new GridColumnSortInfo(column, order); base.Add(i); Changed?.Invoke(this, EventArgs.Empty); return i; }
-        public int GroupCount { get; set; }
-        protected override void ClearItems() { base.ClearItems(); Changed?.Invoke(this, EventArgs.Empty); }
-        protected override void RemoveItem(int index) { base.RemoveItem(index); Changed?.Invoke(this, EventArgs.Empty); }
-    }
-
     /// <summary>The DataGridView inside a GridControl: virtual mode; every cell is painted from the main view.</summary>
     internal class GridDataView : DataGridView
     {
@@ -404,6 +384,8 @@ namespace DevExpress.XtraGrid
         }
         protected override void OnMouseMove(MouseEventArgs e) { base.OnMouseMove(e); View?.RaiseMouseMove(e); owner.OnGridMouseMove(e); }
         protected override void OnMouseWheel(MouseEventArgs e) { base.OnMouseWheel(e); View?.RaiseMouseWheel(e); }
+        protected override void OnMouseLeave(EventArgs e) { base.OnMouseLeave(e); View?.RaiseMouseLeave(); }
+        protected override void OnMouseEnter(EventArgs e) { base.OnMouseEnter(e); View?.RaiseMouseEnter(); }
         protected override void OnClick(EventArgs e) { base.OnClick(e); View?.RaiseClick(e); owner.OnGridClick(e); }
         protected override void OnDoubleClick(EventArgs e) { base.OnDoubleClick(e); View?.RaiseDoubleClick(e); owner.OnGridDoubleClick(e); }
         protected override void OnKeyDown(KeyEventArgs e) { View?.RaiseKeyDown(e); owner.OnGridKeyDown(e); if (!e.Handled) base.OnKeyDown(e); }
@@ -415,6 +397,26 @@ namespace DevExpress.XtraGrid
 
 namespace DevExpress.XtraGrid.Columns
 {
+    public class GridColumnSortInfo
+    {
+        public GridColumnSortInfo() { }
+        public GridColumnSortInfo(GridColumn column, ColumnSortOrder sortOrder) { Column = column; SortOrder = sortOrder; }
+        public GridColumn Column { get; set; }
+        public ColumnSortOrder SortOrder { get; set; }
+    }
+
+    public class GridColumnSortInfoCollection : System.Collections.ObjectModel.Collection<GridColumnSortInfo>
+    {
+        internal event EventHandler Changed;
+        public void AddRange(GridColumnSortInfo[] infos) { foreach (var i in infos) base.Add(i); Changed?.Invoke(this, EventArgs.Empty); }
+        public void ClearAndAddRange(GridColumnSortInfo[] infos) { base.ClearItems(); AddRange(infos); }
+        public void ClearAndAddRange(GridColumnSortInfo[] infos, int groupCount) { ClearAndAddRange(infos); }
+        public GridColumnSortInfo Add(GridColumn column, ColumnSortOrder order) { var i = new GridColumnSortInfo(column, order); base.Add(i); Changed?.Invoke(this, EventArgs.Empty); return i; }
+        public int GroupCount { get; set; }
+        protected override void ClearItems() { base.ClearItems(); Changed?.Invoke(this, EventArgs.Empty); }
+        protected override void RemoveItem(int index) { base.RemoveItem(index); Changed?.Invoke(this, EventArgs.Empty); }
+    }
+
     public enum FixedStyle { None, Left, Right }
     public enum FilterPopupMode { Default, List, CheckedList, DateSmart, Date, DateAlt, Excel }
     public enum AutoFilterCondition { Default, Like, Equals, Contains, BeginsWith }
@@ -423,13 +425,13 @@ namespace DevExpress.XtraGrid.Columns
     {
         public bool AllowEdit { get; set; } = true;
         public bool AllowFocus { get; set; } = true;
-        public bool AllowGroup { get; set; } = true;
+        public DefaultBoolean AllowGroup { get; set; }
         public bool AllowIncrementalSearch { get; set; } = true;
-        public bool AllowMerge { get; set; } = true;
+        public DefaultBoolean AllowMerge { get; set; }
         public bool AllowMove { get; set; } = true;
         public bool AllowShowHide { get; set; } = true;
         public bool AllowSize { get; set; } = true;
-        public bool AllowSort { get; set; } = true;
+        public DefaultBoolean AllowSort { get; set; }
         public bool FixedWidth { get; set; }
         public bool ReadOnly { get; set; }
         public bool ShowCaption { get; set; } = true;
@@ -443,12 +445,12 @@ namespace DevExpress.XtraGrid.Columns
     {
         public bool AllowFilter { get; set; } = true;
         public bool AllowAutoFilter { get; set; } = true;
-        public bool AllowFilterModeChanging { get; set; }
+        public DefaultBoolean AllowFilterModeChanging { get; set; }
         public FilterPopupMode FilterPopupMode { get; set; }
-        public bool FilterBySortField { get; set; }
+        public DefaultBoolean FilterBySortField { get; set; }
         public bool ImmediateUpdateAutoFilter { get; set; } = true;
-        public bool ImmediateUpdatePopupDateFilterOnCheck { get; set; }
-        public bool ImmediateUpdatePopupDateFilterOnDateChange { get; set; }
+        public DefaultBoolean ImmediateUpdatePopupDateFilterOnCheck { get; set; }
+        public DefaultBoolean ImmediateUpdatePopupDateFilterOnDateChange { get; set; }
         public AutoFilterCondition AutoFilterCondition { get; set; }
     }
 
@@ -523,6 +525,9 @@ namespace DevExpress.XtraGrid.Columns
         public OptionsColumn OptionsColumn { get; } = new OptionsColumn();
         public OptionsColumnFilter OptionsFilter { get; } = new OptionsColumnFilter();
         public Images.ImageAlign ImageAlignment { get; set; }
+        public ColumnFilterInfo FilterInfo { get; set; } = new ColumnFilterInfo();
+        public void Group() { if (GroupIndex < 0) GroupIndex = view == null ? 0 : view.Columns.Count(c => c.GroupIndex >= 0); }
+        public void UnGroup() { GroupIndex = -1; }
         public Image Image { get; set; }
 
         public string GetCaption() { return string.IsNullOrEmpty(caption) ? FieldName : caption; }
@@ -533,6 +538,15 @@ namespace DevExpress.XtraGrid.Columns
         internal void SetWidthFromGrid(int w) { width = w; }
         protected void Layout() { view?.OnColumnsChanged(); }
         protected void Invalidate() { view?.Invalidate(); }
+    }
+
+    /// <summary>The filter set on a column (the stand-in keeps it; the view filters by ActiveFilterCriteria).</summary>
+    public class ColumnFilterInfo
+    {
+        public ColumnFilterInfo() { }
+        public ColumnFilterInfo(string filterString) { FilterString = filterString; }
+        public string FilterString { get; } = "";
+        public object Value { get; set; }
     }
 
     public class GridColumnReadOnlyCollection : IEnumerable<GridColumn>

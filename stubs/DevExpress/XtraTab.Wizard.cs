@@ -61,6 +61,7 @@ namespace DevExpress.XtraTab
         public PageAppearance Appearance { get; } = new PageAppearance();
         public Image Image { get { return image; } set { image = value; (Parent as XtraTabControl)?.UpdateImages(); } }
         public DefaultBoolean ShowCloseButton { get; set; }
+        public Padding ImagePadding { get; set; }
         public bool TabEnabled { get { return Enabled; } set { Enabled = value; } }
         public string Tooltip { get; set; }
         internal XtraTabControl OwnerControl { get; set; }

@@ -21,12 +21,10 @@ namespace DevExpress.XtraTreeList
     using DevExpress.XtraTreeList.Nodes;
 
     public enum ScrollVisibility { Never, Always, Auto }
-    public enum ShowBandsMode { Default, True, False }
-
     public class TreeListOptionsView
     {
         public bool AutoWidth { get; set; } = true;
-        public ShowBandsMode ShowBandsMode { get; set; }
+        public DefaultBoolean ShowBandsMode { get; set; }
         public bool ShowButtons { get; set; } = true;
         public bool ShowColumns { get; set; } = true;
         public bool ShowFocusedFrame { get; set; } = true;
@@ -176,6 +174,8 @@ namespace DevExpress.XtraTreeList
 
         public TreeListNode FindNodeByID(int id) { return GetNodeList().FirstOrDefault(n => n.Id == id); }
         public void ClearNodes() { Nodes.Clear(); }
+        public void DeleteNode(TreeListNode node) { if (node == null) return; (node.ParentNode == null ? Nodes : node.ParentNode.Nodes).Remove(node); }
+        public TreeListViewInfo ViewInfo { get { return new TreeListViewInfo(this); } }
         public void BeginUnboundLoad() { unboundLoad++; BeginUpdate(); }
         public void EndUnboundLoad() { if (--unboundLoad < 0) unboundLoad = 0; EndUpdate(); }
         public new void ExpandAll() { base.ExpandAll(); }
@@ -273,10 +273,31 @@ namespace DevExpress.XtraTreeList
         internal void Sync(Action a) { syncing = true; try { a(); } finally { syncing = false; } }
     }
 
+    /// <summary>What lies under a point of a tree list.</summary>
+    public class TreeListHitTest
+    {
+        public TreeListNode Node { get; internal set; }
+        public TreeListColumn Column { get; internal set; }
+        public HitInfoType HitInfoType { get; internal set; }
+    }
+
+    public class TreeListViewInfo
+    {
+        readonly TreeList tree;
+        internal TreeListViewInfo(TreeList tree) { this.tree = tree; }
+        public TreeListHitTest GetHitTest(Point pt)
+        {
+            var h = tree.CalcHitInfo(pt);
+            return new TreeListHitTest { Node = h.Node, Column = h.Column, HitInfoType = h.HitInfoType };
+        }
+    }
+
     public class TreeListMultiSelection : IEnumerable<TreeListNode>
     {
         readonly List<TreeListNode> list = new List<TreeListNode>();
         internal TreeListMultiSelection(TreeListNode node) { if (node != null) list.Add(node); }
+        /// <summary>Selects the node (the TreeView holds one selected node).</summary>
+        public void Add(TreeListNode node) { if (node == null) return; list.Clear(); list.Add(node); node.TreeList.FocusedNode = node; }
         public int Count { get { return list.Count; } }
         public TreeListNode this[int index] { get { return list[index]; } }
         public IEnumerator<TreeListNode> GetEnumerator() { return list.GetEnumerator(); }
@@ -476,6 +497,7 @@ namespace DevExpress.XtraVerticalGrid
     public enum ScrollVisibility { Never, Always, Auto, Horizontal, Vertical, Both }
     public enum MultiSelectMode { RowSelect, CellSelect }
     public enum FindPanelVisibility { Default, Always, Never }
+    public enum LayoutViewStyle { SingleRecordView, MultiRecordView, BandsView }
 
     public class VGridAppearances
     {
@@ -540,6 +562,7 @@ namespace DevExpress.XtraVerticalGrid
         public VGridOptionsSelectionAndFocus OptionsSelectionAndFocus { get; } = new VGridOptionsSelectionAndFocus();
         public VGridOptionsView OptionsView { get; } = new VGridOptionsView();
         public ScrollVisibility ScrollVisibility { get; set; } = ScrollVisibility.Auto;
+        public LayoutViewStyle LayoutStyle { get; set; } = LayoutViewStyle.MultiRecordView;
         public int RecordWidth { get; set; } = 100;
         public int RowHeaderWidth { get; set; } = 100;
         public RepositoryItemCollection RepositoryItems { get; } = new RepositoryItemCollection();
@@ -710,6 +733,7 @@ namespace DevExpress.XtraVerticalGrid.Events
         public BaseRow Row { get; }
         public RowProperties Properties { get { return Row.Properties; } }
         public string Caption { get; set; }
+        public Rectangle CaptionRect { get { return Bounds; } }
         public int CellIndex { get { return 0; } }
         public bool Handled { get; set; }
     }

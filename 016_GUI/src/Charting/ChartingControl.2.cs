@@ -13,7 +13,6 @@ using GUI.Controls;
 using SytaNia.BaseStructures;
 using SELRABEX.Common.Helpers;
 using SytaNia.NetProtocol;
-using DevExpress.XtraCharts;
 using GUI.Misc;
 
 namespace GUI.Charting

@@ -10,7 +10,6 @@ using System.Threading.Tasks;
 using SELRABEX.Common.Helpers;
 using AD.BaseStructures;
 using SELRABEX.Common.DataStructures;
-using DevExpress.XtraCharts;
 using ChartEngines;
 using ChartEngines.Interfaces;
 using AD.ClientDataCollections.Data;

@@ -24,7 +24,6 @@ using Core.Model.Localization.Controls;
 using Core.Settings;
 using Core.UserControlIntermediary;
 using DevExpress.XtraBars;
-using DevExpress.XtraBars.Docking;
 using DevExpress.XtraEditors;
 using DevExpress.XtraEditors.Repository;
 using DevExpress.XtraGrid.Columns;

@@ -1,12 +1,10 @@
 using System;
 using SELRABEX.Common.DataStructures;
 using DevExpress.XtraBars;
-using DevExpress.XtraBars.Alerter;
 using DevExpress.XtraEditors;
 using DevExpress.XtraEditors.Controls;
 using DevExpress.XtraGrid.Columns;
 using DevExpress.XtraGrid.Views.BandedGrid;
-using DevExpress.XtraNavBar;
 using GUI.AK;
 using GUI.Controls;
 using TA;
@@ -25,7 +23,6 @@ using SELRABEX.Common;
 using SELRABEX.Common.SystemMessages;
 using DevExpress.XtraEditors.Repository;
 using DevExpress.XtraGrid.Views.Base;
-using DevExpress.XtraGrid.Views.Layout;
 
 namespace GUI.MAT
 {

@@ -1,4 +1,3 @@
-using DevExpress.CodeParser;
 using DevExpress.XtraEditors;
 using System.Windows.Forms;
 
