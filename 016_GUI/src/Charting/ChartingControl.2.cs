@@ -10,7 +10,6 @@ using GUI;
 using GUI.Services;
 using GUI.Controls;
 using SELRABEX.Common.Helpers;
-using DevExpress.XtraCharts;
 
 namespace GUI.Charting
 {

@@ -9,7 +9,6 @@ using System.Threading.Tasks;
 
 using SELRABEX.Common.Helpers;
 using SELRABEX.Common.DataStructures;
-using DevExpress.XtraCharts;
 using ChartEngines;
 using ChartEngines.Interfaces;
 using Core;

@@ -16,7 +16,6 @@ using Core.Model;
 using Core.Services;
 using Core.Enums;
 using DevExpress.XtraBars;
-using DevExpress.XtraBars.Docking;
 using DevExpress.XtraEditors;
 using DevExpress.XtraEditors.Repository;
 using DevExpress.XtraGrid.Columns;

@@ -1,19 +1,16 @@
 using System;
 using SELRABEX.Common.DataStructures;
 using DevExpress.XtraBars;
-using DevExpress.XtraBars.Alerter;
 using DevExpress.XtraEditors;
 using DevExpress.XtraEditors.Controls;
 using DevExpress.XtraGrid.Columns;
 using DevExpress.XtraGrid.Views.BandedGrid;
-using DevExpress.XtraNavBar;
 using GUI.Controls;
 using TA;
 using TA.Script;
 using SELRABEX.Common;
 using DevExpress.XtraEditors.Repository;
 using DevExpress.XtraGrid.Views.Base;
-using DevExpress.XtraGrid.Views.Layout;
 
 namespace GUI.MAT
 {
