@@ -1,0 +1,99 @@
+using System;
+using System.Data;
+using System.Linq;
+using Core;
+using QueueManager = Core.QueueManager;
+using SELRABEX.Common.DataStructures;
+using SELRABEX.Common.Helpers;
+using Xunit;
+using BaseForm = global::GUI.BaseForm;
+using Filter = global::GUI.Filter;
+
+namespace DormeVio.Tests.GUI
+{
+    /// <summary>
+    /// The market-data screens show what their managers hold for the window's instrument.
+    /// </summary>
+    public class MarketDataScreensTests
+    {
+        private static DataTable Rows(global::GUI.ADControl control)
+        {
+            return (DataTable)control.GridControl.DataSource;
+        }
+
+        // The queue shows the order book of its instrument, highest price on top.
+        [Fact]
+        public void Queue_shows_the_order_book_of_its_instrument()
+        {
+            var book = new OrderBookEntity(3) { IdFI = 90501, Flags = InitFlagType.IsInit };
+            book.Add(new OrderBookLevelEntity { LineId = -1, Price = 10.0, BuyQty = 5, Revision = 1 });
+            book.Add(new OrderBookLevelEntity { LineId = -1, Price = 10.5, BuyQty = 2, Revision = 1 });
+            book.Add(new OrderBookLevelEntity { LineId = -1, Price = 11.0, SellQty = 7, Revision = 1 });
+            QueueManager.Instance.Update(book);
+
+            var form = new BaseForm();
+            var queue = new global::GUI.QueueControl(form, null);
+            form.Filter = new Filter(90501);
+
+            var rows = Rows(queue).Rows.Cast<DataRow>().ToList();
+            Assert.Equal(new[] { 11.0, 10.5, 10.0 }, rows.Select(r => (double)r["Price"]));
+            Assert.Equal(7, (int)rows[0]["SellQty"]);
+            Assert.Equal(new[] { 2, 5 }, rows.Skip(1).Select(r => (int)r["BuyQty"]));
+
+            form.Filter = new Filter(90502);
+            Assert.Empty(Rows(queue).Rows);
+        }
+
+        // The quotes table shows one row per instrument with its quote.
+        [Fact]
+        public void Quotes_show_the_quote_of_each_instrument()
+        {
+            QuotesManager.Instance.UpdateWithMask(new FinInfoEntity { IdFiWithMask = 90601, LastWithMask = 101.5 });
+
+            var form = new BaseForm();
+            var quotes = new global::GUI.QuotesControl(form);
+            form.Filter = new Filter("90601;90602");
+
+            var rows = Rows(quotes).Rows.Cast<DataRow>().ToList();
+            Assert.Equal(new[] { 90601, 90602 }, rows.Select(r => (int)r["IdFI"]));
+            Assert.Equal(101.5, (double)rows[0]["Last"]);
+        }
+
+        // The trades feed adds the market trades of its instruments, newest on top, and no others.
+        [Fact]
+        public void Trades_feed_shows_the_market_trades_of_its_instruments()
+        {
+            var form = new BaseForm();
+            var trades = new global::GUI.MarketTradesControl(form, true);
+            form.Filter = new Filter(90701);
+
+            MarketTradesManager.Instance.Update(new AllTradeEntity { IdFI = 90701, Price = 5, Qty = 1, BuySell = OrderDirection.Buy, TradeTime = DateTime.Now });
+            MarketTradesManager.Instance.Update(new AllTradeEntity { IdFI = 90799, Price = 6, Qty = 1, TradeTime = DateTime.Now });
+            MarketTradesManager.Instance.Update(new AllTradeEntity { IdFI = 90701, Price = 7, Qty = 3, BuySell = OrderDirection.Sell, TradeTime = DateTime.Now });
+
+            Assert.Equal(new[] { 7.0, 5.0 }, Rows(trades).Rows.Cast<DataRow>().Select(r => (double)r["Price"]));
+        }
+
+        // The market mood settings saved for an instrument go into the layout and come back for it.
+        [Fact]
+        public void Queue_defaults_of_an_instrument_survive_the_layout()
+        {
+            var form = new BaseForm();
+            var queue = new global::GUI.QueueControl(form, null);
+            form.Filter = new Filter(90801);
+            queue.TradesCount = 42;
+            queue.BuySellRatioInterval = 5000;
+            queue.SaveDefaults();
+
+            string saved = global::GUI.QueueControl.GetInstrumetDefaults();
+            global::GUI.QueueControl.SetInstrumetDefaults("");
+            global::GUI.QueueControl.SetInstrumetDefaults(saved);
+
+            var form2 = new BaseForm();
+            var other = new global::GUI.QueueControl(form2, null);
+            form2.Filter = new Filter(90801);
+            Assert.Equal(42, other.TradesCount);
+            Assert.Equal(5000, other.BuySellRatioInterval);
+        }
+    }
+}
