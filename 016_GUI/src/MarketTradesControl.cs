@@ -51,9 +51,13 @@ namespace GUI
             bbiMultipleChoice = new BarButtonItem { Caption = "Выбрать инструменты...", Visibility = BarItemVisibility.Never };
             bbiMultipleChoice.ItemClick += (s, e) =>
             {
-                var filter = InstrumentsControl.SelectSingleSymbol(null, ParentFilter);
-                if (filter != null)
-                    SetFilter(filter);
+                // The instruments picked join the feed's.
+                var picked = InstrumentsControl.SelectSingleSymbol(null, ParentFilter);
+                if (picked == null)
+                    return;
+                var filter = ParentFilter == null ? new Filter() : ParentFilter.Copy();
+                picked.PapersList.ForEach(filter.Subscribe);
+                SetFilter(filter);
             };
             AddPopupMenuItem(bbiMultipleChoice);
 

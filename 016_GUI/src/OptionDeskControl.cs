@@ -10,9 +10,9 @@ using Core;
 namespace GUI
 {
     /// <summary>
-    /// Опционная доска: on top the quote of the window's instrument (the underlying, a
-    /// QuotesControl); below, the calls and puts written on it (objects whose base object is the
-    /// underlying's), by expiration, with their quotes from QuotesManager.
+    /// Опционная доска: on top the quotes of the window's instruments (a QuotesControl following
+    /// the same filter); below, the calls and puts written on the main one (the underlying):
+    /// objects whose base object is its object, by expiration, with their quotes.
     /// </summary>
     public class OptionDeskControl : ADControl, IGroupOutsideSelection
     {
@@ -72,7 +72,6 @@ namespace GUI
                 SubscriptionManager.Instance.UnSubscribeStream(SubscribeFilterType.FinInfo, id);
             _rows.Clear();
             _underlying = idFi;
-            quotesControl.Filter = idFi == 0 ? null : new Filter(idFi);
 
             _table.BeginLoadData();
             _table.Rows.Clear();
