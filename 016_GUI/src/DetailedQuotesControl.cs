@@ -29,6 +29,16 @@ namespace GUI
             new[] { "LastTime", "Время" }
         };
 
+        /// <summary>
+        /// The rows' view: column rows no lower than the header, columns dragged at once.
+        /// </summary>
+        private sealed class DetailedQuoteGridView : ADGridView
+        {
+            public DetailedQuoteGridView(DevExpress.XtraGrid.GridControl grid) : base(grid) { }
+            protected override DevExpress.XtraGrid.Views.Grid.ViewInfo.GridViewInfo CreateViewInfo() { return new DetailedQuoteVievInfo(this); }
+            protected override DevExpress.XtraGrid.Views.Grid.BaseGridHandler CreateHandler() { return new DetailedQuoteGridHandler(this); }
+        }
+
         public ADGridControl gridControl;
         private readonly DataTable _table = new DataTable("DetailedQuote");
         private readonly Panel _quotePanel = new Panel { Dock = DockStyle.Top, Height = QuoteHeight };
@@ -40,7 +50,7 @@ namespace GUI
             : base(parent)
         {
             Type = FormType.DetailedQuote;
-            gridControl = MarketDataGrid.Create(this, _table,
+            gridControl = MarketDataGrid.Create(this, _table, grid => new DetailedQuoteGridView(grid),
                 MarketDataGrid.Column(_table, "Name", "Параметр", typeof(string)),
                 MarketDataGrid.Column(_table, "Value", "Значение", typeof(object)));
             GridControl = gridControl;

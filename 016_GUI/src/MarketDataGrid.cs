@@ -19,8 +19,13 @@ namespace GUI
 
         public static ADGridControl Create(Control host, DataTable table, params BandedGridColumn[] columns)
         {
+            return Create(host, table, grid => new ADGridView(grid), columns);
+        }
+
+        public static ADGridControl Create(Control host, DataTable table, Func<ADGridControl, ADGridView> makeView, params BandedGridColumn[] columns)
+        {
             var grid = new ADGridControl { Dock = DockStyle.Fill };
-            var view = new ADGridView(grid);
+            var view = makeView(grid);
             var band = new GridBand { Name = "gridBand1" };
             view.Bands.Add(band);
             foreach (var column in columns)
