@@ -199,6 +199,11 @@ namespace GUI
         protected DataTable dataTable;
 
         /// <summary>
+        /// Guards dataTable against updates from several threads.
+        /// </summary>
+        protected readonly object locker = new object();
+
+        /// <summary>
         /// The columns whose cells are buttons.
         /// </summary>
         public readonly List<GridColumn> ColumnsInUse = new List<GridColumn>();
@@ -286,6 +291,37 @@ namespace GUI
         {
             text = null;
             return false;
+        }
+
+        /// <summary>
+        /// The focused row of the grid, or null.
+        /// </summary>
+        protected DataRow GetSelectedRow()
+        {
+            return GridView == null ? null : GridView.GetFocusedDataRow();
+        }
+
+        /// <summary>
+        /// Best width of a column in the two-row layout: cells stacked in the same place of a
+        /// band (first and second row) get the width of the widest of them, so the rows stay
+        /// aligned.
+        /// </summary>
+        protected void OnCalcColumnBestWidth(EventCalcColumnBestWidth e)
+        {
+            var view = GridView;
+            var column = e.Column as BandedGridColumn;
+            var viewInfo = view == null ? null : view.GetViewInfo() as ADGridViewInfo;
+            if (column == null || viewInfo == null || column.OwnerBand == null)
+                return;
+            int width = 0;
+            foreach (var stacked in column.OwnerBand.Columns.OfType<BandedGridColumn>()
+                                          .Where(c => c.Visible && c.ColVIndex == column.ColVIndex))
+            {
+                Font font = stacked.AppearanceCell.Options.UseFont ? stacked.AppearanceCell.Font : view.Appearance.Row.Font;
+                width = Math.Max(width, viewInfo.CalcColumnBestWidthBase(stacked, font));
+            }
+            e.NewWidth = view.UserCellPadding.Horizontal + width;
+            e.Handled = true;
         }
 
         protected virtual bool ButtonIsVisible(BandedGridColumn button, int row)
