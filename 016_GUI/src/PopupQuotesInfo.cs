@@ -19,7 +19,7 @@ namespace GUI
 
         private readonly RowDetailsControl _details;
         private readonly Timer _hideTimer = new Timer { Interval = 500 };
-        private HashSet<BandedGridColumn> _columns = new HashSet<BandedGridColumn>();
+        private ISet<BandedGridColumn> _columns = new HashSet<BandedGridColumn>();
 
         public static PopupQuotesInfo Instance
         {
@@ -61,7 +61,7 @@ namespace GUI
         /// <summary>
         /// The columns shown, in this order.
         /// </summary>
-        public HashSet<BandedGridColumn> Columns
+        public ISet<BandedGridColumn> Columns
         {
             get { return _columns; }
             set { _columns = value ?? new HashSet<BandedGridColumn>(); }
