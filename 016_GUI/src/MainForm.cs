@@ -48,7 +48,6 @@ namespace GUI {
 	using DevExpress.Utils.Menu;
 	using DevExpress.XtraBars;
 	using DevExpress.XtraEditors;
-	using DevExpress.XtraEditors.DXErrorProvider;
 	using DevExpress.XtraEditors.Repository;
 	using DevExpress.XtraGrid;
 	using DevExpress.XtraGrid.Columns;

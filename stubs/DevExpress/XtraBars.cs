@@ -75,7 +75,6 @@ namespace DevExpress.XtraBars
         public BarItemPaintStyle PaintStyle { get; set; }
         public AppearanceObject ItemAppearance { get; } = new AppearanceObject();
         public event ItemClickEventHandler ItemClick;
-        public event ItemClickEventHandler ItemPress;
 
         internal bool IsVisible { get { return visibility == BarItemVisibility.Always || visibility == BarItemVisibility.OnlyInRuntime; } }
 
@@ -85,7 +84,6 @@ namespace DevExpress.XtraBars
         internal virtual void PerformClick(BarItemLink link)
         {
             var e = new ItemClickEventArgs(this, link);
-            ItemPress?.Invoke(this, e);
             ItemClick?.Invoke(this, e);
             Manager?.RaiseItemClick(e);
         }
@@ -398,8 +396,6 @@ namespace DevExpress.XtraBars
         public Bar StatusBar { get; set; }
         public bool AllowCustomization { get; set; } = true;
         public bool AllowQuickCustomization { get; set; } = true;
-        public bool AllowShowToolbarsPopup { get; set; } = true;
-        public bool ShowFullMenus { get; set; }
         public bool ShowScreenTipsInToolbars { get; set; } = true;
         public object Images { get; set; }
         public object Controller { get; set; }

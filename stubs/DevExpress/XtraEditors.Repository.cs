@@ -1,4 +1,4 @@
-// Stand-in for DevExpress (namespaces DevExpress.XtraEditors.Controls, .Mask, .Repository, .DXErrorProvider).
+// Stand-in for DevExpress (namespaces DevExpress.XtraEditors.Controls, .Mask, .Repository).
 // Written from the project's callers in 016_GUI and 004_DormeVio, not from the maker's code or documentation: only the
 // types and members the project uses. Editor settings ("Properties") are plain values that the editors apply to the
 // WinForms control each one derives from.
@@ -20,7 +20,6 @@ namespace DevExpress.XtraEditors.Controls
     public enum EditValueChangedFiringMode { Default, Buffered }
     public enum PopupCloseMode { Normal, Cancel, Immediate, ButtonClick, CloseUpKey }
     public enum CameraMenuItemVisibility { Auto, Always, Never }
-    public enum PictureSizeMode { Clip, Stretch, Zoom, StretchHorizontal, StretchVertical, Squeeze }
 
     /// <summary>A button of a button editor.</summary>
     public class EditorButton
@@ -100,21 +99,6 @@ namespace DevExpress.XtraEditors.Controls
         public string DisplayText { get; set; }
     }
     public delegate void CustomDisplayTextEventHandler(object sender, CustomDisplayTextEventArgs e);
-
-    public class ListBoxDrawItemEventArgs : EventArgs
-    {
-        public ListBoxDrawItemEventArgs(Graphics g, AppearanceObject appearance, Rectangle bounds, object item, int index, DrawItemState state)
-        { Graphics = g; Appearance = appearance; Bounds = bounds; Item = item; Index = index; State = state; }
-        public Graphics Graphics { get; }
-        public Utils.Drawing.GraphicsCache Cache { get { return new Utils.Drawing.GraphicsCache(Graphics); } }
-        public AppearanceObject Appearance { get; }
-        public Rectangle Bounds { get; }
-        public object Item { get; }
-        public int Index { get; }
-        public DrawItemState State { get; }
-        public bool Handled { get; set; }
-    }
-    public delegate void ListBoxDrawItemEventHandler(object sender, ListBoxDrawItemEventArgs e);
 
     public class ComboBoxItemCollection : IList
     {
@@ -208,14 +192,6 @@ namespace DevExpress.XtraEditors.Controls
         public override string ToString() { return Description ?? Convert.ToString(Value); }
     }
 
-    public class ExceptionEventArgs : EventArgs
-    {
-        public ExceptionEventArgs(string errorText, Exception exception) { ErrorText = errorText; Exception = exception; }
-        public string ErrorText { get; set; }
-        public Exception Exception { get; }
-        public ExceptionMode ExceptionMode { get; set; }
-    }
-    public enum ExceptionMode { Default, DisplayError, ThrowException, NoAction, Ignore }
 }
 
 namespace DevExpress.XtraEditors.Mask
@@ -375,8 +351,6 @@ namespace DevExpress.XtraEditors.Repository
         protected internal void RaiseClosed(object sender, ClosedEventArgs e) { Closed?.Invoke(sender, e); }
     }
 
-    public enum ShowDropDown { SingleClick, DoubleClick, Never }
-
     public class RepositoryItemComboBox : RepositoryItemPopupBase
     {
         public RepositoryItemComboBox() { Items.Changed += (s, e) => OnPropertiesChanged(); }
@@ -391,11 +365,9 @@ namespace DevExpress.XtraEditors.Repository
         public bool HighlightedItemStyle { get; set; }
         public bool CaseSensitiveSearch { get; set; }
         public event MeasureItemEventHandler MeasureItem;
-        public event ListBoxDrawItemEventHandler DrawItem;
         public event EventHandler SelectedIndexChanged;
         protected internal void RaiseMeasureItem(object sender, MeasureItemEventArgs e) { MeasureItem?.Invoke(sender, e); }
-        protected internal void RaiseDrawItem(object sender, ListBoxDrawItemEventArgs e) { DrawItem?.Invoke(sender, e); }
-        protected internal bool HasDrawItem { get { return DrawItem != null || MeasureItem != null; } }
+        protected internal bool HasMeasureItem { get { return MeasureItem != null; } }
         protected internal void RaiseSelectedIndexChanged(object sender) { SelectedIndexChanged?.Invoke(sender, EventArgs.Empty); }
     }
 
@@ -489,10 +461,7 @@ namespace DevExpress.XtraEditors.Repository
         public decimal Increment { get { return increment; } set { increment = value; OnPropertiesChanged(); } }
         public bool IsFloatValue { get { return isFloatValue; } set { isFloatValue = value; OnPropertiesChanged(); } }
         public bool AllowMouseWheel { get; set; } = true;
-        public SpinStyles SpinStyle { get; set; }
     }
-
-    public enum SpinStyles { Vertical, Horizontal }
 
     public class RepositoryItemCheckEdit : RepositoryItem
     {
@@ -507,7 +476,6 @@ namespace DevExpress.XtraEditors.Repository
         public object ValueUnchecked { get; set; } = false;
         public object ValueGrayed { get; set; }
         public bool AllowGrayed { get; set; }
-        public NullStyle NullStyle { get; set; }
         public event EventHandler CheckedChanged;
         public event EventHandler CheckStateChanged;
         protected internal void RaiseCheckedChanged(object sender) { CheckedChanged?.Invoke(sender, EventArgs.Empty); }
@@ -516,7 +484,6 @@ namespace DevExpress.XtraEditors.Repository
         public override string GetDisplayText(object value) { return Equals(value, ValueChecked) ? "\u2611" : "\u2610"; }
     }
 
-    public enum NullStyle { Inactive, Unchecked, Grayed }
 
     public class RepositoryItemRadioGroup : RepositoryItem
     {
@@ -598,17 +565,7 @@ namespace DevExpress.XtraEditors.Repository
         public string Caption { get; set; }
         public Color LinkColor { get; set; } = Color.Blue;
         public bool SingleClick { get; set; }
-        public event OpenLinkEventHandler OpenLink;
-        protected internal void RaiseOpenLink(object sender, OpenLinkEventArgs e) { OpenLink?.Invoke(sender, e); }
     }
-
-    public class OpenLinkEventArgs : EventArgs
-    {
-        public OpenLinkEventArgs(object editValue) { EditValue = editValue; }
-        public object EditValue { get; set; }
-        public bool Handled { get; set; }
-    }
-    public delegate void OpenLinkEventHandler(object sender, OpenLinkEventArgs e);
 
     public class RepositoryItemRichTextEdit : RepositoryItem
     {
@@ -624,7 +581,6 @@ namespace DevExpress.XtraEditors.Repository
 
     public class RepositoryItemPictureEdit : RepositoryItem
     {
-        public PictureSizeMode SizeMode { get; set; }
         public System.Drawing.Drawing2D.InterpolationMode PictureInterpolationMode { get; set; }
         public bool AllowScrollViaMouseDrag { get; set; }
         public DefaultBoolean AllowZoomOnMouseWheel { get; set; }
@@ -677,35 +633,5 @@ namespace DevExpress.XtraEditors.Repository
         }
     }
 
-    public class PersistentRepository : Component
-    {
-        public PersistentRepository() { }
-        public PersistentRepository(IContainer container) { container?.Add(this); }
-        public RepositoryItemCollection Items { get; } = new RepositoryItemCollection();
-    }
 }
 
-namespace DevExpress.XtraEditors.DXErrorProvider
-{
-    public enum ErrorType { None, Default, Information, Warning, Critical, User1, User2, User3, User4, User5, User6, User7, User8, User9 }
-
-    /// <summary>Error icons next to controls, over the WinForms ErrorProvider.</summary>
-    public class DXErrorProvider : Component
-    {
-        readonly ErrorProvider provider = new ErrorProvider();
-        readonly Dictionary<Control, string> errors = new Dictionary<Control, string>();
-        public DXErrorProvider() { }
-        public DXErrorProvider(IContainer container) { container?.Add(this); }
-        public ContainerControl ContainerControl { get { return provider.ContainerControl; } set { provider.ContainerControl = value; } }
-        public void SetError(Control control, string errorText) { SetError(control, errorText, ErrorType.Default); }
-        public void SetError(Control control, string errorText, ErrorType errorType)
-        {
-            provider.SetError(control, errorText ?? "");
-            if (string.IsNullOrEmpty(errorText)) errors.Remove(control); else errors[control] = errorText;
-        }
-        public string GetError(Control control) { return errors.TryGetValue(control, out var s) ? s : ""; }
-        public bool HasErrors { get { return errors.Count > 0; } }
-        public void ClearErrors() { foreach (var c in new List<Control>(errors.Keys)) provider.SetError(c, ""); errors.Clear(); }
-        protected override void Dispose(bool disposing) { if (disposing) provider.Dispose(); base.Dispose(disposing); }
-    }
-}

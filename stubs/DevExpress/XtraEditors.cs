@@ -67,7 +67,6 @@ namespace DevExpress.XtraEditors
     {
         public XtraForm() { }
         public UserLookAndFeel LookAndFeel { get; } = new UserLookAndFeel(null);
-        public DefaultBoolean AllowFormSkin { get; set; }
         public AppearanceObject Appearance { get; } = new AppearanceObject();
         /// <summary>The painter of the caption area (FormPainter subclasses set by the project).</summary>
         Skins.XtraForm.FormPainter formPainter;
@@ -83,11 +82,6 @@ namespace DevExpress.XtraEditors
         protected virtual AppearanceDefault DefaultAppearance { get { return new AppearanceDefault(ForeColor, BackColor); } }
         public UserLookAndFeel LookAndFeel { get; } = new UserLookAndFeel(null);
         public AppearanceObject Appearance { get; } = new AppearanceObject();
-    }
-
-    public class XtraScrollableControl : ScrollableControl
-    {
-        public UserLookAndFeel LookAndFeel { get; } = new UserLookAndFeel(null);
     }
 
     public static class XtraMessageBox
@@ -113,10 +107,6 @@ namespace DevExpress.XtraEditors
         }
         public AppearanceObject Appearance { get; } = new AppearanceObject();
         public UserLookAndFeel LookAndFeel { get; } = new UserLookAndFeel(null);
-        public bool AllowHtmlString { get; set; }
-        public bool ShowLineShadow { get; set; }
-        public LabelLineOrientation LineOrientation { get; set; }
-        public bool LineVisible { get; set; }
         public new LabelAutoSizeMode AutoSizeMode
         {
             get { return autoSizeMode; }
@@ -129,8 +119,6 @@ namespace DevExpress.XtraEditors
             if (Appearance.TextOptions.Trimming == Trimming.EllipsisCharacter || Appearance.TextOptions.Trimming == Trimming.EllipsisWord) AutoEllipsis = true;
         }
     }
-
-    public enum LabelLineOrientation { Default, Horizontal, Vertical }
 
     public class SimpleButton : Button
     {
@@ -235,7 +223,6 @@ namespace DevExpress.XtraEditors
         public AppearanceObject Appearance { get; } = new AppearanceObject();
         public UserLookAndFeel LookAndFeel { get; } = new UserLookAndFeel(null);
         public ContentAlignment ContentImageAlignment { get; set; }
-        public Image ContentImage { get; set; }
         public new BorderStyles BorderStyle
         {
             get { return borderStyle; }
@@ -619,7 +606,7 @@ namespace DevExpress.XtraEditors
                 if (sel != null && Items.Contains(sel)) SelectedItem = sel;
                 DropDownStyle = p.TextEditStyle == TextEditStyles.Standard && !p.ReadOnly ? ComboBoxStyle.DropDown : ComboBoxStyle.DropDownList;
                 MaxDropDownItems = Math.Max(1, p.DropDownRows);
-                DrawMode = p.HasDrawItem ? DrawMode.OwnerDrawVariable : DrawMode.Normal;
+                DrawMode = p.HasMeasureItem ? DrawMode.OwnerDrawVariable : DrawMode.Normal;
                 Look.Apply(this, p.Appearance);
             }
             finally { syncing = false; }
@@ -652,14 +639,11 @@ namespace DevExpress.XtraEditors
 
         protected override void OnMeasureItem(MeasureItemEventArgs e) { base.OnMeasureItem(e); Properties.RaiseMeasureItem(this, e); }
 
+        // Owner-drawn (variable height) when MeasureItem is handled: the item text on the standard background.
         protected override void OnDrawItem(DrawItemEventArgs e)
         {
-            var a = new AppearanceObject { Font = e.Font, ForeColor = e.ForeColor, BackColor = e.BackColor };
-            var args = new ListBoxDrawItemEventArgs(e.Graphics, a, e.Bounds, e.Index >= 0 ? Items[e.Index] : null, e.Index, e.State);
-            Properties.RaiseDrawItem(this, args);
-            if (args.Handled) return;
             e.DrawBackground();
-            if (e.Index >= 0) TextRenderer.DrawText(e.Graphics, Convert.ToString(Items[e.Index]), e.Font, e.Bounds, e.ForeColor, TextFormatFlags.VerticalCenter | TextFormatFlags.Left);
+            if (e.Index >= 0) TextRenderer.DrawText(e.Graphics, GetItemText(Items[e.Index]), e.Font, e.Bounds, e.ForeColor, TextFormatFlags.VerticalCenter | TextFormatFlags.Left);
             e.DrawFocusRectangle();
         }
 
@@ -687,29 +671,6 @@ namespace DevExpress.XtraEditors
         public void ClosePopup() { DroppedDown = false; }
         public void PerformClick(EditorButton button) { ButtonClick?.Invoke(this, new ButtonPressedEventArgs(button)); Properties.RaiseButtonClick(this, button); }
         public void RaiseEditValueChanging(ChangingEventArgs e) { EditValueChanging?.Invoke(this, e); }
-    }
-
-    public class ImageComboBoxEdit : ComboBoxEdit
-    {
-        public new RepositoryItemImageComboBox Properties { get { return (RepositoryItemImageComboBox)base.Properties; } }
-        protected override RepositoryItemComboBox CreateProperties() { return new RepositoryItemImageComboBox(); }
-        public override object EditValue
-        {
-            get { return (SelectedItem as ImageComboBoxItem)?.Value; }
-            set
-            {
-                for (int i = 0; i < Items.Count; i++)
-                    if (Items[i] is ImageComboBoxItem it && Equals(it.Value, value)) { SelectedIndex = i; return; }
-                SelectedIndex = -1;
-            }
-        }
-
-        protected override void ApplyProperties()
-        {
-            base.ApplyProperties();
-            if (Items.Count == 0 && Properties.Items.Count > 0)
-                foreach (var o in Properties.Items) Items.Add(o);
-        }
     }
 
     public class MRUEdit : ComboBoxEdit

@@ -110,9 +110,6 @@ namespace DevExpress.XtraGrid.Views.Base
         public BaseView ParentView { get { return null; } }
         public bool IsDetailView { get { return false; } }
         public virtual bool IsFocusedView { get { return true; } }
-        public DetailLevel DetailLevel { get; set; }
-        public int DetailHeight { get; set; } = 350;
-        public ToolTipController ToolTipController { get; set; }
 
         public virtual void BeginUpdate() { updateCount++; }
         public virtual void EndUpdate() { if (--updateCount <= 0) { updateCount = 0; LayoutChanged(); } }
@@ -144,8 +141,6 @@ namespace DevExpress.XtraGrid.Views.Base
         internal void RaiseMouseLeave() { MouseLeave?.Invoke(this, EventArgs.Empty); }
         internal void RaiseMouseEnter() { MouseEnter?.Invoke(this, EventArgs.Empty); }
         protected void RaiseRowCountChanged() { RowCountChanged?.Invoke(this, EventArgs.Empty); }
-        public event EventHandler LostFocus;
-        public event EventHandler DataSourceChanged;
         internal void RaiseMouseDown(MouseEventArgs e) { MouseDown?.Invoke(this, e); }
         internal void RaiseMouseUp(MouseEventArgs e) { MouseUp?.Invoke(this, e); }
         internal void RaiseMouseMove(MouseEventArgs e) { MouseMove?.Invoke(this, e); }
@@ -155,9 +150,7 @@ namespace DevExpress.XtraGrid.Views.Base
         internal void RaiseKeyDown(KeyEventArgs e) { KeyDown?.Invoke(this, e); }
         internal void RaiseKeyUp(KeyEventArgs e) { KeyUp?.Invoke(this, e); }
         internal void RaiseKeyPress(KeyPressEventArgs e) { KeyPress?.Invoke(this, e); }
-        protected void RaiseDataSourceChanged() { DataSourceChanged?.Invoke(this, EventArgs.Empty); }
         internal void RaiseGotFocus() { GotFocus?.Invoke(this, EventArgs.Empty); }
-        internal void RaiseLostFocus() { LostFocus?.Invoke(this, EventArgs.Empty); }
 
         /// <summary>The view's layout (columns: field, visible index, width, sort) as XML.</summary>
         public virtual void SaveLayoutToStream(Stream stream) { SaveLayoutToStream(stream, OptionsLayoutBase.FullLayout); }
@@ -169,8 +162,6 @@ namespace DevExpress.XtraGrid.Views.Base
         public virtual BaseViewInfo GetViewInfo() { return null; }
         public virtual void ShowPrintPreview() { }
     }
-
-    public enum DetailLevel { None, Full }
 
     /// <summary>
     /// A view of rows and columns: it holds the data source rows (after ActiveFilterCriteria/CustomRowFilter and
@@ -223,7 +214,6 @@ namespace DevExpress.XtraGrid.Views.Base
         {
             dataController.SetSource(source, member);
             BuildRows();
-            RaiseDataSourceChanged();
         }
 
         protected internal virtual GridColumn CreateColumn() { return new GridColumn(); }
@@ -345,16 +335,9 @@ namespace DevExpress.XtraGrid.Views.Base
         internal object GetListValue(int listIndex, GridColumn column)
         {
             if (column == null) return null;
-            if (column.UnboundType != UnboundColumnType.Bound && dataController.GetFieldType(column.FieldName) == null)
-            {
-                var e = new CustomColumnDataEventArgs(column, listIndex, null, true);
-                RaiseCustomUnboundColumnData(e);
-                return e.Value;
-            }
             return dataController.GetValue(listIndex, column.FieldName);
         }
 
-        protected virtual void RaiseCustomUnboundColumnData(CustomColumnDataEventArgs e) { }
 
         public object GetRowCellValue(int rowHandle, GridColumn column) { return GetListValue(GetDataSourceRowIndex(rowHandle), column); }
         public object GetRowCellValue(int rowHandle, string fieldName) { return GetRowCellValue(rowHandle, Columns[fieldName] ?? new GridColumn { FieldName = fieldName }); }
@@ -438,15 +421,11 @@ namespace DevExpress.XtraGrid.Views.Base
             get { return focusedColumn; }
             set
             {
-                if (focusedColumn == value) return;
-                var prev = focusedColumn;
                 focusedColumn = value;
-                RaiseFocusedColumnChanged(new FocusedColumnChangedEventArgs(prev, value));
             }
         }
 
         protected virtual void RaiseFocusedRowChanged(FocusedRowChangedEventArgs e) { }
-        protected virtual void RaiseFocusedColumnChanged(FocusedColumnChangedEventArgs e) { }
         protected virtual void RaiseSelectionChanged(SelectionChangedEventArgs e) { }
 
         internal void OnGridFocusChanged(int rowHandle, GridColumn column)
@@ -634,14 +613,6 @@ namespace DevExpress.XtraGrid.Views.Base
     }
     public delegate void FocusedRowChangedEventHandler(object sender, FocusedRowChangedEventArgs e);
 
-    public class FocusedColumnChangedEventArgs : EventArgs
-    {
-        public FocusedColumnChangedEventArgs(GridColumn prev, GridColumn focused) { PrevFocusedColumn = prev; FocusedColumn = focused; }
-        public GridColumn PrevFocusedColumn { get; }
-        public GridColumn FocusedColumn { get; }
-    }
-    public delegate void FocusedColumnChangedEventHandler(object sender, FocusedColumnChangedEventArgs e);
-
     public class CustomColumnDisplayTextEventArgs : EventArgs
     {
         public CustomColumnDisplayTextEventArgs(GridColumn column, object value, string displayText, int listSourceRowIndex, int rowHandle)
@@ -672,19 +643,6 @@ namespace DevExpress.XtraGrid.Views.Base
         public object RowObject2 { get; internal set; }
     }
     public delegate void CustomColumnSortEventHandler(object sender, CustomColumnSortEventArgs e);
-
-    public class CustomColumnDataEventArgs : EventArgs
-    {
-        public CustomColumnDataEventArgs(GridColumn column, int listSourceRowIndex, object value, bool isGet)
-        { Column = column; ListSourceRowIndex = listSourceRowIndex; Value = value; IsGetData = isGet; }
-        public GridColumn Column { get; }
-        public int ListSourceRowIndex { get; }
-        public object Value { get; set; }
-        public bool IsGetData { get; }
-        public bool IsSetData { get { return !IsGetData; } }
-        public object Row { get; internal set; }
-    }
-    public delegate void CustomColumnDataEventHandler(object sender, CustomColumnDataEventArgs e);
 
     public class CellValueChangedEventArgs : EventArgs
     {
@@ -743,7 +701,6 @@ namespace DevExpress.XtraGrid.Views.Base
         public GridColumn Column { get; }
         public HorzAlignment HorzAlignment { get; set; }
     }
-    public delegate void RowCellAlignmentEventHandler(object sender, RowCellAlignmentEventArgs e);
 
     /// <summary>A column or band dragged over the header area.</summary>
     public class DragObjectOverEventArgs : EventArgs
@@ -1069,16 +1026,12 @@ namespace DevExpress.XtraGrid.Views.Grid
         // events
         public event RowCellCustomDrawEventHandler CustomDrawCell;
         public event RowObjectCustomDrawEventHandler CustomDrawGroupRow;
-        public event ColumnHeaderCustomDrawEventHandler CustomDrawColumnHeader;
-        public event RowIndicatorCustomDrawEventHandler CustomDrawRowIndicator;
         public event RowCellClickEventHandler RowCellClick;
         public event RowClickEventHandler RowClick;
         public event FocusedRowChangedEventHandler FocusedRowChanged;
-        public event FocusedColumnChangedEventHandler FocusedColumnChanged;
         public event SelectionChangedEventHandler SelectionChanged;
         public event CustomColumnDisplayTextEventHandler CustomColumnDisplayText;
         public event CustomColumnSortEventHandler CustomColumnSort;
-        public event CustomColumnDataEventHandler CustomUnboundColumnData;
         public event CellValueChangedEventHandler CellValueChanging;
         public event CellValueChangedEventHandler CellValueChanged;
         public event PopupMenuShowingEventHandler PopupMenuShowing;
@@ -1088,21 +1041,17 @@ namespace DevExpress.XtraGrid.Views.Grid
         public event RowFilterEventHandler CustomRowFilter;
         public event CancelEventHandler ShowingEditor;
         public event EventHandler ShownEditor;
-        public event EventHandler HiddenEditor;
         public event DragObjectOverEventHandler DragObjectOver;
         public event DragObjectDropEventHandler DragObjectDrop;
         public event FilterControlEventHandler FilterEditorCreated;
-        public event RowCellAlignmentEventHandler RowCellDefaultAlignment;
         public event EventHandler ColumnFilterChanged;
         public event EventHandler EndSorting;
 
         protected override void RaiseFocusedRowChanged(FocusedRowChangedEventArgs e) { FocusedRowChanged?.Invoke(this, e); }
-        protected override void RaiseFocusedColumnChanged(FocusedColumnChangedEventArgs e) { FocusedColumnChanged?.Invoke(this, e); }
         protected override void RaiseSelectionChanged(SelectionChangedEventArgs e) { SelectionChanged?.Invoke(this, e); }
         protected override void RaiseCustomColumnDisplayText(CustomColumnDisplayTextEventArgs e) { CustomColumnDisplayText?.Invoke(this, e); }
         protected override void RaiseCustomColumnSort(CustomColumnSortEventArgs e) { CustomColumnSort?.Invoke(this, e); }
         protected override void RaiseCustomRowFilter(RowFilterEventArgs e) { CustomRowFilter?.Invoke(this, e); }
-        protected override void RaiseCustomUnboundColumnData(CustomColumnDataEventArgs e) { CustomUnboundColumnData?.Invoke(this, e); }
         protected override void RaiseCellValueChanged(CellValueChangedEventArgs e) { CellValueChanging?.Invoke(this, e); CellValueChanged?.Invoke(this, e); }
         public override void RefreshData() { base.RefreshData(); EndSorting?.Invoke(this, EventArgs.Empty); }
 
@@ -1148,9 +1097,6 @@ namespace DevExpress.XtraGrid.Views.Grid
             if (selected && rowHandle == FocusedRowHandle && column == FocusedColumn && OptionsSelection.EnableAppearanceFocusedCell) Merge(a, Appearance.FocusedCell);
             RowStyle?.Invoke(this, new RowStyleEventArgs(rowHandle, a));
             RowCellStyle?.Invoke(this, new RowCellStyleEventArgs(rowHandle, column, DataGridViewElementStates.None, a) { CellValue = value });
-            var al = new RowCellAlignmentEventArgs(rowHandle, column, a.TextOptions.HAlignment);
-            RowCellDefaultAlignment?.Invoke(this, al);
-            a.TextOptions.HAlignment = al.HorzAlignment;
             return a;
         }
 
@@ -1205,9 +1151,6 @@ namespace DevExpress.XtraGrid.Views.Grid
             if (a.ForeColor.IsEmpty) a.ForeColor = SystemColors.ControlText;
             using (var cache = new GraphicsCache(g))
             {
-                var e = new ColumnHeaderCustomDrawEventArgs(cache, column, bounds, a);
-                CustomDrawColumnHeader?.Invoke(this, e);
-                if (e.Handled) return true;
                 a.FillRectangle(cache, bounds);
                 g.DrawRectangle(SystemPens.ControlDark, bounds.X, bounds.Y, bounds.Width - 1, bounds.Height - 1);
                 string text = column.OptionsColumn.ShowCaption ? column.GetCaption() : "";
@@ -1319,9 +1262,8 @@ namespace DevExpress.XtraGrid.Views.Grid
         public void RaiseDragObjectDrop(DragObjectDropEventArgs e) { DragObjectDrop?.Invoke(this, e); }
         protected void RaiseFilterEditorCreated(FilterControlEventArgs e) { FilterEditorCreated?.Invoke(this, e); }
         protected bool RaiseShowingEditor() { var e = new CancelEventArgs(); ShowingEditor?.Invoke(this, e); return !e.Cancel; }
-        protected void RaiseShownEditor() { ShownEditor?.Invoke(this, EventArgs.Empty); HiddenEditor?.Invoke(this, EventArgs.Empty); ColumnFilterChanged?.Invoke(this, EventArgs.Empty); }
+        protected void RaiseShownEditor() { ShownEditor?.Invoke(this, EventArgs.Empty); ColumnFilterChanged?.Invoke(this, EventArgs.Empty); }
         protected void RaiseCustomDrawGroupRow(RowObjectCustomDrawEventArgs e) { CustomDrawGroupRow?.Invoke(this, e); }
-        protected void RaiseCustomDrawRowIndicator(RowIndicatorCustomDrawEventArgs e) { CustomDrawRowIndicator?.Invoke(this, e); }
 
         public override void SaveLayoutToStream(Stream stream, OptionsLayoutBase options)
         {
@@ -1353,20 +1295,6 @@ namespace DevExpress.XtraGrid.Views.Grid
             finally { EndUpdate(); }
         }
     }
-
-    public class ColumnHeaderCustomDrawEventArgs : CustomDrawEventArgs
-    {
-        public ColumnHeaderCustomDrawEventArgs(GraphicsCache cache, GridColumn column, Rectangle bounds, AppearanceObject appearance) : base(cache, bounds, appearance) { Column = column; }
-        public GridColumn Column { get; }
-    }
-    public delegate void ColumnHeaderCustomDrawEventHandler(object sender, ColumnHeaderCustomDrawEventArgs e);
-
-    public class RowIndicatorCustomDrawEventArgs : CustomDrawEventArgs
-    {
-        public RowIndicatorCustomDrawEventArgs(GraphicsCache cache, int rowHandle, Rectangle bounds, AppearanceObject appearance) : base(cache, bounds, appearance) { RowHandle = rowHandle; }
-        public int RowHandle { get; }
-    }
-    public delegate void RowIndicatorCustomDrawEventHandler(object sender, RowIndicatorCustomDrawEventArgs e);
 
     public enum GridHitTest { None, Column, ColumnEdge, ColumnButton, ColumnPanel, ColumnFilterButton, RowIndicator, RowCell, Row, RowEdge, EmptyRow, GroupPanel, GroupPanelColumn, FilterPanel, HScrollBar, VScrollBar, RowPreview, Footer, RowFooter, Band, BandEdge, BandPanel, BandPanelRow }
 

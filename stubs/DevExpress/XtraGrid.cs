@@ -74,7 +74,6 @@ namespace DevExpress.XtraGrid
         public LookAndFeel.UserLookAndFeel LookAndFeel { get; } = new LookAndFeel.UserLookAndFeel(null);
         public bool ShowOnlyPredefinedDetails { get; set; }
         public string DataMember { get; set; } = "";
-        public GridLevelTree LevelTree { get; } = new GridLevelTree();
 
         public object DataSource
         {
@@ -128,17 +127,6 @@ namespace DevExpress.XtraGrid
         internal ViewRepositoryCollection(GridControl owner) { this.owner = owner; }
         public void AddRange(BaseView[] views) { foreach (var v in views) if (!Contains(v)) Add(v); }
         protected override void InsertItem(int index, BaseView item) { base.InsertItem(index, item); if (item != null && item.GridControl == null) item.GridControl = owner; }
-    }
-
-    public class GridLevelTree
-    {
-        public List<GridLevelNode> Nodes { get; } = new List<GridLevelNode>();
-    }
-
-    public class GridLevelNode
-    {
-        public string RelationName { get; set; }
-        public BaseView LevelTemplate { get; set; }
     }
 
     public class NavigatorButton

@@ -264,7 +264,6 @@ namespace DevExpress.XtraTab.ViewInfo
 namespace DevExpress.XtraWizard
 {
     public enum Direction { Forward, Backward }
-    public enum WizardStyle { Wizard97, WizardAero }
 
     public class BaseWizardPage : Panel
     {
@@ -275,10 +274,6 @@ namespace DevExpress.XtraWizard
         public bool AllowFinish { get { return allowFinish; } set { allowFinish = value; Wizard?.UpdateButtons(); } }
         public bool AllowCancel { get { return allowCancel; } set { allowCancel = value; Wizard?.UpdateButtons(); } }
         public WizardControl Wizard { get; internal set; }
-        public event EventHandler PageInit;
-        public event EventHandler PageCommit;
-        internal void RaiseInit() { PageInit?.Invoke(this, EventArgs.Empty); }
-        internal void RaiseCommit() { PageCommit?.Invoke(this, EventArgs.Empty); }
     }
 
     public class WizardPage : BaseWizardPage
@@ -360,11 +355,8 @@ namespace DevExpress.XtraWizard
         }
 
         public WizardPageCollection Pages { get; }
-        public WizardStyle WizardStyle { get; set; }
         public string NextText { get { return nextText; } set { nextText = value; UpdateButtons(); } }
         public string FinishText { get { return finishText; } set { finishText = value; UpdateButtons(); } }
-        public string PreviousText { get { return back.Text; } set { back.Text = value; } }
-        public string CancelText { get { return cancel.Text; } set { cancel.Text = value; } }
         public BaseWizardPage SelectedPage { get { return selected >= 0 && selected < Pages.Count ? Pages[selected] : null; } set { int i = Pages.IndexOf(value); if (i >= 0) Go(i, i >= selected ? Direction.Forward : Direction.Backward); } }
         public int SelectedPageIndex { get { return selected; } set { if (value >= 0 && value < Pages.Count) Go(value, value >= selected ? Direction.Forward : Direction.Backward); } }
         public event WizardPageChangedEventHandler SelectedPageChanged;
@@ -387,11 +379,9 @@ namespace DevExpress.XtraWizard
             var e = new WizardPageChangingEventArgs(prev, Pages[index], dir);
             SelectedPageChanging?.Invoke(this, e);
             if (e.Cancel) return;
-            prev?.RaiseCommit();
             int target = Pages.IndexOf(e.Page);
             selected = target >= 0 ? target : index;
             ShowSelected();
-            SelectedPage?.RaiseInit();
             SelectedPageChanged?.Invoke(this, new WizardPageChangedEventArgs(prev, SelectedPage, dir));
         }
 

@@ -478,17 +478,6 @@ namespace DevExpress.XtraTreeList.Columns
     }
 }
 
-namespace DevExpress.XtraTreeList.Localization
-{
-    public enum TreeListStringId { MenuColumnBestFit, MenuColumnSortAscending, MenuColumnSortDescending }
-
-    public class TreeListLocalizer
-    {
-        public static TreeListLocalizer Active { get; set; } = new TreeListLocalizer();
-        public virtual string GetLocalizedString(TreeListStringId id) { return id.ToString(); }
-    }
-}
-
 namespace DevExpress.XtraVerticalGrid
 {
     using DevExpress.XtraVerticalGrid.Rows;
@@ -700,12 +689,6 @@ namespace DevExpress.XtraVerticalGrid.Rows
     {
         public EditorRow() { }
         public EditorRow(string fieldName) { Properties.FieldName = fieldName; Properties.Caption = fieldName; }
-    }
-
-    public class CategoryRow : BaseRow
-    {
-        public CategoryRow() { }
-        public CategoryRow(string caption) { Properties.Caption = caption; }
     }
 
     public class VGridRows : System.Collections.ObjectModel.Collection<BaseRow>

@@ -27,7 +27,6 @@ using SELRABEX.Common.Web;
 
 using AD.Charting.DataStructures;
 using DevExpress.XtraGrid.Views.Base;
-using DevExpress.XtraTreeList.Localization;
 using DevExpress.XtraEditors;
 using ChartEngines;
 using GUI.MAT.Interval;
