@@ -304,7 +304,7 @@ namespace DevExpress.XtraGrid.Views.Base
             int focusedList = GetDataSourceRowIndex(focusedRowHandle);
             BuildRows();
             if (focusedList >= 0) { int h = rows.IndexOf(focusedList); if (h >= 0) focusedRowHandle = h; }
-            if (focusedRowHandle >= rows.Count) focusedRowHandle = rows.Count - 1;
+            if (focusedRowHandle >= rows.Count) SetFocusedRow(rows.Count > 0 ? rows.Count - 1 : GridControl.InvalidRowHandle);
             int before = GridControl?.Grid.RowCount ?? -1;
             GridControl?.Grid.RefreshRows();
             if (before != rows.Count) RaiseRowCountChanged();

@@ -267,6 +267,25 @@ namespace DevExpress.XtraGrid
                 if (Columns.Count > 0) RowCount = view.RowCount;
             }
             finally { rebuilding = false; }
+            SyncFocus();
+        }
+
+        /// <summary>Keeps the grid's current row on the view's focused row (or tells the view which row the grid focused).</summary>
+        void SyncFocus()
+        {
+            var view = View;
+            if (view == null || Columns.Count == 0) return;
+            int cur = CurrentCell?.RowIndex ?? GridControl.InvalidRowHandle;
+            int want = view.FocusedRowHandle;
+            if (want >= 0 && want < RowCount)
+            {
+                if (cur == want) return;
+                rebuilding = true;
+                try { CurrentCell = Rows[want].Cells[Math.Max(0, CurrentCell?.ColumnIndex ?? 0)]; }
+                catch (InvalidOperationException) { }
+                finally { rebuilding = false; }
+            }
+            else if (RowCount > 0) view.OnGridFocusChanged(cur, ColumnAt(CurrentCell?.ColumnIndex ?? -1));
         }
 
         public void RefreshRows()
@@ -278,7 +297,8 @@ namespace DevExpress.XtraGrid
             if (RowCount != n)
             {
                 rebuilding = true;
-                try { RowCount = 0; RowCount = n; } finally { rebuilding = false; }
+                try { RowCount = n; } finally { rebuilding = false; }
+                SyncFocus();
             }
             Invalidate();
         }
@@ -335,7 +355,8 @@ namespace DevExpress.XtraGrid
         protected override void OnCurrentCellChanged(EventArgs e)
         {
             base.OnCurrentCellChanged(e);
-            if (!rebuilding) View?.OnGridFocusChanged(CurrentCell?.RowIndex ?? GridControl.InvalidRowHandle, ColumnAt(CurrentCell?.ColumnIndex ?? -1));
+            // The DataGridView drops its current cell while it moves focus; the view keeps its focused row then.
+            if (!rebuilding && CurrentCell != null) View?.OnGridFocusChanged(CurrentCell.RowIndex, ColumnAt(CurrentCell.ColumnIndex));
         }
 
         protected override void OnSelectionChanged(EventArgs e)
