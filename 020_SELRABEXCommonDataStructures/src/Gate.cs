@@ -64,6 +64,21 @@ namespace SELRABEX.Common.DataStructures
         /// <summary>
         /// SPBEX
         /// </summary>
-        SPBEX = 20
+        SPBEX = 20,
+        /// <summary>
+        /// No gate yet: the first quote or aggregate sets it.
+        /// </summary>
+        Neutral = None,
+        NoGate = None,
+        /// <summary>
+        /// Names other callers use for the exchange gates; SpbexFix (fixing) and CurexFast are gates of
+        /// their own.
+        /// </summary>
+        Micex = MICEX,
+        Spbex = SPBEX,
+        SPB = SPBEX,
+        SpbexFD = SPBEX,
+        SpbexFix = 21,
+        CurexFast = 22
     }
 }

@@ -1273,7 +1273,7 @@ namespace MTS
         /// Test runs use the in-memory savers, so nothing is persisted. Advisers and real robots
         /// get persistent savers, and a serious error from them stops the worker.
         /// </summary>
-        internal SignalSaverType Init(int _signalID, int lastSignalID)
+        internal SignalSaverType Init(int _signalID = 1, int lastSignalID = -1)
         {
             LastProcessed = DateTime.MinValue;
             this._signalID = _signalID;
@@ -1686,7 +1686,7 @@ namespace MTS
                                         orderUpdate.Quantity - orderUpdate.Rest), RobotMessageCategory.Warning, RobotMessageInitiator.System);
                                 }
                                 break;
-                            case OrderStatus.Canceled:
+                            case OrderStatus.Cancelled:
                             case OrderStatus.UserCanceled:
                             case OrderStatus.ReplaceCanceled:
                             case OrderStatus.Expired:
@@ -2292,7 +2292,7 @@ namespace MTS
                                 // the whole remaining OperationRest.
                                 switch (realPair.Order.IdOrderStatus)
                                 {
-                                    case OrderStatus.PartiallyFilled:
+                                    case OrderStatus.PartFilled:
                                     case OrderStatus.Refused:
                                     case OrderStatus.Rejected:
                                     case OrderStatus.PartialAccept:

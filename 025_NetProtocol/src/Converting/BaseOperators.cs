@@ -10,6 +10,7 @@ using System.Threading;
 using System.Runtime.InteropServices;
 using System.IO;
 using NetProtocol.Entities;
+using NetProtocol.Interfaces;
 using NetProtocol.Managers;
 using System.Configuration;
 
@@ -174,7 +175,7 @@ namespace NetProtocol.Converting
 
             // RunAndSave lets the generated assembly be written to this folder under the logger's
             // path, as CreateType.dll.
-            var path = Path.Combine(Logger.Instace.LogPath, "Assemblies");
+            var path = Path.Combine(Managers.Logger.Instace.LogPath, "Assemblies");
             return _module ??
                    (_module =
                     AppDomain.CurrentDomain.DefineDynamicAssembly(new AssemblyName(name), AssemblyBuilderAccess.RunAndSave, path)
@@ -216,7 +217,7 @@ namespace NetProtocol.Converting
             var builder = GetModule().DefineEnum(enumMapping.Name, TypeAttributes.Public, type);
             // Each index is converted to the underlying type. An index out of that type's range
             // makes ChangeType throw, e.g. 300 for a 1-byte unsigned width.
-            enumMapping.ForEachMember(o => builder.DefineLiteral(o.Name, System.Convert.ChangeType(o.Index, type)));
+            enumMapping.ForEachMember(o => builder.DefineLiteral(o.Name, global::System.Convert.ChangeType(o.Index, type)));
             return builder.CreateType();
         }
         private static Type MakeCollectionType(Type baseType)
@@ -738,7 +739,7 @@ namespace NetProtocol.Converting
         /// Folding here only returns an operand; no conversion is done, so both operands must
         /// already suit Expression.RightShift.
         /// </summary>
-        public Expression RightShift(Expression left, Expression right)
+        public static Expression RightShift(Expression left, Expression right)
         {
             if (left.NodeType == ExpressionType.Constant && left.Type == typeof(int) && (int)((ConstantExpression)left).Value == 0)
             {
@@ -914,7 +915,7 @@ namespace NetProtocol.Converting
         /// </summary>
         public Expression TryCatch(IList<Expression> expressions, Expression exceptionPath, params Expression[] addLogEvent)
         {
-            Func<Expression, Expression> addLog = e => Expression.Call(Expression.Constant(Logger.Instace), "AddInfo", null, e, exceptionPath);
+            Func<Expression, Expression> addLog = e => Expression.Call(Expression.Constant(Managers.Logger.Instace), "AddInfo", null, e, exceptionPath);
             var catchParameters = new List<Expression> { addLog(ExceptionToString) };
             catchParameters.AddRange(addLogEvent.Select(o => addLog(o)));
             return Expression.TryCatch(Block(expressions), Expression.Catch(Exception, Block(catchParameters)));

@@ -1,0 +1,31 @@
+using SELRABEX.Common.Helpers;
+using Xunit;
+
+// The protocol engine's singletons (built in a fixed order on first touch) and
+// LogFileManager.Instance are process-wide: test classes that set them up must not run side by side.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace DormeVio.Tests.Common
+{
+	/// <summary>
+	/// Sets the protocol up as the program's start does (ApplicationInfo: the client factory, then
+	/// Packer.Initialize on the ad.xml beside the program) before a test touches an entity.
+	/// </summary>
+	internal static class CommonSetup
+	{
+		private static readonly object Lock = new object();
+		private static bool _done;
+
+		public static void Prepare()
+		{
+			lock (Lock)
+			{
+				if (_done)
+					return;
+				Packer.ADFactory = new ClientADFactoryWithSDK();
+				Packer.Initialize(System.IO.Path.Combine(ApplicationPaths.Bin, "ad.xml"));
+				_done = true;
+			}
+		}
+	}
+}
