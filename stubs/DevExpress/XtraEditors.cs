@@ -996,7 +996,7 @@ namespace DevExpress.XtraEditors
         public void BeginUpdate() { updates++; }
         public void EndUpdate() { if (--updates <= 0) { updates = 0; Changed?.Invoke(this, EventArgs.Empty); } }
         public void AddRange(CheckedListBoxItem[] items) { foreach (var i in items) Add(i); }
-        public void Add(object value, bool isChecked) { Add(new CheckedListBoxItem(value, isChecked)); }
+        public int Add(object value) { Add(value as CheckedListBoxItem ?? new CheckedListBoxItem(value)); return Count - 1; }
         void Fire() { if (updates == 0) Changed?.Invoke(this, EventArgs.Empty); }
         protected override void InsertItem(int index, CheckedListBoxItem item) { base.InsertItem(index, item); Fire(); }
         protected override void RemoveItem(int index) { base.RemoveItem(index); Fire(); }
