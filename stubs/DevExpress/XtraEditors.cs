@@ -103,6 +103,7 @@ namespace DevExpress.XtraEditors
         LabelAutoSizeMode autoSizeMode;
         public LabelControl()
         {
+            AutoSize = true;
             Appearance.Changed += (s, e) => ApplyAppearance();
         }
         public AppearanceObject Appearance { get; } = new AppearanceObject();
@@ -115,7 +116,7 @@ namespace DevExpress.XtraEditors
         void ApplyAppearance()
         {
             Look.Apply(this, Appearance);
-            TextAlign = Look.Align(Appearance.TextOptions);
+            if (Appearance.Options.UseTextOptions) TextAlign = Look.Align(Appearance.TextOptions);
             if (Appearance.TextOptions.Trimming == Trimming.EllipsisCharacter || Appearance.TextOptions.Trimming == Trimming.EllipsisWord) AutoEllipsis = true;
         }
     }

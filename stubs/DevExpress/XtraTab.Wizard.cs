@@ -151,10 +151,17 @@ namespace DevExpress.XtraTab
         }
         TabAppearance Appearance2 { set { base.Appearance = value; } }
 
+        XtraTabPage pendingSelected;
+        /// <summary>The selected page; a page set before it is added is selected when it comes in.</summary>
         public XtraTabPage SelectedTabPage
         {
             get { return SelectedTab as XtraTabPage; }
-            set { if (value != null && base.TabPages.Contains(value)) SelectedTab = value; }
+            set
+            {
+                pendingSelected = null;
+                if (value == null) return;
+                if (base.TabPages.Contains(value)) SelectedTab = value; else pendingSelected = value;
+            }
         }
         public int SelectedTabPageIndex { get { return SelectedTabPage == null ? -1 : TabPages.IndexOf(SelectedTabPage); } set { if (value >= 0 && value < TabPages.Count) SelectedTabPage = TabPages[value]; } }
 
@@ -171,6 +178,7 @@ namespace DevExpress.XtraTab
                 int pos = 0;
                 foreach (var p in TabPages.all) { if (p == page) break; if (base.TabPages.Contains(p)) pos++; }
                 base.TabPages.Insert(pos, page);
+                if (page == pendingSelected) { pendingSelected = null; SelectedTab = page; }
             }
             else RemoveShown(page);
             UpdateImages();
