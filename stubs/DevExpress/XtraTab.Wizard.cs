@@ -151,10 +151,17 @@ namespace DevExpress.XtraTab
         }
         TabAppearance Appearance2 { set { base.Appearance = value; } }
 
+        XtraTabPage pendingSelected;
+        /// <summary>The selected page; a page set before it is added is selected when it comes in.</summary>
         public XtraTabPage SelectedTabPage
         {
             get { return SelectedTab as XtraTabPage; }
-            set { if (value != null && base.TabPages.Contains(value)) SelectedTab = value; }
+            set
+            {
+                pendingSelected = null;
+                if (value == null) return;
+                if (base.TabPages.Contains(value)) SelectedTab = value; else pendingSelected = value;
+            }
         }
         public int SelectedTabPageIndex { get { return SelectedTabPage == null ? -1 : TabPages.IndexOf(SelectedTabPage); } set { if (value >= 0 && value < TabPages.Count) SelectedTabPage = TabPages[value]; } }
 
@@ -171,6 +178,7 @@ namespace DevExpress.XtraTab
                 int pos = 0;
                 foreach (var p in TabPages.all) { if (p == page) break; if (base.TabPages.Contains(p)) pos++; }
                 base.TabPages.Insert(pos, page);
+                if (page == pendingSelected) { pendingSelected = null; SelectedTab = page; }
             }
             else RemoveShown(page);
             UpdateImages();
@@ -264,7 +272,6 @@ namespace DevExpress.XtraTab.ViewInfo
 namespace DevExpress.XtraWizard
 {
     public enum Direction { Forward, Backward }
-    public enum WizardStyle { Wizard97, WizardAero }
 
     public class BaseWizardPage : Panel
     {
@@ -275,10 +282,6 @@ namespace DevExpress.XtraWizard
         public bool AllowFinish { get { return allowFinish; } set { allowFinish = value; Wizard?.UpdateButtons(); } }
         public bool AllowCancel { get { return allowCancel; } set { allowCancel = value; Wizard?.UpdateButtons(); } }
         public WizardControl Wizard { get; internal set; }
-        public event EventHandler PageInit;
-        public event EventHandler PageCommit;
-        internal void RaiseInit() { PageInit?.Invoke(this, EventArgs.Empty); }
-        internal void RaiseCommit() { PageCommit?.Invoke(this, EventArgs.Empty); }
     }
 
     public class WizardPage : BaseWizardPage
@@ -360,11 +363,8 @@ namespace DevExpress.XtraWizard
         }
 
         public WizardPageCollection Pages { get; }
-        public WizardStyle WizardStyle { get; set; }
         public string NextText { get { return nextText; } set { nextText = value; UpdateButtons(); } }
         public string FinishText { get { return finishText; } set { finishText = value; UpdateButtons(); } }
-        public string PreviousText { get { return back.Text; } set { back.Text = value; } }
-        public string CancelText { get { return cancel.Text; } set { cancel.Text = value; } }
         public BaseWizardPage SelectedPage { get { return selected >= 0 && selected < Pages.Count ? Pages[selected] : null; } set { int i = Pages.IndexOf(value); if (i >= 0) Go(i, i >= selected ? Direction.Forward : Direction.Backward); } }
         public int SelectedPageIndex { get { return selected; } set { if (value >= 0 && value < Pages.Count) Go(value, value >= selected ? Direction.Forward : Direction.Backward); } }
         public event WizardPageChangedEventHandler SelectedPageChanged;
@@ -387,11 +387,9 @@ namespace DevExpress.XtraWizard
             var e = new WizardPageChangingEventArgs(prev, Pages[index], dir);
             SelectedPageChanging?.Invoke(this, e);
             if (e.Cancel) return;
-            prev?.RaiseCommit();
             int target = Pages.IndexOf(e.Page);
             selected = target >= 0 ? target : index;
             ShowSelected();
-            SelectedPage?.RaiseInit();
             SelectedPageChanged?.Invoke(this, new WizardPageChangedEventArgs(prev, SelectedPage, dir));
         }
 
