@@ -75,6 +75,8 @@ namespace GUI
             SellQty = MarketDataGrid.Column(Table, "SellQty", "Продажа", typeof(int));
             gridControl = MarketDataGrid.Create(this, Table, BuyQty, Price, SellQty);
             GridControl = gridControl;
+            gridView.RowCellStyle += OnRowCellStyle;
+            gridView.CustomDrawCell += OnCustomDrawCell;
             ApplyColors();
 
             QueueManager.Instance.OnQueueUpdated += OnQueueUpdated;
@@ -127,13 +129,56 @@ namespace GUI
 
         private void ApplyColors()
         {
-            BuyQty.AppearanceCell.ForeColor = BuyColor;
-            BuyQty.AppearanceCell.BackColor = BuyRegionColor;
-            SellQty.AppearanceCell.ForeColor = SellColor;
-            SellQty.AppearanceCell.BackColor = SellRegionColor;
-            Price.AppearanceCell.Font = BestBuySellFont;
             gridView.Appearance.Row.Font = MainRowFont;
             gridView.OptionsView.ShowVerticalLines = ShowVerticalLines ? DevExpress.Utils.DefaultBoolean.True : DevExpress.Utils.DefaultBoolean.False;
+        }
+
+        /// <summary>
+        /// Asks on the sell side, bids on the buy side, each in its colours; the levels nearest the
+        /// spread (HighlightRows: RowCountForHighlight of them on each side) or the big volumes
+        /// (otherwise: at least BigVolumeForHighlight) stand out.
+        /// </summary>
+        private void OnRowCellStyle(object sender, DevExpress.XtraGrid.Views.Grid.RowCellStyleEventArgs e)
+        {
+            var row = gridView.GetDataRow(e.RowHandle);
+            if (row == null)
+                return;
+            bool sell = !row.IsNull(SellQty.FieldName);
+            int qty = sell ? (int)row[SellQty.FieldName] : row.IsNull(BuyQty.FieldName) ? 0 : (int)row[BuyQty.FieldName];
+            int index = Table.Rows.IndexOf(row);
+            int bestAsk = -1, bestBid = -1;
+            for (int i = 0; i < Table.Rows.Count; i++)
+            {
+                if (!Table.Rows[i].IsNull(SellQty.FieldName))
+                    bestAsk = i;
+                else if (bestBid < 0 && !Table.Rows[i].IsNull(BuyQty.FieldName))
+                    bestBid = i;
+            }
+            bool best = HighlightRows && (sell ? bestAsk - index : index - bestBid) < RowCountForHighlight;
+            e.Appearance.BackColor = best ? BestBuySellRegionColor
+                : !HighlightRows && qty >= BigVolumeForHighlight ? BigVolumeColor
+                : sell ? SellRegionColor : BuyRegionColor;
+            e.Appearance.ForeColor = e.Column == Price ? MainFontColor : sell ? SellColor : BuyColor;
+            e.Appearance.Font = best ? BestBuySellFont : e.Column == Price ? MainRowFont : BuySellFont;
+        }
+
+        /// <summary>
+        /// The histogram: a bar under each quantity, as long as its share of the largest one.
+        /// </summary>
+        private void OnCustomDrawCell(object sender, DevExpress.XtraGrid.Views.Base.RowCellCustomDrawEventArgs e)
+        {
+            if (!ShowBuySellHistogram || (e.Column != BuyQty && e.Column != SellQty) || !(e.CellValue is int))
+                return;
+            int max = Table.Rows.Cast<DataRow>().Select(r => Math.Max(r.IsNull(BuyQty.FieldName) ? 0 : (int)r[BuyQty.FieldName],
+                r.IsNull(SellQty.FieldName) ? 0 : (int)r[SellQty.FieldName])).DefaultIfEmpty(0).Max();
+            if (max <= 0)
+                return;
+            var bar = e.Bounds;
+            bar.Width = (int)(bar.Width * (long)(int)e.CellValue / max);
+            if (e.Column == BuyQty)
+                bar.X = e.Bounds.Right - bar.Width;
+            using (var brush = new SolidBrush(Color.FromArgb(80, e.Column == BuyQty ? BuyColor : SellColor)))
+                e.Graphics.FillRectangle(brush, bar);
         }
 
         /// <summary>
