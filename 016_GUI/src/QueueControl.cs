@@ -13,7 +13,8 @@ namespace GUI
 {
     /// <summary>
     /// Котировочная таблица (стакан): the order book of the window's instrument from QueueManager,
-    /// one row per price level, highest price on top, with the buy and sell quantities.
+    /// one row per price level, highest price on top, with the buy and sell quantities; above it
+    /// the market mood of the instrument's last trades.
     /// </summary>
     public class QueueControl : ADControl, IQueueControl, IGroupOutsideSelection
     {
@@ -64,6 +65,12 @@ namespace GUI
         private int _securityId;
         private int _archiveSubscribed;
         private int _tradesSubscribed;
+        /// <summary>
+        /// The market mood: the last TradesCount trades of the instrument; the bar on top splits
+        /// the volume of those within BuySellRatioInterval into bought and sold.
+        /// </summary>
+        private readonly Queue<AllTradeEntity> _trades = new Queue<AllTradeEntity>();
+        private readonly System.Windows.Forms.Panel _moodBar = new System.Windows.Forms.Panel { Dock = System.Windows.Forms.DockStyle.Top, Height = 6 };
 
         public QueueControl(BaseForm parent, IDataAggregator aggregator)
             : base(parent)
@@ -78,8 +85,11 @@ namespace GUI
             gridView.RowCellStyle += OnRowCellStyle;
             gridView.CustomDrawCell += OnCustomDrawCell;
             ApplyColors();
+            _moodBar.Paint += OnMoodPaint;
+            Controls.Add(_moodBar);
 
             QueueManager.Instance.OnQueueUpdated += OnQueueUpdated;
+            MarketTradesManager.Instance.OnMarketTrades += OnMarketTrades;
             if (parent != null)
                 parent.FilterChanged += previous => SetSecurity(ParentFilter == null ? 0 : ParentFilter.SecurityID);
         }
@@ -258,6 +268,7 @@ namespace GUI
             int wanted = TradesCount > 0 ? _securityId : 0;
             if (wanted == _tradesSubscribed)
                 return;
+            _trades.Clear();
             if (_tradesSubscribed != 0)
                 SubscriptionManager.Instance.UnSubscribeStream(SubscribeFilterType.MarketTrades, _tradesSubscribed);
             if (wanted != 0)
@@ -280,6 +291,34 @@ namespace GUI
             CheckArchiveSubscribtion();
             CheckPtPointSubscribtion();
             ActionRequestRefresh(idFi);
+        }
+
+        private void OnMarketTrades(AllTradeEntity trade)
+        {
+            if (trade.IdFI == _tradesSubscribed)
+                MarketDataGrid.Post(this, () =>
+                {
+                    _trades.Enqueue(trade);
+                    while (_trades.Count > TradesCount)
+                        _trades.Dequeue();
+                    _moodBar.Invalidate();
+                });
+        }
+
+        private void OnMoodPaint(object sender, System.Windows.Forms.PaintEventArgs e)
+        {
+            DateTime from = DateTime.Now.AddMilliseconds(-BuySellRatioInterval);
+            var recent = _trades.Where(t => (t.ClientTime == default(DateTime) ? t.TradeTime : t.ClientTime) >= from).ToList();
+            long bought = recent.Where(t => t.BuySell == OrderDirection.Buy).Sum(t => t.Qty);
+            long sold = recent.Where(t => t.BuySell == OrderDirection.Sell).Sum(t => t.Qty);
+            if (bought + sold == 0)
+                return;
+            var r = _moodBar.ClientRectangle;
+            int width = (int)(r.Width * bought / (bought + sold));
+            using (var buy = new SolidBrush(MoodBuy))
+                e.Graphics.FillRectangle(buy, r.X, r.Y, width, r.Height);
+            using (var sell = new SolidBrush(MoodSell))
+                e.Graphics.FillRectangle(sell, r.X + width, r.Y, r.Width - width, r.Height);
         }
 
         private void OnQueueUpdated(LocalQueue queue)
@@ -355,6 +394,7 @@ namespace GUI
             if (disposing)
             {
                 QueueManager.Instance.OnQueueUpdated -= OnQueueUpdated;
+                MarketTradesManager.Instance.OnMarketTrades -= OnMarketTrades;
                 ListIndicators.Clear();
                 SetSecurity(0);
             }
