@@ -71,6 +71,7 @@ namespace GUI
             }
             GridControl = gridControl;
             _twoRowsControlHelper = new TwoRowsControlHelper(this);
+            gridView.RowCellStyle += OnRowCellStyle;
 
             QuotesManager.Instance.OnQuotesUpdated += OnQuotesUpdated;
             if (parent != null)
@@ -198,6 +199,29 @@ namespace GUI
         }
 
         #endregion
+
+        /// <summary>
+        /// Change columns take the buy colour when up and the sell colour when down; a row an
+        /// active indicator fires on is highlighted.
+        /// </summary>
+        private void OnRowCellStyle(object sender, DevExpress.XtraGrid.Views.Grid.RowCellStyleEventArgs e)
+        {
+            var row = gridView.GetDataRow(e.RowHandle);
+            if (row == null)
+                return;
+            if (UseColorsForChangeColumns && (e.Column == Change || e.Column == ChangePercent) && !row.IsNull(Change.FieldName))
+            {
+                double change = (double)row[Change.FieldName];
+                if (change != 0)
+                    e.Appearance.ForeColor = change > 0 ? BuyColor : SellColor;
+            }
+            if (HighlightRow && _indicators.Values.Any(i => i.IsActive && i.IsActiv(row)))
+            {
+                Color back = e.Appearance.BackColor.IsEmpty ? RowColor : e.Appearance.BackColor;
+                double t = HighlightTransparency;
+                e.Appearance.BackColor = Color.FromArgb((int)(back.R * t + BuyColor.R * (1 - t)), (int)(back.G * t + BuyColor.G * (1 - t)), (int)(back.B * t + BuyColor.B * (1 - t)));
+            }
+        }
 
         #region IQuoteControl
 
