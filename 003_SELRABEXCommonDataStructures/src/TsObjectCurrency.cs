@@ -11,6 +11,11 @@ namespace SELRABEX.Common.DataStructures
         EUR = 174367,
         RUB = 174368,
         GBP = 378207,
-        CHF = 422180
+        CHF = 422180,
+        // Names the Core parts use (008/010/013/014/015/018/019); codes past the ones above are not known here.
+        Dollar = 422181,
+        Euro = 422182,
+        Ruble = 422183,
+        Yen = 422184,
     }
 }

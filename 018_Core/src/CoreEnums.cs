@@ -74,6 +74,8 @@ namespace Core
         Unknown,
         Production,
         Development,
-        Preproduction
+        Preproduction,
+        // Names the Core parts use (008/010/013/014/015/018/019); codes past the ones above are not known here.
+        NORMAL = 4,
     }
 }

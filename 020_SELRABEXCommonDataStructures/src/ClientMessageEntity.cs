@@ -117,5 +117,16 @@ namespace SELRABEX.Common.DataStructures
         /// LogMessage || HiddenMessage - у всех
         /// </summary>
         HiddenMessage = 16,
+        // Names the Core parts use (008/010/013/014/015/018/019); codes past the ones above are not known here.
+        Attention = 32,
+        DisableLog = 64,
+        DisableMail = 128,
+        DisablePopup = 256,
+        Info = 512,
+        IsWellknownExchangeMessage = 1024,
+        Key = 2048,
+        None = 4096,
+        SpectraToExchParseSucess = 8192,
+        SpectraToSessionAddresseeSucess = 16384,
     }
 }

@@ -162,6 +162,31 @@ namespace SELRABEX.Common.DataStructures
         /// Тех. РЕПО
         /// </summary>
         TechREPO = 27,
+        // Names the Core parts use (008/010/013/014/015/018/019); codes past the ones above are not known here.
+        DiscountLimit = 28,
+        ExitOffer = 29,
+        Limit = LMT,
+        Market = MKT,
+        MarketOrCancel = 30,
+        MarketOrLimit = 31,
+        NotCovered = 32,
+        RfForward = 33,
+        RfForwardExitOffer = 34,
+        Stop = STP,
+        StopAndLimit = 35,
+        StopLimit = STL,
+        StopLimitOrder = 36,
+        StopMarker = 37,
+        TakeProfitAndStop = 38,
+        TrailingLimit = 39,
+        TrailingLimitOrder = 40,
+        TrailingLimitPegged = 41,
+        TrailingMarketOrder = 42,
+        TrailingPegged = 43,
+        TrailingStop = 44,
+        TrailingStopLimit = 45,
+        TrailingStopLimitOrder = 46,
+        TrailingStopPegged = 47,
     }
 
     /// <summary>
@@ -174,6 +199,9 @@ namespace SELRABEX.Common.DataStructures
         Undefined = 0,
         //activation > limit price
         Upper = 1,
+        // Names the Core parts use (008/010/013/014/015/018/019); codes past the ones above are not known here.
+        Down = 2,
+        Up = 3,
     }
 
     /// <summary>
@@ -228,7 +256,19 @@ namespace SELRABEX.Common.DataStructures
         /// До 30 дней
         /// </summary>
         [Description("30 дней")]
-        D30
+        D30,
+        // Names the Core parts use (008/010/013/014/015/018/019); codes past the ones above are not known here.
+        AndThen = 10,
+        AtExchangeClosing = 11,
+        CancelDate = 12,
+        CancelTime = 13,
+        ClosePeriod = 14,
+        CloseUpdateAuction = 15,
+        CloseUpdateAuction30Calendar = 16,
+        Day = DAY,
+        IncludeExchangeMain = 17,
+        OpenPeriod = 18,
+        RestOfDay = 19,
     }
 
     /// <summary>
@@ -305,7 +345,23 @@ namespace SELRABEX.Common.DataStructures
         Limit_Bid = BID,
         Limit_Bid_LPP = GBID,
         Limit_Offer = ASK,
-        Limit_Offer_LPP = GASK
+        Limit_Offer_LPP = GASK,
+        // Names the Core parts use (008/010/013/014/015/018/019); codes past the ones above are not known here.
+        Bid = 15,
+        BidMinusYield = 16,
+        HighestPriceDemand = 17,
+        HighestYieldDemand = 18,
+        Index = 19,
+        Last = 20,
+        LastMinusMax = 21,
+        LastMinusYield = 22,
+        LastPlusYield = 23,
+        LastPrice = 24,
+        LowestPriceOffer = 25,
+        LowestYieldOffer = 26,
+        Offer = 27,
+        OfferPlusYield = 28,
+        Settlement = 29,
     }
 
     /// <summary>
@@ -369,7 +425,19 @@ namespace SELRABEX.Common.DataStructures
         /// <summary>
         /// Минимальный размер лота сделки(заключения)
         /// </summary>
-        PTRD = 13
+        PTRD = 13,
+        // Names the Core parts use (008/010/013/014/015/018/019); codes past the ones above are not known here.
+        Lot = 14,
+        Modifiable = 15,
+        Partial = 16,
+        Participation = 17,
+        Qty = QTY,
+        Quantity = QTY,
+        RF_Forward = 18,
+        Value = VAL,
+        ValueModif = 19,
+        Variable = 20,
+        WithOpen = 21,
     }
 
     /// <summary>
@@ -401,6 +469,12 @@ namespace SELRABEX.Common.DataStructures
         /// Цена инструмента в процентах от номинала
         /// </summary>
         CUP = 5,
+        // Names the Core parts use (008/010/013/014/015/018/019); codes past the ones above are not known here.
+        BreakEven = 6,
+        Gross = 7,
+        Net = 8,
+        Reissue = 9,
+        Yield = YLD,
     }
 
     /// <summary>

@@ -44,6 +44,24 @@ namespace SELRABEX.Common.DataStructures
         KillPhone,
         NewMargincall,
         KillMargincall,
+        // Names the Core parts use (008/010/013/014/015/018/019); codes past the ones above are not known here.
+        AddEDocument = 15,
+        BackOfficeEnterOrder = 16,
+        BackOfficeWithdrawOrder = 17,
+        Cancel = 18,
+        CheckMargin = 19,
+        Create = 20,
+        EditEDocument = 21,
+        EnterOrder = 22,
+        EnterOrderCrossTrade = 23,
+        ForeignEnterOrder = 24,
+        ForeignWithdrawOrder = 25,
+        KillEDocument = 26,
+        Place = 27,
+        ReEnterOrder = 28,
+        TradeLimit = 29,
+        WithdrawOrder = 30,
+        WithdrawOrderCrossTrade = 31,
     }
 
     public static class CommandTypeHelpers
@@ -85,6 +103,8 @@ namespace SELRABEX.Common.DataStructures
         /// TWAP алгоритм с “разбиванием” на сделки лимитного объ‐ ма или с шагом VALUELIMIT
         /// </summary>
         ASL,
+        // Names the Core parts use (008/010/013/014/015/018/019); codes past the ones above are not known here.
+        Partially = 4,
     }
 
     /// <summary>
@@ -135,7 +155,13 @@ namespace SELRABEX.Common.DataStructures
         /// </summary>
         SWA,
         Withdrawal,
-        Transfer
+        Transfer,
+        // Names the Core parts use (008/010/013/014/015/018/019); codes past the ones above are not known here.
+        ClientOrder = 13,
+        ClientRepoDIOrder = 14,
+        ClientRepoDIOrderMargin = 15,
+        ClientRepoOrder = 16,
+        Order = 17,
     }
 
     public enum Messages
@@ -663,6 +689,36 @@ namespace SELRABEX.Common.DataStructures
         [Description("Указанный номер мобильного телефона не зарегистрирован в банке.")]
         SigningCertificateWithSmsRejected_PhoneNotRegistered = 101018,
 
-        #endregion
+        #endregion,
+        // Names the Core parts use (008/010/013/014/015/018/019); codes past the ones above are not known here.
+        AccessTokenExpired = 101020,
+        ArchMessage = 101021,
+        Connecting = 101022,
+        ConnectionFailed = 101023,
+        DocumentsTableChanged = 101024,
+        InfoMessage = 101025,
+        InitSessionEstablishment = 101026,
+        MsgAnotherSession = 101027,
+        MsgArchiveServer = 101028,
+        MsgAuthorizationComplete = 101029,
+        MsgAuthorizationFailed = 101030,
+        MsgDisabledAccount = 101031,
+        MsgIPDenied = 101032,
+        MsgIPPasswordDenied = 101033,
+        MsgNone = 101034,
+        NoAnswerReceived = 101035,
+        NotInited = 101036,
+        Ok = 101037,
+        OrderIDEvent = 101038,
+        PlainText = 101039,
+        SubsBusinessRestriction = 101040,
+        SummaryOrderChanged = 101041,
+        TechnologicalBreaks = 101042,
+        TradeMessage = 101043,
+        WebMessage = 101044,
+        _ExchangeErrorBase = 101045,
+        _ExchangeErrorMax = 101046,
+        _GoodByExecute = 101047,
+        _Ok = 101048,
     }
 }

@@ -69,6 +69,10 @@ namespace SELRABEX.Common.DataStructures
         /// No gate yet: the first quote or aggregate sets it.
         /// </summary>
         Neutral = None,
-        NoGate = None
+        NoGate = None,
+        // Names the Core parts use (008/010/013/014/015/018/019); codes past the ones above are not known here.
+        CurexFast = 21,
+        SpbexFD = 22,
+        SpbexFix = 23,
     }
 }

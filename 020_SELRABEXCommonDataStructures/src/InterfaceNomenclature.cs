@@ -22,7 +22,56 @@ namespace SELRABEX.Common.DataStructures
         ptVol = -10000,
         ptTicks = -20000,
         ptPrice = -30000,
-        ptMilliSecond = -40000
+        ptMilliSecond = -40000,
+        // Names the Core parts use (008/010/013/014/015/018/019); the same periods under the names they use (minutes; seconds negative).
+        Day = pt1Day,
+        Day1 = pt1Day,
+        DayInMinutes = pt1Day,
+        Hour = pt1Hour,
+        Hour1 = pt1Hour,
+        Min1 = pt1Minute,
+        Minute = pt1Minute,
+        Minute1 = pt1Minute,
+        Minute10080 = pt1Week,
+        Minute1440 = pt1Day,
+        Minute43200 = pt1Month,
+        Minute525600 = pt1Year,
+        Minute60 = pt1Hour,
+        Month = pt1Month,
+        Month1 = pt1Month,
+        MonthInMinutes = pt1Month,
+        None = 0,
+        ScaleFrameDay = pt1Day,
+        ScaleFrameHour = pt1Hour,
+        ScaleFrameMin1 = pt1Minute,
+        ScaleFrameMonth = pt1Month,
+        ScaleFrameMsec = ptMilliSecond,
+        ScaleFramePrice = ptPrice,
+        ScaleFrameSec = pt1Second,
+        ScaleFrameTick = ptTicks,
+        ScaleFrameVolume = ptVol,
+        ScaleFrameWeek = pt1Week,
+        ScaleFrameYear = pt1Year,
+        Second1 = pt1Second,
+        Second10new = -10,
+        Second15new = -15,
+        Second5new = -5,
+        TTi = pt1Second,
+        TTiRenko = -2,
+        Tick = ptTicks,
+        Ticks1 = ptTicks,
+        Time1Day = pt1Day,
+        Time1Hour = pt1Hour,
+        Time1Minute = pt1Minute,
+        Time1Month = pt1Month,
+        Time1Week = pt1Week,
+        Time30SecondsKagi = -31,
+        Time30SecondsLineBreak = -32,
+        Week = pt1Week,
+        Week1 = pt1Week,
+        WeekInMinutes = pt1Week,
+        Year = pt1Year,
+        YearInMinutes = pt1Year,
     }
 
     /// <summary>
@@ -37,7 +86,38 @@ namespace SELRABEX.Common.DataStructures
         Vol,
         Ticks,
         Price,
-        Unknown = 100
+        Unknown = 100,
+        // Names the Core parts use (008/010/013/014/015/018/019); codes past the ones above are not known here.
+        D = Day,
+        Daily = Day,
+        Day = 103,
+        Day1 = Day,
+        H1 = Hour,
+        Hour1 = Hour,
+        Kagi = 105,
+        LineBreak = 106,
+        M1 = Minute,
+        Min = Minute,
+        Minute1 = Minute,
+        Mon = Month,
+        Month = 108,
+        Month1 = Month,
+        Monthly = Month,
+        OneHour = Hour,
+        OneMinute = Minute,
+        Ren = 111,
+        Second1 = Second,
+        Second15 = 112,
+        Second30 = 113,
+        Second5 = 114,
+        TTi = 115,
+        Tick = Ticks,
+        Undefined = Unknown,
+        Volume = Vol,
+        W = Week,
+        Week = 117,
+        Week1 = Week,
+        Weekly = Week,
     }
 
     public enum BoardType
@@ -68,7 +148,14 @@ namespace SELRABEX.Common.DataStructures
         Standard = 0,
         VolumeBidAsk = 1,
         MPV = 2,
-        Unknown = 100
+        Unknown = 100,
+        // Names the Core parts use (008/010/013/014/015/018/019); codes past the ones above are not known here.
+        AggregateSlab = 101,
+        Bid = 102,
+        OHLCV = Standard,
+        Option = 103,
+        RegularCandle = Standard,
+        Slab = 104,
     }
 
     public enum CertificateActionType : byte
@@ -76,7 +163,12 @@ namespace SELRABEX.Common.DataStructures
         Unknown = 0,
         Certify = 1,
         Withdraw = 2,
-        SetMaster = 3
+        SetMaster = 3,
+        // Names the Core parts use (008/010/013/014/015/018/019); codes past the ones above are not known here.
+        Register = 4,
+        RegisterGOST = 5,
+        Replase = 6,
+        Revoke = 7,
     }
 
     public enum CertificateStateType : sbyte
@@ -86,14 +178,21 @@ namespace SELRABEX.Common.DataStructures
         Withdrawing = 2,
         Verifying = 3,
         Certifying = 4,
-        Malformed = 5
+        Malformed = 5,
+        // Names the Core parts use (008/010/013/014/015/018/019); codes past the ones above are not known here.
+        Active = 6,
     }
 
     public enum CertificateType : sbyte
     {
         Unknown = 0,
         Master = 1,
-        Ordinary = 2
+        Ordinary = 2,
+        // Names the Core parts use (008/010/013/014/015/018/019); codes past the ones above are not known here.
+        Asymmertic = 3,
+        GOST = 4,
+        RSA = 5,
+        UserPKI = 6,
     }
 
     public enum ChatGroupType
@@ -144,7 +243,9 @@ namespace SELRABEX.Common.DataStructures
         ExternalRobot = 10,
         Exchange = 11,
         PhoneSession = 12,
-        ForcedClosure = 13
+        ForcedClosure = 13,
+        // Names the Core parts use (008/010/013/014/015/018/019); codes past the ones above are not known here.
+        ElteRex = 14,
     }
 
     /// <summary>
@@ -155,12 +256,20 @@ namespace SELRABEX.Common.DataStructures
         Disconnected,
         Connecting,
         Connected,
-        Authorized
+        Authorized,
+        // Names the Core parts use (008/010/013/014/015/018/019); codes past the ones above are not known here.
+        AuthorizedOnWeb = 4,
+        Idle = 5,
+        NotConnected = Disconnected,
+        OK = 6,
+        UnderConstruction = 7,
     }
 
     public enum CryptoType : sbyte
     {
-        CryptoPro = 1
+        CryptoPro = 1,
+        // Names the Core parts use (008/010/013/014/015/018/019); codes past the ones above are not known here.
+        Standard = 2,
     }
 
     /// <summary>
@@ -175,13 +284,27 @@ namespace SELRABEX.Common.DataStructures
         DpFi = 104,
         DpQueue = 105,
         DpAllTrade = 106,
-        DpSignal = 107
+        DpSignal = 107,
+        // Names the Core parts use (008/010/013/014/015/018/019); codes past the ones above are not known here.
+        Ask = 108,
+        Bid = 109,
+        HIGH = 110,
+        MPV = DpMpv,
+        MPVDataPoint = DpMpv,
+        OHLCV = DpOhlcv,
+        OPEN = 111,
+        QUOTE = DpQueue,
+        StandardDataPoint = DpOhlcv,
+        TICK = DpAllTrade,
+        VBA = 112,
     }
 
     public enum DiscountType : sbyte
     {
         NODSC = 1,
-        PNLDSC = 2
+        PNLDSC = 2,
+        // Names the Core parts use (008/010/013/014/015/018/019); codes past the ones above are not known here.
+        NKD_Discount = 3,
     }
 
     public enum DocTypes : sbyte
@@ -280,7 +403,9 @@ namespace SELRABEX.Common.DataStructures
         RTSCL = 7,
         LSE = 8,
         CME = 9,
-        EQF = 10
+        EQF = 10,
+        // Names the Core parts use (008/010/013/014/015/018/019); codes past the ones above are not known here.
+        Undefinded = 11,
     }
 
     /// <summary>
@@ -347,7 +472,20 @@ namespace SELRABEX.Common.DataStructures
         XM = 52, // коэффициент
         XS = 53, // индекс сроков
         XF = 54, // индекс дат
-        SS  = 55 // простые векселя
+        SS  = 55, // простые векселя
+        // Names the Core parts use (008/010/013/014/015/018/019); codes past the ones above are not known here.
+        AuxIndex = 56,
+        CURRENCY = 57,
+        CrossRate = 58,
+        GroupIndex = 59,
+        Index = 60,
+        Instrument = 61,
+        MONEY = 62,
+        Market = 63,
+        None = 64,
+        ObjectGroup = 65,
+        Portfel = 66,
+        RussianCurrency = 67,
     }
 
     /// <summary>
@@ -382,7 +520,17 @@ namespace SELRABEX.Common.DataStructures
         Partial = 6,
         Delivered = 7,
         Payed = 8,
-        Default = 9
+        Default = 9,
+        // Names the Core parts use (008/010/013/014/015/018/019); codes past the ones above are not known here.
+        CLIENT_OPERATION_STATUS_AVANS = 10,
+        CLIENT_OPERATION_STATUS_CANCELED = 11,
+        CLIENT_OPERATION_STATUS_CLOSED = 12,
+        CLIENT_OPERATION_STATUS_DEFAULT = 13,
+        CLIENT_OPERATION_STATUS_DELIVERY = 14,
+        CLIENT_OPERATION_STATUS_EXLOCUTED = 15,
+        CLIENT_OPERATION_STATUS_NEW = 16,
+        CLIENT_OPERATION_STATUS_REJECTED = 17,
+        OPERATION_STATUS_PARTIALLY = 18,
     }
 
     public enum OperationType
@@ -403,7 +551,9 @@ namespace SELRABEX.Common.DataStructures
         MON_INTRA = 13, // перемещение денег внутри раздела
         MON_PAYMENT = 14, // исполнение серийного форварда (расчёты)
         DEP_EXTRA = 15, // перемещение бумаг между счетами разделов
-        DEP_INTRA = 16, // перемещение бумаг внутри раздела
+        DEP_INTRA = 16, // перемещение бумаг внутри раздела,
+        // Names the Core parts use (008/010/013/014/015/018/019); codes past the ones above are not known here.
+        CLIENT_OPERATION_TYPE_CYCLIC_HEDGE = 17,
     }
 
     public enum OsType : sbyte
@@ -414,7 +564,9 @@ namespace SELRABEX.Common.DataStructures
     public enum PenaltyType : sbyte
     {
         NOPNL = 1,
-        PNL = 2
+        PNL = 2,
+        // Names the Core parts use (008/010/013/014/015/018/019); codes past the ones above are not known here.
+        Penalty = 3,
     }
 
     /// <summary>
@@ -426,6 +578,8 @@ namespace SELRABEX.Common.DataStructures
         Popup =     1,
         Error =     2,
         Warning =   4,
+        // Names the Core parts use (008/010/013/014/015/018/019); codes past the ones above are not known here.
+        DefaultRead = 8,
     }
 
     /// <summary>
@@ -435,7 +589,9 @@ namespace SELRABEX.Common.DataStructures
     {
         New = 0,
         Read = 1,
-        Deleted = 255
+        Deleted = 255,
+        // Names the Core parts use (008/010/013/014/015/018/019); codes past the ones above are not known here.
+        Showed = 2,
     }
 
     public interface IPersonalMessage
@@ -458,7 +614,21 @@ namespace SELRABEX.Common.DataStructures
         None = 0,
         MICEX = 1,
         FORTS = 2,
-        SELT = 3
+        SELT = 3,
+        // Names the Core parts use (008/010/013/014/015/018/019); codes past the ones above are not known here.
+        AggregatedBalance = 4,
+        Bonds = 5,
+        CASH = 6,
+        Currency = 7,
+        Forts = FORTS,
+        Futures = 8,
+        Money = 9,
+        RG_FORTS_MICEX_STOCK = 10,
+        RG_POSITIONS = 11,
+        RG_UNKNOWN = 12,
+        Securities = 13,
+        Stock = 14,
+        Tod = 15,
     }
 
     public enum RazdelType : sbyte
@@ -481,7 +651,9 @@ namespace SELRABEX.Common.DataStructures
         TorlafenRubDemoCets = 22,
         TorlafenDemoCets = 23,
         TorlafenRdcSpbex = 24,
-        RdcSpbex = 25
+        RdcSpbex = 25,
+        // Names the Core parts use (008/010/013/014/015/018/019); codes past the ones above are not known here.
+        R_UNKNOWN = 26,
     }
 
     /// <summary>
@@ -672,7 +844,12 @@ namespace SELRABEX.Common.DataStructures
     public enum TimeDirection
     {
         Backward = -1,
-        Forward = 1
+        Forward = 1,
+        // Names the Core parts use (008/010/013/014/015/018/019); codes past the ones above are not known here.
+        Future = Forward,
+        Next = Forward,
+        Past = Backward,
+        Previous = Backward,
     }
 
     /// <summary>
@@ -843,6 +1020,13 @@ namespace SELRABEX.Common.DataStructures
         /// </summary>
         [System.ComponentModel.Description("Адресная")]
         NegAu = 0b10011,
+        // Names the Core parts use (008/010/013/014/015/018/019); codes past the ones above are not known here.
+        Auction = 20,
+        Closing = 21,
+        FirstHalf = 22,
+        Halted = 23,
+        Opened = 24,
+        Trade = 25,
     }
 
     public enum TradeType
@@ -851,6 +1035,10 @@ namespace SELRABEX.Common.DataStructures
         AN = 1, //Сделка анонимная 
         RPS = 2, //Внебиржевая 
         IPO = 3, //Размещение 
-        OTC = 4, //OTC 
+        OTC = 4, //OTC,
+        // Names the Core parts use (008/010/013/014/015/018/019); codes past the ones above are not known here.
+        Normal = 5,
+        Regular = 6,
+        Trade = 7, 
     }
 }

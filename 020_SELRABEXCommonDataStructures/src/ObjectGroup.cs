@@ -28,7 +28,18 @@ namespace SELRABEX.Common.DataStructures
         /// Extended groups start at 101, so StockUsa is 102; base values end at 18.
         /// </summary>
         StockRf = 101,
-        StockUsa
+        StockUsa,
         #endregion
+        // Names the Core parts use (008/010/013/014/015/018/019); codes past the ones above are not known here.
+        DR = 103,
+        Forward = 104,
+        Index = 105,
+        LSE = 106,
+        LiquidBonds = 107,
+        NotSet = 108,
+        NullValue = 109,
+        Share = 110,
+        Shares = 111,
+        Shares_of_mutual_investing_funds = 112,
     }
 }

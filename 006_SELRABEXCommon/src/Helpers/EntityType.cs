@@ -701,6 +701,9 @@ namespace SELRABEX.Common.Helpers
         BackOfficeTrade = 64003,
         BackOfficePapers = 64004,
 
-        #endregion
+        #endregion,
+        // Names the Core parts use (008/010/013/014/015/018/019); codes past the ones above are not known here.
+        finInstrument = 64006,
+        finMarketBoard = 64007,
     }
 }

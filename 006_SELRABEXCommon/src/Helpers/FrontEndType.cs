@@ -35,5 +35,11 @@ namespace SELRABEX.Common.Helpers
         /// веб-фронт-энд авторизации (HTTP)
         /// </summary>
         Web = 10,
+        // Names the Core parts use (008/010/013/014/015/018/019); codes past the ones above are not known here.
+        ChatPlugin = 32,
+        Main = 33,
+        Monitor = 34,
+        Stocks = 35,
+        btsc_client = 36,
     }
 }

@@ -321,6 +321,37 @@ namespace SELRABEX.Common.Helpers
         /// No board yet: the first quote or aggregate sets it.
         /// </summary>
         KE_Neutral = None,
-        NoBoard = None
+        NoBoard = None,
+        // Names the Core parts use (008/010/013/014/015/018/019); codes past the ones above are not known here.
+        Aira = 302,
+        BRD = 303,
+        BRI = 304,
+        CH_FUND_A_FORTS = 305,
+        CH_FUND_B_FORTS = 306,
+        Common = 307,
+        Currency = 308,
+        DataFeed = 309,
+        ESU = 310,
+        FORTS = 311,
+        Foreignshares = 312,
+        FortsCneth = 313,
+        FortsOptions = 314,
+        IDX = 315,
+        INV = 316,
+        Indexes = 317,
+        KSE = 318,
+        MOGO = 319,
+        MixCneth = 320,
+        RCB = 321,
+        RIN = 322,
+        SEAQ_INT = 323,
+        SEAQ_IOB = 324,
+        SNP_mod = 325,
+        SVOD = 326,
+        SpbCneth = 327,
+        SpbCommon = 328,
+        Swop = 329,
+        Undefinded = 330,
+        Unknown = 331,
     }
 }
