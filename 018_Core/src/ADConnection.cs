@@ -11,6 +11,7 @@ using System.Data.Common;
 using System.Data.SqlClient;
 using SELRABEX.Common.Helpers;
 using SELRABEX.Common.DataStructures;
+using static Core.DataStorageShared;
 using GUI;
 using Core.Classes;
 using Microsoft.VisualBasic.Devices;

@@ -19,7 +19,7 @@ namespace Core
     {
         private static readonly ConnectionManager _instance = new ConnectionManager();
         private readonly object _authLocker = new object();
-        private PassportAuthenticationRequestEntity _authRequest;
+        private EntityBase _authRequest;
 
         public static ConnectionManager Instance
         {
@@ -107,6 +107,19 @@ namespace Core
         /// </summary>
         public void Authorize(List<ConnectionIP> webServers, PassportAuthenticationRequestEntity request, bool useHttp)
         {
+            Authorize(webServers, (EntityBase)request, useHttp);
+        }
+
+        /// <summary>
+        /// The same with a login and password.
+        /// </summary>
+        public void Authorize(List<ConnectionIP> webServers, AuthenticationRequestEntity request, bool useHttp)
+        {
+            Authorize(webServers, (EntityBase)request, useHttp);
+        }
+
+        private void Authorize(List<ConnectionIP> webServers, EntityBase request, bool useHttp)
+        {
             lock (_authLocker)
                 _authRequest = request;
             var hosts = webServers.Select(host => new ConnectionInfoEntity
@@ -123,11 +136,14 @@ namespace Core
         {
             if (type == FrontEndType.Web && status == ConnectionStatus.Connected)
             {
-                PassportAuthenticationRequestEntity request;
+                EntityBase request;
                 lock (_authLocker)
                     request = _authRequest;
-                if (request != null)
-                    FrontEnds[type]?.AuthorizeConnection(request);
+                var connection = FrontEnds[type];
+                if (connection != null && request is PassportAuthenticationRequestEntity)
+                    connection.AuthorizeConnection((PassportAuthenticationRequestEntity)request);
+                else if (connection != null && request is AuthenticationRequestEntity)
+                    connection.AuthorizeConnection((AuthenticationRequestEntity)request);
             }
             ConnectionStatusChanged?.Invoke(type, status);
         }
@@ -171,9 +187,9 @@ namespace Core
             return connection != null && connection.SendPacketToFrontEnd(entity);
         }
 
-        public string ProtocolVersion
+        public Version ProtocolVersion
         {
-            get { return GetProtocolVersion(); }
+            get { return Packer.GetVersion(); }
         }
 
         /// <summary>

@@ -53,7 +53,7 @@ namespace Core
         private readonly HashSet<int> _emptyChanges = new HashSet<int>();        
 
         private QuotesManager()
-            : base("QuotesInquiry", 0, LogFileManager.AddError)
+            : base("QuotesInquiry", 0, (m, e, n) => LogFileManager.AddError(m, e, n))
         {
             // The highlight loop starts before the timer, so its first pass may read a zero
             // Elapsed. With no highlights set yet, that pass is harmless.

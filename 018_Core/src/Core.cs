@@ -423,7 +423,7 @@ namespace Core
 
     public class TradeAggrManager : BaseInitManager<TradeAggregate, PacketItem>
     {
-        public static readonly TradeAggrManager Instance = new TradeAggrManager(LogFileManager.AddError);
+        public static readonly TradeAggrManager Instance = new TradeAggrManager((m, e, n) => LogFileManager.AddError(m, e, n));
 
 
         public void Update(AllTradeEntity trade)

@@ -27,7 +27,7 @@ namespace Core
 
     public delegate void InitFinishedEvent(FrontEndType type, EntityType entityType);
 
-    public delegate void NewMessageEvent(FrontEndType type, uint MsgID, object[] MsgParams);
+    public delegate void NewMessageEvent(FrontEndType type, uint MsgID, object[] MsgParams = null);
 
     /// <summary>
     /// messageOptions defaults to null when invoking through this delegate type.

@@ -92,7 +92,7 @@ namespace Core
         {
             _sendingProc = IdleSending;
 
-            _queueToUse = new BaseQueue<byte[]>($"Income_{frontEndType}", LogFileManager.AddError);
+            _queueToUse = new BaseQueue<byte[]>($"Income_{frontEndType}", (m, e, n) => LogFileManager.AddError(m, e, n));
             FrontEndType = frontEndType;
             // A single output thread, so incoming packets are applied strictly in order.
             _queueToUse.SetDataOutThreads(ApplyPacket, 1);

@@ -64,7 +64,7 @@ namespace SELRABEX.Common.DataStructures
         /// The parameters are copied into a new list. A null array leaves the empty list from the
         /// default constructor.
         /// </summary>
-        public ClientMessageEntity(Messages msgId, object[] msgParams)
+        public ClientMessageEntity(Messages msgId, params object[] msgParams)
             : this()
         {
             MessageId = msgId;

@@ -119,6 +119,12 @@ namespace SELRABEX.Common.DataStructures
         /// Latest Price
         /// </summary>
         public double PrevLast { get; set; }
+
+        /// <summary>
+        /// Справедливая цена и дата её расчёта (Core MathHelper: оценка позиции без биржевых сделок)
+        /// </summary>
+        public double FairPrice { get; set; }
+        public DateTime PrevFairPriceDate { get; set; }
         /// <summary>
         /// Next Coupon Date
         /// </summary>

@@ -156,6 +156,9 @@ namespace SELRABEX.Common.DataStructures
         Option = 103,
         RegularCandle = Standard,
         Slab = 104,
+        VBA = VolumeBidAsk,
+        TICK = 105,
+        MQUOTE = 106,
     }
 
     public enum CertificateActionType : byte

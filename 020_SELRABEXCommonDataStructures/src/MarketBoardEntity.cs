@@ -33,6 +33,10 @@ namespace SELRABEX.Common.DataStructures
         /// </summary>
         public string CodeMarketBoard { get; set; }
         /// <summary>
+        /// Код рынка, общий для всех площадок (Core DataStorageShared)
+        /// </summary>
+        public string UniversalMarketCode { get; set; }
+        /// <summary>
         ///  Name of the board
         /// </summary>
         public string NameMarketBoard { get; set; }

@@ -42,6 +42,10 @@ namespace SELRABEX.Common.DataStructures
 		/// </summary>
 		public string SymbolObject { get; set; }
 		/// <summary>
+		/// ISIN бумаги (Core: поиск эмитента и идей по бумаге)
+		/// </summary>
+		public string Isin { get; set; }
+		/// <summary>
 		/// Полное наименование объекта
 		/// </summary>
 		public string NameObject { get; set; }

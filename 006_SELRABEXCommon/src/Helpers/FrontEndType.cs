@@ -27,6 +27,8 @@ namespace SELRABEX.Common.Helpers
         GFInfo = RealTimeBirzInfoServer,
         ElteRex = RealTimeBirzInfoServer,
         InfoDelayed = RealTimeBirzInfoDelayedServer,
+        Quotes = RealTimeBirzInfoServer,
+        DelayedQuotes = RealTimeBirzInfoDelayedServer,
         Arch = BirzArchAndMediaServer,
         Smart = BirzArchAndMediaServer,
         HistoryLoader = BirzArchAndMediaServer,

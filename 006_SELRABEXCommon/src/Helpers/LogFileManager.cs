@@ -431,6 +431,13 @@ namespace SELRABEX.Common.Helpers {
             return Instance.Add(BaseEvent.New(fileName, eventText));
         }
 
+        /// <summary>
+        /// Trace message (the connection layer's send/receive trail)
+        /// </summary>
+        public static bool AddTrace(string eventText, string fileName = "trace") {
+            return Instance.Add(BaseEvent.New(fileName, eventText));
+        }
+
         public static bool AddError(string eventText, Exception innerException, string fileName = "error") {
             return Instance.Add(BaseEvent.New(fileName, eventText, innerException));
         }

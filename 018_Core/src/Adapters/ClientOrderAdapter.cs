@@ -111,7 +111,7 @@ namespace Core.Adapters
 				IdLogin = response.IdLogin,
 				MessageId = response.ErrorCode,
 				Objects = response.ErrorCode == Messages._GoodByExecute ?
-					new List<object> {response.ServerOrderNum, response.ClientOrderNum} :
+					new List<object> {response.NumEDocument, response.ClientOrderNum} :
 					new List<object> {response.ClientOrderNum},
 				ClientMessageFlags = (response.ErrorCode > Messages._ExchangeErrorBase && response.ErrorCode < Messages._ExchangeErrorMax) ?
 					ClientMessageFlags.IsWellknownExchangeMessage | ClientMessageFlags.SpectraToExchParseSucess | ClientMessageFlags.SpectraToSessionAddresseeSucess :

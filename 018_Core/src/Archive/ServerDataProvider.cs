@@ -20,6 +20,24 @@ namespace Core.Archive
         private Timer _timeoutTimer;
         public DataProviderCapabilities Capabilities { get; }
         public ICachedDataInformer CachedDataInformer { get; set; }
+
+        /// <summary>
+        /// Serves candle requests from the archive server connection; requests left unanswered are
+        /// timed out once a second.
+        /// </summary>
+        public ServerDataProvider(IArchiveServerConnection connection, ILogger logger)
+        {
+            _connection = connection.NotNull(nameof(connection));
+            _logger = logger;
+            _contexts = new ConcurrentDictionary<int, ContextBase>();
+            _connected = new TaskCompletionSource<bool>();
+            Capabilities = new DataProviderCapabilities(new[] { DataPointsEnum.StandardDataPoint, DataPointsEnum.MPVDataPoint },
+                new[] { TradeFrame.Minute, TradeFrame.Hour, TradeFrame.Day, TradeFrame.Week, TradeFrame.Month });
+            _connection.ResponseReceived += ConnectionResponseReceived;
+            _connection.ErrorReceived += ConnectionErrorReceived;
+            _connection.ArchiveConnected += ConnectionConnected;
+            _timeoutTimer = new Timer(TimeOut, null, 1000, 1000);
+        }
         public async Task<ArchiveDataResponse> GetDataAsync(ArchiveDataRequest request)
         {
             // MPV points at a day or coarser frame are requested as hourly candles.

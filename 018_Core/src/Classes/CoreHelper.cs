@@ -40,7 +40,7 @@ namespace Core.Classes
         /// <param name="delay"> Временная задержка </param>
         /// <param name="action"> Действие </param>
         /// <param name="token"> Токен отмены действия </param>
-        public static Task ScheduleTask(TimeSpan delay, Action action, CancellationToken token)
+        public static Task ScheduleTask(TimeSpan delay, Action action, CancellationToken token = default(CancellationToken))
         {
             return Task.Delay(delay, token).ContinueWith(t => action?.Invoke(),
                 TaskContinuationOptions.OnlyOnRanToCompletion);

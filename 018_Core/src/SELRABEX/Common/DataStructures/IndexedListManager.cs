@@ -12,6 +12,7 @@ namespace SELRABEX.Common.DataStructures
     public interface IIndex<TValue>
     {
         string Name { get; }
+        IEnumerable<TValue> Values();
         void Add(TValue value);
         void Remove(TValue value);
         void Clear();
@@ -24,6 +25,11 @@ namespace SELRABEX.Common.DataStructures
     public interface IIndexedEnumerable<TKey, TValue> : IIndex<TValue>
     {
         IEnumerable<TValue> this[TKey key] { get; }
+
+        /// <summary>
+        /// Every key with the number of values under it.
+        /// </summary>
+        IEnumerable<KeyValuePair<TKey, int>> Count();
     }
 
     /// <summary>
@@ -32,6 +38,11 @@ namespace SELRABEX.Common.DataStructures
     public interface IIndexedSingle<TKey, TValue> : IIndex<TValue>
     {
         TValue this[TKey key] { get; }
+
+        /// <summary>
+        /// Position of the key's value in the manager's Values; false when the key has none.
+        /// </summary>
+        bool TryGetIndex(TKey key, out int index);
     }
 
     /// <summary>
@@ -58,6 +69,16 @@ namespace SELRABEX.Common.DataStructures
                 List<TValue> list;
                 return key != null && _items.TryGetValue(key, out list) ? (IEnumerable<TValue>)list : Empty;
             }
+        }
+
+        public IEnumerable<TValue> Values()
+        {
+            return _items.Values.SelectMany(list => list).ToList();
+        }
+
+        public IEnumerable<KeyValuePair<TKey, int>> Count()
+        {
+            return _items.Select(pair => new KeyValuePair<TKey, int>(pair.Key, pair.Value.Count)).ToList();
         }
 
         public virtual void Add(TValue value)
@@ -132,6 +153,23 @@ namespace SELRABEX.Common.DataStructures
         }
 
         /// <summary>
+        /// The values of the manager this index belongs to (for TryGetIndex).
+        /// </summary>
+        internal IList<TValue> Owner { get; set; }
+
+        public bool TryGetIndex(TKey key, out int index)
+        {
+            TValue value;
+            index = key != null && Owner != null && _items.TryGetValue(key, out value) ? Owner.IndexOf(value) : -1;
+            return index >= 0;
+        }
+
+        public IEnumerable<TValue> Values()
+        {
+            return _items.Values.ToList();
+        }
+
+        /// <summary>
         /// The value held under the same key as the given one, or the default.
         /// </summary>
         internal TValue FindByKeyOf(TValue value)
@@ -173,6 +211,8 @@ namespace SELRABEX.Common.DataStructures
         {
             _indexes = indexes.ToList();
             Values = new ValueCollection(this);
+            foreach (var index in _indexes)
+                Attach(index);
             foreach (var value in values)
                 Add(value);
         }
@@ -212,6 +252,38 @@ namespace SELRABEX.Common.DataStructures
             return ((IIndexedSingle<TK, TValue>)_indexes[index])[key];
         }
 
+        private void Attach(IIndex<TValue> index)
+        {
+            var unique = index as UniqueIndexedList<TKey, TValue>;
+            if (unique != null)
+                unique.Owner = Values.List;
+        }
+
+        /// <summary>
+        /// Adds an index (a screen's own view) and fills it with the values held.
+        /// </summary>
+        public void AddIndex(IIndex<TValue> index)
+        {
+            Attach(index);
+            foreach (var value in Values.List)
+                index.Add(value);
+            _indexes.Add(index);
+        }
+
+        /// <summary>
+        /// Marks an added index as used by a subscriber (a screen's hash code); it is dropped when
+        /// the last subscriber leaves.
+        /// </summary>
+        public void SubscribeIndex(IIndex<TValue> index, int subscriber)
+        {
+            HashSet<int> subscribers;
+            if (!_subscribers.TryGetValue(index, out subscribers))
+                _subscribers[index] = subscribers = new HashSet<int>();
+            subscribers.Add(subscriber);
+        }
+
+        private readonly Dictionary<IIndex<TValue>, HashSet<int>> _subscribers = new Dictionary<IIndex<TValue>, HashSet<int>>();
+
         public void Add(TValue value)
         {
             Values.List.Add(value);
@@ -231,8 +303,14 @@ namespace SELRABEX.Common.DataStructures
         /// </summary>
         public void UnSubscribeIndex(IIndex<TValue> index, int subscriber)
         {
-            if (index != null && _indexes.IndexOf(index) > 0)
-                _indexes.Remove(index);
+            HashSet<int> subscribers;
+            if (index == null || !_subscribers.TryGetValue(index, out subscribers))
+                return;
+            subscribers.Remove(subscriber);
+            if (subscribers.Count > 0)
+                return;
+            _subscribers.Remove(index);
+            _indexes.Remove(index);
         }
 
         /// <summary>
@@ -249,6 +327,8 @@ namespace SELRABEX.Common.DataStructures
             }
 
             public int Count { get { return List.Count; } }
+
+            public TValue this[int index] { get { return List[index]; } }
 
             public bool IsReadOnly { get { return false; } }
 
@@ -291,6 +371,14 @@ namespace SELRABEX.Common.DataStructures
 
         protected virtual void OnNewValue(TValue value)
         {
+        }
+
+        /// <summary>
+        /// The value the last FindValue found.
+        /// </summary>
+        public TValue Value
+        {
+            get { return _found; }
         }
 
         private TValue Held(TValue value)
