@@ -85,7 +85,7 @@ namespace Templates
             }
             string symbolName, symbolShortName;
             ObjectGroup objectGroup;
-            if (!dataStorage.GetObjectEntityFields(withdrawal.IdObjectCurrency, out symbolName, out symbolShortName, out objectGroup))
+            if (!dataStorage.GetObjectEntityFields((int)withdrawal.IdObjectCurrency, out symbolName, out symbolShortName, out objectGroup))
             {
                 textOrder = null;
                 errorMessage = string.Format("Невозможно найти строку в справочнике Objects c id = {0}", withdrawal.IdObjectCurrency);

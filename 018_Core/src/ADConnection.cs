@@ -343,7 +343,7 @@ namespace Core
             {
                 ClientGTSubAccount.Clear();
                 SubAccountRazdels.Values.Clear();
-                TableParamsDictionary.Values[EntityType.ClientSaleMarket].Clear();
+                TableParamsDictionary[EntityType.ClientSaleMarket].Clear();
 
                 OrdersManager.Instance.LoginChanged();
             }

@@ -76,8 +76,8 @@ namespace Core
       Start();
     }
 
-    public void RegisterHistory(AggregatedItem pm) { _Historys.TryAdd(pm.Key, pm); }
-    public void UnRegisterHistory(AggregatedItem pm) { _Historys.TryRemove(pm.Key, out pm); }
+    public void RegisterHistory(AggregatedItem pm) { _Historys.TryAdd(new AggregatorKey(pm.ItemClass, (BaseFrameTypes)pm.Timeframe, pm.iID), pm); }
+    public void UnRegisterHistory(AggregatedItem pm) { _Historys.TryRemove(new AggregatorKey(pm.ItemClass, (BaseFrameTypes)pm.Timeframe, pm.iID), out pm); }
     public void RegisterHistory(AggregatorKey handle) { _Historys.TryAdd(handle, null); }
     public void UnRegisterHistory(AggregatorKey handle) { AggregatedItem value; _Historys.TryRemove(handle, out value); }
 

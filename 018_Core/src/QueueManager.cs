@@ -28,7 +28,7 @@ namespace Core
 
         private readonly List<LocalQueue> _emptyChanges = new List<LocalQueue>(0);
 
-        private QueueManager() : base(LogFileManager.AddError)
+        private QueueManager() : base((m, e, n) => LogFileManager.AddError(m, e, n))
         {
             ConnectionManager.Instance.OnQueue += OnConnectionManagerOnQueue;
         }

@@ -15,7 +15,7 @@ namespace Core.Helpers
     /// Lookups over DataStorageShared account data; missing entries yield the defaults of an empty
     /// SubAccountRazdelEntity instead of null.
     /// </summary>
-    public class DataStorageSharedHelper
+    public static class DataStorageSharedHelper
     {
         /// <summary>
         /// Возвращает код суб счета по его айди
@@ -76,7 +76,7 @@ namespace Core.Helpers
         /// <summary>
         /// При обращении к балансовым счетам, таким образом мы обращаемся к исходному счету вместо EFR
         /// </summary>
-        public static SubAccountRazdelEntity GetSubAccountRazdelWithEfrCheck(int idRazdel)
+        public static SubAccountRazdelEntity GetSubAccountRazdelWithEfrCheck(this int idRazdel)
         {
             // For EFR entries the balance entry named by IdRazdelBalance is returned, and it may
             // itself be null.
@@ -99,7 +99,7 @@ namespace Core.Helpers
         /// </summary>
         public static IEnumerable<SubAccountRazdelEntity> GetSubAccountRazdels(int idSubAccount, string rcode)
         {
-            var items = DataStorageShared.SubAccountRazdels[3][idSubAccount];
+            var items = ((IIndexedEnumerable<int, SubAccountRazdelEntity>)DataStorageShared.SubAccountRazdels[3])[idSubAccount];
             // A null or empty rcode returns every entry of the sub-account. The filter is lazy and
             // runs when the result is enumerated.
             return items.Where(r => string.IsNullOrEmpty(rcode) || r.RCode == rcode);
@@ -118,7 +118,7 @@ namespace Core.Helpers
         /// Возвращает номер счета по его субсчету
         /// </summary>
         /// <param name="idSubAccount">Номер субсчета</param>
-        public static int GetAccountIdBySubAccount(int idSubAccount)
+        public static int GetAccountIdBySubAccount(this int idSubAccount)
         {
             return (DataStorageShared.SubAccountRazdels.GetSingle(idSubAccount, 2) ?? new SubAccountRazdelEntity()).IdAccount;
         }

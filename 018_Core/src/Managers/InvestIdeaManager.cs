@@ -7,6 +7,7 @@ using SELRABEX.Common.DataStructures;
 using SELRABEX.Common.Helpers;
 using Core.Enums;
 using InvestIdeaEnums = Core.Enums.InvestIdeaEnums;
+using MetricaEnums = Core.Enums.MetricaEnums;
 using Core.Extensions;
 using Core.Model.InvestIdea;
 using Core.Services;
@@ -217,7 +218,7 @@ namespace Core.Managers
         public InvestIdeaModel[] GetIdeas(IEnumerable<int> idFIs)
         {
             // IdFIs with no ISIN are dropped.
-            var isins = idFIs.Select(x => x.GetIsinByIdFI()).Where(x => !string.IsNullOrEmpty(x));
+            var isins = idFIs.Select(x => DataStorageShared.GetIsinByIdFI(x)).Where(x => !string.IsNullOrEmpty(x));
             return _ideas.Where(x => isins.Contains(x.Isin)).ToArray();
         }
 

@@ -156,7 +156,7 @@ namespace Core.Managers
             // update and raises OnNewsBodyUpdate.
             var subscription = new DataFlowSubscribeEntity
             {
-                DataFlowType = Common.Helpers.EntityType.NewsDetail,
+                DataFlowType = EntityType.NewsDetail,
                 SubscribeType = SubscribeType.Subscribe,
                 FlowKeys = new List<int> { idNews }
             };

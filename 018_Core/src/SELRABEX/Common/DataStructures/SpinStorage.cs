@@ -71,13 +71,13 @@ namespace SELRABEX.Common.DataStructures
         /// Keeps the last maxCount entries (in the store's key order) and returns the keys dropped,
         /// or null when nothing was dropped.
         /// </summary>
-        public IList<TKey> Shrink(int maxCount)
+        public IList<TKey> Shrink(long maxCount)
         {
             return Locked(() =>
             {
                 if (_store.Count <= maxCount)
                     return null;
-                var dropped = _store.Keys.Take(_store.Count - Math.Max(maxCount, 0)).ToList();
+                var dropped = _store.Keys.Take(_store.Count - (int)Math.Max(maxCount, 0)).ToList();
                 foreach (var key in dropped)
                     _store.Remove(key);
                 return (IList<TKey>)dropped;
