@@ -24,7 +24,7 @@ namespace Core
 
 		#region Config properties
 
-		private Version _version;
+		private Version _version = new Version();
 		public string Version
 		{
             get { return _version.ToString(); }
@@ -623,9 +623,9 @@ namespace Core
         /// </summary>
         public bool ConfirmExitCheck { get; set; }
 
-		private Version _prevVersion;
-		private Version _currentVersion;
-		private Version _lastVersionShownHistory;
+		private Version _prevVersion = new Version();
+		private Version _currentVersion = new Version();
+		private Version _lastVersionShownHistory = new Version();
 
 		/// <summary>
 		/// Предыдущая версия

@@ -225,7 +225,7 @@ namespace Core
                 foreach (var dir in dirs)
                 {
                     // Takes the last path segment, e.g. "...\Defaults\Config" gives "Config".
-                    var dirName = dir.Split('\\').Last();
+                    var dirName = Path.GetFileName(dir);
                     var existDir = Path.Combine(ApplicationPaths.ElteRexDataFolder, dirName);
                     // Case-insensitive match, so "Scripts" and "SCRIPTS" are treated alike.
                     if (dirName.ToLower() == "scripts")

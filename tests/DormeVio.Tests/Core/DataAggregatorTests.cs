@@ -1,0 +1,59 @@
+using System;
+using System.Linq;
+using Core.DataAggregation;
+using SELRABEX.Common.DataStructures;
+using Xunit;
+
+namespace DormeVio.Tests.Core
+{
+	/// <summary>
+	/// Market trades become candles: kept at the base period (minutes) and grouped into the
+	/// period a chart asks for.
+	/// </summary>
+	public class DataAggregatorTests
+	{
+		private const int IdFi = 990001;
+
+		public DataAggregatorTests()
+		{
+			CoreSetup.Prepare();
+		}
+
+		private static AllTradeEntity Trade(int minute, int second, double price, long qty, long tradeNo)
+		{
+			return new AllTradeEntity { IdFI = IdFi, TradeTime = new DateTime(2024, 3, 4, 10, minute, second), Price = price, Qty = qty, TradeNo = tradeNo, BuySell = OrderDirection.Buy };
+		}
+
+		[Fact]
+		public void TradesBuildTheBarsOfTheChartPeriod()
+		{
+			var aggregator = DataAggregator.Instance;
+			Assert.True(aggregator.SubscribeToAggregate(IdFi, 5, DataPointsEnum.OHLCV));
+
+			aggregator.AddTrade(Trade(0, 10, 100, 1, 1));
+			aggregator.AddTrade(Trade(1, 0, 105, 2, 2));
+			aggregator.AddTrade(Trade(3, 59, 98, 3, 3));
+			aggregator.AddTrade(Trade(4, 30, 101, 4, 4));
+			aggregator.AddTrade(Trade(5, 0, 110, 5, 5));
+			aggregator.AddTrade(Trade(7, 0, 108, 6, 6));
+
+			var bars = aggregator.GetNLastPoints(null, IdFi, 5, DataPointsEnum.OHLCV, 10, 1, null, false).Cast<OhlcvDataPointEntity>().ToList();
+
+			Assert.Equal(2, bars.Count);
+			Assert.Equal(new DateTime(2024, 3, 4, 10, 0, 0), bars[0].DateTime);
+			Assert.Equal(new[] { 100d, 105d, 98d, 101d }, new[] { bars[0].Open, bars[0].High, bars[0].Low, bars[0].Close });
+			Assert.Equal(10, bars[0].Volume);
+			Assert.Equal(new DateTime(2024, 3, 4, 10, 5, 0), bars[1].DateTime);
+			Assert.Equal(new[] { 110d, 110d, 108d, 108d }, new[] { bars[1].Open, bars[1].High, bars[1].Low, bars[1].Close });
+			Assert.Equal(11, bars[1].Volume);
+		}
+
+		[Fact]
+		public void TradesOfAnUnsubscribedInstrumentMakeNoBars()
+		{
+			DataAggregator.Instance.AddTrade(new AllTradeEntity { IdFI = IdFi + 1, TradeTime = new DateTime(2024, 3, 4, 10, 0, 0), Price = 1, Qty = 1, TradeNo = 1 });
+
+			Assert.Empty(DataAggregator.Instance.GetNLastPoints(null, IdFi + 1, 1, DataPointsEnum.OHLCV, 10, 1, null, false));
+		}
+	}
+}
