@@ -470,8 +470,8 @@ namespace SELRABEX.Common.DataStructures
         /// </summary>
         CUP = 5,
         // Names the Core parts use (008/010/013/014/015/018/019); codes past the ones above are not known here.
-        BreakEven = 6,
-        Gross = 7,
+        BreakEven = CUP,
+        Gross = QUO,
         Net = 8,
         Reissue = 9,
         Yield = YLD,

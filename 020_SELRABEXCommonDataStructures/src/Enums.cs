@@ -44,23 +44,23 @@ namespace SELRABEX.Common.DataStructures
         KillPhone,
         NewMargincall,
         KillMargincall,
-        // Names the Core parts use (008/010/013/014/015/018/019); codes past the ones above are not known here.
-        AddEDocument = 15,
+        // Names the Core parts use (008/010/013/014/015/018/019); the commands above under the names they use; codes past them are not known here.
+        AddEDocument = NEW,
         BackOfficeEnterOrder = 16,
         BackOfficeWithdrawOrder = 17,
-        Cancel = 18,
+        Cancel = KILL,
         CheckMargin = 19,
-        Create = 20,
-        EditEDocument = 21,
-        EnterOrder = 22,
+        Create = NEW,
+        EditEDocument = EDIT,
+        EnterOrder = NEW,
         EnterOrderCrossTrade = 23,
         ForeignEnterOrder = 24,
         ForeignWithdrawOrder = 25,
-        KillEDocument = 26,
-        Place = 27,
+        KillEDocument = KILL,
+        Place = NEW,
         ReEnterOrder = 28,
         TradeLimit = 29,
-        WithdrawOrder = 30,
+        WithdrawOrder = KILL,
         WithdrawOrderCrossTrade = 31,
     }
 
@@ -157,10 +157,10 @@ namespace SELRABEX.Common.DataStructures
         Withdrawal,
         Transfer,
         // Names the Core parts use (008/010/013/014/015/018/019); codes past the ones above are not known here.
-        ClientOrder = 13,
+        ClientOrder = TRD,
         ClientRepoDIOrder = 14,
         ClientRepoDIOrderMargin = 15,
-        ClientRepoOrder = 16,
+        ClientRepoOrder = REP,
         Order = 17,
     }
 
