@@ -27,6 +27,8 @@ namespace SELRABEX.Common.Helpers
         GFInfo = RealTimeBirzInfoServer,
         ElteRex = RealTimeBirzInfoServer,
         InfoDelayed = RealTimeBirzInfoDelayedServer,
+        Quotes = RealTimeBirzInfoServer,
+        DelayedQuotes = RealTimeBirzInfoDelayedServer,
         Arch = BirzArchAndMediaServer,
         Smart = BirzArchAndMediaServer,
         HistoryLoader = BirzArchAndMediaServer,
@@ -35,5 +37,11 @@ namespace SELRABEX.Common.Helpers
         /// веб-фронт-энд авторизации (HTTP)
         /// </summary>
         Web = 10,
+        // Names the Core parts use (008/010/013/014/015/018/019); codes past the ones above are not known here.
+        ChatPlugin = 32,
+        Main = 33,
+        Monitor = 34,
+        Stocks = 35,
+        btsc_client = 36,
     }
 }
