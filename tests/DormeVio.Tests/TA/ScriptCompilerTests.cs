@@ -1,0 +1,94 @@
+using System;
+using System.CodeDom.Compiler;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using SELRABEX.Common.Helpers;
+using SELRABEX.Common.DataStructures;
+using TA.Script;
+using Xunit;
+
+namespace DormeVio.Tests.TA
+{
+	/// <summary>
+	/// A user indicator script goes through ScriptCompiler (the generated wrapper compiled by
+	/// CodeDom, under Mono by mcs) and the instance it gives is run on bars.
+	/// </summary>
+	public class ScriptCompilerTests
+	{
+		private const string Doubled =
+			"function Initialize()\n" +
+			"{\n" +
+			"\tIndicatorName = \"Doubled\";\n" +
+			"\tAddInput(\"Input\", Inputs.Price);\n" +
+			"\tAddSeries(\"A\", DrawAs.Line, Color.Red);\n" +
+			"}\n" +
+			"\n" +
+			"function Evaluate()\n" +
+			"{\n" +
+			"\tA = Input[0] * 2;\n" +
+			"}\n";
+
+		private sealed class IndicatorScript : TorlafenScript
+		{
+			public IndicatorScript(string source)
+			{
+				CodeType = ScriptedCodeType.Indicator;
+				Source = source;
+				TemporaryPath = Path.Combine(Path.GetTempPath(), "ta-test-" + Guid.NewGuid().ToString("N") + ".tmp");
+			}
+
+			public override string GetClassName()
+			{
+				return ScriptCompiler.GetUserIndicatorQualifiedName("Doubled");
+			}
+		}
+
+		/// <summary>
+		/// The instrument lookup AddInput asks for: no instruments.
+		/// </summary>
+		private sealed class NoInstruments : IDataStorageAccess
+		{
+			public string GetSecurityCodeByIdfi(int idfi) { return string.Empty; }
+			public int GetIdfiBySecurityCode(string code) { return -1; }
+			public List<string> GetAccounts() { return new List<string>(); }
+			public string GetCodeSubAccountByIdSubAccount(int idSubAccount) { return string.Empty; }
+			public int GetIdSubAccountByCodeSubAccount(string codeSubAccount) { return -1; }
+			public bool FillSecurity(AdsSecurity security) { return false; }
+			public ExchangeQuoteClient GetQuote(int idFI) { return null; }
+			public FinInfoExtEntity GetFinInfo(int idFI) { return null; }
+			public DateTime GetServerTime() { return DateTime.Now; }
+			public Dictionary<FrontEndType, ConnectionStatus> GetConnectionStatuses() { return new Dictionary<FrontEndType, ConnectionStatus>(); }
+		}
+
+		public ScriptCompilerTests()
+		{
+			ScriptsManager.Instance.Initialize(null, null, null, new NoInstruments());
+		}
+
+		[Fact]
+		public void UserIndicatorCompilesAndEvaluatesOnBars()
+		{
+			var errors = new List<CompilerError>();
+			IScriptedCode code;
+			var assembly = ScriptCompiler.DoBuild(new IndicatorScript(Doubled), out code, errors, false);
+
+			Assert.True(assembly != null, string.Join("\n", errors.Select(e => e.Line + ": " + e.ErrorText)));
+			var indicator = Assert.IsAssignableFrom<ScriptedIndicator>(code);
+			var bars = new SortedList<long, double> { { 1000, 10 }, { 1060, 11.5 }, { 1120, 9 } };
+			Assert.True(indicator.InitializeAndPrepare(bars, new List<DataPoint>(), false));
+			Assert.Equal(new[] { 20, 23, 18.0 }, indicator.Series["A"].Points.Values.ToArray());
+		}
+
+		[Fact]
+		public void ScriptWithoutInputIsRefusedWithItsReason()
+		{
+			var errors = new List<CompilerError>();
+			IScriptedCode code;
+			var assembly = ScriptCompiler.DoBuild(new IndicatorScript(Doubled.Replace("\tAddInput(\"Input\", Inputs.Price);\n", "")), out code, errors, false);
+
+			Assert.Null(assembly);
+			Assert.Contains(errors, e => e.ErrorNumber == "301");
+		}
+	}
+}

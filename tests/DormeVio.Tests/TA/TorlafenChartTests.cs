@@ -1,0 +1,73 @@
+using System;
+using System.Drawing;
+using ChartEngines;
+using ChartEngines.Interfaces;
+using SELRABEX.Common.DataStructures;
+using Xunit;
+
+namespace DormeVio.Tests.TA
+{
+	/// <summary>
+	/// The chart engine given bars paints them, a line series and a level into a bitmap (a
+	/// display is needed: run under Xvfb).
+	/// </summary>
+	public class TorlafenChartTests
+	{
+		private static readonly Color CandleColor = Color.FromArgb(0, 255, 0);
+		private static readonly Color LineColor = Color.FromArgb(255, 255, 0);
+		private static readonly Color LevelColor = Color.FromArgb(255, 0, 0);
+
+		[Fact]
+		public void ChartGivenBarsPaintsCandlesLineAndLevelInThePlotArea()
+		{
+			using (var chart = new TorlafenChart { Size = new Size(640, 400) })
+			{
+				chart.AddPanel(-1, Color.Black, new Pen(Color.Gray), false);
+				int candles = chart.AddSeries(null, "Bars", SeriesStyle.Bar_Candle, PointTypes.OHLCV, 0, 1, 2, null, CandleColor, true);
+				int line = chart.AddSeries(null, "Close", SeriesStyle.Line, PointTypes.Value, 0, 1, 2, null, LineColor, true);
+				var start = new DateTime(2024, 3, 1, 10, 0, 0);
+				for (int i = 0; i < 40; i++)
+				{
+					DateTime time = start.AddMinutes(i);
+					double close = 100 + 10 * Math.Sin(i / 5.0);
+					var bar = new OhlcvDataPointEntity(time, close, 100, 0, 0, i)
+					{
+						Open = close - 1,
+						High = close + 2,
+						Low = close - 3,
+						Close = close
+					};
+					long key = DataPoint.SecondsFromDateTime(time);
+					chart.AddPoint(time, candles, bar, key, false, 0, null, 1.0);
+					chart.AddPoint(time, line, close, key, false, 0, null, 1.0);
+				}
+				chart.ChartPanels[0].RightAxis.AddLevel(100, new Pen(LevelColor), null, LevelColor);
+
+				using (var bitmap = new Bitmap(640, 400))
+				{
+					using (var graphics = Graphics.FromImage(bitmap))
+					{
+						chart.DrawChart(graphics, new Rectangle(0, 0, 640, 400), true);
+					}
+
+					Rectangle plot = chart.ChartPanels[0].Area;
+					Assert.True(plot.Width > 0 && plot.Height > 0);
+					Assert.Equal(DataPoint.SecondsFromDateTime(start), chart.GetVisibleStart());
+					Assert.True(Count(bitmap, plot, CandleColor) > 40, "no candles");
+					Assert.True(Count(bitmap, plot, LineColor) > 40, "no line");
+					Assert.True(Count(bitmap, plot, LevelColor) > plot.Width / 2, "no level");
+				}
+			}
+		}
+
+		private static int Count(Bitmap bitmap, Rectangle area, Color color)
+		{
+			int count = 0;
+			for (int x = Math.Max(0, area.Left); x < Math.Min(bitmap.Width, area.Right); x++)
+				for (int y = Math.Max(0, area.Top); y < Math.Min(bitmap.Height, area.Bottom); y++)
+					if (bitmap.GetPixel(x, y).ToArgb() == color.ToArgb())
+						count++;
+			return count;
+		}
+	}
+}
