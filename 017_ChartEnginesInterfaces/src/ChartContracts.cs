@@ -17,6 +17,7 @@ namespace ChartEngines.Interfaces
     {
         int RightPadding { get; set; }
         int GetXByIndex(int index);
+        int DeltaLabels { get; set; }
         int Accuracy { get; }
         void AddObjectWithArea(object obj, Rectangle area, int key);
         AddPrefixToPanelCaptionHandler AddPrefixToPanelCaption { get; set; }

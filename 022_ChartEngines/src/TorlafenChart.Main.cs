@@ -173,7 +173,7 @@ namespace ChartEngines
         /// <summary>
         /// The visible count for the bar and spacing widths; with ConstantCount the count stays.
         /// </summary>
-        private void CalculateCount4BarAndSpaceWidth(int barWidth, int spacingWidth, ref int count)
+        public void CalculateCount4BarAndSpaceWidth(int barWidth, int spacingWidth, ref int count)
         {
             if (!ConstantCount || count <= 0)
             {
@@ -201,23 +201,42 @@ namespace ChartEngines
             return true;
         }
 
-        public void ZoomIn()
+        /// <summary>
+        /// Widens the bars by factor; false when they cannot grow (a bar slot already wider than
+        /// the plot). candleStep is the new bar slot width.
+        /// </summary>
+        public bool ZoomIn(double factor, out int candleStep)
         {
-            ConstantCount = false;
-            BarWidth = BarWidth + 2;
-            SpacingWidth = Math.Max(SpacingWidth, BarWidth / 4);
-            Invalidate();
+            return Zoom(factor, out candleStep);
         }
 
-        public void ZoomOut()
+        /// <summary>
+        /// Narrows the bars by factor; false when they are one pixel already.
+        /// </summary>
+        public bool ZoomOut(double factor, out int candleStep)
         {
-            ConstantCount = false;
-            if (BarWidth > 1)
+            return Zoom(1 / factor, out candleStep);
+        }
+
+        private bool Zoom(double factor, out int candleStep)
+        {
+            int slot = BarWidth + SpacingWidth;
+            int newSlot = (int)Math.Round(slot * factor);
+            if (newSlot == slot)
             {
-                BarWidth = BarWidth - 2;
+                newSlot = factor > 1 ? slot + 1 : slot - 1;
             }
-            SpacingWidth = Math.Min(SpacingWidth, BarWidth / 4);
-            Invalidate();
+            newSlot = Math.Max(1, Math.Min(newSlot, Math.Max(1, CorrectedChartingPlotArea)));
+            candleStep = newSlot;
+            if (newSlot == slot)
+            {
+                return false;
+            }
+            ConstantCount = false;
+            SpacingWidth = newSlot > 3 ? Math.Max(1, newSlot / 4) : 0;
+            BarWidth = Math.Max(1, newSlot - SpacingWidth);
+            CalculateCount4BarAndSpaceWidth(BarWidth, SpacingWidth, ref _countOfVisiblePoints);
+            return true;
         }
 
         #endregion
@@ -547,17 +566,16 @@ namespace ChartEngines
         }
 
         /// <summary>
-        /// Turns a drawing tool on or off (the tool buttons of the chart window).
+        /// A tool button pressed: its drawing mode on, or off when it was on.
         /// </summary>
-        public void ToggleMode(MouseModes mode, bool value)
+        public void ToggleMode(MouseModes mode)
         {
-            _modes[mode] = value;
+            _modes[mode] = !_modes[mode];
         }
 
-        public void SetMode(MouseModes mode)
+        public void SetMode(MouseModes mode, bool value)
         {
-            ResetDrawingMode("SetMode");
-            MouseMode = mode;
+            _modes[mode] = value;
         }
 
         public void SetMouseMode(MouseModes mode, object parameter)
@@ -802,12 +820,52 @@ namespace ChartEngines
         }
 
         /// <summary>
-        /// The visible interval as times.
+        /// The visible bars: first and last time, how many and the bar step in seconds; false
+        /// (and -1 times) when nothing is drawn.
         /// </summary>
-        public void GetVisibleInterval(out DateTime from, out DateTime to)
+        public bool GetVisibleInterval(ref long from, ref long to, ref int count, ref int step)
         {
-            from = DataPoint.DateTimeFromSeconds(GetVisibleStart());
-            to = DataPoint.DateTimeFromSeconds(GetVisibleEnd());
+            if (_drawingPoints.Count == 0)
+            {
+                from = -1;
+                to = -1;
+                count = 0;
+                return false;
+            }
+            from = GetVisibleStart();
+            to = GetVisibleEnd();
+            count = _drawingPoints.Count;
+            step = TimeStep;
+            return true;
+        }
+
+        /// <summary>
+        /// Time of the bar in the middle of the visible ones (-1 when nothing is drawn).
+        /// </summary>
+        public long GetVisibleCenter()
+        {
+            return _drawingPoints.Count > 0 ? _drawingPoints.Values[_drawingPoints.Count / 2].PointIndex : -1;
+        }
+
+        /// <summary>
+        /// Time of the bar index bars from the first one (clamped to the last), -1 when empty.
+        /// </summary>
+        public long GetTimePointFromStart(int index)
+        {
+            if (_points.Count == 0)
+            {
+                return -1;
+            }
+            return _points.Keys[Math.Max(0, Math.Min(index, _points.Count - 1))];
+        }
+
+        /// <summary>
+        /// The owner (aggregate) of the index-th series of this point type, in the order added.
+        /// </summary>
+        public object GetSeries(int index, PointTypes type)
+        {
+            IAcSeries series = Series.Values.Where(s => s.PointType == type).OrderBy(s => s.SeriesId).Skip(index).FirstOrDefault();
+            return series == null ? null : series.Aggregate;
         }
 
         public string FormatTime(long time)
@@ -1065,6 +1123,27 @@ namespace ChartEngines
             {
                 LogFileManager.AddInfo(string.Format("{0}: chart is not ready yet", where), "charting");
             }
+        }
+
+        /// <summary>
+        /// Drops the primitives a user drew (those no series owns) and the vertical lines.
+        /// </summary>
+        public void ClearAllNonsence()
+        {
+            foreach (IAcPanel panel in ChartPanels.Values)
+            {
+                foreach (IAcValueAxis axis in panel.GetAxes())
+                {
+                    foreach (IAcPrimitive primitive in axis.GetPrimitives<IAcPrimitive>(PrimitiveTypes.All, false))
+                    {
+                        axis.RemovePrimitive(primitive);
+                        AllPrimitives.Remove(primitive);
+                    }
+                }
+            }
+            VerticalLines.Clear();
+            SelectedObject = null;
+            Invalidate();
         }
 
         public void ClearAllSeries()

@@ -398,7 +398,7 @@ namespace ChartEngines
             CalculateCount4BarAndSpaceWidth(BarWidth, SpacingWidth, ref _countOfVisiblePoints);
         }
 
-        public int AddSeries(IAcSeries parentSeries, string name, SeriesStyle style, PointTypes type, int panel, int axis, int decimals, IAcAggregatedSeries aggregate, Color? color, bool showInDataWindow)
+        public int AddSeries(IAcSeries parentSeries, string name, SeriesStyle style, PointTypes type, int panel, int axis, int decimals, IAcAggregatedSeries aggregate, Color? color, bool showInDataWindow = true)
         {
             // The id is used up before the try block, so a failed add leaves a gap in the ids.
             // This overload returns -1 on failure.
