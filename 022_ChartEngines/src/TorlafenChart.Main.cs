@@ -1510,6 +1510,56 @@ namespace ChartEngines
             AfterDrawChart?.Invoke(this);
         }
 
+        /// <summary>
+        /// Ends the gesture the press started: a drawn primitive is created (OnPrimitiveAdded)
+        /// and its tool turned off, a zoom rectangle is reported (OnChartZoomRect), a panel
+        /// resize is reported (OnPanelResized).
+        /// </summary>
+        protected override void OnMouseUp(MouseEventArgs e)
+        {
+            bool cancel = false;
+            PreMouseUp?.Invoke(this, e, out cancel);
+            if (cancel)
+            {
+                return;
+            }
+            _whereMouseUp = e.Location;
+            try
+            {
+                AcDrawingMode mode = GetDrawingMode();
+                if (MouseMode == MouseModes.mmResizing)
+                {
+                    MouseMode = MouseModes.mmNormal;
+                    OnPanelResized?.Invoke(this, false);
+                }
+                else if (MouseMode == MouseModes.mmZooming && mode != null)
+                {
+                    long time1 = -1, time2 = -1;
+                    int index = -1;
+                    GetRealTimeExt(Math.Min(mode.selectedPoint.X, e.X), 10000, ref time1, ref index);
+                    GetRealTimeExt(Math.Max(mode.selectedPoint.X, e.X), 10000, ref time2, ref index);
+                    if (time1 >= 0 && time2 > time1)
+                    {
+                        OnChartZoomRect?.Invoke(DataPoint.DateTimeFromSeconds(time1), DataPoint.DateTimeFromSeconds(time2));
+                    }
+                }
+                else if (mode != null && DrawingModes.Contains(MouseMode) && _selectedObject is IAcPrimitive)
+                {
+                    OnPrimitiveAdded?.Invoke(this, (IAcPrimitive)_selectedObject);
+                    _modes[MouseMode] = false;
+                }
+                SetDrawingMode(null, "OnMouseUp");
+                ScrollIsDragged = false;
+                SetCursor(TorlafenDefaultCursor, 20);
+            }
+            catch (Exception ex)
+            {
+                LogFileManager.AddError("OnMouseUp exception - ", ex, "charting");
+            }
+            Invalidate();
+            base.OnMouseUp(e);
+        }
+
         protected override void OnPaintBackground(PaintEventArgs e)
         {
             // The whole area is painted by DrawChart.
