@@ -71,7 +71,7 @@ namespace TA.Portfolio
 				// signal time must therefore appear in dates.
 				for (; signalIndex < signals.Count && signals[signalIndex].DateTime == dateTime; signalIndex++)
 				{
-					if (signals[signalIndex].OrderType == OrderType.Buy)
+					if (signals[signalIndex].OrderType == TA.Script.enumOrderType.Buy)
 					{
 						position += quantity;
 						// Commission is a percent of the trade value. For example, 10 units at 100
