@@ -362,6 +362,7 @@ namespace SELRABEX.Common.DataStructures
         Offer = 27,
         OfferPlusYield = 28,
         Settlement = 29,
+        Close = 101,
     }
 
     /// <summary>

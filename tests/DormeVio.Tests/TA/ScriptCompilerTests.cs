@@ -3,8 +3,10 @@ using System.CodeDom.Compiler;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using SELRABEX.Common.Helpers;
 using SELRABEX.Common.DataStructures;
+using TA;
 using TA.Script;
 using Xunit;
 
@@ -14,8 +16,10 @@ namespace DormeVio.Tests.TA
 	/// A user indicator script goes through ScriptCompiler (the generated wrapper compiled by
 	/// CodeDom, under Mono by mcs) and the instance it gives is run on bars.
 	/// </summary>
-	public class ScriptCompilerTests
+	public class ScriptCompilerTests : IDisposable
 	{
+		private readonly List<string> _built = new List<string>();
+
 		private const string Doubled =
 			"function Initialize()\n" +
 			"{\n" +
@@ -66,18 +70,35 @@ namespace DormeVio.Tests.TA
 			ScriptsManager.Instance.Initialize(null, null, null, new NoInstruments());
 		}
 
+		public void Dispose()
+		{
+			// The compiler writes the assembly to the script's temporary path.
+			foreach (string path in _built)
+				File.Delete(path);
+		}
+
+		private Assembly Build(string source, out IScriptedCode code, List<CompilerError> errors)
+		{
+			var script = new IndicatorScript(source);
+			_built.Add(script.TemporaryPath);
+			return ScriptCompiler.DoBuild(script, out code, errors, false);
+		}
+
 		[Fact]
 		public void UserIndicatorCompilesAndEvaluatesOnBars()
 		{
 			var errors = new List<CompilerError>();
 			IScriptedCode code;
-			var assembly = ScriptCompiler.DoBuild(new IndicatorScript(Doubled), out code, errors, false);
+			var assembly = Build(Doubled, out code, errors);
 
 			Assert.True(assembly != null, string.Join("\n", errors.Select(e => e.Line + ": " + e.ErrorText)));
-			var indicator = Assert.IsAssignableFrom<ScriptedIndicator>(code);
+			// As a chart runs a script indicator: through IndFromScript on the bars' closes.
+			var indicator = new IndFromScript(code);
+			var values = new SortedList<string, SortedList<long, double>>();
+			indicator.InitSeries(values, new SortedList<string, AdsSeriesDrawing>());
 			var bars = new SortedList<long, double> { { 1000, 10 }, { 1060, 11.5 }, { 1120, 9 } };
-			Assert.True(indicator.InitializeAndPrepare(bars, new List<DataPoint>(), false));
-			Assert.Equal(new[] { 20, 23, 18.0 }, indicator.Series["A"].Points.Values.ToArray());
+			indicator.Evaluate(values, bars, default(DataPointsEnum), true, 0, "test");
+			Assert.Equal(new[] { 20, 23, 18.0 }, values["A"].Values.ToArray());
 		}
 
 		[Fact]
@@ -85,7 +106,7 @@ namespace DormeVio.Tests.TA
 		{
 			var errors = new List<CompilerError>();
 			IScriptedCode code;
-			var assembly = ScriptCompiler.DoBuild(new IndicatorScript(Doubled.Replace("\tAddInput(\"Input\", Inputs.Price);\n", "")), out code, errors, false);
+			var assembly = Build(Doubled.Replace("\tAddInput(\"Input\", Inputs.Price);\n", ""), out code, errors);
 
 			Assert.Null(assembly);
 			Assert.Contains(errors, e => e.ErrorNumber == "301");

@@ -8,23 +8,27 @@ using Xunit;
 namespace DormeVio.Tests.TA
 {
 	/// <summary>
-	/// The chart engine given bars paints them, a line series and a level into a bitmap (a
-	/// display is needed: run under Xvfb).
+	/// The chart engine given bars paints them, a line series, a level and its axes into a bitmap
+	/// (a display is needed: run under Xvfb).
 	/// </summary>
 	public class TorlafenChartTests
 	{
 		private static readonly Color CandleColor = Color.FromArgb(0, 255, 0);
 		private static readonly Color LineColor = Color.FromArgb(255, 255, 0);
 		private static readonly Color LevelColor = Color.FromArgb(255, 0, 0);
+		private static readonly Color TextColor = Color.White;
 
 		[Fact]
-		public void ChartGivenBarsPaintsCandlesLineAndLevelInThePlotArea()
+		public void ChartGivenBarsPaintsCandlesLineLevelAndAxes()
 		{
 			using (var chart = new TorlafenChart { Size = new Size(640, 400) })
 			{
+				// What a chart template gives: the text colour and the time axis font.
+				chart.FontColor = TextColor;
+				chart.TimeLineFont = new AcFont(chart.Font, TextColor);
 				chart.AddPanel(-1, Color.Black, new Pen(Color.Gray), false);
 				int candles = chart.AddSeries(null, "Bars", SeriesStyle.Bar_Candle, PointTypes.OHLCV, 0, 1, 2, null, CandleColor, true);
-				int line = chart.AddSeries(null, "Close", SeriesStyle.Line, PointTypes.Value, 0, 1, 2, null, LineColor, true);
+				int line = chart.AddSeries(null, "Close", SeriesStyle.Line, PointTypes.Any, 0, 1, 2, null, LineColor, true);
 				var start = new DateTime(2024, 3, 1, 10, 0, 0);
 				for (int i = 0; i < 40; i++)
 				{
@@ -56,16 +60,26 @@ namespace DormeVio.Tests.TA
 					Assert.True(Count(bitmap, plot, CandleColor) > 40, "no candles");
 					Assert.True(Count(bitmap, plot, LineColor) > 40, "no line");
 					Assert.True(Count(bitmap, plot, LevelColor) > plot.Width / 2, "no level");
+					Rectangle valueAxis = chart.ChartPanels[0].AreaRight;
+					// Labels are drawn smoothed: any light pixel counts.
+					Assert.True(Count(bitmap, valueAxis, c => c.R > 160 && c.G > 160 && c.B > 160) > 20, "no value axis labels");
+					var timeAxis = Rectangle.FromLTRB(plot.Left, plot.Bottom + 1, plot.Right, bitmap.Height);
+					Assert.True(Count(bitmap, timeAxis, c => c.R > 160 && c.G > 160 && c.B > 160) > 20, "no time axis labels");
 				}
 			}
 		}
 
 		private static int Count(Bitmap bitmap, Rectangle area, Color color)
 		{
+			return Count(bitmap, area, c => c.ToArgb() == color.ToArgb());
+		}
+
+		private static int Count(Bitmap bitmap, Rectangle area, Func<Color, bool> match)
+		{
 			int count = 0;
 			for (int x = Math.Max(0, area.Left); x < Math.Min(bitmap.Width, area.Right); x++)
 				for (int y = Math.Max(0, area.Top); y < Math.Min(bitmap.Height, area.Bottom); y++)
-					if (bitmap.GetPixel(x, y).ToArgb() == color.ToArgb())
+					if (match(bitmap.GetPixel(x, y)))
 						count++;
 			return count;
 		}
