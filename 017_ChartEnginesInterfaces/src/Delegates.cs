@@ -51,5 +51,6 @@ namespace ChartEngines.Interfaces
         Line = accSeriesLine,
         BullCandle = accSeriesUp,
         BearCandle = accSeriesDown,
+        Red,
     }
 }

@@ -362,7 +362,6 @@ namespace SELRABEX.Common.DataStructures
         Offer = 27,
         OfferPlusYield = 28,
         Settlement = 29,
-        Close = 101,
     }
 
     /// <summary>

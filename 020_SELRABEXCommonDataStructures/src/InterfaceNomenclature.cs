@@ -297,28 +297,6 @@ namespace SELRABEX.Common.DataStructures
         StandardDataPoint = DpOhlcv,
         TICK = DpAllTrade,
         VBA = 112,
-        SortedListLongDouble = DpSimple,
-        CandleStorage = DpOhlcv,
-        AllTrades = 10,
-        Candles = 11,
-        Closes = 12,
-        DoubleOhlcvPoint = 13,
-        DoubleSimplePoint = 14,
-        Fi = 15,
-        MoexPrivateVwap = 16,
-        Ohclv = 17,
-        Ohlc = 18,
-        Ohlcv = 19,
-        Price = 20,
-        Queue = 21,
-        Quotes = 22,
-        SignalField = 23,
-        Trades = 24,
-        dpBarData = 25,
-        dpPrice = 26,
-        dpsClose = 27,
-        dpsOHLCVA = 28,
-        userSeries = 29,
     }
 
     public enum DiscountType : sbyte
@@ -529,29 +507,7 @@ namespace SELRABEX.Common.DataStructures
         [EnumDescription("Num Bid/Num Ask", OhlcStreams.osBidAskNum)] osBidAskNum = 10,
         [EnumDescription("Summ Bid/Summ Ask", OhlcStreams.osBidAskSum)] osBidAskSum = 11,
         [EnumDescription("Series", OhlcStreams.osSeries)] osSeries = 12,
-        osSignal = 13,
-        BID_ASK_VOLUME_STRUCT = 100,
-        BidAskVolume = 101,
-        CLOSE = 102,
-        Close = 103,
-        Closes = 104,
-        FiBidOrderLotStructure = 105,
-        FiBidOrderSizeStructure = 106,
-        FiBidOrderValue = 107,
-        HIGH = 108,
-        High = 109,
-        LOW = 110,
-        Low = 111,
-        OPEN = 112,
-        OPEN_INTEREST = 113,
-        Open = 114,
-        OpenInterest = 115,
-        VOLUME = 116,
-        Volume = 117,
-        ohlcAverage = 118,
-        ohlcClose = 119,
-        ohlcMedian = 120,
-        ohlcOpen = 121,
+        osSignal = 13
     }
 
     public enum OperationStatus
@@ -724,8 +680,7 @@ namespace SELRABEX.Common.DataStructures
     public enum RobotMessageInitiator : byte
     {
         User = 0,
-        Program = 1,
-        TradingAlgorithms = 2,
+        Program = 1
     }
 
     public enum SettleType

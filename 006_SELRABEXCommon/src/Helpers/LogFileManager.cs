@@ -431,7 +431,6 @@ namespace SELRABEX.Common.Helpers {
             return Instance.Add(BaseEvent.New(fileName, eventText));
         }
 
-        public static bool AddError(string eventText) { return AddInfo(eventText, "error"); }
         public static bool AddError(string eventText, Exception innerException, string fileName = "error") {
             return Instance.Add(BaseEvent.New(fileName, eventText, innerException));
         }

@@ -341,7 +341,9 @@ namespace TA.Script
     public enum ScriptedCodeType
     {
         Indicator,
-        Strategy
+        Strategy,
+        // The name the strategy library uses.
+        MTS = Strategy
     }
 
 
@@ -349,7 +351,7 @@ namespace TA.Script
     /// Splits scripts into templates and user-made items, once for indicators and once for trading
     /// systems (MTS).
     /// </summary>
-    public enum ScriptCategory { scTemplates, scMyIndicators, scTemplatesMTS, scMyMTS }
+    public enum ScriptCategory { scTemplates, scMyIndicators, scTemplatesMTS, scMyMTS, Mts = scMyMTS, Strategy = scMyMTS }
 
     /// <summary>
     /// Этот статус возвразается из метода Evaluate для маркировки ошибок при вычислениях
