@@ -463,10 +463,10 @@ namespace ChartEngines
         #region public functions
 
         /// <summary>
-        /// Get TimeAxis ticks function
+        /// Get TimeAxis ticks function: by default every timeStep-th bar from min to start.
         /// </summary>
         public Func<TorlafenChart, int, int, int, int, long, List<int>> GetTimeAxisTicksDelegate
-            = (chart, min, start, tenth, timeStep, leftBound) => { return null; };
+            = (chart, min, start, tenth, timeStep, leftBound) => Enumerable.Range(min, Math.Max(0, start - min + 1)).Where(i => (i - min) % Math.Max(1, timeStep) == 0).ToList();
 
         #endregion
 
