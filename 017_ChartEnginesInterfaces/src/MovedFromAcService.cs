@@ -8,13 +8,6 @@ using SELRABEX.Common.DataStructures;
 
 namespace ChartEngines.Interfaces
 {
-    public enum AcValueAxisModes
-    {
-        [EnumDescription("Автоматическая", AcValueAxisModes.vamAutomatic)]
-        vamAutomatic,
-        [EnumDescription("Ручная", AcValueAxisModes.vamManual)]
-        vamManual
-    }
 
     public interface IPrimitiveOfChart
     {
@@ -27,7 +20,6 @@ namespace ChartEngines.Interfaces
 
     public delegate int IndexOfColor(Color color);
     public delegate bool IndexOfTime(IAcValueAxis axis, long from, long time, ref int index);
-    public delegate int IntValueHandler();
     public enum MouseModes
     {
         mmNormal = 10,
@@ -106,7 +98,6 @@ namespace ChartEngines.Interfaces
     public delegate void OnMouseModeChangedHandler(MouseModes mode);
     public delegate void OnPanelResizedEventHandler(IChartEngine sender, bool IsLoading);
     public delegate void OnPrimitiveAddedHandler(IChartEngine Chart, IAcPrimitive primitive);
-    public delegate void OnPrimitiveChangedHandler(IAcPrimitive primitive);
     public delegate void OnPrimitiveRemovedHandler(IChartEngine Chart, IAcPrimitive primitive);
     public delegate void OnSetFlagHandler(bool toChange, ref bool toSet);
     public delegate void OnSetMouseModeHandler(MouseModes toChange, ref MouseModes toSet, object additional);
@@ -310,7 +301,6 @@ namespace ChartEngines.Interfaces
         Rectangle = svRectangle,
         Ellipse = svEllipse,
     }
-    public delegate List<Color> SkinColors();
     public enum SymbolsSize
     {
         [Description("Маленький")]
