@@ -8,7 +8,6 @@ using SELRABEX.Common.DataStructures;
 
 namespace ChartEngines.Interfaces
 {
-
     public interface IPrimitiveOfChart
     {
         IAcValueAxis Axis { get; set; }
