@@ -155,6 +155,7 @@ namespace ChartEngines.Interfaces
     public interface IAcSeries
     {
         bool ShowLastValue { get; set; }
+        int Decimals { get; set; }
         int ZBuffer { get; }
         int PanelIndex { get; set; }
         IAcAggregatedSeries Aggregate { get; set; }
