@@ -18,54 +18,75 @@ namespace DormeVio.Tests.TA
 		private static readonly Color LevelColor = Color.FromArgb(255, 0, 0);
 		private static readonly Color TextColor = Color.White;
 
+		/// <summary>
+		/// A chart with 40 one-minute bars, a line of their closes and a level at 100, drawn once.
+		/// </summary>
+		private static TorlafenChart DrawnChart(Bitmap bitmap, DateTime start)
+		{
+			var chart = new TorlafenChart { Size = new Size(640, 400) };
+			// What a chart template gives: the text colour and the time axis font.
+			chart.FontColor = TextColor;
+			chart.TimeLineFont = new AcFont(chart.Font, TextColor);
+			chart.AddPanel(-1, Color.Black, new Pen(Color.Gray), false);
+			int candles = chart.AddSeries(null, "Bars", SeriesStyle.Bar_Candle, PointTypes.OHLCV, 0, 1, 2, null, CandleColor, true);
+			int line = chart.AddSeries(null, "Close", SeriesStyle.Line, PointTypes.Any, 0, 1, 2, null, LineColor, true);
+			for (int i = 0; i < 40; i++)
+			{
+				DateTime time = start.AddMinutes(i);
+				double close = 100 + 10 * Math.Sin(i / 5.0);
+				var bar = new OhlcvDataPointEntity(time, close, 100, 0, 0, i)
+				{
+					Open = close - 1,
+					High = close + 2,
+					Low = close - 3,
+					Close = close
+				};
+				long key = DataPoint.SecondsFromDateTime(time);
+				chart.AddPoint(time, candles, bar, key, false, 0, null, 1.0);
+				chart.AddPoint(time, line, close, key, false, 0, null, 1.0);
+			}
+			chart.ChartPanels[0].RightAxis.AddLevel(100, new Pen(LevelColor), null, LevelColor);
+			using (var graphics = Graphics.FromImage(bitmap))
+			{
+				chart.DrawChart(graphics, new Rectangle(0, 0, bitmap.Width, bitmap.Height), true);
+			}
+			return chart;
+		}
+
 		[Fact]
 		public void ChartGivenBarsPaintsCandlesLineLevelAndAxes()
 		{
-			using (var chart = new TorlafenChart { Size = new Size(640, 400) })
+			var start = new DateTime(2024, 3, 1, 10, 0, 0);
+			using (var bitmap = new Bitmap(640, 400))
+			using (var chart = DrawnChart(bitmap, start))
 			{
-				// What a chart template gives: the text colour and the time axis font.
-				chart.FontColor = TextColor;
-				chart.TimeLineFont = new AcFont(chart.Font, TextColor);
-				chart.AddPanel(-1, Color.Black, new Pen(Color.Gray), false);
-				int candles = chart.AddSeries(null, "Bars", SeriesStyle.Bar_Candle, PointTypes.OHLCV, 0, 1, 2, null, CandleColor, true);
-				int line = chart.AddSeries(null, "Close", SeriesStyle.Line, PointTypes.Any, 0, 1, 2, null, LineColor, true);
-				var start = new DateTime(2024, 3, 1, 10, 0, 0);
-				for (int i = 0; i < 40; i++)
-				{
-					DateTime time = start.AddMinutes(i);
-					double close = 100 + 10 * Math.Sin(i / 5.0);
-					var bar = new OhlcvDataPointEntity(time, close, 100, 0, 0, i)
-					{
-						Open = close - 1,
-						High = close + 2,
-						Low = close - 3,
-						Close = close
-					};
-					long key = DataPoint.SecondsFromDateTime(time);
-					chart.AddPoint(time, candles, bar, key, false, 0, null, 1.0);
-					chart.AddPoint(time, line, close, key, false, 0, null, 1.0);
-				}
-				chart.ChartPanels[0].RightAxis.AddLevel(100, new Pen(LevelColor), null, LevelColor);
+				Rectangle plot = chart.ChartPanels[0].Area;
+				Assert.True(plot.Width > 0 && plot.Height > 0);
+				Assert.Equal(DataPoint.SecondsFromDateTime(start), chart.GetVisibleStart());
+				Assert.True(Count(bitmap, plot, CandleColor) > 40, "no candles");
+				Assert.True(Count(bitmap, plot, LineColor) > 40, "no line");
+				Assert.True(Count(bitmap, plot, LevelColor) > plot.Width / 2, "no level");
+				Rectangle valueAxis = chart.ChartPanels[0].AreaRight;
+				// Labels are drawn smoothed: any light pixel counts.
+				Assert.True(Count(bitmap, valueAxis, c => c.R > 160 && c.G > 160 && c.B > 160) > 20, "no value axis labels");
+				var timeAxis = Rectangle.FromLTRB(plot.Left, plot.Bottom + 1, plot.Right, bitmap.Height);
+				Assert.True(Count(bitmap, timeAxis, c => c.R > 160 && c.G > 160 && c.B > 160) > 20, "no time axis labels");
+			}
+		}
 
-				using (var bitmap = new Bitmap(640, 400))
-				{
-					using (var graphics = Graphics.FromImage(bitmap))
-					{
-						chart.DrawChart(graphics, new Rectangle(0, 0, 640, 400), true);
-					}
+		[Fact]
+		public void ClickOnTheLevelFindsItAndBesideItFindsNothing()
+		{
+			using (var bitmap = new Bitmap(640, 400))
+			using (var chart = DrawnChart(bitmap, new DateTime(2024, 3, 1, 10, 0, 0)))
+			{
+				IAcValueAxis axis = chart.ChartPanels[0].RightAxis;
+				int y = axis.GetY(100);
+				int x = chart.ChartPanels[0].Area.Right - 20;
 
-					Rectangle plot = chart.ChartPanels[0].Area;
-					Assert.True(plot.Width > 0 && plot.Height > 0);
-					Assert.Equal(DataPoint.SecondsFromDateTime(start), chart.GetVisibleStart());
-					Assert.True(Count(bitmap, plot, CandleColor) > 40, "no candles");
-					Assert.True(Count(bitmap, plot, LineColor) > 40, "no line");
-					Assert.True(Count(bitmap, plot, LevelColor) > plot.Width / 2, "no level");
-					Rectangle valueAxis = chart.ChartPanels[0].AreaRight;
-					// Labels are drawn smoothed: any light pixel counts.
-					Assert.True(Count(bitmap, valueAxis, c => c.R > 160 && c.G > 160 && c.B > 160) > 20, "no value axis labels");
-					var timeAxis = Rectangle.FromLTRB(plot.Left, plot.Bottom + 1, plot.Right, bitmap.Height);
-					Assert.True(Count(bitmap, timeAxis, c => c.R > 160 && c.G > 160 && c.B > 160) > 20, "no time axis labels");
-				}
+				PrimitiveAtMousePosition hit = chart.GetObjectAtPosition(x, y + 1);
+				Assert.IsType<AcHorizontalLine>(hit.Primitive);
+				Assert.True(chart.GetObjectAtPosition(x, y + 3 * TorlafenChart.LocationLapse).IsEmpty);
 			}
 		}
 
