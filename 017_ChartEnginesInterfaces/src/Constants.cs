@@ -46,14 +46,16 @@ namespace ChartEngines.Interfaces
         dmsObjectMoving,
         dmsPointMoving,
         dmsNarrowing,
+        // Names the engine uses: a new gesture starts at dmsStarted (adding its points), a grabbed
+        // handle moves at dmsPointMoving, a grabbed primitive at dmsObjectMoving.
         dmsNone = dmsUndefined,
+        Adding = dmsStarted,
+        Move = dmsPointMoving,
+        MovingPoint = dmsPointMoving,
+        Drag = dmsObjectMoving,
+        MovingWholePrimitive = dmsObjectMoving,
         dmsMovingSecondPoint = 10,
-        Adding = 11,
-        DoubleAdditional = 12,
-        Drag = 13,
-        Move = 14,
-        MovingPoint = 15,
-        MovingWholePrimitive = 16,
+        DoubleAdditional = 11
     }
 }
 namespace ChartEngines
