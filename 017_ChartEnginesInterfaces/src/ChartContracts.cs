@@ -17,6 +17,7 @@ namespace ChartEngines.Interfaces
     {
         int RightPadding { get; set; }
         int GetXByIndex(int index);
+        int DeltaLabels { get; set; }
         int Accuracy { get; }
         void AddObjectWithArea(object obj, Rectangle area, int key);
         AddPrefixToPanelCaptionHandler AddPrefixToPanelCaption { get; set; }
@@ -154,6 +155,7 @@ namespace ChartEngines.Interfaces
     public interface IAcSeries
     {
         bool ShowLastValue { get; set; }
+        int Decimals { get; set; }
         int ZBuffer { get; }
         int PanelIndex { get; set; }
         IAcAggregatedSeries Aggregate { get; set; }

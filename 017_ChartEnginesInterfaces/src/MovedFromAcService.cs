@@ -8,14 +8,6 @@ using SELRABEX.Common.DataStructures;
 
 namespace ChartEngines.Interfaces
 {
-    public enum AcValueAxisModes
-    {
-        [EnumDescription("Автоматическая", AcValueAxisModes.vamAutomatic)]
-        vamAutomatic,
-        [EnumDescription("Ручная", AcValueAxisModes.vamManual)]
-        vamManual
-    }
-
     public interface IPrimitiveOfChart
     {
         IAcValueAxis Axis { get; set; }
@@ -27,7 +19,6 @@ namespace ChartEngines.Interfaces
 
     public delegate int IndexOfColor(Color color);
     public delegate bool IndexOfTime(IAcValueAxis axis, long from, long time, ref int index);
-    public delegate int IntValueHandler();
     public enum MouseModes
     {
         mmNormal = 10,
@@ -49,47 +40,48 @@ namespace ChartEngines.Interfaces
         mmZooming = 26,
         mmValueAxisDrag = 27,
         mmPanelMoving = 28,
-        Normal = 100,
-        None = 101,
-        Cross = 102,
-        HAir = 103,
-        Label = 104,
-        MoveCyrcle = 105,
-        MoveTo = 106,
-        Moving = 107,
-        DeleteObject = 108,
-        ShowObjInfo = 109,
-        Symbol = 110,
-        ZoomRectMode = 111,
-        DrawingAndrewPitchfork = 112,
-        DrawingChannel = 113,
-        DrawingFibo = 114,
-        DrawingHorizLevel = 115,
-        DrawingShape = 116,
-        DrawingSuperLabel = 117,
-        DrawingSymbolOnChart = 118,
-        DrawingText = 119,
-        DrawingTrend = 120,
-        DrawingVerticalLine = 121,
-        mmAxis = 122,
-        mmChannelEqual = 123,
-        mmChannelLinearRegression = 124,
-        mmChart = 125,
-        mmCreateLine = 126,
-        mmDragCursor = 127,
-        mmDrawing = 128,
-        mmHorizontal = 129,
-        mmLabel = 130,
-        mmLevel = 131,
-        mmLine = 132,
-        mmLink = 133,
-        mmMoveIt = 134,
-        mmNone = 135,
-        mmOnLink = 136,
-        mmPrimitive = 137,
-        mmResizing = 138,
-        mmSliderMove = 139,
-        mmVerical = 140,
+        Cross = 100,
+        HAir = 101,
+        Label = 102,
+        MoveCyrcle = 103,
+        MoveTo = 104,
+        DeleteObject = 105,
+        ShowObjInfo = 106,
+        Symbol = 107,
+        mmAxis = 108,
+        mmChannelEqual = 109,
+        mmChannelLinearRegression = 110,
+        mmChart = 111,
+        mmCreateLine = 112,
+        mmDragCursor = 113,
+        mmDrawing = 114,
+        mmHorizontal = 115,
+        mmLabel = 116,
+        mmLevel = 117,
+        mmLine = 118,
+        mmLink = 119,
+        mmMoveIt = 120,
+        mmNone = 121,
+        mmOnLink = 122,
+        mmPrimitive = 123,
+        mmResizing = 124,
+        mmSliderMove = 125,
+        // Names the chart window and the primitives use for the modes above.
+        Normal = mmNormal,
+        Moving = mmNormal,
+        None = mmNone,
+        ZoomRectMode = mmZooming,
+        DrawingTrend = mmTrending,
+        DrawingFibo = mmFibonacci,
+        DrawingShape = mmShape,
+        DrawingChannel = mmChannel,
+        DrawingAndrewPitchfork = mmAndrewsPitchfork,
+        DrawingVerticalLine = mmVertical,
+        mmVerical = mmVertical,
+        DrawingSuperLabel = mmSuperLabel,
+        DrawingSymbolOnChart = mmSymbol,
+        DrawingText = mmText,
+        DrawingHorizLevel = mmLevel
     }
     public delegate void MouseOnCaptionHandler(IChartEngine chart, object series);
     public delegate void MouseOnSystemButtonHandler(IChartEngine chart, IAcPanel panel);
@@ -106,7 +98,6 @@ namespace ChartEngines.Interfaces
     public delegate void OnMouseModeChangedHandler(MouseModes mode);
     public delegate void OnPanelResizedEventHandler(IChartEngine sender, bool IsLoading);
     public delegate void OnPrimitiveAddedHandler(IChartEngine Chart, IAcPrimitive primitive);
-    public delegate void OnPrimitiveChangedHandler(IAcPrimitive primitive);
     public delegate void OnPrimitiveRemovedHandler(IChartEngine Chart, IAcPrimitive primitive);
     public delegate void OnSetFlagHandler(bool toChange, ref bool toSet);
     public delegate void OnSetMouseModeHandler(MouseModes toChange, ref MouseModes toSet, object additional);
@@ -310,7 +301,6 @@ namespace ChartEngines.Interfaces
         Rectangle = svRectangle,
         Ellipse = svEllipse,
     }
-    public delegate List<Color> SkinColors();
     public enum SymbolsSize
     {
         [Description("Маленький")]
