@@ -363,6 +363,7 @@ namespace SELRABEX.Common.DataStructures
         Bid = BID,
         Ask = ASK,
         Offer = ASK,
+        Close = LAST,
         // Names the Core parts use (008/010/013/014/015/018/019); codes past the ones above are not known here.
         BidMinusYield = 16,
         HighestPriceDemand = 17,

@@ -300,6 +300,29 @@ namespace SELRABEX.Common.DataStructures
         StandardDataPoint = DpOhlcv,
         TICK = DpAllTrade,
         VBA = 112,
+        // Names TA (027) uses: a double series is DpSimple (Inputs.Price), a candle series DpOhlcv (Inputs.Candle).
+        SortedListLongDouble = DpSimple,
+        DoubleSimplePoint = DpSimple,
+        Price = DpSimple,
+        dpPrice = DpSimple,
+        dpsClose = DpSimple,
+        Closes = DpSimple,
+        Ohlc = DpSimple,
+        userSeries = DpSimple,
+        CandleStorage = DpOhlcv,
+        DoubleOhlcvPoint = DpOhlcv,
+        Candles = DpOhlcv,
+        Ohlcv = DpOhlcv,
+        Ohclv = DpOhlcv,
+        dpBarData = DpOhlcv,
+        dpsOHLCVA = DpOhlcv,
+        MoexPrivateVwap = DpMpv,
+        Fi = DpFi,
+        Queue = DpQueue,
+        Quotes = DpQueue,
+        AllTrades = DpAllTrade,
+        Trades = DpAllTrade,
+        SignalField = DpSignal,
     }
 
     public enum DiscountType : sbyte
@@ -510,7 +533,20 @@ namespace SELRABEX.Common.DataStructures
         [EnumDescription("Num Bid/Num Ask", OhlcStreams.osBidAskNum)] osBidAskNum = 10,
         [EnumDescription("Summ Bid/Summ Ask", OhlcStreams.osBidAskSum)] osBidAskSum = 11,
         [EnumDescription("Series", OhlcStreams.osSeries)] osSeries = 12,
-        osSignal = 13
+        osSignal = 13,
+        // Names TA (027) and the chart engines (022) use.
+        OPEN = osOpen, Open = osOpen, ohlcOpen = osOpen,
+        HIGH = osHigh, High = osHigh,
+        LOW = osLow, Low = osLow,
+        CLOSE = osClose, Close = osClose, Closes = osClose, ohlcClose = osClose,
+        VOLUME = osVolume, Volume = osVolume,
+        OPEN_INTEREST = osOpenInterest, OpenInterest = osOpenInterest,
+        BID_ASK_VOLUME_STRUCT = osBidAskVolume, BidAskVolume = osBidAskVolume,
+        FiBidOrderValue = osBidAsk,
+        FiBidOrderLotStructure = osBidAskNum,
+        FiBidOrderSizeStructure = osBidAskSum,
+        ohlcAverage = 14,
+        ohlcMedian = 15
     }
 
     public enum OperationStatus
@@ -677,13 +713,24 @@ namespace SELRABEX.Common.DataStructures
         Error = 2,
         Clear = 3,
         Save = 4,
-        Load = 5
+        Load = 5,
+        // Names TA (027) and MTS (024) log with.
+        Info = 6,
+        Information = Info,
+        Warning = 7,
+        System = 8
     }
 
     public enum RobotMessageInitiator : byte
     {
         User = 0,
-        Program = 1
+        Program = 1,
+        // Names TA (027) and MTS (024) log with.
+        System = Program,
+        TradingAlgorithms = 2,
+        Robot = TradingAlgorithms,
+        ServerComponent = 3,
+        MTSManager = 4
     }
 
     public enum SettleType

@@ -438,6 +438,10 @@ namespace SELRABEX.Common.Helpers {
             return Instance.Add(BaseEvent.New(fileName, eventText));
         }
 
+        public static bool AddError(string eventText) {
+            return Instance.Add(BaseEvent.New("error", eventText));
+        }
+
         public static bool AddError(string eventText, Exception innerException, string fileName = "error") {
             return Instance.Add(BaseEvent.New(fileName, eventText, innerException));
         }
