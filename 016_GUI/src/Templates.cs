@@ -7,8 +7,8 @@ using System.Xml;
 using System.Drawing;
 using SELRABEX.Common.Helpers;
 using GUI.Charting;
-using QueueControl;
 using ChartEngines.Interfaces;
+using QueueIndicator = GUI.QueueControl.QueueIndicator;
 
 namespace GUI
 {
@@ -690,12 +690,12 @@ namespace GUI
 
                 case FormType.News:
                     {
-                        return typeof(BaseFormControls.NewsControl.NewsControl);
+                        return typeof(NewsControl);
                     }
 
                 case FormType.Queue:
                     {
-                        return typeof(QueueControl.QueueControl);
+                        return typeof(QueueControl);
                     }
 
                 case FormType.FinInfo:

@@ -26,7 +26,11 @@ namespace ChartEngines.Interfaces
 
         [Description("Стрелка вправо")]
         [EnumDescription("Стрелка вправо", ChartingSymbols.ArrowRight)]
-        ArrowRight          = 103
+        ArrowRight          = 103,
+        Up = ArrowUp,
+        Down = ArrowDown,
+        Left = ArrowLeft,
+        Right = ArrowRight,
     }
 
     /// <summary>
@@ -41,7 +45,17 @@ namespace ChartEngines.Interfaces
         dmsFinished,
         dmsObjectMoving,
         dmsPointMoving,
-        dmsNarrowing
+        dmsNarrowing,
+        // Names the engine uses: a new gesture starts at dmsStarted (adding its points), a grabbed
+        // handle moves at dmsPointMoving, a grabbed primitive at dmsObjectMoving.
+        dmsNone = dmsUndefined,
+        Adding = dmsStarted,
+        Move = dmsPointMoving,
+        MovingPoint = dmsPointMoving,
+        Drag = dmsObjectMoving,
+        MovingWholePrimitive = dmsObjectMoving,
+        dmsMovingSecondPoint = 10,
+        DoubleAdditional = 11
     }
 }
 namespace ChartEngines

@@ -47,6 +47,10 @@ namespace ChartEngines.Interfaces
         accSeriesLine,
         accSeriesUp,
         accSeriesDown,
-        accPrimitive
+        accPrimitive,
+        Line = accSeriesLine,
+        BullCandle = accSeriesUp,
+        BearCandle = accSeriesDown,
+        Red,
     }
 }

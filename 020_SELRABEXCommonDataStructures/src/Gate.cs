@@ -70,9 +70,15 @@ namespace SELRABEX.Common.DataStructures
         /// </summary>
         Neutral = None,
         NoGate = None,
-        // Names the Core parts use (008/010/013/014/015/018/019); codes past the ones above are not known here.
-        CurexFast = 21,
-        SpbexFD = 22,
-        SpbexFix = 23,
+        /// <summary>
+        /// Names other callers use for the exchange gates; SpbexFix (fixing) and CurexFast are gates of
+        /// their own.
+        /// </summary>
+        Micex = MICEX,
+        Spbex = SPBEX,
+        SPB = SPBEX,
+        SpbexFD = SPBEX,
+        SpbexFix = 21,
+        CurexFast = 22
     }
 }

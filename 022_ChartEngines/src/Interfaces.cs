@@ -6,13 +6,6 @@ using System.Drawing.Drawing2D;
 using System.Windows.Forms;
 using SELRABEX.Common;
 using SELRABEX.Common.DataStructures;
-using SELRABEX.Common.Structures;
-using SytaNia.DataCollections;
-using SytaNia.BaseStructures;
-using ADUtils;
-using SytaNia.ClientStructures;
-using Message = SELRABEX.Common.DataStructures.Message;
-using QuoteStruct = SELRABEX.Common.DataStructures.Quote_c;
 using ChartEngines.Interfaces;
 using System.Collections.Concurrent;
 
@@ -131,5 +124,17 @@ namespace ChartEngines
 		/// Position 
 		/// </summary>
 		Position = 2
+	}
+}
+
+namespace ChartEngines
+{
+	/// <summary>
+	/// An indicator that owns a series and may give each of its values its own brush (null: the
+	/// series' own).
+	/// </summary>
+	public interface IIndicator
+	{
+		System.Drawing.Brush GetBrush(ChartEngines.Interfaces.IAcValue value, int seriesId);
 	}
 }

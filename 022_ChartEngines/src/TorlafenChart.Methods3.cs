@@ -153,7 +153,7 @@ namespace ChartEngines
 
                     DrawInfoPanels(canvas);
 
-                    if (ShowTradingObjects != TradingPresentationType.None)
+                    if (ShowTradingObjects != ShowTradingModes.No)
                     {
                         // The trading area spans the right strip of the first panel, from the top
                         // of the first panel to the bottom of the last.
@@ -398,7 +398,7 @@ namespace ChartEngines
             CalculateCount4BarAndSpaceWidth(BarWidth, SpacingWidth, ref _countOfVisiblePoints);
         }
 
-        public int AddSeries(IAcSeries parentSeries, string name, SeriesStyle style, PointTypes type, int panel, int axis, int decimals, IAcAggregatedSeries aggregate, Color? color, bool showInDataWindow)
+        public int AddSeries(IAcSeries parentSeries, string name, SeriesStyle style, PointTypes type, int panel, int axis, int decimals, IAcAggregatedSeries aggregate, Color? color, bool showInDataWindow = true)
         {
             // The id is used up before the try block, so a failed add leaves a gap in the ids.
             // This overload returns -1 on failure.

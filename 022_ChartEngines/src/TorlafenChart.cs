@@ -8,7 +8,6 @@ using System.Drawing.Drawing2D;
 using System.Linq;
 using System.Threading;
 using System.Windows.Forms;
-using SELRABEX.Common.Trading;
 using SELRABEX.Common.Helpers;
 using SELRABEX.Common.DataStructures;
 using ChartEngines.Interfaces;
@@ -464,10 +463,10 @@ namespace ChartEngines
         #region public functions
 
         /// <summary>
-        /// Get TimeAxis ticks function
+        /// Get TimeAxis ticks function: by default every timeStep-th bar from min to start.
         /// </summary>
         public Func<TorlafenChart, int, int, int, int, long, List<int>> GetTimeAxisTicksDelegate
-            = (chart, min, start, tenth, timeStep, leftBound) => { return null; };
+            = (chart, min, start, tenth, timeStep, leftBound) => Enumerable.Range(min, Math.Max(0, start - min + 1)).Where(i => (i - min) % Math.Max(1, timeStep) == 0).ToList();
 
         #endregion
 
@@ -1197,7 +1196,7 @@ namespace ChartEngines
 
         #region - Project - Labels drawing -
 
-        public ITimeLineFormat TimeLineFormat { get; set; }
+        public ITimeLineFormat TimeLineFormat { get; set; } = new AcTimeLineFormat();
 
         public ChartEngines.Interfaces.CorrectValueHandler CorrectRight;
         /// <summary>
@@ -1481,7 +1480,7 @@ namespace ChartEngines
         /// <summary>
         /// получить цвет по индексу
         /// </summary>
-        public ChartEngines.Interfaces.ColorByIndex GetColorByIndex;
+        public ChartEngines.Interfaces.ColorByIndex GetColorByIndex { get; set; }
         /// <summary>
         /// получить индекс цвета
         /// </summary>

@@ -4,8 +4,6 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
-using Fenveto;
-using AD;
 using SELRABEX.Common.Helpers;
 using DevExpress.Skins;
 using DevExpress.Utils;
@@ -189,7 +187,7 @@ namespace GUI.Charting
 
                 Chart._chartEngine.Invalidate();
 
-                GUIObjectPropertiesControl pc = GUIObjectsInspector.Instance.GetPropertiesControl(obj, pnlObjectProperties);
+                GUIObjectPropertiesControl pc = ChartFormPreferences.Instance.GetPropertiesControl(obj, pnlObjectProperties);
                 if (pc != null)
                 {
                     // Only one properties control is visible at a time. The previous one is

@@ -1,11 +1,8 @@
 using GUI.Controls;
-using ADUtils;
 using DevExpress.LookAndFeel;
 using DevExpress.XtraBars;
 using DevExpress.XtraEditors;
-using DevExpress.XtraLayout;
 using DevExpress.XtraRichEdit;
-using DevExpress.XtraRichEdit.API.Native;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;

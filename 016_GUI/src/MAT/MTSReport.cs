@@ -1,6 +1,4 @@
-using ADUtils;
 using DevExpress.XtraBars;
-using DevExpress.XtraCharts;
 using DevExpress.XtraEditors;
 using DevExpress.XtraEditors.Controls;
 using DevExpress.XtraEditors.Repository;
@@ -8,7 +6,6 @@ using DevExpress.XtraGrid;
 using DevExpress.XtraGrid.Columns;
 using DevExpress.XtraGrid.Views.Grid;
 using GUI.MAT;
-using GUI.Properties;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;

@@ -1,31 +1,16 @@
 using System;
 using SELRABEX.Common.DataStructures;
 using DevExpress.XtraBars;
-using DevExpress.XtraBars.Alerter;
 using DevExpress.XtraEditors;
 using DevExpress.XtraEditors.Controls;
 using DevExpress.XtraGrid.Columns;
 using DevExpress.XtraGrid.Views.BandedGrid;
-using DevExpress.XtraNavBar;
-using GUI.AK;
 using GUI.Controls;
 using TA;
-using TA.Charting.XtraCharts;
-using TA.Conditions;
-using TA.DataSource;
-using TA.Ensembles;
-using TA.Kernel;
-using TA.MetaStock;
 using TA.Script;
-using TA.Streams;
-using TA.Strategy;
-using TA.STrategy;
-using AD.ClientStructures;
 using SELRABEX.Common;
-using SELRABEX.Common.SystemMessages;
 using DevExpress.XtraEditors.Repository;
 using DevExpress.XtraGrid.Views.Base;
-using DevExpress.XtraGrid.Views.Layout;
 
 namespace GUI.MAT
 {

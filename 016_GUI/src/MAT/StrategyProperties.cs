@@ -4,10 +4,8 @@ using System.Drawing;
 using System.Windows.Forms;
 using System.Linq;
 using System.Xml.Linq;
-using ADChat.ChatIntegration;
 using DevExpress.Utils;
 using DevExpress.XtraEditors;
-using DevExpress.XtraEditors.DXErrorProvider;
 using DevExpress.XtraEditors.Repository;
 using DevExpress.XtraGrid.Columns;
 using DevExpress.XtraGrid.Views.Base;
@@ -17,23 +15,15 @@ using DevExpress.XtraVerticalGrid.Rows;
 using DevExpress.XtraWizard;
 using Core.Events;
 using GUI.Charting.Controls;
-using GUI.Common.Controls;
 using GUI.MAT.CheckForm.InitFromReport;
 using GUI.MAT.Helper;
 using GUI.MAT.StopRuleControls;
 using MTS;
-using MTS.Infrastructure;
 using DevExpress.XtraVerticalGrid;
-using UniversalWfChart;
 using TA;
-using AD.Expert.ADRobotLive;
-using AD;
 using SELRABEX.Common;
 using SELRABEX.Common.DataStructures;
-using ADUtils;
-using Core.Trading;
 using Core;
-using Core.Infrastructure.EventsLogger;
 
 namespace GUI.MAT
 {

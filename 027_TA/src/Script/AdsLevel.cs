@@ -2,7 +2,6 @@ using System.Drawing;
 
 using ChartEngines;
 using ChartEngines.Interfaces;
-using ADIntrFacesScripts;
 using System.Windows.Forms;
 
 namespace TA.Script
@@ -69,7 +68,7 @@ namespace TA.Script
         {
             _Color = value;
             if (RealLevel != null)
-                RealLevel.VirtualPen = new AcPen(Color, Width, Style);
+                RealLevel.VirtualPen = new AcPen(Color, Width, (ExtLineStyles)Style);
         }
 
         private LineStyles _Style;
@@ -88,7 +87,7 @@ namespace TA.Script
         {
             _Style = value;
             if (RealLevel != null)
-                RealLevel.VirtualPen = new AcPen(Color, Width, Style);
+                RealLevel.VirtualPen = new AcPen(Color, Width, (ExtLineStyles)Style);
         }
 
         private int _Width;
@@ -107,7 +106,7 @@ namespace TA.Script
         {
             _Width = value;
             if (RealLevel != null)
-                RealLevel.VirtualPen = new AcPen(Color, Width, Style);
+                RealLevel.VirtualPen = new AcPen(Color, Width, (ExtLineStyles)Style);
         }
 
         /// <summary>
