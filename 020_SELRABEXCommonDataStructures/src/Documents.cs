@@ -64,7 +64,9 @@ namespace SELRABEX.Common.DataStructures
         AcceptedByStopOrder = 40,
         StopActivated = 41,
         Refused = 42,
-        PartialAccept = 43
+        PartialAccept = 43,
+        // A robot's signal not yet sent as an order (MTS, 024).
+        osSignaled = 44
     }
 
     /// <summary>
@@ -199,6 +201,11 @@ namespace SELRABEX.Common.DataStructures
         TrailingStopLimit = 45,
         TrailingStopLimitOrder = 46,
         TrailingStopPegged = 47,
+        // Names MTS (024) uses.
+        Trailing = TrailingStop,
+        BuyMarketStopLoss = BRS,
+        BuyProtect = BSL,
+        MarketIfTouched = MIT,
     }
 
     /// <summary>
@@ -281,6 +288,10 @@ namespace SELRABEX.Common.DataStructures
         IncludeExchangeMain = 17,
         OpenPeriod = 18,
         RestOfDay = 19,
+        // Names MTS (024) uses.
+        GoodTillCancel = 20,
+        GoodTillCancelled = GoodTillCancel,
+        FillOrKill = 21,
     }
 
     /// <summary>
@@ -364,6 +375,8 @@ namespace SELRABEX.Common.DataStructures
         Ask = ASK,
         Offer = ASK,
         Close = LAST,
+        Trade = LAST,
+        AnyPrice = 30,
         // Names the Core parts use (008/010/013/014/015/018/019); codes past the ones above are not known here.
         BidMinusYield = 16,
         HighestPriceDemand = 17,
@@ -452,6 +465,8 @@ namespace SELRABEX.Common.DataStructures
         ValueModif = 19,
         Variable = 20,
         WithOpen = 21,
+        // Name MTS (024) uses.
+        InLots = Lot,
     }
 
     /// <summary>

@@ -720,5 +720,7 @@ namespace SELRABEX.Common.DataStructures
         _ExchangeErrorMax = 101046,
         _GoodByExecute = 101047,
         _Ok = 101048,
+        // Name MTS (024) uses.
+        CommonError = 101049,
     }
 }

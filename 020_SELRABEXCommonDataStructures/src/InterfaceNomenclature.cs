@@ -137,7 +137,9 @@ namespace SELRABEX.Common.DataStructures
     {
         None = 0,
         OpenPosition = 1, // Sent OpenPosition
-        ClosePosition = 2 // Sent ClosePosition
+        ClosePosition = 2, // Sent ClosePosition
+        Enter = OpenPosition,
+        Exit = ClosePosition
     }
 
     /// <summary>
@@ -159,6 +161,8 @@ namespace SELRABEX.Common.DataStructures
         VBA = VolumeBidAsk,
         TICK = 105,
         MQUOTE = 106,
+        // Key of the history MTS (024) tests on.
+        Archived = 107,
     }
 
     public enum CertificateActionType : byte
@@ -266,6 +270,10 @@ namespace SELRABEX.Common.DataStructures
         NotConnected = Disconnected,
         OK = 6,
         UnderConstruction = 7,
+        // Names MTS (024) uses.
+        Online = Connected,
+        Identified = Authorized,
+        ConnectionError = 8,
     }
 
     public enum CryptoType : sbyte
@@ -1077,6 +1085,11 @@ namespace SELRABEX.Common.DataStructures
         Halted = 23,
         Opened = 24,
         Trade = 25,
+        // Names MTS (024) uses.
+        [System.ComponentModel.Description("Торги")]
+        Trading = Trdng,
+        [System.ComponentModel.Description("Завершена")]
+        CLOSED = Closed,
     }
 
     public enum TradeType

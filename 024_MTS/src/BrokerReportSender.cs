@@ -84,7 +84,7 @@ namespace MTS
 
         private void SendRecommendation(BrokerRecommendationEntity newRecommendation)
         {
-            Core.ConnectionManager.Instance.SendPacket(newRecommendation);
+            Core.ConnectionManager.Instance.SendPacket(newRecommendation, FrontEndType.Trade);
         }
 
         internal void SendMessage(string message)

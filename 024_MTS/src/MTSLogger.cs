@@ -81,7 +81,7 @@ namespace MTS
 
         public MTSLogger(Func<int, string> getRobotName)
         {
-            LogThread = new BaseQueue<ProcessLogRequest>("MtsLogThread", LogFileManager.AddError);
+            LogThread = new BaseQueue<ProcessLogRequest>("MtsLogThread", (m, e, n) => LogFileManager.AddError(m, e, n));
             // One worker thread runs the handler, so load, clear, save and adds are applied in
             // order.
             LogThread.SetDataOutThreads(LogThreadHandler, 1);

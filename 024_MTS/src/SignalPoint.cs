@@ -62,7 +62,7 @@ namespace MTS
             foreach (AvailableActions a in Enum.GetValues(typeof(AvailableActions)))
             {
                 string nameDescription = a.GetEnumDescriptionAttribute().Text;
-                AvailableActionNames.Add(a, nameDescription);
+                AvailableActionNames[a] = nameDescription;
             }
         }
 

@@ -495,14 +495,12 @@ namespace MTS
             enumOrderType? orderType = null;
             switch (postponedOrder.Action)
             {
-                case AvailableActions.ExitLong:
                 case AvailableActions.CloseLong:
                     if (position <= 0)
                     {
                         orderType = enumOrderType.Sell;
                     }
                     break;
-                case AvailableActions.ExitShort:
                 case AvailableActions.CloseShort:
                     if (position >= 0)
                     {
@@ -1519,7 +1517,7 @@ namespace MTS
                 this.processor = processor;
                 this.ActiveOrdersDequeueLocker = new object();
                 this.realTrades = new HashSet<long>();
-                ProcessOperationQueue = new BaseQueue<List<OperationEntityClient>>($"ProcessOperationQueue{Guid.NewGuid()}", LogFileManager.AddError);
+                ProcessOperationQueue = new BaseQueue<List<OperationEntityClient>>($"ProcessOperationQueue{Guid.NewGuid()}", (m, e, n) => LogFileManager.AddError(m, e, n));
                 ProcessOperationQueue.SetDataOutThreads(ProcessOperationQueueHandler, 1);
                 pullOperationsTimer.Elapsed += pullOperationsTimer_Elapsed;
                 pullOperationsTimer.Start();

@@ -18,7 +18,7 @@ namespace MTS
 
 		public SignalStorage()
 		{
-			SignalsToSave = new BaseQueue<List<SignalPoint>>("SignalsStorage", LogFileManager.AddError);
+			SignalsToSave = new BaseQueue<List<SignalPoint>>("SignalsStorage", (m, e, n) => LogFileManager.AddError(m, e, n));
 			// One consumer thread, so batches for the same strategy are merged one after another
 			// and never race on the same file.
 			SignalsToSave.SetDataOutThreads(SignalsToSaveHandler, 1);

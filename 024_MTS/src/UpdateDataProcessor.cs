@@ -32,7 +32,7 @@ namespace MTS
 			this.dataGetter = dataGetter;
             // Each processor gets its own uniquely named queue; one consumer thread means bar
             // updates never run concurrently.
-            queueOfUpdateBar = new BaseQueue<int>("queueOfUpdateBar" + Guid.NewGuid().ToString(), LogFileManager.AddError);
+            queueOfUpdateBar = new BaseQueue<int>("queueOfUpdateBar" + Guid.NewGuid().ToString(), (m, e, n) => LogFileManager.AddError(m, e, n));
             queueOfUpdateBar.SetDataOutThreads(Action_UpdateBar, 1);
 		}
 

@@ -323,7 +323,49 @@ namespace TA.Script
         /// </summary>
         [EnumDescriptionAttribute("Изменить текущую позицию", enumActionGroups.Orders)]
         [Description("ChangePositionDone")]
-        ChangePosition
+        ChangePosition,
+
+        // Names the signal processor (MTS, 024) uses for the same actions, with the same texts.
+        [EnumDescriptionAttribute("Открыть длинную позицию", enumActionGroups.Orders)] [Description("EnterLong")] Buy = EnterLong,
+        [EnumDescriptionAttribute("Открыть длинную позицию", enumActionGroups.Orders)] [Description("EnterLong")] BuyLong = EnterLong,
+        [EnumDescriptionAttribute("Открыть длинную позицию", enumActionGroups.Orders)] [Description("EnterLong")] BuyShort = EnterLong,
+        [EnumDescriptionAttribute("Открыть короткую позицию", enumActionGroups.Orders)] [Description("EnterShort")] Sell = EnterShort,
+        [EnumDescriptionAttribute("Открыть короткую позицию", enumActionGroups.Orders)] [Description("EnterShort")] SellLong = EnterShort,
+        [EnumDescriptionAttribute("Открыть короткую позицию", enumActionGroups.Orders)] [Description("EnterShort")] SellShort = EnterShort,
+        [EnumDescriptionAttribute("Открыть длинную позицию (STP)", enumActionGroups.Orders)] [Description("EnterLongStop")] BuyStop = EnterLongStop,
+        [EnumDescriptionAttribute("Открыть короткую позицию (STP)", enumActionGroups.Orders)] [Description("EnterShortStop")] SellStop = EnterShortStop,
+        [EnumDescriptionAttribute("Открыть длинную позицию (LMT)", enumActionGroups.Orders)] [Description("EnterLongLimit")] LimitOpenBuy = EnterLongLimit,
+        [EnumDescriptionAttribute("Открыть короткую позицию (LMT)", enumActionGroups.Orders)] [Description("EnterShortLimit")] LimitOpenSell = EnterShortLimit,
+        [EnumDescriptionAttribute("Закрыть длинную позицию", enumActionGroups.Orders)] [Description("CloseLong")] ExitLong = CloseLong,
+        [EnumDescriptionAttribute("Закрыть длинную позицию", enumActionGroups.Orders)] [Description("CloseLong")] SellExit = CloseLong,
+        [EnumDescriptionAttribute("Закрыть длинную позицию (LMT)", enumActionGroups.Orders)] [Description("CloseLongLimit")] ExitLongLimit = CloseLongLimit,
+        [EnumDescriptionAttribute("Закрыть длинную позицию (LMT)", enumActionGroups.Orders)] [Description("CloseLongLimit")] SellExitLMT = CloseLongLimit,
+        [EnumDescriptionAttribute("Закрыть короткую позицию", enumActionGroups.Orders)] [Description("CloseShort")] ExitShort = CloseShort,
+        [EnumDescriptionAttribute("Закрыть короткую позицию", enumActionGroups.Orders)] [Description("CloseShort")] BuyExit = CloseShort,
+        [EnumDescriptionAttribute("Закрыть короткую позицию (LMT)", enumActionGroups.Orders)] [Description("CloseShortLimit")] ExitShortLimit = CloseShortLimit,
+        [EnumDescriptionAttribute("Закрыть короткую позицию (LMT)", enumActionGroups.Orders)] [Description("CloseShortLimit")] BuyExitLMT = CloseShortLimit,
+        [EnumDescriptionAttribute("Закрыть открытую позицию", enumActionGroups.Orders)] [Description("ClosePosition")] ExitLongShort = ClosePosition,
+        [EnumDescriptionAttribute("Закрыть открытую позицию", enumActionGroups.Orders)] [Description("ClosePosition")] ClosePositionAndCancelOrders = ClosePosition,
+        [EnumDescriptionAttribute("Стоп", enumActionGroups.Orders)] [Description("StopLoss")] ExitStop = StopLoss,
+        [EnumDescriptionAttribute("Трейлинг стоп", enumActionGroups.Orders)] [Description("TrailingStopLoss")] TrailingStop = TrailingStopLoss,
+        [EnumDescriptionAttribute("Стоп-маркет + Тейк-профит", enumActionGroups.Orders)] [Description("BreakingStop")] StopLossTakeProfit = BreakingStop,
+        [EnumDescriptionAttribute("Реверс в длинную позицию", enumActionGroups.Orders)] [Description("ReverseToLong")] ReverseShortLong = ReverseToLong,
+        [EnumDescriptionAttribute("Реверс в короткую позицию", enumActionGroups.Orders)] [Description("ReverseToShort")] ReverseLongShort = ReverseToShort,
+        [EnumDescriptionAttribute("Задать начальное значение", enumActionGroups.Orders)] [Description("InitializationDone")] Initialize = Initialization,
+        [EnumDescriptionAttribute("Изменить текущую позицию", enumActionGroups.Orders)] [Description("ChangePositionDone")] ChangeCurrentPosition = ChangePosition,
+        // Actions only the signal processor has.
+        [EnumDescriptionAttribute("Открыть длинную позицию (динамический STP)", enumActionGroups.Orders)] [Description("BuyStopDynamic")] BuyStopDynamic = 22,
+        [EnumDescriptionAttribute("Открыть короткую позицию (динамический STP)", enumActionGroups.Orders)] [Description("SellStopDynamic")] SellStopDynamic = 23,
+        [EnumDescriptionAttribute("Стоп (акции)", enumActionGroups.Orders)] [Description("ExitStock")] ExitStock = 24,
+        [EnumDescriptionAttribute("Стоп (фьючерсы)", enumActionGroups.Orders)] [Description("ExitFuture")] ExitFuture = 25,
+        [EnumDescriptionAttribute("Стоп-лимит", enumActionGroups.Orders)] [Description("StopLimit")] StopLimit = 26,
+        [EnumDescriptionAttribute("Реверс в длинную позицию (LMT)", enumActionGroups.Orders)] [Description("ReversShortLongLimit")] ReversShortLongLimit = 27,
+        [EnumDescriptionAttribute("Реверс в длинную позицию (STP)", enumActionGroups.Orders)] [Description("ReversShortLongStop")] ReversShortLongStop = 28,
+        [EnumDescriptionAttribute("Перевести в стоп", enumActionGroups.Orders)] [Description("ConvertToStop")] ConvertToStop = 29,
+        [EnumDescriptionAttribute("Перевести в рыночную", enumActionGroups.Orders)] [Description("ConvertToMarket")] ConvertToMarket = 30,
+        [EnumDescriptionAttribute("Открыть группу стопов", enumActionGroups.Orders)] [Description("OpenStopGroupFirst")] OpenStopGroupFirst = 31,
+        [EnumDescriptionAttribute("Изменить цену группы стопов", enumActionGroups.Orders)] [Description("ChangeStopGroupPrice")] ChangeStopGroupPrice = 32,
+        [EnumDescriptionAttribute("Закрыть позицию (LMT)", enumActionGroups.Orders)] [Description("LimitClose")] LimitClose = 33
     }
 
     public interface IIndicatorToDraw
@@ -351,7 +393,10 @@ namespace TA.Script
         [Description("Бары")]
         Bars,
         [Description("Даты")]
-        Dates
+        Dates,
+        [Description("Бары")] BARS = Bars,
+        [Description("Даты")] DATES = Dates,
+        [Description("С фиксированной даты")] FromDateFixed = 2
     }
 
     public interface IPositionChangeMode

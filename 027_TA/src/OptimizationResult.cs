@@ -43,6 +43,15 @@ namespace TA
 			Sigma = 10,
 			[Description("Доходность/Риск")]
 			TorlafenSigma = 11,
+			// Names the equity report (MTS, 024) fills the same figures under.
+			[Description("Максимальная просадка")] MaxDDPercent = MaxDrawDownPercent,
+			[Description("Доля прибыльных сделок")] PofitablePercent = ProfitablePartPercent,
+			[Description("Средняя сделка, %")] AverageTradePercent = AverageDealPercent,
+			[Description("Число сделок")] TotalTrades = DealsCount,
+			[Description("Коэфф. наклона")] KRegression = Torlafen,
+			[Description("Коэфф. бета")] BRegression = Beta,
+			[Description("Отклонение")] C = Sigma,
+			[Description("Доходность/Риск")] D = TorlafenSigma,
 		}
 
 		/// <summary>
@@ -84,7 +93,7 @@ namespace TA
 			// outside the enum.
 			foreach (Kind kind in Enum.GetValues(typeof(Kind)))
 			{
-				optimizationResults.Add(kind, new OptimizationResultItem(SelectedParameters));
+				optimizationResults[kind] = new OptimizationResultItem(SelectedParameters);
 			}
 		}
 

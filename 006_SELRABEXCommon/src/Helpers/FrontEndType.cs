@@ -43,5 +43,7 @@ namespace SELRABEX.Common.Helpers
         Monitor = 34,
         Stocks = 35,
         btsc_client = 36,
+        // Name MTS (024) uses.
+        BackEndArbitrageServer = 37,
     }
 }

@@ -353,5 +353,7 @@ namespace SELRABEX.Common.Helpers
         Swop = 329,
         Undefinded = 330,
         Unknown = 331,
+        // Name MTS (024) uses.
+        Repo = 332,
     }
 }

@@ -401,7 +401,23 @@ namespace TA.Script
         [Description("Закрытие")]
         Closing,
         [Description("Архив")]
-        Archive
+        Archive,
+        // Names the workers (MTS, 024) use: a test or a live robot that runs is Running (the replay
+        // loops and the stop-rule check go on while the state is None or Started).
+        [Description("Работает")] None = Running,
+        [Description("Работает")] Idle = Running,
+        [Description("Работает")] Started = Running,
+        [Description("Работает")] Working = Running,
+        [Description("Работает")] Normal = Running,
+        [Description("Работает")] RobotStarted = Running,
+        [Description("Приостановлено")] RobotIsPused = Paused,
+        [Description("Ожидание")] RobotIsWaiting = Waiting,
+        [Description("Остановлено")] RobotWasStopped = Stopped,
+        [Description("Остановлено")] TestingStopped = Stopped,
+        [Description("Завершено")] WorkFinished = Finished,
+        [Description("Закрытие")] FinishOrdersForEndStoping = Closing,
+        [Description("Исключен из работы")] ExcludedFromWork = 7,
+        [Description("Не работает")] NotWorking = 8
     }
 
 
@@ -451,7 +467,10 @@ namespace TA.Script
 
         [Description("Процент от учетной цены")]
         [EnumDescription("Процент от учетной цены", null)]
-        DeltaInPercentFromAveragePrice
+        DeltaInPercentFromAveragePrice,
+
+        [Description("Сдвиг от учетной цены")] [EnumDescription("Сдвиг от учетной цены", null)] Points = DeltaFromAveragePrice,
+        [Description("Процент от учетной цены")] [EnumDescription("Процент от учетной цены", null)] Percent = DeltaInPercentFromAveragePrice
     }
 
 
@@ -482,7 +501,15 @@ namespace TA.Script
 
         [Description("Процент от счета")]
         [EnumDescription("LimitsControl.ByPersentOfBalance", "PercentOfBalance")]
-        ByPercentOfBalance
+        ByPercentOfBalance,
+
+        // Names the workers and the position counter (MTS, 024) use.
+        [Description("Фиксированное количество")] [EnumDescription("LimitsControl.ByQuantity", "Quantity")] Quantity = ByQuantity,
+        [Description("Фиксированное количество")] [EnumDescription("LimitsControl.ByQuantity", "Quantity")] ABSOLUTE = ByQuantity,
+        [Description("Фиксированное количество")] [EnumDescription("LimitsControl.ByQuantity", "Quantity")] Default = ByQuantity,
+        [Description("Процент от счета")] [EnumDescription("LimitsControl.ByPersentOfBalance", "PercentOfBalance")] PercentOfBalance = ByPercentOfBalance,
+        [Description("Процент от счета")] [EnumDescription("LimitsControl.ByPersentOfBalance", "PercentOfBalance")] ByPercentOfLimit = ByPercentOfBalance,
+        [Description("Процент от счета")] [EnumDescription("LimitsControl.ByPersentOfBalance", "PercentOfBalance")] L4 = ByPercentOfBalance
     }
 
     /// <summary>
@@ -531,7 +558,10 @@ namespace TA.Script
         [Description("Каждая сделка")]
         OnPrice = 0,
         [Description("Закрытие бара")]
-        OnBar = 1
+        OnBar = 1,
+        // The data processor's (MTS, 024) names: live-only recalculates on every update, mixed on a closed bar.
+        [Description("Каждая сделка")] LiveOnly = OnPrice,
+        [Description("Закрытие бара")] Mixed = OnBar
     }
 
     /// <summary>
@@ -727,7 +757,29 @@ namespace TA.Script
         OrderCanceled,
 
         [Description("Игнорируем")]
-        OrderIgnored
+        OrderIgnored,
+
+        // Names the signal processor (MTS, 024) uses for the same states.
+        [Description("Ждем")] ChekNotifiedPlaceOrder = Check4Orders,
+        [Description("Ждем")] CheckKillOrders = KillOrders,
+        [Description("Отправлен")] Sent = SendOrder,
+        [Description("Отвергнут")] Rejected = OrderRejected,
+        [Description("Отвергнут")] Denied = OrderRejected,
+        [Description("Отвергнут")] enOperationFailed = OrderRejected,
+        [Description("Принят")] Accepted = OrderAccepted,
+        [Description("Принят")] Active = OrderAccepted,
+        [Description("Частично")] Updated = OrderUpdated,
+        [Description("Частично")] PartlyExecuted = OrderUpdated,
+        [Description("Частично")] enOperationExecuted = OrderUpdated,
+        [Description("Исполнен")] Fullfilled = OrderFullfilled,
+        [Description("Исполнен")] Fulfilled = OrderFullfilled,
+        [Description("Исполнен")] enOperationDone = OrderFullfilled,
+        [Description("Отменен")] Cancelled = OrderCanceled,
+        [Description("Игнорируем")] Ignored = OrderIgnored,
+        [Description("Подтвержден")] Committed = 11,
+        [Description("Подтвержден")] IsConfirmed = Committed,
+        [Description("Не подтвержден")] NotCommitted = 12,
+        [Description("Истек")] Expired = 13
     }
 
     /// <summary>
@@ -744,7 +796,17 @@ namespace TA.Script
         Buy,
 
         [Description("Sell")]
-        Sell
+        Sell,
+
+        // Names the signal processor (MTS, 024) reads as the order's side: the fill checks take a
+        // Stop or Limit point as a buy and a Market or Reverse point as a sell.
+        [Description("Buy")] otBuy = Buy,
+        [Description("Buy")] Up = Buy,
+        [Description("Buy")] Stop = Buy,
+        [Description("Buy")] Limit = Buy,
+        [Description("Sell")] otSell = Sell,
+        [Description("Sell")] Market = Sell,
+        [Description("Sell")] Reverse = Sell
     }
 
     /// <summary>
@@ -822,13 +884,14 @@ namespace TA.Script
 
         // Modes the MTS workers and the robot manager use (024, 016).
         Real,
-        Replay,
-        Auto,
-        Testing,
-        Visualization,
         FromFile,
         OnlySgl,
-        Report
+        Report,
+        // The saved robots' loader (024) names the modes the workers save (Test, Visualization, Real) so.
+        [Description("Советник")] [EnumDescription("WorkingModes.Adviser", 0)] Visualization = Adviser,
+        [Description("Советник")] [EnumDescription("WorkingModes.Adviser", 0)] Auto = Adviser,
+        [Description("Тестирование")] [EnumDescription("WorkingModes.Test", 3)] Testing = Test,
+        Replay = Real
     }
 
     /// <summary>
@@ -857,7 +920,10 @@ namespace TA.Script
         Percents,
 
         [Description("Рубли")]
-        Rubles
+        Rubles,
+        [Description("Проценты")] Percent = Percents,
+        [Description("Проценты")] Percentage = Percents,
+        [Description("Рубли")] POINTS = Rubles
     }
 
     /// <summary>

@@ -63,7 +63,12 @@ namespace Core.Enums.MetricaEnums
         /// Orders placed from an investment idea.
         /// </summary>
         [Description("Order. Create. Idea")]
-        InvestIdea
+        InvestIdea,
+        /// <summary>
+        /// Orders a robot's signal sends (MTS, 024).
+        /// </summary>
+        [Description("Order. Create. Robot ")]
+        TradingSignal = Robot
     }
 
     /// <summary>
