@@ -762,11 +762,12 @@ namespace TA.Script
         // Names the signal processor (MTS, 024) uses for the same states.
         [Description("Ждем")] ChekNotifiedPlaceOrder = Check4Orders,
         [Description("Ждем")] CheckKillOrders = KillOrders,
-        [Description("Отправлен")] Sent = SendOrder,
         [Description("Отвергнут")] Rejected = OrderRejected,
         [Description("Отвергнут")] Denied = OrderRejected,
         [Description("Отвергнут")] enOperationFailed = OrderRejected,
         [Description("Принят")] Accepted = OrderAccepted,
+        // An accepted signal's order is the one sent: the emulator keeps and fills only Sent orders.
+        [Description("Принят")] Sent = OrderAccepted,
         [Description("Принят")] Active = OrderAccepted,
         [Description("Частично")] Updated = OrderUpdated,
         [Description("Частично")] PartlyExecuted = OrderUpdated,

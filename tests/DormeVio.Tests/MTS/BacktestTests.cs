@@ -12,20 +12,37 @@ namespace DormeVio.Tests.MTS
 {
     /// <summary>
     /// Backtests of a small strategy over four daily bars made here: it buys Lots when a bar closes
-    /// up and sells them when one closes down. Market orders fill at the next bar's open, so the
-    /// one trade is bought at 102 (open of bar 3) and sold at 98 (open of bar 4): -4 a lot.
+    /// up and sells them when one closes down. An entry is a limit order at the signal bar's close
+    /// (no UseEnterMKT), filled when the next bar trades through it; an exit is a market order,
+    /// filled at the next bar's open. So the one trade is bought at 101 (close of bar 2, inside bar
+    /// 3's 98..103) and sold at 98 (open of bar 4): -3 a lot.
     /// </summary>
     public class BacktestTests
     {
         private const int IdFi = 7;
         private static readonly DateTime Day0 = new DateTime(2020, 3, 2);
 
+        public BacktestTests()
+        {
+            // A worker copies its inputs through the scripts manager's instrument lookup, which the
+            // terminal sets up when it starts.
+            ScriptsManager.Instance.Initialize(null, null, null, new AdDataStorageAccess());
+        }
+
         /// <summary>
         /// The strategy: long Lots on an up close, flat on a down close.
         /// </summary>
-        private class UpDownStrategy : ScriptedStrategy
+        private class UpDownStrategy : ScriptedStrategy, IScriptedStrategy
         {
             private int lots = 1;
+
+            // As a compiled strategy declares its input and adds it in Initialize.
+            public AdsStrategyInput Input1 { get; set; } = new AdsStrategyInput { Name = "Input1" };
+
+            public override void Initialize()
+            {
+                AddInput("Input1", Inputs.Candle, 1440);
+            }
 
             public override void SetParameter(AdsFuncParameter param, bool updateIndicators = true)
             {
@@ -52,7 +69,10 @@ namespace DormeVio.Tests.MTS
 
             public override ScriptedCode CreateObject(ISoundManager soundManager, IMessagesManager messagesManager)
             {
-                return new UpDownStrategy { Name = "UpDown" };
+                // Handed out initialized, as the compiler does with a strategy it has built.
+                var strategy = new UpDownStrategy { Name = "UpDown" };
+                strategy.ProcessInitialization();
+                return strategy;
             }
         }
 
@@ -60,7 +80,8 @@ namespace DormeVio.Tests.MTS
         {
             var item = new MTSItem("UpDown", "", new UpDownScript { Name = "UpDown" }, ScriptCategory.scMyMTS, null, null, null);
             item.AddInput(new AdsInput("Input1", (int)DataPointsEnum.DpOhlcv, 1440, IdFi) { IsForTrading = true });
-            item.AddParameter(new AdsFuncParameter("Lots", 1d));
+            // Typed as a script's AddParameter types it.
+            item.AddParameter(new AdsFuncParameter("Lots", enumAllowedTypes.Double, 1d));
             var worker = new MTSWorkerTesting(Guid.NewGuid(), item)
             {
                 TradingSecurity = new AdsSecurity { IdFI = IdFi, LotSize = 1, PriceStep = 0.01, PriceStepCost = 0.01, SymbolObject = "TST", WasInited = true },
@@ -109,15 +130,15 @@ namespace DormeVio.Tests.MTS
 
             var report = worker.CurrentReportFullRebuilded;
             var trade = Assert.Single(report.Trades.Values);
-            Assert.Equal(102, trade.EnterPrice, 6);
+            Assert.Equal(101, trade.EnterPrice, 6);
             Assert.Equal(98, trade.ExitPrice, 6);
-            Assert.Equal(-4, trade.ProfitLoss, 6);
-            Assert.Equal(-4, report.ReportDraft.sumPL, 6);
+            Assert.Equal(-3, trade.ProfitLoss, 6);
+            Assert.Equal(-3, report.ReportDraft.sumPL, 6);
             Assert.Equal(0, worker.CurrentPosition);
-            // Yield on the start capital: -4 / 1000 = -0.4 %; the drawdown is equity 996 less the
+            // Yield on the start capital: -3 / 1000 = -0.3 %; the drawdown is equity 997 less the
             // peak 1000.
-            Assert.Equal(-0.4, report.ReportDraft.yieldPercent, 6);
-            Assert.Equal(-4, report.ReportDraft.maxDD, 6);
+            Assert.Equal(-0.3, report.ReportDraft.yieldPercent, 6);
+            Assert.Equal(-3, report.ReportDraft.maxDD, 6);
         }
 
         [Theory]
@@ -147,12 +168,13 @@ namespace DormeVio.Tests.MTS
                 new OptimizatonParameters { Name = "Lots", Minimum = 1, Maximum = 2, Step = 1, Selected = true }
             };
 
-            var results = new MTSTestOptimize(worker, Bars(), null, null).DoOptimization(grid, false);
+            // The robot manager is the history source an optimization reports its progress to.
+            var results = new MTSTestOptimize(worker, Bars(), null, MTSManager.Instance).DoOptimization(grid, false);
 
             var best = results.OrderByDescending(r => r.Report[OptimizationResult.Kind.YieldPercent]).First();
             Assert.Equal(2, results.Count);
             Assert.Equal(1, best.Parameters[0]);
-            Assert.Equal(-0.4, best.Report[OptimizationResult.Kind.YieldPercent], 6);
+            Assert.Equal(-0.3, best.Report[OptimizationResult.Kind.YieldPercent], 6);
         }
 
         [Fact]
