@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
+using System.Threading.Tasks;
 using System.Windows.Forms;
 using System.Xml;
 using Core;
@@ -23,7 +24,7 @@ namespace GUI.Charting
     /// chart-wide settings and menus, the history requests the charts make, per-security
     /// templates, the equity charts that follow the robots, and the strategy and script editors.
     /// Its start-up also wires the script library: ScriptsManager's callbacks and the drawing
-    /// factory of ScriptCompiler.
+    /// factory of ScriptCompiler; once the user layout is loaded it loads the user scripts.
     /// </summary>
     public class ChartManager
     {
@@ -54,6 +55,7 @@ namespace GUI.Charting
         private StrategyEditor strategyEditor;
         private OrderMoveConfirm orderMoveConfirmation;
         private SecuritiesListSelector valueEditorSelector;
+        private bool scriptsLoading;
 
         private ChartManager()
         {
@@ -81,7 +83,6 @@ namespace GUI.Charting
             scripts.GetCustomIndicators = () => ScriptLibrary.GetIndicatorsList().ToList();
             scripts.GetTimeFrameName = GetTimeFrameName;
             ScriptCompiler.SetDrawingFactory(new DrawingPointAlgorithmFactory(), ScriptLibrary.GetIndicatorByName);
-            scripts.OnManagerInitilized();
         }
 
         #region data and settings
@@ -405,19 +406,32 @@ namespace GUI.Charting
         }
 
         /// <summary>
-        /// Called when the user layout has been loaded (or replaced by a new one): the charts
-        /// opened by the layout are redrawn with the settings it gave.
+        /// Called when the user layout has been loaded (or replaced by a new one). The first call
+        /// finishes the start-up: the user's indicators and strategies are loaded (and built when
+        /// their binaries are older than their sources) in the background, then the script
+        /// library announces that it is ready.
         /// </summary>
         public void UserConfigLoaded()
         {
-            List<ChartingControl> list;
             lock (locker)
-                list = charts.ToList();
-            foreach (var chart in list)
             {
-                if (!chart.IsDisposed)
-                    chart._chartEngine.DrawLines = DrawLines;
+                if (scriptsLoading)
+                    return;
+                scriptsLoading = true;
             }
+            Task.Run(() =>
+            {
+                try
+                {
+                    ScriptLibrary.LoadAllIndicators();
+                    ScriptLibrary.LoadAllStrategies(true);
+                }
+                catch (Exception ex)
+                {
+                    LogFileManager.AddError("ChartManager.UserConfigLoaded", ex);
+                }
+                ScriptsManager.Instance.OnManagerInitilized();
+            });
         }
 
         #endregion
