@@ -21,6 +21,7 @@ namespace GUI
         private readonly Dictionary<int, PopupMessage> popups = new Dictionary<int, PopupMessage>();
         private readonly List<PopupInfo> pending = new List<PopupInfo>();
         private readonly System.Threading.Timer timer;
+        private int processing;
 
         public static PopupCompletitionManager Instance
         {
@@ -91,7 +92,25 @@ namespace GUI
             }
         }
 
+        /// <summary>
+        /// Runs the steps that are due; a tick that comes while the previous one still runs is
+        /// skipped, so the steps of one window never run at the same time.
+        /// </summary>
         private void Process()
+        {
+            if (Interlocked.Exchange(ref processing, 1) == 1)
+                return;
+            try
+            {
+                ProcessDue();
+            }
+            finally
+            {
+                Interlocked.Exchange(ref processing, 0);
+            }
+        }
+
+        private void ProcessDue()
         {
             var due = new List<KeyValuePair<PopupMessage, Action<PopupMessage>>>();
             long now = clock.ElapsedMilliseconds;
