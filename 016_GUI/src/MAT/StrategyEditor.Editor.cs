@@ -171,7 +171,6 @@ namespace GUI.MAT
             foreach (enumAllowedTypes type in Enum.GetValues(typeof(enumAllowedTypes)))
                 icmbxParamType.Items.Add(new ImageComboBoxItem(type.ToString(), type, -1));
             TimeFramePopup.OnTimeFrameSelected += TimeFramePopup_OnTimeFrameSelected;
-            strategyWizardControl.Dock = DockStyle.Fill;
         }
 
         /// <summary>
