@@ -122,16 +122,26 @@ namespace GUI.MAT
         public void RemoveMTSReport(IMTSReport report)
         {
             int id = report.MTSID;
+            MTSWorker test = null;
             lock (locker)
             {
                 reports.Remove(report);
-                // A robot read from a file lives as long as a window shows it.
-                if (loadedWorkers.ContainsKey(id) && !reports.Any(r => r.MTSID == id))
+                if (reports.Any(r => r.MTSID == id))
+                    return;
+                // A robot read from a file, or tested for the report, lives as long as a window
+                // shows it.
+                if (loadedWorkers.ContainsKey(id))
                 {
                     loadedWorkers[id].Dispose();
                     loadedWorkers.Remove(id);
                 }
+                else
+                {
+                    test = MTSManager.Instance.GetMTS(id);
+                }
             }
+            if (test != null && test.IsTest)
+                MTSManager.Instance.KillWorker(test);
         }
 
         public IMTSReport GetMTSReport(int mtsId)
