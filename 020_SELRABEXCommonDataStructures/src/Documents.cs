@@ -52,7 +52,19 @@ namespace SELRABEX.Common.DataStructures
         Activated = 31,
         Replacing = 32,
         Cancelling = 33,
-        Suspended = 34
+        Suspended = 34,
+        /// <summary>
+        /// States the robots (MTS) follow.
+        /// </summary>
+        UserCanceled = 35,
+        ReplaceCanceled = 36,
+        Expired = 37,
+        GivenAway = 38,
+        ConditionalConfirmed = 39,
+        AcceptedByStopOrder = 40,
+        StopActivated = 41,
+        Refused = 42,
+        PartialAccept = 43
     }
 
     /// <summary>
@@ -346,20 +358,21 @@ namespace SELRABEX.Common.DataStructures
         Limit_Bid_LPP = GBID,
         Limit_Offer = ASK,
         Limit_Offer_LPP = GASK,
+        Last = LAST,
+        LastPrice = LAST,
+        Bid = BID,
+        Ask = ASK,
+        Offer = ASK,
         // Names the Core parts use (008/010/013/014/015/018/019); codes past the ones above are not known here.
-        Bid = 15,
         BidMinusYield = 16,
         HighestPriceDemand = 17,
         HighestYieldDemand = 18,
         Index = 19,
-        Last = 20,
         LastMinusMax = 21,
         LastMinusYield = 22,
         LastPlusYield = 23,
-        LastPrice = 24,
         LowestPriceOffer = 25,
         LowestYieldOffer = 26,
-        Offer = 27,
         OfferPlusYield = 28,
         Settlement = 29,
     }
@@ -470,8 +483,8 @@ namespace SELRABEX.Common.DataStructures
         /// </summary>
         CUP = 5,
         // Names the Core parts use (008/010/013/014/015/018/019); codes past the ones above are not known here.
-        BreakEven = 6,
-        Gross = 7,
+        BreakEven = CUP,
+        Gross = QUO,
         Net = 8,
         Reissue = 9,
         Yield = YLD,

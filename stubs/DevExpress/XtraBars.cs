@@ -75,7 +75,6 @@ namespace DevExpress.XtraBars
         public BarItemPaintStyle PaintStyle { get; set; }
         public AppearanceObject ItemAppearance { get; } = new AppearanceObject();
         public event ItemClickEventHandler ItemClick;
-        public event ItemClickEventHandler ItemPress;
 
         internal bool IsVisible { get { return visibility == BarItemVisibility.Always || visibility == BarItemVisibility.OnlyInRuntime; } }
 
@@ -85,7 +84,6 @@ namespace DevExpress.XtraBars
         internal virtual void PerformClick(BarItemLink link)
         {
             var e = new ItemClickEventArgs(this, link);
-            ItemPress?.Invoke(this, e);
             ItemClick?.Invoke(this, e);
             Manager?.RaiseItemClick(e);
         }
@@ -217,6 +215,8 @@ namespace DevExpress.XtraBars
         internal BarItemLink(BarItem item, object owner) { Item = item; Owner = owner; }
         public BarItem Item { get; }
         public object Owner { get; }
+        /// <summary>The item (a submenu) whose links hold this link, or null on a bar or popup menu.</summary>
+        public BarItem OwnerItem { get { return Owner as BarItem; } }
         public bool BeginGroup { get; set; }
         public string Caption { get; set; }
         public bool Visible { get; set; } = true;
@@ -396,8 +396,6 @@ namespace DevExpress.XtraBars
         public Bar StatusBar { get; set; }
         public bool AllowCustomization { get; set; } = true;
         public bool AllowQuickCustomization { get; set; } = true;
-        public bool AllowShowToolbarsPopup { get; set; } = true;
-        public bool ShowFullMenus { get; set; }
         public bool ShowScreenTipsInToolbars { get; set; } = true;
         public object Images { get; set; }
         public object Controller { get; set; }
@@ -519,8 +517,10 @@ namespace DevExpress.XtraBars
     }
 
     /// <summary>A panel shown as a popup (in a tool strip drop-down) at a screen point.</summary>
-    public class PopupControlContainer : Panel
+    public class PopupControlContainer : Panel, IDXDropDownControl
     {
+        void IDXDropDownControl.Show(IDXMenuManager manager, Control control, Point pos) { ShowPopup(control.PointToScreen(pos)); }
+
         ToolStripDropDown dropDown; XtraEditors.Controls.BorderStyles borderStyle;
         public PopupControlContainer() { Visible = false; }
         public PopupControlContainer(IContainer container) : this() { container?.Add(this); }
@@ -553,9 +553,11 @@ namespace DevExpress.XtraBars
                 shown.Items.Remove(host);
                 CloseUp?.Invoke(this, EventArgs.Empty);
             };
-            Popup?.Invoke(this, EventArgs.Empty);
+            OnPopup();
             dropDown.Show(screenPoint);
         }
+
+        protected virtual void OnPopup() { Popup?.Invoke(this, EventArgs.Empty); }
 
         public void HidePopup() { dropDown?.Close(); }
     }

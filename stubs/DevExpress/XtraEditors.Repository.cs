@@ -1,4 +1,4 @@
-// Stand-in for DevExpress (namespaces DevExpress.XtraEditors.Controls, .Mask, .Repository, .DXErrorProvider).
+// Stand-in for DevExpress (namespaces DevExpress.XtraEditors.Controls, .Mask, .Repository).
 // Written from the project's callers in 016_GUI and 004_DormeVio, not from the maker's code or documentation: only the
 // types and members the project uses. Editor settings ("Properties") are plain values that the editors apply to the
 // WinForms control each one derives from.
@@ -20,7 +20,6 @@ namespace DevExpress.XtraEditors.Controls
     public enum EditValueChangedFiringMode { Default, Buffered }
     public enum PopupCloseMode { Normal, Cancel, Immediate, ButtonClick, CloseUpKey }
     public enum CameraMenuItemVisibility { Auto, Always, Never }
-    public enum PictureSizeMode { Clip, Stretch, Zoom, StretchHorizontal, StretchVertical, Squeeze }
 
     /// <summary>A button of a button editor.</summary>
     public class EditorButton
@@ -100,21 +99,6 @@ namespace DevExpress.XtraEditors.Controls
         public string DisplayText { get; set; }
     }
     public delegate void CustomDisplayTextEventHandler(object sender, CustomDisplayTextEventArgs e);
-
-    public class ListBoxDrawItemEventArgs : EventArgs
-    {
-        public ListBoxDrawItemEventArgs(Graphics g, AppearanceObject appearance, Rectangle bounds, object item, int index, DrawItemState state)
-        { Graphics = g; Appearance = appearance; Bounds = bounds; Item = item; Index = index; State = state; }
-        public Graphics Graphics { get; }
-        public Utils.Drawing.GraphicsCache Cache { get { return new Utils.Drawing.GraphicsCache(Graphics); } }
-        public AppearanceObject Appearance { get; }
-        public Rectangle Bounds { get; }
-        public object Item { get; }
-        public int Index { get; }
-        public DrawItemState State { get; }
-        public bool Handled { get; set; }
-    }
-    public delegate void ListBoxDrawItemEventHandler(object sender, ListBoxDrawItemEventArgs e);
 
     public class ComboBoxItemCollection : IList
     {
@@ -208,14 +192,6 @@ namespace DevExpress.XtraEditors.Controls
         public override string ToString() { return Description ?? Convert.ToString(Value); }
     }
 
-    public class ExceptionEventArgs : EventArgs
-    {
-        public ExceptionEventArgs(string errorText, Exception exception) { ErrorText = errorText; Exception = exception; }
-        public string ErrorText { get; set; }
-        public Exception Exception { get; }
-        public ExceptionMode ExceptionMode { get; set; }
-    }
-    public enum ExceptionMode { Default, DisplayError, ThrowException, NoAction, Ignore }
 }
 
 namespace DevExpress.XtraEditors.Mask
@@ -263,7 +239,7 @@ namespace DevExpress.XtraEditors.Repository
         public UserLookAndFeel LookAndFeel { get; } = new UserLookAndFeel(null);
         public bool AutoHeight { get; set; } = true;
         public bool AllowFocused { get; set; } = true;
-        public bool AllowHtmlDraw { get; set; }
+        public DefaultBoolean AllowHtmlDraw { get; set; }
         bool readOnly;
         public bool ReadOnly { get { return readOnly; } set { readOnly = value; OnPropertiesChanged(); } }
         public BorderStyles BorderStyle { get; set; }
@@ -322,7 +298,8 @@ namespace DevExpress.XtraEditors.Repository
         public bool UseSystemPasswordChar { get; set; }
         public CharacterCasing CharacterCasing { get; set; }
         public HorzAlignment HAlignment { get; set; }
-        public bool AllowNullInput { get; set; } = true;
+        public DefaultBoolean AllowNullInput { get; set; }
+        public string EditMask { get { return Mask.EditMask; } set { Mask.EditMask = value; } }
         public event KeyPressEventHandler KeyPress;
         protected internal void RaiseKeyPress(object sender, KeyPressEventArgs e) { KeyPress?.Invoke(sender, e); }
     }
@@ -374,8 +351,6 @@ namespace DevExpress.XtraEditors.Repository
         protected internal void RaiseClosed(object sender, ClosedEventArgs e) { Closed?.Invoke(sender, e); }
     }
 
-    public enum ShowDropDown { SingleClick, DoubleClick, Never }
-
     public class RepositoryItemComboBox : RepositoryItemPopupBase
     {
         public RepositoryItemComboBox() { Items.Changed += (s, e) => OnPropertiesChanged(); }
@@ -388,12 +363,11 @@ namespace DevExpress.XtraEditors.Repository
         public bool ImmediatePopup { get; set; }
         public bool UseCtrlScroll { get; set; }
         public bool HighlightedItemStyle { get; set; }
+        public bool CaseSensitiveSearch { get; set; }
         public event MeasureItemEventHandler MeasureItem;
-        public event ListBoxDrawItemEventHandler DrawItem;
         public event EventHandler SelectedIndexChanged;
         protected internal void RaiseMeasureItem(object sender, MeasureItemEventArgs e) { MeasureItem?.Invoke(sender, e); }
-        protected internal void RaiseDrawItem(object sender, ListBoxDrawItemEventArgs e) { DrawItem?.Invoke(sender, e); }
-        protected internal bool HasDrawItem { get { return DrawItem != null || MeasureItem != null; } }
+        protected internal bool HasMeasureItem { get { return MeasureItem != null; } }
         protected internal void RaiseSelectedIndexChanged(object sender) { SelectedIndexChanged?.Invoke(sender, EventArgs.Empty); }
     }
 
@@ -452,7 +426,7 @@ namespace DevExpress.XtraEditors.Repository
         public RepositoryItemTimeEdit CalendarTimeProperties { get; } = new RepositoryItemTimeEdit();
         public DevExpress.XtraEditors.Repository.VistaCalendarViewStyle VistaCalendarViewStyle { get; set; }
         public DefaultBoolean VistaDisplayMode { get; set; }
-        public bool VistaEditTime { get; set; }
+        public DefaultBoolean VistaEditTime { get; set; }
     }
 
     [Flags] public enum VistaCalendarViewStyle { Default = 0, MonthView = 1, YearView = 2, YearsGroupView = 4, CenturyView = 8 }
@@ -486,12 +460,8 @@ namespace DevExpress.XtraEditors.Repository
         public decimal MinValue { get { return minValue; } set { minValue = value; OnPropertiesChanged(); } }
         public decimal Increment { get { return increment; } set { increment = value; OnPropertiesChanged(); } }
         public bool IsFloatValue { get { return isFloatValue; } set { isFloatValue = value; OnPropertiesChanged(); } }
-        public new DefaultBoolean AllowNullInput { get; set; }
         public bool AllowMouseWheel { get; set; } = true;
-        public SpinStyles SpinStyle { get; set; }
     }
-
-    public enum SpinStyles { Vertical, Horizontal }
 
     public class RepositoryItemCheckEdit : RepositoryItem
     {
@@ -506,7 +476,6 @@ namespace DevExpress.XtraEditors.Repository
         public object ValueUnchecked { get; set; } = false;
         public object ValueGrayed { get; set; }
         public bool AllowGrayed { get; set; }
-        public NullStyle NullStyle { get; set; }
         public event EventHandler CheckedChanged;
         public event EventHandler CheckStateChanged;
         protected internal void RaiseCheckedChanged(object sender) { CheckedChanged?.Invoke(sender, EventArgs.Empty); }
@@ -515,7 +484,6 @@ namespace DevExpress.XtraEditors.Repository
         public override string GetDisplayText(object value) { return Equals(value, ValueChecked) ? "\u2611" : "\u2610"; }
     }
 
-    public enum NullStyle { Inactive, Unchecked, Grayed }
 
     public class RepositoryItemRadioGroup : RepositoryItem
     {
@@ -562,11 +530,23 @@ namespace DevExpress.XtraEditors.Repository
     public class RepositoryItemLookUpEdit : RepositoryItemLookUpEditBase
     {
         public LookUpColumnInfoCollection Columns { get; } = new LookUpColumnInfoCollection();
+        public int SortColumnIndex { get; set; }
     }
 
     public class RepositoryItemGridLookUpEdit : RepositoryItemLookUpEditBase
     {
         public XtraGrid.Views.Grid.GridView View { get; set; }
+
+        /// <summary>The DataSource row whose ValueMember equals the key.</summary>
+        public object GetRowByKeyValue(object keyValue)
+        {
+            var list = ListFromSource(DataSource);
+            if (list == null || string.IsNullOrEmpty(ValueMember)) return null;
+            var vp = ListBindingHelper.GetListItemProperties(list).Find(ValueMember, true);
+            if (vp == null) return null;
+            foreach (var row in list) if (Equals(vp.GetValue(row), keyValue)) return row;
+            return null;
+        }
     }
 
     public class RepositoryItemTreeListLookUpEdit : RepositoryItemLookUpEditBase
@@ -585,17 +565,7 @@ namespace DevExpress.XtraEditors.Repository
         public string Caption { get; set; }
         public Color LinkColor { get; set; } = Color.Blue;
         public bool SingleClick { get; set; }
-        public event OpenLinkEventHandler OpenLink;
-        protected internal void RaiseOpenLink(object sender, OpenLinkEventArgs e) { OpenLink?.Invoke(sender, e); }
     }
-
-    public class OpenLinkEventArgs : EventArgs
-    {
-        public OpenLinkEventArgs(object editValue) { EditValue = editValue; }
-        public object EditValue { get; set; }
-        public bool Handled { get; set; }
-    }
-    public delegate void OpenLinkEventHandler(object sender, OpenLinkEventArgs e);
 
     public class RepositoryItemRichTextEdit : RepositoryItem
     {
@@ -611,12 +581,13 @@ namespace DevExpress.XtraEditors.Repository
 
     public class RepositoryItemPictureEdit : RepositoryItem
     {
-        public PictureSizeMode SizeMode { get; set; }
         public System.Drawing.Drawing2D.InterpolationMode PictureInterpolationMode { get; set; }
-        public DefaultBoolean AllowScrollViaMouseDrag { get; set; }
-        public bool AllowZoomOnMouseWheel { get; set; }
+        public bool AllowScrollViaMouseDrag { get; set; }
+        public DefaultBoolean AllowZoomOnMouseWheel { get; set; }
+        public double ZoomPercent { get; set; } = 100;
+        public ContextMenuStrip ContextMenuStrip { get; set; }
         public CameraMenuItemVisibility ShowCameraMenuItem { get; set; }
-        public DefaultBoolean ShowScrollBars { get; set; }
+        public bool ShowScrollBars { get; set; }
         public DefaultBoolean ShowZoomSubMenu { get; set; }
         public float ZoomAccelerationFactor { get; set; } = 1;
         public ZoomingOperationMode ZoomingOperationMode { get; set; }
@@ -662,35 +633,5 @@ namespace DevExpress.XtraEditors.Repository
         }
     }
 
-    public class PersistentRepository : Component
-    {
-        public PersistentRepository() { }
-        public PersistentRepository(IContainer container) { container?.Add(this); }
-        public RepositoryItemCollection Items { get; } = new RepositoryItemCollection();
-    }
 }
 
-namespace DevExpress.XtraEditors.DXErrorProvider
-{
-    public enum ErrorType { None, Default, Information, Warning, Critical, User1, User2, User3, User4, User5, User6, User7, User8, User9 }
-
-    /// <summary>Error icons next to controls, over the WinForms ErrorProvider.</summary>
-    public class DXErrorProvider : Component
-    {
-        readonly ErrorProvider provider = new ErrorProvider();
-        readonly Dictionary<Control, string> errors = new Dictionary<Control, string>();
-        public DXErrorProvider() { }
-        public DXErrorProvider(IContainer container) { container?.Add(this); }
-        public ContainerControl ContainerControl { get { return provider.ContainerControl; } set { provider.ContainerControl = value; } }
-        public void SetError(Control control, string errorText) { SetError(control, errorText, ErrorType.Default); }
-        public void SetError(Control control, string errorText, ErrorType errorType)
-        {
-            provider.SetError(control, errorText ?? "");
-            if (string.IsNullOrEmpty(errorText)) errors.Remove(control); else errors[control] = errorText;
-        }
-        public string GetError(Control control) { return errors.TryGetValue(control, out var s) ? s : ""; }
-        public bool HasErrors { get { return errors.Count > 0; } }
-        public void ClearErrors() { foreach (var c in new List<Control>(errors.Keys)) provider.SetError(c, ""); errors.Clear(); }
-        protected override void Dispose(bool disposing) { if (disposing) provider.Dispose(); base.Dispose(disposing); }
-    }
-}

@@ -67,23 +67,21 @@ namespace DevExpress.XtraEditors
     {
         public XtraForm() { }
         public UserLookAndFeel LookAndFeel { get; } = new UserLookAndFeel(null);
-        public DefaultBoolean AllowFormSkin { get; set; }
         public AppearanceObject Appearance { get; } = new AppearanceObject();
         /// <summary>The painter of the caption area (FormPainter subclasses set by the project).</summary>
-        public virtual Skins.XtraForm.FormPainter FormPainter { get; protected set; }
+        Skins.XtraForm.FormPainter formPainter;
+        /// <summary>The painter of the caption area: what CreateFormBorderPainter gives (subclasses return their own).</summary>
+        public virtual Skins.XtraForm.FormPainter FormPainter { get { return formPainter ?? (formPainter = CreateFormBorderPainter()); } protected set { formPainter = value; } }
+        protected virtual bool SupportAdvancedTitlePainting { get { return true; } }
         protected virtual Skins.XtraForm.FormPainter CreateFormBorderPainter() { return null; }
     }
 
     public class XtraUserControl : UserControl
     {
         public XtraUserControl() { }
+        protected virtual AppearanceDefault DefaultAppearance { get { return new AppearanceDefault(ForeColor, BackColor); } }
         public UserLookAndFeel LookAndFeel { get; } = new UserLookAndFeel(null);
         public AppearanceObject Appearance { get; } = new AppearanceObject();
-    }
-
-    public class XtraScrollableControl : ScrollableControl
-    {
-        public UserLookAndFeel LookAndFeel { get; } = new UserLookAndFeel(null);
     }
 
     public static class XtraMessageBox
@@ -105,14 +103,11 @@ namespace DevExpress.XtraEditors
         LabelAutoSizeMode autoSizeMode;
         public LabelControl()
         {
+            AutoSize = true;
             Appearance.Changed += (s, e) => ApplyAppearance();
         }
         public AppearanceObject Appearance { get; } = new AppearanceObject();
         public UserLookAndFeel LookAndFeel { get; } = new UserLookAndFeel(null);
-        public bool AllowHtmlString { get; set; }
-        public bool ShowLineShadow { get; set; }
-        public LabelLineOrientation LineOrientation { get; set; }
-        public bool LineVisible { get; set; }
         public new LabelAutoSizeMode AutoSizeMode
         {
             get { return autoSizeMode; }
@@ -121,12 +116,10 @@ namespace DevExpress.XtraEditors
         void ApplyAppearance()
         {
             Look.Apply(this, Appearance);
-            TextAlign = Look.Align(Appearance.TextOptions);
+            if (Appearance.Options.UseTextOptions) TextAlign = Look.Align(Appearance.TextOptions);
             if (Appearance.TextOptions.Trimming == Trimming.EllipsisCharacter || Appearance.TextOptions.Trimming == Trimming.EllipsisWord) AutoEllipsis = true;
         }
     }
-
-    public enum LabelLineOrientation { Default, Horizontal, Vertical }
 
     public class SimpleButton : Button
     {
@@ -169,6 +162,15 @@ namespace DevExpress.XtraEditors
         public bool AllowFocus { get { return GetStyle(ControlStyles.Selectable); } set { SetStyle(ControlStyles.Selectable, value); } }
         public ImageLocation ImageLocation { get; set; }
         public int GroupIndex { get { return groupIndex; } set { groupIndex = value; AutoCheck = true; } }
+        ToolTip tip; string toolTip; bool showToolTips;
+        public string ToolTip { get { return toolTip; } set { toolTip = value; UpdateTip(); } }
+        public bool ShowToolTips { get { return showToolTips; } set { showToolTips = value; UpdateTip(); } }
+        void UpdateTip()
+        {
+            if (tip == null) tip = new ToolTip();
+            tip.SetToolTip(this, showToolTips ? toolTip : null);
+        }
+        protected override void Dispose(bool disposing) { if (disposing) tip?.Dispose(); base.Dispose(disposing); }
         public void Toggle() { Checked = !Checked; }
 
         protected override void OnClick(EventArgs e)
@@ -222,7 +224,6 @@ namespace DevExpress.XtraEditors
         public AppearanceObject Appearance { get; } = new AppearanceObject();
         public UserLookAndFeel LookAndFeel { get; } = new UserLookAndFeel(null);
         public ContentAlignment ContentImageAlignment { get; set; }
-        public Image ContentImage { get; set; }
         public new BorderStyles BorderStyle
         {
             get { return borderStyle; }
@@ -299,6 +300,8 @@ namespace DevExpress.XtraEditors
         public virtual object EditValue { get { return Text; } set { Text = value == null || value is DBNull ? "" : Properties.GetDisplayText(value); } }
         public event EventHandler EditValueChanged;
         public event ChangingEventHandler EditValueChanging;
+        public bool IsEditorActive { get { return Focused; } }
+        public bool DoValidate() { var e = new CancelEventArgs(); OnValidating(e); if (!e.Cancel) OnValidated(EventArgs.Empty); return !e.Cancel; }
 
         protected virtual void ApplyProperties()
         {
@@ -489,6 +492,7 @@ namespace DevExpress.XtraEditors
         public new RepositoryItemDateEdit Properties { get { return (RepositoryItemDateEdit)base.Properties; } }
         protected override RepositoryItemTextEdit CreateProperties() { return new RepositoryItemDateEdit(); }
         public DateTime DateTime { get { return value ?? DateTime.MinValue; } set { EditValue = value; } }
+        public event EventHandler DateTimeChanged;
         public override object EditValue
         {
             get { return value.HasValue ? (object)value.Value : null; }
@@ -498,6 +502,7 @@ namespace DevExpress.XtraEditors
                 else if (value is DateTime d) this.value = d;
                 else if (DateTime.TryParse(Convert.ToString(value), out var p)) this.value = p;
                 Text = this.value.HasValue ? Properties.GetDisplayText(this.value.Value) : "";
+                DateTimeChanged?.Invoke(this, EventArgs.Empty);
             }
         }
 
@@ -565,6 +570,9 @@ namespace DevExpress.XtraEditors
         public IDXMenuManager MenuManager { get; set; }
         public string ToolTip { get; set; }
         public bool IsPopupOpen { get { return DroppedDown; } }
+        public new virtual object SelectedItem { get { return base.SelectedItem; } set { base.SelectedItem = value; } }
+        /// <summary>The drop-down window (the WinForms combo box has none of its own: null).</summary>
+        protected Control PopupForm { get { return null; } }
         public virtual object EditValue
         {
             get { return SelectedItem ?? (object)Text; }
@@ -599,7 +607,7 @@ namespace DevExpress.XtraEditors
                 if (sel != null && Items.Contains(sel)) SelectedItem = sel;
                 DropDownStyle = p.TextEditStyle == TextEditStyles.Standard && !p.ReadOnly ? ComboBoxStyle.DropDown : ComboBoxStyle.DropDownList;
                 MaxDropDownItems = Math.Max(1, p.DropDownRows);
-                DrawMode = p.HasDrawItem ? DrawMode.OwnerDrawVariable : DrawMode.Normal;
+                DrawMode = p.HasMeasureItem ? DrawMode.OwnerDrawVariable : DrawMode.Normal;
                 Look.Apply(this, p.Appearance);
             }
             finally { syncing = false; }
@@ -632,14 +640,11 @@ namespace DevExpress.XtraEditors
 
         protected override void OnMeasureItem(MeasureItemEventArgs e) { base.OnMeasureItem(e); Properties.RaiseMeasureItem(this, e); }
 
+        // Owner-drawn (variable height) when MeasureItem is handled: the item text on the standard background.
         protected override void OnDrawItem(DrawItemEventArgs e)
         {
-            var a = new AppearanceObject { Font = e.Font, ForeColor = e.ForeColor, BackColor = e.BackColor };
-            var args = new ListBoxDrawItemEventArgs(e.Graphics, a, e.Bounds, e.Index >= 0 ? Items[e.Index] : null, e.Index, e.State);
-            Properties.RaiseDrawItem(this, args);
-            if (args.Handled) return;
             e.DrawBackground();
-            if (e.Index >= 0) TextRenderer.DrawText(e.Graphics, Convert.ToString(Items[e.Index]), e.Font, e.Bounds, e.ForeColor, TextFormatFlags.VerticalCenter | TextFormatFlags.Left);
+            if (e.Index >= 0) TextRenderer.DrawText(e.Graphics, GetItemText(Items[e.Index]), e.Font, e.Bounds, e.ForeColor, TextFormatFlags.VerticalCenter | TextFormatFlags.Left);
             e.DrawFocusRectangle();
         }
 
@@ -667,29 +672,6 @@ namespace DevExpress.XtraEditors
         public void ClosePopup() { DroppedDown = false; }
         public void PerformClick(EditorButton button) { ButtonClick?.Invoke(this, new ButtonPressedEventArgs(button)); Properties.RaiseButtonClick(this, button); }
         public void RaiseEditValueChanging(ChangingEventArgs e) { EditValueChanging?.Invoke(this, e); }
-    }
-
-    public class ImageComboBoxEdit : ComboBoxEdit
-    {
-        public new RepositoryItemImageComboBox Properties { get { return (RepositoryItemImageComboBox)base.Properties; } }
-        protected override RepositoryItemComboBox CreateProperties() { return new RepositoryItemImageComboBox(); }
-        public override object EditValue
-        {
-            get { return (SelectedItem as ImageComboBoxItem)?.Value; }
-            set
-            {
-                for (int i = 0; i < Items.Count; i++)
-                    if (Items[i] is ImageComboBoxItem it && Equals(it.Value, value)) { SelectedIndex = i; return; }
-                SelectedIndex = -1;
-            }
-        }
-
-        protected override void ApplyProperties()
-        {
-            base.ApplyProperties();
-            if (Items.Count == 0 && Properties.Items.Count > 0)
-                foreach (var o in Properties.Items) Items.Add(o);
-        }
     }
 
     public class MRUEdit : ComboBoxEdit
@@ -797,6 +779,7 @@ namespace DevExpress.XtraEditors
         public RepositoryItemSpinEdit Properties { get; } = new RepositoryItemSpinEdit();
         public IDXMenuManager MenuManager { get; set; }
         public string ToolTip { get; set; }
+        public bool DoValidate() { ValidateEditText(); return true; }
         public object EditValue
         {
             get { return Value; }
@@ -958,6 +941,18 @@ namespace DevExpress.XtraEditors
         public PictureEdit() { SizeMode = PictureBoxSizeMode.Zoom; }
         public RepositoryItemPictureEdit Properties { get; } = new RepositoryItemPictureEdit();
         public ScrollBarStub HScrollBar { get; } = new ScrollBarStub();
+        public float HorizontalScrollPosition { get; set; }
+        public float VerticalScrollPosition { get; set; }
+
+        /// <summary>The image point under a point of the control (zoomed picture, centred).</summary>
+        public Point ViewportToImage(Point p)
+        {
+            if (Image == null || Width == 0 || Height == 0) return p;
+            float scale = Math.Min((float)ClientSize.Width / Image.Width, (float)ClientSize.Height / Image.Height);
+            if (scale <= 0) return p;
+            float ox = (ClientSize.Width - Image.Width * scale) / 2, oy = (ClientSize.Height - Image.Height * scale) / 2;
+            return new Point((int)((p.X - ox) / scale), (int)((p.Y - oy) / scale));
+        }
         public ScrollBarStub VScrollBar { get; } = new ScrollBarStub();
         public object EditValue
         {
@@ -998,11 +993,15 @@ namespace DevExpress.XtraEditors
     public class CheckedListBoxItemCollection : System.Collections.ObjectModel.Collection<CheckedListBoxItem>
     {
         internal event EventHandler Changed;
+        int updates;
+        public void BeginUpdate() { updates++; }
+        public void EndUpdate() { if (--updates <= 0) { updates = 0; Changed?.Invoke(this, EventArgs.Empty); } }
         public void AddRange(CheckedListBoxItem[] items) { foreach (var i in items) Add(i); }
-        public void Add(object value, bool isChecked) { Add(new CheckedListBoxItem(value, isChecked)); }
-        protected override void InsertItem(int index, CheckedListBoxItem item) { base.InsertItem(index, item); Changed?.Invoke(this, EventArgs.Empty); }
-        protected override void RemoveItem(int index) { base.RemoveItem(index); Changed?.Invoke(this, EventArgs.Empty); }
-        protected override void ClearItems() { base.ClearItems(); Changed?.Invoke(this, EventArgs.Empty); }
+        public int Add(object value) { Add(value as CheckedListBoxItem ?? new CheckedListBoxItem(value)); return Count - 1; }
+        void Fire() { if (updates == 0) Changed?.Invoke(this, EventArgs.Empty); }
+        protected override void InsertItem(int index, CheckedListBoxItem item) { base.InsertItem(index, item); Fire(); }
+        protected override void RemoveItem(int index) { base.RemoveItem(index); Fire(); }
+        protected override void ClearItems() { base.ClearItems(); Fire(); }
     }
 
     public class CheckedListBoxControl : CheckedListBox
