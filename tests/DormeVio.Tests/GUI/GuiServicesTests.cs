@@ -65,7 +65,20 @@ namespace DormeVio.Tests.GUI
 
             Assert.Equal((decimal)expected, fee);
         }
+    }
 
+    /// <summary>
+    /// ChartManager re-initializes the process-wide ScriptsManager, so this runs apart from the
+    /// script tests of the other classes.
+    /// </summary>
+    [CollectionDefinition("ScriptsManager wiring", DisableParallelization = true)]
+    public class ScriptsManagerWiringCollection
+    {
+    }
+
+    [Collection("ScriptsManager wiring")]
+    public class ChartManagerWiringTests
+    {
         // A robot built from a template (trend-line robot) asks the script library for a new
         // strategy by name and source; ChartManager's start-up lets the library make one.
         [Fact]
