@@ -214,21 +214,18 @@ namespace GUI.Charting
             {
                 KillHistoryRequests4Chart(chart);
                 lock (locker)
-                {
                     charts.Remove(chart);
-                    LastChart = LastChart == chart ? null : LastChart;
-                }
             };
         }
 
         /// <summary>
-        /// The chart whose indicators were changed last.
+        /// The chart's settings (indicators, styles) become the template new charts open with,
+        /// as the chart's properties dialog does when it applies changes.
         /// </summary>
-        public ChartingControl LastChart { get; private set; }
-
         public void SetLastTemplate(ChartingControl chart)
         {
-            LastChart = chart;
+            if (chart.BaseForm != null && !Config.IsLoading)
+                Config.Instance.Templates.SaveTemplate(chart.BaseForm);
         }
 
         /// <summary>
