@@ -520,9 +520,12 @@ namespace GUI.MAT
             }
         }
 
+        /// <summary>
+        /// Saving drops the old binary, so the strategy is saved first and then built.
+        /// </summary>
         private void strategyWizardControl_FinishClick(object sender, CancelEventArgs e)
         {
-            if (!Build() || !Save())
+            if (!Save() || !Build())
             {
                 e.Cancel = true;
                 return;
