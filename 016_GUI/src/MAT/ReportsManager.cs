@@ -38,7 +38,12 @@ namespace GUI.MAT
         private readonly List<IOptimizationReport> optimizationReports = new List<IOptimizationReport>();
         private readonly Dictionary<int, MTSWorker> loadedWorkers = new Dictionary<int, MTSWorker>();
         private readonly Dictionary<int, ReadOnlyCollection<IndicatorToDraw>> indicators = new Dictionary<int, ReadOnlyCollection<IndicatorToDraw>>();
-        private int lastLoadedId = -1;
+        /// <summary>
+        /// Robots read from report files get ids from here on, apart from those of the live
+        /// robots (which count from 1).
+        /// </summary>
+        private const int LoadedIdBase = 1000000;
+        private int lastLoadedId = LoadedIdBase;
 
         public static ReportsManager Instance
         {
@@ -158,8 +163,7 @@ namespace GUI.MAT
 
         /// <summary>
         /// Reads a robot's report (robot, signals, trades) from a file the user picks and shows
-        /// it in the report; the report's MTSID stays negative when nothing is read. Robots read
-        /// from files get ids below those of the live robots: -2, -3, ...
+        /// it in the report; the report's MTSID stays negative when nothing is read.
         /// </summary>
         public void LoadReport(IMTSReport report)
         {
@@ -177,8 +181,7 @@ namespace GUI.MAT
                 MTSWorker mts = saver.Mts;
                 lock (locker)
                 {
-                    lastLoadedId = Math.Min(lastLoadedId, -1) - 1;
-                    mts.MTSID = lastLoadedId;
+                    mts.MTSID = ++lastLoadedId;
                     loadedWorkers[mts.MTSID] = mts;
                 }
                 report.SetupSources(mts.MTSID, mts, mts, mts, null);
