@@ -68,12 +68,10 @@ namespace DevExpress.XtraBars
         public bool Enabled { get { return enabled; } set { enabled = value; Update(i => i.Enabled = value); } }
         public BarItemVisibility Visibility { get { return visibility; } set { visibility = value; Update(i => i.Visible = IsVisible); } }
         public Image Glyph { get { return glyph; } set { glyph = value; Update(i => i.Image = value); } }
-        public Image LargeGlyph { get; set; }
         public int ImageIndex { get; set; } = -1;
         public BarShortcut ItemShortcut { get; set; } = BarShortcut.Empty;
         public string ShortcutKeyDisplayString { get; set; }
         public BarItemPaintStyle PaintStyle { get; set; }
-        public AppearanceObject ItemAppearance { get; } = new AppearanceObject();
         public event ItemClickEventHandler ItemClick;
 
         internal bool IsVisible { get { return visibility == BarItemVisibility.Always || visibility == BarItemVisibility.OnlyInRuntime; } }
@@ -121,7 +119,6 @@ namespace DevExpress.XtraBars
         public bool Down { get; set; }
         public int GroupIndex { get; set; }
         public PopupMenu DropDownControl { get; set; }
-        public bool AllowAllUp { get; set; }
     }
 
     public class BarCheckItem : BarItem
@@ -303,8 +300,6 @@ namespace DevExpress.XtraBars
         public bool DrawDragBorder { get; set; } = true;
         public bool MultiLine { get; set; }
         public bool UseWholeRow { get; set; }
-        public bool DrawSizeGrip { get; set; }
-        public bool AllowRename { get; set; }
     }
 
     /// <summary>A bar: a tool strip (main menu, status bar or tool bar) shown in the dock control of its DockStyle.</summary>
@@ -344,7 +339,6 @@ namespace DevExpress.XtraBars
         internal BarItems(BarManager manager) { this.manager = manager; }
         public void AddRange(BarItem[] items) { foreach (var i in items) Add(i); }
         public BarItem this[string name] { get { return this.FirstOrDefault(i => i.Name == name); } }
-        public BarItem FindById(int id) { return this.FirstOrDefault(i => i.Id == id); }
         protected override void InsertItem(int index, BarItem item)
         {
             base.InsertItem(index, item);
@@ -396,7 +390,6 @@ namespace DevExpress.XtraBars
         public Bar StatusBar { get; set; }
         public bool AllowCustomization { get; set; } = true;
         public bool AllowQuickCustomization { get; set; } = true;
-        public bool ShowScreenTipsInToolbars { get; set; } = true;
         public object Images { get; set; }
         public object Controller { get; set; }
         public RepositoryItemCollection RepositoryItems { get; } = new RepositoryItemCollection();
@@ -533,7 +526,6 @@ namespace DevExpress.XtraBars
         public bool CloseOnLostFocus { get; set; } = true;
         public bool CloseOnOuterMouseClick { get; set; } = true;
         public bool ShowCloseButton { get; set; }
-        public bool ShowSizeGrip { get; set; }
         public event EventHandler Popup;
         public event EventHandler CloseUp;
 

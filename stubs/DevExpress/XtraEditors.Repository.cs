@@ -52,7 +52,6 @@ namespace DevExpress.XtraEditors.Controls
     {
         public event EventHandler CollectionChanged;
         public void AddRange(EditorButton[] buttons) { foreach (var b in buttons) Add(b); }
-        public int VisibleCount { get { int n = 0; foreach (var b in this) if (b.Visible) n++; return n; } }
         protected override void InsertItem(int index, EditorButton item) { base.InsertItem(index, item); Renumber(); }
         protected override void RemoveItem(int index) { base.RemoveItem(index); Renumber(); }
         protected override void ClearItems() { base.ClearItems(); Renumber(); }
@@ -204,10 +203,6 @@ namespace DevExpress.XtraEditors.Mask
         public string EditMask { get; set; } = "";
         public bool UseMaskAsDisplayFormat { get; set; }
         public bool IgnoreMaskBlank { get; set; } = true;
-        public bool SaveLiteral { get; set; } = true;
-        public bool ShowPlaceHolders { get; set; } = true;
-        public char PlaceHolder { get; set; } = '_';
-        public bool BeepOnError { get; set; }
         public System.Globalization.CultureInfo Culture { get; set; }
     }
 }
@@ -234,8 +229,6 @@ namespace DevExpress.XtraEditors.Repository
         public object Tag { get; set; }
         public AppearanceObject Appearance { get; } = new AppearanceObject();
         public AppearanceObject AppearanceDisabled { get; } = new AppearanceObject();
-        public AppearanceObject AppearanceFocused { get; } = new AppearanceObject();
-        public AppearanceObject AppearanceReadOnly { get; } = new AppearanceObject();
         public UserLookAndFeel LookAndFeel { get; } = new UserLookAndFeel(null);
         public bool AutoHeight { get; set; } = true;
         public bool AllowFocused { get; set; } = true;
@@ -248,7 +241,6 @@ namespace DevExpress.XtraEditors.Repository
         public EditValueChangedFiringMode EditValueChangedFiringMode { get; set; }
         public FormatInfo DisplayFormat { get; } = new FormatInfo();
         public FormatInfo EditFormat { get; } = new FormatInfo();
-        public bool ExportMode { get; set; }
 
         public event EventHandler EditValueChanged;
         public event ChangingEventHandler EditValueChanging;
@@ -286,7 +278,6 @@ namespace DevExpress.XtraEditors.Repository
 
         public virtual void BeginUpdate() { }
         public virtual void EndUpdate() { OnPropertiesChanged(); }
-        public virtual string EditorTypeName { get { return GetType().Name.Replace("RepositoryItem", ""); } }
     }
 
     public class RepositoryItemTextEdit : RepositoryItem
@@ -295,7 +286,6 @@ namespace DevExpress.XtraEditors.Repository
         public MaskProperties Mask { get; } = new MaskProperties();
         public int MaxLength { get { return maxLength; } set { maxLength = value; OnPropertiesChanged(); } }
         public char PasswordChar { get { return passwordChar; } set { passwordChar = value; OnPropertiesChanged(); } }
-        public bool UseSystemPasswordChar { get; set; }
         public CharacterCasing CharacterCasing { get; set; }
         public HorzAlignment HAlignment { get; set; }
         public DefaultBoolean AllowNullInput { get; set; }
@@ -321,7 +311,6 @@ namespace DevExpress.XtraEditors.Repository
         }
         public EditorButtonCollection Buttons { get; } = new EditorButtonCollection();
         public TextEditStyles TextEditStyle { get { return textEditStyle; } set { textEditStyle = value; OnPropertiesChanged(); } }
-        public bool ShowDropDown { get; set; }
         public event ButtonPressedEventHandler ButtonClick;
         public event ButtonPressedEventHandler ButtonPressed;
         protected internal void RaiseButtonClick(object sender, EditorButton button)
@@ -337,10 +326,8 @@ namespace DevExpress.XtraEditors.Repository
         public RepositoryItemPopupBase() { Buttons.Clear(); Buttons.Add(new EditorButton(ButtonPredefines.Combo)); }
         public Size PopupFormSize { get; set; }
         public Size PopupFormMinSize { get; set; }
-        public bool ShowPopupShadow { get; set; } = true;
         public bool CloseOnOuterMouseClick { get; set; } = true;
         public PopupCloseMode CloseUpKey { get; set; }
-        public bool PopupSizeable { get; set; } = true;
         public event EventHandler Popup;
         public event CancelEventHandler QueryPopUp;
         public event CloseUpEventHandler CloseUp;
@@ -356,13 +343,7 @@ namespace DevExpress.XtraEditors.Repository
         public RepositoryItemComboBox() { Items.Changed += (s, e) => OnPropertiesChanged(); }
         public ComboBoxItemCollection Items { get; } = new ComboBoxItemCollection();
         public int DropDownRows { get; set; } = 7;
-        public int DropDownItemHeight { get; set; }
         public bool Sorted { get; set; }
-        public bool AutoComplete { get; set; } = true;
-        public bool CycleOnDblClick { get; set; } = true;
-        public bool ImmediatePopup { get; set; }
-        public bool UseCtrlScroll { get; set; }
-        public bool HighlightedItemStyle { get; set; }
         public bool CaseSensitiveSearch { get; set; }
         public event MeasureItemEventHandler MeasureItem;
         public event EventHandler SelectedIndexChanged;
@@ -373,14 +354,10 @@ namespace DevExpress.XtraEditors.Repository
 
     public class RepositoryItemMRUEdit : RepositoryItemComboBox
     {
-        public int MaxItemCount { get; set; } = 10;
-        public bool AllowRemoveMRUItems { get; set; } = true;
     }
 
     public class RepositoryItemImageComboBox : RepositoryItemComboBox
     {
-        public object SmallImages { get; set; }
-        public object LargeImages { get; set; }
         public HorzAlignment GlyphAlignment { get; set; }
         public new ImageComboBoxItemCollection Items { get; } = new ImageComboBoxItemCollection();
         public RepositoryItemImageComboBox() { Items.Changed += (s, e) => OnPropertiesChanged(); }
@@ -403,26 +380,19 @@ namespace DevExpress.XtraEditors.Repository
 
     public class RepositoryItemColorEdit : RepositoryItemPopupBase
     {
-        public bool ShowSystemColors { get; set; } = true;
         public bool ShowWebColors { get; set; } = true;
-        public bool StoreColorAsInteger { get; set; }
         public ColorDialogOptions ColorDialogOptions { get; } = new ColorDialogOptions();
     }
 
     public class ColorDialogOptions
     {
         public bool ShowMakeWebSafeButton { get; set; } = true;
-        public bool AllowTransparency { get; set; } = true;
     }
 
     public class RepositoryItemDateEdit : RepositoryItemPopupBase
     {
         public DateTime MinValue { get; set; } = DateTime.MinValue;
         public DateTime MaxValue { get; set; } = DateTime.MaxValue;
-        public DateTime NullDate { get; set; } = DateTime.MinValue;
-        public bool ShowToday { get; set; } = true;
-        public bool ShowClear { get; set; } = true;
-        public DefaultBoolean CalendarTimeEditing { get; set; }
         public RepositoryItemTimeEdit CalendarTimeProperties { get; } = new RepositoryItemTimeEdit();
         public DevExpress.XtraEditors.Repository.VistaCalendarViewStyle VistaCalendarViewStyle { get; set; }
         public DefaultBoolean VistaDisplayMode { get; set; }
@@ -435,7 +405,6 @@ namespace DevExpress.XtraEditors.Repository
     {
         public RepositoryItemTimeEdit() { Buttons.Clear(); Buttons.Add(new EditorButton(ButtonPredefines.SpinUp)); }
         public TimeEditStyle TimeEditStyle { get; set; }
-        public bool ShowMeridian { get; set; }
         public DateTime TouchUIMinValue { get; set; } = DateTime.MinValue;
         public DateTime TouchUIMaxValue { get; set; } = DateTime.MaxValue;
     }
@@ -443,8 +412,6 @@ namespace DevExpress.XtraEditors.Repository
     public class RepositoryItemTimeSpanEdit : RepositoryItemTimeEdit
     {
         public bool AllowEditDays { get; set; } = true;
-        public bool AllowEditHours { get; set; } = true;
-        public bool AllowEditMinutes { get; set; } = true;
         public bool AllowEditSeconds { get; set; } = true;
         public new TimeSpan TouchUIMinValue { get; set; } = TimeSpan.Zero;
         public new TimeSpan TouchUIMaxValue { get; set; } = TimeSpan.MaxValue;
@@ -460,7 +427,6 @@ namespace DevExpress.XtraEditors.Repository
         public decimal MinValue { get { return minValue; } set { minValue = value; OnPropertiesChanged(); } }
         public decimal Increment { get { return increment; } set { increment = value; OnPropertiesChanged(); } }
         public bool IsFloatValue { get { return isFloatValue; } set { isFloatValue = value; OnPropertiesChanged(); } }
-        public bool AllowMouseWheel { get; set; } = true;
     }
 
     public class RepositoryItemCheckEdit : RepositoryItem
@@ -474,8 +440,6 @@ namespace DevExpress.XtraEditors.Repository
         public HorzAlignment GlyphAlignment { get; set; }
         public object ValueChecked { get; set; } = true;
         public object ValueUnchecked { get; set; } = false;
-        public object ValueGrayed { get; set; }
-        public bool AllowGrayed { get; set; }
         public event EventHandler CheckedChanged;
         public event EventHandler CheckStateChanged;
         protected internal void RaiseCheckedChanged(object sender) { CheckedChanged?.Invoke(sender, EventArgs.Empty); }
@@ -557,7 +521,6 @@ namespace DevExpress.XtraEditors.Repository
     public class RepositoryItemPopupContainerEdit : RepositoryItemPopupBase
     {
         public PopupContainerControl PopupControl { get; set; }
-        public bool ShowPopupCloseButton { get; set; } = true;
     }
 
     public class RepositoryItemHyperLinkEdit : RepositoryItemButtonEdit
@@ -570,8 +533,6 @@ namespace DevExpress.XtraEditors.Repository
     public class RepositoryItemRichTextEdit : RepositoryItem
     {
         public XtraRichEdit.DocumentFormat DocumentFormat { get; set; }
-        public int MaxHeight { get; set; }
-        public int CustomHeight { get; set; }
         public override string GetDisplayText(object value)
         {
             var s = Convert.ToString(value);
@@ -601,8 +562,6 @@ namespace DevExpress.XtraEditors.Repository
         public int Minimum { get { return minimum; } set { minimum = value; OnPropertiesChanged(); } }
         public int TickFrequency { get { return tickFrequency; } set { tickFrequency = value; OnPropertiesChanged(); } }
         public bool ShowValueToolTip { get; set; }
-        public int SmallChange { get; set; } = 1;
-        public int LargeChange { get; set; } = 5;
     }
 
     public class RepositoryItemProgressBar : RepositoryItem

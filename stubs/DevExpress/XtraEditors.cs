@@ -296,7 +296,6 @@ namespace DevExpress.XtraEditors
         protected virtual RepositoryItemTextEdit CreateProperties() { return new RepositoryItemTextEdit(); }
         public IDXMenuManager MenuManager { get; set; }
         public string ToolTip { get; set; }
-        public bool IsModified { get { return Modified; } set { Modified = value; } }
         public virtual object EditValue { get { return Text; } set { Text = value == null || value is DBNull ? "" : Properties.GetDisplayText(value); } }
         public event EventHandler EditValueChanged;
         public event ChangingEventHandler EditValueChanging;
@@ -455,7 +454,6 @@ namespace DevExpress.XtraEditors
         }
 
         protected virtual void OnPopupClosed(PopupCloseMode closeMode) { }
-        public void CancelPopup() { ClosePopup(PopupCloseMode.Cancel); }
     }
 
     /// <summary>Editor whose popup shows a PopupContainerControl under it.</summary>

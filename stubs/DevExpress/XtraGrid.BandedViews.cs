@@ -72,7 +72,6 @@ namespace DevExpress.XtraGrid.Views.BandedGrid
         public bool Contains(BandedGridColumn column) { return list.Contains(column); }
         public int IndexOf(BandedGridColumn column) { return list.IndexOf(column); }
         public void MoveTo(int index, BandedGridColumn column) { if (list.Remove(column)) { list.Insert(Math.Max(0, Math.Min(index, list.Count)), column); column.SetOwnerBand(band); } }
-        public int VisibleColumnCount { get { return list.Count(c => c.Visible); } }
         public IEnumerator<BandedGridColumn> GetEnumerator() { return list.GetEnumerator(); }
         IEnumerator IEnumerable.GetEnumerator() { return list.GetEnumerator(); }
         object IList.this[int index] { get { return list[index]; } set { throw new NotSupportedException(); } }
@@ -119,7 +118,6 @@ namespace DevExpress.XtraGrid.Views.BandedGrid
         public OptionsBand OptionsBand { get; } = new OptionsBand();
         public AppearanceObject AppearanceHeader { get; } = new AppearanceObject();
         public GridBandCollection Children { get; } = new GridBandCollection(null);
-        public GridBand ParentBand { get { return null; } }
         public int Index { get { return view == null ? -1 : view.Bands.IndexOf(this); } }
         public BandedGridView View { get { return view; } }
         public string GetTextCaption() { return Caption; }
@@ -134,7 +132,6 @@ namespace DevExpress.XtraGrid.Views.BandedGrid
         public int Count { get { return list.Count; } }
         public GridBand this[int index] { get { return list[index]; } }
         public GridBand this[string name] { get { return list.FirstOrDefault(b => b.Name == name); } }
-        public GridBand AddBand(string caption) { var b = new GridBand { Caption = caption }; Add(b); return b; }
         public int Add(GridBand band)
         {
             if (list.Contains(band)) return list.IndexOf(band);
@@ -158,7 +155,6 @@ namespace DevExpress.XtraGrid.Views.BandedGrid
             foreach (var b in list) if (b.Visible) b.VisibleIndex = i++;
             view?.OnColumnsChanged2();
         }
-        public int VisibleBandCount { get { return list.Count(b => b.Visible); } }
         public IEnumerator<GridBand> GetEnumerator() { return list.GetEnumerator(); }
         IEnumerator IEnumerable.GetEnumerator() { return list.GetEnumerator(); }
         object IList.this[int index] { get { return list[index]; } set { throw new NotSupportedException(); } }
@@ -181,8 +177,6 @@ namespace DevExpress.XtraGrid.Views.BandedGrid
         public BandedGridView(GridControl grid) : this() { if (grid != null) GridControl = grid; }
         protected override string ViewName { get { return "BandedGridView"; } }
         public GridBandCollection Bands { get; }
-        public int BandPanelRowHeight { get; set; } = -1;
-        public int MinBandPanelRowCount { get; set; } = 1;
 
         internal void OnBandAdded(GridBand band) { OnColumnsChanged2(); }
         internal void OnColumnsChanged2() { if (updateCount == 0) LayoutChanged(); }
@@ -257,14 +251,12 @@ namespace DevExpress.XtraGrid.Views.BandedGrid
             }
         }
         public bool InBandPanel { get { var t = base.HitTest; return t == GridHitTest.Band || t == GridHitTest.BandEdge || t == GridHitTest.BandPanel || t == GridHitTest.BandPanelRow; } }
-        public bool InBand { get { return base.HitTest == GridHitTest.Band || base.HitTest == GridHitTest.BandEdge; } }
     }
 
     /// <summary>Where a dragged column would drop (row and column index within its band).</summary>
     public class AdvBandedColumnPositionInfo : PositionInfo
     {
         public int RowIndex { get; set; }
-        public int ColIndex { get; set; }
         public GridBand Band { get; set; }
     }
 
@@ -310,8 +302,6 @@ namespace DevExpress.XtraGrid.Views.Card
     {
         public bool ShowCardExpandButton { get; set; } = true;
         public bool ShowQuickCustomizeButton { get; set; } = true;
-        public bool ShowCardCaption { get; set; } = true;
-        public bool ShowLines { get; set; } = true;
     }
 
     public class CardOptionsBehavior
@@ -353,7 +343,6 @@ namespace DevExpress.XtraGrid.Views.Card
         protected override string ViewName { get { return "CardView"; } }
         public string CardCaptionFormat { get; set; } = "";
         public int FocusedCardTopFieldIndex { get; set; }
-        public int CardWidth { get; set; } = 200;
         public new CardOptionsView OptionsView { get; } = new CardOptionsView();
         public new CardOptionsBehavior OptionsBehavior { get; } = new CardOptionsBehavior();
         public event CardCaptionCustomDrawEventHandler CustomDrawCardCaption;

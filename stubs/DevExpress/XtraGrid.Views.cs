@@ -67,7 +67,6 @@ namespace DevExpress.XtraGrid.Views.Base
             ListChanged?.Invoke(this, e);
         }
 
-        public int ListSourceRowCount { get { return List?.Count ?? 0; } }
         public int GetControllerRow(int rowHandle) { return rowHandle; }
         public object GetRow(int listIndex) { return List != null && listIndex >= 0 && listIndex < List.Count ? List[listIndex] : null; }
         public object GetValue(int listIndex, string field)
@@ -106,15 +105,9 @@ namespace DevExpress.XtraGrid.Views.Base
         public BorderStyles BorderStyle { get; set; }
         protected virtual string ViewName { get { return "BaseView"; } }
         public bool IsLoading { get; protected set; }
-        public bool IsDefaultState { get { return true; } }
-        public BaseView ParentView { get { return null; } }
-        public bool IsDetailView { get { return false; } }
-        public virtual bool IsFocusedView { get { return true; } }
 
         public virtual void BeginUpdate() { updateCount++; }
         public virtual void EndUpdate() { if (--updateCount <= 0) { updateCount = 0; LayoutChanged(); } }
-        public virtual void CancelUpdate() { if (--updateCount < 0) updateCount = 0; }
-        public bool IsUpdateLocked { get { return updateCount > 0; } }
         public virtual void BeginDataUpdate() { BeginUpdate(); }
         public virtual void EndDataUpdate() { EndUpdate(); }
         public virtual void BeginInit() { IsLoading = true; BeginUpdate(); }
@@ -157,8 +150,6 @@ namespace DevExpress.XtraGrid.Views.Base
         public virtual void SaveLayoutToStream(Stream stream, OptionsLayoutBase options) { }
         public virtual void RestoreLayoutFromStream(Stream stream) { RestoreLayoutFromStream(stream, OptionsLayoutBase.FullLayout); }
         public virtual void RestoreLayoutFromStream(Stream stream, OptionsLayoutBase options) { }
-        public void SaveLayoutToXml(string path) { using (var f = File.Create(path)) SaveLayoutToStream(f); }
-        public void RestoreLayoutFromXml(string path) { using (var f = File.OpenRead(path)) RestoreLayoutFromStream(f); }
         public virtual BaseViewInfo GetViewInfo() { return null; }
         public virtual void ShowPrintPreview() { }
     }
@@ -195,15 +186,11 @@ namespace DevExpress.XtraGrid.Views.Base
         public ColumnViewOptionsFind OptionsFind { get; } = new ColumnViewOptionsFind();
         public string GroupFormat { get; set; } = "{0}: [#image]{1} {2}";
         public virtual int GroupCount { get; set; }
-        public string FindFilterText { get; set; }
-        public bool IsEditing { get; protected set; }
         /// <summary>The in-place editor (the stand-in edits no cells in place).</summary>
         public XtraEditors.BaseEdit ActiveEditor { get { return null; } }
 
         public CriteriaOperator ActiveFilterCriteria { get { return filterCriteria; } set { filterCriteria = value; RefreshData(); } }
         public bool ActiveFilterEnabled { get { return activeFilterEnabled; } set { activeFilterEnabled = value; RefreshData(); } }
-        public string ActiveFilterString { get { return filterCriteria == null ? "" : filterCriteria.ToString(); } }
-        public void ClearColumnsFilter() { ActiveFilterCriteria = null; }
 
         protected override void OnGridControlChanged()
         {
@@ -316,21 +303,16 @@ namespace DevExpress.XtraGrid.Views.Base
         public virtual int RowCount { get { return rows.Count; } }
         public int DataRowCount { get { return rows.Count; } }
         public bool IsValidRowHandle(int rowHandle) { return rowHandle >= 0 && rowHandle < rows.Count; }
-        public bool IsDataRow(int rowHandle) { return IsValidRowHandle(rowHandle); }
         public bool IsGroupRow(int rowHandle) { return false; }
-        public bool IsNewItemRow(int rowHandle) { return rowHandle == GridControl.NewItemRowHandle; }
-        public bool IsFilterRow(int rowHandle) { return rowHandle == GridControl.AutoFilterRowHandle; }
         public int GetDataSourceRowIndex(int rowHandle) { return IsValidRowHandle(rowHandle) ? rows[rowHandle] : -1; }
         public int GetRowHandle(int dataSourceIndex) { int h = rows.IndexOf(dataSourceIndex); return h >= 0 ? h : GridControl.InvalidRowHandle; }
         public int GetVisibleIndex(int rowHandle) { return IsValidRowHandle(rowHandle) ? rowHandle : -1; }
         public int GetNextVisibleRow(int visibleIndex) { return visibleIndex + 1 < RowCount ? visibleIndex + 1 : GridControl.InvalidRowHandle; }
-        public int GetPrevVisibleRow(int visibleIndex) { return visibleIndex > 0 ? visibleIndex - 1 : GridControl.InvalidRowHandle; }
         public int GetVisibleRowHandle(int visibleIndex) { return IsValidRowHandle(visibleIndex) ? visibleIndex : GridControl.InvalidRowHandle; }
         public object GetRow(int rowHandle) { return dataController.GetRow(GetDataSourceRowIndex(rowHandle)); }
         public DataRow GetDataRow(int rowHandle) { return (GetRow(rowHandle) as DataRowView)?.Row; }
         public object GetFocusedRow() { return GetRow(focusedRowHandle); }
         public DataRow GetFocusedDataRow() { return GetDataRow(focusedRowHandle); }
-        public int GetFocusedDataSourceRowIndex() { return GetDataSourceRowIndex(focusedRowHandle); }
 
         internal object GetListValue(int listIndex, GridColumn column)
         {
@@ -343,7 +325,6 @@ namespace DevExpress.XtraGrid.Views.Base
         public object GetRowCellValue(int rowHandle, string fieldName) { return GetRowCellValue(rowHandle, Columns[fieldName] ?? new GridColumn { FieldName = fieldName }); }
         public object GetFocusedRowCellValue(GridColumn column) { return GetRowCellValue(focusedRowHandle, column); }
         public object GetFocusedRowCellValue(string fieldName) { return GetRowCellValue(focusedRowHandle, fieldName); }
-        public object GetListSourceRowCellValue(int listSourceRowIndex, string fieldName) { return dataController.GetValue(listSourceRowIndex, fieldName); }
 
         public void SetRowCellValue(int rowHandle, GridColumn column, object value)
         {
@@ -353,7 +334,6 @@ namespace DevExpress.XtraGrid.Views.Base
             RefreshRow(rowHandle);
         }
         public void SetRowCellValue(int rowHandle, string fieldName, object value) { SetRowCellValue(rowHandle, Columns[fieldName] ?? new GridColumn { FieldName = fieldName }, value); }
-        public void SetFocusedRowCellValue(GridColumn column, object value) { SetRowCellValue(focusedRowHandle, column, value); }
         protected virtual void RaiseCellValueChanged(CellValueChangedEventArgs e) { }
 
         public string GetRowCellDisplayText(int rowHandle, GridColumn column)
@@ -362,7 +342,6 @@ namespace DevExpress.XtraGrid.Views.Base
             return GetDisplayText(column, GetListValue(li, column), li);
         }
         public string GetRowCellDisplayText(int rowHandle, string fieldName) { return GetRowCellDisplayText(rowHandle, Columns[fieldName]); }
-        public string GetFocusedRowCellDisplayText(GridColumn column) { return GetRowCellDisplayText(focusedRowHandle, column); }
 
         internal string GetDisplayText(GridColumn column, object value, int listIndex)
         {
@@ -382,11 +361,6 @@ namespace DevExpress.XtraGrid.Views.Base
         {
             for (int h = Math.Max(0, startRowHandle); h < rows.Count; h++)
                 if (Equals(GetRowCellValue(h, column), value) || value != null && Equals(Convert.ToString(GetRowCellValue(h, column)), Convert.ToString(value))) return h;
-            return GridControl.InvalidRowHandle;
-        }
-        public int LocateByDisplayText(int startRowHandle, GridColumn column, string text)
-        {
-            for (int h = Math.Max(0, startRowHandle); h < rows.Count; h++) if (GetRowCellDisplayText(h, column) == text) return h;
             return GridControl.InvalidRowHandle;
         }
 
@@ -445,11 +419,9 @@ namespace DevExpress.XtraGrid.Views.Base
         public int SelectedRowsCount { get { return GetSelectedRows().Length; } }
         public bool IsRowSelected(int rowHandle) { return GetSelectedRows().Contains(rowHandle); }
         public void SelectRow(int rowHandle) { SetSelected(rowHandle, true); }
-        public void UnselectRow(int rowHandle) { SetSelected(rowHandle, false); }
         public void InvertRowSelection(int rowHandle) { SetSelected(rowHandle, !IsRowSelected(rowHandle)); }
         public void SelectAll() { var g = GridControl?.Grid; if (g != null) g.SelectAll(); }
         public void ClearSelection() { var g = GridControl?.Grid; if (g != null) g.ClearSelection(); }
-        public void SelectRange(int startRowHandle, int endRowHandle) { for (int h = Math.Min(startRowHandle, endRowHandle); h <= Math.Max(startRowHandle, endRowHandle); h++) SelectRow(h); }
 
         void SetSelected(int rowHandle, bool value)
         {
@@ -458,21 +430,13 @@ namespace DevExpress.XtraGrid.Views.Base
             grid.Rows[rowHandle].Selected = value;
         }
 
-        public void MoveFirst() { FocusedRowHandle = 0; }
-        public void MoveLast() { FocusedRowHandle = RowCount - 1; }
-        public void MoveNext() { if (focusedRowHandle + 1 < RowCount) FocusedRowHandle = focusedRowHandle + 1; }
-        public void MovePrev() { if (focusedRowHandle > 0) FocusedRowHandle = focusedRowHandle - 1; }
-        public void MoveBy(int delta) { int h = Math.Max(0, Math.Min(RowCount - 1, focusedRowHandle + delta)); FocusedRowHandle = h; }
 
         public virtual void RefreshRow(int rowHandle)
         {
             var grid = GridControl?.Grid;
             if (grid != null && rowHandle >= 0 && rowHandle < grid.RowCount) grid.InvalidateRow(rowHandle);
         }
-        public void RefreshRowCell(int rowHandle, GridColumn column) { RefreshRow(rowHandle); }
         public void InvalidateRow(int rowHandle) { RefreshRow(rowHandle); }
-        public void InvalidateRowCell(int rowHandle, GridColumn column) { RefreshRow(rowHandle); }
-        public void InvalidateRows() { Invalidate(); }
 
         public void MakeRowVisible(int rowHandle) { MakeRowVisible(rowHandle, false); }
         public void MakeRowVisible(int rowHandle, bool invalidate)
@@ -504,7 +468,6 @@ namespace DevExpress.XtraGrid.Views.Base
             list.RemoveAt(li);
             RefreshData();
         }
-        public void DeleteSelectedRows() { foreach (var h in GetSelectedRows().OrderByDescending(h => h)) DeleteRow(h); }
 
         // ---- painting ----
         internal virtual bool PaintCell(Graphics g, Rectangle bounds, int rowHandle, GridColumn column, bool selected) { return false; }
@@ -542,7 +505,6 @@ namespace DevExpress.XtraGrid.Views.Base
         public void ExportToCsv(string path) { Export(path, ";"); }
         public void ExportToText(string path) { Export(path, "\t"); }
         public void ExportToXlsx(string path) { Export(path, "\t"); }
-        public void ExportToXls(string path) { Export(path, "\t"); }
 
         void Export(string path, string sep)
         {
@@ -553,12 +515,6 @@ namespace DevExpress.XtraGrid.Views.Base
             File.WriteAllText(path, sb.ToString(), Encoding.UTF8);
         }
 
-        public void ShowEditor() { }
-        public void HideEditor() { }
-        public void CloseEditor() { }
-        public bool PostEditor() { return true; }
-        public void UpdateCurrentRow() { }
-        public void CancelUpdateCurrentRow() { }
         public void ShowFilterEditor(GridColumn column) { }
     }
 
@@ -622,8 +578,6 @@ namespace DevExpress.XtraGrid.Views.Base
         public string DisplayText { get; set; }
         public int ListSourceRowIndex { get; }
         public int RowHandle { get; }
-        public int GroupRowHandle { get { return 0; } }
-        public bool IsForGroupRow { get { return false; } }
     }
     public delegate void CustomColumnDisplayTextEventHandler(object sender, CustomColumnDisplayTextEventArgs e);
 
@@ -639,8 +593,6 @@ namespace DevExpress.XtraGrid.Views.Base
         public ColumnSortOrder SortOrder { get; }
         public int Result { get; set; }
         public bool Handled { get; set; }
-        public object RowObject1 { get; internal set; }
-        public object RowObject2 { get; internal set; }
     }
     public delegate void CustomColumnSortEventHandler(object sender, CustomColumnSortEventArgs e);
 
@@ -670,7 +622,6 @@ namespace DevExpress.XtraGrid.Views.Base
         public Rectangle Bounds { get; }
         public AppearanceObject Appearance { get; }
         public bool Handled { get; set; }
-        public void DefaultDraw() { }
     }
 
     /// <summary>A cell about to be drawn: set Handled after drawing it yourself.</summary>
@@ -736,7 +687,6 @@ namespace DevExpress.XtraGrid.Views.Base.ViewInfo
         public Views.Base.BaseView View { get; }
         public GraphicsInfo GInfo { get; } = new GraphicsInfo();
         public Rectangle Bounds { get { return View.GridControl?.ClientRectangle ?? Rectangle.Empty; } }
-        public bool IsReady { get { return View.GridControl != null; } }
         public virtual void Calc(Graphics g, Rectangle bounds) { }
     }
 
@@ -762,7 +712,6 @@ namespace DevExpress.XtraGrid.Views.Grid
         public AppearanceObject FocusedRow { get; } = new AppearanceObject();
         public AppearanceObject FocusedCell { get; } = new AppearanceObject();
         public AppearanceObject SelectedRow { get; } = new AppearanceObject();
-        public AppearanceObject HideSelectionRow { get; } = new AppearanceObject();
         public AppearanceObject HeaderPanel { get; } = new AppearanceObject();
         public AppearanceObject BandPanel { get; } = new AppearanceObject();
         public AppearanceObject BandPanelBackground { get; } = new AppearanceObject();
@@ -774,9 +723,6 @@ namespace DevExpress.XtraGrid.Views.Grid
         public AppearanceObject FixedLine { get; } = new AppearanceObject();
         public AppearanceObject Empty { get; } = new AppearanceObject();
         public AppearanceObject ViewCaption { get; } = new AppearanceObject();
-        public AppearanceObject FooterPanel { get; } = new AppearanceObject();
-        public AppearanceObject Preview { get; } = new AppearanceObject();
-        public AppearanceObject CustomizationFormHint { get; } = new AppearanceObject();
     }
 
     public class GridOptionsView
@@ -797,11 +743,7 @@ namespace DevExpress.XtraGrid.Views.Grid
         public bool EnableAppearanceOddRow { get; set; }
         public bool AllowHtmlDrawGroups { get; set; } = true;
         public bool ShowFooter { get; set; }
-        public bool ShowAutoFilterRow { get; set; }
         public NewItemRowPosition NewItemRowPosition { get; set; }
-        public bool RowAutoHeight { get; set; }
-        public bool ShowPreview { get; set; }
-        public bool ShowChildrenInGroupPanel { get; set; }
         public GridFooterShowMode GroupFooterShowMode { get; set; }
     }
 
@@ -817,11 +759,7 @@ namespace DevExpress.XtraGrid.Views.Grid
         public DefaultBoolean AllowFixedGroups { get; set; }
         public DefaultBoolean AllowGroupExpandAnimation { get; set; }
         public bool KeepGroupExpandedOnSorting { get; set; } = true;
-        public bool AutoPopulateColumns { get; set; } = true;
-        public bool AutoSelectAllInEditor { get; set; } = true;
         public bool ImmediateUpdateRowPosition { get; set; } = true;
-        public bool FocusLeaveOnTab { get; set; }
-        public bool SmartVertScrollBar { get; set; } = true;
     }
 
     public class GridOptionsSelection
@@ -831,7 +769,6 @@ namespace DevExpress.XtraGrid.Views.Grid
         public bool EnableAppearanceFocusedRow { get; set; } = true;
         public bool EnableAppearanceHideSelection { get; set; } = true;
         public GridMultiSelectMode MultiSelectMode { get; set; }
-        public bool InvertSelection { get; set; }
     }
 
     public enum GridMultiSelectMode { RowSelect, CellSelect, CheckBoxRowSelect }
@@ -857,11 +794,6 @@ namespace DevExpress.XtraGrid.Views.Grid
         public bool AllowGroup { get; set; } = true;
         public bool AllowQuickHideColumns { get; set; } = true;
         public bool AllowSort { get; set; } = true;
-        public bool AllowBandMoving { get; set; } = true;
-        public bool AllowBandResizing { get; set; } = true;
-        public bool AllowChangeColumnParent { get; set; }
-        public bool AllowChangeBandParent { get; set; }
-        public bool ShowBandsInCustomizationForm { get; set; } = true;
     }
 
     public class GridOptionsHint
@@ -875,15 +807,12 @@ namespace DevExpress.XtraGrid.Views.Grid
     {
         public bool AutoFocusNewRow { get; set; }
         public bool AutoMoveRowFocus { get; set; } = true;
-        public bool EnterMoveNextColumn { get; set; }
-        public bool UseTabKey { get; set; } = true;
     }
 
     public class GridOptionsDetail
     {
         public bool EnableMasterViewMode { get; set; } = true;
         public bool ShowDetailTabs { get; set; } = true;
-        public bool AllowZoomDetail { get; set; } = true;
     }
 
     public class GridOptionsFilter : ColumnViewOptionsFilter
@@ -946,7 +875,6 @@ namespace DevExpress.XtraGrid.Views.Grid
         public RowStyleEventArgs(int rowHandle, AppearanceObject appearance) { RowHandle = rowHandle; Appearance = appearance; }
         public int RowHandle { get; }
         public AppearanceObject Appearance { get; }
-        public bool HighPriority { get; set; }
     }
     public delegate void RowStyleEventHandler(object sender, RowStyleEventArgs e);
 
@@ -983,7 +911,6 @@ namespace DevExpress.XtraGrid.Views.Grid
 
         protected override string ViewName { get { return "GridView"; } }
         public GridViewAppearances Appearance { get; } = new GridViewAppearances();
-        public GridViewAppearances AppearancePrint { get; } = new GridViewAppearances();
         public GridOptionsView OptionsView { get; } = new GridOptionsView();
         public GridOptionsBehavior OptionsBehavior { get; } = new GridOptionsBehavior();
         public GridOptionsSelection OptionsSelection { get; } = new GridOptionsSelection();
@@ -997,21 +924,12 @@ namespace DevExpress.XtraGrid.Views.Grid
         public int RowHeight { get; set; } = -1;
         public int RowSeparatorHeight { get; set; }
         public int FixedLineWidth { get; set; } = 2;
-        public int IndicatorWidth { get; set; } = -1;
-        public int ColumnPanelRowHeight { get; set; } = -1;
-        public int GroupRowHeight { get; set; } = -1;
-        public int LevelIndent { get; set; } = -1;
-        public int PreviewIndent { get; set; } = -1;
-        public string PreviewFieldName { get; set; }
-        public int HorzScrollStep { get; set; }
         public ScrollVisibility VertScrollVisibility { get; set; } = ScrollVisibility.Auto;
         public ScrollVisibility HorzScrollVisibility { get; set; } = ScrollVisibility.Auto;
         public GridFooterShowMode GroupFooterShowMode { get; set; }
         public ShowButtonModeEnum ShowButtonMode { get { return OptionsView.ShowButtonMode; } set { OptionsView.ShowButtonMode = value; } }
         public Padding UserCellPadding { get { return userCellPadding; } set { userCellPadding = value; Invalidate(); } }
         public int State { get; private set; }
-        public bool IsSizingState { get { return State != 0; } }
-        public int LeftCoord { get { return GridControl?.Grid.HorizontalScrollingOffset ?? 0; } set { var g = GridControl?.Grid; if (g != null) g.HorizontalScrollingOffset = Math.Max(0, value); } }
 
         protected virtual void SetState(int value) { State = value; }
 
@@ -1232,8 +1150,6 @@ namespace DevExpress.XtraGrid.Views.Grid
         public GridHitInfo CalcHitInfo(int x, int y) { return CalcGridHitInfo(new Point(x, y)); }
 
         // ---- groups and details (the stand-in shows no groups or detail views) ----
-        public void ExpandAllGroups() { }
-        public void CollapseAllGroups() { }
         public void ExpandGroupRow(int rowHandle) { }
         public void ExpandGroupRow(int rowHandle, bool recursive) { }
         public void CollapseGroupRow(int rowHandle) { }
@@ -1241,25 +1157,12 @@ namespace DevExpress.XtraGrid.Views.Grid
         public bool GetRowExpanded(int rowHandle) { return false; }
         public void SetRowExpanded(int rowHandle, bool expanded) { }
         public void SetRowExpanded(int rowHandle, bool expanded, bool recursive) { }
-        public int GetChildRowCount(int rowHandle) { return 0; }
-        public int GetChildRowHandle(int rowHandle, int index) { return GridControl.InvalidRowHandle; }
-        public int GetParentRowHandle(int rowHandle) { return GridControl.InvalidRowHandle; }
-        public int GetRowLevel(int rowHandle) { return 0; }
         public bool IsMasterRow(int rowHandle) { return false; }
         public bool GetMasterRowExpanded(int rowHandle) { return false; }
         public void ExpandMasterRow(int rowHandle) { }
-        public void CollapseMasterRow(int rowHandle) { }
-        public void SetMasterRowExpanded(int rowHandle, bool expand) { }
         public object GetGroupRowValue(int rowHandle) { return null; }
         public object GetGroupRowValue(int rowHandle, GridColumn column) { return null; }
-        public string GetGroupRowDisplayText(int rowHandle) { return ""; }
         public bool CanDragColumn(GridColumn column) { return column != null && column.OptionsColumn.AllowMove && OptionsCustomization.AllowColumnMoving; }
-        public void ShowCustomization() { }
-        public void HideCustomization() { }
-        public void ClearSorting() { SortInfo.Clear(); }
-        public void ClearGrouping() { GroupCount = 0; }
-        public void RaiseDragObjectOver(DragObjectOverEventArgs e) { DragObjectOver?.Invoke(this, e); }
-        public void RaiseDragObjectDrop(DragObjectDropEventArgs e) { DragObjectDrop?.Invoke(this, e); }
         protected void RaiseFilterEditorCreated(FilterControlEventArgs e) { FilterEditorCreated?.Invoke(this, e); }
         protected bool RaiseShowingEditor() { var e = new CancelEventArgs(); ShowingEditor?.Invoke(this, e); return !e.Cancel; }
         protected void RaiseShownEditor() { ShownEditor?.Invoke(this, EventArgs.Empty); ColumnFilterChanged?.Invoke(this, EventArgs.Empty); }
@@ -1312,8 +1215,6 @@ namespace DevExpress.XtraGrid.Views.Grid
         public bool InGroupColumn { get { return HitTest == GridHitTest.GroupPanelColumn; } }
         public bool InGroupPanel { get { return HitTest == GridHitTest.GroupPanel || HitTest == GridHitTest.GroupPanelColumn; } }
         public bool InFilterPanel { get { return HitTest == GridHitTest.FilterPanel; } }
-        public bool InGroupRow { get { return false; } }
-        public bool IsValid { get { return HitTest != GridHitTest.None; } }
     }
 }
 
@@ -1328,7 +1229,6 @@ namespace DevExpress.XtraGrid.Views.Grid.ViewInfo
         public GridColumn Column { get; }
         public int RowHandle { get; }
         public Rectangle Bounds { get; }
-        public Rectangle CellValueRect { get { return Bounds; } }
         public AppearanceObject Appearance { get; } = new AppearanceObject();
     }
 
@@ -1337,7 +1237,6 @@ namespace DevExpress.XtraGrid.Views.Grid.ViewInfo
         public GridRowInfo(int rowHandle, Rectangle bounds) { RowHandle = rowHandle; Bounds = bounds; }
         public int RowHandle { get; }
         public Rectangle Bounds { get; }
-        public Rectangle DataBounds { get { return Bounds; } }
         public bool IsGroupRow { get { return false; } }
     }
 
@@ -1384,11 +1283,8 @@ namespace DevExpress.XtraGrid.Views.Grid.ViewInfo
         public GridCellInfo GetGridCellInfo(GridHitInfo hit) { return hit == null ? null : GetGridCellInfo(hit.RowHandle, hit.Column); }
 
         public int ColumnRowHeight { get { var g = Grid; return g == null ? 20 : g.ColumnHeadersHeight; } }
-        public int MinRowHeight { get { return CalcMinRowHeight(); } }
         protected virtual int CalcMinRowHeight() { var g = Grid; return g == null ? 16 : g.RowTemplate.Height; }
         protected virtual int CalcMinColumnRowHeight(int headerHeight) { return headerHeight; }
-        public virtual int CalcColumnBestWidth(GridColumn column) { return column.Width; }
-        public Rectangle ViewRects { get { return Bounds; } }
     }
 }
 
@@ -1421,7 +1317,6 @@ namespace DevExpress.XtraGrid.Views.Grid
         public int StartSizerPos { get; set; }
         public int CurrentSizerPos { get; set; }
         public object ReSizingObject { get; set; }
-        public void StartSizing(object obj, int pos) { ReSizingObject = obj; StartSizerPos = CurrentSizerPos = pos; }
         public void StopSizing() { ReSizingObject = null; StartSizerPos = CurrentSizerPos = 0; }
     }
 }

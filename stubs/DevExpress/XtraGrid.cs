@@ -64,15 +64,11 @@ namespace DevExpress.XtraGrid
             }
         }
 
-        public BaseView FocusedView { get { return mainView; } set { MainView = value; } }
-        public BaseView DefaultView { get { return mainView; } }
         public ViewRepositoryCollection ViewCollection { get; }
         public RepositoryItemCollection RepositoryItems { get; } = new RepositoryItemCollection();
         public ControlNavigator EmbeddedNavigator { get; } = new ControlNavigator();
-        public bool UseEmbeddedNavigator { get; set; }
         public IDXMenuManager MenuManager { get; set; }
         public LookAndFeel.UserLookAndFeel LookAndFeel { get; } = new LookAndFeel.UserLookAndFeel(null);
-        public bool ShowOnlyPredefinedDetails { get; set; }
         public string DataMember { get; set; } = "";
 
         public object DataSource
@@ -511,7 +507,6 @@ namespace DevExpress.XtraGrid.Columns
         }
 
         public int Width { get { return width; } set { width = Math.Max(MinWidth, value); Layout(); } }
-        public int VisibleWidth { get { return visible ? width : 0; } }
         public int MinWidth { get; set; } = 20;
         public int MaxWidth { get; set; }
         public ColumnSortOrder SortOrder { get; set; }
@@ -520,20 +515,16 @@ namespace DevExpress.XtraGrid.Columns
         public ColumnSortMode SortMode { get; set; }
         public ColumnFilterMode FilterMode { get; set; }
         public FixedStyle Fixed { get; set; }
-        public Type ColumnType { get { return view?.GetFieldType(FieldName) ?? typeof(object); } }
         public UnboundColumnType UnboundType { get; set; }
-        public string UnboundExpression { get; set; }
         public ShowButtonModeEnum ShowButtonMode { get; set; }
         public bool AutoFillDown { get; set; }
         public RepositoryItem ColumnEdit { get; set; }
-        public RepositoryItem RealColumnEdit { get { return ColumnEdit; } }
         public FormatInfo DisplayFormat { get; } = new FormatInfo();
         public FormatInfo GroupFormat { get; } = new FormatInfo();
         public AppearanceObject AppearanceCell { get; } = new AppearanceObject();
         public AppearanceObject AppearanceHeader { get; } = new AppearanceObject();
         public OptionsColumn OptionsColumn { get; } = new OptionsColumn();
         public OptionsColumnFilter OptionsFilter { get; } = new OptionsColumnFilter();
-        public Images.ImageAlign ImageAlignment { get; set; }
         public ColumnFilterInfo FilterInfo { get; set; } = new ColumnFilterInfo();
         public void Group() { if (GroupIndex < 0) GroupIndex = view == null ? 0 : view.Columns.Count(c => c.GroupIndex >= 0); }
         public void UnGroup() { GroupIndex = -1; }
@@ -581,7 +572,6 @@ namespace DevExpress.XtraGrid.Columns
             get { return list.FirstOrDefault(c => c.FieldName == fieldName) ?? list.FirstOrDefault(c => c.Name == fieldName); }
         }
         public GridColumn ColumnByFieldName(string fieldName) { return list.FirstOrDefault(c => c.FieldName == fieldName); }
-        public GridColumn ColumnByName(string name) { return list.FirstOrDefault(c => c.Name == name); }
         public virtual GridColumn Add() { var c = view.CreateColumn(); Add(c); return c; }
         public GridColumn AddField(string fieldName) { var c = view.CreateColumn(); c.FieldName = fieldName; c.Caption = fieldName; Add(c); return c; }
         public GridColumn AddVisible(string fieldName) { var c = AddField(fieldName); c.Visible = true; return c; }

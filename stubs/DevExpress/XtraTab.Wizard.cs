@@ -32,9 +32,6 @@ namespace DevExpress.XtraTab
     public class PageAppearance
     {
         public AppearanceObject Header { get; } = new AppearanceObject();
-        public AppearanceObject HeaderActive { get; } = new AppearanceObject();
-        public AppearanceObject HeaderHotTracked { get; } = new AppearanceObject();
-        public AppearanceObject HeaderDisabled { get; } = new AppearanceObject();
         public AppearanceObject PageClient { get; } = new AppearanceObject();
     }
 
@@ -62,8 +59,6 @@ namespace DevExpress.XtraTab
         public Image Image { get { return image; } set { image = value; (Parent as XtraTabControl)?.UpdateImages(); } }
         public DefaultBoolean ShowCloseButton { get; set; }
         public Padding ImagePadding { get; set; }
-        public bool TabEnabled { get { return Enabled; } set { Enabled = value; } }
-        public string Tooltip { get; set; }
         internal XtraTabControl OwnerControl { get; set; }
         public XtraTabControl TabControl { get { return OwnerControl ?? Parent as XtraTabControl; } }
         public bool PageVisible
@@ -126,7 +121,6 @@ namespace DevExpress.XtraTab
         public AppearanceObject Appearance { get; } = new AppearanceObject();
         public UserLookAndFeel LookAndFeel { get; } = new UserLookAndFeel(null);
         public BorderStyles BorderStyle { get; set; }
-        public BorderStyles BorderStylePage { get; set; }
         public DefaultBoolean HeaderAutoFill { get; set; }
         public TabOrientation HeaderOrientation { get; set; }
         public TabButtonShowMode HeaderButtonsShowMode { get; set; }
@@ -163,7 +157,6 @@ namespace DevExpress.XtraTab
                 if (base.TabPages.Contains(value)) SelectedTab = value; else pendingSelected = value;
             }
         }
-        public int SelectedTabPageIndex { get { return SelectedTabPage == null ? -1 : TabPages.IndexOf(SelectedTabPage); } set { if (value >= 0 && value < TabPages.Count) SelectedTabPage = TabPages[value]; } }
 
         public event TabPageChangedEventHandler SelectedPageChanged;
         public event TabPageChangingEventHandler SelectedPageChanging;
@@ -227,9 +220,31 @@ namespace DevExpress.XtraTab
             if (e.Button == MouseButtons.Middle && ClosePageButtonShowMode != ClosePageButtonShowMode.Default) CloseButtonClick?.Invoke(this, new ViewInfo.ClosePageButtonEventArgs(SelectedTabPage));
         }
 
-        public void PerformCustomHeaderButtonClick(Buttons.CustomHeaderButton button)
+        // Custom header buttons: small buttons over the right end of the tab strip (children of the control's parent,
+        // since a TabControl holds only pages); a click raises CustomHeaderButtonClick.
+        readonly List<Button> headerButtons = new List<Button>();
+        protected override void OnParentChanged(EventArgs e) { base.OnParentChanged(e); PlaceHeaderButtons(); }
+        protected override void OnLayout(LayoutEventArgs levent) { base.OnLayout(levent); PlaceHeaderButtons(); }
+
+        void PlaceHeaderButtons()
         {
-            CustomHeaderButtonClick?.Invoke(this, new ViewInfo.CustomHeaderButtonEventArgs(button, SelectedTabPage));
+            if (Parent == null || CustomHeaderButtons.Count == 0) return;
+            if (headerButtons.Count == 0)
+                foreach (var hb in CustomHeaderButtons)
+                {
+                    var b = new Button { Image = hb.Image, Text = hb.Image == null ? (string.IsNullOrEmpty(hb.Caption) ? "+" : hb.Caption) : "", FlatStyle = FlatStyle.Flat, TabStop = false, Size = new Size(20, 18), Visible = hb.Visible, Enabled = hb.Enabled };
+                    var button = hb;
+                    b.Click += (s, e) => CustomHeaderButtonClick?.Invoke(this, new ViewInfo.CustomHeaderButtonEventArgs(button, SelectedTabPage));
+                    headerButtons.Add(b);
+                }
+            int x = Right - 2;
+            foreach (var b in headerButtons)
+            {
+                if (b.Parent != Parent) { b.Parent?.Controls.Remove(b); Parent.Controls.Add(b); }
+                x -= b.Width + 2;
+                b.Location = new Point(x, Top + 1);
+                b.BringToFront();
+            }
         }
     }
 }

@@ -339,7 +339,6 @@ namespace DevExpress.XtraTreeList.Nodes
         internal object[] Values { get { return values; } }
         public bool Expanded { get { return View.IsExpanded; } set { if (value) View.Expand(); else View.Collapse(); } }
         public bool Checked { get { return View.Checked; } set { View.Checked = value; } }
-        public bool HasChildren { get { return Nodes.Count > 0; } }
         public int Level { get { return ParentNode == null ? 0 : ParentNode.Level + 1; } }
         public bool Visible
         {
@@ -353,8 +352,6 @@ namespace DevExpress.XtraTreeList.Nodes
             }
         }
         public bool Selected { get { return TreeList.FocusedNode == this; } set { if (value) TreeList.FocusedNode = this; } }
-        public TreeListNode PrevNode { get { return (ParentNode == null ? TreeList.Nodes : ParentNode.Nodes).Neighbour(this, -1); } }
-        public TreeListNode NextNode { get { return (ParentNode == null ? TreeList.Nodes : ParentNode.Nodes).Neighbour(this, 1); } }
         public TreeListNode FirstNode { get { return Nodes.FirstNode; } }
         public TreeListNode LastNode { get { return Nodes.LastNode; } }
 
@@ -667,7 +664,6 @@ namespace DevExpress.XtraVerticalGrid.Rows
         public string Caption { get; set; } = "";
         public string FieldName { get; set; } = "";
         public Padding Padding { get; set; }
-        public RepositoryItem RowEdit { get; set; }
         public FormatInfo Format { get; } = new FormatInfo();
         public bool ReadOnly { get; set; }
     }
