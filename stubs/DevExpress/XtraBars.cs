@@ -515,7 +515,12 @@ namespace DevExpress.XtraBars
         void IDXDropDownControl.Show(IDXMenuManager manager, Control control, Point pos) { ShowPopup(control.PointToScreen(pos)); }
 
         ToolStripDropDown dropDown; XtraEditors.Controls.BorderStyles borderStyle;
-        public PopupControlContainer() { Visible = false; }
+        public PopupControlContainer()
+        {
+            Visible = false;
+            Appearance.Changed += (s, e) => { if (Appearance.Options.UseFont) Font = Appearance.Font; if (!Appearance.BackColor.IsEmpty) BackColor = Appearance.BackColor; };
+        }
+        public AppearanceObject Appearance { get; } = new AppearanceObject();
         public PopupControlContainer(IContainer container) : this() { container?.Add(this); }
         public BarManager Manager { get; set; }
         public new XtraEditors.Controls.BorderStyles BorderStyle

@@ -16,10 +16,10 @@ using DevExpress.XtraGrid.Columns;
 using DevExpress.XtraGrid.Views.Base;
 using DevExpress.XtraGrid.Views.Grid;
 using DevExpress.XtraGrid.Views.Grid.ViewInfo;
+using DevExpress.XtraGrid.Views.BandedGrid.ViewInfo;
 
 namespace DevExpress.XtraGrid.Views.BandedGrid
 {
-    public enum BandedGridHitTest { None, Column, ColumnEdge, ColumnButton, ColumnPanel, RowIndicator, RowCell, Row, EmptyRow, GroupPanel, FilterPanel, Band, BandEdge, BandPanel, BandPanelRow, BandButton }
     public enum ShowBandsMode { Default, True, False }
 
     public class BandedGridColumn : GridColumn
@@ -223,6 +223,26 @@ namespace DevExpress.XtraGrid.Views.BandedGrid
         protected override BaseGridHandler CreateHandler() { return new Handler.AdvBandedGridHandler(this); }
     }
 
+
+    /// <summary>Where a dragged column would drop (row and column index within its band).</summary>
+    public class AdvBandedColumnPositionInfo : PositionInfo
+    {
+        public int RowIndex { get; set; }
+        public GridBand Band { get; set; }
+    }
+
+    /// <summary>Spreads the width of an advanced banded view over its columns; the project subclasses it.</summary>
+    public class AdvBandAutoWidthCalculator
+    {
+        public AdvBandAutoWidthCalculator(AdvBandedGridView view) { View = view; }
+        public AdvBandedGridView View { get; }
+    }
+}
+
+namespace DevExpress.XtraGrid.Views.BandedGrid.ViewInfo
+{
+    public enum BandedGridHitTest { None, Column, ColumnEdge, ColumnButton, ColumnPanel, RowIndicator, RowCell, Row, EmptyRow, GroupPanel, FilterPanel, Band, BandEdge, BandPanel, BandPanelRow, BandButton }
+
     public class BandedGridHitInfo : GridHitInfo
     {
         public GridBand Band { get; set; }
@@ -253,23 +273,6 @@ namespace DevExpress.XtraGrid.Views.BandedGrid
         public bool InBandPanel { get { var t = base.HitTest; return t == GridHitTest.Band || t == GridHitTest.BandEdge || t == GridHitTest.BandPanel || t == GridHitTest.BandPanelRow; } }
     }
 
-    /// <summary>Where a dragged column would drop (row and column index within its band).</summary>
-    public class AdvBandedColumnPositionInfo : PositionInfo
-    {
-        public int RowIndex { get; set; }
-        public GridBand Band { get; set; }
-    }
-
-    /// <summary>Spreads the width of an advanced banded view over its columns; the project subclasses it.</summary>
-    public class AdvBandAutoWidthCalculator
-    {
-        public AdvBandAutoWidthCalculator(AdvBandedGridView view) { View = view; }
-        public AdvBandedGridView View { get; }
-    }
-}
-
-namespace DevExpress.XtraGrid.Views.BandedGrid.ViewInfo
-{
     public class BandedGridViewInfo : GridViewInfo
     {
         public BandedGridViewInfo(BandedGridView view) : base(view) { }

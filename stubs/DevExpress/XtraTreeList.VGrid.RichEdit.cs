@@ -568,6 +568,8 @@ namespace DevExpress.XtraVerticalGrid
             return p == null ? "" : Convert.ToString(p.GetValue(list[record]));
         }
 
+        public void LayoutChanged() { RefreshGrid(); }
+
         public void RefreshGrid()
         {
             grid.Columns.Clear();
