@@ -108,7 +108,7 @@ namespace DevExpress.XtraEditors
         }
         public AppearanceObject Appearance { get; } = new AppearanceObject();
         public UserLookAndFeel LookAndFeel { get; } = new UserLookAndFeel(null);
-        public new LabelAutoSizeMode AutoSizeMode
+        public LabelAutoSizeMode AutoSizeMode
         {
             get { return autoSizeMode; }
             set { autoSizeMode = value; AutoSize = value == LabelAutoSizeMode.Horizontal || value == LabelAutoSizeMode.Default; }
@@ -280,7 +280,6 @@ namespace DevExpress.XtraEditors
         public object EditValue { get { return Value; } set { Position = Convert.ToInt32(value); EditValueChanged?.Invoke(this, EventArgs.Empty); } }
         public event EventHandler EditValueChanged;
         public event ChangingEventHandler EditValueChanging { add { } remove { } }
-        public void PerformStep() { base.PerformStep(); }
     }
 
     public class TextEdit : TextBox, BaseEdit

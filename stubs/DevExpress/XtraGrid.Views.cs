@@ -166,7 +166,6 @@ namespace DevExpress.XtraGrid.Views.Base
         GridColumn focusedColumn;
         CriteriaOperator filterCriteria;
         bool activeFilterEnabled = true;
-        bool syncingSelection;
 
         protected ColumnView()
         {
@@ -408,7 +407,7 @@ namespace DevExpress.XtraGrid.Views.Base
             if (rowHandle != GridControl.InvalidRowHandle || focusedRowHandle != GridControl.InvalidRowHandle) SetFocusedRow(rowHandle);
         }
 
-        internal void OnGridSelectionChanged() { if (!syncingSelection) RaiseSelectionChanged(new SelectionChangedEventArgs()); }
+        internal void OnGridSelectionChanged() { RaiseSelectionChanged(new SelectionChangedEventArgs()); }
 
         public int[] GetSelectedRows()
         {
@@ -959,8 +958,11 @@ namespace DevExpress.XtraGrid.Views.Grid
         public event RowFilterEventHandler CustomRowFilter;
         public event CancelEventHandler ShowingEditor;
         public event EventHandler ShownEditor;
+        // Columns and bands are not dragged in the stand-in, so these two are never raised.
+#pragma warning disable CS0067
         public event DragObjectOverEventHandler DragObjectOver;
         public event DragObjectDropEventHandler DragObjectDrop;
+#pragma warning restore CS0067
         public event FilterControlEventHandler FilterEditorCreated;
         public event EventHandler ColumnFilterChanged;
         public event EventHandler EndSorting;

@@ -108,7 +108,7 @@ namespace DevExpress.XtraTab
     /// <summary>Tab control; SelectedPageChanging may cancel a switch.</summary>
     public class XtraTabControl : TabControl
     {
-        XtraTabPage lastSelected; bool showTabHeader = true; bool changing;
+        XtraTabPage lastSelected; bool showTabHeader = true;
         readonly ImageList images = new ImageList();
         public XtraTabControl()
         {
@@ -118,7 +118,6 @@ namespace DevExpress.XtraTab
         }
         public new XtraTabPageCollection TabPages { get; }
         public PageAppearance AppearancePage { get; } = new PageAppearance();
-        public AppearanceObject Appearance { get; } = new AppearanceObject();
         public UserLookAndFeel LookAndFeel { get; } = new UserLookAndFeel(null);
         public BorderStyles BorderStyle { get; set; }
         public DefaultBoolean HeaderAutoFill { get; set; }
@@ -193,7 +192,7 @@ namespace DevExpress.XtraTab
         protected override void OnSelecting(TabControlCancelEventArgs e)
         {
             base.OnSelecting(e);
-            if (e.Cancel || changing) return;
+            if (e.Cancel) return;
             var args = new TabPageChangingEventArgs(lastSelected, e.TabPage as XtraTabPage);
             SelectedPageChanging?.Invoke(this, args);
             e.Cancel = args.Cancel;
