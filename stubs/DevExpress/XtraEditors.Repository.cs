@@ -290,6 +290,9 @@ namespace DevExpress.XtraEditors.Repository
         public HorzAlignment HAlignment { get; set; }
         public DefaultBoolean AllowNullInput { get; set; }
         public string EditMask { get { return Mask.EditMask; } set { Mask.EditMask = value; } }
+        /// <summary>Hint text for an empty editor (kept; the WinForms text box shows none).</summary>
+        public string NullValuePrompt { get; set; }
+        public bool NullValuePromptShowForEmptyValue { get; set; }
         public event KeyPressEventHandler KeyPress;
         protected internal void RaiseKeyPress(object sender, KeyPressEventArgs e) { KeyPress?.Invoke(sender, e); }
     }
