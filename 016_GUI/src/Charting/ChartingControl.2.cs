@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using SytaNia.DataCollections;
 using SELRABEX.Common.DataStructures;
 using Core;
 using ChartEngines;
@@ -10,10 +9,7 @@ using GUI.Charting.Controls;
 using GUI;
 using GUI.Services;
 using GUI.Controls;
-using SytaNia.BaseStructures;
 using SELRABEX.Common.Helpers;
-using SytaNia.NetProtocol;
-using GUI.Misc;
 
 namespace GUI.Charting
 {

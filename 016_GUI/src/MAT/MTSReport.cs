@@ -1,4 +1,3 @@
-using ADUtils;
 using DevExpress.XtraBars;
 using DevExpress.XtraEditors;
 using DevExpress.XtraEditors.Controls;
@@ -7,7 +6,6 @@ using DevExpress.XtraGrid;
 using DevExpress.XtraGrid.Columns;
 using DevExpress.XtraGrid.Views.Grid;
 using GUI.MAT;
-using GUI.Properties;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
