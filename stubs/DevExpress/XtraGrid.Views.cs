@@ -106,6 +106,9 @@ namespace DevExpress.XtraGrid.Views.Base
         protected virtual string ViewName { get { return "BaseView"; } }
         public bool IsLoading { get; protected set; }
 
+        public StyleFormatConditionCollection FormatConditions { get; } = new StyleFormatConditionCollection();
+        /// <summary>The focused row (views without rows have none).</summary>
+        public virtual int FocusedRowHandle { get { return GridControl.InvalidRowHandle; } set { } }
         public virtual void BeginUpdate() { updateCount++; }
         public virtual void EndUpdate() { if (--updateCount <= 0) { updateCount = 0; LayoutChanged(); } }
         public virtual void BeginDataUpdate() { BeginUpdate(); }
@@ -176,7 +179,6 @@ namespace DevExpress.XtraGrid.Views.Base
 
         public GridColumnCollection Columns { get; }
         public GridColumnSortInfoCollection SortInfo { get; } = new GridColumnSortInfoCollection();
-        public StyleFormatConditionCollection FormatConditions { get; } = new StyleFormatConditionCollection();
         public DataController DataController { get { return dataController; } }
         public IList DataSourceList { get { return dataController.List; } }
         public object DataSource { get { return GridControl?.DataSource; } }
@@ -364,7 +366,7 @@ namespace DevExpress.XtraGrid.Views.Base
         }
 
         // ---- focus and selection ----
-        public virtual int FocusedRowHandle
+        public override int FocusedRowHandle
         {
             get { return focusedRowHandle; }
             set
@@ -1319,6 +1321,7 @@ namespace DevExpress.XtraGrid.Views.Grid
         public int StartSizerPos { get; set; }
         public int CurrentSizerPos { get; set; }
         public object ReSizingObject { get; set; }
+        public void StartSizing(object obj, int pos) { ReSizingObject = obj; StartSizerPos = CurrentSizerPos = pos; }
         public void StopSizing() { ReSizingObject = null; StartSizerPos = CurrentSizerPos = 0; }
     }
 }
