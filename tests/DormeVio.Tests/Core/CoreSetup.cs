@@ -1,14 +1,14 @@
 using System;
-using System.IO;
 using Core;
 using DormeVio.Tests.Common;
+using SELRABEX.Common.Helpers;
 
 namespace DormeVio.Tests.Core
 {
 	/// <summary>
-	/// Puts the settings the build ships beside the product assembly (DefaultFolders, DefaultConfigs,
-	/// languages.ini) beside the runner's shadow copy of it as well, and makes that folder the
-	/// current one (AppConfig reads languages.ini from there), as the program's start has them.
+	/// Sets up what the program's start has before the core runs: the protocol, the program's
+	/// folder as the current one (AppConfig reads languages.ini from there; the build puts it and the
+	/// other shipped settings beside the program) and the user's settings folder.
 	/// </summary>
 	internal static class CoreSetup
 	{
@@ -22,17 +22,13 @@ namespace DormeVio.Tests.Core
 				if (_done)
 					return;
 				CommonSetup.Prepare();
-				var source = AppDomain.CurrentDomain.BaseDirectory;
-				var target = Path.GetDirectoryName(typeof(AppConfig).Assembly.Location);
-				foreach (var file in new[] { Path.Combine("DefaultFolders", "Config", "ConnectionInfo.cfg"), Path.Combine("DefaultFolders", "Config", "Application.info"), Path.Combine("DefaultConfigs", "current.cfg"), "languages.ini" })
-				{
-					var to = Path.Combine(target, file);
-					if (string.Equals(Path.GetFullPath(Path.Combine(source, file)), Path.GetFullPath(to), StringComparison.Ordinal))
-						continue;
-					Directory.CreateDirectory(Path.GetDirectoryName(to));
-					File.Copy(Path.Combine(source, file), to, true);
-				}
-				Environment.CurrentDirectory = target;
+				Environment.CurrentDirectory = ApplicationPaths.Bin;
+				// The user's settings folder exists after the first start; AppConfig puts its own copy
+				// of the settings there.
+				System.IO.Directory.CreateDirectory(ApplicationPaths.Config);
+				// AppConfig saves itself from its finalizer; at the runner's domain unload the objects
+				// it saves (fonts) are finalized first and the save fails, so the tests save nothing there.
+				GC.SuppressFinalize(AppConfig.Instance);
 				_done = true;
 			}
 		}
