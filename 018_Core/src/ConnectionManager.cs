@@ -273,7 +273,11 @@ namespace Core
                     foreach (AllTradeEntity trade in list)
                         MarketTradesManager.Instance.Update(trade);
                 else if (first is OrderEntity || first is InitFinishedEntity)
-                    OnOrders?.Invoke(list, !OrdersManager.Instance.IsInitFinished);
+                {
+                    // The order keeper subscribes when it is first touched, so it is touched first.
+                    var init = !OrdersManager.Instance.IsInitFinished;
+                    OnOrders?.Invoke(list, init);
+                }
                 else if (first is ClientOperationEntity)
                     OnOperations?.Invoke(list);
                 else if (first is ClientSubAccPositionEntity)
