@@ -4,8 +4,10 @@ using System.ComponentModel;
 using System.Dynamic;
 using SELRABEX.Common.DataStructures;
 using SELRABEX.Common.DataStructures.Admin;
+using SELRABEX.Common.DataStructures.Interfaces;
 using SELRABEX.Common.Helpers;
 using Core;
+using Core.Admin;
 
 namespace GUI.Admin
 {

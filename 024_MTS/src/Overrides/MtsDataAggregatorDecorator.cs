@@ -2,6 +2,7 @@ using SELRABEX.Common.DataStructures;
 using Core;
 using static Core.TrustedIntervalsStorage;
 using MTS;
+using GUI.Charting;
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;

@@ -19,6 +19,14 @@ namespace SELRABEX.Common.DataStructures.Interfaces
     }
 
     /// <summary>
+    /// Screen that drives an admin command (GUI PhoneSessionControl).
+    /// </summary>
+    public interface IAdminControl
+    {
+        ICommand ActualCommand { get; set; }
+    }
+
+    /// <summary>
     /// One in-flight admin request with its callbacks (Core.Admin.AdminRequestBind&lt;T&gt;).
     /// </summary>
     public interface IAdminRequestBind
