@@ -100,20 +100,20 @@ namespace GUI.MAT
         /// The user range of a measure (Min, Middle, Max); measures with no range of their own take
         /// the data range.
         /// </summary>
-        private RangeSchema GetRange(OptimizationResult.Kind kind)
+        private OptimizationChart.RangeSchema GetRange(OptimizationResult.Kind kind)
         {
             switch (kind)
             {
-                case OptimizationResult.Kind.YieldPercent: return new RangeSchema { Min = YieldPercentMin, Middle = YieldPercentMiddle, Max = YieldPercentMax };
-                case OptimizationResult.Kind.ProfitFactor: return new RangeSchema { Min = ProfitFactorMin, Middle = ProfitFactorMiddle, Max = ProfitFactorMax };
-                case OptimizationResult.Kind.RecoveryFactor: return new RangeSchema { Min = RecoveryFactorMin, Middle = RecoveryFactorMiddle, Max = RecoveryFactorMax };
-                case OptimizationResult.Kind.MaxDrawDownPercent: return new RangeSchema { Min = MaxDrawDownPercentMin, Middle = MaxDrawDownPercentMiddle, Max = MaxDrawDownPercentMax };
-                case OptimizationResult.Kind.ProfitablePartPercent: return new RangeSchema { Min = ProfitablePartPercentMin, Middle = ProfitablePartPercentMiddle, Max = ProfitablePartPercentMax };
-                case OptimizationResult.Kind.AverageDealPercent: return new RangeSchema { Min = AverageDealPercentMin, Middle = AverageDealPercentMiddle, Max = AverageDealPercentMax };
-                case OptimizationResult.Kind.DealsCount: return new RangeSchema { Min = DealsCountMin, Middle = DealsCountMiddle, Max = DealsCountMax };
+                case OptimizationResult.Kind.YieldPercent: return new OptimizationChart.RangeSchema { Min = YieldPercentMin, Middle = YieldPercentMiddle, Max = YieldPercentMax };
+                case OptimizationResult.Kind.ProfitFactor: return new OptimizationChart.RangeSchema { Min = ProfitFactorMin, Middle = ProfitFactorMiddle, Max = ProfitFactorMax };
+                case OptimizationResult.Kind.RecoveryFactor: return new OptimizationChart.RangeSchema { Min = RecoveryFactorMin, Middle = RecoveryFactorMiddle, Max = RecoveryFactorMax };
+                case OptimizationResult.Kind.MaxDrawDownPercent: return new OptimizationChart.RangeSchema { Min = MaxDrawDownPercentMin, Middle = MaxDrawDownPercentMiddle, Max = MaxDrawDownPercentMax };
+                case OptimizationResult.Kind.ProfitablePartPercent: return new OptimizationChart.RangeSchema { Min = ProfitablePartPercentMin, Middle = ProfitablePartPercentMiddle, Max = ProfitablePartPercentMax };
+                case OptimizationResult.Kind.AverageDealPercent: return new OptimizationChart.RangeSchema { Min = AverageDealPercentMin, Middle = AverageDealPercentMiddle, Max = AverageDealPercentMax };
+                case OptimizationResult.Kind.DealsCount: return new OptimizationChart.RangeSchema { Min = DealsCountMin, Middle = DealsCountMiddle, Max = DealsCountMax };
                 default:
                     var data = result?[kind];
-                    return data == null ? new RangeSchema() : new RangeSchema { Min = data.Min, Middle = (data.Min + data.Max) / 2, Max = data.Max };
+                    return data == null ? new OptimizationChart.RangeSchema() : new OptimizationChart.RangeSchema { Min = data.Min, Middle = (data.Min + data.Max) / 2, Max = data.Max };
             }
         }
 

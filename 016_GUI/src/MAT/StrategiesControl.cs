@@ -9,6 +9,7 @@ using DevExpress.XtraGrid.Views.Base;
 using DevExpress.XtraGrid.Views.Grid;
 
 using SELRABEX.Common.Helpers;
+using Core.Extensions;
 using GUI.Controls;
 using MTS;
 using TA.Script;

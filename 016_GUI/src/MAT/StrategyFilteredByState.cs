@@ -2,6 +2,7 @@ namespace GUI.MAT
 {
     using System.Data;
 
+    using Core.Extensions;
     using GUI.Controls;
 
     using TA.Script;
