@@ -19,6 +19,7 @@ using GUI.Helpers;
 using GUI.Services;
 using GUI.MAT;
 using GUI.Views;
+using GUI.Views.Controls;
 using MTS;
 using Core.DataAggregation;
 using Core;
