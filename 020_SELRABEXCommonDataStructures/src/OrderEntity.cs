@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.Text;
 using System.Threading;
 using SELRABEX.Common.Helpers;
-using SELRABEX.Common.SerializersHelpers;
-using NetProtocol.SerializersHelper;
 using NetProtocol.Managers;
 
 namespace SELRABEX.Common.DataStructures
@@ -223,7 +221,8 @@ namespace SELRABEX.Common.DataStructures
             Backwards,
             StatusOnly,
             ExceptStatus,
-            UpdateInitiated
+            UpdateInitiated,
+            Compare
         }
         
         /// <summary>
@@ -808,9 +807,14 @@ namespace SELRABEX.Common.DataStructures
         /// </summary>
         private static readonly Dictionary<OrderStatus, string> orderStatuses;
 
+        /// <summary>
+        /// Second presence mask, for the fields derived orders add (OrderEntityEx, bits 0x10000 up).
+        /// </summary>
+        protected int Mask2;
+
         static OrderEntity()
         {
-            orderStatuses = SELRABEX.Common.SerializersHelpers.EnumExtensions.GetDictionary<OrderStatus>();
+            orderStatuses = EnumExtensions.GetDictionary<OrderStatus>();
             // The mask layout is registered with the pack manager once per type, before any
             // instance is serialized.
             PackManager.Instance.InitMask<OrderEntity>(false);
