@@ -18,7 +18,13 @@ namespace ChartEngines.Interfaces
         Down,
         Left,
         Right,
-        Bar
+        Bar,
+        Rectangle,
+        Histogramma,
+        Arrow_Up,
+        Arrow_Down,
+        Arrow_Left,
+        Arrow_Right,
     }
 
     /// <summary>
@@ -30,7 +36,8 @@ namespace ChartEngines.Interfaces
         DashBig,
         DashSmall,
         Dot,
-        Undefined
+        Undefined,
+        DashDot
     }
 
     public enum HorizontalCursorModes
@@ -41,7 +48,8 @@ namespace ChartEngines.Interfaces
         STL1,
         STL2,
         STP,
-        Undefined
+        Undefined,
+        OnPriceConfirmed,
     }
 
     /// <summary>
@@ -212,7 +220,10 @@ namespace ChartEngines.Interfaces
         /// <summary>Веер</summary>
         fvFan,
         /// <summary>Дуга</summary>
-        fvArc
+        fvArc,
+        fvBasic,
+        fvFull,
+        WithLines,
     }
 
     /// <summary>Детализированный тип примитива.</summary>
@@ -255,6 +266,20 @@ namespace ChartEngines.Interfaces
         /// <summary>Стрелка вправо.</summary>
         ArrowRight,
         /// <summary>Символ.</summary>
-        Symbol
+        Symbol,
+        // Names the primitives use for the kinds above.
+        Vertical = VerticalLine,
+        TrendSimple = Trend,
+        TrendRay = Ray,
+        TrendRange = Range,
+        dptAndrewsPitchfork = AndrewsPitchfork,
+        linearRegressionChannel = RegressionChannel,
+        linearRegression = RegressionChannel,
+        SuperLabel = Label,
+        SymbolUp = ArrowUp,
+        SymbolDown = ArrowDown,
+        SymbolLeft = ArrowLeft,
+        SymbolRight = ArrowRight,
+        SymbolCircle = Symbol
     }
 }

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using SELRABEX.Common.DataStructures;
-using SELRABEX.Common.Events;
 
 namespace TA
 {
@@ -107,6 +106,46 @@ namespace TA
 
         [Indicator("Idea", "Idea", null)]
         ilIdea = 10103,
+
+        // Names the chart window (016) uses: the same numbers where TA has the indicator, since
+        // ToolBarAction values are cast to IndicatorsList; the others follow from 10200.
+        MACD = ilMACD,
+        Bollinger = ilBollinger,
+        Stochastic = ilStochasticOscillator,
+        RSI = ilRSI,
+        Volumes = ilVolume,
+        MFI = ilMFI,
+        Envelopes = ilEnvelopes,
+        ADX = ilADX,
+        ATR = ilATR,
+        FromUserScript = ilFromUserScript,
+        SAR = ilParabolicSAR,
+        CompositeIndicator = ilComposite,
+        AC = 10200,
+        AD = 10201,
+        Accumulation = 10202,
+        Alligator = 10203,
+        AskPrice = 10204,
+        BidAskLevels = 10205,
+        BidPrice = 10206,
+        BullsPower = 10207,
+        CustomMA = 10208,
+        DeMarker = 10209,
+        DrawingEMA = 10210,
+        DrawingMA = 10211,
+        Force = 10212,
+        GenericComplex = 10213,
+        OBV = 10214,
+        OsMA = 10215,
+        Price = 10216,
+        PriceLevel = 10217,
+        RVI = 10218,
+        StdDev = 10219,
+        Stochastic2 = 10220,
+        StrategySignal = 10221,
+        SubAccountSignal = 10222,
+        Volumes2 = 10223,
+        WPR = 10224,
     }
 
     /// <summary>
@@ -141,7 +180,8 @@ namespace TA
         No,
         OnlyName,
         DifferentValues,
-        Equal
+        Equal,
+        Different = No
     }
 }
 
@@ -151,7 +191,8 @@ namespace TA.Script
     {
         Undefined, ///< Not-defined. Default value.
         New, ///< Create new axes.
-        Parent ///< Inherites the axes of the parent.
+        Parent, ///< Inherites the axes of the parent.
+        ByOwner ///< Takes the axes kind of the owning script indicator.
     }
 
     public enum AxisType
@@ -168,6 +209,7 @@ namespace TA.Script
     {
         Line = 201, // see TDataLineParameters.Shape in Chartfx6.bpl
         Histogram = 204, // see TDataImpulsParameters.DataShape in Chartfx6.bpl
+        Lines = 214, // several lines (SeriesStyle.ssMultiLine)
         Custom = 245 // see TDataParameters.DataShape in Chartfx6.bpl
     }
     public enum DrawPointAs
