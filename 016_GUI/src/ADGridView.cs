@@ -8,10 +8,8 @@ using DevExpress.Data;
 using DevExpress.Utils.Menu;
 using DevExpress.XtraEditors;
 using DevExpress.XtraGrid.Columns;
-using DevExpress.XtraGrid.Dragging;
 using DevExpress.XtraGrid.Localization;
 using DevExpress.XtraGrid.Views.BandedGrid;
-using DevExpress.XtraGrid.Views.BandedGrid.Drawing;
 using DevExpress.XtraGrid.Views.BandedGrid.ViewInfo;
 using DevExpress.XtraGrid.Views.Grid;
 using DevExpress.XtraGrid.Views.Grid.ViewInfo;
@@ -553,6 +551,8 @@ namespace GUI
 		}
 
 		protected override string ViewName { get { return "MyGridView"; } }
+		protected override GridViewInfo CreateViewInfo() { return new ADGridViewInfo(this); }
+		protected override DevExpress.XtraGrid.Views.Grid.BaseGridHandler CreateHandler() { return new ADGridHandler(this); }
 		#region Calc Position Helpers
 		private bool PointsNear(Point point1, Point point2)
 		{
