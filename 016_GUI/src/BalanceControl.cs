@@ -4,6 +4,7 @@ using System.Data;
 using System.Linq;
 using System.Windows.Forms;
 using Core;
+using Core.Managers;
 using DevExpress.XtraGrid.Views.BandedGrid;
 using SELRABEX.Common.DataStructures;
 

@@ -7,6 +7,7 @@ using System.Windows.Forms;
 using Core;
 using DevExpress.XtraEditors;
 using SELRABEX.Common.DataStructures;
+using SELRABEX.Common.Helpers;
 
 namespace GUI
 {
