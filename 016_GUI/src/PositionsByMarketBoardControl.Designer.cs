@@ -4,7 +4,7 @@ using System.Drawing;
 
 namespace GUI
 {
-    public class PositionsByMarketBoardControl : TwoRowsControl, IGroupOutsideSelection
+    public partial class PositionsByMarketBoardControl : TwoRowsControl, IGroupOutsideSelection
     {
         /// <summary> 
         /// Индентификатор выбранного объекта

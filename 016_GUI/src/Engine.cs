@@ -1,0 +1,91 @@
+namespace GUI
+{
+    using System;
+    using System.Collections.Generic;
+    using System.Data;
+    using System.Linq;
+    using Core.Managers;
+    using SELRABEX.Common.DataStructures;
+
+    /// <summary>
+    /// The GUI's data pump: every half second it takes the position and balance changes
+    /// PositionManager has gathered (TryGetChanges, which also raises BalanceChanged) and hands the
+    /// client positions of a subscribed instrument to the windows showing them. Also copies
+    /// entities into grid rows. Windows of other data add their subscriptions in other parts of
+    /// this class.
+    /// </summary>
+    public partial class Engine
+    {
+        private static readonly Engine _instance = new Engine();
+        private readonly Dictionary<PositionsByMarketBoardControl, int> _clientPositions = new Dictionary<PositionsByMarketBoardControl, int>();
+        private readonly object _locker = new object();
+        private readonly System.Threading.Timer _timer;
+
+        public static Engine Instance
+        {
+            get { return _instance; }
+        }
+
+        private Engine()
+        {
+            _timer = new System.Threading.Timer(OnTimer, null, 500, 500);
+        }
+
+        /// <summary>
+        /// Copies the entity's values into the row's columns of the same names.
+        /// </summary>
+        public static void UpdateRowFromEntity(DataRow row, object entity)
+        {
+            ControlTableUpdater.ApplyUpdates(null, row, entity);
+        }
+
+        /// <summary>
+        /// The window gets the client positions of the instrument now and whenever they change.
+        /// </summary>
+        public void SubscribeClientPositions(PositionsByMarketBoardControl control, int idObject)
+        {
+            lock (_locker)
+                _clientPositions[control] = idObject;
+            SendClientPositions(control, idObject);
+        }
+
+        public void UnsubscribeClientPositions(PositionsByMarketBoardControl control, int idObject)
+        {
+            lock (_locker)
+            {
+                int subscribed;
+                if (_clientPositions.TryGetValue(control, out subscribed) && subscribed == idObject)
+                    _clientPositions.Remove(control);
+            }
+        }
+
+        private static void SendClientPositions(PositionsByMarketBoardControl control, int idObject)
+        {
+            List<ClientSubAccPositionEntity> positions;
+            lock (PositionManager.Instance.SubAccountPositions.Locker)
+                positions = PositionManager.Instance.GetSubAccountPositionsByObject(idObject).ToList();
+            ScreenGrid.OnUi(control, () => control.UpdateClientPositions(positions));
+        }
+
+        private void OnTimer(object state)
+        {
+            try
+            {
+                IEnumerable<PositionManager.PositionKey> positions;
+                IEnumerable<PositionManager.BalanceKey> balances;
+                if (!PositionManager.Instance.TryGetChanges(out positions, out balances))
+                    return;
+                var objects = new HashSet<int>(positions.Select(p => p.IdObject));
+                List<KeyValuePair<PositionsByMarketBoardControl, int>> subscribers;
+                lock (_locker)
+                    subscribers = _clientPositions.Where(s => objects.Contains(s.Value)).ToList();
+                foreach (var subscriber in subscribers)
+                    SendClientPositions(subscriber.Key, subscriber.Value);
+            }
+            catch (Exception e)
+            {
+                SELRABEX.Common.Helpers.LogFileManager.AddError("Engine update", e, "error");
+            }
+        }
+    }
+}
