@@ -44,7 +44,8 @@ namespace ChartEngines
         mmAndrewsPitchfork,
         mmSuperLabel,
         mmZooming,
-        mmSearchForSelectedObject
+        mmSearchForSelectedObject,
+        mmSearchForSelectedObject0
     }
 
     /// <summary>
@@ -172,7 +173,7 @@ namespace ChartEngines
         /// <summary>
         /// The visible count for the bar and spacing widths; with ConstantCount the count stays.
         /// </summary>
-        private void CalculateCount4BarAndSpaceWidth(int barWidth, int spacingWidth, ref int count)
+        public void CalculateCount4BarAndSpaceWidth(int barWidth, int spacingWidth, ref int count)
         {
             if (!ConstantCount || count <= 0)
             {
@@ -200,23 +201,42 @@ namespace ChartEngines
             return true;
         }
 
-        public void ZoomIn()
+        /// <summary>
+        /// Widens the bars by factor; false when they cannot grow (a bar slot already wider than
+        /// the plot). candleStep is the new bar slot width.
+        /// </summary>
+        public bool ZoomIn(double factor, out int candleStep)
         {
-            ConstantCount = false;
-            BarWidth = BarWidth + 2;
-            SpacingWidth = Math.Max(SpacingWidth, BarWidth / 4);
-            Invalidate();
+            return Zoom(factor, out candleStep);
         }
 
-        public void ZoomOut()
+        /// <summary>
+        /// Narrows the bars by factor; false when they are one pixel already.
+        /// </summary>
+        public bool ZoomOut(double factor, out int candleStep)
         {
-            ConstantCount = false;
-            if (BarWidth > 1)
+            return Zoom(1 / factor, out candleStep);
+        }
+
+        private bool Zoom(double factor, out int candleStep)
+        {
+            int slot = BarWidth + SpacingWidth;
+            int newSlot = (int)Math.Round(slot * factor);
+            if (newSlot == slot)
             {
-                BarWidth = BarWidth - 2;
+                newSlot = factor > 1 ? slot + 1 : slot - 1;
             }
-            SpacingWidth = Math.Min(SpacingWidth, BarWidth / 4);
-            Invalidate();
+            newSlot = Math.Max(1, Math.Min(newSlot, Math.Max(1, CorrectedChartingPlotArea)));
+            candleStep = newSlot;
+            if (newSlot == slot)
+            {
+                return false;
+            }
+            ConstantCount = false;
+            SpacingWidth = newSlot > 3 ? Math.Max(1, newSlot / 4) : 0;
+            BarWidth = Math.Max(1, newSlot - SpacingWidth);
+            CalculateCount4BarAndSpaceWidth(BarWidth, SpacingWidth, ref _countOfVisiblePoints);
+            return true;
         }
 
         #endregion
@@ -546,17 +566,16 @@ namespace ChartEngines
         }
 
         /// <summary>
-        /// Turns a drawing tool on or off (the tool buttons of the chart window).
+        /// A tool button pressed: its drawing mode on, or off when it was on.
         /// </summary>
-        public void ToggleMode(MouseModes mode, bool value)
+        public void ToggleMode(MouseModes mode)
         {
-            _modes[mode] = value;
+            _modes[mode] = !_modes[mode];
         }
 
-        public void SetMode(MouseModes mode)
+        public void SetMode(MouseModes mode, bool value)
         {
-            ResetDrawingMode("SetMode");
-            MouseMode = mode;
+            _modes[mode] = value;
         }
 
         public void SetMouseMode(MouseModes mode, object parameter)
@@ -801,12 +820,52 @@ namespace ChartEngines
         }
 
         /// <summary>
-        /// The visible interval as times.
+        /// The visible bars: first and last time, how many and the bar step in seconds; false
+        /// (and -1 times) when nothing is drawn.
         /// </summary>
-        public void GetVisibleInterval(out DateTime from, out DateTime to)
+        public bool GetVisibleInterval(ref long from, ref long to, ref int count, ref int step)
         {
-            from = DataPoint.DateTimeFromSeconds(GetVisibleStart());
-            to = DataPoint.DateTimeFromSeconds(GetVisibleEnd());
+            if (_drawingPoints.Count == 0)
+            {
+                from = -1;
+                to = -1;
+                count = 0;
+                return false;
+            }
+            from = GetVisibleStart();
+            to = GetVisibleEnd();
+            count = _drawingPoints.Count;
+            step = TimeStep;
+            return true;
+        }
+
+        /// <summary>
+        /// Time of the bar in the middle of the visible ones (-1 when nothing is drawn).
+        /// </summary>
+        public long GetVisibleCenter()
+        {
+            return _drawingPoints.Count > 0 ? _drawingPoints.Values[_drawingPoints.Count / 2].PointIndex : -1;
+        }
+
+        /// <summary>
+        /// Time of the bar index bars from the first one (clamped to the last), -1 when empty.
+        /// </summary>
+        public long GetTimePointFromStart(int index)
+        {
+            if (_points.Count == 0)
+            {
+                return -1;
+            }
+            return _points.Keys[Math.Max(0, Math.Min(index, _points.Count - 1))];
+        }
+
+        /// <summary>
+        /// The owner (aggregate) of the index-th series of this point type, in the order added.
+        /// </summary>
+        public object GetSeries(int index, PointTypes type)
+        {
+            IAcSeries series = Series.Values.Where(s => s.PointType == type).OrderBy(s => s.SeriesId).Skip(index).FirstOrDefault();
+            return series == null ? null : series.Aggregate;
         }
 
         public string FormatTime(long time)
@@ -868,12 +927,21 @@ namespace ChartEngines
         }
 
         /// <summary>
-        /// Screen point of a bar index (counted from the first visible bar) and a value.
+        /// Screen point of a bar index (counted from the first visible bar, as TryGetIndexOfTime
+        /// gives it) and a value.
         /// </summary>
         public bool IndexedPoint2ScreenPoint(IAcValueAxis axis, int index, double value, out Point screen)
         {
-            screen = new Point(Index2Screen(LeftArea, index - _leftPointIndex), axis.GetY(value));
+            screen = new Point(GetXByIndex(index), axis.GetY(value));
             return axis.MinMaxInited();
+        }
+
+        /// <summary>
+        /// Screen x of a bar index counted from the first visible bar.
+        /// </summary>
+        public int GetXByIndex(int index)
+        {
+            return Index2Screen(LeftArea, index);
         }
 
         /// <summary>
@@ -1055,6 +1123,27 @@ namespace ChartEngines
             {
                 LogFileManager.AddInfo(string.Format("{0}: chart is not ready yet", where), "charting");
             }
+        }
+
+        /// <summary>
+        /// Drops the primitives a user drew (those no series owns) and the vertical lines.
+        /// </summary>
+        public void ClearAllNonsence()
+        {
+            foreach (IAcPanel panel in ChartPanels.Values)
+            {
+                foreach (IAcValueAxis axis in panel.GetAxes())
+                {
+                    foreach (IAcPrimitive primitive in axis.GetPrimitives<IAcPrimitive>(PrimitiveTypes.All, false))
+                    {
+                        axis.RemovePrimitive(primitive);
+                        AllPrimitives.Remove(primitive);
+                    }
+                }
+            }
+            VerticalLines.Clear();
+            SelectedObject = null;
+            Invalidate();
         }
 
         public void ClearAllSeries()
@@ -1419,6 +1508,56 @@ namespace ChartEngines
             BeforeDrawChart?.Invoke(this, _drawingMode);
             DrawChart(e.Graphics, ClientRectangle, false);
             AfterDrawChart?.Invoke(this);
+        }
+
+        /// <summary>
+        /// Ends the gesture the press started: a drawn primitive is created (OnPrimitiveAdded)
+        /// and its tool turned off, a zoom rectangle is reported (OnChartZoomRect), a panel
+        /// resize is reported (OnPanelResized).
+        /// </summary>
+        protected override void OnMouseUp(MouseEventArgs e)
+        {
+            bool cancel = false;
+            PreMouseUp?.Invoke(this, e, out cancel);
+            if (cancel)
+            {
+                return;
+            }
+            _whereMouseUp = e.Location;
+            try
+            {
+                AcDrawingMode mode = GetDrawingMode();
+                if (MouseMode == MouseModes.mmResizing)
+                {
+                    MouseMode = MouseModes.mmNormal;
+                    OnPanelResized?.Invoke(this, false);
+                }
+                else if (MouseMode == MouseModes.mmZooming && mode != null)
+                {
+                    long time1 = -1, time2 = -1;
+                    int index = -1;
+                    GetRealTimeExt(Math.Min(mode.selectedPoint.X, e.X), 10000, ref time1, ref index);
+                    GetRealTimeExt(Math.Max(mode.selectedPoint.X, e.X), 10000, ref time2, ref index);
+                    if (time1 >= 0 && time2 > time1)
+                    {
+                        OnChartZoomRect?.Invoke(DataPoint.DateTimeFromSeconds(time1), DataPoint.DateTimeFromSeconds(time2));
+                    }
+                }
+                else if (mode != null && DrawingModes.Contains(MouseMode) && _selectedObject is IAcPrimitive)
+                {
+                    OnPrimitiveAdded?.Invoke(this, (IAcPrimitive)_selectedObject);
+                    _modes[MouseMode] = false;
+                }
+                SetDrawingMode(null, "OnMouseUp");
+                ScrollIsDragged = false;
+                SetCursor(TorlafenDefaultCursor, 20);
+            }
+            catch (Exception ex)
+            {
+                LogFileManager.AddError("OnMouseUp exception - ", ex, "charting");
+            }
+            Invalidate();
+            base.OnMouseUp(e);
         }
 
         protected override void OnPaintBackground(PaintEventArgs e)
