@@ -253,7 +253,7 @@ namespace GUI
 
         private void Instance_OnChatCleared(object sender, EventArgs e)
         {
-            MainForm.ExecWithInvoke(UpdateTabs);
+            ScreenGrid.OnUi(this, UpdateTabs);
         }
 
         private void ChatControl_Disposed(object sender, EventArgs e)

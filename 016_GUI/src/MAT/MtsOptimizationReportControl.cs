@@ -163,7 +163,7 @@ namespace GUI.MAT
             // Only the robot this window was opened for is shown.
             if (worker == null || !ReferenceEquals(tester, worker))
                 return;
-            MainForm.ExecWithInvoke(() => SetResult(optimizationResult));
+            ScreenGrid.OnUi(this, () => SetResult(optimizationResult));
         }
 
         private void SetResult(OptimizationResult optimizationResult)

@@ -136,7 +136,7 @@ namespace GUI.MAT
 
         private void Instance_FullReadyRobotReceived(SELRABEX.Common.DataStructures.ReadyRobotEntity robot)
         {
-            MainForm.ExecWithInvoke(UpdateData);
+            ScreenGrid.OnUi(this, UpdateData);
         }
 
         private void ReadyRobotsLibrary_Disposed(object sender, EventArgs e)

@@ -210,7 +210,7 @@ namespace GUI.MAT
 
         private void Instance_OnWorkersChanged(MTSWorker worker)
         {
-            MainForm.ExecWithInvoke(UpdateData);
+            ScreenGrid.OnUi(this, UpdateData);
         }
 
         private void StrategiesControl_Disposed(object sender, EventArgs e)

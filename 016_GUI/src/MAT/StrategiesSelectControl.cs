@@ -82,7 +82,7 @@ namespace GUI.MAT
 
         private void ScriptLibrary_StrategiesLoaded()
         {
-            MainForm.ExecWithInvoke(UpdateData);
+            ScreenGrid.OnUi(this, UpdateData);
         }
 
         private void InitializeComponent()

@@ -91,12 +91,12 @@ namespace GUI.Views.Controls
 
         private void Instance_IdeasAdded(int count)
         {
-            MainForm.ExecWithInvoke(UpdateData);
+            ScreenGrid.OnUi(this, UpdateData);
         }
 
         private void Instance_IdeasChanged()
         {
-            MainForm.ExecWithInvoke(UpdateData);
+            ScreenGrid.OnUi(this, UpdateData);
         }
 
         private void IdeaListControl_Disposed(object sender, EventArgs e)
