@@ -104,6 +104,14 @@ namespace GUI.MAT
             return !HiddenStates.Contains(state.ToString());
         }
 
+        public override void RefreshControlAfterConfig()
+        {
+            // HiddenStates may have come from the layout: filter the rows and flags again.
+            base.RefreshControlAfterConfig();
+            gridControl.RefreshDataSource();
+            filterPanel.RefreshFilter();
+        }
+
         private void gridView_CustomRowFilter(object sender, RowFilterEventArgs e)
         {
             var row = dataTable.Rows[e.ListSourceRow];
