@@ -30,7 +30,7 @@ namespace GUI.MAT
         {
             System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(ComplexGrid));
             this.chartPictureBox = new System.Windows.Forms.PictureBox();
-            this.vGridControl1 = new GUI.CVGridControl();
+            this.vGridControl1 = new GUI.MAT.CVGridControl();
             this.rowProfitLoss = new DevExpress.XtraVerticalGrid.Rows.EditorRow();
             this.rowDrawDown = new DevExpress.XtraVerticalGrid.Rows.EditorRow();
             this.rowPeriodFrom = new DevExpress.XtraVerticalGrid.Rows.EditorRow();
