@@ -166,7 +166,11 @@ namespace GUI
         /// </summary>
         private void UpdateTabs()
         {
-            var keys = ChatManager.Instance.GetUserGroupKeys().Concat(ChatManager.Instance.GetChatUserKeys()).ToList();
+            // Private dialogs are kept by chat user, so there are none before the chat has told
+            // who the user is.
+            var keys = ChatManager.Instance.GetUserGroupKeys().ToList();
+            if (ChatManager.Instance.MyInfo.IdChatUser != 0)
+                keys.AddRange(ChatManager.Instance.GetChatUserKeys());
             foreach (var page in tabControl.TabPages.Cast<XtraTabPage>().Where(p => !keys.Contains((ChatGroupUserKey)p.Tag)).ToList())
                 tabControl.TabPages.Remove(page);
             foreach (var key in keys)
@@ -175,6 +179,8 @@ namespace GUI
                     continue;
                 tabControl.TabPages.Add(new XtraTabPage { Text = GetChatCaption(key), Tag = key });
             }
+            if (tabControl.SelectedTabPage == null && tabControl.TabPages.Count > 0)
+                tabControl.SelectedTabPage = tabControl.TabPages[0];
             ShowMessages();
         }
 
