@@ -393,7 +393,7 @@ namespace GUI.MAT
                         return;
 
                     // After removal, the engine receives the reloaded strategy list.
-                    ScriptLibrary.RemoveScript(ScriptedCodeType.MTS, strategy.Name, false);
+                    ScriptLibrary.RemoveScript(ScriptedCodeType.Strategy, strategy.Name, false);
                     Engine.Instance.UpdateLibraries(ScriptLibrary.GetLoadedStrategies(false));
                 }
             }
