@@ -12,6 +12,7 @@ using DevExpress.XtraTreeList;
 using DevExpress.XtraTreeList.Columns;
 using DevExpress.XtraTreeList.Nodes;
 using SELRABEX.Common.Helpers;
+using Core;
 using Core.Extensions;
 using GUI.MAT.StopRuleControls;
 using TA.Script;
