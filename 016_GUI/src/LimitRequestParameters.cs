@@ -18,5 +18,16 @@ namespace GUI
         public RazdelGroupType IdRazdelGroup { get; set; }
         public RazdelType IdRazdelType { get; set; }
         public int IdSubAccount { get; set; }
+
+        /// <summary>
+        /// The section the limit is counted on: the one of IdRazdel unless another is set.
+        /// </summary>
+        public SubAccountRazdelEntity SubAccountRazdel
+        {
+            get { return _subAccountRazdel ?? Core.DataStorageShared.SubAccountRazdels.Primary[IdRazdel]; }
+            set { _subAccountRazdel = value; }
+        }
+
+        private SubAccountRazdelEntity _subAccountRazdel;
     }
 }

@@ -23,6 +23,10 @@ namespace GUI
         /// <summary>
         /// Share futures, Multiple futures
         /// </summary>
-        RPS
+        RPS,
+        /// <summary>
+        /// No filter: the order-type list and the direction captions are left as they are.
+        /// </summary>
+        None
     }
 }

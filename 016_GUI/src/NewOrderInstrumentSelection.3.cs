@@ -168,7 +168,7 @@ namespace GUI
             // The quantity/value toggle is usable only when both kinds are offered.
             lQuantity.ButtonEnabled = isAnyQuantityType & isAnyValueType;
 
-            FilterAllowedOrderParamsByQuantityType();
+            FilterAllowedOrderParamsByMarket();
         }
 
         private void FilterAllowedOrderParamsByQuantityType()

@@ -13,6 +13,7 @@ using DevExpress.XtraEditors;
 using DevExpress.XtraEditors.Controls;
 using DevExpress.XtraTreeList;
 using Control = System.Windows.Forms.Control;
+using MetricaEnums = Core.Enums.MetricaEnums;
 
 namespace GUI
 {

@@ -33,7 +33,7 @@ namespace GUI
         /// <summary>
         /// Ценные бумаги с которыми работает панель.
         /// </summary>
-        private ObjectGroup _objectGroup = null;
+        private ObjectGroup _objectGroup;
 
         /// <summary>
         /// Заявки которые редактируются через панель.
