@@ -1,18 +1,16 @@
 using System;
 using System.Linq;
 using System.Windows.Forms;
-using SELRABEX.Common.DataStructures;
 using Core;
 using DevExpress.XtraEditors;
-using DevExpress.XtraEditors.Controls;
+using SELRABEX.Common.DataStructures;
 
 namespace GUI
 {
     /// <summary>
-    /// Symbol box of the order ticket: the object (security) typed by its code or picked from the
-    /// recently used instruments. SymbolObject is the object's id (-1 for none), Symbol the
-    /// instrument picked through it; the buddy market box then offers that object's boards.
-    /// SymbolChanged reports object ids.
+    /// Ticker editor of the order ticket: the trader types or picks a ticker, the control finds the
+    /// object (SymbolObject, -1 for none) and tells its market-board buddy, which then lists the
+    /// boards of that object. Symbol sets an instrument (object and board) at once.
     /// </summary>
     public class AggregateSymbolControl : MRUEdit
     {
@@ -20,36 +18,30 @@ namespace GUI
 
         private int _symbolObject = -1;
         private int _symbol = -1;
-        private bool _applying;
 
         public event SymbolChangedEventHandler SymbolChanged;
 
         /// <summary>
-        /// Market box that follows this box's object and instrument.
+        /// The board editor that follows this ticker.
         /// </summary>
         public MarketBoardControl BuddyMarketControl { get; set; }
 
+        public string ToolTipTitle { get; set; }
+
         /// <summary>
-        /// Fills the list from the recently used instruments (their object codes) and keeps it so.
+        /// Lists the known tickers.
         /// </summary>
         public void Init()
         {
-            SubscriptionManager.Instance.MostRecentUsedSymbols.Changed += OnMostRecentUsedChanged;
+            Properties.Items.Clear();
+            foreach (var ticker in DataStorageShared.ObjectsBySymbolObject.Keys.OrderBy(k => k))
+                Properties.Items.Add(ticker);
         }
 
-        private void OnMostRecentUsedChanged(object sender, MostRecentUsedSymbols.ChangedEventArgs e)
-        {
-            var obj = DataStorageShared.GetObject(e.Symbol);
-            if (obj == null)
-                return;
-            MarketDataGrid.Post(this, () =>
-            {
-                Properties.Items.Remove(obj.SymbolObject);
-                if (e.Added)
-                    Properties.Items.Insert(0, obj.SymbolObject);
-            });
-        }
-
+        /// <summary>
+        /// The chosen object; setting another one shows its ticker, hands it to the buddy and
+        /// raises SymbolChanged.
+        /// </summary>
         public int SymbolObject
         {
             get { return _symbolObject; }
@@ -58,65 +50,68 @@ namespace GUI
                 _symbol = -1;
                 SetSymbolObject(value);
                 if (BuddyMarketControl != null)
-                    BuddyMarketControl.SymbolObject = _symbolObject;
+                    BuddyMarketControl.SymbolObject = value;
             }
         }
 
         /// <summary>
-        /// The instrument: its object is selected and the buddy box selects its board; -1, or an
-        /// unknown instrument, clears the box.
+        /// The chosen instrument (-1 for none): its object here and its board in the buddy.
         /// </summary>
         public int Symbol
         {
             get { return _symbol; }
             set
             {
-                var obj = value == -1 ? null : DataStorageShared.GetObject(value);
-                _symbol = obj == null ? -1 : value;
-                SetSymbolObject(obj == null ? -1 : obj.IdObject);
+                FinInstrumentEntity instrument = value == -1 ? null : DataStorageShared.FinInstruments[value];
+                if (instrument == null)
+                {
+                    _symbol = -1;
+                    SetSymbolObject(-1);
+                    return;
+                }
+                SetSymbolObject(instrument.IdObject);
+                _symbol = value;
                 if (BuddyMarketControl != null)
-                    BuddyMarketControl.Symbol = _symbol;
+                    BuddyMarketControl.Symbol = value;
             }
         }
 
         public void CopySymbol(AggregateSymbolControl source)
         {
-            if (source._symbol != -1)
-                Symbol = source._symbol;
+            if (source.Symbol != -1)
+                Symbol = source.Symbol;
             else
-                SymbolObject = source._symbolObject;
+                SymbolObject = source.SymbolObject;
         }
 
-        private void SetSymbolObject(int idObject)
+        private void SetSymbolObject(int value)
         {
-            var obj = idObject == -1 ? null : DataStorageShared.GetObjectsByIdObject(idObject);
+            ObjectEntity entity = value == -1 ? null : DataStorageShared.GetObjectsByIdObject(value);
+            Text = entity == null ? null : entity.SymbolObject;
             int old = _symbolObject;
-            _symbolObject = obj == null ? -1 : obj.IdObject;
-            _applying = true;
-            Text = obj == null ? null : obj.SymbolObject;
-            _applying = false;
+            _symbolObject = entity == null ? -1 : value;
             if (old != _symbolObject && SymbolChanged != null)
                 SymbolChanged(this, new MarketBoardControl.SybmolChangedEventArgs(old, _symbolObject));
         }
 
         /// <summary>
-        /// The typed code selects its object; an unknown code brings the current one back.
+        /// Takes the typed ticker; an unknown one shows the current ticker again.
         /// </summary>
         private void ApplyText()
         {
-            if (_applying)
-                return;
-            string code = (Text ?? "").Trim().ToUpperInvariant();
-            ObjectEntity obj = null;
-            if (code.Length > 0)
-                DataStorageShared.ObjectsBySymbolObject.TryGetValue(code, out obj);
-            if (obj == null)
+            ObjectEntity entity;
+            string text = (Text ?? "").Trim();
+            if (text.Length > 0 && (DataStorageShared.ObjectsBySymbolObject.TryGetValue(text, out entity) ||
+                                    DataStorageShared.ObjectsBySymbolObject.TryGetValue(text.ToUpperInvariant(), out entity)))
+            {
+                if (entity.IdObject != _symbolObject)
+                    SymbolObject = entity.IdObject;
+            }
+            else
                 SetSymbolObject(_symbolObject);
-            else if (obj.IdObject != _symbolObject)
-                SymbolObject = obj.IdObject;
         }
 
-        protected override void OnEditorKeyDown(KeyEventArgs e)
+        protected override void OnKeyDown(KeyEventArgs e)
         {
             if (e.KeyCode == Keys.Return)
             {
@@ -124,29 +119,19 @@ namespace GUI
                 ApplyText();
             }
             else
-                base.OnEditorKeyDown(e);
+                base.OnKeyDown(e);
         }
 
-        protected override void OnPopupClosed(PopupCloseMode closeMode)
+        protected override void OnSelectionChangeCommitted(EventArgs e)
         {
-            base.OnPopupClosed(closeMode);
-            ApplyText();
+            base.OnSelectionChangeCommitted(e);
+            BeginInvoke(new Action(ApplyText));
         }
 
         protected override void OnLeave(EventArgs e)
         {
             ApplyText();
             base.OnLeave(e);
-        }
-
-        protected override void Dispose(bool disposing)
-        {
-            if (disposing)
-            {
-                SubscriptionManager.Instance.MostRecentUsedSymbols.Changed -= OnMostRecentUsedChanged;
-                SymbolChanged = null;
-            }
-            base.Dispose(disposing);
         }
     }
 }
