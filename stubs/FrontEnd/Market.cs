@@ -1,0 +1,404 @@
+// Stand-in for the broker's trading front end (not available): the market it keeps in memory - a
+// few instruments with moving quotes, an order book, market trades, minute bars, one client with
+// money, positions and orders that fill against the book.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using SELRABEX.Common.DataStructures;
+using SELRABEX.Common.Helpers;
+
+namespace FrontEnd
+{
+    public sealed class Market
+    {
+        public const int IdAccount = 1;
+        public const int IdSubAccount = 11;
+        public const int IdRazdel = 111;
+        public const int IdMoney = (int)TsObjectCurrency.RUB;
+        private const MarketBoardType Board = MarketBoardType.EQxx;
+        private const int Depth = 5;
+
+        /// <summary>
+        /// Flows the market serves (the client sends a subscription only to a flow with a limit).
+        /// </summary>
+        public static readonly EntityType[] Flows =
+        {
+            EntityType.MarketBoard, EntityType.ObjectEntity, EntityType.FinInstrument, EntityType.SubAccountRazdel,
+            EntityType.ClientSubAccount, EntityType.ClientMoneyAccount, EntityType.Account, EntityType.PositionTablePart,
+            EntityType.OrdersTablePart, EntityType.FinInfoEntity, EntityType.FinInfoExt, EntityType.OrderBookEntity, EntityType.AllTradeEntity,
+        };
+
+        private readonly object _lock = new object();
+        private readonly Random _random = new Random(7);
+        private readonly Dictionary<int, Instrument> _instruments = new Dictionary<int, Instrument>();
+        private readonly Dictionary<long, OrderEntity> _orders = new Dictionary<long, OrderEntity>();
+        private readonly Dictionary<int, ClientSubAccPositionEntity> _positions = new Dictionary<int, ClientSubAccPositionEntity>();
+        private readonly string _subAccount;
+        private long _numEDocument = 1000000;
+        private long _tradeNo = 5000000;
+
+        /// <summary>
+        /// A change: flow, key (instrument; 0 for the user's orders and positions), entities.
+        /// </summary>
+        public event Action<EntityType, int, IList<IADSerializable>> Changed;
+
+        public Market(string login)
+        {
+            _subAccount = login + "-000";
+            Add(1001, 101, "SBER", "Sberbank", 10, 0.01, 250);
+            Add(1002, 102, "GAZP", "Gazprom", 10, 0.01, 160);
+            Add(1003, 103, "LKOH", "Lukoil", 1, 0.5, 7000);
+            _positions[IdMoney] = Position(IdMoney, 1000000);
+            // the days before today, minute by minute, so that the archive has bars
+            var start = DateTime.Today.AddDays(-5).AddHours(10);
+            for (var time = start; time < DateTime.Now; time = time.AddMinutes(1))
+                if (time.TimeOfDay >= TimeSpan.FromHours(10) && time.TimeOfDay < TimeSpan.FromHours(19))
+                    foreach (var instrument in _instruments.Values)
+                        Walk(instrument, time);
+        }
+
+        public IEnumerable<int> IdFIs => _instruments.Keys;
+
+        private void Add(int idFi, int idObject, string symbol, string name, int lot, double step, double price)
+        {
+            _instruments[idFi] = new Instrument { IdFi = idFi, IdObject = idObject, Symbol = symbol, Name = name, Lot = lot, Step = step, Mid = price, Last = price, Open = price, High = price, Low = price };
+        }
+
+        private ClientSubAccPositionEntity Position(int idObject, double backPos)
+        {
+            return new ClientSubAccPositionEntity
+            {
+                IdPosition = idObject, IdObject = idObject, IdRazdel = IdRazdel, IdSubAccount = IdSubAccount, IdAccount = IdAccount,
+                IdFiBalance = _instruments.Values.Where(i => i.IdObject == idObject).Select(i => i.IdFi).FirstOrDefault(),
+                BackPos = backPos, BackDate = DateTime.Today, Version = 1,
+            };
+        }
+
+        #region answers
+
+        /// <summary>
+        /// What a subscription gets first: the table or the current state of each key.
+        /// </summary>
+        public IList<IADSerializable> Snapshot(EntityType flow, IList<int> keys, long version)
+        {
+            var list = new List<IADSerializable>();
+            lock (_lock)
+            {
+                var instruments = keys.Contains(0) ? _instruments.Values.ToList() : keys.Where(_instruments.ContainsKey).Select(k => _instruments[k]).ToList();
+                switch (flow)
+                {
+                    case EntityType.MarketBoard:
+                        list.Add(new MarketBoardEntity { IdMarketBoard = Board, CodeMarketBoard = "EQxx", NameMarketBoard = "Shares", RCode = "EQxx", IdObjectCurrency = IdMoney, Version = 1 });
+                        break;
+                    case EntityType.ObjectEntity:
+                        list.Add(new ObjectEntity { IdObject = IdMoney, SymbolObject = "RUB", NameObject = "Rouble", IsEnabledObject = true, Nominal = 1, Version = 1 });
+                        list.AddRange(_instruments.Values.Select(i => new ObjectEntity { IdObject = i.IdObject, SymbolObject = i.Symbol, NameObject = i.Name, IdObjectFaceUnit = IdMoney, IsEnabledObject = true, Nominal = 1, Version = 1 }));
+                        break;
+                    case EntityType.FinInstrument:
+                        list.AddRange(_instruments.Values.Select(i => new FinInstrumentEntity { IdFi = i.IdFi, IdObject = i.IdObject, IdMarketBoard = Board, Version = 1 }));
+                        break;
+                    case EntityType.SubAccountRazdel:
+                        list.Add(new SubAccountRazdelEntity { IdSubAccount = IdSubAccount, IdRazdel = IdRazdel, IdAccount = IdAccount, CodeSubAccount = _subAccount, RCode = _subAccount, NameSubAccount = _subAccount, NameClient = "Test client", Version = 1 });
+                        break;
+                    case EntityType.ClientSubAccount:
+                        list.Add(new ClientSubAccountEntity { IdSubAccount = IdSubAccount, IdAccount = IdAccount, BackDate = DateTime.Today, Version = 1 });
+                        break;
+                    case EntityType.ClientMoneyAccount:
+                        list.Add(new ClientMoneyAccountEntity { IdMoneyAccount = 1, IdAccount = IdAccount, IdObjectCurrency = TsObjectCurrency.RUB, MoneyAccount = _subAccount, MoneyAccountName = "Roubles", Version = 1 });
+                        break;
+                    case EntityType.Account:
+                        list.Add(new ClientAccountEntity { IdAccount = IdAccount, BackDate = DateTime.Today, Version = 1 });
+                        break;
+                    case EntityType.PositionTablePart:
+                        list.AddRange(_positions.Values);
+                        list.Add(new InitFinishedEntity { Command = flow });
+                        return list;
+                    case EntityType.OrdersTablePart:
+                        list.AddRange(_orders.Values);
+                        list.Add(new InitFinishedEntity { Command = flow });
+                        return list;
+                    case EntityType.FinInfoEntity:
+                        list.AddRange(instruments.Select(Quote));
+                        return list;
+                    case EntityType.FinInfoExt:
+                        list.AddRange(instruments.Select(i => new FinInfoExtEntity { IdFI = i.IdFi, IdBoard = Board, Lot = i.Lot, PriceStep = i.Step, PriceStepCost = i.Step, IdObjectCurrency = IdMoney, PrevLast = i.Open, FaceValue = 1, Version = 1 }));
+                        return list;
+                    case EntityType.OrderBookEntity:
+                        list.AddRange(instruments.Select(Book));
+                        return list;
+                    case EntityType.AllTradeEntity:
+                        list.AddRange(instruments.SelectMany(i => i.Trades.Skip(Math.Max(0, i.Trades.Count - 20))));
+                        return list;
+                }
+            }
+            return list.OfType<EntityBase>().Where(e => e.Version > version).Cast<IADSerializable>().ToList();
+        }
+
+        /// <summary>
+        /// The bars of the days asked for, from the minutes the market has gone through.
+        /// </summary>
+        public IList<IADSerializable> History(ArchiveRequestEntity request)
+        {
+            var list = new List<IADSerializable>();
+            lock (_lock)
+            {
+                Instrument instrument;
+                if (!_instruments.TryGetValue(request.IdFi, out instrument))
+                    return list;
+                var minutes = request.TimeFrame == BaseTimeFrame.Day ? 24 * 60 : request.TimeFrame == BaseTimeFrame.Hour ? 60 : 1;
+                foreach (var day in (request.IntervalInfo ?? new List<IntervalInfoEntity>()).Select(i => i.Date.Date).Distinct())
+                {
+                    var candles = instrument.Bars.Where(b => b.DateTime.Date == day)
+                        .GroupBy(b => day.AddMinutes(Math.Floor((b.DateTime - day).TotalMinutes / minutes) * minutes))
+                        .Select(g => (IADSerializable)new OhlcvDataPointEntity(g.Key, g.First().Open, g.Sum(b => b.Volume), 0, 0, 0) { High = g.Max(b => b.High), Low = g.Min(b => b.Low), Close = g.Last().Close })
+                        .ToList();
+                    list.Add(new ChartArchiveEntity { IdRequest = request.IdRequest, CandleType = request.CandleType, IdFi = request.IdFi, TimeFrame = request.TimeFrame, Date = day, FullDay = day < DateTime.Today, Candles = candles });
+                }
+            }
+            return list;
+        }
+
+        #endregion
+
+        #region orders
+
+        /// <summary>
+        /// A client order command: a new order is accepted and matched against the book, a kill
+        /// cancels a working order, an edit moves its price.
+        /// </summary>
+        public void Command(ClientOrderEntity command)
+        {
+            var changes = new List<Tuple<EntityType, int, IList<IADSerializable>>>();
+            lock (_lock)
+            {
+                OrderEntity order;
+                switch (command.IdCommandType)
+                {
+                    case CommandType.NEW:
+                    case CommandType.NewPhone:
+                    case CommandType.NewMargincall:
+                        var instrument = _instruments.Values.FirstOrDefault(i => i.IdObject == command.IdObject);
+                        order = new OrderEntity
+                        {
+                            NumEDocumentWithMask = ++_numEDocument, ClientNumEDocumentWithMask = command.ClientNumEDocument, ClientOrderNumWithMask = command.ClientOrderNum,
+                            IdCommandTypeWithMask = command.IdCommandType, IdAccountWithMask = IdAccount, IdSubAccountWithMask = command.IdSubAccount, IdRazdelWithMask = command.IdRazdel,
+                            IdObjectWithMask = command.IdObject, IdMarketBoardWithMask = command.IdMarketBoard, IdOrderTypeWithMask = command.IdOrderType, IdQuantityTypeWithMask = command.IdQuantityType,
+                            IdLifeTimeWithMask = command.IdLifeTime, BuySellWithMask = command.BuySell, QuantityWithMask = command.Quantity, RestWithMask = command.Quantity,
+                            LimitPriceWithMask = command.LimitPrice, StopPriceWithMask = command.StopPrice, PriceWithMask = command.LimitPrice, SignTimeWithMask = command.SignTime,
+                            AcceptTimeWithMask = DateTime.Now, OrderUpdateTimeWithMask = DateTime.Now, ClientNumStrategyWithMask = command.ClientNumStrategy, OperationWithMask = Operation.Inserted,
+                        };
+                        var valid = instrument != null && command.Quantity > 0 && command.IdSubAccount == IdSubAccount && (command.BuySell == OrderDirection.Buy || command.BuySell == OrderDirection.Sell);
+                        order.IdOrderStatusWithMask = valid ? OrderStatus.Accepted : OrderStatus.Rejected;
+                        if (!valid)
+                            order.BrokerCommentWithMask = instrument == null ? "unknown instrument" : "wrong order";
+                        _orders[order.NumEDocument] = order;
+                        changes.Add(Tuple.Create(EntityType.OrdersTablePart, 0, (IList<IADSerializable>)new IADSerializable[] { order }));
+                        if (valid)
+                            Match(instrument, changes);
+                        break;
+                    case CommandType.KILL:
+                    case CommandType.KillPhone:
+                    case CommandType.KillMargincall:
+                        if (_orders.TryGetValue(command.NumEDocument, out order) && order.IdOrderStatus == OrderStatus.Accepted)
+                        {
+                            Update(order, OrderStatus.Cancelled);
+                            order.KillTimeWithMask = DateTime.Now;
+                            changes.Add(Tuple.Create(EntityType.OrdersTablePart, 0, (IList<IADSerializable>)new IADSerializable[] { order }));
+                        }
+                        break;
+                    case CommandType.EDIT:
+                        if (_orders.TryGetValue(command.NumEDocument, out order) && order.IdOrderStatus == OrderStatus.Accepted)
+                        {
+                            order.LimitPriceWithMask = command.LimitPrice;
+                            order.PriceWithMask = command.LimitPrice;
+                            Update(order, OrderStatus.Accepted);
+                            changes.Add(Tuple.Create(EntityType.OrdersTablePart, 0, (IList<IADSerializable>)new IADSerializable[] { order }));
+                            Match(_instruments.Values.First(i => i.IdObject == order.IdObject), changes);
+                        }
+                        break;
+                }
+            }
+            Raise(changes);
+        }
+
+        private static void Update(OrderEntity order, OrderStatus status)
+        {
+            order.IdOrderStatusWithMask = status;
+            order.OrderUpdateTimeWithMask = DateTime.Now;
+            order.OperationWithMask = Operation.Updated;
+        }
+
+        /// <summary>
+        /// Fills the working orders of the instrument that the book's best price reaches (a market
+        /// order at once; a stop once the last price has passed its stop price).
+        /// </summary>
+        private void Match(Instrument instrument, List<Tuple<EntityType, int, IList<IADSerializable>>> changes)
+        {
+            var filled = false;
+            foreach (var order in _orders.Values.Where(o => o.IdObject == instrument.IdObject && o.IdOrderStatus == OrderStatus.Accepted).ToList())
+            {
+                var buy = order.BuySell == OrderDirection.Buy;
+                var touch = buy ? instrument.Mid + instrument.Step : instrument.Mid - instrument.Step;
+                var stop = order.IdOrderType == OrderType.STP || order.IdOrderType == OrderType.STL;
+                if (stop && (buy ? instrument.Last < order.StopPrice : instrument.Last > order.StopPrice))
+                    continue;
+                var market = order.IdOrderType == OrderType.MKT || order.IdOrderType == OrderType.STP;
+                if (!market && (buy ? order.LimitPrice < touch : order.LimitPrice > touch))
+                    continue;
+                var lots = order.Rest;
+                var qty = (double)lots * (order.IdQuantityType == QuantityType.Lot ? instrument.Lot : 1);
+                Update(order, OrderStatus.Filled);
+                order.RestWithMask = 0;
+                order.FilledPriceWithMask = touch;
+                order.TradeNoWithMask = ++_tradeNo;
+                changes.Add(Tuple.Create(EntityType.OrdersTablePart, 0, (IList<IADSerializable>)new IADSerializable[] { order }));
+                var position = Held(instrument.IdObject);
+                var money = _positions[IdMoney];
+                if (buy)
+                {
+                    position.BuyQty += qty; position.SessionBuyQty += qty; position.SessionBuyVal += qty * touch;
+                    money.SellQty += qty * touch;
+                }
+                else
+                {
+                    position.SellQty += qty; position.SessionSellQty += qty; position.SessionSellVal += qty * touch;
+                    money.BuyQty += qty * touch;
+                }
+                position.Operation = money.Operation = Operation.Updated;
+                changes.Add(Tuple.Create(EntityType.PositionTablePart, 0, (IList<IADSerializable>)new IADSerializable[] { position, money }));
+                changes.Add(Tuple.Create(EntityType.AllTradeEntity, instrument.IdFi, (IList<IADSerializable>)new IADSerializable[] { Trade(instrument, touch, (long)lots, order.BuySell) }));
+                filled = true;
+            }
+            if (filled)
+                MarketData(instrument, changes);
+        }
+
+        private ClientSubAccPositionEntity Held(int idObject)
+        {
+            ClientSubAccPositionEntity position;
+            if (!_positions.TryGetValue(idObject, out position))
+                _positions[idObject] = position = Position(idObject, 0);
+            return position;
+        }
+
+        #endregion
+
+        #region market data
+
+        /// <summary>
+        /// One second of the market: each price takes a step up, down or stays, a market trade
+        /// prints at it, the working orders it reaches fill.
+        /// </summary>
+        public void Step()
+        {
+            var changes = new List<Tuple<EntityType, int, IList<IADSerializable>>>();
+            lock (_lock)
+                foreach (var instrument in _instruments.Values)
+                {
+                    var trade = Walk(instrument, DateTime.Now);
+                    changes.Add(Tuple.Create(EntityType.AllTradeEntity, instrument.IdFi, (IList<IADSerializable>)new IADSerializable[] { trade }));
+                    MarketData(instrument, changes);
+                    Match(instrument, changes);
+                }
+            Raise(changes);
+        }
+
+        private AllTradeEntity Walk(Instrument instrument, DateTime time)
+        {
+            instrument.Mid = Math.Max(instrument.Step, Math.Round((instrument.Mid + (_random.Next(3) - 1) * instrument.Step) / instrument.Step) * instrument.Step);
+            var side = _random.Next(2) == 0 ? OrderDirection.Buy : OrderDirection.Sell;
+            return Trade(instrument, side == OrderDirection.Buy ? instrument.Mid + instrument.Step : instrument.Mid - instrument.Step, 1 + _random.Next(20), side, time);
+        }
+
+        private AllTradeEntity Trade(Instrument instrument, double price, long lots, OrderDirection side, DateTime? at = null)
+        {
+            var time = at ?? DateTime.Now;
+            var trade = new AllTradeEntity { IdFI = instrument.IdFi, IdBoard = Board, TradeNo = ++_tradeNo, TradeTime = time, Price = price, Qty = lots, Value = price * lots * instrument.Lot, BuySell = side, ServerTime = time };
+            instrument.Last = price;
+            if (time.Date == DateTime.Today)
+            {
+                instrument.High = Math.Max(instrument.High, price);
+                instrument.Low = Math.Min(instrument.Low, price);
+                instrument.Volume += lots;
+            }
+            instrument.Trades.Add(trade);
+            if (instrument.Trades.Count > 200)
+                instrument.Trades.RemoveAt(0);
+            var minute = time.Date.AddMinutes(Math.Floor(time.TimeOfDay.TotalMinutes));
+            var bar = instrument.Bars.Count > 0 ? instrument.Bars[instrument.Bars.Count - 1] : null;
+            if (bar == null || bar.DateTime != minute)
+                instrument.Bars.Add(new OhlcvDataPointEntity(minute, price, lots, 0, 0, 0));
+            else
+            {
+                bar.High = Math.Max(bar.High, price);
+                bar.Low = Math.Min(bar.Low, price);
+                bar.Close = price;
+                bar.Volume += lots;
+            }
+            return trade;
+        }
+
+        private void MarketData(Instrument instrument, List<Tuple<EntityType, int, IList<IADSerializable>>> changes)
+        {
+            changes.Add(Tuple.Create(EntityType.FinInfoEntity, instrument.IdFi, (IList<IADSerializable>)new IADSerializable[] { Quote(instrument) }));
+            changes.Add(Tuple.Create(EntityType.OrderBookEntity, instrument.IdFi, (IList<IADSerializable>)new IADSerializable[] { Book(instrument) }));
+        }
+
+        private static FinInfoEntity Quote(Instrument instrument)
+        {
+            return new FinInfoEntity
+            {
+                IdFiWithMask = instrument.IdFi, IdBoardWithMask = Board, IdTradePeriodStatusWithMask = TradePeriodType.Trdng,
+                LastWithMask = instrument.Last, LastTimeWithMask = DateTime.Now, BidWithMask = instrument.Mid - instrument.Step, AskWithMask = instrument.Mid + instrument.Step,
+                OpenWithMask = instrument.Open, HighWithMask = instrument.High, LowWithMask = instrument.Low, ValTodayWithMask = instrument.Volume * instrument.Lot * instrument.Last,
+            };
+        }
+
+        /// <summary>
+        /// The book around the mid price, with the user's working limit orders added to their
+        /// levels.
+        /// </summary>
+        private OrderBookEntity Book(Instrument instrument)
+        {
+            var levels = new SortedDictionary<double, OrderBookLevelEntity>();
+            for (var i = 1; i <= Depth; i++)
+            {
+                var ask = Math.Round(instrument.Mid + i * instrument.Step, 6);
+                var bid = Math.Round(instrument.Mid - i * instrument.Step, 6);
+                levels[ask] = new OrderBookLevelEntity { Price = ask, SellQty = 100 * i };
+                levels[bid] = new OrderBookLevelEntity { Price = bid, BuyQty = 100 * i };
+            }
+            foreach (var order in _orders.Values.Where(o => o.IdObject == instrument.IdObject && o.IdOrderStatus == OrderStatus.Accepted && o.IdOrderType == OrderType.LMT))
+            {
+                var price = Math.Round(order.LimitPrice, 6);
+                OrderBookLevelEntity level;
+                if (!levels.TryGetValue(price, out level))
+                    levels[price] = level = new OrderBookLevelEntity { Price = price };
+                if (order.BuySell == OrderDirection.Buy)
+                    level.BuyQty += order.Rest;
+                else
+                    level.SellQty += order.Rest;
+            }
+            var data = levels.Values.Reverse().ToArray();
+            return new OrderBookEntity { IdFI = instrument.IdFi, IdBoard = Board, Data = data, Count = data.Length, BaTime = DateTime.Now };
+        }
+
+        private void Raise(List<Tuple<EntityType, int, IList<IADSerializable>>> changes)
+        {
+            foreach (var change in changes)
+                Changed?.Invoke(change.Item1, change.Item2, change.Item3);
+        }
+
+        #endregion
+
+        private sealed class Instrument
+        {
+            public int IdFi, IdObject, Lot;
+            public string Symbol, Name;
+            public double Step, Mid, Last, Open, High, Low;
+            public long Volume;
+            public readonly List<AllTradeEntity> Trades = new List<AllTradeEntity>();
+            public readonly List<OhlcvDataPointEntity> Bars = new List<OhlcvDataPointEntity>();
+        }
+    }
+}
