@@ -291,7 +291,10 @@ namespace Core
                 else if (group.Key.Name == "TorlafenScriptEntity")
                     TorlafenScriptUpdate?.Invoke(list);
                 else if (!(first is HeartbeatEntity) && !(first is ClientRestrictions))
+                {
+                    DataStorageShared.UpdateTables(first.TypeID, list, true);
                     OnDictionariesData?.Invoke(first.TypeID, list);
+                }
             }
         }
 
