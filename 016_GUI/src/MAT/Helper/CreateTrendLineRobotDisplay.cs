@@ -21,7 +21,6 @@ using SELRABEX.Common.Helpers;
 using TA.Script;
 
 using DevExpress.XtraGrid.Views.Base;
-using DevExpress.XtraTreeList.Localization;
 using DevExpress.XtraEditors;
 using ChartEngines;
 using InputDataSource = MTS.Parameters.InputDataSource;
