@@ -251,7 +251,7 @@ namespace TA.Script
         /// Category and initiator go with every message, so robot log entries can be filtered by
         /// kind and by source.
         /// </summary>
-        void Log(string text, RobotMessageCategory category, RobotMessageInitiator initiator);
+        void Log(string text, RobotMessageCategory category, RobotMessageInitiator initiator = RobotMessageInitiator.TradingAlgorithms);
         /// <summary>
         /// Writes to a named log file. When no fileName is given, the default name "robotInfo" is
         /// used.
@@ -341,7 +341,9 @@ namespace TA.Script
     public enum ScriptedCodeType
     {
         Indicator,
-        Strategy
+        Strategy,
+        // The name the strategy library uses.
+        MTS = Strategy
     }
 
 
@@ -349,7 +351,7 @@ namespace TA.Script
     /// Splits scripts into templates and user-made items, once for indicators and once for trading
     /// systems (MTS).
     /// </summary>
-    public enum ScriptCategory { scTemplates, scMyIndicators, scTemplatesMTS, scMyMTS }
+    public enum ScriptCategory { scTemplates, scMyIndicators, scTemplatesMTS, scMyMTS, Mts = scMyMTS, Strategy = scMyMTS }
 
     /// <summary>
     /// Этот статус возвразается из метода Evaluate для маркировки ошибок при вычислениях
