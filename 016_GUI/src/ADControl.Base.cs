@@ -224,6 +224,12 @@ namespace GUI
         /// </summary>
         [SaveInConfig] public bool ADAutoScroll { get; set; }
 
+        /// <summary>
+        /// Where the window's trading area lies, and its left edge (set by the designers).
+        /// </summary>
+        public MAT.ADControlsNamespace.TradingArea TradingArea { get; set; }
+        public int TradingAreaLeft { get; set; }
+
         #endregion
 
         #region Row information popup (informer)
@@ -395,6 +401,14 @@ namespace GUI
         }
 
         public virtual void RefreshControlAfterConfig()
+        {
+        }
+
+        /// <summary>
+        /// The settings dialog applied edits to the window's objects: changed holds the edited
+        /// properties, withReset says one of them needs the window rebuilt.
+        /// </summary>
+        public virtual void ChangesWasMade(bool withReset, List<GUI.Charting.AcPropertyDefinition> changed)
         {
         }
 

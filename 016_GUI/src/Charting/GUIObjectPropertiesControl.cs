@@ -204,6 +204,8 @@ namespace GUI.Charting
                 return new ExtraPenEdit { Name = "pen" + definition.MInfo.Name };
             if (type == typeof(AcGridPen))
                 return new GUI.Charting.Controls.GridEdit { Name = "grd" + definition.MInfo.Name };
+            if (type == typeof(AcValueWithCheck))
+                return new AcBoundControl { Name = "bnd" + definition.MInfo.Name };
             if (type == typeof(DateTime))
                 return new AdDateTimeEdit { Name = "dte" + definition.MInfo.Name };
             if (type == typeof(string) && definition.CProperty.Height > RowHeight)
