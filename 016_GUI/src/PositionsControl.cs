@@ -574,8 +574,11 @@ namespace GUI
                 bciGroupByAccount.CheckedChanged -= bciGroupNone_CheckedChanged;
                 bciGroupBySybaccount.CheckedChanged -= bciGroupNone_CheckedChanged;
                 gridView.DataRowSelectedEx -= gridView_DataRowSelectedEx;
-                _bbiWithdraw.ItemClick -= bbiWithdraw_ItemClick;
-                _bbiRefresh.ItemClick -= bbiRefresh_ItemClick;
+                // The items exist once the context menu was first built (InitPopupMenu).
+                if (_bbiWithdraw != null)
+                    _bbiWithdraw.ItemClick -= bbiWithdraw_ItemClick;
+                if (_bbiRefresh != null)
+                    _bbiRefresh.ItemClick -= bbiRefresh_ItemClick;
 
                 BeforePopup -= PositionsControl_BeforePopup;
                 
