@@ -33,27 +33,27 @@ namespace GUI.Charting
                 // and the short side otherwise.
                 switch ((TsObjectCurrency)board.IdObjectCurrency)
                 {
-                    case TsObjectCurrency.CASH_RUR:
+                    case TsObjectCurrency.RUB:
                     {
                         UchPrice = pos.TorgPos > 0 ? pos.UchPriceLongRur : pos.UchPriceShortRur;
                         break;
                     }
-                    case TsObjectCurrency.CASH_USD:
+                    case TsObjectCurrency.USD:
                     {
                         UchPrice = pos.TorgPos > 0 ? pos.UchPriceLongUsd : pos.UchPriceShortUsd;
                         break;
                     }
-                    case TsObjectCurrency.CASH_EUR:
+                    case TsObjectCurrency.EUR:
                     {
                         UchPrice = pos.TorgPos > 0 ? pos.UchPriceLongEur : pos.UchPriceShortEur;
                         break;
                     }
-                    case TsObjectCurrency.CASH_CHF:
+                    case TsObjectCurrency.CHF:
                     {
                         UchPrice = pos.TorgPos > 0 ? pos.UchPriceLongChf : pos.UchPriceShortChf;
                         break;
                     }
-                    case TsObjectCurrency.CASH_GBP:
+                    case TsObjectCurrency.GBP:
                     {
                         UchPrice = pos.TorgPos > 0 ? pos.UchPriceLongGbp : pos.UchPriceShortGbp;
                         break;
