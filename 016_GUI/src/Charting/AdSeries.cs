@@ -173,6 +173,8 @@ namespace GUI.Charting
 
         public string VolumeProfileDescription { get; set; }
 
+        public DataPointsEnum dataKind;
+
         public IAcPen LineColorPen
         {
             get { return lineColorPen; }
