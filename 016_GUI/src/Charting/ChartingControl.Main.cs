@@ -772,5 +772,92 @@ namespace GUI.Charting
         }
 
         #endregion
+            #region archive, filter, trading, groups, messages
+
+        public void ProcessUncheckedDays(int idfi, List<DateTime> days)
+        {
+            foreach (var master in GetMasters().Where(m => m.IdFI == idfi))
+                LoadMaster(master);
+        }
+
+        public void CheckActiveRequests()
+        {
+            progressBar.Visible = false;
+        }
+
+        public Filter GetFilter()
+        {
+            return BaseForm != null ? BaseForm.Filter : Filter;
+        }
+
+        public void SetMainSecurity(int value, bool force)
+        {
+            var master = GetMaster();
+            if (master == null)
+                Build4FirstTime4OneSecurity(value, SeriesType, PointsType, Period, null);
+            else if (force || master.IdFI != value)
+                ReplaceMaster(master.IdFI, value, master, false);
+        }
+
+        public int GetMainSecurity()
+        {
+            var master = GetMaster();
+            return master != null ? master.IdFI : -1;
+        }
+
+        public int GetIdFI()
+        {
+            return GetMainSecurity();
+        }
+
+        public bool TradeInLots { get; set; }
+
+        public string GetSelectedAccount()
+        {
+            return OrderModule.SelectedSubAccount;
+        }
+
+        public void SetSelectedAccount(int idSubAccount)
+        {
+            OrderModule.SelectedSubAccount = idSubAccount.ToString();
+        }
+
+        public int GroupInstrument { get; set; }
+        public int GroupObject { get; set; }
+        public int GroupSubAccount { get; set; }
+        public long GroupNumEDocument { get; set; }
+
+        public void ProcessFormMessage(SelectedRobotMessage message)
+        {
+            Changed = true;
+            ChartInvalidate();
+        }
+
+        public void ProcessFormMessage(UpdateIndicatorsMessage message)
+        {
+            foreach (var indicator in AllIndicators.ToList())
+                RecalculateIndicator(indicator, true, "UpdateIndicatorsMessage");
+        }
+
+        protected virtual void ChartEngine_BeforeDrawChart(IChartEngine chart, AcDrawingMode mode)
+        {
+        }
+
+        #endregion
+    }
+
+    /// <summary>
+    /// Key of chart orders by instrument and sub-account.
+    /// </summary>
+    public struct IdFiSubAccountKey
+    {
+        public IdFiSubAccountKey(int idFI, int idSubAccount)
+        {
+            IdFI = idFI;
+            IdSubAccount = idSubAccount;
+        }
+
+        public int IdFI { get; private set; }
+        public int IdSubAccount { get; private set; }
     }
 }
