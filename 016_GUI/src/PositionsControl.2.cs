@@ -121,17 +121,17 @@ namespace GUI
                             // trades with it. For TorgPos = 5: Close sells 5, Reverse sells 10
                             // (ending at −5), and Double buys 5.
                             order.BuySell = (position.TorgPos > 0) ? OrderDirection.Sell : OrderDirection.Buy;
-                            sendFrom = OrderSendFrom.PositionClose;
+                            sendFrom = OrderSendFrom.PositionsControlByClose;
                             break;
                         case PositionModificationType.Reverse:
                             order.BuySell = (position.TorgPos > 0) ? OrderDirection.Sell : OrderDirection.Buy;
                             order.Quantity = GetQuantity(position.TorgPos * 2, fiBalance.Lot);
-                            sendFrom = OrderSendFrom.PositionReverse;
+                            sendFrom = OrderSendFrom.PositionsControlByRevert;
                             break;
                         case PositionModificationType.Double:
                             order.BuySell = (position.TorgPos < 0) ? OrderDirection.Sell : OrderDirection.Buy;
                             order.Quantity = GetQuantity(position.TorgPos, fiBalance.Lot);
-                            sendFrom = OrderSendFrom.PositionDouble;
+                            sendFrom = OrderSendFrom.PositionsControlByDouble;
                             break;
                     }
 

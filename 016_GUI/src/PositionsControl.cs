@@ -403,7 +403,7 @@ namespace GUI
 
         protected override OrderSendFrom OrderSendFromTypeByContextMenu
         {
-            get { return OrderSendFrom.PositionsInfo; }
+            get { return OrderSendFrom.OrderControlCalledFromPositions; }
         }
 
         /// <summary>
