@@ -5,7 +5,6 @@ using System.Windows.Forms;
 using System.Collections.Generic;
 using System.Linq;
 using SELRABEX.Common.Helpers;
-using ADMessageBox = GUI.Controls.ADMessageBox;
 using GUI.Charting;
 namespace GUI
 {

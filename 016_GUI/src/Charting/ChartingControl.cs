@@ -27,7 +27,6 @@ using GUI.Services;
 using SELRABEX.Common.DataStructures;
 using SELRABEX.Common.Helpers;
 using Control = System.Windows.Forms.Control;
-using ControlManager = GUI.Controls.ControlManager;
 using Size = System.Drawing.Size;
 
 

@@ -2,7 +2,6 @@ using Core;
 using Core.Classes;
 using GUI.Charting;
 using GUI.MAT.Helper;
-using InputSource = MTS.Parameters.InputSource;
 
 using MTS.Parameters;
 using System;
@@ -23,7 +22,6 @@ using TA.Script;
 using DevExpress.XtraGrid.Views.Base;
 using DevExpress.XtraEditors;
 using ChartEngines;
-using InputDataSource = MTS.Parameters.InputDataSource;
 
 namespace GUI.MAT.Helper
 {
