@@ -103,11 +103,12 @@ namespace DevExpress.XtraEditors
         LabelAutoSizeMode autoSizeMode;
         public LabelControl()
         {
+            AutoSize = true;
             Appearance.Changed += (s, e) => ApplyAppearance();
         }
         public AppearanceObject Appearance { get; } = new AppearanceObject();
         public UserLookAndFeel LookAndFeel { get; } = new UserLookAndFeel(null);
-        public new LabelAutoSizeMode AutoSizeMode
+        public LabelAutoSizeMode AutoSizeMode
         {
             get { return autoSizeMode; }
             set { autoSizeMode = value; AutoSize = value == LabelAutoSizeMode.Horizontal || value == LabelAutoSizeMode.Default; }
@@ -115,7 +116,7 @@ namespace DevExpress.XtraEditors
         void ApplyAppearance()
         {
             Look.Apply(this, Appearance);
-            TextAlign = Look.Align(Appearance.TextOptions);
+            if (Appearance.Options.UseTextOptions) TextAlign = Look.Align(Appearance.TextOptions);
             if (Appearance.TextOptions.Trimming == Trimming.EllipsisCharacter || Appearance.TextOptions.Trimming == Trimming.EllipsisWord) AutoEllipsis = true;
         }
     }
@@ -279,7 +280,6 @@ namespace DevExpress.XtraEditors
         public object EditValue { get { return Value; } set { Position = Convert.ToInt32(value); EditValueChanged?.Invoke(this, EventArgs.Empty); } }
         public event EventHandler EditValueChanged;
         public event ChangingEventHandler EditValueChanging { add { } remove { } }
-        public void PerformStep() { base.PerformStep(); }
     }
 
     public class TextEdit : TextBox, BaseEdit
@@ -295,7 +295,6 @@ namespace DevExpress.XtraEditors
         protected virtual RepositoryItemTextEdit CreateProperties() { return new RepositoryItemTextEdit(); }
         public IDXMenuManager MenuManager { get; set; }
         public string ToolTip { get; set; }
-        public bool IsModified { get { return Modified; } set { Modified = value; } }
         public virtual object EditValue { get { return Text; } set { Text = value == null || value is DBNull ? "" : Properties.GetDisplayText(value); } }
         public event EventHandler EditValueChanged;
         public event ChangingEventHandler EditValueChanging;
@@ -454,7 +453,6 @@ namespace DevExpress.XtraEditors
         }
 
         protected virtual void OnPopupClosed(PopupCloseMode closeMode) { }
-        public void CancelPopup() { ClosePopup(PopupCloseMode.Cancel); }
     }
 
     /// <summary>Editor whose popup shows a PopupContainerControl under it.</summary>
