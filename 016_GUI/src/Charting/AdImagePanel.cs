@@ -6,18 +6,6 @@ using System.Windows.Forms;
 namespace GUI.Charting
 {
     /// <summary>
-    /// Where a panel sits on the chart (combinable: Right | Top is the top right corner).
-    /// </summary>
-    [System.Flags]
-    public enum HVAlignment
-    {
-        Left = 1,
-        Right = 2,
-        Top = 4,
-        Bottom = 8
-    }
-
-    /// <summary>
     /// A picture button drawn on the chart: its toolbar action and its place in the panel.
     /// </summary>
     public class AdImageButton

@@ -39,13 +39,13 @@ namespace GUI.MAT.TimeManagementControls
 
             // The Tag marks a box as a day box. The constructor and GetWorkPeriod map only
             // CheckEdits whose Tag is a DayOfWeek to flag bits.
-            this.ceMo.Tag = DayOfWeek.MONDAY;
-            this.ceTu.Tag = DayOfWeek.TUESDAY;
-            this.ceWe.Tag = DayOfWeek.WEDNESDAY;
-            this.ceTh.Tag = DayOfWeek.THURSDAY;
-            this.ceFr.Tag = DayOfWeek.FRIDAY;
-            this.ceSa.Tag = DayOfWeek.SATURDAY;
-            this.ceSu.Tag = DayOfWeek.SUNDAY;
+            this.ceMo.Tag = DayOfWeek.Monday;
+            this.ceTu.Tag = DayOfWeek.Tuesday;
+            this.ceWe.Tag = DayOfWeek.Wednesday;
+            this.ceTh.Tag = DayOfWeek.Thursday;
+            this.ceFr.Tag = DayOfWeek.Friday;
+            this.ceSa.Tag = DayOfWeek.Saturday;
+            this.ceSu.Tag = DayOfWeek.Sunday;
 
             this.Load += this.TimeRuleEditor_Load;
         }
