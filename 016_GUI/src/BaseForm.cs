@@ -444,6 +444,13 @@ namespace GUI
         /// This also reads true whenever the border style is None for any other reason. Setting
         /// false always restores a Sizable border.
         /// </summary>
+        private bool hideFormCaption;
+
+        /// <summary>
+        /// The window is being dragged by its hidden-caption strip.
+        /// </summary>
+        private bool FormMoving;
+
         [SaveInConfig]
         public bool HideFormCaption
         {
@@ -1675,7 +1682,7 @@ namespace GUI
                 // applying it to the new form, so nothing touches the main config.
                 GUI.Templates ct = new GUI.Templates(new XmlConfig());
                 ct.SaveTemplate(this);
-                ct.ApllyTemplate(newForm);
+                ct.ApllyTemplate(newForm, false);
 
                 newForm.Size = Size;
                 newForm.Show();
@@ -1751,6 +1758,15 @@ namespace GUI
             {
                 ctrl.GotFocus += BaseForm_GotFocus;
                 SubscribeGotFocus(ctrl.Controls);
+            }
+        }
+
+        private void UnSuscribeMouseEvents(Control.ControlCollection ctrlCollection)
+        {
+            foreach (Control ctrl in ctrlCollection)
+            {
+                ctrl.MouseMove -= ControlMouseMove;
+                UnSuscribeMouseEvents(ctrl.Controls);
             }
         }
 

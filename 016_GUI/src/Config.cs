@@ -152,25 +152,25 @@ namespace GUI
 			Color color = new Color();
 			// These read methods return true only when the key exists, so the shared colour and
 			// font variables are applied only after a successful read.
-			if (XmlConfig.ReadValue(node, "VertLineBackColor", ref color) == true)
+			if (XmlConfig.ReadValue(node, "VertLineBackColor", out color) == true)
 				gridView.Appearance.VertLine.BackColor = color;
-			if (XmlConfig.ReadValue(node, "HorzLineBackColor", ref color) == true)
+			if (XmlConfig.ReadValue(node, "HorzLineBackColor", out color) == true)
 				gridView.Appearance.HorzLine.BackColor = color;
 
-			if (XmlConfig.ReadValue(node, "BandPanelForeColor", ref color) == true)
+			if (XmlConfig.ReadValue(node, "BandPanelForeColor", out color) == true)
 				gridView.Appearance.BandPanel.ForeColor = color;
 
 			Font font;
 			if (XmlConfig.ReadValue(node, "BandPanelFont", out font) == true)
 				gridView.Appearance.BandPanel.Font = font;
 
-			if (XmlConfig.ReadValue(node, "HeaderPanelForeColor", ref color) == true)
+			if (XmlConfig.ReadValue(node, "HeaderPanelForeColor", out color) == true)
 				gridView.Appearance.HeaderPanel.ForeColor = color;
 			if (XmlConfig.ReadValue(node, "HeaderPanelFont", out font) == true)
 				gridView.Appearance.HeaderPanel.Font = font;
-			if (XmlConfig.ReadValue(node, "GroupRowForeColor", ref color) == true)
+			if (XmlConfig.ReadValue(node, "GroupRowForeColor", out color) == true)
 				gridView.Appearance.GroupRow.ForeColor = color;
-			if (XmlConfig.ReadValue(node, "GroupRowBackColor", ref color) == true)
+			if (XmlConfig.ReadValue(node, "GroupRowBackColor", out color) == true)
 				gridView.Appearance.GroupRow.BackColor = color;
 			if (XmlConfig.ReadValue(node, "GroupRowFont", out font) == true)
 				gridView.Appearance.GroupRow.Font = font;
@@ -189,7 +189,7 @@ namespace GUI
 				// column drops its saved cell style.
 				if (XmlConfig.ReadValue(node, col.Name + ".Font", out font) == true)
 					col.AppearanceCell.Font = font;
-				if (XmlConfig.ReadValue(node, col.Name + ".ForeColor", ref color) == true)
+				if (XmlConfig.ReadValue(node, col.Name + ".ForeColor", out color) == true)
 					col.AppearanceCell.ForeColor = color;
 			}
 		}

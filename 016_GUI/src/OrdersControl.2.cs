@@ -5,7 +5,7 @@ namespace GUI
         #region Designer fields
 
         private System.ComponentModel.IContainer components;
-        private ADGridControl gridControl;
+        internal ADGridControl gridControl;
         private ADGridView gridView;
         private DevExpress.XtraGrid.Views.BandedGrid.GridBand gridBand13;
         private DevExpress.XtraGrid.Views.BandedGrid.BandedGridColumn Instructions;
