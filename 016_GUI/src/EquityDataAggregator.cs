@@ -503,5 +503,20 @@ namespace GUI
 		{
 			return DataAggregator.Instance.GetLastBarsFrom(initiator, IdFI, period, pointType, from, count, ref list, dates, seriesId, defaultFunc);
 		}
+
+		public DataPoint GetOneCandle(int IdFi, int Timeframe, long Time, DataPointsEnum pointType, HashSet<DateTime> times)
+		{
+			return DataAggregator.Instance.GetOneCandle(IdFi, Timeframe, Time, pointType, times);
+		}
+
+		public LinkedList<DataPoint> LoadData(int idfi, int period, DataPointsEnum pointType, DateTime date, int days)
+		{
+			return DataAggregator.Instance.LoadData(idfi, period, pointType, date, days);
+		}
+
+		public int GetIndexOfTime(List<int> idfis, DataPointsEnum type, int timeframe, long from, long time)
+		{
+			return DataAggregator.Instance.GetIndexOfTime(idfis, type, timeframe, from, time);
+		}
 	}
 }

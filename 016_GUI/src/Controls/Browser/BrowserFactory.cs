@@ -138,6 +138,17 @@ namespace GUI.Controls.Browser
 			});
 		}
 
+		public void Initialize(ContainerControl container)
+		{
+			if (_webView != null)
+				return;
+			_container = container ?? throw new ArgumentNullException(nameof(container));
+			_webView = new System.Windows.Forms.WebBrowser { ScriptErrorsSuppressed = true, IsWebBrowserContextMenuEnabled = false };
+			_webView.Navigating += OnNavigating;
+			_webView.Navigated += OnNavigated;
+			_webView.PreviewKeyDown += OnPreviewKeyDown;
+		}
+
 		public void DeleteCookies(Uri uri, string name)
 		{
 			_init = _init.ContinueWith(_ =>
