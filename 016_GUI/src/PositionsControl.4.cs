@@ -450,21 +450,13 @@ namespace GUI
         }
 
         /// <summary>
-        /// A group row shows the group's value in the grouping font and colour, with its row count
-        /// in the counter's.
+        /// A group row shows the group's value in the grouping font and colour.
         /// </summary>
         private void gridView_CustomDrawGroupRow(object sender, RowObjectCustomDrawEventArgs e)
         {
             e.Graphics.FillRectangle(Brushes[RowColor], e.Bounds);
-            string text = Convert.ToString(gridView.GetGroupRowValue(e.RowHandle));
             using (var font = new Font(MainFont, GroupingFontHeight, FontStyle.Bold))
-            using (var counterFont = new Font(MainFont, CounterFontHeight))
-            {
-                var size = e.Graphics.MeasureString(text, font);
-                e.Graphics.DrawString(text, font, Brushes[GroupingColor], e.Bounds.X + 4, e.Bounds.Y);
-                e.Graphics.DrawString("(" + gridView.GetChildRowCount(e.RowHandle) + ")", counterFont, Brushes[CounterColor],
-                    e.Bounds.X + 8 + size.Width, e.Bounds.Y + 2);
-            }
+                e.Graphics.DrawString(Convert.ToString(gridView.GetGroupRowValue(e.RowHandle)), font, Brushes[GroupingColor], e.Bounds.X + 4, e.Bounds.Y);
             e.Handled = true;
         }
 

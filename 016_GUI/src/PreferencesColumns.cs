@@ -31,13 +31,13 @@ namespace GUI
             // unchanged. Tinting to the skin's window text colour keeps the icons readable on the
             // current skin.
             var bitmap = (Bitmap)ProjectResources.align_right.Clone();
-            bitmap.OverrideColor(textColor);
+            ADUtils.OverrideColor(bitmap, textColor);
             alignRight.Image = bitmap;
             var center = (Bitmap)ProjectResources.align_center.Clone();
-            center.OverrideColor(textColor);
+            ADUtils.OverrideColor(center, textColor);
             alignCenter.Image = center;
             var left = (Bitmap)ProjectResources.align_left.Clone();
-            left.OverrideColor(textColor);
+            ADUtils.OverrideColor(left, textColor);
             alignLeft.Image = left;
         }
 
