@@ -8,7 +8,6 @@ using DevExpress.XtraGrid.Views.BandedGrid;
 using DevExpress.XtraGrid.Views.Grid.ViewInfo;
 using SELRABEX.Common.DataStructures;
 using SELRABEX.Common.Helpers;
-using Core;
 
 namespace GUI
 {

@@ -6,7 +6,6 @@ namespace GUI
         /// None means no long or short filter.
         /// </summary>
         None = 0,
-        All = None,
         Long = 1,
         Short = 2
     }

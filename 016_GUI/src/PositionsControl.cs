@@ -574,11 +574,8 @@ namespace GUI
                 bciGroupByAccount.CheckedChanged -= bciGroupNone_CheckedChanged;
                 bciGroupBySybaccount.CheckedChanged -= bciGroupNone_CheckedChanged;
                 gridView.DataRowSelectedEx -= gridView_DataRowSelectedEx;
-                // The items exist once the context menu was first built (InitPopupMenu).
-                if (_bbiWithdraw != null)
-                    _bbiWithdraw.ItemClick -= bbiWithdraw_ItemClick;
-                if (_bbiRefresh != null)
-                    _bbiRefresh.ItemClick -= bbiRefresh_ItemClick;
+                _bbiWithdraw.ItemClick -= bbiWithdraw_ItemClick;
+                _bbiRefresh.ItemClick -= bbiRefresh_ItemClick;
 
                 BeforePopup -= PositionsControl_BeforePopup;
                 
