@@ -6,12 +6,6 @@ namespace GUI.Charting
     public partial class ChartingControl
     {
         /// <summary>
-        /// The picture-button panels drawn at the top right of the chart (navigation, zoom and
-        /// interval, jump to last).
-        /// </summary>
-        private AdImagePanel[] TopPanels;
-
-        /// <summary>
         /// The area the top panels take on the chart (the engine keeps its captions out of it).
         /// </summary>
         private Rectangle GetTopPanelBounds()
