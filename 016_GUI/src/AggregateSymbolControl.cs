@@ -48,9 +48,10 @@ namespace GUI
             set
             {
                 _symbol = -1;
-                SetSymbolObject(value);
+                int old = SetSymbolObject(value);
                 if (BuddyMarketControl != null)
-                    BuddyMarketControl.SymbolObject = value;
+                    BuddyMarketControl.SymbolObject = _symbolObject;
+                FireSymbolChanged(old);
             }
         }
 
@@ -66,13 +67,14 @@ namespace GUI
                 if (instrument == null)
                 {
                     _symbol = -1;
-                    SetSymbolObject(-1);
+                    FireSymbolChanged(SetSymbolObject(-1));
                     return;
                 }
-                SetSymbolObject(instrument.IdObject);
+                int old = SetSymbolObject(instrument.IdObject);
                 _symbol = value;
                 if (BuddyMarketControl != null)
                     BuddyMarketControl.Symbol = value;
+                FireSymbolChanged(old);
             }
         }
 
@@ -84,12 +86,20 @@ namespace GUI
                 SymbolObject = source.SymbolObject;
         }
 
-        private void SetSymbolObject(int value)
+        /// <summary>
+        /// Shows the object's ticker; returns the object chosen before.
+        /// </summary>
+        private int SetSymbolObject(int value)
         {
             ObjectEntity entity = value == -1 ? null : DataStorageShared.GetObjectsByIdObject(value);
             Text = entity == null ? null : entity.SymbolObject;
             int old = _symbolObject;
             _symbolObject = entity == null ? -1 : value;
+            return old;
+        }
+
+        private void FireSymbolChanged(int old)
+        {
             if (old != _symbolObject && SymbolChanged != null)
                 SymbolChanged(this, new MarketBoardControl.SybmolChangedEventArgs(old, _symbolObject));
         }

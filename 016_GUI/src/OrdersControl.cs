@@ -1758,7 +1758,7 @@ namespace GUI
             this.Controls.Add(this.barDockControlRight);
             this.Controls.Add(this.barDockControlBottom);
             this.Controls.Add(this.barDockControlTop);
-            this.InfoPopus = ((System.Collections.Generic.List<string>)(resources.GetObject("$this.InfoPopus")));
+            this.InfoPopus = new System.Collections.Generic.List<string>();
             this.Name = "OrdersControl";
             this.Size = new System.Drawing.Size(722, 516);
             ((System.ComponentModel.ISupportInitialize)(this.dataTable)).EndInit();
