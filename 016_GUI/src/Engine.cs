@@ -18,6 +18,7 @@ namespace GUI
     {
         private static readonly Engine _instance = new Engine();
         private readonly Dictionary<PositionsByMarketBoardControl, int> _clientPositions = new Dictionary<PositionsByMarketBoardControl, int>();
+        private readonly List<PositionsControl> _positions = new List<PositionsControl>();
         private readonly object _locker = new object();
         private readonly System.Threading.Timer _timer;
 
@@ -59,6 +60,38 @@ namespace GUI
             }
         }
 
+        /// <summary>
+        /// The positions window gets the positions that changed.
+        /// </summary>
+        public void SubscribePositions(PositionsControl control)
+        {
+            lock (_locker)
+                if (!_positions.Contains(control))
+                    _positions.Add(control);
+        }
+
+        public void UnSubscribePositions(PositionsControl control)
+        {
+            lock (_locker)
+                _positions.Remove(control);
+        }
+
+        /// <summary>
+        /// The window's own index over the manager's values (added once per name), grouped by the
+        /// key given; the window is subscribed to it. Call under the manager's lock.
+        /// </summary>
+        public IIndexedEnumerable<int, TValue> GetIndex<TKey, TValue>(IndexedListManager<TKey, TValue> manager, FilteredIndexProperties<TValue> properties, Func<TValue, int> keySelector)
+        {
+            IIndexedEnumerable<int, TValue> index = manager[properties.Name] as IIndexedEnumerable<int, TValue>;
+            if (index == null)
+            {
+                index = new IndexedFilteredList<int, TValue>(properties.Name, keySelector, properties.Filter);
+                manager.AddIndex(index);
+            }
+            manager.SubscribeIndex(index, properties.Subscriber);
+            return index;
+        }
+
         private static void SendClientPositions(PositionsByMarketBoardControl control, int idObject)
         {
             List<ClientSubAccPositionEntity> positions;
@@ -75,7 +108,16 @@ namespace GUI
                 IEnumerable<PositionManager.BalanceKey> balances;
                 if (!PositionManager.Instance.TryGetChanges(out positions, out balances))
                     return;
-                var objects = new HashSet<int>(positions.Select(p => p.IdObject));
+                var changed = positions.ToList();
+                List<PositionsControl> positionWindows;
+                lock (_locker)
+                    positionWindows = _positions.ToList();
+                foreach (var window in positionWindows)
+                {
+                    var control = window;
+                    ScreenGrid.OnUi(control, () => control.UpdatePositions(changed));
+                }
+                var objects = new HashSet<int>(changed.Select(p => p.IdObject));
                 List<KeyValuePair<PositionsByMarketBoardControl, int>> subscribers;
                 lock (_locker)
                     subscribers = _clientPositions.Where(s => objects.Contains(s.Value)).ToList();

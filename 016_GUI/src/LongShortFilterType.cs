@@ -7,6 +7,7 @@ namespace GUI
         /// </summary>
         None = 0,
         Long = 1,
-        Short = 2
+        Short = 2,
+        All = None
     }
 }

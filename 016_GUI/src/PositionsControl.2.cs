@@ -85,7 +85,7 @@ namespace GUI
             // position gets its order or none does.
             lock (PositionManager.Instance.SubAccountPositions.Locker)
             {
-                var byPortfolios = PositionManager.Instance.SubAccountPositions[(int)PositionLocation.Portfolio];
+                var byPortfolios = (IIndexedEnumerable<int, ClientSubAccPositionEntity>)PositionManager.Instance.SubAccountPositions[(int)PositionLocation.Portfolio];
                 foreach (var subAccountPosition in byPortfolios[idObject].Where(p => p.IdSubAccount == idSubAccount))
                 {
                     var position = subAccountPosition.GetPosition();

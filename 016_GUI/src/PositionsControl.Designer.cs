@@ -1449,7 +1449,7 @@ namespace GUI
             this.Controls.Add(this.barDockControlRight);
             this.Controls.Add(this.barDockControlBottom);
             this.Controls.Add(this.barDockControlTop);
-            this.InfoPopus = ((System.Collections.Generic.List<string>)(resources.GetObject("$this.InfoPopus")));
+            this.InfoPopus = new System.Collections.Generic.List<string>();
             this.Name = "PositionsControl";
             this.Size = new System.Drawing.Size(1014, 392);
             ((System.ComponentModel.ISupportInitialize)(this.dataTable)).EndInit();
