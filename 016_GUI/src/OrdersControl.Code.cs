@@ -531,6 +531,16 @@ namespace GUI
             }
         }
 
+        /// <summary>
+        /// Faces of the cell buttons: cancel and edit.
+        /// </summary>
+        protected override void DrawDetailsForButton(Graphics g, Bitmap bitmap, Rectangle buttonRect, DevExpress.XtraGrid.Columns.GridColumn column, int buttonNum, bool focused, bool pressed, DataRow row, Color color)
+        {
+            string face = column == Delete ? "×" : "±";
+            using (var brush = new SolidBrush(color))
+                g.DrawString(face, Font, brush, new RectangleF(0, 0, bitmap.Width, bitmap.Height), formatButtons);
+        }
+
         private void gridView_CustomDrawGroupRow(object sender, RowObjectCustomDrawEventArgs e)
         {
         }
