@@ -362,6 +362,7 @@ namespace SELRABEX.Common.DataStructures
         LastPrice = LAST,
         Bid = BID,
         Ask = ASK,
+        Offer = ASK,
         // Names the Core parts use (008/010/013/014/015/018/019); codes past the ones above are not known here.
         BidMinusYield = 16,
         HighestPriceDemand = 17,
@@ -372,7 +373,6 @@ namespace SELRABEX.Common.DataStructures
         LastPlusYield = 23,
         LowestPriceOffer = 25,
         LowestYieldOffer = 26,
-        Offer = 27,
         OfferPlusYield = 28,
         Settlement = 29,
     }
@@ -483,8 +483,8 @@ namespace SELRABEX.Common.DataStructures
         /// </summary>
         CUP = 5,
         // Names the Core parts use (008/010/013/014/015/018/019); codes past the ones above are not known here.
-        BreakEven = 6,
-        Gross = 7,
+        BreakEven = CUP,
+        Gross = QUO,
         Net = 8,
         Reissue = 9,
         Yield = YLD,

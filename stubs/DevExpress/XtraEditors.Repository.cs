@@ -1,4 +1,4 @@
-// Stand-in for DevExpress (namespaces DevExpress.XtraEditors.Controls, .Mask, .Repository, .DXErrorProvider).
+// Stand-in for DevExpress (namespaces DevExpress.XtraEditors.Controls, .Mask, .Repository).
 // Written from the project's callers in 016_GUI and 004_DormeVio, not from the maker's code or documentation: only the
 // types and members the project uses. Editor settings ("Properties") are plain values that the editors apply to the
 // WinForms control each one derives from.
@@ -20,7 +20,6 @@ namespace DevExpress.XtraEditors.Controls
     public enum EditValueChangedFiringMode { Default, Buffered }
     public enum PopupCloseMode { Normal, Cancel, Immediate, ButtonClick, CloseUpKey }
     public enum CameraMenuItemVisibility { Auto, Always, Never }
-    public enum PictureSizeMode { Clip, Stretch, Zoom, StretchHorizontal, StretchVertical, Squeeze }
 
     /// <summary>A button of a button editor.</summary>
     public class EditorButton
@@ -53,7 +52,6 @@ namespace DevExpress.XtraEditors.Controls
     {
         public event EventHandler CollectionChanged;
         public void AddRange(EditorButton[] buttons) { foreach (var b in buttons) Add(b); }
-        public int VisibleCount { get { int n = 0; foreach (var b in this) if (b.Visible) n++; return n; } }
         protected override void InsertItem(int index, EditorButton item) { base.InsertItem(index, item); Renumber(); }
         protected override void RemoveItem(int index) { base.RemoveItem(index); Renumber(); }
         protected override void ClearItems() { base.ClearItems(); Renumber(); }
@@ -100,21 +98,6 @@ namespace DevExpress.XtraEditors.Controls
         public string DisplayText { get; set; }
     }
     public delegate void CustomDisplayTextEventHandler(object sender, CustomDisplayTextEventArgs e);
-
-    public class ListBoxDrawItemEventArgs : EventArgs
-    {
-        public ListBoxDrawItemEventArgs(Graphics g, AppearanceObject appearance, Rectangle bounds, object item, int index, DrawItemState state)
-        { Graphics = g; Appearance = appearance; Bounds = bounds; Item = item; Index = index; State = state; }
-        public Graphics Graphics { get; }
-        public Utils.Drawing.GraphicsCache Cache { get { return new Utils.Drawing.GraphicsCache(Graphics); } }
-        public AppearanceObject Appearance { get; }
-        public Rectangle Bounds { get; }
-        public object Item { get; }
-        public int Index { get; }
-        public DrawItemState State { get; }
-        public bool Handled { get; set; }
-    }
-    public delegate void ListBoxDrawItemEventHandler(object sender, ListBoxDrawItemEventArgs e);
 
     public class ComboBoxItemCollection : IList
     {
@@ -208,14 +191,6 @@ namespace DevExpress.XtraEditors.Controls
         public override string ToString() { return Description ?? Convert.ToString(Value); }
     }
 
-    public class ExceptionEventArgs : EventArgs
-    {
-        public ExceptionEventArgs(string errorText, Exception exception) { ErrorText = errorText; Exception = exception; }
-        public string ErrorText { get; set; }
-        public Exception Exception { get; }
-        public ExceptionMode ExceptionMode { get; set; }
-    }
-    public enum ExceptionMode { Default, DisplayError, ThrowException, NoAction, Ignore }
 }
 
 namespace DevExpress.XtraEditors.Mask
@@ -228,10 +203,6 @@ namespace DevExpress.XtraEditors.Mask
         public string EditMask { get; set; } = "";
         public bool UseMaskAsDisplayFormat { get; set; }
         public bool IgnoreMaskBlank { get; set; } = true;
-        public bool SaveLiteral { get; set; } = true;
-        public bool ShowPlaceHolders { get; set; } = true;
-        public char PlaceHolder { get; set; } = '_';
-        public bool BeepOnError { get; set; }
         public System.Globalization.CultureInfo Culture { get; set; }
     }
 }
@@ -258,8 +229,6 @@ namespace DevExpress.XtraEditors.Repository
         public object Tag { get; set; }
         public AppearanceObject Appearance { get; } = new AppearanceObject();
         public AppearanceObject AppearanceDisabled { get; } = new AppearanceObject();
-        public AppearanceObject AppearanceFocused { get; } = new AppearanceObject();
-        public AppearanceObject AppearanceReadOnly { get; } = new AppearanceObject();
         public UserLookAndFeel LookAndFeel { get; } = new UserLookAndFeel(null);
         public bool AutoHeight { get; set; } = true;
         public bool AllowFocused { get; set; } = true;
@@ -272,7 +241,6 @@ namespace DevExpress.XtraEditors.Repository
         public EditValueChangedFiringMode EditValueChangedFiringMode { get; set; }
         public FormatInfo DisplayFormat { get; } = new FormatInfo();
         public FormatInfo EditFormat { get; } = new FormatInfo();
-        public bool ExportMode { get; set; }
 
         public event EventHandler EditValueChanged;
         public event ChangingEventHandler EditValueChanging;
@@ -310,7 +278,6 @@ namespace DevExpress.XtraEditors.Repository
 
         public virtual void BeginUpdate() { }
         public virtual void EndUpdate() { OnPropertiesChanged(); }
-        public virtual string EditorTypeName { get { return GetType().Name.Replace("RepositoryItem", ""); } }
     }
 
     public class RepositoryItemTextEdit : RepositoryItem
@@ -319,11 +286,13 @@ namespace DevExpress.XtraEditors.Repository
         public MaskProperties Mask { get; } = new MaskProperties();
         public int MaxLength { get { return maxLength; } set { maxLength = value; OnPropertiesChanged(); } }
         public char PasswordChar { get { return passwordChar; } set { passwordChar = value; OnPropertiesChanged(); } }
-        public bool UseSystemPasswordChar { get; set; }
         public CharacterCasing CharacterCasing { get; set; }
         public HorzAlignment HAlignment { get; set; }
         public DefaultBoolean AllowNullInput { get; set; }
         public string EditMask { get { return Mask.EditMask; } set { Mask.EditMask = value; } }
+        /// <summary>Hint text for an empty editor (kept; the WinForms text box shows none).</summary>
+        public string NullValuePrompt { get; set; }
+        public bool NullValuePromptShowForEmptyValue { get; set; }
         public event KeyPressEventHandler KeyPress;
         protected internal void RaiseKeyPress(object sender, KeyPressEventArgs e) { KeyPress?.Invoke(sender, e); }
     }
@@ -345,7 +314,6 @@ namespace DevExpress.XtraEditors.Repository
         }
         public EditorButtonCollection Buttons { get; } = new EditorButtonCollection();
         public TextEditStyles TextEditStyle { get { return textEditStyle; } set { textEditStyle = value; OnPropertiesChanged(); } }
-        public bool ShowDropDown { get; set; }
         public event ButtonPressedEventHandler ButtonClick;
         public event ButtonPressedEventHandler ButtonPressed;
         protected internal void RaiseButtonClick(object sender, EditorButton button)
@@ -361,10 +329,8 @@ namespace DevExpress.XtraEditors.Repository
         public RepositoryItemPopupBase() { Buttons.Clear(); Buttons.Add(new EditorButton(ButtonPredefines.Combo)); }
         public Size PopupFormSize { get; set; }
         public Size PopupFormMinSize { get; set; }
-        public bool ShowPopupShadow { get; set; } = true;
         public bool CloseOnOuterMouseClick { get; set; } = true;
         public PopupCloseMode CloseUpKey { get; set; }
-        public bool PopupSizeable { get; set; } = true;
         public event EventHandler Popup;
         public event CancelEventHandler QueryPopUp;
         public event CloseUpEventHandler CloseUp;
@@ -375,40 +341,26 @@ namespace DevExpress.XtraEditors.Repository
         protected internal void RaiseClosed(object sender, ClosedEventArgs e) { Closed?.Invoke(sender, e); }
     }
 
-    public enum ShowDropDown { SingleClick, DoubleClick, Never }
-
     public class RepositoryItemComboBox : RepositoryItemPopupBase
     {
         public RepositoryItemComboBox() { Items.Changed += (s, e) => OnPropertiesChanged(); }
         public ComboBoxItemCollection Items { get; } = new ComboBoxItemCollection();
         public int DropDownRows { get; set; } = 7;
-        public int DropDownItemHeight { get; set; }
         public bool Sorted { get; set; }
-        public bool AutoComplete { get; set; } = true;
-        public bool CycleOnDblClick { get; set; } = true;
-        public bool ImmediatePopup { get; set; }
-        public bool UseCtrlScroll { get; set; }
-        public bool HighlightedItemStyle { get; set; }
         public bool CaseSensitiveSearch { get; set; }
         public event MeasureItemEventHandler MeasureItem;
-        public event ListBoxDrawItemEventHandler DrawItem;
         public event EventHandler SelectedIndexChanged;
         protected internal void RaiseMeasureItem(object sender, MeasureItemEventArgs e) { MeasureItem?.Invoke(sender, e); }
-        protected internal void RaiseDrawItem(object sender, ListBoxDrawItemEventArgs e) { DrawItem?.Invoke(sender, e); }
-        protected internal bool HasDrawItem { get { return DrawItem != null || MeasureItem != null; } }
+        protected internal bool HasMeasureItem { get { return MeasureItem != null; } }
         protected internal void RaiseSelectedIndexChanged(object sender) { SelectedIndexChanged?.Invoke(sender, EventArgs.Empty); }
     }
 
     public class RepositoryItemMRUEdit : RepositoryItemComboBox
     {
-        public int MaxItemCount { get; set; } = 10;
-        public bool AllowRemoveMRUItems { get; set; } = true;
     }
 
     public class RepositoryItemImageComboBox : RepositoryItemComboBox
     {
-        public object SmallImages { get; set; }
-        public object LargeImages { get; set; }
         public HorzAlignment GlyphAlignment { get; set; }
         public new ImageComboBoxItemCollection Items { get; } = new ImageComboBoxItemCollection();
         public RepositoryItemImageComboBox() { Items.Changed += (s, e) => OnPropertiesChanged(); }
@@ -431,26 +383,19 @@ namespace DevExpress.XtraEditors.Repository
 
     public class RepositoryItemColorEdit : RepositoryItemPopupBase
     {
-        public bool ShowSystemColors { get; set; } = true;
         public bool ShowWebColors { get; set; } = true;
-        public bool StoreColorAsInteger { get; set; }
         public ColorDialogOptions ColorDialogOptions { get; } = new ColorDialogOptions();
     }
 
     public class ColorDialogOptions
     {
         public bool ShowMakeWebSafeButton { get; set; } = true;
-        public bool AllowTransparency { get; set; } = true;
     }
 
     public class RepositoryItemDateEdit : RepositoryItemPopupBase
     {
         public DateTime MinValue { get; set; } = DateTime.MinValue;
         public DateTime MaxValue { get; set; } = DateTime.MaxValue;
-        public DateTime NullDate { get; set; } = DateTime.MinValue;
-        public bool ShowToday { get; set; } = true;
-        public bool ShowClear { get; set; } = true;
-        public DefaultBoolean CalendarTimeEditing { get; set; }
         public RepositoryItemTimeEdit CalendarTimeProperties { get; } = new RepositoryItemTimeEdit();
         public DevExpress.XtraEditors.Repository.VistaCalendarViewStyle VistaCalendarViewStyle { get; set; }
         public DefaultBoolean VistaDisplayMode { get; set; }
@@ -463,7 +408,6 @@ namespace DevExpress.XtraEditors.Repository
     {
         public RepositoryItemTimeEdit() { Buttons.Clear(); Buttons.Add(new EditorButton(ButtonPredefines.SpinUp)); }
         public TimeEditStyle TimeEditStyle { get; set; }
-        public bool ShowMeridian { get; set; }
         public DateTime TouchUIMinValue { get; set; } = DateTime.MinValue;
         public DateTime TouchUIMaxValue { get; set; } = DateTime.MaxValue;
     }
@@ -471,8 +415,6 @@ namespace DevExpress.XtraEditors.Repository
     public class RepositoryItemTimeSpanEdit : RepositoryItemTimeEdit
     {
         public bool AllowEditDays { get; set; } = true;
-        public bool AllowEditHours { get; set; } = true;
-        public bool AllowEditMinutes { get; set; } = true;
         public bool AllowEditSeconds { get; set; } = true;
         public new TimeSpan TouchUIMinValue { get; set; } = TimeSpan.Zero;
         public new TimeSpan TouchUIMaxValue { get; set; } = TimeSpan.MaxValue;
@@ -488,11 +430,7 @@ namespace DevExpress.XtraEditors.Repository
         public decimal MinValue { get { return minValue; } set { minValue = value; OnPropertiesChanged(); } }
         public decimal Increment { get { return increment; } set { increment = value; OnPropertiesChanged(); } }
         public bool IsFloatValue { get { return isFloatValue; } set { isFloatValue = value; OnPropertiesChanged(); } }
-        public bool AllowMouseWheel { get; set; } = true;
-        public SpinStyles SpinStyle { get; set; }
     }
-
-    public enum SpinStyles { Vertical, Horizontal }
 
     public class RepositoryItemCheckEdit : RepositoryItem
     {
@@ -505,9 +443,6 @@ namespace DevExpress.XtraEditors.Repository
         public HorzAlignment GlyphAlignment { get; set; }
         public object ValueChecked { get; set; } = true;
         public object ValueUnchecked { get; set; } = false;
-        public object ValueGrayed { get; set; }
-        public bool AllowGrayed { get; set; }
-        public NullStyle NullStyle { get; set; }
         public event EventHandler CheckedChanged;
         public event EventHandler CheckStateChanged;
         protected internal void RaiseCheckedChanged(object sender) { CheckedChanged?.Invoke(sender, EventArgs.Empty); }
@@ -516,7 +451,6 @@ namespace DevExpress.XtraEditors.Repository
         public override string GetDisplayText(object value) { return Equals(value, ValueChecked) ? "\u2611" : "\u2610"; }
     }
 
-    public enum NullStyle { Inactive, Unchecked, Grayed }
 
     public class RepositoryItemRadioGroup : RepositoryItem
     {
@@ -590,7 +524,6 @@ namespace DevExpress.XtraEditors.Repository
     public class RepositoryItemPopupContainerEdit : RepositoryItemPopupBase
     {
         public PopupContainerControl PopupControl { get; set; }
-        public bool ShowPopupCloseButton { get; set; } = true;
     }
 
     public class RepositoryItemHyperLinkEdit : RepositoryItemButtonEdit
@@ -598,23 +531,11 @@ namespace DevExpress.XtraEditors.Repository
         public string Caption { get; set; }
         public Color LinkColor { get; set; } = Color.Blue;
         public bool SingleClick { get; set; }
-        public event OpenLinkEventHandler OpenLink;
-        protected internal void RaiseOpenLink(object sender, OpenLinkEventArgs e) { OpenLink?.Invoke(sender, e); }
     }
-
-    public class OpenLinkEventArgs : EventArgs
-    {
-        public OpenLinkEventArgs(object editValue) { EditValue = editValue; }
-        public object EditValue { get; set; }
-        public bool Handled { get; set; }
-    }
-    public delegate void OpenLinkEventHandler(object sender, OpenLinkEventArgs e);
 
     public class RepositoryItemRichTextEdit : RepositoryItem
     {
         public XtraRichEdit.DocumentFormat DocumentFormat { get; set; }
-        public int MaxHeight { get; set; }
-        public int CustomHeight { get; set; }
         public override string GetDisplayText(object value)
         {
             var s = Convert.ToString(value);
@@ -624,7 +545,6 @@ namespace DevExpress.XtraEditors.Repository
 
     public class RepositoryItemPictureEdit : RepositoryItem
     {
-        public PictureSizeMode SizeMode { get; set; }
         public System.Drawing.Drawing2D.InterpolationMode PictureInterpolationMode { get; set; }
         public bool AllowScrollViaMouseDrag { get; set; }
         public DefaultBoolean AllowZoomOnMouseWheel { get; set; }
@@ -645,8 +565,6 @@ namespace DevExpress.XtraEditors.Repository
         public int Minimum { get { return minimum; } set { minimum = value; OnPropertiesChanged(); } }
         public int TickFrequency { get { return tickFrequency; } set { tickFrequency = value; OnPropertiesChanged(); } }
         public bool ShowValueToolTip { get; set; }
-        public int SmallChange { get; set; } = 1;
-        public int LargeChange { get; set; } = 5;
     }
 
     public class RepositoryItemProgressBar : RepositoryItem
@@ -677,35 +595,5 @@ namespace DevExpress.XtraEditors.Repository
         }
     }
 
-    public class PersistentRepository : Component
-    {
-        public PersistentRepository() { }
-        public PersistentRepository(IContainer container) { container?.Add(this); }
-        public RepositoryItemCollection Items { get; } = new RepositoryItemCollection();
-    }
 }
 
-namespace DevExpress.XtraEditors.DXErrorProvider
-{
-    public enum ErrorType { None, Default, Information, Warning, Critical, User1, User2, User3, User4, User5, User6, User7, User8, User9 }
-
-    /// <summary>Error icons next to controls, over the WinForms ErrorProvider.</summary>
-    public class DXErrorProvider : Component
-    {
-        readonly ErrorProvider provider = new ErrorProvider();
-        readonly Dictionary<Control, string> errors = new Dictionary<Control, string>();
-        public DXErrorProvider() { }
-        public DXErrorProvider(IContainer container) { container?.Add(this); }
-        public ContainerControl ContainerControl { get { return provider.ContainerControl; } set { provider.ContainerControl = value; } }
-        public void SetError(Control control, string errorText) { SetError(control, errorText, ErrorType.Default); }
-        public void SetError(Control control, string errorText, ErrorType errorType)
-        {
-            provider.SetError(control, errorText ?? "");
-            if (string.IsNullOrEmpty(errorText)) errors.Remove(control); else errors[control] = errorText;
-        }
-        public string GetError(Control control) { return errors.TryGetValue(control, out var s) ? s : ""; }
-        public bool HasErrors { get { return errors.Count > 0; } }
-        public void ClearErrors() { foreach (var c in new List<Control>(errors.Keys)) provider.SetError(c, ""); errors.Clear(); }
-        protected override void Dispose(bool disposing) { if (disposing) provider.Dispose(); base.Dispose(disposing); }
-    }
-}

@@ -67,7 +67,6 @@ namespace DevExpress.XtraGrid.Views.Base
             ListChanged?.Invoke(this, e);
         }
 
-        public int ListSourceRowCount { get { return List?.Count ?? 0; } }
         public int GetControllerRow(int rowHandle) { return rowHandle; }
         public object GetRow(int listIndex) { return List != null && listIndex >= 0 && listIndex < List.Count ? List[listIndex] : null; }
         public object GetValue(int listIndex, string field)
@@ -106,18 +105,12 @@ namespace DevExpress.XtraGrid.Views.Base
         public BorderStyles BorderStyle { get; set; }
         protected virtual string ViewName { get { return "BaseView"; } }
         public bool IsLoading { get; protected set; }
-        public bool IsDefaultState { get { return true; } }
-        public BaseView ParentView { get { return null; } }
-        public bool IsDetailView { get { return false; } }
-        public virtual bool IsFocusedView { get { return true; } }
-        public DetailLevel DetailLevel { get; set; }
-        public int DetailHeight { get; set; } = 350;
-        public ToolTipController ToolTipController { get; set; }
 
+        public StyleFormatConditionCollection FormatConditions { get; } = new StyleFormatConditionCollection();
+        /// <summary>The focused row (views without rows have none).</summary>
+        public virtual int FocusedRowHandle { get { return GridControl.InvalidRowHandle; } set { } }
         public virtual void BeginUpdate() { updateCount++; }
         public virtual void EndUpdate() { if (--updateCount <= 0) { updateCount = 0; LayoutChanged(); } }
-        public virtual void CancelUpdate() { if (--updateCount < 0) updateCount = 0; }
-        public bool IsUpdateLocked { get { return updateCount > 0; } }
         public virtual void BeginDataUpdate() { BeginUpdate(); }
         public virtual void EndDataUpdate() { EndUpdate(); }
         public virtual void BeginInit() { IsLoading = true; BeginUpdate(); }
@@ -144,8 +137,6 @@ namespace DevExpress.XtraGrid.Views.Base
         internal void RaiseMouseLeave() { MouseLeave?.Invoke(this, EventArgs.Empty); }
         internal void RaiseMouseEnter() { MouseEnter?.Invoke(this, EventArgs.Empty); }
         protected void RaiseRowCountChanged() { RowCountChanged?.Invoke(this, EventArgs.Empty); }
-        public event EventHandler LostFocus;
-        public event EventHandler DataSourceChanged;
         internal void RaiseMouseDown(MouseEventArgs e) { MouseDown?.Invoke(this, e); }
         internal void RaiseMouseUp(MouseEventArgs e) { MouseUp?.Invoke(this, e); }
         internal void RaiseMouseMove(MouseEventArgs e) { MouseMove?.Invoke(this, e); }
@@ -155,22 +146,16 @@ namespace DevExpress.XtraGrid.Views.Base
         internal void RaiseKeyDown(KeyEventArgs e) { KeyDown?.Invoke(this, e); }
         internal void RaiseKeyUp(KeyEventArgs e) { KeyUp?.Invoke(this, e); }
         internal void RaiseKeyPress(KeyPressEventArgs e) { KeyPress?.Invoke(this, e); }
-        protected void RaiseDataSourceChanged() { DataSourceChanged?.Invoke(this, EventArgs.Empty); }
         internal void RaiseGotFocus() { GotFocus?.Invoke(this, EventArgs.Empty); }
-        internal void RaiseLostFocus() { LostFocus?.Invoke(this, EventArgs.Empty); }
 
         /// <summary>The view's layout (columns: field, visible index, width, sort) as XML.</summary>
         public virtual void SaveLayoutToStream(Stream stream) { SaveLayoutToStream(stream, OptionsLayoutBase.FullLayout); }
         public virtual void SaveLayoutToStream(Stream stream, OptionsLayoutBase options) { }
         public virtual void RestoreLayoutFromStream(Stream stream) { RestoreLayoutFromStream(stream, OptionsLayoutBase.FullLayout); }
         public virtual void RestoreLayoutFromStream(Stream stream, OptionsLayoutBase options) { }
-        public void SaveLayoutToXml(string path) { using (var f = File.Create(path)) SaveLayoutToStream(f); }
-        public void RestoreLayoutFromXml(string path) { using (var f = File.OpenRead(path)) RestoreLayoutFromStream(f); }
         public virtual BaseViewInfo GetViewInfo() { return null; }
         public virtual void ShowPrintPreview() { }
     }
-
-    public enum DetailLevel { None, Full }
 
     /// <summary>
     /// A view of rows and columns: it holds the data source rows (after ActiveFilterCriteria/CustomRowFilter and
@@ -184,7 +169,6 @@ namespace DevExpress.XtraGrid.Views.Base
         GridColumn focusedColumn;
         CriteriaOperator filterCriteria;
         bool activeFilterEnabled = true;
-        bool syncingSelection;
 
         protected ColumnView()
         {
@@ -195,7 +179,6 @@ namespace DevExpress.XtraGrid.Views.Base
 
         public GridColumnCollection Columns { get; }
         public GridColumnSortInfoCollection SortInfo { get; } = new GridColumnSortInfoCollection();
-        public StyleFormatConditionCollection FormatConditions { get; } = new StyleFormatConditionCollection();
         public DataController DataController { get { return dataController; } }
         public IList DataSourceList { get { return dataController.List; } }
         public object DataSource { get { return GridControl?.DataSource; } }
@@ -204,15 +187,11 @@ namespace DevExpress.XtraGrid.Views.Base
         public ColumnViewOptionsFind OptionsFind { get; } = new ColumnViewOptionsFind();
         public string GroupFormat { get; set; } = "{0}: [#image]{1} {2}";
         public virtual int GroupCount { get; set; }
-        public string FindFilterText { get; set; }
-        public bool IsEditing { get; protected set; }
         /// <summary>The in-place editor (the stand-in edits no cells in place).</summary>
         public XtraEditors.BaseEdit ActiveEditor { get { return null; } }
 
         public CriteriaOperator ActiveFilterCriteria { get { return filterCriteria; } set { filterCriteria = value; RefreshData(); } }
         public bool ActiveFilterEnabled { get { return activeFilterEnabled; } set { activeFilterEnabled = value; RefreshData(); } }
-        public string ActiveFilterString { get { return filterCriteria == null ? "" : filterCriteria.ToString(); } }
-        public void ClearColumnsFilter() { ActiveFilterCriteria = null; }
 
         protected override void OnGridControlChanged()
         {
@@ -223,7 +202,6 @@ namespace DevExpress.XtraGrid.Views.Base
         {
             dataController.SetSource(source, member);
             BuildRows();
-            RaiseDataSourceChanged();
         }
 
         protected internal virtual GridColumn CreateColumn() { return new GridColumn(); }
@@ -314,7 +292,7 @@ namespace DevExpress.XtraGrid.Views.Base
             int focusedList = GetDataSourceRowIndex(focusedRowHandle);
             BuildRows();
             if (focusedList >= 0) { int h = rows.IndexOf(focusedList); if (h >= 0) focusedRowHandle = h; }
-            if (focusedRowHandle >= rows.Count) focusedRowHandle = rows.Count - 1;
+            if (focusedRowHandle >= rows.Count) SetFocusedRow(rows.Count > 0 ? rows.Count - 1 : GridControl.InvalidRowHandle);
             int before = GridControl?.Grid.RowCount ?? -1;
             GridControl?.Grid.RefreshRows();
             if (before != rows.Count) RaiseRowCountChanged();
@@ -326,41 +304,28 @@ namespace DevExpress.XtraGrid.Views.Base
         public virtual int RowCount { get { return rows.Count; } }
         public int DataRowCount { get { return rows.Count; } }
         public bool IsValidRowHandle(int rowHandle) { return rowHandle >= 0 && rowHandle < rows.Count; }
-        public bool IsDataRow(int rowHandle) { return IsValidRowHandle(rowHandle); }
         public bool IsGroupRow(int rowHandle) { return false; }
-        public bool IsNewItemRow(int rowHandle) { return rowHandle == GridControl.NewItemRowHandle; }
-        public bool IsFilterRow(int rowHandle) { return rowHandle == GridControl.AutoFilterRowHandle; }
         public int GetDataSourceRowIndex(int rowHandle) { return IsValidRowHandle(rowHandle) ? rows[rowHandle] : -1; }
         public int GetRowHandle(int dataSourceIndex) { int h = rows.IndexOf(dataSourceIndex); return h >= 0 ? h : GridControl.InvalidRowHandle; }
         public int GetVisibleIndex(int rowHandle) { return IsValidRowHandle(rowHandle) ? rowHandle : -1; }
         public int GetNextVisibleRow(int visibleIndex) { return visibleIndex + 1 < RowCount ? visibleIndex + 1 : GridControl.InvalidRowHandle; }
-        public int GetPrevVisibleRow(int visibleIndex) { return visibleIndex > 0 ? visibleIndex - 1 : GridControl.InvalidRowHandle; }
         public int GetVisibleRowHandle(int visibleIndex) { return IsValidRowHandle(visibleIndex) ? visibleIndex : GridControl.InvalidRowHandle; }
         public object GetRow(int rowHandle) { return dataController.GetRow(GetDataSourceRowIndex(rowHandle)); }
         public DataRow GetDataRow(int rowHandle) { return (GetRow(rowHandle) as DataRowView)?.Row; }
         public object GetFocusedRow() { return GetRow(focusedRowHandle); }
         public DataRow GetFocusedDataRow() { return GetDataRow(focusedRowHandle); }
-        public int GetFocusedDataSourceRowIndex() { return GetDataSourceRowIndex(focusedRowHandle); }
 
         internal object GetListValue(int listIndex, GridColumn column)
         {
             if (column == null) return null;
-            if (column.UnboundType != UnboundColumnType.Bound && dataController.GetFieldType(column.FieldName) == null)
-            {
-                var e = new CustomColumnDataEventArgs(column, listIndex, null, true);
-                RaiseCustomUnboundColumnData(e);
-                return e.Value;
-            }
             return dataController.GetValue(listIndex, column.FieldName);
         }
 
-        protected virtual void RaiseCustomUnboundColumnData(CustomColumnDataEventArgs e) { }
 
         public object GetRowCellValue(int rowHandle, GridColumn column) { return GetListValue(GetDataSourceRowIndex(rowHandle), column); }
         public object GetRowCellValue(int rowHandle, string fieldName) { return GetRowCellValue(rowHandle, Columns[fieldName] ?? new GridColumn { FieldName = fieldName }); }
         public object GetFocusedRowCellValue(GridColumn column) { return GetRowCellValue(focusedRowHandle, column); }
         public object GetFocusedRowCellValue(string fieldName) { return GetRowCellValue(focusedRowHandle, fieldName); }
-        public object GetListSourceRowCellValue(int listSourceRowIndex, string fieldName) { return dataController.GetValue(listSourceRowIndex, fieldName); }
 
         public void SetRowCellValue(int rowHandle, GridColumn column, object value)
         {
@@ -370,7 +335,6 @@ namespace DevExpress.XtraGrid.Views.Base
             RefreshRow(rowHandle);
         }
         public void SetRowCellValue(int rowHandle, string fieldName, object value) { SetRowCellValue(rowHandle, Columns[fieldName] ?? new GridColumn { FieldName = fieldName }, value); }
-        public void SetFocusedRowCellValue(GridColumn column, object value) { SetRowCellValue(focusedRowHandle, column, value); }
         protected virtual void RaiseCellValueChanged(CellValueChangedEventArgs e) { }
 
         public string GetRowCellDisplayText(int rowHandle, GridColumn column)
@@ -379,7 +343,6 @@ namespace DevExpress.XtraGrid.Views.Base
             return GetDisplayText(column, GetListValue(li, column), li);
         }
         public string GetRowCellDisplayText(int rowHandle, string fieldName) { return GetRowCellDisplayText(rowHandle, Columns[fieldName]); }
-        public string GetFocusedRowCellDisplayText(GridColumn column) { return GetRowCellDisplayText(focusedRowHandle, column); }
 
         internal string GetDisplayText(GridColumn column, object value, int listIndex)
         {
@@ -401,14 +364,9 @@ namespace DevExpress.XtraGrid.Views.Base
                 if (Equals(GetRowCellValue(h, column), value) || value != null && Equals(Convert.ToString(GetRowCellValue(h, column)), Convert.ToString(value))) return h;
             return GridControl.InvalidRowHandle;
         }
-        public int LocateByDisplayText(int startRowHandle, GridColumn column, string text)
-        {
-            for (int h = Math.Max(0, startRowHandle); h < rows.Count; h++) if (GetRowCellDisplayText(h, column) == text) return h;
-            return GridControl.InvalidRowHandle;
-        }
 
         // ---- focus and selection ----
-        public virtual int FocusedRowHandle
+        public override int FocusedRowHandle
         {
             get { return focusedRowHandle; }
             set
@@ -438,15 +396,11 @@ namespace DevExpress.XtraGrid.Views.Base
             get { return focusedColumn; }
             set
             {
-                if (focusedColumn == value) return;
-                var prev = focusedColumn;
                 focusedColumn = value;
-                RaiseFocusedColumnChanged(new FocusedColumnChangedEventArgs(prev, value));
             }
         }
 
         protected virtual void RaiseFocusedRowChanged(FocusedRowChangedEventArgs e) { }
-        protected virtual void RaiseFocusedColumnChanged(FocusedColumnChangedEventArgs e) { }
         protected virtual void RaiseSelectionChanged(SelectionChangedEventArgs e) { }
 
         internal void OnGridFocusChanged(int rowHandle, GridColumn column)
@@ -455,7 +409,7 @@ namespace DevExpress.XtraGrid.Views.Base
             if (rowHandle != GridControl.InvalidRowHandle || focusedRowHandle != GridControl.InvalidRowHandle) SetFocusedRow(rowHandle);
         }
 
-        internal void OnGridSelectionChanged() { if (!syncingSelection) RaiseSelectionChanged(new SelectionChangedEventArgs()); }
+        internal void OnGridSelectionChanged() { RaiseSelectionChanged(new SelectionChangedEventArgs()); }
 
         public int[] GetSelectedRows()
         {
@@ -466,11 +420,9 @@ namespace DevExpress.XtraGrid.Views.Base
         public int SelectedRowsCount { get { return GetSelectedRows().Length; } }
         public bool IsRowSelected(int rowHandle) { return GetSelectedRows().Contains(rowHandle); }
         public void SelectRow(int rowHandle) { SetSelected(rowHandle, true); }
-        public void UnselectRow(int rowHandle) { SetSelected(rowHandle, false); }
         public void InvertRowSelection(int rowHandle) { SetSelected(rowHandle, !IsRowSelected(rowHandle)); }
         public void SelectAll() { var g = GridControl?.Grid; if (g != null) g.SelectAll(); }
         public void ClearSelection() { var g = GridControl?.Grid; if (g != null) g.ClearSelection(); }
-        public void SelectRange(int startRowHandle, int endRowHandle) { for (int h = Math.Min(startRowHandle, endRowHandle); h <= Math.Max(startRowHandle, endRowHandle); h++) SelectRow(h); }
 
         void SetSelected(int rowHandle, bool value)
         {
@@ -479,21 +431,13 @@ namespace DevExpress.XtraGrid.Views.Base
             grid.Rows[rowHandle].Selected = value;
         }
 
-        public void MoveFirst() { FocusedRowHandle = 0; }
-        public void MoveLast() { FocusedRowHandle = RowCount - 1; }
-        public void MoveNext() { if (focusedRowHandle + 1 < RowCount) FocusedRowHandle = focusedRowHandle + 1; }
-        public void MovePrev() { if (focusedRowHandle > 0) FocusedRowHandle = focusedRowHandle - 1; }
-        public void MoveBy(int delta) { int h = Math.Max(0, Math.Min(RowCount - 1, focusedRowHandle + delta)); FocusedRowHandle = h; }
 
         public virtual void RefreshRow(int rowHandle)
         {
             var grid = GridControl?.Grid;
             if (grid != null && rowHandle >= 0 && rowHandle < grid.RowCount) grid.InvalidateRow(rowHandle);
         }
-        public void RefreshRowCell(int rowHandle, GridColumn column) { RefreshRow(rowHandle); }
         public void InvalidateRow(int rowHandle) { RefreshRow(rowHandle); }
-        public void InvalidateRowCell(int rowHandle, GridColumn column) { RefreshRow(rowHandle); }
-        public void InvalidateRows() { Invalidate(); }
 
         public void MakeRowVisible(int rowHandle) { MakeRowVisible(rowHandle, false); }
         public void MakeRowVisible(int rowHandle, bool invalidate)
@@ -525,7 +469,6 @@ namespace DevExpress.XtraGrid.Views.Base
             list.RemoveAt(li);
             RefreshData();
         }
-        public void DeleteSelectedRows() { foreach (var h in GetSelectedRows().OrderByDescending(h => h)) DeleteRow(h); }
 
         // ---- painting ----
         internal virtual bool PaintCell(Graphics g, Rectangle bounds, int rowHandle, GridColumn column, bool selected) { return false; }
@@ -563,7 +506,6 @@ namespace DevExpress.XtraGrid.Views.Base
         public void ExportToCsv(string path) { Export(path, ";"); }
         public void ExportToText(string path) { Export(path, "\t"); }
         public void ExportToXlsx(string path) { Export(path, "\t"); }
-        public void ExportToXls(string path) { Export(path, "\t"); }
 
         void Export(string path, string sep)
         {
@@ -574,12 +516,6 @@ namespace DevExpress.XtraGrid.Views.Base
             File.WriteAllText(path, sb.ToString(), Encoding.UTF8);
         }
 
-        public void ShowEditor() { }
-        public void HideEditor() { }
-        public void CloseEditor() { }
-        public bool PostEditor() { return true; }
-        public void UpdateCurrentRow() { }
-        public void CancelUpdateCurrentRow() { }
         public void ShowFilterEditor(GridColumn column) { }
     }
 
@@ -634,14 +570,6 @@ namespace DevExpress.XtraGrid.Views.Base
     }
     public delegate void FocusedRowChangedEventHandler(object sender, FocusedRowChangedEventArgs e);
 
-    public class FocusedColumnChangedEventArgs : EventArgs
-    {
-        public FocusedColumnChangedEventArgs(GridColumn prev, GridColumn focused) { PrevFocusedColumn = prev; FocusedColumn = focused; }
-        public GridColumn PrevFocusedColumn { get; }
-        public GridColumn FocusedColumn { get; }
-    }
-    public delegate void FocusedColumnChangedEventHandler(object sender, FocusedColumnChangedEventArgs e);
-
     public class CustomColumnDisplayTextEventArgs : EventArgs
     {
         public CustomColumnDisplayTextEventArgs(GridColumn column, object value, string displayText, int listSourceRowIndex, int rowHandle)
@@ -651,8 +579,6 @@ namespace DevExpress.XtraGrid.Views.Base
         public string DisplayText { get; set; }
         public int ListSourceRowIndex { get; }
         public int RowHandle { get; }
-        public int GroupRowHandle { get { return 0; } }
-        public bool IsForGroupRow { get { return false; } }
     }
     public delegate void CustomColumnDisplayTextEventHandler(object sender, CustomColumnDisplayTextEventArgs e);
 
@@ -668,23 +594,8 @@ namespace DevExpress.XtraGrid.Views.Base
         public ColumnSortOrder SortOrder { get; }
         public int Result { get; set; }
         public bool Handled { get; set; }
-        public object RowObject1 { get; internal set; }
-        public object RowObject2 { get; internal set; }
     }
     public delegate void CustomColumnSortEventHandler(object sender, CustomColumnSortEventArgs e);
-
-    public class CustomColumnDataEventArgs : EventArgs
-    {
-        public CustomColumnDataEventArgs(GridColumn column, int listSourceRowIndex, object value, bool isGet)
-        { Column = column; ListSourceRowIndex = listSourceRowIndex; Value = value; IsGetData = isGet; }
-        public GridColumn Column { get; }
-        public int ListSourceRowIndex { get; }
-        public object Value { get; set; }
-        public bool IsGetData { get; }
-        public bool IsSetData { get { return !IsGetData; } }
-        public object Row { get; internal set; }
-    }
-    public delegate void CustomColumnDataEventHandler(object sender, CustomColumnDataEventArgs e);
 
     public class CellValueChangedEventArgs : EventArgs
     {
@@ -712,7 +623,6 @@ namespace DevExpress.XtraGrid.Views.Base
         public Rectangle Bounds { get; }
         public AppearanceObject Appearance { get; }
         public bool Handled { get; set; }
-        public void DefaultDraw() { }
     }
 
     /// <summary>A cell about to be drawn: set Handled after drawing it yourself.</summary>
@@ -743,7 +653,6 @@ namespace DevExpress.XtraGrid.Views.Base
         public GridColumn Column { get; }
         public HorzAlignment HorzAlignment { get; set; }
     }
-    public delegate void RowCellAlignmentEventHandler(object sender, RowCellAlignmentEventArgs e);
 
     /// <summary>A column or band dragged over the header area.</summary>
     public class DragObjectOverEventArgs : EventArgs
@@ -779,7 +688,6 @@ namespace DevExpress.XtraGrid.Views.Base.ViewInfo
         public Views.Base.BaseView View { get; }
         public GraphicsInfo GInfo { get; } = new GraphicsInfo();
         public Rectangle Bounds { get { return View.GridControl?.ClientRectangle ?? Rectangle.Empty; } }
-        public bool IsReady { get { return View.GridControl != null; } }
         public virtual void Calc(Graphics g, Rectangle bounds) { }
     }
 
@@ -805,7 +713,6 @@ namespace DevExpress.XtraGrid.Views.Grid
         public AppearanceObject FocusedRow { get; } = new AppearanceObject();
         public AppearanceObject FocusedCell { get; } = new AppearanceObject();
         public AppearanceObject SelectedRow { get; } = new AppearanceObject();
-        public AppearanceObject HideSelectionRow { get; } = new AppearanceObject();
         public AppearanceObject HeaderPanel { get; } = new AppearanceObject();
         public AppearanceObject BandPanel { get; } = new AppearanceObject();
         public AppearanceObject BandPanelBackground { get; } = new AppearanceObject();
@@ -817,9 +724,6 @@ namespace DevExpress.XtraGrid.Views.Grid
         public AppearanceObject FixedLine { get; } = new AppearanceObject();
         public AppearanceObject Empty { get; } = new AppearanceObject();
         public AppearanceObject ViewCaption { get; } = new AppearanceObject();
-        public AppearanceObject FooterPanel { get; } = new AppearanceObject();
-        public AppearanceObject Preview { get; } = new AppearanceObject();
-        public AppearanceObject CustomizationFormHint { get; } = new AppearanceObject();
     }
 
     public class GridOptionsView
@@ -840,11 +744,7 @@ namespace DevExpress.XtraGrid.Views.Grid
         public bool EnableAppearanceOddRow { get; set; }
         public bool AllowHtmlDrawGroups { get; set; } = true;
         public bool ShowFooter { get; set; }
-        public bool ShowAutoFilterRow { get; set; }
         public NewItemRowPosition NewItemRowPosition { get; set; }
-        public bool RowAutoHeight { get; set; }
-        public bool ShowPreview { get; set; }
-        public bool ShowChildrenInGroupPanel { get; set; }
         public GridFooterShowMode GroupFooterShowMode { get; set; }
     }
 
@@ -860,11 +760,7 @@ namespace DevExpress.XtraGrid.Views.Grid
         public DefaultBoolean AllowFixedGroups { get; set; }
         public DefaultBoolean AllowGroupExpandAnimation { get; set; }
         public bool KeepGroupExpandedOnSorting { get; set; } = true;
-        public bool AutoPopulateColumns { get; set; } = true;
-        public bool AutoSelectAllInEditor { get; set; } = true;
         public bool ImmediateUpdateRowPosition { get; set; } = true;
-        public bool FocusLeaveOnTab { get; set; }
-        public bool SmartVertScrollBar { get; set; } = true;
     }
 
     public class GridOptionsSelection
@@ -874,7 +770,6 @@ namespace DevExpress.XtraGrid.Views.Grid
         public bool EnableAppearanceFocusedRow { get; set; } = true;
         public bool EnableAppearanceHideSelection { get; set; } = true;
         public GridMultiSelectMode MultiSelectMode { get; set; }
-        public bool InvertSelection { get; set; }
     }
 
     public enum GridMultiSelectMode { RowSelect, CellSelect, CheckBoxRowSelect }
@@ -900,11 +795,6 @@ namespace DevExpress.XtraGrid.Views.Grid
         public bool AllowGroup { get; set; } = true;
         public bool AllowQuickHideColumns { get; set; } = true;
         public bool AllowSort { get; set; } = true;
-        public bool AllowBandMoving { get; set; } = true;
-        public bool AllowBandResizing { get; set; } = true;
-        public bool AllowChangeColumnParent { get; set; }
-        public bool AllowChangeBandParent { get; set; }
-        public bool ShowBandsInCustomizationForm { get; set; } = true;
     }
 
     public class GridOptionsHint
@@ -918,15 +808,12 @@ namespace DevExpress.XtraGrid.Views.Grid
     {
         public bool AutoFocusNewRow { get; set; }
         public bool AutoMoveRowFocus { get; set; } = true;
-        public bool EnterMoveNextColumn { get; set; }
-        public bool UseTabKey { get; set; } = true;
     }
 
     public class GridOptionsDetail
     {
         public bool EnableMasterViewMode { get; set; } = true;
         public bool ShowDetailTabs { get; set; } = true;
-        public bool AllowZoomDetail { get; set; } = true;
     }
 
     public class GridOptionsFilter : ColumnViewOptionsFilter
@@ -989,7 +876,6 @@ namespace DevExpress.XtraGrid.Views.Grid
         public RowStyleEventArgs(int rowHandle, AppearanceObject appearance) { RowHandle = rowHandle; Appearance = appearance; }
         public int RowHandle { get; }
         public AppearanceObject Appearance { get; }
-        public bool HighPriority { get; set; }
     }
     public delegate void RowStyleEventHandler(object sender, RowStyleEventArgs e);
 
@@ -1026,7 +912,6 @@ namespace DevExpress.XtraGrid.Views.Grid
 
         protected override string ViewName { get { return "GridView"; } }
         public GridViewAppearances Appearance { get; } = new GridViewAppearances();
-        public GridViewAppearances AppearancePrint { get; } = new GridViewAppearances();
         public GridOptionsView OptionsView { get; } = new GridOptionsView();
         public GridOptionsBehavior OptionsBehavior { get; } = new GridOptionsBehavior();
         public GridOptionsSelection OptionsSelection { get; } = new GridOptionsSelection();
@@ -1040,21 +925,12 @@ namespace DevExpress.XtraGrid.Views.Grid
         public int RowHeight { get; set; } = -1;
         public int RowSeparatorHeight { get; set; }
         public int FixedLineWidth { get; set; } = 2;
-        public int IndicatorWidth { get; set; } = -1;
-        public int ColumnPanelRowHeight { get; set; } = -1;
-        public int GroupRowHeight { get; set; } = -1;
-        public int LevelIndent { get; set; } = -1;
-        public int PreviewIndent { get; set; } = -1;
-        public string PreviewFieldName { get; set; }
-        public int HorzScrollStep { get; set; }
         public ScrollVisibility VertScrollVisibility { get; set; } = ScrollVisibility.Auto;
         public ScrollVisibility HorzScrollVisibility { get; set; } = ScrollVisibility.Auto;
         public GridFooterShowMode GroupFooterShowMode { get; set; }
         public ShowButtonModeEnum ShowButtonMode { get { return OptionsView.ShowButtonMode; } set { OptionsView.ShowButtonMode = value; } }
         public Padding UserCellPadding { get { return userCellPadding; } set { userCellPadding = value; Invalidate(); } }
         public int State { get; private set; }
-        public bool IsSizingState { get { return State != 0; } }
-        public int LeftCoord { get { return GridControl?.Grid.HorizontalScrollingOffset ?? 0; } set { var g = GridControl?.Grid; if (g != null) g.HorizontalScrollingOffset = Math.Max(0, value); } }
 
         protected virtual void SetState(int value) { State = value; }
 
@@ -1069,16 +945,12 @@ namespace DevExpress.XtraGrid.Views.Grid
         // events
         public event RowCellCustomDrawEventHandler CustomDrawCell;
         public event RowObjectCustomDrawEventHandler CustomDrawGroupRow;
-        public event ColumnHeaderCustomDrawEventHandler CustomDrawColumnHeader;
-        public event RowIndicatorCustomDrawEventHandler CustomDrawRowIndicator;
         public event RowCellClickEventHandler RowCellClick;
         public event RowClickEventHandler RowClick;
         public event FocusedRowChangedEventHandler FocusedRowChanged;
-        public event FocusedColumnChangedEventHandler FocusedColumnChanged;
         public event SelectionChangedEventHandler SelectionChanged;
         public event CustomColumnDisplayTextEventHandler CustomColumnDisplayText;
         public event CustomColumnSortEventHandler CustomColumnSort;
-        public event CustomColumnDataEventHandler CustomUnboundColumnData;
         public event CellValueChangedEventHandler CellValueChanging;
         public event CellValueChangedEventHandler CellValueChanged;
         public event PopupMenuShowingEventHandler PopupMenuShowing;
@@ -1088,21 +960,20 @@ namespace DevExpress.XtraGrid.Views.Grid
         public event RowFilterEventHandler CustomRowFilter;
         public event CancelEventHandler ShowingEditor;
         public event EventHandler ShownEditor;
-        public event EventHandler HiddenEditor;
+        // Columns and bands are not dragged in the stand-in, so these two are never raised.
+#pragma warning disable CS0067
         public event DragObjectOverEventHandler DragObjectOver;
         public event DragObjectDropEventHandler DragObjectDrop;
+#pragma warning restore CS0067
         public event FilterControlEventHandler FilterEditorCreated;
-        public event RowCellAlignmentEventHandler RowCellDefaultAlignment;
         public event EventHandler ColumnFilterChanged;
         public event EventHandler EndSorting;
 
         protected override void RaiseFocusedRowChanged(FocusedRowChangedEventArgs e) { FocusedRowChanged?.Invoke(this, e); }
-        protected override void RaiseFocusedColumnChanged(FocusedColumnChangedEventArgs e) { FocusedColumnChanged?.Invoke(this, e); }
         protected override void RaiseSelectionChanged(SelectionChangedEventArgs e) { SelectionChanged?.Invoke(this, e); }
         protected override void RaiseCustomColumnDisplayText(CustomColumnDisplayTextEventArgs e) { CustomColumnDisplayText?.Invoke(this, e); }
         protected override void RaiseCustomColumnSort(CustomColumnSortEventArgs e) { CustomColumnSort?.Invoke(this, e); }
         protected override void RaiseCustomRowFilter(RowFilterEventArgs e) { CustomRowFilter?.Invoke(this, e); }
-        protected override void RaiseCustomUnboundColumnData(CustomColumnDataEventArgs e) { CustomUnboundColumnData?.Invoke(this, e); }
         protected override void RaiseCellValueChanged(CellValueChangedEventArgs e) { CellValueChanging?.Invoke(this, e); CellValueChanged?.Invoke(this, e); }
         public override void RefreshData() { base.RefreshData(); EndSorting?.Invoke(this, EventArgs.Empty); }
 
@@ -1148,9 +1019,6 @@ namespace DevExpress.XtraGrid.Views.Grid
             if (selected && rowHandle == FocusedRowHandle && column == FocusedColumn && OptionsSelection.EnableAppearanceFocusedCell) Merge(a, Appearance.FocusedCell);
             RowStyle?.Invoke(this, new RowStyleEventArgs(rowHandle, a));
             RowCellStyle?.Invoke(this, new RowCellStyleEventArgs(rowHandle, column, DataGridViewElementStates.None, a) { CellValue = value });
-            var al = new RowCellAlignmentEventArgs(rowHandle, column, a.TextOptions.HAlignment);
-            RowCellDefaultAlignment?.Invoke(this, al);
-            a.TextOptions.HAlignment = al.HorzAlignment;
             return a;
         }
 
@@ -1205,9 +1073,6 @@ namespace DevExpress.XtraGrid.Views.Grid
             if (a.ForeColor.IsEmpty) a.ForeColor = SystemColors.ControlText;
             using (var cache = new GraphicsCache(g))
             {
-                var e = new ColumnHeaderCustomDrawEventArgs(cache, column, bounds, a);
-                CustomDrawColumnHeader?.Invoke(this, e);
-                if (e.Handled) return true;
                 a.FillRectangle(cache, bounds);
                 g.DrawRectangle(SystemPens.ControlDark, bounds.X, bounds.Y, bounds.Width - 1, bounds.Height - 1);
                 string text = column.OptionsColumn.ShowCaption ? column.GetCaption() : "";
@@ -1289,8 +1154,6 @@ namespace DevExpress.XtraGrid.Views.Grid
         public GridHitInfo CalcHitInfo(int x, int y) { return CalcGridHitInfo(new Point(x, y)); }
 
         // ---- groups and details (the stand-in shows no groups or detail views) ----
-        public void ExpandAllGroups() { }
-        public void CollapseAllGroups() { }
         public void ExpandGroupRow(int rowHandle) { }
         public void ExpandGroupRow(int rowHandle, bool recursive) { }
         public void CollapseGroupRow(int rowHandle) { }
@@ -1298,30 +1161,16 @@ namespace DevExpress.XtraGrid.Views.Grid
         public bool GetRowExpanded(int rowHandle) { return false; }
         public void SetRowExpanded(int rowHandle, bool expanded) { }
         public void SetRowExpanded(int rowHandle, bool expanded, bool recursive) { }
-        public int GetChildRowCount(int rowHandle) { return 0; }
-        public int GetChildRowHandle(int rowHandle, int index) { return GridControl.InvalidRowHandle; }
-        public int GetParentRowHandle(int rowHandle) { return GridControl.InvalidRowHandle; }
-        public int GetRowLevel(int rowHandle) { return 0; }
         public bool IsMasterRow(int rowHandle) { return false; }
         public bool GetMasterRowExpanded(int rowHandle) { return false; }
         public void ExpandMasterRow(int rowHandle) { }
-        public void CollapseMasterRow(int rowHandle) { }
-        public void SetMasterRowExpanded(int rowHandle, bool expand) { }
         public object GetGroupRowValue(int rowHandle) { return null; }
         public object GetGroupRowValue(int rowHandle, GridColumn column) { return null; }
-        public string GetGroupRowDisplayText(int rowHandle) { return ""; }
         public bool CanDragColumn(GridColumn column) { return column != null && column.OptionsColumn.AllowMove && OptionsCustomization.AllowColumnMoving; }
-        public void ShowCustomization() { }
-        public void HideCustomization() { }
-        public void ClearSorting() { SortInfo.Clear(); }
-        public void ClearGrouping() { GroupCount = 0; }
-        public void RaiseDragObjectOver(DragObjectOverEventArgs e) { DragObjectOver?.Invoke(this, e); }
-        public void RaiseDragObjectDrop(DragObjectDropEventArgs e) { DragObjectDrop?.Invoke(this, e); }
         protected void RaiseFilterEditorCreated(FilterControlEventArgs e) { FilterEditorCreated?.Invoke(this, e); }
         protected bool RaiseShowingEditor() { var e = new CancelEventArgs(); ShowingEditor?.Invoke(this, e); return !e.Cancel; }
-        protected void RaiseShownEditor() { ShownEditor?.Invoke(this, EventArgs.Empty); HiddenEditor?.Invoke(this, EventArgs.Empty); ColumnFilterChanged?.Invoke(this, EventArgs.Empty); }
+        protected void RaiseShownEditor() { ShownEditor?.Invoke(this, EventArgs.Empty); ColumnFilterChanged?.Invoke(this, EventArgs.Empty); }
         protected void RaiseCustomDrawGroupRow(RowObjectCustomDrawEventArgs e) { CustomDrawGroupRow?.Invoke(this, e); }
-        protected void RaiseCustomDrawRowIndicator(RowIndicatorCustomDrawEventArgs e) { CustomDrawRowIndicator?.Invoke(this, e); }
 
         public override void SaveLayoutToStream(Stream stream, OptionsLayoutBase options)
         {
@@ -1354,20 +1203,6 @@ namespace DevExpress.XtraGrid.Views.Grid
         }
     }
 
-    public class ColumnHeaderCustomDrawEventArgs : CustomDrawEventArgs
-    {
-        public ColumnHeaderCustomDrawEventArgs(GraphicsCache cache, GridColumn column, Rectangle bounds, AppearanceObject appearance) : base(cache, bounds, appearance) { Column = column; }
-        public GridColumn Column { get; }
-    }
-    public delegate void ColumnHeaderCustomDrawEventHandler(object sender, ColumnHeaderCustomDrawEventArgs e);
-
-    public class RowIndicatorCustomDrawEventArgs : CustomDrawEventArgs
-    {
-        public RowIndicatorCustomDrawEventArgs(GraphicsCache cache, int rowHandle, Rectangle bounds, AppearanceObject appearance) : base(cache, bounds, appearance) { RowHandle = rowHandle; }
-        public int RowHandle { get; }
-    }
-    public delegate void RowIndicatorCustomDrawEventHandler(object sender, RowIndicatorCustomDrawEventArgs e);
-
     public enum GridHitTest { None, Column, ColumnEdge, ColumnButton, ColumnPanel, ColumnFilterButton, RowIndicator, RowCell, Row, RowEdge, EmptyRow, GroupPanel, GroupPanelColumn, FilterPanel, HScrollBar, VScrollBar, RowPreview, Footer, RowFooter, Band, BandEdge, BandPanel, BandPanelRow }
 
     /// <summary>What lies under a point of the grid.</summary>
@@ -1384,8 +1219,6 @@ namespace DevExpress.XtraGrid.Views.Grid
         public bool InGroupColumn { get { return HitTest == GridHitTest.GroupPanelColumn; } }
         public bool InGroupPanel { get { return HitTest == GridHitTest.GroupPanel || HitTest == GridHitTest.GroupPanelColumn; } }
         public bool InFilterPanel { get { return HitTest == GridHitTest.FilterPanel; } }
-        public bool InGroupRow { get { return false; } }
-        public bool IsValid { get { return HitTest != GridHitTest.None; } }
     }
 }
 
@@ -1400,7 +1233,6 @@ namespace DevExpress.XtraGrid.Views.Grid.ViewInfo
         public GridColumn Column { get; }
         public int RowHandle { get; }
         public Rectangle Bounds { get; }
-        public Rectangle CellValueRect { get { return Bounds; } }
         public AppearanceObject Appearance { get; } = new AppearanceObject();
     }
 
@@ -1409,7 +1241,6 @@ namespace DevExpress.XtraGrid.Views.Grid.ViewInfo
         public GridRowInfo(int rowHandle, Rectangle bounds) { RowHandle = rowHandle; Bounds = bounds; }
         public int RowHandle { get; }
         public Rectangle Bounds { get; }
-        public Rectangle DataBounds { get { return Bounds; } }
         public bool IsGroupRow { get { return false; } }
     }
 
@@ -1456,11 +1287,8 @@ namespace DevExpress.XtraGrid.Views.Grid.ViewInfo
         public GridCellInfo GetGridCellInfo(GridHitInfo hit) { return hit == null ? null : GetGridCellInfo(hit.RowHandle, hit.Column); }
 
         public int ColumnRowHeight { get { var g = Grid; return g == null ? 20 : g.ColumnHeadersHeight; } }
-        public int MinRowHeight { get { return CalcMinRowHeight(); } }
         protected virtual int CalcMinRowHeight() { var g = Grid; return g == null ? 16 : g.RowTemplate.Height; }
         protected virtual int CalcMinColumnRowHeight(int headerHeight) { return headerHeight; }
-        public virtual int CalcColumnBestWidth(GridColumn column) { return column.Width; }
-        public Rectangle ViewRects { get { return Bounds; } }
     }
 }
 

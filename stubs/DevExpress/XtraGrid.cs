@@ -64,17 +64,12 @@ namespace DevExpress.XtraGrid
             }
         }
 
-        public BaseView FocusedView { get { return mainView; } set { MainView = value; } }
-        public BaseView DefaultView { get { return mainView; } }
         public ViewRepositoryCollection ViewCollection { get; }
         public RepositoryItemCollection RepositoryItems { get; } = new RepositoryItemCollection();
         public ControlNavigator EmbeddedNavigator { get; } = new ControlNavigator();
-        public bool UseEmbeddedNavigator { get; set; }
         public IDXMenuManager MenuManager { get; set; }
         public LookAndFeel.UserLookAndFeel LookAndFeel { get; } = new LookAndFeel.UserLookAndFeel(null);
-        public bool ShowOnlyPredefinedDetails { get; set; }
         public string DataMember { get; set; } = "";
-        public GridLevelTree LevelTree { get; } = new GridLevelTree();
 
         public object DataSource
         {
@@ -128,17 +123,6 @@ namespace DevExpress.XtraGrid
         internal ViewRepositoryCollection(GridControl owner) { this.owner = owner; }
         public void AddRange(BaseView[] views) { foreach (var v in views) if (!Contains(v)) Add(v); }
         protected override void InsertItem(int index, BaseView item) { base.InsertItem(index, item); if (item != null && item.GridControl == null) item.GridControl = owner; }
-    }
-
-    public class GridLevelTree
-    {
-        public List<GridLevelNode> Nodes { get; } = new List<GridLevelNode>();
-    }
-
-    public class GridLevelNode
-    {
-        public string RelationName { get; set; }
-        public BaseView LevelTemplate { get; set; }
     }
 
     public class NavigatorButton
@@ -279,6 +263,25 @@ namespace DevExpress.XtraGrid
                 if (Columns.Count > 0) RowCount = view.RowCount;
             }
             finally { rebuilding = false; }
+            SyncFocus();
+        }
+
+        /// <summary>Keeps the grid's current row on the view's focused row (or tells the view which row the grid focused).</summary>
+        void SyncFocus()
+        {
+            var view = View;
+            if (view == null || Columns.Count == 0) return;
+            int cur = CurrentCell?.RowIndex ?? GridControl.InvalidRowHandle;
+            int want = view.FocusedRowHandle;
+            if (want >= 0 && want < RowCount)
+            {
+                if (cur == want) return;
+                rebuilding = true;
+                try { CurrentCell = Rows[want].Cells[Math.Max(0, CurrentCell?.ColumnIndex ?? 0)]; }
+                catch (InvalidOperationException) { }
+                finally { rebuilding = false; }
+            }
+            else if (RowCount > 0) view.OnGridFocusChanged(cur, ColumnAt(CurrentCell?.ColumnIndex ?? -1));
         }
 
         public void RefreshRows()
@@ -290,7 +293,8 @@ namespace DevExpress.XtraGrid
             if (RowCount != n)
             {
                 rebuilding = true;
-                try { RowCount = 0; RowCount = n; } finally { rebuilding = false; }
+                try { RowCount = n; } finally { rebuilding = false; }
+                SyncFocus();
             }
             Invalidate();
         }
@@ -347,7 +351,8 @@ namespace DevExpress.XtraGrid
         protected override void OnCurrentCellChanged(EventArgs e)
         {
             base.OnCurrentCellChanged(e);
-            if (!rebuilding) View?.OnGridFocusChanged(CurrentCell?.RowIndex ?? GridControl.InvalidRowHandle, ColumnAt(CurrentCell?.ColumnIndex ?? -1));
+            // The DataGridView drops its current cell while it moves focus; the view keeps its focused row then.
+            if (!rebuilding && CurrentCell != null) View?.OnGridFocusChanged(CurrentCell.RowIndex, ColumnAt(CurrentCell.ColumnIndex));
         }
 
         protected override void OnSelectionChanged(EventArgs e)
@@ -502,7 +507,6 @@ namespace DevExpress.XtraGrid.Columns
         }
 
         public int Width { get { return width; } set { width = Math.Max(MinWidth, value); Layout(); } }
-        public int VisibleWidth { get { return visible ? width : 0; } }
         public int MinWidth { get; set; } = 20;
         public int MaxWidth { get; set; }
         public ColumnSortOrder SortOrder { get; set; }
@@ -511,20 +515,16 @@ namespace DevExpress.XtraGrid.Columns
         public ColumnSortMode SortMode { get; set; }
         public ColumnFilterMode FilterMode { get; set; }
         public FixedStyle Fixed { get; set; }
-        public Type ColumnType { get { return view?.GetFieldType(FieldName) ?? typeof(object); } }
         public UnboundColumnType UnboundType { get; set; }
-        public string UnboundExpression { get; set; }
         public ShowButtonModeEnum ShowButtonMode { get; set; }
         public bool AutoFillDown { get; set; }
         public RepositoryItem ColumnEdit { get; set; }
-        public RepositoryItem RealColumnEdit { get { return ColumnEdit; } }
         public FormatInfo DisplayFormat { get; } = new FormatInfo();
         public FormatInfo GroupFormat { get; } = new FormatInfo();
         public AppearanceObject AppearanceCell { get; } = new AppearanceObject();
         public AppearanceObject AppearanceHeader { get; } = new AppearanceObject();
         public OptionsColumn OptionsColumn { get; } = new OptionsColumn();
         public OptionsColumnFilter OptionsFilter { get; } = new OptionsColumnFilter();
-        public Images.ImageAlign ImageAlignment { get; set; }
         public ColumnFilterInfo FilterInfo { get; set; } = new ColumnFilterInfo();
         public void Group() { if (GroupIndex < 0) GroupIndex = view == null ? 0 : view.Columns.Count(c => c.GroupIndex >= 0); }
         public void UnGroup() { GroupIndex = -1; }
@@ -572,7 +572,6 @@ namespace DevExpress.XtraGrid.Columns
             get { return list.FirstOrDefault(c => c.FieldName == fieldName) ?? list.FirstOrDefault(c => c.Name == fieldName); }
         }
         public GridColumn ColumnByFieldName(string fieldName) { return list.FirstOrDefault(c => c.FieldName == fieldName); }
-        public GridColumn ColumnByName(string name) { return list.FirstOrDefault(c => c.Name == name); }
         public virtual GridColumn Add() { var c = view.CreateColumn(); Add(c); return c; }
         public GridColumn AddField(string fieldName) { var c = view.CreateColumn(); c.FieldName = fieldName; c.Caption = fieldName; Add(c); return c; }
         public GridColumn AddVisible(string fieldName) { var c = AddField(fieldName); c.Visible = true; return c; }

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
+using System.Threading.Tasks;
 using System.Windows.Forms;
 using System.Xml;
 using Core;
@@ -23,7 +24,7 @@ namespace GUI.Charting
     /// chart-wide settings and menus, the history requests the charts make, per-security
     /// templates, the equity charts that follow the robots, and the strategy and script editors.
     /// Its start-up also wires the script library: ScriptsManager's callbacks and the drawing
-    /// factory of ScriptCompiler.
+    /// factory of ScriptCompiler; once the user layout is loaded it loads the user scripts.
     /// </summary>
     public class ChartManager
     {
@@ -54,6 +55,7 @@ namespace GUI.Charting
         private StrategyEditor strategyEditor;
         private OrderMoveConfirm orderMoveConfirmation;
         private SecuritiesListSelector valueEditorSelector;
+        private bool scriptsLoading;
 
         private ChartManager()
         {
@@ -81,7 +83,6 @@ namespace GUI.Charting
             scripts.GetCustomIndicators = () => ScriptLibrary.GetIndicatorsList().ToList();
             scripts.GetTimeFrameName = GetTimeFrameName;
             ScriptCompiler.SetDrawingFactory(new DrawingPointAlgorithmFactory(), ScriptLibrary.GetIndicatorByName);
-            scripts.OnManagerInitilized();
         }
 
         #region data and settings
@@ -213,21 +214,18 @@ namespace GUI.Charting
             {
                 KillHistoryRequests4Chart(chart);
                 lock (locker)
-                {
                     charts.Remove(chart);
-                    LastChart = LastChart == chart ? null : LastChart;
-                }
             };
         }
 
         /// <summary>
-        /// The chart whose indicators were changed last.
+        /// The chart's settings (indicators, styles) become the template new charts open with,
+        /// as the chart's properties dialog does when it applies changes.
         /// </summary>
-        public ChartingControl LastChart { get; private set; }
-
         public void SetLastTemplate(ChartingControl chart)
         {
-            LastChart = chart;
+            if (chart.BaseForm != null && !Config.IsLoading)
+                Config.Instance.Templates.SaveTemplate(chart.BaseForm);
         }
 
         /// <summary>
@@ -405,19 +403,32 @@ namespace GUI.Charting
         }
 
         /// <summary>
-        /// Called when the user layout has been loaded (or replaced by a new one): the charts
-        /// opened by the layout are redrawn with the settings it gave.
+        /// Called when the user layout has been loaded (or replaced by a new one). The first call
+        /// finishes the start-up: the user's indicators and strategies are loaded (and built when
+        /// their binaries are older than their sources) in the background, then the script
+        /// library announces that it is ready.
         /// </summary>
         public void UserConfigLoaded()
         {
-            List<ChartingControl> list;
             lock (locker)
-                list = charts.ToList();
-            foreach (var chart in list)
             {
-                if (!chart.IsDisposed)
-                    chart._chartEngine.DrawLines = DrawLines;
+                if (scriptsLoading)
+                    return;
+                scriptsLoading = true;
             }
+            Task.Run(() =>
+            {
+                try
+                {
+                    ScriptLibrary.LoadAllIndicators();
+                    ScriptLibrary.LoadAllStrategies(true);
+                }
+                catch (Exception ex)
+                {
+                    LogFileManager.AddError("ChartManager.UserConfigLoaded", ex);
+                }
+                ScriptsManager.Instance.OnManagerInitilized();
+            });
         }
 
         #endregion
