@@ -9,10 +9,10 @@ namespace GUI
 
     /// <summary>
     /// The GUI's data pump: every half second it takes the position and balance changes
-    /// PositionManager has gathered (TryGetChanges, which also raises BalanceChanged) and hands the
-    /// client positions of a subscribed instrument to the windows showing them. Also copies
-    /// entities into grid rows. Windows of other data add their subscriptions in other parts of
-    /// this class.
+    /// PositionManager has gathered (TryGetChanges, which also raises BalanceChanged) and hands
+    /// them to the positions windows and the client positions of a subscribed instrument to the
+    /// windows showing them. Also copies entities into grid rows and gives windows their own
+    /// filtered indexes. Other windows' subscriptions are in the other parts of this class.
     /// </summary>
     public partial class Engine
     {
