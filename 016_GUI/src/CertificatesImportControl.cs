@@ -8,6 +8,7 @@ using DevExpress.XtraGrid.Views.BandedGrid;
 using DevExpress.XtraGrid.Views.Grid.ViewInfo;
 using SELRABEX.Common.DataStructures;
 using SELRABEX.Common.Helpers;
+using Core;
 
 namespace GUI
 {
