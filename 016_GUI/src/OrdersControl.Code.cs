@@ -320,13 +320,8 @@ namespace GUI
 
         private void Reload()
         {
-            dataTable.BeginLoadData();
-            dataTable.Clear();
-            _rows.Clear();
-            foreach (var order in _orders.Values.OrderBy(o => o.NumEDocument))
-                Apply(order);
-            dataTable.EndLoadData();
             UpdateTabs();
+            FillRows();
         }
 
         private void Apply(OrderEntityEx order)
@@ -388,30 +383,43 @@ namespace GUI
         }
 
         /// <summary>
-        /// With grouping one tab per account (or sub-account) holding orders, "Все" first.
+        /// With grouping one tab per account (or sub-account) holding orders, "Все" first; the
+        /// selected tab holds the grid.
         /// </summary>
         private void UpdateTabs()
         {
-            xtraTabControl.ShowTabHeader = _grouping == GridGroupType.None ? DevExpress.Utils.DefaultBoolean.False : DevExpress.Utils.DefaultBoolean.True;
-            if (_grouping == GridGroupType.None)
-                return;
-            var groups = _orders.Values.Select(GroupKey).Distinct().OrderBy(k => k).ToList();
             xtraTabControl.SelectedPageChanged -= xtraTabControl1_SelectedPageChanged;
-            while (xtraTabControl.TabPages.Count > 1)
-                xtraTabControl.TabPages.RemoveAt(1);
-            xtraTabPage1.Text = "Все";
-            xtraTabPage1.Tag = -1;
-            foreach (var group in groups)
+            try
             {
-                string caption = _grouping == GridGroupType.Account
-                    ? DataStorageSharedHelper.GetCodeByAccountId(group, true)
-                    : DataStorageSharedHelper.GetCodeBySubAccountId(group, true);
-                var page = new XtraTabPage { Text = caption, Tag = group };
-                xtraTabControl.TabPages.Add(page);
-                if (group == _selectedGroup)
-                    xtraTabControl.SelectedTabPage = page;
+                xtraTabControl.ShowTabHeader = _grouping == GridGroupType.None ? DevExpress.Utils.DefaultBoolean.False : DevExpress.Utils.DefaultBoolean.True;
+                XtraTabPage selected = xtraTabPage1;
+                if (_grouping != GridGroupType.None)
+                {
+                    var groups = _orders.Values.Select(GroupKey).Distinct().OrderBy(k => k).ToList();
+                    while (xtraTabControl.TabPages.Count > 1)
+                        xtraTabControl.TabPages.RemoveAt(1);
+                    xtraTabPage1.Text = "Все";
+                    xtraTabPage1.Tag = -1;
+                    foreach (var group in groups)
+                    {
+                        string caption = _grouping == GridGroupType.Account
+                            ? DataStorageSharedHelper.GetCodeByAccountId(group, true)
+                            : DataStorageSharedHelper.GetCodeBySubAccountId(group, true);
+                        var page = new XtraTabPage { Text = caption, Tag = group };
+                        xtraTabControl.TabPages.Add(page);
+                        if (group == _selectedGroup)
+                            selected = page;
+                    }
+                }
+                if (selected == xtraTabPage1)
+                    _selectedGroup = -1;
+                selected.Controls.Add(gridControl);
+                xtraTabControl.SelectedTabPage = selected;
             }
-            xtraTabControl.SelectedPageChanged += xtraTabControl1_SelectedPageChanged;
+            finally
+            {
+                xtraTabControl.SelectedPageChanged += xtraTabControl1_SelectedPageChanged;
+            }
         }
 
         private void xtraTabControl1_SelectedPageChanged(object sender, TabPageChangedEventArgs e)
@@ -420,6 +428,11 @@ namespace GUI
                 return;
             e.Page.Controls.Add(gridControl);
             _selectedGroup = e.Page.Tag is int ? (int)e.Page.Tag : -1;
+            FillRows();
+        }
+
+        private void FillRows()
+        {
             dataTable.BeginLoadData();
             dataTable.Clear();
             _rows.Clear();

@@ -65,22 +65,31 @@ namespace GUI
         }
 
         /// <summary>
-        /// Puts every position shown in the grid and rebuilds the group tabs.
+        /// Rebuilds the group tabs and puts every position shown in the grid.
         /// </summary>
         public void ReloadPositions()
         {
             if (dataTable == null)
                 return;
-            List<ClientTradePosition> positions;
+            var positions = AllPositions();
+            UpdateTabs(positions);
+            FillRows(positions);
+        }
+
+        private static List<ClientTradePosition> AllPositions()
+        {
             lock (PositionManager.Instance.Positions.Locker)
-                positions = PositionManager.Instance.Positions.Values.ToList();
+                return PositionManager.Instance.Positions.Values.ToList();
+        }
+
+        private void FillRows(IEnumerable<ClientTradePosition> positions)
+        {
             dataTable.BeginLoadData();
             dataTable.Clear();
             PositionRows.Clear();
             foreach (var position in positions.Where(IsShown))
                 ApplyPosition(position);
             dataTable.EndLoadData();
-            UpdateTabs(positions);
         }
 
         /// <summary>
@@ -146,32 +155,49 @@ namespace GUI
         }
 
         /// <summary>
-        /// With grouping, one tab per account (or sub-account) holding positions.
+        /// With grouping, one tab per account (or sub-account) holding positions, the chosen group's
+        /// tab (or the first) selected and holding the grid; without, the one page.
         /// </summary>
         private void UpdateTabs(IEnumerable<ClientTradePosition> positions)
         {
-            xtraTabControl.ShowTabHeader = grouping == GridGroupType.None ? DevExpress.Utils.DefaultBoolean.False : DevExpress.Utils.DefaultBoolean.True;
-            if (grouping == GridGroupType.None)
-                return;
-            var filter = GetFilterConditionName().Filter;
-            var groups = positions.Where(filter)
-                .GroupBy(p => grouping == GridGroupType.Account ? p.IdAccount : p.IdSubAccount)
-                .OrderBy(g => g.Key)
-                .Select(g => new TabPageHeader(g.Key,
-                    grouping == GridGroupType.Account ? DataStorageSharedHelper.GetCodeByAccountId(g.Key, true) : DataStorageSharedHelper.GetCodeBySubAccountId(g.Key, true),
-                    g.Count()))
-                .ToList();
             xtraTabControl.SelectedPageChanged -= xtraTabControl1_SelectedPageChanged;
-            xtraTabControl.TabPages.Clear();
-            using (var updater = CreateUpdater(groups.Cast<ITabHeader>()))
-                foreach (var header in groups)
-                    updater.Add(header);
-            TabPageHeader selected;
-            if (TabPageNames.TryGetValue(SelectedGroup, out selected))
-                xtraTabControl.SelectedTabPage = selected.Page;
-            else if (xtraTabControl.TabPages.Count > 0)
-                SelectPage(xtraTabControl.TabPages[0]);
-            xtraTabControl.SelectedPageChanged += xtraTabControl1_SelectedPageChanged;
+            try
+            {
+                if (grouping == GridGroupType.None)
+                {
+                    xtraTabControl.ShowTabHeader = DevExpress.Utils.DefaultBoolean.False;
+                    if (!xtraTabControl.TabPages.Contains(xtraTabPage1))
+                    {
+                        xtraTabControl.TabPages.Clear();
+                        xtraTabControl.TabPages.Add(xtraTabPage1);
+                    }
+                    xtraTabPage1.Controls.Add(gridControl);
+                    xtraTabControl.SelectedTabPage = xtraTabPage1;
+                    return;
+                }
+                xtraTabControl.ShowTabHeader = DevExpress.Utils.DefaultBoolean.True;
+                var filter = GetFilterConditionName().Filter;
+                var groups = positions.Where(filter)
+                    .GroupBy(p => grouping == GridGroupType.Account ? p.IdAccount : p.IdSubAccount)
+                    .OrderBy(g => g.Key)
+                    .Select(g => new TabPageHeader(g.Key,
+                        grouping == GridGroupType.Account ? DataStorageSharedHelper.GetCodeByAccountId(g.Key, true) : DataStorageSharedHelper.GetCodeBySubAccountId(g.Key, true),
+                        g.Count()))
+                    .ToList();
+                xtraTabControl.TabPages.Clear();
+                using (var updater = CreateUpdater(groups.Cast<ITabHeader>()))
+                    foreach (var header in groups)
+                        updater.Add(header);
+                TabPageHeader selected;
+                if (TabPageNames.TryGetValue(SelectedGroup, out selected))
+                    SelectPage(selected.Page);
+                else if (xtraTabControl.TabPages.Count > 0)
+                    SelectPage(xtraTabControl.TabPages[0]);
+            }
+            finally
+            {
+                xtraTabControl.SelectedPageChanged += xtraTabControl1_SelectedPageChanged;
+            }
         }
 
         private void SelectPage(XtraTabPage page)
@@ -186,15 +212,7 @@ namespace GUI
             if (e.Page == null)
                 return;
             SelectPage(e.Page);
-            List<ClientTradePosition> positions;
-            lock (PositionManager.Instance.Positions.Locker)
-                positions = PositionManager.Instance.Positions.Values.ToList();
-            dataTable.BeginLoadData();
-            dataTable.Clear();
-            PositionRows.Clear();
-            foreach (var position in positions.Where(IsShown))
-                ApplyPosition(position);
-            dataTable.EndLoadData();
+            FillRows(AllPositions());
         }
 
         #region Cell buttons
