@@ -1,0 +1,75 @@
+using System.Data;
+using System.Linq;
+using Core.Managers;
+using DormeVio.Tests.Core;
+using GUI;
+using SELRABEX.Common.DataStructures;
+using Xunit;
+
+namespace DormeVio.Tests.GUI
+{
+    /// <summary>
+    /// Rules of the trading and account windows: which orders and operations a window lists, and
+    /// the money the balance window shows.
+    /// </summary>
+    public class AccountScreensTests
+    {
+        public AccountScreensTests()
+        {
+            CoreSetup.Prepare();
+        }
+
+        // The status boxes of the orders window: each state of an order falls in one box.
+        [Theory]
+        [InlineData(OrderStatus.Filled, OrderFilterType.Filled)]
+        [InlineData(OrderStatus.ExchangeFilled, OrderFilterType.Filled)]
+        [InlineData(OrderStatus.Cancelled, OrderFilterType.Canceled)]
+        [InlineData(OrderStatus.Expired, OrderFilterType.Canceled)]
+        [InlineData(OrderStatus.ExchangeRejected, OrderFilterType.Rejected)]
+        [InlineData(OrderStatus.Pending, OrderFilterType.Parked)]
+        [InlineData(OrderStatus.PartFilled, OrderFilterType.Active)]
+        [InlineData(OrderStatus.None, OrderFilterType.None)]
+        public void Order_state_falls_in_its_status_box(OrderStatus status, OrderFilterType box)
+        {
+            Assert.Equal(box, OrdersControl.StateOf(new OrderEntityEx { IdOrderStatus = status }));
+        }
+
+        // The operations window lists trades; its repo and transfer kinds list only their own.
+        [Theory]
+        [InlineData(OrderGlobalFilterType.Trade, OperationType.TRD, true)]
+        [InlineData(OrderGlobalFilterType.Trade, OperationType.MON, false)]
+        [InlineData(OrderGlobalFilterType.Trade, OperationType.REPO, false)]
+        [InlineData(OrderGlobalFilterType.Repo, OperationType.REPO, true)]
+        [InlineData(OrderGlobalFilterType.Repo, OperationType.TRD, false)]
+        [InlineData(OrderGlobalFilterType.Transactions, OperationType.DEP_INTRA, true)]
+        [InlineData(OrderGlobalFilterType.Transactions, OperationType.S1, false)]
+        public void Operations_window_lists_its_kind_of_operation(OrderGlobalFilterType kind, OperationType type, bool listed)
+        {
+            using (var control = new OperationsControl { GlobalFilter = kind })
+                Assert.Equal(listed, control.Accepts(new OperationEntityClient { IdOperationType = type }));
+        }
+
+        // The balance window shows each sub-account's money as PositionManager computes it.
+        [Fact]
+        public void Balance_window_shows_the_money_of_the_sub_account()
+        {
+            var balance = new ClientSubAccountBalance { IdSubAccount = 900001, IdAccount = 900000, MoneyInitial = 1000, MoneyTrnIn = 250, MoneyTrnOut = 50 };
+            lock (PositionManager.Instance.Balances.Locker)
+                PositionManager.Instance.Balances.Add(balance);
+            try
+            {
+                using (var control = new BalanceControl(null))
+                {
+                    var table = (DataTable)control.GridControl.DataSource;
+                    var row = table.Rows.Cast<DataRow>().Single(r => ((PositionManager.BalanceKey)r["BalanceKey"]).IdSubAccount == 900001);
+                    Assert.Equal(1200.0, row["Money"]);
+                }
+            }
+            finally
+            {
+                lock (PositionManager.Instance.Balances.Locker)
+                    PositionManager.Instance.Balances.Remove(balance);
+            }
+        }
+    }
+}
