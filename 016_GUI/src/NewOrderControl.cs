@@ -57,6 +57,8 @@ namespace GUI
             {
                 _groupSubAccount = value;
                 SelectedSubAccount = DataStorageSharedHelper.GetCodeBySubAccountId(value);
+                if (!string.IsNullOrEmpty(SelectedSubAccount))
+                    newOrderInstrumentSelection.lookUpEditSubAccount.EditValue = SelectedSubAccount;
             }
         }
 
