@@ -21,6 +21,15 @@ namespace GUI.Charting.Controls
 
         ChartTradingDragObject DragObject;
 
+        public OrderMoveConfirm()
+        {
+            InitializeComponent();
+            OrderConfirmation.DoOk = DoOk;
+            OrderConfirmation.DoClose = DoCancel;
+            KeyDown += OrderMoveConfirmKeyDown;
+            CloseUp += OrderMoveConfirm_CloseUp;
+        }
+
 
         #region Component Designer generated code
         private System.ComponentModel.IContainer components = null;
