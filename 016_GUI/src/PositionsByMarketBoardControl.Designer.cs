@@ -75,7 +75,7 @@ namespace GUI
         [SaveInConfig]
         public Color MakretBoardColor = Color.Gray;
 
-        public PositionsByMarketBoardControl(BaseForm parent)
+        public PositionsByMarketBoardControl(BaseForm parent) : base(parent)
         {
             InitializeComponent();
 
