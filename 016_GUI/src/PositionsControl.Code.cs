@@ -404,7 +404,7 @@ namespace GUI
 
         private void bbiWithdraw_ItemClick(object sender, ItemClickEventArgs e)
         {
-            using (var form = new Views.Forms.MoneyTransferForm(new MoneyTransferAddressProvider()))
+            using (var form = new Views.Forms.MoneyTransferForm(new Views.Forms.MoneyTransferAddressProvider()))
                 form.ShowDialog(this);
         }
 
