@@ -42,7 +42,7 @@ namespace GUI
 
         public static GridBand Band(ADGridView view, string caption, params BandedGridColumn[] columns)
         {
-            var band = new GridBand { Caption = caption, Name = "band" + view.Bands.Count };
+            var band = new GridBand { Caption = caption, Name = "band" + view.Bands.Count, RowCount = columns.Length };
             view.Bands.Add(band);
             foreach (var column in columns)
             {
