@@ -4,6 +4,7 @@ using System.Data;
 using System.Linq;
 using System.Windows.Forms;
 using Core;
+using Core.Helpers;
 using Core.Managers;
 using DevExpress.XtraGrid.Views.BandedGrid;
 using SELRABEX.Common.DataStructures;
@@ -65,6 +66,7 @@ namespace GUI
                     _rows[key] = row;
                 }
                 ControlTableUpdater.ApplyUpdates(GetType(), row, balance);
+                row["CodeSubAccount"] = DataStorageSharedHelper.GetCodeBySubAccountId(balance.IdSubAccount, true);
             }
             _table.EndLoadData();
             if (_shownSubAccount < 0)
@@ -120,7 +122,7 @@ namespace GUI
             gridControl = new ADGridControl();
             gridView = new ADGridView();
             ScreenGrid.Init(gridControl, gridView);
-            ScreenGrid.Band(gridView, "Субсчёт\nГруппа", ScreenGrid.Column("IdSubAccountCode", "Субсчёт"), ScreenGrid.Column("NameBalanceGroup", "Группа"));
+            ScreenGrid.Band(gridView, "Субсчёт\nГруппа", ScreenGrid.Column("CodeSubAccount", "Субсчёт"), ScreenGrid.Column("NameBalanceGroup", "Группа"));
             ScreenGrid.Band(gridView, "Деньги\nНа начало", ScreenGrid.Column("Money", "Деньги", "n2"), ScreenGrid.Column("MoneyInitial", "На начало", "n2"));
             ScreenGrid.Band(gridView, "Баланс\nНа начало", ScreenGrid.Column("Balance", "Баланс", "n2"), ScreenGrid.Column("BalanceInitial", "Баланс на начало", "n2"));
             ScreenGrid.Band(gridView, "Портфель\nП/У дня", ScreenGrid.Column("PortfolioValue", "Портфель", "n2"), ScreenGrid.Column("DailyPL", "П/У дня", "n2"));
