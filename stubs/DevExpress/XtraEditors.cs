@@ -108,7 +108,7 @@ namespace DevExpress.XtraEditors
         }
         public AppearanceObject Appearance { get; } = new AppearanceObject();
         public UserLookAndFeel LookAndFeel { get; } = new UserLookAndFeel(null);
-        public new LabelAutoSizeMode AutoSizeMode
+        public LabelAutoSizeMode AutoSizeMode
         {
             get { return autoSizeMode; }
             set { autoSizeMode = value; AutoSize = value == LabelAutoSizeMode.Horizontal || value == LabelAutoSizeMode.Default; }
@@ -280,7 +280,6 @@ namespace DevExpress.XtraEditors
         public object EditValue { get { return Value; } set { Position = Convert.ToInt32(value); EditValueChanged?.Invoke(this, EventArgs.Empty); } }
         public event EventHandler EditValueChanged;
         public event ChangingEventHandler EditValueChanging { add { } remove { } }
-        public void PerformStep() { base.PerformStep(); }
     }
 
     public class TextEdit : TextBox, BaseEdit
@@ -296,7 +295,6 @@ namespace DevExpress.XtraEditors
         protected virtual RepositoryItemTextEdit CreateProperties() { return new RepositoryItemTextEdit(); }
         public IDXMenuManager MenuManager { get; set; }
         public string ToolTip { get; set; }
-        public bool IsModified { get { return Modified; } set { Modified = value; } }
         public virtual object EditValue { get { return Text; } set { Text = value == null || value is DBNull ? "" : Properties.GetDisplayText(value); } }
         public event EventHandler EditValueChanged;
         public event ChangingEventHandler EditValueChanging;
@@ -455,7 +453,6 @@ namespace DevExpress.XtraEditors
         }
 
         protected virtual void OnPopupClosed(PopupCloseMode closeMode) { }
-        public void CancelPopup() { ClosePopup(PopupCloseMode.Cancel); }
     }
 
     /// <summary>Editor whose popup shows a PopupContainerControl under it.</summary>
