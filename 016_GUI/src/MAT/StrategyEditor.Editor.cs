@@ -171,7 +171,6 @@ namespace GUI.MAT
             foreach (enumAllowedTypes type in Enum.GetValues(typeof(enumAllowedTypes)))
                 icmbxParamType.Items.Add(new ImageComboBoxItem(type.ToString(), type, -1));
             TimeFramePopup.OnTimeFrameSelected += TimeFramePopup_OnTimeFrameSelected;
-            strategyWizardControl.Dock = DockStyle.Fill;
         }
 
         /// <summary>
@@ -521,9 +520,12 @@ namespace GUI.MAT
             }
         }
 
+        /// <summary>
+        /// Saving drops the old binary, so the strategy is saved first and then built.
+        /// </summary>
         private void strategyWizardControl_FinishClick(object sender, CancelEventArgs e)
         {
-            if (!Build() || !Save())
+            if (!Save() || !Build())
             {
                 e.Cancel = true;
                 return;
