@@ -144,6 +144,30 @@ namespace GUI {
             InitializeComponent();
             labelVersion.Text = Assembly.GetExecutingAssembly().GetName().Version.ToString();
             Height = MainHeight;
+            LayoutBar();
+        }
+
+        /// <summary>
+        /// The bar is one row MainHeight high: the start button, the server lamps, the key, bell and
+        /// chat icons and the login, time and version labels from the left; the anchor, minimize
+        /// and close buttons at the right edge.
+        /// </summary>
+        private void LayoutBar()
+        {
+            int x = StartButton.Right + 4;
+            InvestIdeasNotificationButton.Location = new Point(x, (MainHeight - InvestIdeasNotificationButton.Height) / 2);
+            x = Math.Max(x + InvestIdeasNotificationButton.Width + 8, pictureBoxFE1.Left);
+            foreach (Control c in new Control[] { pictureBoxFE1, pictureBoxFE2, pictureBoxFE3, pictureBoxFE4, ButtonKey, pictureBoxBell, pictureBoxChat, labelLogin, labelTime, labelVersion })
+            {
+                c.Location = new Point(x, (MainHeight - c.Height) / 2);
+                x += c.Width + (c is Label ? 12 : 4);
+            }
+            x = panelControl1.ClientSize.Width;
+            foreach (Control c in new Control[] { ButtonClose, ButtonMinimize, anchorButton })
+            {
+                x -= c.Width + 2;
+                c.Location = new Point(x, (MainHeight - c.Height) / 2);
+            }
         }
 
         /// <summary>
@@ -754,10 +778,12 @@ namespace GUI {
         }
 
         /// <summary>
-        /// Minimizing the bar hides the windows of the current page; restoring shows them.
+        /// The bar is laid out again; minimizing it hides the windows of the current page, restoring
+        /// shows them.
         /// </summary>
         private void MainForm_Resize(object sender, EventArgs e)
         {
+            LayoutBar();
             if (WindowState == FormWindowState.Minimized)
             {
                 foreach (var form in PageControl.Instance.SelectedPage.Forms.ToList())
