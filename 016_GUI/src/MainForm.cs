@@ -84,6 +84,7 @@ namespace GUI {
         }
 
         #endregion
+
         #region Fields
 
         /// <summary>
@@ -126,7 +127,10 @@ namespace GUI {
         /// </summary>
         public new bool Closing { get; private set; }
 
-        private DesktopAttachType _attachType = DesktopAttachType.None;
+        /// <summary>
+        /// Left at its default, Top: the bar starts pinned to the top of its screen.
+        /// </summary>
+        private DesktopAttachType _attachType;
         private readonly Timer _clockTimer = new Timer { Interval = 1000 };
         private readonly Timer _chatCheckTimer = new Timer();
 
@@ -144,6 +148,7 @@ namespace GUI {
             InitializeComponent();
             labelVersion.Text = Assembly.GetExecutingAssembly().GetName().Version.ToString();
             Height = MainHeight;
+            anchorButton.Pressed = _attachType == DesktopAttachType.Top;
             LayoutBar();
         }
 
@@ -201,6 +206,7 @@ namespace GUI {
 
         private void MainControl_Shown(object sender, EventArgs e)
         {
+            AttachToDesktop();
             PageControl.Instance.SelectedPageIndex = PageIndexToShow;
             PageControl.Instance.ShowAllForms(null);
         }
@@ -754,11 +760,11 @@ namespace GUI {
         }
 
         /// <summary>
-        /// The chain button pins the bar to the top of its screen, across the screen's width.
+        /// The chain button (it toggles itself) pins the bar to the top of its screen, across the
+        /// screen's width.
         /// </summary>
         private void AnchorButtonClick(object sender, EventArgs e)
         {
-            anchorButton.Pressed = !anchorButton.Pressed;
             _attachType = anchorButton.Pressed ? DesktopAttachType.Top : DesktopAttachType.None;
             AttachToDesktop();
         }
