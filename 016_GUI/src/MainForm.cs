@@ -450,7 +450,7 @@ namespace GUI {
         {
             var command = ApplicationInfo.StartMarginCallSessionCommand;
             if (command != null)
-                ApplicationInfo.ExecuteCommandsForClients(command);
+                ApplicationInfo.ExecuteCommandsForMarginCalls(command);
         }
 
         #endregion
@@ -592,8 +592,14 @@ namespace GUI {
             }
         }
 
+        /// <summary>
+        /// The menu follows the connection; once connected, the investment ideas are fetched (and
+        /// then polled) for the ideas button.
+        /// </summary>
         private void OnConnectionChanging(LogicConnectionStatus status)
         {
+            if (status == LogicConnectionStatus.Connected)
+                InvestIdeaManager.Instance.Initialize();
             InvokeAction(() =>
             {
                 labelLogin.Text = AppConfig.Connection.UserName;
