@@ -128,7 +128,8 @@ namespace GUI {
         public new bool Closing { get; private set; }
 
         /// <summary>
-        /// Left at its default, Top: the bar starts pinned to the top of its screen.
+        /// Left at its default, Top: the bar starts pinned to the top of its screen (or Bottom, or
+        /// None: not pinned).
         /// </summary>
         private DesktopAttachType _attachType;
         private readonly Timer _clockTimer = new Timer { Interval = 1000 };
@@ -766,26 +767,36 @@ namespace GUI {
         }
 
         /// <summary>
-        /// The chain button (it toggles itself) pins the bar to the top of its screen, across the
-        /// screen's width.
+        /// The chain button (it toggles itself) pins the bar across its screen, to the top or the
+        /// bottom edge, whichever is nearer; released, the bar stays where it is.
         /// </summary>
         private void AnchorButtonClick(object sender, EventArgs e)
         {
-            _attachType = anchorButton.Pressed ? DesktopAttachType.Top : DesktopAttachType.None;
+            var area = Screen.FromControl(this).WorkingArea;
+            if (!anchorButton.Pressed)
+                _attachType = DesktopAttachType.None;
+            else
+                _attachType = Top + Height / 2 < area.Top + area.Height / 2 ? DesktopAttachType.Top : DesktopAttachType.Bottom;
             AttachToDesktop();
         }
 
         private void AttachToDesktop()
         {
-            if (_attachType != DesktopAttachType.Top)
-                return;
             var area = Screen.FromControl(this).WorkingArea;
-            Bounds = new Rectangle(area.X, area.Y, area.Width, Height);
+            if (_attachType == DesktopAttachType.Top)
+                Bounds = new Rectangle(area.X, area.Y, area.Width, Height);
+            else if (_attachType == DesktopAttachType.Bottom)
+                Bounds = new Rectangle(area.X, area.Bottom - Height, area.Width, Height);
         }
 
+        /// <summary>
+        /// A pinned bar goes back to its edge when something moves it.
+        /// </summary>
         private void MainFormMove(object sender, EventArgs e)
         {
-            if (_attachType == DesktopAttachType.Top && Top != Screen.FromControl(this).WorkingArea.Top)
+            var area = Screen.FromControl(this).WorkingArea;
+            if ((_attachType == DesktopAttachType.Top && Top != area.Top) ||
+                (_attachType == DesktopAttachType.Bottom && Bottom != area.Bottom))
                 AttachToDesktop();
         }
 
