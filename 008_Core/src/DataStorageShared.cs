@@ -486,6 +486,7 @@ namespace Core
                 // Обновляемые по требованию
                 TableParamsDictionary[EntityType.ClientPersonalMessage]   = new TableParams(false);
                 TableParamsDictionary[EntityType.ClientSaleMarket]        = new TableParams(false);
+                TableParamsDictionary[EntityType.ChartContainerVersion]   = new TableParams(false);
 
                 _updatingEntities.Add(EntityType.ClientPersonalMessage);
             }

@@ -35,6 +35,8 @@ namespace FrontEnd
             _login = login;
             _password = password;
             _listener = new TcpListener(IPAddress.Loopback, port);
+            if (!(Packer.ADFactory is RequestFactory))
+                Packer.ADFactory = new RequestFactory(Packer.ADFactory);
             Market = new Market(login);
             Market.Changed += Push;
         }
@@ -96,6 +98,10 @@ namespace FrontEnd
             }
             catch (IOException) { }
             catch (ObjectDisposedException) { }
+            catch (Exception e)
+            {
+                Console.Error.WriteLine("front end stand-in: " + e);
+            }
             finally
             {
                 lock (_sessions)

@@ -168,7 +168,6 @@ namespace FrontEnd
         /// </summary>
         public void Command(ClientOrderEntity command)
         {
-            var changes = new List<Tuple<EntityType, int, IList<IADSerializable>>>();
             lock (_lock)
             {
                 OrderEntity order;
@@ -186,15 +185,16 @@ namespace FrontEnd
                             IdLifeTimeWithMask = command.IdLifeTime, BuySellWithMask = command.BuySell, QuantityWithMask = command.Quantity, RestWithMask = command.Quantity,
                             LimitPriceWithMask = command.LimitPrice, StopPriceWithMask = command.StopPrice, PriceWithMask = command.LimitPrice, SignTimeWithMask = command.SignTime,
                             AcceptTimeWithMask = DateTime.Now, OrderUpdateTimeWithMask = DateTime.Now, ClientNumStrategyWithMask = command.ClientNumStrategy, OperationWithMask = Operation.Inserted,
+                            ExtOrderNumWithMask = _numEDocument, ExtSessIdWithMask = 1, OrderStatusRevisionWithMask = 1,
                         };
                         var valid = instrument != null && command.Quantity > 0 && command.IdSubAccount == IdSubAccount && (command.BuySell == OrderDirection.Buy || command.BuySell == OrderDirection.Sell);
                         order.IdOrderStatusWithMask = valid ? OrderStatus.Accepted : OrderStatus.Rejected;
                         if (!valid)
                             order.BrokerCommentWithMask = instrument == null ? "unknown instrument" : "wrong order";
                         _orders[order.NumEDocument] = order;
-                        changes.Add(Tuple.Create(EntityType.OrdersTablePart, 0, (IList<IADSerializable>)new IADSerializable[] { order }));
+                        Emit(EntityType.OrdersTablePart, 0, order);
                         if (valid)
-                            Match(instrument, changes);
+                            Match(instrument);
                         break;
                     case CommandType.KILL:
                     case CommandType.KillPhone:
@@ -203,7 +203,7 @@ namespace FrontEnd
                         {
                             Update(order, OrderStatus.Cancelled);
                             order.KillTimeWithMask = DateTime.Now;
-                            changes.Add(Tuple.Create(EntityType.OrdersTablePart, 0, (IList<IADSerializable>)new IADSerializable[] { order }));
+                            Emit(EntityType.OrdersTablePart, 0, order);
                         }
                         break;
                     case CommandType.EDIT:
@@ -212,18 +212,18 @@ namespace FrontEnd
                             order.LimitPriceWithMask = command.LimitPrice;
                             order.PriceWithMask = command.LimitPrice;
                             Update(order, OrderStatus.Accepted);
-                            changes.Add(Tuple.Create(EntityType.OrdersTablePart, 0, (IList<IADSerializable>)new IADSerializable[] { order }));
-                            Match(_instruments.Values.First(i => i.IdObject == order.IdObject), changes);
+                            Emit(EntityType.OrdersTablePart, 0, order);
+                            Match(_instruments.Values.First(i => i.IdObject == order.IdObject));
                         }
                         break;
                 }
             }
-            Raise(changes);
         }
 
         private static void Update(OrderEntity order, OrderStatus status)
         {
             order.IdOrderStatusWithMask = status;
+            order.OrderStatusRevisionWithMask = order.OrderStatusRevision + 1;
             order.OrderUpdateTimeWithMask = DateTime.Now;
             order.OperationWithMask = Operation.Updated;
         }
@@ -232,7 +232,7 @@ namespace FrontEnd
         /// Fills the working orders of the instrument that the book's best price reaches (a market
         /// order at once; a stop once the last price has passed its stop price).
         /// </summary>
-        private void Match(Instrument instrument, List<Tuple<EntityType, int, IList<IADSerializable>>> changes)
+        private void Match(Instrument instrument)
         {
             var filled = false;
             foreach (var order in _orders.Values.Where(o => o.IdObject == instrument.IdObject && o.IdOrderStatus == OrderStatus.Accepted).ToList())
@@ -250,8 +250,12 @@ namespace FrontEnd
                 Update(order, OrderStatus.Filled);
                 order.RestWithMask = 0;
                 order.FilledPriceWithMask = touch;
+                Emit(EntityType.OrdersTablePart, 0, order);
+                // the trade comes as an update of its own (the client merges an update with a trade
+                // number into the price only)
                 order.TradeNoWithMask = ++_tradeNo;
-                changes.Add(Tuple.Create(EntityType.OrdersTablePart, 0, (IList<IADSerializable>)new IADSerializable[] { order }));
+                order.PriceWithMask = touch;
+                Emit(EntityType.OrdersTablePart, 0, order);
                 var position = Held(instrument.IdObject);
                 var money = _positions[IdMoney];
                 if (buy)
@@ -265,12 +269,12 @@ namespace FrontEnd
                     money.BuyQty += qty * touch;
                 }
                 position.Operation = money.Operation = Operation.Updated;
-                changes.Add(Tuple.Create(EntityType.PositionTablePart, 0, (IList<IADSerializable>)new IADSerializable[] { position, money }));
-                changes.Add(Tuple.Create(EntityType.AllTradeEntity, instrument.IdFi, (IList<IADSerializable>)new IADSerializable[] { Trade(instrument, touch, (long)lots, order.BuySell) }));
+                Emit(EntityType.PositionTablePart, 0, position, money);
+                Emit(EntityType.AllTradeEntity, instrument.IdFi, Trade(instrument, touch, (long)lots, order.BuySell));
                 filled = true;
             }
             if (filled)
-                MarketData(instrument, changes);
+                MarketData(instrument);
         }
 
         private ClientSubAccPositionEntity Held(int idObject)
@@ -291,16 +295,16 @@ namespace FrontEnd
         /// </summary>
         public void Step()
         {
-            var changes = new List<Tuple<EntityType, int, IList<IADSerializable>>>();
             lock (_lock)
+            {
                 foreach (var instrument in _instruments.Values)
                 {
                     var trade = Walk(instrument, DateTime.Now);
-                    changes.Add(Tuple.Create(EntityType.AllTradeEntity, instrument.IdFi, (IList<IADSerializable>)new IADSerializable[] { trade }));
-                    MarketData(instrument, changes);
-                    Match(instrument, changes);
+                    Emit(EntityType.AllTradeEntity, instrument.IdFi, trade);
+                    MarketData(instrument);
+                    Match(instrument);
                 }
-            Raise(changes);
+            }
         }
 
         private AllTradeEntity Walk(Instrument instrument, DateTime time)
@@ -338,10 +342,10 @@ namespace FrontEnd
             return trade;
         }
 
-        private void MarketData(Instrument instrument, List<Tuple<EntityType, int, IList<IADSerializable>>> changes)
+        private void MarketData(Instrument instrument)
         {
-            changes.Add(Tuple.Create(EntityType.FinInfoEntity, instrument.IdFi, (IList<IADSerializable>)new IADSerializable[] { Quote(instrument) }));
-            changes.Add(Tuple.Create(EntityType.OrderBookEntity, instrument.IdFi, (IList<IADSerializable>)new IADSerializable[] { Book(instrument) }));
+            Emit(EntityType.FinInfoEntity, instrument.IdFi, Quote(instrument));
+            Emit(EntityType.OrderBookEntity, instrument.IdFi, Book(instrument));
         }
 
         private static FinInfoEntity Quote(Instrument instrument)
@@ -383,10 +387,12 @@ namespace FrontEnd
             return new OrderBookEntity { IdFI = instrument.IdFi, IdBoard = Board, Data = data, Count = data.Length, BaTime = DateTime.Now };
         }
 
-        private void Raise(List<Tuple<EntityType, int, IList<IADSerializable>>> changes)
+        /// <summary>
+        /// A change goes out at once, under the lock, so each packet shows the state of its change.
+        /// </summary>
+        private void Emit(EntityType flow, int key, params IADSerializable[] entities)
         {
-            foreach (var change in changes)
-                Changed?.Invoke(change.Item1, change.Item2, change.Item3);
+            Changed?.Invoke(flow, key, entities);
         }
 
         #endregion

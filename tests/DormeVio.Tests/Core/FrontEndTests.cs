@@ -31,8 +31,16 @@ namespace DormeVio.Tests.Core
 			AppConfig.Connection.DefaultTcpPort = (ushort)_server.Port;
 			// the stand-in speaks plain TCP (the trade zone would use TLS)
 			AppConfig.Connection.UseSSL = false;
-			foreach (var type in new[] { FrontEndType.Web, FrontEndType.Trade, FrontEndType.Info, FrontEndType.InfoDelayed, FrontEndType.Arch })
-				ConnectionInfo.Instance.ConnectionIPs[type] = new List<ConnectionIP> { new ConnectionIP("127.0.0.1") };
+			// Every zone at 127.0.0.1 on the one port. The client names a connection's receive thread
+			// "<host>:<port>" and refuses a second thread of a name, so each zone's host is another
+			// spelling of 127.0.0.1.
+			var hosts = new Dictionary<FrontEndType, string>
+			{
+				{ FrontEndType.Web, "127.0.0.1" }, { FrontEndType.Trade, "127.1" }, { FrontEndType.Info, "127.0.1" },
+				{ FrontEndType.InfoDelayed, "127.0.1" }, { FrontEndType.Arch, "2130706433" },
+			};
+			foreach (var host in hosts)
+				ConnectionInfo.Instance.ConnectionIPs[host.Key] = new List<ConnectionIP> { new ConnectionIP(host.Value) };
 		}
 
 		public void Dispose()
@@ -53,10 +61,7 @@ namespace DormeVio.Tests.Core
 			return true;
 		}
 
-		// Every zone is at 127.0.0.1 on the one default port, and the client's TCPSocketClient names its
-		// receive thread "<address>:<port>": the second zone's connection is refused by the thread
-		// registry (ThreadManagerBase). Runs once the zones can have their own ports.
-		[Fact(Skip = "zones share one address:port; TCPSocketClient thread names clash")]
+		[Fact]
 		public void LoggedInTerminalGetsQuotesBookAndOrderFills()
 		{
 			FinInfoEntity quote = null;
@@ -70,10 +75,26 @@ namespace DormeVio.Tests.Core
 			ConnectionManager.Instance.OnPositions += onPositions;
 			try
 			{
-				// Login starts the login thread, then schedules the nightly reconnect in the Windows zone
-				// "Russian Standard Time", which Mono's zone files do not name (the login goes on).
-				var scheduling = Record.Exception(() => ADConnection.Instance.Login(Login, Password));
-				Assert.True(scheduling == null || scheduling is TimeZoneNotFoundException, scheduling?.ToString());
+				// ADConnection.LoginThread builds this request (it also reads Assembly.GetEntryAssembly(), which
+				// the runner's test domain lacks) and hands it to ConnectionManager.Authorize; ADConnection
+				// connects the zones when the credentials come.
+				Assert.NotNull(ADConnection.Instance);
+				var request = new AuthenticationRequestEntity
+				{
+					ClientIp = "unknown", Login = Login, Password = Password, ClientVersion = "1.0", DeveloperCode = "0_DEVELOPER-CODE-PLACEHOLDER",
+					ProtocolVersion = ConnectionManager.Instance.GetProtocolVersion(), OsVersion = "10.0", OsType = OsType.Windows, CryptoType = CryptoType.Standard,
+					CpuType = "x86", ClientType = ClientType.ElteRex, LocalTime = DateTime.Now, HomeDir = ApplicationPaths.Bin, FilesDir = ApplicationPaths.ElteRexDataFolder,
+					UserName = Environment.UserName, DeviceModel = "test",
+				};
+				ConnectionManager.Instance.Authorize(ConnectionInfo.Instance.ConnectionIPs[FrontEndType.Web], request, false);
+				// The zones connect with the keys of the credentials; their own authorization first looks up
+				// the adapter's MAC through Iphlpapi (Windows only), so here the zone's key is sent as that
+				// step sends it.
+				var zones = new[] { FrontEndType.Trade, FrontEndType.Info, FrontEndType.Arch };
+				Assert.True(WaitFor(() => zones.All(z => ConnectionManager.Instance.GetConnectionStatus(z) == ConnectionStatus.Connected)), "zones not connected");
+				var credentials = ConnectionManager.Instance.UserCredentials;
+				foreach (var zone in zones)
+					ConnectionManager.Instance[zone].AuthorizeConnection(new AuthorizeWithConnectionKeyEntity { ConnectionKey = credentials.GetSessionId(zone), Login = credentials.Login });
 				Assert.True(WaitFor(() => ConnectionManager.Instance.GetAuthorizedFrontEnd(FrontEndType.Trade) != null
 					&& ConnectionManager.Instance.GetAuthorizedFrontEnd(FrontEndType.Info) != null), "not authorized");
 				Assert.True(WaitFor(() => DataStorageShared.FinInstruments[1001] != null && DataStorageShared.SubAccountRazdels.Values.Any(r => r.CodeSubAccount == Login + "-000")), "no dictionaries");
