@@ -292,7 +292,9 @@ namespace Core
                     TorlafenScriptUpdate?.Invoke(list);
                 else if (!(first is HeartbeatEntity) && !(first is ClientRestrictions))
                 {
-                    DataStorageShared.UpdateTables(first.TypeID, list, true);
+                    // the reference tables go to the storage (history answers are no table)
+                    if (!(first is ChartArchiveEntity))
+                        DataStorageShared.UpdateTables(first.TypeID, list, true);
                     OnDictionariesData?.Invoke(first.TypeID, list);
                 }
             }
