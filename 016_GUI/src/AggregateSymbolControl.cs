@@ -26,8 +26,6 @@ namespace GUI
         /// </summary>
         public MarketBoardControl BuddyMarketControl { get; set; }
 
-        public string ToolTipTitle { get; set; }
-
         /// <summary>
         /// Lists the known tickers.
         /// </summary>

@@ -55,7 +55,7 @@ namespace GUI
 
         protected override void DrawOneItem(Graphics canvas, Rectangle rect, int index, DrawItemState state, bool ineditor)
         {
-            object[] variants = (object[])((ComboBoxItem)Properties.Items[index]).Value;
+            object[] variants = (object[])((DevExpress.XtraEditors.Controls.ComboBoxItem)Properties.Items[index]).Value;
             // The transparency enum's underlying value is used as the alpha byte.
             Pen p = new Pen(Color.FromArgb((byte)(ColorTransparency)variants[1], ImageForeColor), (int)variants[0]);
             p.DashStyle = DashStyle;
@@ -82,7 +82,7 @@ namespace GUI
             ImageForeColor = pen.Color;
             for (int i = 0; i < Properties.Items.Count; i++)
             {
-                object[] variants = (object[])((ComboBoxItem)Properties.Items[i]).Value;
+                object[] variants = (object[])((DevExpress.XtraEditors.Controls.ComboBoxItem)Properties.Items[i]).Value;
                 // Pen.Width is a float, so only whole widths match. Alpha must also match exactly;
                 // otherwise the selection stays unchanged.
                 if ((int)variants[0] == pen.Width)
@@ -95,7 +95,7 @@ namespace GUI
         }
         public Pen GetSelectedPen()
         {
-            object[] values = (object[])((ComboBoxItem)Properties.Items[SelectedIndex]).Value;
+            object[] values = (object[])((DevExpress.XtraEditors.Controls.ComboBoxItem)Properties.Items[SelectedIndex]).Value;
             // The color comes from ImageForeColor, which SetPen set last.
             return new Pen(Color.FromArgb((byte)(ColorTransparency)values[1], ImageForeColor), (int)values[0]);
         }

@@ -233,6 +233,11 @@ namespace DevExpress.XtraBars
         public void Focus() { Shown?.Select(); }
     }
 
+    /// <summary>The link of a BarButtonItem.</summary>
+    public class BarButtonItemLink : BarItemLink { internal BarButtonItemLink(BarItem item, object owner) : base(item, owner) { } }
+    /// <summary>The link of a BarCheckItem.</summary>
+    public class BarCheckItemLink : BarItemLink { internal BarCheckItemLink(BarItem item, object owner) : base(item, owner) { } }
+
     public class BarItemLinkCollection : IEnumerable<BarItemLink>, IEnumerable
     {
         readonly List<BarItemLink> list = new List<BarItemLink>();
@@ -244,7 +249,7 @@ namespace DevExpress.XtraBars
         public BarItemLink Add(BarItem item, bool beginGroup) { var l = Add(item); l.BeginGroup = beginGroup; return l; }
         public BarItemLink Insert(int index, BarItem item)
         {
-            var l = new BarItemLink(item, owner);
+            var l = item is BarCheckItem ? new BarCheckItemLink(item, owner) : item is BarButtonItem ? new BarButtonItemLink(item, owner) : new BarItemLink(item, owner);
             list.Insert(Math.Max(0, Math.Min(index, list.Count)), l);
             return l;
         }
@@ -375,6 +380,23 @@ namespace DevExpress.XtraBars
         }
     }
 
+    public enum AnimationType { Default, Unfold }
+
+    /// <summary>Settings of the bars and menus of the managers that use it.</summary>
+    public class BarManagerProperties
+    {
+        public AnimationType MenuAnimationType { get; set; }
+        public bool AllowLinkLighting { get; set; } = true;
+    }
+
+    /// <summary>Shared look of bar managers (ChartingControl's controller): its bar properties.</summary>
+    public class BarAndDockingController : Component
+    {
+        public BarAndDockingController() { }
+        public BarAndDockingController(IContainer container) : this() { container?.Add(this); }
+        public BarManagerProperties PropertiesBar { get; } = new BarManagerProperties();
+    }
+
     /// <summary>Holds the items, bars and dock controls of a form; builds the bars' tool strips at EndInit.</summary>
     public class BarManager : Component, ISupportInitialize, IDXMenuManager
     {
@@ -432,8 +454,11 @@ namespace DevExpress.XtraBars
     }
 
     /// <summary>A popup menu of item links, shown as a ContextMenuStrip.</summary>
-    public class PopupMenu : Component, IDXDropDownControl
+    public class PopupMenu : Component, IDXDropDownControl, ISupportInitialize
     {
+        // Designer code brackets its set-up with BeginInit/EndInit: nothing to defer here.
+        void ISupportInitialize.BeginInit() { }
+        void ISupportInitialize.EndInit() { }
         ContextMenuStrip strip;
         public PopupMenu() { ItemLinks = new BarItemLinkCollection(this); LinksPersistInfo = new LinksInfo(ItemLinks); }
         public PopupMenu(IContainer container) : this() { container?.Add(this); }
@@ -510,8 +535,11 @@ namespace DevExpress.XtraBars
     }
 
     /// <summary>A panel shown as a popup (in a tool strip drop-down) at a screen point.</summary>
-    public class PopupControlContainer : Panel, IDXDropDownControl
+    public class PopupControlContainer : Panel, IDXDropDownControl, ISupportInitialize
     {
+        // Designer code brackets its set-up with BeginInit/EndInit: nothing to defer here.
+        void ISupportInitialize.BeginInit() { }
+        void ISupportInitialize.EndInit() { }
         void IDXDropDownControl.Show(IDXMenuManager manager, Control control, Point pos) { ShowPopup(control.PointToScreen(pos)); }
 
         ToolStripDropDown dropDown; XtraEditors.Controls.BorderStyles borderStyle;

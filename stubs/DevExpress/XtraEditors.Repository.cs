@@ -126,14 +126,22 @@ namespace DevExpress.XtraEditors.Controls
         void Fire() { if (updateCount == 0) Changed?.Invoke(this, EventArgs.Empty); }
     }
 
-    public class ImageComboBoxItem
+    /// <summary>An item of a combo box's list: its value.</summary>
+    public class ComboBoxItem
+    {
+        public ComboBoxItem() { }
+        public ComboBoxItem(object value) { Value = value; }
+        public object Value { get; set; }
+        public override string ToString() { return Convert.ToString(Value); }
+    }
+
+    public class ImageComboBoxItem : ComboBoxItem
     {
         public ImageComboBoxItem() { }
         public ImageComboBoxItem(object value) { Value = value; Description = Convert.ToString(value); }
         public ImageComboBoxItem(string description, object value, int imageIndex) { Description = description; Value = value; ImageIndex = imageIndex; }
         public ImageComboBoxItem(string description, int imageIndex) : this(description, (object)description, imageIndex) { }
         public string Description { get; set; }
-        public object Value { get; set; }
         public int ImageIndex { get; set; } = -1;
         public override string ToString() { return Description ?? Convert.ToString(Value); }
     }
@@ -216,8 +224,11 @@ namespace DevExpress.XtraEditors.Repository
     public enum ZoomingOperationMode { Default, MouseWheel, ControlMouseWheel }
 
     /// <summary>Settings of an editor. Setting a value raises PropertiesChanged; the editor that owns it applies them.</summary>
-    public class RepositoryItem : Component
+    public class RepositoryItem : Component, ISupportInitialize
     {
+        // Designer code brackets its set-up with BeginInit/EndInit: nothing to defer here.
+        void ISupportInitialize.BeginInit() { }
+        void ISupportInitialize.EndInit() { }
         public RepositoryItem()
         {
             Appearance.Changed += (s, e) => OnPropertiesChanged();
@@ -536,6 +547,7 @@ namespace DevExpress.XtraEditors.Repository
     public class RepositoryItemRichTextEdit : RepositoryItem
     {
         public XtraRichEdit.DocumentFormat DocumentFormat { get; set; }
+        public bool ShowCaretInReadOnly { get; set; } = true;
         public override string GetDisplayText(object value)
         {
             var s = Convert.ToString(value);
@@ -553,7 +565,7 @@ namespace DevExpress.XtraEditors.Repository
         public CameraMenuItemVisibility ShowCameraMenuItem { get; set; }
         public bool ShowScrollBars { get; set; }
         public DefaultBoolean ShowZoomSubMenu { get; set; }
-        public float ZoomAccelerationFactor { get; set; } = 1;
+        public double ZoomAccelerationFactor { get; set; } = 1;
         public ZoomingOperationMode ZoomingOperationMode { get; set; }
         public bool ShowMenu { get; set; } = true;
     }

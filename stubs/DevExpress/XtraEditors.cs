@@ -214,8 +214,14 @@ namespace DevExpress.XtraEditors
         }
     }
 
-    public class PanelControl : Panel
+    /// <summary>A plain panel (BaseDialogForm's button strip).</summary>
+    public class XtraPanel : Panel { }
+
+    public class PanelControl : Panel, ISupportInitialize
     {
+        // Designer code brackets its set-up with BeginInit/EndInit: nothing to defer here.
+        void ISupportInitialize.BeginInit() { }
+        void ISupportInitialize.EndInit() { }
         BorderStyles borderStyle;
         public PanelControl()
         {
@@ -231,8 +237,11 @@ namespace DevExpress.XtraEditors
         }
     }
 
-    public class GroupControl : GroupBox
+    public class GroupControl : GroupBox, ISupportInitialize
     {
+        // Designer code brackets its set-up with BeginInit/EndInit: nothing to defer here.
+        void ISupportInitialize.BeginInit() { }
+        void ISupportInitialize.EndInit() { }
         bool showCaption = true; string text = "";
         public GroupControl() { AppearanceCaption.Changed += (s, e) => Look.Apply(this, AppearanceCaption); }
         public AppearanceObject Appearance { get; } = new AppearanceObject();
@@ -263,8 +272,11 @@ namespace DevExpress.XtraEditors
         public UserLookAndFeel LookAndFeel { get; } = new UserLookAndFeel(null);
     }
 
-    public class PopupContainerControl : Panel
+    public class PopupContainerControl : Panel, ISupportInitialize
     {
+        // Designer code brackets its set-up with BeginInit/EndInit: nothing to defer here.
+        void ISupportInitialize.BeginInit() { }
+        void ISupportInitialize.EndInit() { }
         public PopupContainerControl() { Visible = false; }
         public PopupContainerEdit OwnerEdit { get; internal set; }
     }
@@ -280,6 +292,19 @@ namespace DevExpress.XtraEditors
         public object EditValue { get { return Value; } set { Position = Convert.ToInt32(value); EditValueChanged?.Invoke(this, EventArgs.Empty); } }
         public event EventHandler EditValueChanged;
         public event ChangingEventHandler EditValueChanging { add { } remove { } }
+        /// <summary>Raised for the title shown over the bar (Properties.ShowTitle): the position, or its percent (PercentView).</summary>
+        public event Controls.CustomDisplayTextEventHandler CustomDisplayText;
+
+        protected override void WndProc(ref Message m)
+        {
+            base.WndProc(ref m);
+            if (m.Msg != 0x000F || !Properties.ShowTitle) return;
+            int range = Maximum - Minimum;
+            string text = Properties.PercentView ? (range > 0 ? (Value - Minimum) * 100 / range : 0) + "%" : Value.ToString();
+            var e = new Controls.CustomDisplayTextEventArgs(Value, text);
+            CustomDisplayText?.Invoke(this, e);
+            using (var g = CreateGraphics()) TextRenderer.DrawText(g, e.DisplayText, Font, ClientRectangle, ForeColor, TextFormatFlags.HorizontalCenter | TextFormatFlags.VerticalCenter);
+        }
     }
 
     public class TextEdit : TextBox, BaseEdit
@@ -565,7 +590,16 @@ namespace DevExpress.XtraEditors
         RepositoryItemComboBox props;
         protected virtual RepositoryItemComboBox CreateProperties() { return new RepositoryItemComboBox(); }
         public IDXMenuManager MenuManager { get; set; }
-        public string ToolTip { get; set; }
+        ToolTip tip; string toolTip, toolTipTitle;
+        /// <summary>Hint shown over the editor, under ToolTipTitle.</summary>
+        public string ToolTip { get { return toolTip; } set { toolTip = value; UpdateTip(); } }
+        public string ToolTipTitle { get { return toolTipTitle; } set { toolTipTitle = value; UpdateTip(); } }
+        void UpdateTip()
+        {
+            if (tip == null) tip = new ToolTip();
+            tip.ToolTipTitle = toolTipTitle ?? "";
+            tip.SetToolTip(this, toolTip);
+        }
         public bool IsPopupOpen { get { return DroppedDown; } }
         public new virtual object SelectedItem { get { return base.SelectedItem; } set { base.SelectedItem = value; } }
         /// <summary>The drop-down window (the WinForms combo box has none of its own: null).</summary>
@@ -759,11 +793,51 @@ namespace DevExpress.XtraEditors
         protected override RepositoryItemTextEdit CreateProperties() { return new RepositoryItemGridLookUpEdit(); }
     }
 
-    public class TreeListLookUpEdit : LookUpEditBase
+    /// <summary>An editor whose popup shows Properties.TreeList in a popup form (PopupWindow, made when first asked for).</summary>
+    public class TreeListLookUpEdit : LookUpEditBase, IPopupControl
     {
+        TreeListLookUpEditPopupForm popupForm;
         public new RepositoryItemTreeListLookUpEdit Properties { get { return (RepositoryItemTreeListLookUpEdit)base.Properties; } }
         protected override RepositoryItemTextEdit CreateProperties() { return new RepositoryItemTreeListLookUpEdit(); }
+        public Form PopupWindow { get { return popupForm ?? (popupForm = new TreeListLookUpEditPopupForm(this)); } }
+
+        protected override void ShowPopupCore()
+        {
+            var f = PopupWindow;
+            f.Location = PointToScreen(new Point(0, Height));
+            f.Show(FindForm());
+        }
+
+        protected override void OnPopupClosed(PopupCloseMode closeMode) { popupForm?.Hide(); }
     }
+
+    /// <summary>The popup form of a TreeListLookUpEdit: the tree over a strip with a close button and an OK button.</summary>
+    public class TreeListLookUpEditPopupForm : Form
+    {
+        internal TreeListLookUpEditPopupForm(TreeListLookUpEdit owner)
+        {
+            FormBorderStyle = FormBorderStyle.None; ShowInTaskbar = false; StartPosition = FormStartPosition.Manual;
+            Size = new Size(Math.Max(owner.Width, 250), 250);
+            var tree = owner.Properties.TreeList;
+            if (tree != null)
+            {
+                tree.Parent?.Controls.Remove(tree);
+                tree.Bounds = new Rectangle(0, 0, ClientSize.Width, ClientSize.Height - 30);
+                tree.Anchor = AnchorStyles.Top | AnchorStyles.Left | AnchorStyles.Right | AnchorStyles.Bottom;
+                tree.Visible = true;
+                Controls.Add(tree);
+            }
+            var close = new CloseButton { Text = "X", Size = new Size(24, 24), Location = new Point(3, ClientSize.Height - 27), Anchor = AnchorStyles.Bottom | AnchorStyles.Left };
+            close.Click += (s, e) => owner.ClosePopup();
+            var ok = new SimpleButton { Text = "OK", Size = new Size(75, 24), Location = new Point(ClientSize.Width - 78, ClientSize.Height - 27), Anchor = AnchorStyles.Bottom | AnchorStyles.Right };
+            ok.Click += (s, e) => owner.ClosePopup();
+            Controls.Add(close); Controls.Add(ok);
+            Deactivate += (s, e) => owner.ClosePopup();
+        }
+    }
+
+    /// <summary>The close button of a popup form.</summary>
+    public class CloseButton : SimpleButton { }
 
     public class SpinEdit : NumericUpDown, BaseEdit
     {
@@ -981,8 +1055,11 @@ namespace DevExpress.XtraEditors
         protected override void OnValueChanged(EventArgs e) { base.OnValueChanged(e); EditValueChanged?.Invoke(this, EventArgs.Empty); }
     }
 
-    public class ListBoxControl : ListBox
+    public class ListBoxControl : ListBox, ISupportInitialize
     {
+        // Designer code brackets its set-up with BeginInit/EndInit: nothing to defer here.
+        void ISupportInitialize.BeginInit() { }
+        void ISupportInitialize.EndInit() { }
         public AppearanceObject Appearance { get; } = new AppearanceObject();
         public UserLookAndFeel LookAndFeel { get; } = new UserLookAndFeel(null);
     }

@@ -711,6 +711,8 @@ namespace DevExpress.XtraGrid.Views.Grid
         public AppearanceObject OddRow { get; } = new AppearanceObject();
         public AppearanceObject EvenRow { get; } = new AppearanceObject();
         public AppearanceObject FocusedRow { get; } = new AppearanceObject();
+        /// <summary>The focused row while the grid has not the focus.</summary>
+        public AppearanceObject HideSelectionRow { get; } = new AppearanceObject();
         public AppearanceObject FocusedCell { get; } = new AppearanceObject();
         public AppearanceObject SelectedRow { get; } = new AppearanceObject();
         public AppearanceObject HeaderPanel { get; } = new AppearanceObject();
@@ -745,7 +747,7 @@ namespace DevExpress.XtraGrid.Views.Grid
         public bool AllowHtmlDrawGroups { get; set; } = true;
         public bool ShowFooter { get; set; }
         public NewItemRowPosition NewItemRowPosition { get; set; }
-        public GridFooterShowMode GroupFooterShowMode { get; set; }
+        public GroupFooterShowMode GroupFooterShowMode { get; set; }
     }
 
     public class GridOptionsBehavior
@@ -927,7 +929,7 @@ namespace DevExpress.XtraGrid.Views.Grid
         public int FixedLineWidth { get; set; } = 2;
         public ScrollVisibility VertScrollVisibility { get; set; } = ScrollVisibility.Auto;
         public ScrollVisibility HorzScrollVisibility { get; set; } = ScrollVisibility.Auto;
-        public GridFooterShowMode GroupFooterShowMode { get; set; }
+        public GroupFooterShowMode GroupFooterShowMode { get; set; }
         public ShowButtonModeEnum ShowButtonMode { get { return OptionsView.ShowButtonMode; } set { OptionsView.ShowButtonMode = value; } }
         public Padding UserCellPadding { get { return userCellPadding; } set { userCellPadding = value; Invalidate(); } }
         public int State { get; private set; }
@@ -1014,7 +1016,7 @@ namespace DevExpress.XtraGrid.Views.Grid
                 if (fc.Column == null) continue;
                 if ((fc.ApplyToRow || fc.Column == column) && fc.Fits(fc.Column == column ? value : GetRowCellValue(rowHandle, fc.Column))) Merge(a, fc.Appearance);
             }
-            if (selected && rowHandle == FocusedRowHandle && OptionsSelection.EnableAppearanceFocusedRow) Merge(a, Appearance.FocusedRow);
+            if (selected && rowHandle == FocusedRowHandle && OptionsSelection.EnableAppearanceFocusedRow) Merge(a, GridControl != null && !GridControl.ContainsFocus ? Appearance.HideSelectionRow : Appearance.FocusedRow);
             else if (selected) Merge(a, Appearance.SelectedRow);
             if (selected && rowHandle == FocusedRowHandle && column == FocusedColumn && OptionsSelection.EnableAppearanceFocusedCell) Merge(a, Appearance.FocusedCell);
             RowStyle?.Invoke(this, new RowStyleEventArgs(rowHandle, a));
@@ -1202,6 +1204,13 @@ namespace DevExpress.XtraGrid.Views.Grid
             finally { EndUpdate(); }
         }
     }
+}
+
+namespace DevExpress.XtraGrid.Views.Grid.ViewInfo
+{
+    using DevExpress.XtraGrid.Views.Base;
+    using DevExpress.XtraGrid.Views.Base.ViewInfo;
+    using DevExpress.XtraGrid.Columns;
 
     public enum GridHitTest { None, Column, ColumnEdge, ColumnButton, ColumnPanel, ColumnFilterButton, RowIndicator, RowCell, Row, RowEdge, EmptyRow, GroupPanel, GroupPanelColumn, FilterPanel, HScrollBar, VScrollBar, RowPreview, Footer, RowFooter, Band, BandEdge, BandPanel, BandPanelRow }
 
@@ -1220,12 +1229,6 @@ namespace DevExpress.XtraGrid.Views.Grid
         public bool InGroupPanel { get { return HitTest == GridHitTest.GroupPanel || HitTest == GridHitTest.GroupPanelColumn; } }
         public bool InFilterPanel { get { return HitTest == GridHitTest.FilterPanel; } }
     }
-}
-
-namespace DevExpress.XtraGrid.Views.Grid.ViewInfo
-{
-    using DevExpress.XtraGrid.Views.Base;
-    using DevExpress.XtraGrid.Views.Base.ViewInfo;
 
     public class GridCellInfo
     {

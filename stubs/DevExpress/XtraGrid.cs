@@ -23,7 +23,7 @@ namespace DevExpress.XtraGrid
     public enum ColumnSortMode { Default, Value, DisplayText, Custom }
     public enum ColumnFilterMode { Value, DisplayText }
     public enum FormatConditionEnum { None, Equal, NotEqual, Between, NotBetween, Less, Greater, GreaterOrEqual, LessOrEqual, Expression }
-    public enum GridFooterShowMode { Hidden, VisibleIfExpanded, VisibleAlways }
+    public enum GroupFooterShowMode { Hidden, VisibleIfExpanded, VisibleAlways }
 
     /// <summary>
     /// The grid: a panel hosting a DataGridView in virtual mode. The main view (a ColumnView) holds the columns, the
@@ -145,6 +145,7 @@ namespace DevExpress.XtraGrid
         public NavigatorButton Edit { get; } = new NavigatorButton();
         public NavigatorButton EndEdit { get; } = new NavigatorButton();
         public NavigatorButton CancelEdit { get; } = new NavigatorButton();
+        public object ImageList { get; set; }
     }
 
     /// <summary>Record navigator settings (the stand-in shows no navigator).</summary>
@@ -154,6 +155,11 @@ namespace DevExpress.XtraGrid
         public NavigatorButtonsTextLocation TextLocation { get; set; }
         public List<NavigatorCustomButton> CustomButtons { get; } = new List<NavigatorCustomButton>();
         public bool Visible { get; set; }
+        public AppearanceObject Appearance { get; } = new AppearanceObject();
+        public ImageLayout BackgroundImageLayout { get; set; }
+        public bool ShowToolTips { get; set; }
+        public string TextStringFormat { get; set; }
+        public Padding Margin { get; set; }
     }
 
     /// <summary>Colours a cell (or its row) whose value meets the condition.</summary>

@@ -106,8 +106,11 @@ namespace DevExpress.XtraTab
     }
 
     /// <summary>Tab control; SelectedPageChanging may cancel a switch.</summary>
-    public class XtraTabControl : TabControl
+    public class XtraTabControl : TabControl, ISupportInitialize
     {
+        // Designer code brackets its set-up with BeginInit/EndInit: nothing to defer here.
+        void ISupportInitialize.BeginInit() { }
+        void ISupportInitialize.EndInit() { }
         XtraTabPage lastSelected; bool showTabHeader = true;
         readonly ImageList images = new ImageList();
         public XtraTabControl()
@@ -155,6 +158,13 @@ namespace DevExpress.XtraTab
                 if (value == null) return;
                 if (base.TabPages.Contains(value)) SelectedTab = value; else pendingSelected = value;
             }
+        }
+
+        /// <summary>Index of the selected page among all pages (shown or not); -1 when none is.</summary>
+        public int SelectedTabPageIndex
+        {
+            get { var p = SelectedTabPage; return p == null ? -1 : TabPages.all.IndexOf(p); }
+            set { SelectedTabPage = value >= 0 && value < TabPages.Count ? TabPages[value] : null; }
         }
 
         public event TabPageChangedEventHandler SelectedPageChanged;
@@ -356,8 +366,11 @@ namespace DevExpress.XtraWizard
     public delegate void WizardPageChangingEventHandler(object sender, WizardPageChangingEventArgs e);
 
     /// <summary>Shows Pages one at a time; Back/Next/Finish/Cancel buttons are direct children of the wizard.</summary>
-    public class WizardControl : Panel
+    public class WizardControl : Panel, ISupportInitialize
     {
+        // Designer code brackets its set-up with BeginInit/EndInit: nothing to defer here.
+        void ISupportInitialize.BeginInit() { }
+        void ISupportInitialize.EndInit() { }
         readonly Button back = new Button(), next = new Button(), cancel = new Button();
         readonly Panel buttons = new Panel { Dock = DockStyle.Bottom, Height = 40 };
         int selected;
@@ -381,6 +394,8 @@ namespace DevExpress.XtraWizard
         public string FinishText { get { return finishText; } set { finishText = value; UpdateButtons(); } }
         public BaseWizardPage SelectedPage { get { return selected >= 0 && selected < Pages.Count ? Pages[selected] : null; } set { int i = Pages.IndexOf(value); if (i >= 0) Go(i, i >= selected ? Direction.Forward : Direction.Backward); } }
         public int SelectedPageIndex { get { return selected; } set { if (value >= 0 && value < Pages.Count) Go(value, value >= selected ? Direction.Forward : Direction.Backward); } }
+        /// <summary>Whether the pages keep a margin inside the wizard (the stand-in's pages fill it either way).</summary>
+        public bool AllowPagePadding { get; set; } = true;
         public event WizardPageChangedEventHandler SelectedPageChanged;
         public event WizardPageChangingEventHandler SelectedPageChanging;
         public event CancelEventHandler FinishClick;

@@ -123,8 +123,11 @@ namespace DevExpress.XtraTreeList
     /// A tree of nodes shown by a TreeView: each node shows the text of the first visible column (or its first
     /// value). Nodes come from AppendNode or from DataSource rows linked by KeyFieldName/ParentFieldName.
     /// </summary>
-    public class TreeList : TreeView
+    public class TreeList : TreeView, ISupportInitialize
     {
+        // Designer code brackets its set-up with BeginInit/EndInit: nothing to defer here.
+        void ISupportInitialize.BeginInit() { }
+        void ISupportInitialize.EndInit() { }
         bool syncing; int unboundLoad;
         public TreeList()
         {
@@ -164,6 +167,12 @@ namespace DevExpress.XtraTreeList
 
         public TreeListNode AppendNode(object nodeData, TreeListNode parentNode) { return AppendNode(nodeData, parentNode, null); }
         public TreeListNode AppendNode(object nodeData, int parentNodeId) { return AppendNode(nodeData, FindNodeByID(parentNodeId)); }
+        public TreeListNode AppendNode(object nodeData, int parentNodeId, int imageIndex, int selectImageIndex, int stateImageIndex)
+        {
+            var node = AppendNode(nodeData, parentNodeId);
+            node.View.ImageIndex = imageIndex; node.View.SelectedImageIndex = selectImageIndex; node.View.StateImageIndex = stateImageIndex;
+            return node;
+        }
         public TreeListNode AppendNode(object nodeData, TreeListNode parentNode, object tag)
         {
             var values = nodeData as object[] ?? (nodeData == null ? new object[0] : new[] { nodeData });
@@ -530,8 +539,11 @@ namespace DevExpress.XtraVerticalGrid
     /// A grid with one row per field: the stand-in shows each visible row's caption and the records' values (of the
     /// DataSource rows, FieldName per row) in a DataGridView turned on its side, and raises the custom-draw events.
     /// </summary>
-    public class VGridControlBase : UserControl
+    public class VGridControlBase : UserControl, ISupportInitialize
     {
+        // Designer code brackets its set-up with BeginInit/EndInit: nothing to defer here.
+        void ISupportInitialize.BeginInit() { }
+        void ISupportInitialize.EndInit() { }
         readonly DataGridView grid = new DataGridView { Dock = DockStyle.Fill, ReadOnly = true, AllowUserToAddRows = false, AllowUserToDeleteRows = false, RowHeadersVisible = false, ColumnHeadersVisible = false, VirtualMode = true, BorderStyle = BorderStyle.None, BackgroundColor = SystemColors.Window };
         object dataSource;
         public VGridControlBase()

@@ -8,6 +8,7 @@ using DevExpress.XtraEditors.Controls;
 
 namespace GUI.Charting.Controls
 {
+    using ComboBoxItem = DevExpress.XtraEditors.Controls.ComboBoxItem;
     /// <summary>
     /// Drop-down of line widths 1 to 5 px drawn as samples. Each item value is object[] { int
     /// width, Pen }.
