@@ -172,6 +172,7 @@ namespace DevExpress.XtraBars
         object editValue;
         public RepositoryItem Edit { get; set; }
         public int Width { get; set; } = 100;
+        public int EditWidth { get { return Width; } set { Width = value; } }
         public object EditValue { get { return editValue; } set { editValue = value; EditValueChanged?.Invoke(this, EventArgs.Empty); } }
         public event EventHandler EditValueChanged;
     }

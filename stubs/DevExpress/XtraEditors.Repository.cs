@@ -427,8 +427,6 @@ namespace DevExpress.XtraEditors.Repository
     {
         public bool AllowEditDays { get; set; } = true;
         public bool AllowEditSeconds { get; set; } = true;
-        public new TimeSpan TouchUIMinValue { get; set; } = TimeSpan.Zero;
-        public new TimeSpan TouchUIMaxValue { get; set; } = TimeSpan.MaxValue;
         public TimeSpan MinValue { get; set; } = TimeSpan.Zero;
         public TimeSpan MaxValue { get; set; } = TimeSpan.MaxValue;
     }

@@ -118,6 +118,8 @@ namespace DevExpress.XtraGrid.Views.Base
         public virtual void LayoutChanged() { if (updateCount == 0 && GridControl != null && GridControl.MainView == this) GridControl.Grid.Rebuild(); }
         public virtual void Invalidate() { GridControl?.Grid.Invalidate(); }
         public virtual void RefreshData() { GridControl?.Grid.RefreshRows(); }
+        /// <summary>Shows the focused cell's value again in the open editor (updateEditorValue).</summary>
+        public void RefreshEditor(bool updateEditorValue) { if (updateEditorValue && GridControl != null && GridControl.Grid.IsCurrentCellInEditMode) GridControl.Grid.RefreshEdit(); }
         public virtual void Refresh() { GridControl?.Grid.Refresh(); }
         public void Focus() { GridControl?.Grid.Focus(); }
 

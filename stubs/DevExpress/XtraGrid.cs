@@ -456,6 +456,7 @@ namespace DevExpress.XtraGrid.Columns
     {
         public bool AllowFilter { get; set; } = true;
         public bool AllowAutoFilter { get; set; } = true;
+        public bool ShowEmptyDateFilter { get; set; }
         public DefaultBoolean AllowFilterModeChanging { get; set; }
         public FilterPopupMode FilterPopupMode { get; set; }
         public DefaultBoolean FilterBySortField { get; set; }

@@ -331,6 +331,8 @@ namespace DevExpress.XtraWizard
         readonly WizardControl owner;
         internal WizardPageCollection(WizardControl owner) { this.owner = owner; }
         public void AddRange(BaseWizardPage[] pages) { foreach (var p in pages) Add(p); }
+        /// <summary>Puts page before the page 'before' (at the end when that is not in the wizard).</summary>
+        public void Insert(BaseWizardPage before, BaseWizardPage page) { int i = IndexOf(before); Insert(i < 0 ? Count : i, page); }
         protected override void InsertItem(int index, BaseWizardPage item)
         {
             base.InsertItem(index, item);
