@@ -136,7 +136,7 @@ namespace GUI
 			{
 				// Rounds down to whole lots: 1000 units for own assets, 25% and lot 10 give 250/10
 				// = 25 lots, so 250.
-				return (int) (_cachedTradeLimitResponseEntity.QuantityForOwnAssets * percent / Lot) * Lot;
+				return (int) (_cachedTradeLimitResponseEntity.Quantity * percent / Lot) * Lot;
 			}
 			return default(decimal);
 		}

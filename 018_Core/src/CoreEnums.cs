@@ -9,7 +9,7 @@ namespace Core
 
     public enum GridGroupType
     {
-        None, Account, SubAccount
+        None, Account, SubAccount, Unused
     }
 
     /// <summary>

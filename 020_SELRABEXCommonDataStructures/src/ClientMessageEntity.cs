@@ -128,5 +128,9 @@ namespace SELRABEX.Common.DataStructures
         None = 4096,
         SpectraToExchParseSucess = 8192,
         SpectraToSessionAddresseeSucess = 16384,
+        // Names the order ticket (016) uses.
+        Wpf = 32768,
+        Modal = 65536,
+        ShowIfFormIsOpened = 131072,
     }
 }

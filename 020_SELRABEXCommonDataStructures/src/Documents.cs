@@ -79,7 +79,9 @@ namespace SELRABEX.Common.DataStructures
         Undefined = 0,
         Sell = -1,
         Buy = 1,
-        btDirSell = Sell
+        btDirSell = Sell,
+        // Name the order ticket (016) uses.
+        None = Undefined
     }
 
     /// <summary>
@@ -206,6 +208,48 @@ namespace SELRABEX.Common.DataStructures
         BuyMarketStopLoss = BRS,
         BuyProtect = BSL,
         MarketIfTouched = MIT,
+        // Names the order ticket (016 NewOrderInstrumentSelection) uses.
+        LimitIfTouch = LIT,
+        MarketIfTouch = MIT,
+        StopMarket = STP,
+        StopLoss = 48,
+        OCOStopLossLimit = 49,
+        TakeProfit = 50,
+        OCOStopLossMarket = 51,
+        StopLimitMarket = 52,
+        OCOTakeProfit = 53,
+        MarketLimit = 54,
+        MarketCash = 55,
+        Auction = 56,
+        WithdrawTimeCounter = 57,
+        WithdrawTime = 58,
+        StopLossPlus = 59,
+        StopLevelPlus = 60,
+        Plus = 61,
+        PlayMarket = 62,
+        OTO = 63,
+        Normal = 64,
+        MarketGK = 65,
+        MarketFutures = 66,
+        Close = 67,
+        AdvertisedNegotiatedDeal = 68,
+        UnitedLimit = 69,
+        UnKnown = 70,
+        TakeProfitLimit = 71,
+        StopOut = 72,
+        StopLossTakeProfit = 73,
+        StopLimitBestPrice = 74,
+        OCA = 75,
+        NextDayMIT2 = 76,
+        NextDayMIT = 77,
+        MarketSpread = 78,
+        IceBerg = 79,
+        INTSell = 80,
+        INTBuy = 81,
+        Friendly = 82,
+        ByMarketRemain = 83,
+        ByMarket = 84,
+        Average = 85,
     }
 
     /// <summary>
@@ -221,6 +265,8 @@ namespace SELRABEX.Common.DataStructures
         // Names the Core parts use (008/010/013/014/015/018/019); codes past the ones above are not known here.
         Down = 2,
         Up = 3,
+        // Name the order ticket (016) uses.
+        None = Undefined,
     }
 
     /// <summary>
@@ -292,6 +338,20 @@ namespace SELRABEX.Common.DataStructures
         GoodTillCancel = 20,
         GoodTillCancelled = GoodTillCancel,
         FillOrKill = 21,
+        // Names the order ticket (016) uses.
+        TillDate = GTD,
+        TillDateTime = GTT,
+        TillTimeAndDate = FIN,
+        Session = 22,
+        UntilDate = 23,
+        DoToOrder = 24,
+        IfMarket = 25,
+        DoToday = 26,
+        DoRevoked = 27,
+        TillSession = 28,
+        TillExecute = 29,
+        Period = 30,
+        ТекущийДеньВечернейСессии = 31,
     }
 
     /// <summary>
@@ -389,6 +449,13 @@ namespace SELRABEX.Common.DataStructures
         LowestYieldOffer = 26,
         OfferPlusYield = 28,
         Settlement = 29,
+        // Names the order ticket (016) uses: the last trade, the best bid and offer.
+        ValueLast = LAST,
+        BestBuy = BID,
+        BestSell = ASK,
+        MidPrice = 31,
+        Trader = 32,
+        Slip = 33,
     }
 
     /// <summary>
@@ -467,6 +534,21 @@ namespace SELRABEX.Common.DataStructures
         WithOpen = 21,
         // Name MTS (024) uses.
         InLots = Lot,
+        // Names the order ticket (016) uses.
+        Standard = QTY,
+        Normal = QTY,
+        Volume = VAL,
+        NotZero = VAL,
+        Oto = OTO,
+        AONOto = OTO,
+        IcebergStatic = ICE,
+        HiddenQuantity = ICE,
+        AONIce = ICE,
+        IcebergVariable = REV,
+        HiddenQuantityNew = 22,
+        AONExecNow = HiddenQuantityNew,
+        NotZeroWithExtra = 23,
+        FullQuantity = 24,
     }
 
     /// <summary>
@@ -504,6 +586,9 @@ namespace SELRABEX.Common.DataStructures
         Net = 8,
         Reissue = 9,
         Yield = YLD,
+        // Names the order ticket (016) uses.
+        Market = 10,
+        LastPrice = 11,
     }
 
     /// <summary>

@@ -162,6 +162,8 @@ namespace SELRABEX.Common.DataStructures
         ClientRepoDIOrderMargin = 15,
         ClientRepoOrder = REP,
         Order = 17,
+        // Name the order ticket (016) uses for its limit request.
+        OrderClientPriceLimit = 18,
     }
 
     public enum Messages
@@ -722,5 +724,8 @@ namespace SELRABEX.Common.DataStructures
         _Ok = 101048,
         // Name MTS (024) uses.
         CommonError = 101049,
+        // Names the order ticket (016) uses.
+        Error = 101050,
+        Info = 101051,
     }
 }

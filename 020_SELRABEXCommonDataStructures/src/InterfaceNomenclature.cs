@@ -339,6 +339,10 @@ namespace SELRABEX.Common.DataStructures
         PNLDSC = 2,
         // Names the Core parts use (008/010/013/014/015/018/019); codes past the ones above are not known here.
         NKD_Discount = 3,
+        // Names the order ticket (016) uses.
+        False = NODSC,
+        True = PNLDSC,
+        Last = 4,
     }
 
     public enum DocTypes : sbyte
@@ -614,6 +618,10 @@ namespace SELRABEX.Common.DataStructures
         PNL = 2,
         // Names the Core parts use (008/010/013/014/015/018/019); codes past the ones above are not known here.
         Penalty = 3,
+        // Names the order ticket (016) uses.
+        False = NOPNL,
+        True = PNL,
+        Registration = 4,
     }
 
     /// <summary>
@@ -701,6 +709,8 @@ namespace SELRABEX.Common.DataStructures
         RdcSpbex = 25,
         // Names the Core parts use (008/010/013/014/015/018/019); codes past the ones above are not known here.
         R_UNKNOWN = 26,
+        // Name the order ticket (016) uses for the razdel of a trading account.
+        TradingPlace = 27,
     }
 
     /// <summary>

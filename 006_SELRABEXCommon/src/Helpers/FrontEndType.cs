@@ -45,5 +45,7 @@ namespace SELRABEX.Common.Helpers
         btsc_client = 36,
         // Name MTS (024) uses.
         BackEndArbitrageServer = 37,
+        // Name the order ticket (016) uses for the trading server its limit request goes to.
+        WPF = AuthAndOperInitServer,
     }
 }

@@ -355,5 +355,8 @@ namespace SELRABEX.Common.Helpers
         Unknown = 331,
         // Name MTS (024) uses.
         Repo = 332,
+        // Names the order ticket (016) uses for "no board chosen".
+        Undefined = None,
+        Default = None,
     }
 }

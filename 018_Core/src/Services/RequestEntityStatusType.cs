@@ -8,6 +8,8 @@ namespace Core.Services
         None,
         Success,
         Failed,
-        FailedByTimeout
+        FailedByTimeout,
+        // Name the order ticket (016) uses.
+        OK = Success
     }
 }

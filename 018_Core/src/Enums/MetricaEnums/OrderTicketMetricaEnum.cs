@@ -117,5 +117,28 @@ namespace Core.Enums.MetricaEnums
         QuantityPos,
         [Description("Quantity. Cash")]
         QuantityCash,
+        // Names the order ticket's price and quantity menus (016) use for the same events.
+        [Description("Price. Last")]
+        GotValueLast = PriceLast,
+        [Description("Price. Mid")]
+        GotValueMidOfMarket = PriceMid,
+        [Description("Price. Ask. Actual")]
+        GotValueOfferBySteps = PriceAskActual,
+        [Description("Price. Bid. Actual")]
+        GotValueOwnBid = PriceBidActual,
+        [Description("Price. Ask. Pips")]
+        GotValueOwnOfferBySteps = PriceAskPips,
+        [Description("Price. Bid. Pips")]
+        GotValueOwnBidBySteps = PriceBidPips,
+        [Description("Price. Ask. Percentage")]
+        GotValueOwnAskForPercents = PriceAskPercentage,
+        [Description("Price. Bid. Percentage")]
+        GotValueOwnBidForPercents = PriceBidPercentage,
+        [Description("Quantity. Lim")]
+        OrderHundredPercent = QuantityLim,
+        [Description("Quantity. Pos")]
+        OrderQuantityByPosition = QuantityPos,
+        [Description("Quantity. Cash")]
+        OrderQuantityByCash = QuantityCash,
     }
 }
