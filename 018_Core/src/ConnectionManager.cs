@@ -181,7 +181,7 @@ namespace Core
 
         #region sending, protocol, time
 
-        public bool SendPacket(IADSerializable entity, FrontEndType type)
+        public bool SendPacket(IADSerializable entity, FrontEndType type = FrontEndType.Trade)
         {
             var connection = FrontEnds[type];
             return connection != null && connection.SendPacketToFrontEnd(entity);

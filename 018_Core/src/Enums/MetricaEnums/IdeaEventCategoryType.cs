@@ -23,5 +23,7 @@ namespace Core.Enums.MetricaEnums
         ApiConnect,
         [Description("Summary. ShowOnInit")]
         SummaryShowOnInit,
+        [Description("Position. Terminal. Create")]
+        PositionTerminalCreate,
     }
 }

@@ -68,7 +68,17 @@ namespace Core.Enums.MetricaEnums
         /// Orders a robot's signal sends (MTS, 024).
         /// </summary>
         [Description("Order. Create. Robot ")]
-        TradingSignal = Robot
+        TradingSignal = Robot,
+        /// <summary>
+        /// Names the GUI (016) uses: a chart's position close, the quotes list's context menu, and
+        /// an order price moved without a user command (chart order drag).
+        /// </summary>
+        [Description("Order. Create. Graph. Positions. Close")]
+        Chart = OrderCreateGraphPositionsClose,
+        [Description("Order. Create. List. Context")]
+        ContextMenu = QuotesControl,
+        [Description("Auto")]
+        Auto = InvestIdea + 1
     }
 
     /// <summary>
