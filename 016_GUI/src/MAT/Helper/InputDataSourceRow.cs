@@ -17,7 +17,7 @@ namespace GUI.MAT.Helper
             this.Input = source;
             // The constructor dereferences source, so Input is never null after construction.
             this.TimeFrame = new GUI.Charting.AcTimeFrame(source.Timeframe).ToString();
-            this.Instrument = Core.DataStorageShared.GetSecurityCode(source.IdFI);
+            this.Instrument = Core.DataStorageShared.GetSecurityCode(source.IdFI, false, false);
             // With a single input, that input is always the trading one, whatever its own flag
             // says. The " (T)" suffix goes only into Name, and RealName keeps the plain input
             // name.
@@ -110,7 +110,7 @@ namespace GUI.MAT.Helper
         {
             this.Input.IdFI = idFi;
             // Unlike the constructor, this call passes true to GetSecurityCode.
-            var code = Core.DataStorageShared.GetSecurityCode(idFi, true);
+            var code = Core.DataStorageShared.GetSecurityCode(idFi, true, false);
             this.Instrument = code;
         }
     }
