@@ -1,10 +1,11 @@
 using System;
+using System.Windows.Forms;
 
 namespace GUI.Charting.Controls
 {
     /// <summary>
     /// Селектор таймфрейма для выпадающего окошка (источники данных мастера стратегии): кнопки
-    /// таймфреймов FrameSelector; выбор кнопки сообщает ValueChanged, TimeFrame — выбранный
+    /// таймфреймов FrameSelector; нажатие кнопки сообщает ValueChanged, TimeFrame — выбранный
     /// таймфрейм.
     /// </summary>
     public class TFSelector : FrameSelector
@@ -13,13 +14,31 @@ namespace GUI.Charting.Controls
 
         public TFSelector()
         {
-            this.ReadyToClose = (sender, e) =>
+            // FrameSelector подписался на нажатия раньше, так что TimeFrame здесь уже новый.
+            this.SubscribeButtons(this);
+        }
+
+        private void SubscribeButtons(Control parent)
+        {
+            foreach (Control control in parent.Controls)
             {
-                if (this.ValueChanged != null)
+                if (control is DevExpress.XtraEditors.CheckButton)
                 {
-                    this.ValueChanged(this, EventArgs.Empty);
+                    control.Click += this.TimeFrameButton_Click;
                 }
-            };
+                else
+                {
+                    this.SubscribeButtons(control);
+                }
+            }
+        }
+
+        private void TimeFrameButton_Click(object sender, EventArgs e)
+        {
+            if (this.ValueChanged != null)
+            {
+                this.ValueChanged(this, EventArgs.Empty);
+            }
         }
     }
 }
