@@ -3,22 +3,20 @@ using Core;
 namespace GUI.Charting
 {
     /// <summary>
-    /// Таймфрейм в виде, в каком его показывают окна (M1, H1, D ...): минуты, или секунды со знаком
-    /// минус, как у входов стратегий.
+    /// A time frame (minutes; negative: seconds) shown by its name (M1, H1, ...).
     /// </summary>
     public class AcTimeFrame
     {
-        private readonly int timeFrame;
-
-        public AcTimeFrame(int timeFrame)
+        public AcTimeFrame(int timeframe)
         {
-            this.timeFrame = timeFrame;
+            Timeframe = timeframe;
         }
+
+        public int Timeframe { get; private set; }
 
         public override string ToString()
         {
-            string name = this.timeFrame.ToTimeframeName();
-            return string.IsNullOrEmpty(name) ? this.timeFrame.ToString() : name;
+            return Timeframe.ToTimeframeName();
         }
     }
 }
