@@ -129,8 +129,5 @@ namespace GUI.MAT
         private DevExpress.XtraWizard.WizardPage _optimizationParametersWizardPage;
         private DevExpress.XtraWizard.WizardPage _stopRulesWizardPage;
         private DevExpress.XtraWizard.WizardPage _timeIntervalsWizardPage;
-        private System.Drawing.SizeF AutoScaleDimensions;
-        private System.Drawing.Size ClientSize;
-        private System.Windows.Forms.Padding Margin;
     }
 }

@@ -8,38 +8,16 @@ using SELRABEX.Common.DataStructures;
 namespace GUI.MAT.Helper
 {
     /// <summary>
-    /// Что прочитано из файла свечей: тикер, таймфрейм (в минутах, как у входов стратегии), шаг
-    /// цены и сами свечи по времени бара в секундах.
-    /// </summary>
-    public class CandleFileParserResult
-    {
-        public CandleFileParserResult(string ticker, int timeframe, double priceStep)
-        {
-            this.Ticker = ticker;
-            this.Timeframe = timeframe;
-            this.PriceStep = priceStep;
-            this.Candles = new Dictionary<long, OhlcvDataPointEntity>();
-        }
-
-        public string Ticker { get; private set; }
-
-        public int Timeframe { get; private set; }
-
-        public double PriceStep { get; private set; }
-
-        public Dictionary<long, OhlcvDataPointEntity> Candles { get; private set; }
-    }
-
-    /// <summary>
     /// Читает текстовый файл свечей: строки «TICKER,PER,DATE,TIME,OPEN,HIGH,LOW,CLOSE,VOL»
     /// (разделитель — запятая, точка с запятой или табуляция; первая строка может быть заголовком
-    /// вида &lt;TICKER&gt;,&lt;PER&gt;,...; дата yyyyMMdd, время HHmmss; период — минуты или D, W, M).
+    /// вида &lt;TICKER&gt;,&lt;PER&gt;,...; дата yyyyMMdd, время HHmmss; период — минуты или D, W, M);
+    /// свечи отдаются в candles по времени бара в секундах.
     /// </summary>
     public static class CandleFileParser
     {
         private static readonly string[] defaultColumns = { "TICKER", "PER", "DATE", "TIME", "OPEN", "HIGH", "LOW", "CLOSE", "VOL" };
 
-        public static CandleFileParserResult Parse(string fileName)
+        public static CandleFileParserResult Parse(string fileName, out Dictionary<long, OhlcvDataPointEntity> candles)
         {
             string[] lines = File.ReadAllLines(fileName).Where(l => !string.IsNullOrWhiteSpace(l)).ToArray();
             if (lines.Length == 0)
@@ -65,7 +43,7 @@ namespace GUI.MAT.Helper
             string tickerValue = null;
             int timeframe = 0;
             int decimals = 0;
-            var candles = new Dictionary<long, OhlcvDataPointEntity>();
+            candles = new Dictionary<long, OhlcvDataPointEntity>();
             for (int i = first; i < lines.Length; i++)
             {
                 string[] f = lines[i].Split(separator).Select(v => v.Trim()).ToArray();
@@ -102,12 +80,12 @@ namespace GUI.MAT.Helper
                 timeframe = step >= 60 ? (int)(step / 60) : -(int)step;
             }
 
-            var result = new CandleFileParserResult(tickerValue ?? Path.GetFileNameWithoutExtension(fileName), timeframe, Math.Pow(10, -decimals));
-            foreach (var candle in candles)
+            return new CandleFileParserResult
             {
-                result.Candles.Add(candle.Key, candle.Value);
-            }
-            return result;
+                Ticker = tickerValue ?? Path.GetFileNameWithoutExtension(fileName),
+                Timeframe = timeframe,
+                PriceStep = Math.Pow(10, -decimals)
+            };
         }
 
         private static int ParsePeriod(string value)
