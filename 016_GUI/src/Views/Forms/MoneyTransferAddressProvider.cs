@@ -4,19 +4,14 @@ using Core;
 namespace GUI.Views.Forms
 {
     /// <summary>
-    /// Address of the money-transfer page MoneyTransferForm shows: the client's personal account
-    /// (LkBaseAddress of ConnectionInfo.cfg), where money is moved and withdrawn.
+    /// The page the money transfer window shows: the personal account site named in
+    /// ConnectionInfo.cfg (LkAddresses).
     /// </summary>
-    public class MoneyTransferAddressProvider : IWebviewHostAddressProvider
+    public class MoneyTransferAddressProvider
     {
         public Task<string> GetAddressAsync()
         {
-            return Task.FromResult(ConnectionInfo.Instance.LkBaseAddress);
-        }
-
-        public Task<string> GetAddress()
-        {
-            return GetAddressAsync();
+            return Task.FromResult(ConnectionInfo.Instance.LkAddresses);
         }
     }
 }
