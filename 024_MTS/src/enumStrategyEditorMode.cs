@@ -27,5 +27,13 @@ namespace MTS
 
         [EnumDescription("Программирование", ProgrammingMode)]
         ProgrammingMode = 16,
+
+        /// <summary>
+        /// Names the strategy properties wizard uses.
+        /// </summary>
+        Test = TestMode,
+        Optimize = OptimizationMode,
+        Activate = NewActiveMode,
+        Change = EditActiveMode,
     }
 }

@@ -81,6 +81,13 @@ namespace Core.Events
         WindowCreatePortfolio = 131072,
 
         /// <summary>
+        /// Names the strategy properties wizard logs its windows under.
+        /// </summary>
+        EmulateRobot = WindowTestOptimize,
+        LaunchRobot = WindowCreateRobot,
+        ManageTrandRobot = WindowGraphTrandLine,
+
+        /// <summary>
         /// Набор флагов для события открытия окна
         /// </summary>
         ActionOpenWindow = 1073741824

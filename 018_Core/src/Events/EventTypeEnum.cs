@@ -13,6 +13,11 @@ namespace Core.Events
         /// <summary>
         /// Действие с роботом
         /// </summary>
-        Robot = 1
+        Robot = 1,
+
+        /// <summary>
+        /// Открытие окна
+        /// </summary>
+        Window = 2
     }
 }
