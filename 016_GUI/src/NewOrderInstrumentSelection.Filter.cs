@@ -143,7 +143,7 @@ namespace GUI
             _filteringLifeTime = true;
             comboBoxLifeTime.Properties.Items.Clear();
             foreach (var item in lifeTimes)
-                comboBoxLifeTime.Properties.Items.Add(new ComboBoxItem(item.GetDescription(), (int)item, item));
+                comboBoxLifeTime.Properties.Items.Add(new ComboBoxItem(item.GetDescriptionAttribute()?.Description ?? item.ToString(), (int)item, item));
             _filteringLifeTime = false;
 
             LifeTime chosen = lifeTimes.Contains(lifeTime) || lifeTimes.Count == 0 ? lifeTime : lifeTimes[0];
@@ -233,7 +233,7 @@ namespace GUI
                 popupMenuPriceType.ItemLinks.Remove(link);
             foreach (var priceType in priceTypes)
             {
-                var item = new BarButtonItem(barManager1, priceType.GetDescription()) { Tag = priceType };
+                var item = new BarButtonItem(barManager1, priceType.GetDescriptionAttribute()?.Description ?? priceType.ToString()) { Tag = priceType };
                 item.ItemClick += (s, e) =>
                 {
                     _priceType = (PriceType)e.Item.Tag;

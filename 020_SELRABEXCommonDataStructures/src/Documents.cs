@@ -330,6 +330,7 @@ namespace SELRABEX.Common.DataStructures
         ClosePeriod = 14,
         CloseUpdateAuction = 15,
         CloseUpdateAuction30Calendar = 16,
+        [Description("Сессия")]
         Day = DAY,
         IncludeExchangeMain = 17,
         OpenPeriod = 18,
@@ -339,8 +340,11 @@ namespace SELRABEX.Common.DataStructures
         GoodTillCancelled = GoodTillCancel,
         FillOrKill = 21,
         // Names the order ticket (016) uses.
+        [Description("До даты")]
         TillDate = GTD,
+        [Description("До даты/времени")]
         TillDateTime = GTT,
+        [Description("Финализировать в дату/время")]
         TillTimeAndDate = FIN,
         Session = 22,
         UntilDate = 23,
