@@ -4,14 +4,19 @@ using Core;
 namespace GUI.Views.Forms
 {
     /// <summary>
-    /// The page the money transfer window shows: the personal account site named in
-    /// ConnectionInfo.cfg (LkAddresses).
+    /// Address of the money-transfer page MoneyTransferForm shows: the client's personal account
+    /// (LkBaseAddress of ConnectionInfo.cfg), where money is moved and withdrawn.
     /// </summary>
-    public class MoneyTransferAddressProvider
+    public class MoneyTransferAddressProvider : IWebviewHostAddressProvider
     {
         public Task<string> GetAddressAsync()
         {
-            return Task.FromResult(ConnectionInfo.Instance.LkAddresses);
+            return Task.FromResult(ConnectionInfo.Instance.LkBaseAddress);
+        }
+
+        public Task<string> GetAddress()
+        {
+            return GetAddressAsync();
         }
     }
 }
