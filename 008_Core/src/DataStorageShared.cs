@@ -1082,7 +1082,7 @@ namespace Core
         /// <param name="brackets">для INF - true, для GUI - false</param>
         /// <param name="includeName">Включить имя инструмента</param>
         /// <returns>string</returns>
-        public static string GetSecurityCode(int IdFi, bool brackets, bool includeName)
+        public static string GetSecurityCode(int IdFi, bool brackets = false, bool includeName = false)
         {
             try
             {

@@ -58,6 +58,11 @@ namespace GUI
         /// <summary>
         /// Показать журнал заявок, агрегированный по цене
         /// </summary>
-        ShowInternalOrderLog
+        ShowInternalOrderLog,
+
+        /// <summary>
+        /// Открыть торговый приказ по инструменту строки (QuotesControl).
+        /// </summary>
+        Trade
     }
 }

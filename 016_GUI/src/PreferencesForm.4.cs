@@ -23,7 +23,7 @@ namespace GUI
         /// <summary>
         /// A skin is being applied or layouts restored.
         /// </summary>
-        private bool ApplyingSkin;
+        internal static bool ApplyingSkin;
 
         /// <summary>
         /// The skin list is being filled from the settings, not chosen by the user.

@@ -202,9 +202,9 @@ namespace GUI
             // Issuer data is filled from the form's filter first, then from this control's own
             // filter. With neither filter, nothing is filled.
             if (this.BaseForm != null && this.BaseForm.Filter != null)
-                TA.Engine.Instance.FillIssuerInfo(this.BaseForm.Filter.PapersList, this);
+                Engine.Instance.FillIssuerInfo(this.BaseForm.Filter.PapersList, this);
             else if (Filter != null)
-                TA.Engine.Instance.FillIssuerInfo(this.Filter.PapersList, this);
+                Engine.Instance.FillIssuerInfo(this.Filter.PapersList, this);
         }
 
         public bool IsIncluded(BandedGridColumn column)

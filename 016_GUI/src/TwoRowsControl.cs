@@ -135,6 +135,18 @@ namespace GUI
             SecondRowFont = SecondRowFontDefault;
         }
 
+        /// <summary>
+        /// Gives a column about to be shown the font and colour of its row, unless it has its own.
+        /// </summary>
+        public void Apply(BandedGridColumn column)
+        {
+            bool firstRow = column.RowIndex == 0;
+            if (!column.AppearanceCell.Options.UseFont)
+                SetFont(column, firstRow ? FirstRowFont : SecondRowFont);
+            if (!column.AppearanceCell.Options.UseForeColor)
+                SetColor(column, firstRow ? FirstRowColor : SecondRowColor);
+        }
+
         private static void SetFont(BandedGridColumn column, Font font)
         {
             column.AppearanceCell.Font = font;

@@ -128,5 +128,7 @@ namespace SELRABEX.Common.DataStructures
         None = 4096,
         SpectraToExchParseSucess = 8192,
         SpectraToSessionAddresseeSucess = 16384,
+        // 016 PhoneSessionControl: a session command that succeeded (a code clear of the ones other parts add).
+        Success = 1048576,
     }
 }

@@ -68,7 +68,17 @@ namespace Core.Enums.MetricaEnums
         /// Orders a robot's signal sends (MTS, 024).
         /// </summary>
         [Description("Order. Create. Robot ")]
-        TradingSignal = Robot
+        TradingSignal = Robot,
+        /// <summary>
+        /// QuotesControl's context action (the label QuotesControl reports under).
+        /// </summary>
+        [Description("Order. Create. List. Context")]
+        ContextMenu = QuotesControl,
+        /// <summary>
+        /// A position closed from the chart (BaseForm).
+        /// </summary>
+        [Description("Order. Create. Graph. Positions. Close")]
+        Chart = OrderCreateGraphPositionsClose
     }
 
     /// <summary>
