@@ -50,6 +50,9 @@ namespace ChartEngines.Interfaces
         STP,
         Undefined,
         OnPriceConfirmed,
+        // Names the chart window (016 Charting) uses.
+        hcmNo = None,
+        hcmShowNearTheClosingPrice = 8,
     }
 
     /// <summary>

@@ -153,6 +153,14 @@ namespace ChartEngines.Interfaces
         News = 204,
         OHLC = 205,
         Profile = 206,
+        // Names the chart window (016 Charting) uses; the kinds it shares with DataPointsEnum keep its codes.
+        SimpleDots = ptSimple,
+        Copy = 207,
+        prsYieldData = 208,
+        PriceVolume = 113,
+        sdEalier = 117,
+        IntraDayAggregates = 118,
+        IntraDayAggregatesByCrossRate = 119,
     }
     public delegate void PointsHadler(IChartEngine chart);
     public delegate List<AcPoint> PointsList(IAcValueAxis axis, IAcSeries series, object flag, long from, long to);

@@ -78,7 +78,7 @@ namespace Core {
 
 		public int PointsCount;
 
-		public ArchiveRequest(int id, int timeframe, DataPointsEnum pointType, DateTime start, int backward, int forward, bool days, IControlForArchiveRequest control, int hash, bool constCount, RequestProtocol protocol, int pointsCount, bool stretch, int candleStep) {
+		public ArchiveRequest(int id, int timeframe, DataPointsEnum pointType, DateTime start, int backward, int forward, bool days, IControlForArchiveRequest control, int hash, bool constCount, RequestProtocol protocol = null, int pointsCount = 0, bool stretch = false, int candleStep = 1) {
 			this.IdFi = id;
 			this.Period = timeframe;
 			// ControlPeriod is copied once here and stays 0 when control is null. Assigning

@@ -274,6 +274,8 @@ namespace SELRABEX.Common.DataStructures
         Online = Connected,
         Identified = Authorized,
         ConnectionError = 8,
+        // Name the chart window (016 Charting) uses: a feed the chart must ask again.
+        NeedReconnect = 9,
     }
 
     public enum CryptoType : sbyte
@@ -331,6 +333,16 @@ namespace SELRABEX.Common.DataStructures
         AllTrades = DpAllTrade,
         Trades = DpAllTrade,
         SignalField = DpSignal,
+        // Names the chart window (016 Charting) uses: ticks are the trades; the others are kinds of their own.
+        Ticks = DpAllTrade,
+        PriceVolume = 113,
+        VolumeProfile = 114,
+        BidAskClosePrice = 115,
+        EndBar = 116,
+        sdEalier = 117,
+        IntraDayAggregates = 118,
+        IntraDayAggregatesByCrossRate = 119,
+        DailyAggregates = 120,
     }
 
     public enum DiscountType : sbyte
@@ -554,7 +566,10 @@ namespace SELRABEX.Common.DataStructures
         FiBidOrderLotStructure = osBidAskNum,
         FiBidOrderSizeStructure = osBidAskSum,
         ohlcAverage = 14,
-        ohlcMedian = 15
+        ohlcMedian = 15,
+        // Names the chart window (016 Charting) uses: Value is a plain series' value, Bar/Bars the whole bar.
+        Value = osSeries, Bar = osOHLC, Bars = osOHLC,
+        Typical = 16, Ask = 17, Bid = 18, Price = 19, PL = 20
     }
 
     public enum OperationStatus

@@ -6,7 +6,10 @@ namespace ChartEngines
 	{
 		lmReadLock = 0,
 		lmWriteLock = 1,
-		lmUpdatableReadLock = 2
+		lmUpdatableReadLock = 2,
+		// Names the chart window (016 Charting) uses: modes of its own that take no engine lock.
+		smNoWait = 3,
+		Custom = 4
 	}
 	/// <summary>
 	/// Chooses whether a time-axis label shows the time, the date, or both.

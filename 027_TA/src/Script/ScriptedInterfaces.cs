@@ -351,7 +351,7 @@ namespace TA.Script
     /// Splits scripts into templates and user-made items, once for indicators and once for trading
     /// systems (MTS).
     /// </summary>
-    public enum ScriptCategory { scTemplates, scMyIndicators, scTemplatesMTS, scMyMTS, Mts = scMyMTS, Strategy = scMyMTS }
+    public enum ScriptCategory { scTemplates, scMyIndicators, scTemplatesMTS, scMyMTS, Mts = scMyMTS, Strategy = scMyMTS, Indicator = scMyIndicators }
 
     /// <summary>
     /// Этот статус возвразается из метода Evaluate для маркировки ошибок при вычислениях
@@ -449,6 +449,8 @@ namespace TA.Script
         [Description("color")]
         [EnumDescription("Parameters.Color", "color")]
         Color,
+        // Names the chart window (016 Charting) uses.
+        FPT_INT = Integer, FPT_DOUBLE = Double, et_int = Integer, et_double = Double, et_string = String, et_bool = Boolean,
     }
 
     /// <summary>

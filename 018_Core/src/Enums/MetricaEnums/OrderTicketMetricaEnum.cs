@@ -68,7 +68,12 @@ namespace Core.Enums.MetricaEnums
         /// Orders a robot's signal sends (MTS, 024).
         /// </summary>
         [Description("Order. Create. Robot ")]
-        TradingSignal = Robot
+        TradingSignal = Robot,
+        /// <summary>
+        /// Orders the chart moves after its own confirmation popup (016 OrderMoveConfirm).
+        /// </summary>
+        [Description("Order. Edit. Graph. Move")]
+        Auto
     }
 
     /// <summary>
