@@ -65,6 +65,12 @@ namespace Core.Enums.MetricaEnums
         [Description("Order. Create. Idea")]
         InvestIdea,
         /// <summary>
+        /// Orders the chart moves after its own confirmation popup (016 OrderMoveConfirm); before
+        /// the aliases, so its code is a new one.
+        /// </summary>
+        [Description("Order. Edit. Graph. Move")]
+        Auto,
+        /// <summary>
         /// Orders a robot's signal sends (MTS, 024).
         /// </summary>
         [Description("Order. Create. Robot ")]
