@@ -1177,7 +1177,10 @@ namespace GUI
                     StatusPanelVisible = false;
                     break;
                 case FormType.Operations:
-                    OperationsControl operations = new OperationsControl(this);
+                case FormType.OperationsRepo:
+                case FormType.OperationsTransfer:
+                    OperationsControl operations = type == FormType.OperationsRepo ? new OperationsControlRepo(this)
+                        : type == FormType.OperationsTransfer ? new OperationsControlTransfers(this) : new OperationsControl(this);
                     operations.bbiAutoScroll.Visibility = BarItemVisibility.Always;
                     operations.Dock = DockStyle.Fill;
                     control = operations;

@@ -127,7 +127,7 @@ namespace GUI
                                 Certificate = row.Cert,
                                 TestSignature = testSignature,
                             };
-                            Core.ConnectionManager.Instance.SendPacket(entity);
+                            Core.ConnectionManager.Instance.SendPacket(entity, FrontEndType.Trade);
                         }
                         // The context is unloaded after the signing attempt whether or not the
                         // signature was produced.
