@@ -594,10 +594,10 @@ namespace GUI
                 popupMenuBase.ItemLinks.Add(item);
         }
 
-        public BarItem AddPopupMenuItem(BarItem item)
+        public BarItem AddPopupMenuItem(BarItem item, bool beginGroup = false)
         {
             AddManagerItem(item);
-            popupMenuBase.ItemLinks.Add(item);
+            popupMenuBase.ItemLinks.Add(item).BeginGroup = beginGroup;
             return item;
         }
 

@@ -48,7 +48,7 @@ namespace GUI
 
             // A nonzero number takes precedence for the lookup, and the Guid is used only when the
             // number is zero.
-            OrderEntityEx order = orderNum != 0 ? Core.OrdersManager.Instance[OrderNum] : Core.OrdersManager.Instance[Guid];
+            OrderEntityEx order = orderNum != 0 ? Core.OrdersManager.Instance[OrderNum] : Core.OrdersManager.Instance.GetOrderByClientNumEDocument(Guid);
             if (order == null)
             {
                 // An order that cannot be found hides the popup, but orderNum and guid have
@@ -226,7 +226,7 @@ namespace GUI
                     BrokerComment.Text = comment[0];
                 }
             }
-            else if (order.BrokerErrorCode != Messages.OK)
+            else if (order.BrokerErrorCode != Messages.NoErrors)
             {
                 string _text;
                 // Codes strictly between 40000 and 49999 are formatted with the client order

@@ -224,7 +224,11 @@ namespace Core
 		{
 			None = 0,
 			Explorer = 1,
-			Special	
+			Special,
+			// Names the preferences dialog (016 PreferencesForm) uses.
+			NoProxy = None,
+			IEProxySettingsUsing = Explorer,
+			ProgramProxySettingsUsing = Special
 		};
 
 		#endregion

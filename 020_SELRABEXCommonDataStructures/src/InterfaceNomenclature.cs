@@ -532,6 +532,11 @@ namespace SELRABEX.Common.DataStructures
         ObjectGroup = 65,
         Portfel = 66,
         RussianCurrency = 67,
+        // Kinds of index the index picker (016 IndexSymbolListControl) filters on: stock (fund), commodity, currency index, macro indicator.
+        FondIndex = 68,
+        GoodsIndex = 69,
+        CurrencyIndex = 70,
+        MacroIndex = 71,
     }
 
     /// <summary>

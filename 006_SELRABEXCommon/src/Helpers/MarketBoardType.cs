@@ -355,5 +355,9 @@ namespace SELRABEX.Common.Helpers
         Unknown = 331,
         // Name MTS (024) uses.
         Repo = 332,
+        // Index boards the index picker (016 IndexSymbolListControl) lists: stock, commodity and economic indexes.
+        FobooStocksIndexes = 333,
+        FobooCommoditiesIndexes = 334,
+        FobooEconomicIndexes = 335,
     }
 }

@@ -798,7 +798,7 @@ namespace GUI.MAT
 
 			string name = CreateTrendRobotData.RobotName;
 			string code = this.GenerateCode(name);
-			var script = ScriptsManager.Instance.ObtainNewStrategy(name, code);
+			var script = ScriptsManager.Instance.ObtainNewStrategy(name, code, null);
 			if (ChartManager.Instance.StrategyEditor.Run(null, script, false) == DialogResult.OK)
 			{
 				MTSItem scriptItem = ChartManager.Instance.StrategyEditor.ActiveItem;

@@ -31,7 +31,7 @@ namespace GUI.MAT.StopRuleControls
 
         public MTS.RuleType RuleType
         {
-            get { return MTS.RuleType.RuleOne; }
+            get { return MTS.RuleType.LossTradesSequence; }
         }
 
         public IStopRule GetRule()
