@@ -132,5 +132,7 @@ namespace SELRABEX.Common.DataStructures
         Wpf = 32768,
         Modal = 65536,
         ShowIfFormIsOpened = 131072,
+        // 016 PhoneSessionControl: a session command that succeeded (a code clear of the ones other parts add).
+        Success = 1048576,
     }
 }

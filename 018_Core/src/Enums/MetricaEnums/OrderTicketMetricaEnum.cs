@@ -65,20 +65,26 @@ namespace Core.Enums.MetricaEnums
         [Description("Order. Create. Idea")]
         InvestIdea,
         /// <summary>
+        /// Orders the chart moves after its own confirmation popup (016 OrderMoveConfirm); before
+        /// the aliases, so its code is a new one.
+        /// </summary>
+        [Description("Order. Edit. Graph. Move")]
+        Auto,
+        /// <summary>
         /// Orders a robot's signal sends (MTS, 024).
         /// </summary>
         [Description("Order. Create. Robot ")]
         TradingSignal = Robot,
         /// <summary>
-        /// Names the GUI (016) uses: a chart's position close, the quotes list's context menu, and
-        /// an order price moved without a user command (chart order drag).
+        /// QuotesControl's context action (the label QuotesControl reports under).
         /// </summary>
-        [Description("Order. Create. Graph. Positions. Close")]
-        Chart = OrderCreateGraphPositionsClose,
         [Description("Order. Create. List. Context")]
         ContextMenu = QuotesControl,
-        [Description("Auto")]
-        Auto = InvestIdea + 1
+        /// <summary>
+        /// A position closed from the chart (BaseForm).
+        /// </summary>
+        [Description("Order. Create. Graph. Positions. Close")]
+        Chart = OrderCreateGraphPositionsClose
     }
 
     /// <summary>
