@@ -24,6 +24,10 @@ namespace DormeVio.Tests.Common
 					return;
 				Packer.ADFactory = new ClientADFactoryWithSDK();
 				Packer.Initialize(System.IO.Path.Combine(ApplicationPaths.Bin, "ad.xml"));
+				// The first logged event starts LogFileManager's queue writer, a task that loops until
+				// Stop; the runner's unload of the test domain must abort it, and under Mono its catch-all
+				// at times swallows the abort for good, so the unload (and the run) never ends.
+				System.AppDomain.CurrentDomain.DomainUnload += (sender, args) => LogFileManager.Instance.Stop();
 				_done = true;
 			}
 		}
