@@ -26,7 +26,9 @@ namespace DormeVio.Tests.Common
 				Packer.Initialize(System.IO.Path.Combine(ApplicationPaths.Bin, "ad.xml"));
 				// The first logged event starts LogFileManager's queue writer, a task that loops until
 				// Stop; the runner's unload of the test domain must abort it, and under Mono its catch-all
-				// at times swallows the abort for good, so the unload (and the run) never ends.
+				// at times swallows the abort for good, so the unload (and the run) never ends. A test
+				// that logs stops it when done (an abort while it closes its files breaks the domain's
+				// finalization); this is the last resort.
 				System.AppDomain.CurrentDomain.DomainUnload += (sender, args) => LogFileManager.Instance.Stop();
 				_done = true;
 			}

@@ -47,6 +47,9 @@ namespace DormeVio.Tests.Core
 		{
 			ADConnection.Instance.Disconnect();
 			_server.Dispose();
+			// The login's logging started LogFileManager's queue writer (a loop until Stop); it ends
+			// here, long before the runner unloads the domain (see CommonSetup).
+			LogFileManager.Instance.Stop();
 		}
 
 		private static bool WaitFor(Func<bool> condition, int ms = 20000)
