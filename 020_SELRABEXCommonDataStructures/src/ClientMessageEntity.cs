@@ -128,5 +128,11 @@ namespace SELRABEX.Common.DataStructures
         None = 4096,
         SpectraToExchParseSucess = 8192,
         SpectraToSessionAddresseeSucess = 16384,
+        // Names the order ticket (016) uses.
+        Wpf = 32768,
+        Modal = 65536,
+        ShowIfFormIsOpened = 131072,
+        // 016 PhoneSessionControl: a session command that succeeded (a code clear of the ones other parts add).
+        Success = 1048576,
     }
 }

@@ -274,6 +274,8 @@ namespace SELRABEX.Common.DataStructures
         Online = Connected,
         Identified = Authorized,
         ConnectionError = 8,
+        // Name the chart window (016 Charting) uses: a feed the chart must ask again.
+        NeedReconnect = 9,
     }
 
     public enum CryptoType : sbyte
@@ -331,6 +333,16 @@ namespace SELRABEX.Common.DataStructures
         AllTrades = DpAllTrade,
         Trades = DpAllTrade,
         SignalField = DpSignal,
+        // Names the chart window (016 Charting) uses: ticks are the trades; the others are kinds of their own.
+        Ticks = DpAllTrade,
+        PriceVolume = 113,
+        VolumeProfile = 114,
+        BidAskClosePrice = 115,
+        EndBar = 116,
+        sdEalier = 117,
+        IntraDayAggregates = 118,
+        IntraDayAggregatesByCrossRate = 119,
+        DailyAggregates = 120,
     }
 
     public enum DiscountType : sbyte
@@ -339,6 +351,10 @@ namespace SELRABEX.Common.DataStructures
         PNLDSC = 2,
         // Names the Core parts use (008/010/013/014/015/018/019); codes past the ones above are not known here.
         NKD_Discount = 3,
+        // Names the order ticket (016) uses.
+        False = NODSC,
+        True = PNLDSC,
+        Last = 4,
     }
 
     public enum DocTypes : sbyte
@@ -520,6 +536,11 @@ namespace SELRABEX.Common.DataStructures
         ObjectGroup = 65,
         Portfel = 66,
         RussianCurrency = 67,
+        // Kinds of index the index picker (016 IndexSymbolListControl) filters on: stock (fund), commodity, currency index, macro indicator.
+        FondIndex = 68,
+        GoodsIndex = 69,
+        CurrencyIndex = 70,
+        MacroIndex = 71,
     }
 
     /// <summary>
@@ -554,7 +575,10 @@ namespace SELRABEX.Common.DataStructures
         FiBidOrderLotStructure = osBidAskNum,
         FiBidOrderSizeStructure = osBidAskSum,
         ohlcAverage = 14,
-        ohlcMedian = 15
+        ohlcMedian = 15,
+        // Names the chart window (016 Charting) uses: Value is a plain series' value, Bar/Bars the whole bar.
+        Value = osSeries, Bar = osOHLC, Bars = osOHLC,
+        Typical = 16, Ask = 17, Bid = 18, Price = 19, PL = 20
     }
 
     public enum OperationStatus
@@ -614,6 +638,10 @@ namespace SELRABEX.Common.DataStructures
         PNL = 2,
         // Names the Core parts use (008/010/013/014/015/018/019); codes past the ones above are not known here.
         Penalty = 3,
+        // Names the order ticket (016) uses.
+        False = NOPNL,
+        True = PNL,
+        Registration = 4,
     }
 
     /// <summary>
@@ -701,6 +729,8 @@ namespace SELRABEX.Common.DataStructures
         RdcSpbex = 25,
         // Names the Core parts use (008/010/013/014/015/018/019); codes past the ones above are not known here.
         R_UNKNOWN = 26,
+        // Name the order ticket (016) uses for the razdel of a trading account.
+        TradingPlace = 27,
     }
 
     /// <summary>

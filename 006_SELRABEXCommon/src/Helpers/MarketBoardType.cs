@@ -355,5 +355,12 @@ namespace SELRABEX.Common.Helpers
         Unknown = 331,
         // Name MTS (024) uses.
         Repo = 332,
+        // Names the order ticket (016) uses for "no board chosen".
+        Undefined = None,
+        Default = None,
+        // Index boards the index picker (016 IndexSymbolListControl) lists: stock, commodity and economic indexes.
+        FobooStocksIndexes = 333,
+        FobooCommoditiesIndexes = 334,
+        FobooEconomicIndexes = 335,
     }
 }
