@@ -35,10 +35,10 @@ namespace DormeVio.Tests.Start
         }
 
         [Theory]
-        [InlineData(Keys.F5, true, HotkeyAction.ClosePosition)]
-        [InlineData(Keys.F6, true, null)]
-        [InlineData(Keys.F5, false, null)]
-        public void A_key_raises_the_action_bound_to_it_while_its_group_is_on(Keys pressed, bool groupOn, HotkeyAction? expected)
+        [InlineData(Keys.F5, true, true)]
+        [InlineData(Keys.F6, true, false)]
+        [InlineData(Keys.F5, false, false)]
+        public void A_key_raises_the_action_bound_to_it_while_its_group_is_on(Keys pressed, bool groupOn, bool raises)
         {
             var service = Load();
             Find(service, HotkeyAction.ClosePosition).Key = Keys.F5;
@@ -48,7 +48,7 @@ namespace DormeVio.Tests.Start
 
             service.KeyPress(pressed);
 
-            Assert.Equal(expected.HasValue ? new[] { expected.Value } : new HotkeyAction[0], raised);
+            Assert.Equal(raises ? "ClosePosition" : "", string.Join(",", raised));
         }
 
         [Fact]
