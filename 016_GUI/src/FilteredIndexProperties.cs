@@ -1,20 +1,24 @@
-using System;
-
 namespace GUI
 {
+    using System;
+
     /// <summary>
-    /// A window's own index over a manager's values: its name and the values it takes.
+    /// A window's own index over a manager's values: its name (one index per name), the values it
+    /// takes and the window using it (Engine.GetIndex adds the index and subscribes the window).
     /// </summary>
-    public class FilteredIndexProperties<T>
+    public class FilteredIndexProperties<TValue>
     {
-        public FilteredIndexProperties(string name, Func<T, bool> filter)
+        public FilteredIndexProperties(string name, Func<TValue, bool> filter, int subscriber)
         {
             Name = name;
             Filter = filter;
+            Subscriber = subscriber;
         }
 
         public string Name { get; private set; }
 
-        public Func<T, bool> Filter { get; private set; }
+        public Func<TValue, bool> Filter { get; private set; }
+
+        public int Subscriber { get; private set; }
     }
 }

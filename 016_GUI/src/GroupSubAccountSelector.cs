@@ -1,17 +1,14 @@
-using System.Linq;
-using Core;
-
 namespace GUI
 {
+    using System.Linq;
+    using Core;
+
     /// <summary>
-    /// The sub-account a grouped window's group stands for.
+    /// The sub-account a grouped window's group stands for: the group itself when grouping by
+    /// sub-account, the account's first sub-account when grouping by account, -1 otherwise.
     /// </summary>
     public static class GroupSubAccountSelector
     {
-        /// <summary>
-        /// By sub-account the group is the sub-account; by account it is the account's first
-        /// sub-account; without grouping there is none (0).
-        /// </summary>
         public static int GetSubAccount(GridGroupType grouping, int group)
         {
             switch (grouping)
@@ -19,10 +16,10 @@ namespace GUI
                 case GridGroupType.SubAccount:
                     return group;
                 case GridGroupType.Account:
-                    lock (DataStorageShared.SubAccountRazdels.Locker)
-                        return DataStorageShared.SubAccountRazdels.Values.Where(r => r.IdAccount == group).Select(r => r.IdSubAccount).FirstOrDefault();
+                    var razdel = DataStorageShared.SubAccountRazdels.Values.FirstOrDefault(r => r.IdAccount == group);
+                    return razdel == null ? -1 : razdel.IdSubAccount;
                 default:
-                    return 0;
+                    return -1;
             }
         }
     }

@@ -6,8 +6,8 @@ namespace GUI
         /// None means no long or short filter.
         /// </summary>
         None = 0,
-        All = None,
         Long = 1,
-        Short = 2
+        Short = 2,
+        All = None
     }
 }
