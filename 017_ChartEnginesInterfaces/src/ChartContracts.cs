@@ -175,6 +175,9 @@ namespace ChartEngines.Interfaces
         SeriesStyle Style { get; set; }
         SolidBrush UpBrush { get; set; }
         bool Visible { get; set; }
+        Color UpColor { get; set; }
+        Color DownColor { get; set; }
+        Color LineColor { get; set; }
 
     }
 

@@ -134,6 +134,10 @@ namespace ChartEngines
             Visible = visible;
         }
 
+        public AcGridPen(Pen pen, bool visible) : this(new AcPen(pen), visible)
+        {
+        }
+
         public AcGridPen(Color color, float width, ExtLineStyles style, bool visible)
             : this(new AcPen(color, width, style), visible)
         {

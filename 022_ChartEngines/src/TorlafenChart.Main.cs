@@ -657,6 +657,17 @@ namespace ChartEngines
             SetMouseMode(mode, null);
         }
 
+        /// <summary>Deletes a primitive, asking first when confirm; false when nothing was deleted.</summary>
+        public bool DeleteObject(object obj, bool confirm)
+        {
+            if (!(obj is IAcPrimitive))
+                return false;
+            if (confirm && MessageBox.Show("Удалить объект?", "", MessageBoxButtons.YesNo) != DialogResult.Yes)
+                return false;
+            DeleteObject(obj);
+            return true;
+        }
+
         public void DeleteObject(object obj)
         {
             var primitive = obj as IAcPrimitive;

@@ -49,7 +49,7 @@ namespace GUI.Charting
             get { return parent_; }
         }
 
-        public SeriesStyle Style { get; protected set; }
+        public SeriesStyle Style { get; set; }
 
         public event FactorChangedHandler OnFactorChanged;
         public event SeriesChangesHandler SeriesStyleChanged;
@@ -173,7 +173,41 @@ namespace GUI.Charting
 
         public string VolumeProfileDescription { get; set; }
 
-        public DataPointsEnum dataKind;
+        public PointTypes dataKind;
+
+        /// <summary>The series' key as the chart names it (its id: the instrument id, or id.Volume and the like).</summary>
+        public string IdSeries { get { return Id; } }
+
+        /// <summary>How the series is drawn.</summary>
+        public SeriesStyle ShowType { get { return Style; } }
+
+        /// <summary>Time of the last point applied to the series (reset to 1900 to reload it all).</summary>
+        public DateTime lastTime;
+
+        /// <summary>The chart window the series is drawn in.</summary>
+        public object OwnerControl { get { return Owner; } }
+
+        /// <summary>The series holds bid/ask streams too (a tick series of the instrument).</summary>
+        public bool HasBidAsk { get { return dataKind == PointTypes.ptAllTrades; } }
+
+        /// <summary>The volume profile the series builds (BuildProfile) and how it is drawn.</summary>
+        public VolumeProfileDefinition VolumeProfile { get; set; } = new VolumeProfileDefinition();
+
+        /// <summary>The indicators computed from this series.</summary>
+        public List<ComplexIndicator> ListOfSlaveSeries
+        {
+            get
+            {
+                var chart = Owner as ChartingControl;
+                return chart == null ? new List<ComplexIndicator>() : chart.AllIndicators.Where(i => i.ParentSeries == this).ToList();
+            }
+        }
+
+        public Color LineColor
+        {
+            get { return lineColorPen != null ? lineColorPen.PenColor : Color.Empty; }
+            set { LineColorPen = new AcPen(new Pen(value)); }
+        }
 
         public IAcPen LineColorPen
         {

@@ -19,7 +19,7 @@ namespace GUI.Charting
         /// <summary>
         /// Метод масштабирования списка торговых точек
         /// </summary>
-        public void ZoomRect(DateTime to, int days, bool doRequest, int count, int stage, bool adapt, int ddays, int dmonths, int dyear)
+        public void ZoomRect(DateTime to, int days, bool doRequest, int count, int stage, bool adapt, int ddays, int dmonths = 0, int dyear = 0)
         {
             wasChanged = true;
 
@@ -188,7 +188,7 @@ namespace GUI.Charting
                         int multiplier = adapt ? Period / Aggregator.GetBasePeriod(Period) : 1;
                         LinkedList<DataPoint> points = Aggregator.GetPoints4Interval(serie.Key, _period,
                             (DataPointsEnum)(sbyte)serieInternal.dataKind, from.SecondsFromDateTime(), 
-                            to.SecondsFromDateTime(), doRequest, ref online, Math.Max(count * multiplier, HistoryCount * multiplier), "ZoomRect.0", ref requestId, true);
+                            to.SecondsFromDateTime(), doRequest, ref online, Math.Max(count * multiplier, HistoryCount * multiplier), "ZoomRect.0", out requestId, true);
                         if (requestId > 0 && stage == 0)
                         {
                             if (_period > 0 || serieInternal.dataKind != PointTypes.PriceVolume)
@@ -225,7 +225,7 @@ namespace GUI.Charting
                             {
                                 points = Aggregator.GetPoints4Interval(serie.Key, _period, DataPointsEnum.PriceVolume, 
                                     from.SecondsFromDateTime(), to.SecondsFromDateTime(), doRequest, 
-                                    ref onlinePr, HistoryCount, "ZoomRect.6", ref requestId, true);
+                                    ref onlinePr, HistoryCount, "ZoomRect.6", out requestId, true);
                                 if (requestId > 0 && stage == 0 && _period > 0)
                                 {
                                     ArchiveRequest req = new ArchiveRequest(serie.Key, _period, DataPointsEnum.PriceVolume, to, (int)((to.Subtract(from).TotalDays + 1)), 0, false, this, 0, _chartEngine.ConstantCount) { IdRequest = requestId, LeftBound = from, RightBound = to };
@@ -250,7 +250,7 @@ namespace GUI.Charting
                                 onlinePr = false;
                                 points = Aggregator.GetPoints4Interval(serie.Key, _period, DataPointsEnum.Ask, 
                                     from.SecondsFromDateTime(), to.SecondsFromDateTime(), doRequest, 
-                                    ref onlinePr, HistoryCount, "ZoomRect.5", ref requestId, false);
+                                    ref onlinePr, HistoryCount, "ZoomRect.5", out requestId, false);
                                 if (requestId > 0 && stage == 0)
                                 {
                                     ArchiveRequest req = new ArchiveRequest(serie.Key, _period, DataPointsEnum.Ask, to, (int)((to.Subtract(from).TotalDays + 1)), 0, false, this, 0, _chartEngine.ConstantCount) { IdRequest = requestId, LeftBound = from, RightBound = to };

@@ -348,8 +348,8 @@ namespace GUI.Charting
             }
             else
             {
-                ChartInformator.NamesFont = new AcFont(new System.Drawing.Font(MainFont, MainFontSize - 1), _chartEngine.PenGridX.Pen.PenColor);
-                ChartInformator.ValuesFont = new AcFont(new System.Drawing.Font(MainFont, MainFontSize - 1), _chartEngine.PenGridX.Pen.PenColor);
+                ChartInformator.NamesFont = new AcFont(new System.Drawing.Font(MainFont, (float)(MainFontSize - 1)), _chartEngine.PenGridX.Pen.PenColor);
+                ChartInformator.ValuesFont = new AcFont(new System.Drawing.Font(MainFont, (float)(MainFontSize - 1)), _chartEngine.PenGridX.Pen.PenColor);
                 ChartInformator.Background = _chartEngine.BackColor;
                 ChartInformator.Border = _chartEngine.PenGridX.Pen.PenColor;
             }
@@ -442,7 +442,7 @@ namespace GUI.Charting
                     // still runs.
                     try
                     {
-                        _chartEngine.ClearAllSeries(2);
+                        _chartEngine.ClearAllSeries();
                         if (period)
                         {
                             ChartManager.Instance.KillHistoryRequests4Chart(this);
@@ -524,14 +524,14 @@ namespace GUI.Charting
                 _volumeProfile = value;
                 if (value)
                 {
-                    Subscribe2(IdFi.ToString(), DataPointsEnum.VolumeProfile, true, false, true, series, true, false, null);
+                    Subscribe2(IdFi.ToString(), DataPointsEnum.VolumeProfile, true, false, true, series as IAcAggregatedSeries, true, false, null);
                 }
                 else
                 {
                     //если мы не в режиме графика профыля объёма, то убираем нагрузку, но погрешность здесь может быть
                     if (PointsType != DataPointsEnum.VolumeProfile)
                     {
-                        UnSubscribe2(IdFi.ToString(), DataPointsEnum.VolumeProfile, series, true);
+                        UnSubscribe2(IdFi.ToString(), DataPointsEnum.VolumeProfile, series as IAcAggregatedSeries, true);
                     }
                 }
             }
@@ -544,14 +544,14 @@ namespace GUI.Charting
             if (value)
             {
                 ChartManager.Instance.HistoryRequestByDays(IdFi, DataPointsEnum.BidAskClosePrice, this, Max, DaysCount, 0, 800, _chartEngine.ConstantCount);
-                Subscribe2(IdFi.ToString(), DataPointsEnum.BidAskClosePrice, true, false, true, series, false, false, null);
+                Subscribe2(IdFi.ToString(), DataPointsEnum.BidAskClosePrice, true, false, true, series as IAcAggregatedSeries, false, false, null);
             }
             else
             {
                 //если мы не в режиме график бида/аска, то убираем нагрузку, но погрешность здесь может быть
                 if (PointsType != DataPointsEnum.BidAskClosePrice)
                 {
-                    UnSubscribe2(IdFi.ToString(), DataPointsEnum.BidAskClosePrice, series, false);
+                    UnSubscribe2(IdFi.ToString(), DataPointsEnum.BidAskClosePrice, series as IAcAggregatedSeries, false);
                 }
             }
         }
@@ -634,7 +634,7 @@ namespace GUI.Charting
                             //legacy: перестраиваем профили только один раз, потом будем просто масштабировать
                             bool loadData = false;
                             int count = -1;
-                            var t = Aggregator.GetPoints4Interval(pair.Value, Period, DataPointsEnum.VolumeProfile, from, to, true, ref loadData, HistoryCount, "PrepareDrawProfileVolume", ref count);
+                            var t = Aggregator.GetPoints4Interval(pair.Value, Period, DataPointsEnum.VolumeProfile, from, to, true, ref loadData, HistoryCount, "PrepareDrawProfileVolume", out count, true);
                             // At least two points are needed; with fewer the profile is removed.
                             if (t != null && t.Count > 1)
                             {
@@ -769,7 +769,7 @@ namespace GUI.Charting
                             // The count parameter is reused here for the number of days the cached
                             // points span, counted from the first point. After this line it no
                             // longer holds the value the caller asked for.
-                            count = Aggregator.CountDaysFromLast(v.Key, Period, PointsType, all.First.Value.DateTime);
+                            count = Aggregator.CountDaysFromLast(v.Key, Period, PointsType, all.First.Value.DateTime, 1);
                             // If the cache returned fewer points than asked and covers fewer days
                             // than wanted, history is requested from the server. Otherwise the
                             // cached points are queued for ApplyPoints, one list per instrument

@@ -536,11 +536,11 @@ namespace GUI.Charting
 
                     case ToolBarAction.ChartIntervalOptimal:
                         int candlescount = 0;
-                        _chartEngine.CalculateCount4BarAndSpaceWidth(this.StandardBarWidth, this.StandardSpacingWidth, ref candlescount);
+                        _chartEngine.CalculateCount4BarAndSpaceWidth(StandardBarWidth, StandardSpacingWidth, ref candlescount);
                         // Rounds the count down to a multiple of 10, for example 237 becomes 230.
                         candlescount = 10 * (candlescount / 10);
-                        _chartEngine.BarWidth = this.StandardBarWidth;
-                        _chartEngine.SpacingWidth = this.StandardSpacingWidth;
+                        _chartEngine.BarWidth = StandardBarWidth;
+                        _chartEngine.SpacingWidth = StandardSpacingWidth;
                         ResetProfiles();
                         this.SetCandlesCount(candlescount, false, true, true);
                         break;
@@ -551,8 +551,8 @@ namespace GUI.Charting
                         // Below 300 the count is rounded down to tens (287 becomes 280); otherwise
                         // to hundreds (1234 becomes 1200).
                         maxcandlescount = (maxcandlescount < 300) ? 10 * (maxcandlescount / 10) : 100 * (maxcandlescount / 100);
-                        _chartEngine.BarWidth = this.MinBarWidth;
-                        _chartEngine.SpacingWidth = this.MinSpacingWidth;
+                        _chartEngine.BarWidth = MinBarWidth;
+                        _chartEngine.SpacingWidth = MinSpacingWidth;
                         ResetProfiles();
                         this.SetCandlesCount(maxcandlescount, false, true, false);
                         break;
@@ -1056,12 +1056,12 @@ namespace GUI.Charting
 
         public AdSeries GetMaster(int index)
         {
-            return _chartEngine.GetSeries(index, this.PointsType) as AdSeries;
+            return _chartEngine.GetSeries(index, (PointTypes)this.PointsType) as AdSeries;
         }
 
         public AdSeries GetMaster()
         {
-            return _chartEngine.GetSeries(0, this.PointsType) as AdSeries;
+            return _chartEngine.GetSeries(0, (PointTypes)this.PointsType) as AdSeries;
         }
 
         /// <summary>

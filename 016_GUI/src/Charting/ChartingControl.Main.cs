@@ -134,7 +134,7 @@ namespace GUI.Charting
         protected DateTime _nextRestartCheck = DateTime.MinValue;
         protected object _SelectedObject;
         protected ChartCursorType _cursorType;
-        protected VolumeProfileDefinition _volumeProfile;
+        protected bool _volumeProfile;
         public Point LastInfoWindowPosition { get; set; }
         public bool ShowDrawingPanel { get; set; }
         public bool VisibleEx { get; set; }
@@ -273,7 +273,7 @@ namespace GUI.Charting
             {
                 var cols = GetNextColors4Master();
                 series = new AdSeries(this, IdFi.ToString(), Kind, cols[1], cols[2], cols[0], Style, Parent, IdFi);
-                series.dataKind = PointsType;
+                series.dataKind = (PointTypes)PointsType;
                 series.OnFactorChanged += OnFactorChanged;
                 series.SeriesStyleChanged += SeriesStyleChanged;
                 series.SecurityChanged += SecurityChanged;
@@ -429,7 +429,7 @@ namespace GUI.Charting
                 return false;
             PointsType = pointsType;
             foreach (var master in GetMasters())
-                master.dataKind = pointsType;
+                master.dataKind = (PointTypes)pointsType;
             ReBuild(1, true);
             return true;
         }
@@ -463,13 +463,13 @@ namespace GUI.Charting
                 if (list.Count == 0)
                     MasterSeries.Remove(oldIdFI);
             }
-            UnSubscribe2(oldIdFI.ToString(), master.dataKind, master, false);
+            UnSubscribe2(oldIdFI.ToString(), (DataPointsEnum)(sbyte)master.dataKind, master, false);
             master.ChangeSecurity(newIdFI);
             if (!MasterSeries.TryGetValue(newIdFI, out list))
                 MasterSeries.Add(newIdFI, list = new LinkedList<AdSeries>());
             list.AddLast(master);
             ClearOneSeries(master.SystemId, "ReplaceMaster");
-            Subscribe2(newIdFI.ToString(), master.dataKind, true, false, true, master, false, safe);
+            Subscribe2(newIdFI.ToString(), (DataPointsEnum)(sbyte)master.dataKind, true, false, true, master, false, safe);
             LoadMaster(master);
         }
 
@@ -565,10 +565,10 @@ namespace GUI.Charting
         protected void LoadMaster(AdSeries master)
         {
             int count = Math.Max(_chartEngine.Width, 300);
-            var points = Aggregator.GetNLastPoints(this, master.IdFI, Period, master.dataKind, count, DaysCount, null, Aggregator.Round2Day);
+            var points = Aggregator.GetNLastPoints(this, master.IdFI, Period, (DataPointsEnum)(sbyte)master.dataKind, count, DaysCount, null, Aggregator.Round2Day);
             if (points == null || points.Count == 0)
             {
-                RequestMoreData(master.IdFI, Period, master.dataKind, points, count, DaysCount, count, false, CandleStep, master, false);
+                RequestMoreData(master.IdFI, Period, (DataPointsEnum)(sbyte)master.dataKind, points, count, DaysCount, count, false, CandleStep, master, false);
                 return;
             }
             ApplyPointsForSeries(master, points.Take(Math.Max(1, points.Count - visibleOffset)));
@@ -719,7 +719,7 @@ namespace GUI.Charting
         /// <summary>
         /// Moves the visible part of the chart by delta (a share of the visible points).
         /// </summary>
-        protected virtual bool ScrollChart(double delta, int src, bool setScrolling, int reentries = 10)
+        protected virtual bool ScrollChart(double delta, int src, bool setScrolling = true, int reentries = 10)
         {
             if (setScrolling)
                 ScrollingStarted = DateTime.Now;
@@ -756,7 +756,7 @@ namespace GUI.Charting
                 _chartEngine.Invalidate();
         }
 
-        public void ReBuild(int where, bool all)
+        public void ReBuild(int where, bool all = true)
         {
             _WhenToRebuild = DateTime.MaxValue;
             foreach (var master in GetMasters())

@@ -494,7 +494,7 @@ namespace GUI.Charting
             };
 
             TorlafenMetricaService.Instance
-                .TrackEvent(MetricaEnums.ChartEventsType.Drawings.GetDescription(), "Success", drawingType, parameterDic);
+                .TrackEvent(Core.Enums.MetricaEnums.ChartEventsType.Drawings.GetDescription(), "Success", drawingType, parameterDic);
         }
     }
 }

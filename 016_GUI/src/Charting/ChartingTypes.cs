@@ -94,6 +94,9 @@ namespace GUI.Charting
         public bool Visible { get; set; }
         public int Grouping { get; set; } = 1;
         public bool SeventyPercents { get; set; }
+        public bool GroupingWasEdited { get; set; }
+        public AcInteger BarWidth { get; set; } = new AcInteger(30);
+        public bool ShowPriceForMaxVolume { get; set; }
     }
 
     /// <summary>

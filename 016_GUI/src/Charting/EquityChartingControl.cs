@@ -131,7 +131,7 @@ namespace GUI.Charting
             // Clearing first leaves exactly one master series on this chart.
             MasterSeries.Clear();
             AdSeries s = null;
-            s = AddSeries(id, type, style, null) as AdSeries;
+            s = AddSeries(id, (PointTypes)type, style, null) as AdSeries;
             PointsType = type;
             ApplyAll(true, false, false, false, !Config.IsLoading);
 
@@ -577,6 +577,28 @@ namespace GUI.Charting
             base.Dispose(disposing);
         }
 
+        /// <summary>The robot whose equity the chart shows.</summary>
+        public MTSWorker MTS { get; set; }
+
+        /// <summary>Applies a chart template (the engine's settings string) and draws the chart again.</summary>
+        public void ApplyTemplate(string template, bool appearance, bool indicators, bool redraw)
+        {
+            if (!string.IsNullOrEmpty(template))
+            {
+                chartSettings = template;
+                _chartEngine.SetParameresFromString(template);
+            }
+            if (redraw)
+                ChartInvalidate();
+        }
+
+        /// <summary>Keeps the chart's template as the default of new equity charts.</summary>
+        protected void SaveTemplate(bool asDefault)
+        {
+            if (asDefault)
+                ChartManager.Instance.DefaultEquityChartTemplate = chartSettings;
+        }
+
     }
 
     public class AdSeriesEquity : AdSeries, IPositiveNegativeIndicator
@@ -722,6 +744,6 @@ namespace GUI.Charting
         }
 
         #endregion
-    }
+        }
 
 }

@@ -383,7 +383,7 @@ namespace GUI.Charting.Controls
             this.H4.Location = new System.Drawing.Point(141, 3);
             this.H4.Name = "H4";
             this.H4.Size = new System.Drawing.Size(40, 20);
-            this.H4.Tag = GUI.Charting.ToolBarAction.Chart4hour;
+            this.H4.Tag = GUI.ToolBarAction.Chart4hour;
             this.H4.TabIndex = 59;
             this.H4.Text = "H4";
             // 

@@ -18,6 +18,8 @@ namespace Core.Enums.MetricaEnums
         ViewIndicator,
         [Description("Chart. Modify")]
         Modify,
+        // Name the chart window (016 Charting) uses for a drawing added.
+        Drawings = AddDrawing,
     }
 
     /// <summary>

@@ -1,0 +1,889 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Drawing.Printing;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using System.Windows.Forms;
+using ChartEngines;
+using ChartEngines.Interfaces;
+using Core;
+using Core.Enums.MetricaEnums;
+using Core.Model.TorlafenMetrica;
+using DevExpress.XtraBars;
+using GUI.Controls;
+using SELRABEX.Common.DataStructures;
+using SELRABEX.Common.Helpers;
+using TA;
+
+namespace GUI.Charting
+{
+    /// <summary>
+    /// The chart window's handlers of its engine, form, strips and order module (the constructor
+    /// wires them), and the building blocks its loading, zoom, timeframe and indicator code call.
+    /// </summary>
+    public partial class ChartingControl
+    {
+        #region engine and form handlers
+
+        protected CustomBarAndDockingController customBarAndDockingController = new CustomBarAndDockingController();
+        private double horizontalCursorValue = double.NaN;
+        private readonly Pen horizontalCursorPen = new Pen(Color.Gray) { DashStyle = System.Drawing.Drawing2D.DashStyle.Dot };
+
+        private static readonly ToolBarAction[] _DrawAsActions = Enum.GetValues(typeof(ToolBarAction)).Cast<ToolBarAction>()
+            .Where(a => a.ToString().StartsWith("DrawAs")).ToArray();
+        private static readonly ToolBarAction[] _CursorActions = Enum.GetValues(typeof(ToolBarAction)).Cast<ToolBarAction>()
+            .Where(a => a.ToString().StartsWith("Cursor")).ToArray();
+
+        private Dictionary<Type, string> CreateLoadedPrimitives()
+        {
+            // The primitive classes the chart can save and load, by their names in a template.
+            return typeof(AcPrimitive).Assembly.GetTypes()
+                .Where(t => typeof(AcPrimitive).IsAssignableFrom(t) && !t.IsAbstract)
+                .ToDictionary(t => t, t => t.Name);
+        }
+
+        private void ChartInformator_BackColorChanged(object sender, EventArgs e) { ChartInvalidate(); }
+        private void ChartInformator_BorderChanged(object sender, EventArgs e) { ChartInvalidate(); }
+        private void ChartInformator_ValuesFontChanged(object sender, EventArgs e) { ChartInvalidate(); }
+        private void ChartInformator_NamesFontChanged(object sender, EventArgs e) { ChartInvalidate(); }
+
+        private DateTime GetMaxDateTimeAvailable()
+        {
+            return LastDate > DateTime.Now ? LastDate : DateTime.Now;
+        }
+
+        private void PrepareToDrawInfoCursor(Point value, out bool cancel)
+        {
+            // No info cursor while an order label is dragged or the window is hidden.
+            cancel = ObjectToDrag != null || !VisibleEx;
+            LastInfoWindowPosition = value;
+        }
+
+        private void _chartEngine_MouseEnter(object sender, EventArgs e)
+        {
+            if (ParentForm != null && ParentForm.ContainsFocus)
+                _chartEngine.Focus();
+        }
+
+        private void control_MouseLeave(object sender, EventArgs e)
+        {
+            _chartEngine.Cursor = Cursors.Default;
+            ChartInvalidate(false);
+        }
+
+        private void control_MouseMove(object sender, MouseEventArgs e)
+        {
+            LastInfoWindowPosition = e.Location;
+        }
+
+        private IElementOfChart MouseOnTradingObject(int x, int y)
+        {
+            return null;
+        }
+
+        private void OrderModule_MouseMove(object sender, MouseEventArgs e)
+        {
+            _chartEngine.Cursor = Cursors.Default;
+        }
+
+        private void MouseMoved(MouseEventArgs e)
+        {
+            LastInfoWindowPosition = e.Location;
+        }
+
+        private void Strip_MouseLeave(object sender, EventArgs e)
+        {
+            (sender as ToolStripDropDown)?.Close();
+        }
+
+        private void PrepareMenuItems(AdContextMenuStrip strip, ToolBarAction[] actions, MouseEventHandler click)
+        {
+            foreach (var action in actions)
+            {
+                var attribute = GUIObjectPropertiesControl.GetDescriptionAttribute<ToolbarActionAttribute>(action);
+                var image = attribute == null ? null : ProjectResources.ResourceManager.GetObject(attribute.ButtonImageName) as Image;
+                strip.AddItem(click, attribute == null ? action.ToString() : attribute.FullName, image,
+                    new ToolBarActionAndData(action, null, AdSubMenus.asmUnused), image != null);
+            }
+        }
+
+        private void item_ImageStripClick(object sender, MouseEventArgs e)
+        {
+            var action = (sender as ToolStripItem)?.Tag as ToolBarActionAndData;
+            if (action == null)
+                return;
+            var name = action.Action.ToString();
+            if (name.StartsWith("DrawAs"))
+            {
+                SeriesStyle style;
+                if (Enum.TryParse(name.Substring("DrawAs".Length), out style))
+                {
+                    SeriesType = style;
+                    foreach (var master in GetMasters())
+                        master.ChangeStyle(style);
+                    ChartInvalidate();
+                }
+            }
+            else
+            {
+                DoSomeDrawing(action.Action);
+            }
+        }
+
+        private void item_IndicatorClick(object sender, MouseEventArgs e)
+        {
+            var action = (sender as ToolStripItem)?.Tag as ToolBarActionAndData;
+            var master = GetMaster();
+            if (action == null || master == null)
+                return;
+            var defaults = IndicatorsDefaults.GetDefaults(master, (IndicatorsList)action.Action, master.dataKind);
+            var indicator = AddIndicator(this, master, (IndicatorsList)action.Action, null, defaults);
+            if (indicator != null)
+                RecalculateIndicator(indicator, true, "item_IndicatorClick");
+        }
+
+        private void item_PrimitiveClick(object sender, MouseEventArgs e)
+        {
+            var tag = (sender as ToolStripItem)?.Tag;
+            var action = tag?.GetType().GetProperty("Action")?.GetValue(tag);
+            if (action is ToolBarAction)
+                DoSomeDrawing((ToolBarAction)action);
+        }
+
+        private void popupMenuBase_Popup(object sender, EventArgs e)
+        {
+            _chartEngine.SelectedObject = null;
+        }
+
+        private void printDocument_PrintPage(object sender, PrintPageEventArgs e)
+        {
+            using (var bitmap = new Bitmap(Math.Max(1, _chartEngine.Width), Math.Max(1, _chartEngine.Height)))
+            {
+                _chartEngine.DrawToBitmap(bitmap, new Rectangle(Point.Empty, bitmap.Size));
+                e.Graphics.DrawImage(bitmap, e.MarginBounds);
+            }
+            e.HasMorePages = false;
+        }
+
+        private void ChartEngineOnChartBackColorChanged(Color color)
+        {
+            ChartInformator.Background = color;
+            Changed = true;
+        }
+
+        private void ChartEngine_OnChartFontChanged(IAcFont font)
+        {
+            if (font != null && font.Font != null)
+                TextFont = font.Font;
+            Changed = true;
+        }
+
+        private void ChartEngine_OnSetMouseMode(MouseModes toChange, ref MouseModes toSet, object additional)
+        {
+            toSet = toChange;
+        }
+
+        private void _chartEngine_OnMouseModeChanged(MouseModes mode)
+        {
+            BaseForm?.RedrawButtonsPublic();
+        }
+
+        private void ChartEngine_OnSetShowInfo(bool toChange, ref bool toSet)
+        {
+            toSet = toChange;
+        }
+
+        private void ChartEngine_PreMouseDown(TorlafenChart chart, MouseEventArgs e, out bool cancel)
+        {
+            Active = true;
+            cancel = false;
+        }
+
+        private void ChartEngine_PreMouseUp(TorlafenChart chart, MouseEventArgs e, out bool cancel)
+        {
+            // A dragged order label is dropped: the engine itself has nothing to do.
+            cancel = ObjectToDrag != null;
+            ObjectToDrag = null;
+        }
+
+        private void ChartEngine_PreMouseDoubleClick(TorlafenChart chart, MouseEventArgs e, out bool cancel)
+        {
+            cancel = false;
+        }
+
+        private void ChartEngine_PreMouseMove(TorlafenChart chart, MouseEventArgs e, out bool cancel)
+        {
+            cancel = ObjectToDrag != null;
+            if (cancel)
+                chart.Invalidate();
+        }
+
+        private void ProcessMouseMove(MouseEventArgs e)
+        {
+            LastInfoWindowPosition = e.Location;
+        }
+
+        private void OnTimeBoundClicked(HorizontalAlignment alignment)
+        {
+            if (alignment == HorizontalAlignment.Right)
+                ScrollToLast();
+            else if (alignment == HorizontalAlignment.Left)
+                ScrollChart(-1, 403);
+        }
+
+        private void ChartEngine_OnDrawingTrading(IGraphics canvas, Rectangle area, int tenthY)
+        {
+        }
+
+        private Color GetColorByIndex(int index)
+        {
+            return IndicatorColorsTable.Count == 0 || index < 0 ? LineColor : IndicatorColorsTable[index % IndicatorColorsTable.Count];
+        }
+
+        private Color GetColorByType(Type type)
+        {
+            PrimitiveColors colors;
+            if (type != null && PrimitiveColorsTable.TryGetValue(type.Name, out colors))
+                return colors.Line;
+            return TextFontColor.IsEmpty ? Color.Black : TextFontColor;
+        }
+
+        private int GetIndexOfColor(Color color)
+        {
+            return IndicatorColorsTable.FindIndex(c => c.ToArgb() == color.ToArgb());
+        }
+
+        private bool ChartEngine_AddPrefixToPanelCaption(int index, out string text, out Brush brush, out Font font)
+        {
+            // The first panel's caption starts with the instrument of the chart.
+            var master = index == 0 ? GetMaster() : null;
+            text = master?.Symbol;
+            brush = text == null ? null : new SolidBrush(TextFontColor);
+            font = text == null ? null : TextFont;
+            return text != null;
+        }
+
+        private void ChartEngine_AfterDrawChart(IChartEngine chart)
+        {
+            Updated = DateTime.Now;
+        }
+
+        private void ChartEngine_OneOfColorsChanged(object sender, TorlafenColorsCategory category, Color oldColor, Color newColor)
+        {
+            Changed = true;
+        }
+
+        private void ChartEngine_OnColorsChanged(object sender, Color[] newColors)
+        {
+            IndicatorColorsTable = newColors.ToList();
+            Changed = true;
+        }
+
+        private void _chartEngine_OnSystemButtonDown(IChartEngine chart, IAcPanel panel)
+        {
+            Changed = true;
+        }
+
+        private void _chartEngine_PrimitiveWasDrawn(IAcPrimitive primitive)
+        {
+            Changed = true;
+            TrackChartDrawingEvent(primitive.GetType().Name);
+            BaseForm?.RedrawButtonsPublic();
+        }
+
+        private int _chartEngine_PanelHeightCalculation(IAcPanel panel)
+        {
+            var heights = CalcPanelsHeights();
+            int height;
+            return heights != null && heights.TryGetValue(panel.PanelIndex, out height) ? height : -1;
+        }
+
+        private SortedList<int, int> CalcPanelsHeights()
+        {
+            // The panels share the chart's height in the kept proportions (panelsDivision).
+            if (panelsDivision.Count == 0 || panelsDivision.Count != _chartEngine.ChartPanels.Count)
+                return null;
+            var result = new SortedList<int, int>();
+            double total = panelsDivision.Sum();
+            int i = 0;
+            foreach (var key in _chartEngine.ChartPanels.Keys)
+                result[key] = (int)(_chartEngine.Height * panelsDivision[i++] / (total > 0 ? total : 1));
+            return result;
+        }
+
+        private int CalculateMaxLengthCaption(IAcPanel panel)
+        {
+            return TextRenderer.MeasureText(GetMaster()?.Symbol ?? "", TextFont).Width;
+        }
+
+        private void ChartEngine_MouseUp(object sender, MouseEventArgs e)
+        {
+            if (e.Button == MouseButtons.Right && popupMenuBase != null)
+                popupMenuBase.ShowPopup(_chartEngine.PointToScreen(e.Location));
+        }
+
+        private void ChartEngine_MouseWheel(object sender, MouseEventArgs e)
+        {
+            if (e.Delta == 0)
+                return;
+            ScrollChart(e.Delta > 0 ? -1.0 / Math.Max(1, _chartEngine.CountOfVisiblePoints) : 1.0 / Math.Max(1, _chartEngine.CountOfVisiblePoints), 601, false);
+        }
+
+        private void parent_OnDrawOnButton(ADCaptionButton button, Graphics canvas, out bool draw)
+        {
+            draw = true;
+        }
+
+        private void parent_VisibleExChanged(object sender, EventArgs e)
+        {
+            VisibleEx = BaseForm == null || BaseForm.Visible;
+        }
+
+        private void parent_FormCaptionButtonPressed(ADCaptionButton button)
+        {
+            if (button?.Action != null)
+                DoSomeDrawing(button.Action.Action);
+        }
+
+        private void parent_OnButtonChecked(ADCaptionButton button, bool from, bool to)
+        {
+            ChartInvalidate();
+        }
+
+        private void parent_OnSelectedChanged(ToolBarActionAndData action, object newValue)
+        {
+            // A timeframe picked in the caption's drop-down (its value is the period code).
+            if (newValue is int)
+                ChangeTimeframe((int)newValue, true, true);
+        }
+
+        private void parent_OnFormCaptionSystemButton(ADCaptionButtonSystem button)
+        {
+            ChartInvalidate();
+        }
+
+        private void TradingPriceConfirmed() { ChartInvalidate(); }
+        private void AllowOrdersChanged() { ChartInvalidate(); }
+        private void AllowTradesChanged() { ChartInvalidate(); }
+        private void AllowPositionChanged() { ChartInvalidate(); }
+        private void AllowIdeaChanged() { ChartInvalidate(); }
+        private void TradingStateChanged() { OrderModule.Visible = !OrderModule.Visible; ChartInvalidate(); }
+        private void PriceChanged() { ChartInvalidate(); }
+        private void SellStateChanged() { ChartInvalidate(); }
+        private void SlippageChanged() { ChartInvalidate(); }
+        private void StopPriceChanged() { ChartInvalidate(); }
+        private void SetSelectedOrderTypeChanged() { ChartInvalidate(); }
+
+        /// <summary>Cancels the chart's active orders.</summary>
+        private void DoCancel()
+        {
+            foreach (var order in ActiveOrders.Values.Cast<ChartTradingOrder>().ToList())
+                OrderSendManager.CancelOrder(order.Order.NumEDocument, true, "ChartingControl.DoCancel");
+        }
+
+        /// <summary>Opens the order ticket for the chart's instrument.</summary>
+        private void DoSend()
+        {
+            BaseForm.BuildForm(FormType.NewOrder, new Filter(GetIdFI()))?.Show();
+        }
+
+        private void DoClose() { SendPositionOrder(1); }
+        private void DoReverse() { SendPositionOrder(2); }
+
+        /// <summary>Cancels the orders and closes the position.</summary>
+        private void DoKill()
+        {
+            DoCancel();
+            DoClose();
+        }
+
+        /// <summary>A market order against the chart's position, times the given factor (close 1, reverse 2).</summary>
+        private void SendPositionOrder(int factor)
+        {
+            if (OrderModule.Position == 0)
+                return;
+            var direction = OrderModule.Position > 0 ? OrderDirection.Sell : OrderDirection.Buy;
+            var order = OrderSendManager.TryCreateOrder(OrderType.Market, direction, GetIdFI(), ActiveSubAccountOrigin,
+                (long)Math.Abs(OrderModule.Position) * factor, null, true, LifeTime.Day);
+            if (order != null)
+                OrderSendManager.SendOrder(order, true, OrderSendFrom.OrderCreateGraphPositionsClose);
+        }
+
+        private void ChartEngine_OnPanelResized(IChartEngine sender, bool IsLoading)
+        {
+            if (!IsLoading)
+                Changed = true;
+        }
+
+        private void ChartEngine_OnDrawingChart(IGraphics Canvas, IChartEngine Chart, out int Points)
+        {
+            Points = _chartEngine.PointsCount;
+        }
+
+        private void ChartEngine_OnAggregateRemoving(IAcAggregatedSeries aggregate, out bool done)
+        {
+            var indicator = aggregate as ComplexIndicator;
+            done = indicator != null && AllIndicators.Remove(indicator);
+            if (done)
+                foreach (var list in ListOfIndicators.Values)
+                    list.Remove(indicator);
+        }
+
+        private void ChartEngine_OnSomePropertyRemoving(object property)
+        {
+            Changed = true;
+        }
+
+        private void ChartingControl_Resize(object sender, EventArgs e)
+        {
+            ChartInvalidate(false);
+        }
+
+        /// <summary>Opens the chart's settings on the element clicked.</summary>
+        public bool CallEditSettigs(object element, Point location)
+        {
+            var preferences = new ChartFormPreferences();
+            preferences.Show(this, location, element);
+            return true;
+        }
+
+        private bool CheckIfOnline(out Bitmap image)
+        {
+            image = null;
+            return IsOnline;
+        }
+
+        private bool CheckIfNeedPadding(IAcPanel panel, out int left)
+        {
+            left = 0;
+            return false;
+        }
+
+        private List<AcPoint> GetPointsList(IAcValueAxis axis, IAcSeries series, object flag, long from, long to)
+        {
+            return null;
+        }
+
+        private void DataStorageShared_OnTableLoadedDelayed(EntityType type)
+        {
+            if (InvokeRequired)
+                BeginInvoke(new Action(UpdateFormCaption));
+            else
+                UpdateFormCaption();
+        }
+
+        private void CorrectRightBorder(ref int value)
+        {
+            // The order module docks on the right of the chart, so the plot keeps its own width.
+        }
+
+        private void _chartEngine_OnPrimitiveAdded(IChartEngine Chart, IAcPrimitive primitive) { Changed = true; }
+        private void _chartEngine_OnPrimitiveRemoving(IChartEngine Chart, IAcPrimitive primitive) { }
+        private void _chartEngine_OnPrimitiveRemoved(IChartEngine Chart, IAcPrimitive primitive) { Changed = true; }
+
+        private bool SetHorizontalCursorValue(double value)
+        {
+            horizontalCursorValue = value;
+            return true;
+        }
+
+        private double GetHorizontalCursorValue()
+        {
+            return horizontalCursorValue;
+        }
+
+        private Pen GetHorizontalCursorPen()
+        {
+            return horizontalCursorPen;
+        }
+
+        private void customBarAndDockingController_CustomDraw(object sender, BarCustomDrawEventArgs e)
+        {
+            using (var brush = new SolidBrush(_chartEngine.BackColor))
+                e.Graphics.FillRectangle(brush, e.Bounds);
+        }
+
+        /// <summary>The strips take the chart's colours.</summary>
+        public void ApplySkin(bool invalidate)
+        {
+            foreach (var strip in new[] { IndicatorsStrip, SeriesStylesStrip, CursorModesStrip, StandardIndicatorsStrip, UserIndicatorsStrip,
+                                          ObjectsStrip, PrimitivesStrip, StandardPrimitivesStrip, PeriodsStrip })
+            {
+                strip.BackColor = _chartEngine.BackColor;
+                strip.ForeColor = TextFontColor;
+            }
+            if (invalidate)
+                ChartInvalidate();
+        }
+
+        private void Instance_OnQuotesUpdated(FinInfoEntity fi)
+        {
+            if (fi != null && MasterSeries.ContainsKey(fi.IdFI))
+                ChartInvalidate(false);
+        }
+
+        private void InitDatePickers()
+        {
+        }
+
+        private ChartEventParameters GetChartEventParameters()
+        {
+            var master = GetMaster();
+            return new ChartEventParameters
+            {
+                Timeframe = Period.ToString(),
+                Instrument = master?.Symbol ?? "",
+                MarketBoard = "",
+                InstrumentCategory = "",
+                InstrumentSubcategory = ""
+            };
+        }
+
+        #endregion
+
+        #region building, loading and zoom
+
+        private readonly Dictionary<int, ZoomRequest> zoomRequests = new Dictionary<int, ZoomRequest>();
+
+        /// <summary>The zoom an archive request was made for, redone when its history arrives.</summary>
+        protected class ZoomRequest
+        {
+            public DateTime? From;
+            public DateTime To;
+            public int Days;
+            public bool Adapt;
+            public int Period;
+            public DataPointsEnum Type;
+            public int DDays, DMonths, DYear;
+        }
+
+        protected void LockMasterSeries(string where) { Monitor.Enter(MasterSeries); }
+        protected void UnlockMasterSeries(string where) { Monitor.Exit(MasterSeries); }
+
+        protected void AddRequest4Zoom(int requestId, DateTime? from, DateTime to, int days, bool adapt, int period, DataPointsEnum type, int ddays, int dmonths, int dyear)
+        {
+            lock (zoomRequests)
+                zoomRequests[requestId] = new ZoomRequest { From = from, To = to, Days = days, Adapt = adapt, Period = period, Type = type, DDays = ddays, DMonths = dmonths, DYear = dyear };
+        }
+
+        protected void ClearRequests()
+        {
+            lock (zoomRequests)
+                zoomRequests.Clear();
+            ChartManager.Instance.KillHistoryRequests4Chart(this);
+        }
+
+        /// <summary>Puts the points of each instrument's masters into the chart, those inside from..to.</summary>
+        protected void ApplyPoints(Dictionary<int, Dictionary<DataPointsEnum, LinkedList<DataPoint>>> points, DateTime from, DateTime to)
+        {
+            ApplyPoints(points, false, true, false, -1, "ApplyPoints", CandleStep, from, to);
+        }
+
+        protected void ApplyPoints(Dictionary<int, Dictionary<DataPointsEnum, LinkedList<DataPoint>>> points, bool safe, bool clear, bool append, int from, string where, int candleStep)
+        {
+            ApplyPoints(points, safe, clear, append, from, where, candleStep, DateTime.MinValue, DateTime.MaxValue);
+        }
+
+        private void ApplyPoints(Dictionary<int, Dictionary<DataPointsEnum, LinkedList<DataPoint>>> points, bool safe, bool clear, bool append, int from,
+            string where, int candleStep, DateTime min, DateTime max)
+        {
+            foreach (var instrument in points)
+            {
+                LinkedList<AdSeries> masters;
+                if (!MasterSeries.TryGetValue(instrument.Key, out masters))
+                    continue;
+                foreach (var master in masters)
+                {
+                    LinkedList<DataPoint> list;
+                    if (!instrument.Value.TryGetValue((DataPointsEnum)(sbyte)master.dataKind, out list) || list == null)
+                        continue;
+                    if (clear && !append)
+                        ClearOneSeries(master.SystemId, where);
+                    foreach (var point in list.Where(p => p.DateTime >= min && p.DateTime <= max))
+                        AddDataPoint(master, point, safe);
+                    if (list.Count > 0)
+                        master.lastTime = list.Last.Value.DateTime;
+                    RecalculateIndicatorsForSeries(master, safe);
+                }
+            }
+            ChartInvalidate();
+        }
+
+        protected void BuildPanels()
+        {
+            if (_chartEngine.ChartPanels.Count == 0)
+                AddChartPanel(-1, 0);
+        }
+
+        protected void BuildMasters(int masterIDFI)
+        {
+            if (masterIDFI > 0 && !MasterSeries.ContainsKey(masterIDFI))
+                Build4FirstTime4OneSecurity(masterIDFI, SeriesType, PointsType, Period, null);
+        }
+
+        public void BuildIndicators()
+        {
+            foreach (var indicator in AllIndicators.ToList())
+                RecalculateIndicator(indicator, true, "BuildIndicators");
+        }
+
+        protected void AdjustAll()
+        {
+            _chartEngine.TimeStep = GetTimeStep(periodType, PointsType);
+        }
+
+        protected void AllowAction()
+        {
+            BaseForm?.RedrawButtonsPublic();
+        }
+
+        protected void BuildTemplateMenu()
+        {
+        }
+
+        protected void ApplyLoadedLocalSecurityTemplates()
+        {
+            if (string.IsNullOrEmpty(_LocalSecurityTemplates))
+                return;
+            foreach (var master in GetMasters())
+                DoLoadSecurityTemplate(master.IdFI, this, master, false);
+        }
+
+        protected void InvalidateTimeframeButton()
+        {
+            BaseForm?.RedrawButtonsPublic();
+        }
+
+        /// <summary>The engine's time step: seconds of one candle of the period (minutes), 1 for ticks.</summary>
+        public int GetTimeStep(int periodType, DataPointsEnum pointsType)
+        {
+            if (pointsType == DataPointsEnum.Ticks || Period <= 0)
+                return 1;
+            return Period * 60;
+        }
+
+        public void LockChart(LockingMode mode, string where) { _chartEngine.LockChart(mode, where); }
+        public void UnlockChart(LockingMode mode, string where) { _chartEngine.UnlockChart(mode, where); }
+
+        /// <summary>Drops every series and primitive from the engine, to build the chart again.</summary>
+        protected void ReCreateChartEngine(bool clear)
+        {
+            if (clear)
+                _chartEngine.ClearAllSeries();
+        }
+
+        /// <summary>Zooms by factor (above 1 in, below 1 out) and, online, keeps the last bar in view.</summary>
+        public void Zoom(double factor, int delta, bool online, bool request, int candleStep, bool toEnd)
+        {
+            int step;
+            if (factor > 1)
+                _chartEngine.ZoomIn(factor, out step);
+            else if (factor < 1)
+                _chartEngine.ZoomOut(1 / factor, out step);
+            CandleStep = candleStep;
+            if (online || toEnd)
+                ScrollToLast();
+            ChartInvalidate();
+        }
+
+        public void SetCandlesCount(int count, bool request, bool redraw, bool toEnd)
+        {
+            _chartEngine.SetVisiblePointsTo(count, true);
+            if (request)
+                RefreshData(StartDate, DateTime.Now);
+            if (toEnd)
+                ScrollToLast();
+            if (redraw)
+                ChartInvalidate();
+        }
+
+        public void ChangeTimeframe(int period, bool reload = true, bool redraw = true)
+        {
+            bool needtoreload;
+            if (ChangeTimeFrameAndNoMore(period, out needtoreload, reload, _standardStep) && (needtoreload || reload))
+            {
+                foreach (var master in GetMasters())
+                    ReplaceMaster(master.IdFI, master.IdFI, master, true);
+            }
+            if (redraw)
+            {
+                UpdateFormCaption();
+                ChartInvalidate();
+            }
+        }
+
+        /// <summary>Sets the period (and what follows from it) without loading data.</summary>
+        protected bool ChangeTimeFrameAndNoMore(int period, out bool needtoreload, bool force, int step)
+        {
+            needtoreload = period != Period || force;
+            if (period == Period && !force)
+                return false;
+            Period = period;
+            DaysCount = Aggregator.DaysFromBase4Period(PointsType, Period);
+            _chartEngine.TimeStep = GetTimeStep(periodType, PointsType);
+            return true;
+        }
+
+        protected bool DrawingButtonIsChecked(ToolBarActionAndData action)
+        {
+            return action != null && CheckMode(action.Action);
+        }
+
+        protected void DoCallSettings()
+        {
+            CallEditSettigs(null, Cursor.Position);
+        }
+
+        /// <summary>The list of indicators to add opens at the given screen point.</summary>
+        protected void AddNewIndicator(Point location)
+        {
+            StandardIndicatorsStrip.Show(location);
+        }
+
+        #endregion
+
+        #region indicators
+
+        private static Dictionary<IndicatorsList, Type> indicatorTypes;
+
+        /// <summary>The indicator classes of the chart by the indicator each computes.</summary>
+        private static Dictionary<IndicatorsList, Type> IndicatorTypes
+        {
+            get
+            {
+                if (indicatorTypes == null)
+                {
+                    var types = new Dictionary<IndicatorsList, Type>();
+                    foreach (var t in typeof(ComplexIndicator).Assembly.GetTypes().Where(t => typeof(ComplexIndicator).IsAssignableFrom(t) && !t.IsAbstract))
+                    {
+                        var typeField = t.GetField("_IndicatorType", BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public);
+                        if (typeField != null && typeField.GetValue(null) is IndicatorsList)
+                            types[(IndicatorsList)typeField.GetValue(null)] = t;
+                    }
+                    indicatorTypes = types;
+                }
+                return indicatorTypes;
+            }
+        }
+
+        /// <summary>
+        /// A new indicator of the type on the master, made by the indicator class's constructor
+        /// (master, chart, axis, then the arguments), added to the chart. Null when no class of
+        /// that type takes these arguments.
+        /// </summary>
+        public static ComplexIndicator AddIndicator(ChartingControl chart, AdSeries master, IndicatorsList type, AcValueAxis axis, object[] args)
+        {
+            Type t;
+            if (chart == null || master == null || !IndicatorTypes.TryGetValue(type, out t))
+                return null;
+            args = args ?? new object[0];
+            // An indicator class may turn the default arguments into its constructor's (PrepareParameters).
+            var prepare = t.GetMethod("PrepareParameters", BindingFlags.Static | BindingFlags.Public);
+            if (prepare != null)
+            {
+                try { args = (object[])prepare.Invoke(null, new object[] { chart, master, type, axis, args }); }
+                catch (Exception ex) { LogFileManager.AddError("AddIndicator.PrepareParameters " + type, ex, "charting"); return null; }
+            }
+            foreach (var ctor in t.GetConstructors().Where(c => c.GetParameters().Length == args.Length + 3))
+            {
+                try
+                {
+                    var parameters = ctor.GetParameters();
+                    var values = new object[] { master, chart, axis }.Concat(args.Select((a, i) => ConvertArgument(a, parameters[i + 3].ParameterType))).ToArray();
+                    var indicator = (ComplexIndicator)ctor.Invoke(values);
+                    chart.DoAddIndicator(master.IdFI, indicator);
+                    return indicator;
+                }
+                catch (Exception ex)
+                {
+                    LogFileManager.AddError("AddIndicator " + type, ex, "charting");
+                }
+            }
+            return null;
+        }
+
+        private static object ConvertArgument(object value, Type type)
+        {
+            if (value == null || type.IsInstanceOfType(value))
+                return value;
+            if (type.IsEnum)
+                return Enum.ToObject(type, Convert.ToInt32(value));
+            return Convert.ChangeType(value, type);
+        }
+
+        /// <summary>As AddIndicator, with the parameters the user set (by name) applied on top.</summary>
+        public static ComplexIndicator AddIndicatorWithParams(ChartingControl chart, AdSeries master, Dictionary<string, double> parameters, IndicatorsList type, AcValueAxis axis, object[] args)
+        {
+            var indicator = AddIndicator(chart, master, type, axis, args);
+            if (indicator != null && parameters != null)
+            {
+                foreach (var p in parameters)
+                {
+                    var property = indicator.GetType().GetProperty(p.Key);
+                    if (property != null && property.CanWrite)
+                        property.SetValue(indicator, ConvertArgument(p.Value, property.PropertyType));
+                }
+            }
+            return indicator;
+        }
+
+        public static ComplexIndicator BuildIndicator(ChartingControl chart, AdSeries master, IndicatorDefinition definition)
+        {
+            return AddIndicator(chart, master, definition.Type, null, definition.GetParameters(master));
+        }
+
+        public void ApplyIndicatorsToMaster(AdSeries master, IndicatorDefinition definition)
+        {
+            var indicator = BuildIndicator(this, master, definition);
+            if (indicator != null)
+                RecalculateIndicator(indicator, true, "ApplyIndicatorsToMaster");
+        }
+
+        /// <summary>The name of a stream as the chart's captions show it.</summary>
+        public static string StreamNames(OhlcStreams stream)
+        {
+            return " (" + stream + ")";
+        }
+
+        #endregion
+
+        #region settings window
+
+        /// <summary>After settings were edited: the chart is marked changed and drawn again.</summary>
+        public void CorrectChangedFields(List<AcPropertyDefinition> changed)
+        {
+            Changed = true;
+            ChartInvalidate();
+        }
+
+        public List<IAcValueAxis> GetAxis(bool all)
+        {
+            return _chartEngine.ChartPanels.Values.SelectMany(p => new[] { p.LeftAxis, p.RightAxis }).Where(a => a != null).ToList();
+        }
+
+        public List<AcPrimitive> GetAllPrimitives(object filter)
+        {
+            return _chartEngine.AllPrimitives.OfType<AcPrimitive>().ToList();
+        }
+
+        public List<AdSeries> GetMasters(bool all, bool unique)
+        {
+            var masters = GetMasters();
+            return unique ? masters.Distinct().ToList() : masters;
+        }
+
+        /// <summary>Adds an instrument to the chart: picked in the instrument form, drawn as a master.</summary>
+        public bool AddNewSecurity()
+        {
+            var filter = InstrumentsControl.SelectSingleSymbol(this);
+            if (filter == null || filter.SecurityID <= 0)
+                return false;
+            Build4FirstTime4OneSecurity(filter.SecurityID, SeriesType, PointsType, Period, null, true);
+            return true;
+        }
+
+        #endregion
+    }
+}
