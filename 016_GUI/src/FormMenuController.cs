@@ -1,34 +1,41 @@
-using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Forms;
 
 namespace GUI
 {
     /// <summary>
-    /// Keeps the windows' caption menus in step with the settings: which toolbar actions the user
-    /// has made visible, and the skin after it changed.
+    /// Keeps the caption menus (the toolbar buttons ADFormPainter draws in the caption) of all open
+    /// windows in step: after a layout or a skin is applied each caption takes the appearance
+    /// settings again, and an action shown or hidden in the chart settings is shown or hidden on
+    /// every window that has it.
     /// </summary>
     public class FormMenuController
     {
-        private static readonly FormMenuController instance = new FormMenuController();
-        private readonly Dictionary<ToolBarAction, bool> visibleActions = new Dictionary<ToolBarAction, bool>();
+        private static readonly FormMenuController _instance = new FormMenuController();
 
         public static FormMenuController Instance
         {
-            get { return instance; }
+            get { return _instance; }
+        }
+
+        private static ADFormPainter[] Painters()
+        {
+            return Application.OpenForms.OfType<BaseForm>().Select(f => f.FormPainter as ADFormPainter).Where(p => p != null).ToArray();
+        }
+
+        public void ApplySkinChanges()
+        {
+            foreach (var painter in Painters())
+            {
+                painter.InitCaptionAppearance();
+                painter.RedrawButtonsPublic();
+            }
         }
 
         public void MakeActionVisible(ToolBarActionAndData action, bool visible)
         {
-            if (action != null)
-                visibleActions[action.Action] = visible;
-        }
-
-        /// <summary>Every open window is drawn again in the new skin.</summary>
-        public void ApplySkinChanges()
-        {
-            foreach (var form in Application.OpenForms.OfType<BaseForm>().ToList())
-                form.Invalidate(true);
+            foreach (var painter in Painters())
+                painter.SetButtonVisible(action, visible);
         }
     }
 }

@@ -65,15 +65,26 @@ namespace Core.Enums.MetricaEnums
         [Description("Order. Create. Idea")]
         InvestIdea,
         /// <summary>
+        /// Orders the chart moves after its own confirmation popup (016 OrderMoveConfirm); before
+        /// the aliases, so its code is a new one.
+        /// </summary>
+        [Description("Order. Edit. Graph. Move")]
+        Auto,
+        /// <summary>
         /// Orders a robot's signal sends (MTS, 024).
         /// </summary>
         [Description("Order. Create. Robot ")]
         TradingSignal = Robot,
         /// <summary>
-        /// Orders the chart moves after its own confirmation popup (016 OrderMoveConfirm).
+        /// QuotesControl's context action (the label QuotesControl reports under).
         /// </summary>
-        [Description("Order. Edit. Graph. Move")]
-        Auto
+        [Description("Order. Create. List. Context")]
+        ContextMenu = QuotesControl,
+        /// <summary>
+        /// A position closed from the chart (BaseForm).
+        /// </summary>
+        [Description("Order. Create. Graph. Positions. Close")]
+        Chart = OrderCreateGraphPositionsClose
     }
 
     /// <summary>
@@ -122,5 +133,28 @@ namespace Core.Enums.MetricaEnums
         QuantityPos,
         [Description("Quantity. Cash")]
         QuantityCash,
+        // Names the order ticket's price and quantity menus (016) use for the same events.
+        [Description("Price. Last")]
+        GotValueLast = PriceLast,
+        [Description("Price. Mid")]
+        GotValueMidOfMarket = PriceMid,
+        [Description("Price. Ask. Actual")]
+        GotValueOfferBySteps = PriceAskActual,
+        [Description("Price. Bid. Actual")]
+        GotValueOwnBid = PriceBidActual,
+        [Description("Price. Ask. Pips")]
+        GotValueOwnOfferBySteps = PriceAskPips,
+        [Description("Price. Bid. Pips")]
+        GotValueOwnBidBySteps = PriceBidPips,
+        [Description("Price. Ask. Percentage")]
+        GotValueOwnAskForPercents = PriceAskPercentage,
+        [Description("Price. Bid. Percentage")]
+        GotValueOwnBidForPercents = PriceBidPercentage,
+        [Description("Quantity. Lim")]
+        OrderHundredPercent = QuantityLim,
+        [Description("Quantity. Pos")]
+        OrderQuantityByPosition = QuantityPos,
+        [Description("Quantity. Cash")]
+        OrderQuantityByCash = QuantityCash,
     }
 }
