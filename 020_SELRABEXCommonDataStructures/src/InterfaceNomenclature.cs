@@ -333,8 +333,9 @@ namespace SELRABEX.Common.DataStructures
         AllTrades = DpAllTrade,
         Trades = DpAllTrade,
         SignalField = DpSignal,
-        // Names the chart window (016 Charting) uses: ticks are the trades; the others are kinds of their own.
-        Ticks = DpAllTrade,
+        // Names the chart window (016 Charting) uses: Ticks is its default kind, the candles made of the
+        // traded ticks (its tick-by-tick kind is Trades); the others are kinds of their own.
+        Ticks = DpOhlcv,
         PriceVolume = 113,
         VolumeProfile = 114,
         BidAskClosePrice = 115,

@@ -353,6 +353,9 @@ namespace GUI.Charting
                 historyRequests.Remove(requestId);
             }
             request.Request.Fulfilled = true;
+            var chart = request.Request.Control as ChartingControl;
+            if (chart != null)
+                chart.ApplyHistory(requestId, idFi, count > 0);
         }
 
         private IDataAggregator AggregatorOf(IControlForArchiveRequest control)

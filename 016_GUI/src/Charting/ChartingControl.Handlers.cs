@@ -559,6 +559,42 @@ namespace GUI.Charting
             public int DDays, DMonths, DYear;
         }
 
+        /// <summary>
+        /// History asked for (requestId) has come for the instrument: a zoom that waited for it is
+        /// done again, else the instrument's masters take their last points from the aggregator.
+        /// </summary>
+        public void ApplyHistory(int requestId, int idFi, bool withPoints)
+        {
+            if (InvokeRequired)
+            {
+                BeginInvoke(new Action(() => ApplyHistory(requestId, idFi, withPoints)));
+                return;
+            }
+            ZoomRequest zoom;
+            lock (zoomRequests)
+            {
+                if (zoomRequests.TryGetValue(requestId, out zoom))
+                    zoomRequests.Remove(requestId);
+            }
+            if (withPoints)
+            {
+                LinkedList<AdSeries> masters;
+                if (zoom != null)
+                    ZoomRect(zoom.To, zoom.Days, false, 0, 1, zoom.Adapt, zoom.DDays, zoom.DMonths, zoom.DYear);
+                else if (MasterSeries.TryGetValue(idFi, out masters))
+                {
+                    foreach (var master in masters.ToList())
+                    {
+                        var points = Aggregator.GetNLastPoints(this, idFi, Period, (DataPointsEnum)(sbyte)master.dataKind,
+                            Math.Max(_chartEngine.Width, 300), DaysCount, null, Aggregator.Round2Day);
+                        if (points != null && points.Count > 0)
+                            ApplyPointsForSeries(master, points);
+                    }
+                }
+            }
+            CheckActiveRequests();
+        }
+
         protected void LockMasterSeries(string where) { Monitor.Enter(MasterSeries); }
         protected void UnlockMasterSeries(string where) { Monitor.Exit(MasterSeries); }
 
@@ -651,15 +687,22 @@ namespace GUI.Charting
                 DoLoadSecurityTemplate(master.IdFI, this, master, false);
         }
 
-        protected void InvalidateTimeframeButton()
+        public void InvalidateTimeframeButton()
         {
             BaseForm?.RedrawButtonsPublic();
         }
 
-        /// <summary>The engine's time step: seconds of one candle of the period (minutes), 1 for ticks.</summary>
+        /// <summary>The window may not be made smaller than its panels need (a caption line each).</summary>
+        public void CalcMinimumSize()
+        {
+            if (BaseForm != null)
+                BaseForm.MinimumSize = new Size(100, 75 + 20 * Math.Max(0, _chartEngine.ChartPanels.Count - 1));
+        }
+
+        /// <summary>The engine's time step: seconds of one candle of the period (minutes), 1 for trades.</summary>
         public int GetTimeStep(int periodType, DataPointsEnum pointsType)
         {
-            if (pointsType == DataPointsEnum.Ticks || Period <= 0)
+            if (pointsType == DataPointsEnum.Trades || Period <= 0)
                 return 1;
             return Period * 60;
         }

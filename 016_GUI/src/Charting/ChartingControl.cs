@@ -323,6 +323,7 @@ namespace GUI.Charting
                 parent.Height = 400;
                 parent.Width = 400;
                 parent.OnFormCaptionSystemButton += parent_OnFormCaptionSystemButton;
+                parent.FilterChanged += previous => { if (parent.Filter != null && parent.Filter.SecurityID > 0) SetMainSecurity(parent.Filter.SecurityID, false); };
             }
             else
             {
