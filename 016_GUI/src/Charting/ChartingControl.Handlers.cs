@@ -31,15 +31,20 @@ namespace GUI.Charting
         private double horizontalCursorValue = double.NaN;
         private readonly Pen horizontalCursorPen = new Pen(Color.Gray) { DashStyle = System.Drawing.Drawing2D.DashStyle.Dot };
 
-        private static readonly ToolBarAction[] _DrawAsActions = Enum.GetValues(typeof(ToolBarAction)).Cast<ToolBarAction>()
-            .Where(a => a.ToString().StartsWith("DrawAs")).ToArray();
-        private static readonly ToolBarAction[] _CursorActions = Enum.GetValues(typeof(ToolBarAction)).Cast<ToolBarAction>()
-            .Where(a => a.ToString().StartsWith("Cursor")).ToArray();
+        private static readonly ToolBarAction[] _DrawAsActions =
+        {
+            ToolBarAction.DrawAsCandle, ToolBarAction.DrawAsBar, ToolBarAction.DrawAsHLC, ToolBarAction.DrawAsLine, ToolBarAction.DrawAsLineOpen,
+            ToolBarAction.DrawAsLineHigh, ToolBarAction.DrawAsLineLow, ToolBarAction.DrawAsLineClose, ToolBarAction.DrawAsCluster
+        };
+        private static readonly ToolBarAction[] _CursorActions =
+        {
+            ToolBarAction.CursorDefault, ToolBarAction.CursorTarget, ToolBarAction.CursorTargetWithInfo
+        };
 
         private Dictionary<Type, string> CreateLoadedPrimitives()
         {
             // The primitive classes the chart can save and load, by their names in a template.
-            return typeof(AcPrimitive).Assembly.GetTypes()
+            return LoadableTypes(typeof(AcPrimitive).Assembly)
                 .Where(t => typeof(AcPrimitive).IsAssignableFrom(t) && !t.IsAbstract)
                 .ToDictionary(t => t, t => t.Name);
         }
@@ -103,7 +108,7 @@ namespace GUI.Charting
             foreach (var action in actions)
             {
                 var attribute = GUIObjectPropertiesControl.GetDescriptionAttribute<ToolbarActionAttribute>(action);
-                var image = attribute == null ? null : ProjectResources.ResourceManager.GetObject(attribute.ButtonImageName) as Image;
+                var image = attribute == null || attribute.ButtonImageName == null ? null : ProjectResources.ResourceManager.GetObject(attribute.ButtonImageName) as Image;
                 strip.AddItem(click, attribute == null ? action.ToString() : attribute.FullName, image,
                     new ToolBarActionAndData(action, null, AdSubMenus.asmUnused), image != null);
             }
@@ -111,37 +116,18 @@ namespace GUI.Charting
 
         private void item_ImageStripClick(object sender, MouseEventArgs e)
         {
+            // A display style or a cursor mode, done as its toolbar button does.
             var action = (sender as ToolStripItem)?.Tag as ToolBarActionAndData;
-            if (action == null)
-                return;
-            var name = action.Action.ToString();
-            if (name.StartsWith("DrawAs"))
-            {
-                SeriesStyle style;
-                if (Enum.TryParse(name.Substring("DrawAs".Length), out style))
-                {
-                    SeriesType = style;
-                    foreach (var master in GetMasters())
-                        master.ChangeStyle(style);
-                    ChartInvalidate();
-                }
-            }
-            else
-            {
-                DoSomeDrawing(action.Action);
-            }
+            if (action != null)
+                ToolBarItemChecked(action, true, true);
         }
 
         private void item_IndicatorClick(object sender, MouseEventArgs e)
         {
+            // The indicator is added to the first master, as its toolbar button does.
             var action = (sender as ToolStripItem)?.Tag as ToolBarActionAndData;
-            var master = GetMaster();
-            if (action == null || master == null)
-                return;
-            var defaults = IndicatorsDefaults.GetDefaults(master, (IndicatorsList)action.Action, master.dataKind);
-            var indicator = AddIndicator(this, master, (IndicatorsList)action.Action, null, defaults);
-            if (indicator != null)
-                RecalculateIndicator(indicator, true, "item_IndicatorClick");
+            if (action != null)
+                ToolBarItemChecked(action, true, true);
         }
 
         private void item_PrimitiveClick(object sender, MouseEventArgs e)
@@ -799,7 +785,7 @@ namespace GUI.Charting
                 if (indicatorTypes == null)
                 {
                     var types = new Dictionary<IndicatorsList, Type>();
-                    foreach (var t in typeof(ComplexIndicator).Assembly.GetTypes().Where(t => typeof(ComplexIndicator).IsAssignableFrom(t) && !t.IsAbstract))
+                    foreach (var t in LoadableTypes(typeof(ComplexIndicator).Assembly).Where(t => typeof(ComplexIndicator).IsAssignableFrom(t) && !t.IsAbstract))
                     {
                         var typeField = t.GetField("_IndicatorType", BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public);
                         if (typeField != null && typeField.GetValue(null) is IndicatorsList)
@@ -845,6 +831,19 @@ namespace GUI.Charting
                 }
             }
             return null;
+        }
+
+        /// <summary>The types of the assembly that load here (some WPF-typed classes don't under Mono).</summary>
+        private static IEnumerable<Type> LoadableTypes(Assembly assembly)
+        {
+            try
+            {
+                return assembly.GetTypes();
+            }
+            catch (ReflectionTypeLoadException ex)
+            {
+                return ex.Types.Where(t => t != null);
+            }
         }
 
         private static object ConvertArgument(object value, Type type)
