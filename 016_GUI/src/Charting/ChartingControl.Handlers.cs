@@ -43,10 +43,15 @@ namespace GUI.Charting
 
         private Dictionary<Type, string> CreateLoadedPrimitives()
         {
-            // The primitive classes the chart can save and load, by their names in a template.
-            return LoadableTypes(typeof(AcPrimitive).Assembly)
-                .Where(t => typeof(AcPrimitive).IsAssignableFrom(t) && !t.IsAbstract)
-                .ToDictionary(t => t, t => t.Name);
+            // The primitive classes the chart saves and loads, each with its saved primitives
+            // (none yet: a layout fills them in, BuildAllPrimitives draws them).
+            return new[]
+            {
+                typeof(AcHorizontalLine), typeof(AcVerticalLine), typeof(AcText), typeof(AcSymbol), typeof(AcSuperLabel),
+                typeof(AcAndrewsPitchfork), typeof(AcTrendSimple), typeof(AcTrendRay), typeof(AcTrendRange),
+                typeof(AcFibonacciLevels), typeof(AcFibonacciFan), typeof(AcShapeRectangle), typeof(AcShapeEllipse),
+                typeof(AcChannelEqual), typeof(AcChannelLinearRegression)
+            }.ToDictionary(t => t, t => "");
         }
 
         private void ChartInformator_BackColorChanged(object sender, EventArgs e) { ChartInvalidate(); }
@@ -785,7 +790,7 @@ namespace GUI.Charting
                 if (indicatorTypes == null)
                 {
                     var types = new Dictionary<IndicatorsList, Type>();
-                    foreach (var t in LoadableTypes(typeof(ComplexIndicator).Assembly).Where(t => typeof(ComplexIndicator).IsAssignableFrom(t) && !t.IsAbstract))
+                    foreach (var t in new[] { typeof(ciADX), typeof(ciATR), typeof(ciCommodityChannelIndex), typeof(ciComposite), typeof(ciScriptIndicator) })
                     {
                         var typeField = t.GetField("_IndicatorType", BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public);
                         if (typeField != null && typeField.GetValue(null) is IndicatorsList)
@@ -831,19 +836,6 @@ namespace GUI.Charting
                 }
             }
             return null;
-        }
-
-        /// <summary>The types of the assembly that load here (some WPF-typed classes don't under Mono).</summary>
-        private static IEnumerable<Type> LoadableTypes(Assembly assembly)
-        {
-            try
-            {
-                return assembly.GetTypes();
-            }
-            catch (ReflectionTypeLoadException ex)
-            {
-                return ex.Types.Where(t => t != null);
-            }
         }
 
         private static object ConvertArgument(object value, Type type)

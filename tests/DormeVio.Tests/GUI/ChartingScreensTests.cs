@@ -1,0 +1,54 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Core.DataAggregation;
+using DormeVio.Tests.Core;
+using SELRABEX.Common.DataStructures;
+using Xunit;
+using BaseForm = global::GUI.BaseForm;
+using ChartingControl = global::GUI.Charting.ChartingControl;
+using Filter = global::GUI.Filter;
+
+namespace DormeVio.Tests.GUI
+{
+    /// <summary>
+    /// The chart window draws the bars its aggregator holds for the window's instrument.
+    /// </summary>
+    public class ChartingScreensTests
+    {
+        private const int IdFi = 991201;
+
+        public ChartingScreensTests()
+        {
+            CoreSetup.Prepare();
+        }
+
+        private static AllTradeEntity Trade(int minute, double price, long tradeNo)
+        {
+            return new AllTradeEntity { IdFI = IdFi, TradeTime = new DateTime(2024, 3, 4, 10, minute, 0), Price = price, Qty = 1, TradeNo = tradeNo, BuySell = OrderDirection.Buy };
+        }
+
+        // The chart of an instrument shows its bars of the chart's period, oldest first.
+        [Fact]
+        public void Chart_shows_the_bars_of_its_instrument()
+        {
+            var aggregator = DataAggregator.Instance;
+            aggregator.SubscribeToAggregate(IdFi, 5, DataPointsEnum.OHLCV);
+            aggregator.AddTrade(Trade(0, 100, 1));
+            aggregator.AddTrade(Trade(6, 104, 2));
+            aggregator.AddTrade(Trade(12, 99, 3));
+
+            var form = new BaseForm();
+            var chart = new ChartingControl(form, aggregator, null);
+            form.Filter = new Filter(IdFi);
+
+            var master = chart.GetMaster();
+            Assert.NotNull(master);
+            Assert.Equal(IdFi, master.IdFI);
+            var drawn = new SortedList<long, DataPoint>();
+            chart.GetDrawingPoints(master.SystemId, drawn);
+            Assert.Equal(new[] { 100d, 104d, 99d }, drawn.Values.Cast<OhlcvDataPointEntity>().Select(b => b.Close));
+            Assert.Equal(new DateTime(2024, 3, 4, 10, 5, 0), drawn.Values[1].DateTime);
+        }
+    }
+}
