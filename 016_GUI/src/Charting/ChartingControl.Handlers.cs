@@ -224,8 +224,23 @@ namespace GUI.Charting
                 ScrollChart(-1, 403);
         }
 
+        /// <summary>The labels of the chart's active orders, in the trading colours.</summary>
         private void ChartEngine_OnDrawingTrading(IGraphics canvas, Rectangle area, int tenthY)
         {
+            var orders = ActiveOrders.Values.Cast<ChartTradingOrder>().ToList();
+            var font = MainChartFont;
+            if (orders.Count == 0 || font == null || font.Font == null)
+                return;
+            int textWidth = (int)Math.Ceiling(orders.Max(o => canvas.MeasureString(o.Text ?? "", font.Font).Width));
+            using (var buy = new SolidBrush(TradingAreaColors.BuyColor))
+            using (var sell = new SolidBrush(TradingAreaColors.SellColor))
+            using (var back = new SolidBrush(TradingAreaColors.BackColor))
+            using (var text = new SolidBrush(TextFontColor))
+            using (var line = new Pen(TextFontColor))
+            {
+                foreach (var order in orders)
+                    order.Draw(canvas, area, buy, sell, back, line, text, font, textWidth, line, line);
+            }
         }
 
         private Color GetColorByIndex(int index)
@@ -701,11 +716,19 @@ namespace GUI.Charting
         public void LockChart(LockingMode mode, string where) { _chartEngine.LockChart(mode, where); }
         public void UnlockChart(LockingMode mode, string where) { _chartEngine.UnlockChart(mode, where); }
 
-        /// <summary>Drops every series and primitive from the engine, to build the chart again.</summary>
+        /// <summary>
+        /// The chart is built anew: the engine drops its points and, with clear, its series and
+        /// panels too (ApplyAll then puts each master back in a panel of its own).
+        /// </summary>
         protected void ReCreateChartEngine(bool clear)
         {
-            if (clear)
-                _chartEngine.ClearAllSeries();
+            _chartEngine.ClearAllSeries();
+            if (!clear)
+                return;
+            _chartEngine.Series.Clear();
+            foreach (var panel in _chartEngine.ChartPanels.Values.ToList())
+                _chartEngine.RemovePanel(panel, true);
+            AllSeries.Clear();
         }
 
         /// <summary>Zooms by factor (above 1 in, below 1 out) and, online, keeps the last bar in view.</summary>
