@@ -485,6 +485,8 @@ namespace Core
 
                 // Обновляемые по требованию
                 TableParamsDictionary[EntityType.ClientPersonalMessage]   = new TableParams(false);
+                TableParamsDictionary[EntityType.ClientSaleMarket]        = new TableParams(false);
+                TableParamsDictionary[EntityType.ChartContainerVersion]   = new TableParams(false);
 
                 _updatingEntities.Add(EntityType.ClientPersonalMessage);
             }
