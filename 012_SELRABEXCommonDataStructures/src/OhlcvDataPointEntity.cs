@@ -77,6 +77,8 @@ namespace SELRABEX.Common.DataStructures
                     return Volume;
                 case OhlcStreams.osOpenInterest:
                     return OpenInt;
+                case OhlcStreams.Typical:
+                    return (High + Low + Close) / 3 * factor;
                 default:
                     return base.GetStream(stream, factor);
             }

@@ -12,7 +12,8 @@ using Filter = global::GUI.Filter;
 namespace DormeVio.Tests.GUI
 {
     /// <summary>
-    /// The chart window draws the bars its aggregator holds for the window's instrument.
+    /// The chart window draws the bars its aggregator holds for the window's instrument, and the
+    /// indicators its toolbar adds on them.
     /// </summary>
     public class ChartingScreensTests
     {
@@ -23,9 +24,9 @@ namespace DormeVio.Tests.GUI
             CoreSetup.Prepare();
         }
 
-        private static AllTradeEntity Trade(int minute, double price, long tradeNo)
+        private static AllTradeEntity Trade(int minute, double price, long tradeNo, int idFi = IdFi)
         {
-            return new AllTradeEntity { IdFI = IdFi, TradeTime = new DateTime(2024, 3, 4, 10, minute, 0), Price = price, Qty = 1, TradeNo = tradeNo, BuySell = OrderDirection.Buy };
+            return new AllTradeEntity { IdFI = idFi, TradeTime = new DateTime(2024, 3, 4, 10, 0, 0).AddMinutes(minute), Price = price, Qty = 1, TradeNo = tradeNo, BuySell = OrderDirection.Buy };
         }
 
         // The chart of an instrument shows its bars of the chart's period, oldest first.
@@ -49,6 +50,31 @@ namespace DormeVio.Tests.GUI
             chart.GetDrawingPoints(master.SystemId, drawn);
             Assert.Equal(new[] { 100d, 104d, 99d }, drawn.Values.Cast<OhlcvDataPointEntity>().Select(b => b.Close));
             Assert.Equal(new DateTime(2024, 3, 4, 10, 5, 0), drawn.Values[1].DateTime);
+        }
+
+        // An indicator of the toolbar (RSI) is computed on the master's bars and drawn on the last one.
+        [Fact]
+        public void Toolbar_indicator_is_drawn_on_the_bars()
+        {
+            const int idFi = IdFi + 1;
+            var aggregator = DataAggregator.Instance;
+            aggregator.SubscribeToAggregate(idFi, 5, DataPointsEnum.OHLCV);
+            for (int i = 0; i < 16; i++)
+                aggregator.AddTrade(Trade(i * 5, 100 + (i % 3) * 2 - (i % 2), 100 + i, idFi));
+
+            var form = new BaseForm();
+            var chart = new ChartingControl(form, aggregator, null);
+            form.Filter = new Filter(idFi);
+            var master = chart.GetMaster();
+
+            var indicator = chart.Action4Indicator(new global::GUI.ToolBarActionAndData(global::GUI.ToolBarAction.IndRSI, null, global::GUI.AdSubMenus.asmUnused), master)
+                as global::GUI.Charting.ComplexIndicator;
+
+            Assert.IsType<global::GUI.Charting.ciRSI>(indicator);
+            ChartEngines.Interfaces.IAcValue first, last;
+            Assert.True(chart.ChartEngine.TryGetFirstAndLastPoints4Series(indicator.GetAllSeries().First.Value, out first, out last));
+            Assert.Equal(new DateTime(2024, 3, 4, 11, 15, 0), last.Time);
+            Assert.InRange(last.ValueAsDouble, 0.0, 100.0);
         }
     }
 }
