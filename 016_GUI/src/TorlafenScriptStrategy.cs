@@ -48,7 +48,10 @@ namespace GUI
         {
             if (Assembly == null)
                 return null;
-            return ScriptCompiler.CreateInstance(this, null, soundManager, messagesManager) as ScriptedCode;
+            // Handed out initialized (its inputs and parameters declared), as the compiler does after a build.
+            var strategy = ScriptCompiler.CreateInstance(this, null, soundManager, messagesManager) as ScriptedCode;
+            strategy?.ProcessInitialization();
+            return strategy;
         }
 
         public override void Rename(string name)

@@ -204,6 +204,7 @@ namespace MTS
         {
             StrategyName = template.StrategyName;
             StrategyPseudonym = template.StrategyPseudonym;
+            NotifyChat = template.NotifyChat;
             if (template.Item != null)
             {
                 SetItem(template.Item, false, false);

@@ -86,6 +86,7 @@ namespace GUI.MAT
                 {
                     var progress = new ProgressClass(tester) { Text = "Загрузка истории", State = ProgressState.Create };
                     MTSManager.Instance.GetHistoryForTest(tester, out var history, true, progress);
+                    UseCandleFile(tester, history);
                     new MTSTestOptimize(tester, history, ReportsManager.Instance, MTSManager.Instance).RunTestTaskShowReport(report);
                 }
                 catch (Exception ex)
@@ -107,6 +108,19 @@ namespace GUI.MAT
                 return;
             PrepareStrategyAndRunAsync(command, reportError, continuationStart, testParameters,
                 (item, showDialog, worker) => MainForm.ExecWithInvoke(() => RunTest(item, showDialog, worker)));
+        }
+
+        /// <summary>
+        /// The data file the wizard attached to the trading input feeds the test in place of that
+        /// input's history.
+        /// </summary>
+        private static void UseCandleFile(MTSWorkerTesting tester, Dictionary<string, Dictionary<long, OhlcvDataPointEntity>> history)
+        {
+            var file = tester.CandlesFromFile;
+            if (file == null || !file.CandleFiles || tester.InputTrading == null)
+                return;
+            CandleFileParser.Parse(file.FileName, out var candles);
+            history[tester.InputTrading.Name] = candles;
         }
 
         #endregion
@@ -137,6 +151,7 @@ namespace GUI.MAT
                 {
                     var progress = new ProgressClass(tester) { Text = "Оптимизация", State = ProgressState.Create };
                     MTSManager.Instance.GetHistoryForTest(tester, out var history, true, progress);
+                    UseCandleFile(tester, history);
                     var result = MTSManager.Instance.DoOptimizeMTSOneItem(tester, parameters, progress, history);
                     MainForm.ExecWithInvoke(() =>
                     {
@@ -166,10 +181,11 @@ namespace GUI.MAT
             item = GetStrategy(item);
             if (item == null)
                 return -1;
-            MTSWorker template = runParams != null && runParams.MTSWorker != null ? runParams.MTSWorker : new MTSWorkerTesting(Guid.NewGuid(), item);
+            MTSWorker template = runParams != null && runParams.MTSWorker != null ? runParams.MTSWorker : new LaunchTemplate(item);
+            var positionCounter = new StartPositionCounter(new PositionDataAccess());
             if (runParams == null || runParams.ShowDialog)
             {
-                using (var properties = CreateProperties())
+                using (var properties = new StrategyProperties(positionCounter))
                 {
                     if (properties.RunActivate(parent, template, runParams) != DialogResult.OK)
                         return -1;
@@ -181,7 +197,19 @@ namespace GUI.MAT
             worker.InitParameters();
             MTSManager.Instance.AddWorker(worker);
             worker.StartWorkingThread();
+            // The start position set in the wizard (or taken from a report) becomes the robot's.
+            if (positionCounter.UseStartPositionChecked)
+                worker.SetCurrentPosition(positionCounter.UchPrice, (int)positionCounter.CurrentPosition);
             return worker.MTSID;
+        }
+
+        /// <summary>
+        /// The settings of a robot to start: unlike a tester it answers with the mode the wizard
+        /// sets, from which ScriptLibrary.CreateMTS makes an adviser or a robot.
+        /// </summary>
+        private sealed class LaunchTemplate : MTSWorker
+        {
+            public LaunchTemplate(MTSItem item) : base(Guid.NewGuid(), item) { }
         }
 
         /// <summary>
