@@ -41,7 +41,7 @@ namespace SELRABEX.Common.Helpers
         ChatPlugin = 32,
         Main = 33,
         Monitor = 34,
-        Stocks = 35,
+        Stocks = AuthAndOperInitServer, // the trade-limit request goes to the trading server, as the order ticket's (WPF)
         btsc_client = 36,
         // Name MTS (024) uses.
         BackEndArbitrageServer = 37,

@@ -1,0 +1,73 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using Core;
+using SELRABEX.Common.DataStructures;
+using SELRABEX.Common.Helpers;
+using Xunit;
+
+namespace DormeVio.Tests.Core
+{
+	/// <summary>
+	/// The client connection's trade-limit request (sent to FrontEndType.Stocks) goes out over the
+	/// trading front end's connection, the one the terminal opens.
+	/// </summary>
+	public class TradeLimitRequestTests
+	{
+		public TradeLimitRequestTests()
+		{
+			CoreSetup.Prepare();
+		}
+
+		private static byte[] ReadPacket(Stream stream)
+		{
+			var header = new byte[4];
+			for (int read = 0; read < 4; )
+				read += Math.Max(1, stream.Read(header, read, 4 - read));
+			int size = header[0] | header[1] << 8 | header[2] << 16;
+			var packet = new byte[size];
+			header.CopyTo(packet, 0);
+			for (int read = 4; read < size; )
+				read += Math.Max(1, stream.Read(packet, read, size - read));
+			return packet;
+		}
+
+		[Fact]
+		public void TradeLimitRequest_ReachesTheTradingFrontEnd()
+		{
+			var listener = new TcpListener(IPAddress.Loopback, 0);
+			listener.Start();
+			var port = ((IPEndPoint)listener.LocalEndpoint).Port;
+			var manager = ConnectionManager.Instance;
+			// The test front end speaks plain TCP.
+			var useSsl = AppConfig.Connection.UseSSL;
+			AppConfig.Connection.UseSSL = false;
+			try
+			{
+				manager.ConnectToFrontEnd(FrontEndType.Trade, new List<ConnectionInfoEntity> { new ConnectionInfoEntity { Host = "127.0.0.1", TcpPort = port } }, false);
+				using (var client = listener.AcceptTcpClient())
+				{
+					var stream = client.GetStream();
+					// Until the session's restrictions come the connection queues what it is to send.
+					var restrictions = Packer.CreatePacket(new ClientRestrictions { Operation = Operation.JustInserted, CommandType = EntityType.HeartbeatMsg, Dt = TimeSpan.FromSeconds(10).Ticks, CountMaxDt = 5 });
+					stream.Write(restrictions, 0, restrictions.Length);
+					manager.SendPacket(new TradeLimitRequestEntity { IdRequest = 4242 }, FrontEndType.Stocks);
+
+					stream.ReadTimeout = 10000;
+					TradeLimitRequestEntity request = null;
+					for (int i = 0; i < 20 && request == null; i++)
+						Packer.UnpackEntityList<TradeLimitRequestEntity>(r => { request = r; return false; }, ReadPacket(stream));
+					Assert.Equal(4242, request?.IdRequest);
+				}
+			}
+			finally
+			{
+				manager.FrontEnds[FrontEndType.Trade]?.Disconnect(false);
+				listener.Stop();
+				AppConfig.Connection.UseSSL = useSsl;
+			}
+		}
+	}
+}
