@@ -291,7 +291,12 @@ namespace Core
                 else if (group.Key.Name == "TorlafenScriptEntity")
                     TorlafenScriptUpdate?.Invoke(list);
                 else if (!(first is HeartbeatEntity) && !(first is ClientRestrictions))
+                {
+                    // the reference tables go to the storage (history answers are no table)
+                    if (!(first is ChartArchiveEntity))
+                        DataStorageShared.UpdateTables(first.TypeID, list, true);
                     OnDictionariesData?.Invoke(first.TypeID, list);
+                }
             }
         }
 

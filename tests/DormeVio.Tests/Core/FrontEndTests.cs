@@ -1,0 +1,129 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.Linq;
+using System.Threading;
+using Core;
+using FrontEnd;
+using SELRABEX.Common.DataStructures;
+using SELRABEX.Common.Helpers;
+using Xunit;
+
+namespace DormeVio.Tests.Core
+{
+	/// <summary>
+	/// The terminal's own login (ADConnection over ConnectionManager) against the front end stand-in
+	/// on 127.0.0.1 (a free port, set as the settings' front-end port): the dictionaries arrive, an
+	/// instrument's quote and order book come on subscription, and orders come back with their
+	/// status and move the position.
+	/// </summary>
+	public class FrontEndTests : IDisposable
+	{
+		private const string Login = "tester";
+		private const string Password = "secret";
+		private readonly FrontEndServer _server;
+
+		public FrontEndTests()
+		{
+			CoreSetup.Prepare();
+			_server = new FrontEndServer(Login, Password, 0);
+			_server.Start();
+			AppConfig.Connection.DefaultTcpPort = (ushort)_server.Port;
+			// the stand-in speaks plain TCP (the trade zone would use TLS)
+			AppConfig.Connection.UseSSL = false;
+			// Every zone at 127.0.0.1 on the one port. The client names a connection's receive thread
+			// "<host>:<port>" and refuses a second thread of a name, so each zone's host is another
+			// spelling of 127.0.0.1.
+			var hosts = new Dictionary<FrontEndType, string>
+			{
+				{ FrontEndType.Web, "127.0.0.1" }, { FrontEndType.Trade, "127.1" }, { FrontEndType.Info, "127.0.1" },
+				{ FrontEndType.InfoDelayed, "127.0.1" }, { FrontEndType.Arch, "2130706433" },
+			};
+			foreach (var host in hosts)
+				ConnectionInfo.Instance.ConnectionIPs[host.Key] = new List<ConnectionIP> { new ConnectionIP(host.Value) };
+		}
+
+		public void Dispose()
+		{
+			ADConnection.Instance.Disconnect();
+			_server.Dispose();
+		}
+
+		private static bool WaitFor(Func<bool> condition, int ms = 20000)
+		{
+			var watch = Stopwatch.StartNew();
+			while (!condition())
+			{
+				if (watch.ElapsedMilliseconds > ms)
+					return false;
+				Thread.Sleep(50);
+			}
+			return true;
+		}
+
+		[Fact]
+		public void LoggedInTerminalGetsQuotesBookAndOrderFills()
+		{
+			FinInfoEntity quote = null;
+			OrderBookEntity book = null;
+			ClientSubAccPositionEntity position = null;
+			Action<FinInfoEntity, DateTime> onQuote = (q, t) => { if (q.IdFI == 1001) quote = q; };
+			Action<OrderBookEntity, DateTime, DateTime> onQueue = (q, t, r) => { if (q.IdFI == 1001) book = q; };
+			Action<IEnumerable<IADSerializable>> onPositions = list => { foreach (var p in list.OfType<ClientSubAccPositionEntity>().Where(p => p.IdObject == 101)) position = p; };
+			ConnectionManager.Instance.OnQuote += onQuote;
+			ConnectionManager.Instance.OnQueue += onQueue;
+			ConnectionManager.Instance.OnPositions += onPositions;
+			try
+			{
+				// ADConnection.LoginThread builds this request (it also reads Assembly.GetEntryAssembly(), which
+				// the runner's test domain lacks) and hands it to ConnectionManager.Authorize; ADConnection
+				// connects the zones when the credentials come.
+				Assert.NotNull(ADConnection.Instance);
+				var request = new AuthenticationRequestEntity
+				{
+					ClientIp = "unknown", Login = Login, Password = Password, ClientVersion = "1.0", DeveloperCode = "0_DEVELOPER-CODE-PLACEHOLDER",
+					ProtocolVersion = ConnectionManager.Instance.GetProtocolVersion(), OsVersion = "10.0", OsType = OsType.Windows, CryptoType = CryptoType.Standard,
+					CpuType = "x86", ClientType = ClientType.ElteRex, LocalTime = DateTime.Now, HomeDir = ApplicationPaths.Bin, FilesDir = ApplicationPaths.ElteRexDataFolder,
+					UserName = Environment.UserName, DeviceModel = "test",
+				};
+				ConnectionManager.Instance.Authorize(ConnectionInfo.Instance.ConnectionIPs[FrontEndType.Web], request, false);
+				// The zones connect with the keys of the credentials; their own authorization first looks up
+				// the adapter's MAC through Iphlpapi (Windows only), so here the zone's key is sent as that
+				// step sends it.
+				var zones = new[] { FrontEndType.Trade, FrontEndType.Info, FrontEndType.Arch };
+				Assert.True(WaitFor(() => zones.All(z => ConnectionManager.Instance.GetConnectionStatus(z) == ConnectionStatus.Connected)), "zones not connected");
+				var credentials = ConnectionManager.Instance.UserCredentials;
+				foreach (var zone in zones)
+					ConnectionManager.Instance[zone].AuthorizeConnection(new AuthorizeWithConnectionKeyEntity { ConnectionKey = credentials.GetSessionId(zone), Login = credentials.Login });
+				Assert.True(WaitFor(() => ConnectionManager.Instance.GetAuthorizedFrontEnd(FrontEndType.Trade) != null
+					&& ConnectionManager.Instance.GetAuthorizedFrontEnd(FrontEndType.Info) != null), "not authorized");
+				Assert.True(WaitFor(() => DataStorageShared.FinInstruments[1001] != null && DataStorageShared.SubAccountRazdels.Values.Any(r => r.CodeSubAccount == Login + "-000")), "no dictionaries");
+
+				SubscriptionManager.Instance.SubscribeStream(SubscribeFilterType.Quotes, 1001);
+				SubscriptionManager.Instance.SubscribeStream(SubscribeFilterType.Queue, 1001);
+				Assert.True(WaitFor(() => quote != null && book != null), "no quote or order book");
+				Assert.True(quote.Ask > quote.Bid);
+				Assert.Contains(book.Data, level => level.SellQty > 0 && level.Price >= quote.Ask);
+
+				var buy = OrderSendManager.TryCreateOrder(OrderType.LMT, OrderDirection.Buy, 1001, Login + "-000", 2, new[] { quote.Ask + 1 }, true, LifeTime.IMM);
+				var number = OrderSendManager.SendOrder(buy);
+				Assert.NotNull(number);
+				Assert.True(WaitFor(() => OrdersManager.Instance.GetOrderByClientNumEDocument(number)?.IdOrderStatus == OrderStatus.Filled), "buy not filled");
+				Assert.True(WaitFor(() => position != null && position.BuyQty == 20), "position unchanged");
+
+				var low = OrderSendManager.TryCreateOrder(OrderType.LMT, OrderDirection.Buy, 1001, Login + "-000", 1, new[] { quote.Bid / 2 }, true, LifeTime.IMM);
+				var lowNumber = OrderSendManager.SendOrder(low);
+				Assert.True(WaitFor(() => OrdersManager.Instance.GetOrderByClientNumEDocument(lowNumber)?.IdOrderStatus == OrderStatus.Accepted), "low order not working");
+				Assert.True(OrderSendManager.CancelOrder(OrdersManager.Instance.GetOrderByClientNumEDocument(lowNumber), true, "test"));
+				Assert.True(WaitFor(() => OrdersManager.Instance.GetOrderByClientNumEDocument(lowNumber)?.IdOrderStatus == OrderStatus.Cancelled), "not cancelled");
+				Assert.Equal(20, position.BuyQty);
+			}
+			finally
+			{
+				ConnectionManager.Instance.OnQuote -= onQuote;
+				ConnectionManager.Instance.OnQueue -= onQueue;
+				ConnectionManager.Instance.OnPositions -= onPositions;
+			}
+		}
+	}
+}
