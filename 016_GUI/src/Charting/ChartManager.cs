@@ -61,9 +61,12 @@ namespace GUI.Charting
         {
             DataVisualization = new SecuritiesDataVisualization(Aggregator);
             Aggregator.OnArchiveDataAggregated += Aggregator_OnArchiveDataAggregated;
-            MTSManager.Instance.OnWorkerKilled += MTSManager_OnWorkerKilled;
             ScriptEditor = new ScriptEditor();
+            // Before the robot manager's first use: the saved robots it loads read instruments through the script library.
             InitScripts();
+            MTSManager.Instance.OnWorkerKilled += MTSManager_OnWorkerKilled;
+            // The robot manager's strategy downloader (its batch tasks run without a strategies window).
+            MTSManager.Instance.StratDownloader = new TestRunner(null, null);
         }
 
         /// <summary>
