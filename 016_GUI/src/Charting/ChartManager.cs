@@ -67,6 +67,8 @@ namespace GUI.Charting
             MTSManager.Instance.OnWorkerKilled += MTSManager_OnWorkerKilled;
             // The robot manager's strategy downloader (its batch tasks run without a strategies window).
             MTSManager.Instance.StratDownloader = new TestRunner(null, null);
+            // A user layout read from its file is announced by the core (a missing one calls UserConfigLoaded itself).
+            ADCore.Instance.UserConfigLoaded += (sender, e) => UserConfigLoaded();
         }
 
         /// <summary>

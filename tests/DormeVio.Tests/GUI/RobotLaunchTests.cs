@@ -46,6 +46,27 @@ namespace DormeVio.Tests.GUI
             }
         }
 
+        // The user's strategies (and the robots' strategy lookups) load once the layout read from
+        // its file is announced; the script library then says it is ready.
+        [Fact]
+        public void Layout_read_from_its_file_loads_the_strategies()
+        {
+            var unused = global::GUI.Charting.ChartManager.Instance;
+            var ready = new System.Threading.ManualResetEventSlim();
+            Action<Func<bool, List<MTSItem>>> onReady = strategies => ready.Set();
+            ScriptsManager.Instance.ManagerInitilized += onReady;
+            try
+            {
+                global::Core.ADCore.Instance.ConfigLoaded();
+
+                Assert.True(ready.Wait(60000));
+            }
+            finally
+            {
+                ScriptsManager.Instance.ManagerInitilized -= onReady;
+            }
+        }
+
         // Batch tasks take missing strategies from the site through the downloader, with no
         // strategies window ever opened.
         [Fact]
