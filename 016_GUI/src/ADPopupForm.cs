@@ -20,6 +20,14 @@ namespace GUI
             TopMost = true;
         }
 
+        /// <summary>
+        /// Shows the window without taking the focus from the window the user works in.
+        /// </summary>
+        public void ShowInactive()
+        {
+            Show();
+        }
+
         protected override bool ShowWithoutActivation
         {
             get { return true; }

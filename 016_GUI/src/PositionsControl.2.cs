@@ -104,9 +104,8 @@ namespace GUI
                     }
 
                     ClientOrderEntity order;
-                    // The order is created as a Buy only to get a filled entity. The switch below
-                    // overwrites its direction and quantity.
-                    if (!OrderSendManager.CreateClientOrderEntity(subAccountPosition.IdFiBalance, OrderType.Buy, QuantityType.Qty, rCode, out message,
+                    // A market order; the switch below sets its direction and quantity.
+                    if (!OrderSendManager.CreateClientOrderEntity(subAccountPosition.IdFiBalance, OrderType.Market, QuantityType.Qty, rCode, out message,
                         out order, LifeTime.Day))
                     {
                         Core.Notifications.Instance.AddMessage(new ClientMessageEntity(Messages.Error, message));

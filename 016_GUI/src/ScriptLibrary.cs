@@ -1220,7 +1220,7 @@ namespace GUI
 
             foreach (string method in methods)
             {
-                temp = TA.Script.ScriptAnalyzer.ExtractMethod(source, method, ref startId, ref endId);
+                temp = TA.Script.ScriptAnalyzer.ExtractMethod(source, method, out startId, out endId);
                 if (temp == "")
                 {
                     // функция не написана

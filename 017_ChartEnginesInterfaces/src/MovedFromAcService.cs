@@ -161,6 +161,8 @@ namespace ChartEngines.Interfaces
         sdEalier = 117,
         IntraDayAggregates = 118,
         IntraDayAggregatesByCrossRate = 119,
+        // Name the script library (016 ScriptLibrary) uses for volume points.
+        Volume = 209,
     }
     public delegate void PointsHadler(IChartEngine chart);
     public delegate List<AcPoint> PointsList(IAcValueAxis axis, IAcSeries series, object flag, long from, long to);

@@ -343,6 +343,10 @@ namespace SELRABEX.Common.DataStructures
         IntraDayAggregates = 118,
         IntraDayAggregatesByCrossRate = 119,
         DailyAggregates = 120,
+        // Names the GUI (016) uses: a robot's equity points (EquityDataAggregator), and the best-bid and deal-volume inputs of an indicator (ScriptLibrary).
+        RealFake = 121,
+        BestSellBid = 122,
+        DealVolume = 123,
     }
 
     public enum DiscountType : sbyte
@@ -578,7 +582,9 @@ namespace SELRABEX.Common.DataStructures
         ohlcMedian = 15,
         // Names the chart window (016 Charting) uses: Value is a plain series' value, Bar/Bars the whole bar.
         Value = osSeries, Bar = osOHLC, Bars = osOHLC,
-        Typical = 16, Ask = 17, Bid = 18, Price = 19, PL = 20
+        Typical = 16, Ask = 17, Bid = 18, Price = 19, PL = 20,
+        // Names the script library (016 ScriptLibrary) uses: the streams of the best bid/ask and of the deal volume.
+        BestSellBid = osBidAsk, DealVolume = osVolume
     }
 
     public enum OperationStatus

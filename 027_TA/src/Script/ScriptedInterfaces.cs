@@ -451,6 +451,8 @@ namespace TA.Script
         Color,
         // Names the chart window (016 Charting) uses.
         FPT_INT = Integer, FPT_DOUBLE = Double, et_int = Integer, et_double = Double, et_string = String, et_bool = Boolean,
+        // Name the queue indicator settings (016 QueueIndicatorPreferences) use.
+        atInt32 = Integer,
     }
 
     /// <summary>

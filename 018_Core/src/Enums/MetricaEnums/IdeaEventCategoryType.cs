@@ -23,5 +23,10 @@ namespace Core.Enums.MetricaEnums
         ApiConnect,
         [Description("Summary. ShowOnInit")]
         SummaryShowOnInit,
+        /// <summary>
+        /// A positions window with the ideas band opened (016 PositionsControl).
+        /// </summary>
+        [Description("Position. Terminal. Create")]
+        PositionTerminalCreate,
     }
 }
