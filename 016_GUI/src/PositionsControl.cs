@@ -382,8 +382,8 @@ namespace GUI
             // The usage event is logged only when gridBand17 is visible.
             if (gridBand17.Visible)
             {
-                TorlafenMetricaService.Instance.TrackIdeaEvent(ideaEventCategoryType: IdeaEventCategoryType.PositionTerminalCreate,
-                   ideaModel: null, ideaSendingFrom: null, sendingFromText: "Positions ");
+                TorlafenMetricaService.Instance.TrackIdeaEvent(idea: null, category: IdeaEventCategoryType.PositionTerminalCreate,
+                   sendFrom: null, eventName: "Positions ");
             }
         }
 
