@@ -49,6 +49,17 @@ namespace DormeVio.Tests.GUI
                 Assert.Equal(listed, control.Accepts(new OperationEntityClient { IdOperationType = type }));
         }
 
+        // Each operations command opens the operations window of its kind.
+        [Theory]
+        [InlineData(FormType.Operations, OrderGlobalFilterType.Trade)]
+        [InlineData(FormType.OperationsRepo, OrderGlobalFilterType.Repo)]
+        [InlineData(FormType.OperationsTransfer, OrderGlobalFilterType.Transactions)]
+        public void Operations_command_opens_the_window_of_its_kind(FormType type, OrderGlobalFilterType kind)
+        {
+            using (var form = new BaseForm(type, new Filter(), false, false))
+                Assert.Equal(kind, Assert.IsAssignableFrom<OperationsControl>(form.control).GlobalFilter);
+        }
+
         // The balance window shows each sub-account's money as PositionManager computes it.
         [Fact]
         public void Balance_window_shows_the_money_of_the_sub_account()
