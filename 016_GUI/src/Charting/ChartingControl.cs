@@ -323,6 +323,7 @@ namespace GUI.Charting
                 parent.Height = 400;
                 parent.Width = 400;
                 parent.OnFormCaptionSystemButton += parent_OnFormCaptionSystemButton;
+                parent.FilterChanged += previous => { if (parent.Filter != null && parent.Filter.SecurityID > 0) SetMainSecurity(parent.Filter.SecurityID, false); };
             }
             else
             {
@@ -494,7 +495,7 @@ namespace GUI.Charting
             };
 
             TorlafenMetricaService.Instance
-                .TrackEvent(MetricaEnums.ChartEventsType.Drawings.GetDescription(), "Success", drawingType, parameterDic);
+                .TrackEvent(Core.Enums.MetricaEnums.ChartEventsType.Drawings.GetDescription(), "Success", drawingType, parameterDic);
         }
     }
 }
