@@ -208,7 +208,7 @@ namespace GUI
         /// <summary>
         /// The table the window's grid shows.
         /// </summary>
-        protected DataTable dataTable;
+        protected DataTable dataTable = new DataTable();
 
         /// <summary>
         /// Guards dataTable against updates from several threads.
