@@ -33,6 +33,11 @@ namespace GUI
         private IEnumerable<GUI.Services.HotkeyGroup> _hotkeyGroups;
         private GUI.Services.Hotkey _selectedHotkey;
 
+        public PreferencesForm()
+        {
+            InitializeComponent();
+        }
+
         /// <summary>
         /// Writes the dialog's values into the settings (the reverse of LoadSettings) and saves
         /// them.
