@@ -62,6 +62,7 @@ namespace GUI
                 _table.Columns.Add(name, typeof(string));
 
             gridControl = MarketDataGrid.Create(this, _table);
+            GridControl = gridControl;
             gridView.Bands.Clear();
             foreach (var band in new[] { gridBand0, gridBand1, gridBandIssuerInfo })
             {
@@ -69,7 +70,6 @@ namespace GUI
                 foreach (BandedGridColumn column in band.Columns)
                     gridView.Columns.Add(column);
             }
-            GridControl = gridControl;
             _twoRowsControlHelper = new TwoRowsControlHelper(this);
             gridView.RowCellStyle += OnRowCellStyle;
 

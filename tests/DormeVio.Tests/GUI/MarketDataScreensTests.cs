@@ -16,6 +16,11 @@ namespace DormeVio.Tests.GUI
     /// </summary>
     public class MarketDataScreensTests
     {
+        public MarketDataScreensTests()
+        {
+            DormeVio.Tests.Core.CoreSetup.Prepare();
+        }
+
         private static DataTable Rows(global::GUI.ADControl control)
         {
             return (DataTable)control.GridControl.DataSource;
