@@ -1099,6 +1099,10 @@ namespace Core
                 default:
                     lock (_entitiesWaiting)
                     {
+                        // SetRestrictions may have swapped the mode and flushed the queue after
+                        // this call read _sendingProc: the packet then goes the new way.
+                        if (_sendingProc != (Func<IADSerializable, bool>)IdleSending)
+                            return _sendingProc(entity);
                         _entitiesWaiting.Add(entity);
                     }
                     return false;
