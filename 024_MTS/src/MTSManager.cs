@@ -46,22 +46,25 @@ namespace MTS
         public event Action<MTSWorker, OptimizationResult> OnOptimizationResultReady;
 
         /// <summary>
-        /// Starts the service loop and the batch task threads, and takes in the robots saved by the
-        /// last session.
+        /// Starts the service loop and the batch task threads; the robots saved by the last session
+        /// are taken in once the user's strategies are loaded, so each gets its strategy.
         /// </summary>
         private MTSManager()
         {
             mtsLogger = new MTSLogger(GetRobotName);
             doService = new DoService(mtsLogger, StratDownloader);
             taskProcessor = new TaskProcessor();
-            try
+            ScriptsManager.Instance.ManagerInitilized += strategies =>
             {
-                LoadWorkers();
-            }
-            catch (Exception ex)
-            {
-                LogFileManager.AddError("MTSManager.LoadWorkers", ex, "error");
-            }
+                try
+                {
+                    LoadWorkers();
+                }
+                catch (Exception ex)
+                {
+                    LogFileManager.AddError("MTSManager.LoadWorkers", ex, "error");
+                }
+            };
         }
 
         #region Workers
