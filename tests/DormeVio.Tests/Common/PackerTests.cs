@@ -34,10 +34,12 @@ namespace DormeVio.Tests.Common
 			var message = new ClientMessageEntity { MessageId = Messages.FrontEndAuthenticationFailed, IdLogin = 12, Objects = new List<object> { "abc", 5 } };
 			var answer = new ClientSdkAnswerEntity { RequestId = 9, IsFinal = true, Data = new List<IADSerializable> { Heartbeat(6), new ClientMessageEntity { IdLogin = 13 } } };
 			var book = new OrderBookEntity { IdFI = 42, Data = new[] { new OrderBookLevelEntity { Price = 10.5, BuyQty = 3 }, new OrderBookLevelEntity { Price = 11, SellQty = 4 } } };
+			var day = new DateTime(2024, 5, 6);
+			var archive = new ChartArchiveEntity { IdFi = 42, Date = day, Candles = new List<IADSerializable> { new OhlcvDataPointEntity(day.AddHours(10), 100, 5, 0, 2, 0) { High = 102, Close = 101 }, new OhlcvDataPointEntity(day.AddHours(11), 101, 7, 0, 3, 0) { Low = 99 } } };
 
-			var read = Unpack<IADSerializable>(Packer.CreatePacket<IADSerializable>(new IADSerializable[] { Heartbeat(5), fi, order, message, book, answer }));
+			var read = Unpack<IADSerializable>(Packer.CreatePacket<IADSerializable>(new IADSerializable[] { Heartbeat(5), fi, order, message, book, answer, archive }));
 
-			Assert.Equal(6, read.Count);
+			Assert.Equal(7, read.Count);
 			var hb = Assert.IsType<HeartbeatEntity>(read[0]);
 			Assert.Equal(new DateTime(2024, 5, 6, 7, 8, 9), hb.SendTime);
 			Assert.Equal(5, hb.ReceiveTime);
@@ -66,6 +68,15 @@ namespace DormeVio.Tests.Common
 			Assert.Equal(9u, answer2.RequestId);
 			Assert.Equal(6, Assert.IsType<HeartbeatEntity>(answer2.Data[0]).ReceiveTime);
 			Assert.Equal(13, Assert.IsType<ClientMessageEntity>(answer2.Data[1]).IdLogin);
+			var archive2 = Assert.IsType<ChartArchiveEntity>(read[6]);
+			Assert.Equal(42, archive2.IdFi);
+			var candles = archive2.Candles.Select(c => Assert.IsType<OhlcvDataPointEntity>(c)).ToList();
+			Assert.Equal(new[] { day.AddHours(10), day.AddHours(11) }, candles.Select(c => c.DateTime));
+			Assert.Equal(new[] { 102d, 101 }, candles.Select(c => c.High));
+			Assert.Equal(new[] { 100d, 99 }, candles.Select(c => c.Low));
+			Assert.Equal(new[] { 101d, 101 }, candles.Select(c => c.Close));
+			Assert.Equal(new long[] { 5, 7 }, candles.Select(c => c.Volume));
+			Assert.Equal(new long[] { 2, 3 }, candles.Select(c => c.VolumeAsk));
 		}
 
 		[Fact]
