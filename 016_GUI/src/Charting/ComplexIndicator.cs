@@ -152,8 +152,13 @@ namespace GUI.Charting
             foreach (var name in points4Calculation)
                 values[name] = new SortedList<long, double>();
             var stream = new SortedList<long, double>();
+            // Functions on bars (ATR, ADX, CCI) key their values by the bar's Identity, the others by its time.
+            var timeByIdentity = new Dictionary<long, long>();
             foreach (var point in points)
+            {
                 stream[DataPoint.SecondsFromDateTime(point.DateTime)] = point.GetStream(Stream, 1);
+                timeByIdentity[point.Identity] = DataPoint.SecondsFromDateTime(point.DateTime);
+            }
 
             foreach (var function in Functions.Values)
             {
@@ -173,7 +178,10 @@ namespace GUI.Charting
                 Chart.ClearOneSeries(id, "ComplexIndicator.Calculate");
                 foreach (var value in output.Value)
                 {
-                    long time = ShiftTime(times, value.Key);
+                    long time;
+                    if (stream.ContainsKey(value.Key) || !timeByIdentity.TryGetValue(value.Key, out time))
+                        time = value.Key;
+                    time = ShiftTime(times, time);
                     if (time == long.MinValue || double.IsNaN(value.Value))
                         continue;
                     Chart.AddPoint(DataPoint.DateTimeFromSeconds(time), id, value.Value, time, true, 0);

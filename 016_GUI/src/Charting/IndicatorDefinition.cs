@@ -314,6 +314,15 @@ namespace GUI.Charting
                     // Copies read the Close stream; every other point type reads Typical.
                     args = new object[] { 10d, 0, type == PointTypes.Copy ? SELRABEX.Common.DataStructures.OhlcStreams.Close : SELRABEX.Common.DataStructures.OhlcStreams.Typical };// period, slave, stream 
                     break;
+                case IndicatorsList.ilSMA:
+                case IndicatorsList.ilEMA:
+                case IndicatorsList.ilCCI:
+                    args = new object[] { 14d, 0, type == PointTypes.Copy ? SELRABEX.Common.DataStructures.OhlcStreams.Close : SELRABEX.Common.DataStructures.OhlcStreams.Typical };// period, slave, stream 
+                    break;
+                case IndicatorsList.ADX:
+                case IndicatorsList.ATR:
+                    args = new object[] { 14d, 0, SELRABEX.Common.DataStructures.OhlcStreams.Bar };// period, slave, stream 
+                    break;
                 case IndicatorsList.PriceLevel:
                     {
                         args = new object[] { 0d, 0, SELRABEX.Common.DataStructures.OhlcStreams.Close };
@@ -344,7 +353,6 @@ namespace GUI.Charting
                 case IndicatorsList.DeMarker:
                     args = new object[] { 14d, 0, type == PointTypes.Copy ? SELRABEX.Common.DataStructures.OhlcStreams.Close : SELRABEX.Common.DataStructures.OhlcStreams.Typical, new AcValueWithColor(30d, System.Drawing.Color.Gray), new AcValueWithColor(70d, System.Drawing.Color.Gray) };// period, slave, stream, level down, level up 
                     break;
-                case IndicatorsList.ATR:
                 case IndicatorsList.StdDev:
                 case IndicatorsList.DrawingMA:
                 case IndicatorsList.DrawingEMA:

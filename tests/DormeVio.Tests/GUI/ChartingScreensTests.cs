@@ -76,5 +76,29 @@ namespace DormeVio.Tests.GUI
             Assert.Equal(new DateTime(2024, 3, 4, 11, 15, 0), last.Time);
             Assert.InRange(last.ValueAsDouble, 0.0, 100.0);
         }
+
+        // The toolbar's SMA draws the mean of the last 14 closes (its default period) on the last bar.
+        [Fact]
+        public void Toolbar_sma_averages_the_closes()
+        {
+            const int idFi = IdFi + 2;
+            var aggregator = DataAggregator.Instance;
+            aggregator.SubscribeToAggregate(idFi, 5, DataPointsEnum.OHLCV);
+            var closes = Enumerable.Range(0, 16).Select(i => 100d + (i % 3) * 2 - (i % 2)).ToArray();
+            for (int i = 0; i < closes.Length; i++)
+                aggregator.AddTrade(Trade(i * 5, closes[i], 200 + i, idFi));
+
+            var form = new BaseForm();
+            var chart = new ChartingControl(form, aggregator, null);
+            form.Filter = new Filter(idFi);
+            var indicator = chart.Action4Indicator(new global::GUI.ToolBarActionAndData(global::GUI.ToolBarAction.IndSMA, null, global::GUI.AdSubMenus.asmUnused), chart.GetMaster())
+                as global::GUI.Charting.ComplexIndicator;
+
+            Assert.IsType<global::GUI.Charting.ciSMA>(indicator);
+            ChartEngines.Interfaces.IAcValue first, last;
+            Assert.True(chart.ChartEngine.TryGetFirstAndLastPoints4Series(indicator.GetAllSeries().First.Value, out first, out last));
+            Assert.Equal(new DateTime(2024, 3, 4, 11, 15, 0), last.Time);
+            Assert.Equal(closes.Skip(2).Average(), last.ValueAsDouble, 9);
+        }
     }
 }
