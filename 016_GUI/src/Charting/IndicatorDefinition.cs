@@ -316,6 +316,9 @@ namespace GUI.Charting
                     break;
                 case IndicatorsList.ilSMA:
                 case IndicatorsList.ilEMA:
+                case IndicatorsList.ilWMA:
+                case IndicatorsList.ilMomentum:
+                case IndicatorsList.ilROC:
                 case IndicatorsList.ilCCI:
                     args = new object[] { 14d, 0, type == PointTypes.Copy ? SELRABEX.Common.DataStructures.OhlcStreams.Close : SELRABEX.Common.DataStructures.OhlcStreams.Typical };// period, slave, stream 
                     break;
