@@ -344,6 +344,9 @@ namespace GUI.Charting
                 case IndicatorsList.Bollinger:
                     args = new object[] { 20d, 2d, 0, type == PointTypes.Copy ? SELRABEX.Common.DataStructures.OhlcStreams.Close : SELRABEX.Common.DataStructures.OhlcStreams.Typical }; // period, deviation, slave, stream 
                     break;
+                case IndicatorsList.ilAwesomeOscillator:
+                    args = new object[] { 5d, 34d, 0, SELRABEX.Common.DataStructures.OhlcStreams.Bar };// period1, period2, slave, stream 
+                    break;
                 case IndicatorsList.SAR:
                     args = new object[] { 0.02, 0.2, 0, SELRABEX.Common.DataStructures.OhlcStreams.Bar };// step, max, slave, stream 
                     break;
