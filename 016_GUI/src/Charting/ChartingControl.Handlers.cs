@@ -813,7 +813,7 @@ namespace GUI.Charting
                 if (indicatorTypes == null)
                 {
                     var types = new Dictionary<IndicatorsList, Type>();
-                    foreach (var t in new[] { typeof(ciADX), typeof(ciATR), typeof(ciCommodityChannelIndex), typeof(ciRSI), typeof(ciSMA), typeof(ciEMA), typeof(ciMACD), typeof(ciBollinger), typeof(ciMFI), typeof(ciEnvelopes), typeof(ciParabolicSAR), typeof(ciWMA), typeof(ciMomentum), typeof(ciROC), typeof(ciAwesomeOscillator), typeof(ciComposite), typeof(ciScriptIndicator) })
+                    foreach (var t in new[] { typeof(ciADX), typeof(ciATR), typeof(ciCommodityChannelIndex), typeof(ciRSI), typeof(ciSMA), typeof(ciEMA), typeof(ciMACD), typeof(ciBollinger), typeof(ciMFI), typeof(ciEnvelopes), typeof(ciParabolicSAR), typeof(ciWMA), typeof(ciMomentum), typeof(ciROC), typeof(ciAwesomeOscillator), typeof(ciVolume), typeof(ciOpenInterest), typeof(ciComposite), typeof(ciScriptIndicator) })
                     {
                         var typeField = t.GetField("_IndicatorType", BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public);
                         if (typeField != null && typeField.GetValue(null) is IndicatorsList)

@@ -368,6 +368,7 @@ namespace GUI.Charting
                 case IndicatorsList.Accumulation:
                 case IndicatorsList.Force:
                 case IndicatorsList.Volumes2:
+                case IndicatorsList.ilOpenInterest:
                     args = new object[] { 0, SELRABEX.Common.DataStructures.OhlcStreams.Bar, SeriesStyle.Line };// slave, stream, style 
                     break;
                 case IndicatorsList.Volumes:
