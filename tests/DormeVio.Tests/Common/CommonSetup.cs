@@ -22,6 +22,9 @@ namespace DormeVio.Tests.Common
 			{
 				if (_done)
 					return;
+				// The user's settings folder exists after the first start; AppConfig (touched from here on,
+				// at times from other threads) puts its own copy of the settings there.
+				System.IO.Directory.CreateDirectory(ApplicationPaths.Config);
 				Packer.ADFactory = new ClientADFactoryWithSDK();
 				Packer.Initialize(System.IO.Path.Combine(ApplicationPaths.Bin, "ad.xml"));
 				// The first logged event starts LogFileManager's queue writer, a task that loops until

@@ -23,9 +23,6 @@ namespace DormeVio.Tests.Core
 					return;
 				CommonSetup.Prepare();
 				Environment.CurrentDirectory = ApplicationPaths.Bin;
-				// The user's settings folder exists after the first start; AppConfig puts its own copy
-				// of the settings there.
-				System.IO.Directory.CreateDirectory(ApplicationPaths.Config);
 				// AppConfig saves itself from its finalizer; at the runner's domain unload the objects
 				// it saves (fonts) are finalized first and the save fails, so the tests save nothing there.
 				GC.SuppressFinalize(AppConfig.Instance);
