@@ -16,15 +16,23 @@ namespace DormeVio.Tests.Common
 		private static readonly object Lock = new object();
 		private static bool _done;
 
+		/// <summary>
+		/// Runs when the test assembly loads, before any test: the user's settings folder exists after
+		/// the program's first start, and AppConfig (which tests of any part may touch first) puts its
+		/// own copy of the settings there.
+		/// </summary>
+		[System.Runtime.CompilerServices.ModuleInitializer]
+		internal static void MakeSettingsFolder()
+		{
+			System.IO.Directory.CreateDirectory(ApplicationPaths.Config);
+		}
+
 		public static void Prepare()
 		{
 			lock (Lock)
 			{
 				if (_done)
 					return;
-				// The user's settings folder exists after the first start; AppConfig (touched from here on,
-				// at times from other threads) puts its own copy of the settings there.
-				System.IO.Directory.CreateDirectory(ApplicationPaths.Config);
 				Packer.ADFactory = new ClientADFactoryWithSDK();
 				Packer.Initialize(System.IO.Path.Combine(ApplicationPaths.Bin, "ad.xml"));
 				// The first logged event starts LogFileManager's queue writer, a task that loops until
@@ -36,5 +44,14 @@ namespace DormeVio.Tests.Common
 				_done = true;
 			}
 		}
+	}
+}
+
+namespace System.Runtime.CompilerServices
+{
+	/// <summary>The C# compiler's module-initializer marker, which net48 lacks.</summary>
+	[AttributeUsage(AttributeTargets.Method)]
+	internal sealed class ModuleInitializerAttribute : Attribute
+	{
 	}
 }

@@ -84,7 +84,8 @@ namespace SELRABEX.Common.Helpers
         public void Disconnect()
         {
             // The receive thread is stopped first; its ThreadAbortException handler calls
-            // CloseIfConnectWithMessage, which may clear _tcpClient before the check below.
+            // CloseIfConnectWithMessage, which may clear _tcpClient at any point here, so it is
+            // checked again where it is used.
             _dataReceiveThread?.Abort(true);
 
             if (_tcpClient == null)
@@ -96,7 +97,7 @@ namespace SELRABEX.Common.Helpers
 
                 // The stream and client are closed only while the socket still reports Connected;
                 // otherwise both references stay set.
-                if (_tcpClient.Connected)
+                if (_tcpClient?.Connected == true)
                 {
                     _streamOut?.Close();
                     _streamOut = null;
