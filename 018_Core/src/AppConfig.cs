@@ -98,9 +98,8 @@ namespace Core
                 {
                     LogFileManager.AddInfo("Восстановление файла конфигурации пользователя", "_config");
                     // The user file is restored from the default copy so that the merge below and
-                    // the later Save have a file to work with. If the copy throws, the outer catch
-                    // skips the version check and language list, but ApplicationInfo and the
-                    // version handling below still run.
+                    // the later Save have a file to work with (a fresh user folder has no Config yet).
+                    Directory.CreateDirectory(ApplicationPaths.Config);
                     File.Copy(ApplicationPaths.DefaultCurrentConfigFilePath, ApplicationPaths.CurrentConfigFilePath);
                 }
 

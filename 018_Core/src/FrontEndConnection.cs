@@ -603,7 +603,16 @@ namespace Core
                     s_b4 = bytes[3]
                 }
             };
-            return GetBestInterfaceEx(ref socketAddress, out pdwBestIfIndex) == 0;
+            try
+            {
+                return GetBestInterfaceEx(ref socketAddress, out pdwBestIfIndex) == 0;
+            }
+            catch (Exception e) when (e is DllNotFoundException || e is EntryPointNotFoundException)
+            {
+                // No Iphlpapi (not Windows): no best interface, every adapter that is up is used.
+                pdwBestIfIndex = 0;
+                return false;
+            }
         }
 
         public void GetIPsAndMacs(out string ip, out string mac)

@@ -90,14 +90,7 @@ namespace DormeVio.Tests.Core
 					UserName = Environment.UserName, DeviceModel = "test",
 				};
 				ConnectionManager.Instance.Authorize(ConnectionInfo.Instance.ConnectionIPs[FrontEndType.Web], request, false);
-				// The zones connect with the keys of the credentials; their own authorization first looks up
-				// the adapter's MAC through Iphlpapi (Windows only), so here the zone's key is sent as that
-				// step sends it.
-				var zones = new[] { FrontEndType.Trade, FrontEndType.Info, FrontEndType.Arch };
-				Assert.True(WaitFor(() => zones.All(z => ConnectionManager.Instance.GetConnectionStatus(z) == ConnectionStatus.Connected)), "zones not connected");
-				var credentials = ConnectionManager.Instance.UserCredentials;
-				foreach (var zone in zones)
-					ConnectionManager.Instance[zone].AuthorizeConnection(new AuthorizeWithConnectionKeyEntity { ConnectionKey = credentials.GetSessionId(zone), Login = credentials.Login });
+				// The zones connect with the keys of the credentials and authorize themselves.
 				Assert.True(WaitFor(() => ConnectionManager.Instance.GetAuthorizedFrontEnd(FrontEndType.Trade) != null
 					&& ConnectionManager.Instance.GetAuthorizedFrontEnd(FrontEndType.Info) != null), "not authorized");
 				Assert.True(WaitFor(() => DataStorageShared.FinInstruments[1001] != null && DataStorageShared.SubAccountRazdels.Values.Any(r => r.CodeSubAccount == Login + "-000")), "no dictionaries");

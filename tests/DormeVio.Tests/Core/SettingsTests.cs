@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Net;
 using Core;
 using SELRABEX.Common.Helpers;
 using Xunit;
@@ -31,8 +32,12 @@ namespace DormeVio.Tests.Core
 		{
 			ConnectionInfo.Instance.Load();
 
-			foreach (var type in new[] { FrontEndType.Web, FrontEndType.Trade, FrontEndType.Info, FrontEndType.InfoDelayed, FrontEndType.Arch })
-				Assert.Equal(new[] { "127.0.0.1" }, ConnectionInfo.Instance.ConnectionIPs[type].Select(ip => (string)ip).ToArray());
+			// one port for all zones: each zone's host is another spelling of 127.0.0.1 (see README, stubs/FrontEnd)
+			var zones = new[] { FrontEndType.Web, FrontEndType.Trade, FrontEndType.Info, FrontEndType.Arch };
+			var hosts = zones.Select(type => (string)ConnectionInfo.Instance.ConnectionIPs[type].Single()).ToArray();
+			Assert.All(hosts, host => Assert.Equal(IPAddress.Loopback, IPAddress.Parse(host)));
+			Assert.Equal(zones.Length, hosts.Distinct().Count());
+			Assert.False(AppConfig.Connection.UseSSL);
 			Assert.StartsWith("http://127.0.0.1:", ConnectionInfo.Instance.WebConnection);
 			Assert.StartsWith("http://127.0.0.1:", ConnectionInfo.Instance.WebAdminConnection);
 			Assert.Equal(WorkingCircuit.NORMAL, AppConfig.Connection.ActiveCircuit);
