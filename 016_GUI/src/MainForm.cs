@@ -192,6 +192,7 @@ namespace GUI {
 
             Config.Instance.LoadConfig(AppConfig.Common.LastConfig);
             labelLogin.Text = AppConfig.Connection.UserName;
+            LayoutBar();
         }
 
         private void MainControl_Load(object sender, EventArgs e)
@@ -604,6 +605,7 @@ namespace GUI {
             InvokeAction(() =>
             {
                 labelLogin.Text = AppConfig.Connection.UserName;
+                LayoutBar();
                 bool loggedOff = status == LogicConnectionStatus.LoggedOff;
                 bbiConnect.Enabled = loggedOff;
                 bbiDisconnect.Enabled = !loggedOff;
@@ -611,7 +613,7 @@ namespace GUI {
         }
 
         /// <summary>
-        /// Each lamp names its server and state in its tool tip.
+        /// Each lamp shows its server's state by its colour and names both in its tool tip.
         /// </summary>
         private void OnFrontEndConnectionStatusChanged(FrontEndType type, ConnectionStatus status)
         {
@@ -624,7 +626,13 @@ namespace GUI {
                 case FrontEndType.BirzArchAndMediaServer: lamp = pictureBoxFE4; break;
                 default: return;
             }
-            InvokeAction(() => toolTip.SetToolTip(lamp, type + ": " + status));
+            var image = status == ConnectionStatus.Identified ? ProjectResources.GreenButton
+                : status == ConnectionStatus.Online || status == ConnectionStatus.Connecting ? ProjectResources.YellowButton : ProjectResources.RedButton;
+            InvokeAction(() =>
+            {
+                toolTip.SetToolTip(lamp, type + ": " + status);
+                lamp.BackgroundImage = image;
+            });
         }
 
         /// <summary>

@@ -10,7 +10,7 @@ namespace GUI
     /// <summary>
     /// The terminal's resources: window captions and button texts, images and icons. The original
     /// image files are not in the repository, so every image and icon is a blank (transparent)
-    /// placeholder of 16x16 pixels; the strings are written out.
+    /// placeholder of 16x16 pixels (the server lamps a dot of their colour); the strings are written out.
     /// </summary>
     internal class ProjectResources
     {
@@ -92,6 +92,16 @@ namespace GUI
             return bitmap;
         }
 
+        /// <summary>The start bar's server lamps: a dot of the state's colour.</summary>
+        private static Bitmap LampBitmap(Color color)
+        {
+            var bitmap = BlankBitmap();
+            using (var g = Graphics.FromImage(bitmap))
+            using (var brush = new SolidBrush(color))
+                g.FillEllipse(brush, 4, 4, 8, 8);
+            return bitmap;
+        }
+
         /// <summary>
         /// A blank 16x16 icon, built as a 32-bit icon file in memory.
         /// </summary>
@@ -141,7 +151,9 @@ namespace GUI
         internal static Bitmap align_right { get { return BlankBitmap(); } }
         internal static Bitmap align_left { get { return BlankBitmap(); } }
         internal static Bitmap align_center { get { return BlankBitmap(); } }
-        internal static Bitmap RedButton { get { return BlankBitmap(); } }
+        internal static Bitmap RedButton { get { return LampBitmap(Color.Red); } }
+        internal static Bitmap YellowButton { get { return LampBitmap(Color.Gold); } }
+        internal static Bitmap GreenButton { get { return LampBitmap(Color.LimeGreen); } }
         internal static Bitmap info_icon { get { return BlankBitmap(); } }
         internal static Bitmap SmallArrow { get { return BlankBitmap(); } }
         internal static Bitmap Restore { get { return BlankBitmap(); } }

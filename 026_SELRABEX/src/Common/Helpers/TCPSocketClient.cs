@@ -63,14 +63,16 @@ namespace SELRABEX.Common.Helpers
                 var connectDone = new EventWaitHandle(false, EventResetMode.AutoReset);
                 _tcpClient.NoDelay = true;
                 _tcpClient.BeginConnect(address, port, ar => ConnectionComplete(ar, UseSSL, connectDone), _tcpClient);
-                // If the callback returns early on an error it never sets connectDone, so a failed
-                // connect or a rejected certificate surfaces here only as this timeout.
                 if (!connectDone.WaitOne(ConnectionTimeout))
                 {
                     const string msg = "Истекло время ожидания подключения";
                     CloseIfConnectWithMessage(msg);
                     throw new Exception(msg);
                 }
+                // The callback also signals a failed connect or a rejected certificate; only a
+                // success started the receive thread's handler.
+                if (_clientHandler == null)
+                    throw new Exception("Не удалось подключиться к " + address + ":" + port);
             }
             catch (Exception exception)
             {
@@ -85,12 +87,12 @@ namespace SELRABEX.Common.Helpers
         {
             // The receive thread is stopped first; its ThreadAbortException handler calls
             // CloseIfConnectWithMessage, which may clear _tcpClient at any point here, so it is
-            // checked again where it is used.
-            _dataReceiveThread?.Abort(true);
+            // checked again where it is used. It is awaited at the end, so its close cannot reach
+            // the client of a Connect that follows.
+            var receiveThread = _dataReceiveThread;
+            receiveThread?.Abort(false);
 
-            if (_tcpClient == null)
-                return;
-
+            if (_tcpClient != null)
             lock (_locker)
             {
                 SetConnected(false, "Принудительно", true);
@@ -105,6 +107,7 @@ namespace SELRABEX.Common.Helpers
                     _tcpClient = null;
                 }
             }
+            receiveThread?.Join(1000);
         }
 
         // Закрытие соединения по ошибке на стороне клиента
@@ -262,11 +265,9 @@ namespace SELRABEX.Common.Helpers
                 {
                     if (exc.InnerException == null || exc.InnerException.GetType() != typeof(ThreadAbortException))
                         LogFileManager.AddError("ConnectionComplete", exc, "error");
-                    return;
                 }
             }
-            // Reached only on success or when _tcpClient was already cleared; the catch above
-            // returns without signalling the waiting Connect.
+            // Signals the waiting Connect on success and on failure alike.
             connectDone.Set();
         }
 
