@@ -465,11 +465,12 @@ namespace Core
                 var halfConnected = false;
                 foreach (var frontEndConnection in ConnectionManager.Instance.FrontEnds)
                 {
-                    // Any state other than Connected or NotConnected means a connection is still
-                    // in progress, so the status is left unchanged.
-                    if (frontEndConnection.Value.Status == ConnectionStatus.Connected)
+                    // Any state other than Connected (or Authorized), NotConnected or Idle (given
+                    // up) means a connection is still in progress, so the status is left unchanged.
+                    var status = frontEndConnection.Value.Status;
+                    if (status == ConnectionStatus.Connected || status == ConnectionStatus.Authorized)
                         connected = true;
-                    else if (frontEndConnection.Value.Status == ConnectionStatus.NotConnected)
+                    else if (status == ConnectionStatus.NotConnected || status == ConnectionStatus.Idle)
                         halfConnected = true;
                     else
                         return;

@@ -307,6 +307,11 @@ namespace Core
                 AccessToken = credentials.AccessToken;
             if (!string.IsNullOrEmpty(credentials.RefreshToken))
                 RefreshToken = credentials.RefreshToken;
+            // A web sign-in that was accepted keeps being retried when its link drops; on each
+            // reconnect the web front end gets the request again, so the zones get fresh keys.
+            var web = FrontEnds[FrontEndType.Web];
+            if (web != null && credentials.MessageId == Messages.Ok)
+                web.Status = ConnectionStatus.Authorized;
             OnUserCredentials?.Invoke(credentials);
         }
 

@@ -21,7 +21,7 @@ namespace DormeVio.Tests.Core
 	{
 		private const string Login = "tester";
 		private const string Password = "secret";
-		private readonly FrontEndServer _server;
+		private FrontEndServer _server;
 
 		public FrontEndTests()
 		{
@@ -64,6 +64,60 @@ namespace DormeVio.Tests.Core
 			return true;
 		}
 
+		private static void SignIn(string password)
+		{
+			Assert.NotNull(ADConnection.Instance);
+			var request = new AuthenticationRequestEntity
+			{
+				ClientIp = "unknown", Login = Login, Password = password, ClientVersion = "1.0", DeveloperCode = "0_DEVELOPER-CODE-PLACEHOLDER",
+				ProtocolVersion = ConnectionManager.Instance.GetProtocolVersion(), OsVersion = "10.0", OsType = OsType.Windows, CryptoType = CryptoType.Standard,
+				CpuType = "x86", ClientType = ClientType.ElteRex, LocalTime = DateTime.Now, HomeDir = ApplicationPaths.Bin, FilesDir = ApplicationPaths.ElteRexDataFolder,
+				UserName = Environment.UserName, DeviceModel = "test",
+			};
+			ConnectionManager.Instance.Authorize(ConnectionInfo.Instance.ConnectionIPs[FrontEndType.Web], request, false);
+		}
+
+		private static bool ZonesAuthorized()
+		{
+			return new[] { FrontEndType.Trade, FrontEndType.Info, FrontEndType.Arch }.All(zone => ConnectionManager.Instance.GetAuthorizedFrontEnd(zone) != null);
+		}
+
+		[Fact]
+		public void RightPasswordAfterWrongOneSignsInAtOnce()
+		{
+			UserCredentialsEntity refused = null;
+			Action<UserCredentialsEntity> onCredentials = c => { if (c.MessageId != Messages.Ok) refused = c; };
+			ConnectionManager.Instance.OnUserCredentials += onCredentials;
+			try
+			{
+				SignIn("wrong");
+				Assert.True(WaitFor(() => refused != null), "wrong password not refused");
+				// the refused web link is still up: the new sign-in must not wait for it to time out (60 s)
+				SignIn(Password);
+				Assert.True(WaitFor(ZonesAuthorized, 10000), "not signed in after the refusal");
+			}
+			finally
+			{
+				ConnectionManager.Instance.OnUserCredentials -= onCredentials;
+			}
+		}
+
+		[Fact]
+		public void TerminalSignsBackInAfterFrontEndRestart()
+		{
+			SignIn(Password);
+			Assert.True(WaitFor(ZonesAuthorized), "not authorized");
+			var port = _server.Port;
+			_server.Dispose();
+			Assert.True(WaitFor(() => !ZonesAuthorized()), "zones still authorized");
+			// down for longer than a round of retries (ReconnectDelay x ConnectionTries per host)
+			Thread.Sleep(5000);
+			// the restarted front end knows none of the old session keys: the web sign-in is repeated
+			_server = new FrontEndServer(Login, Password, port);
+			_server.Start();
+			Assert.True(WaitFor(ZonesAuthorized, 60000), "not signed back in");
+		}
+
 		[Fact]
 		public void LoggedInTerminalGetsQuotesBookAndOrderFills()
 		{
@@ -81,18 +135,9 @@ namespace DormeVio.Tests.Core
 				// ADConnection.LoginThread builds this request (it also reads Assembly.GetEntryAssembly(), which
 				// the runner's test domain lacks) and hands it to ConnectionManager.Authorize; ADConnection
 				// connects the zones when the credentials come.
-				Assert.NotNull(ADConnection.Instance);
-				var request = new AuthenticationRequestEntity
-				{
-					ClientIp = "unknown", Login = Login, Password = Password, ClientVersion = "1.0", DeveloperCode = "0_DEVELOPER-CODE-PLACEHOLDER",
-					ProtocolVersion = ConnectionManager.Instance.GetProtocolVersion(), OsVersion = "10.0", OsType = OsType.Windows, CryptoType = CryptoType.Standard,
-					CpuType = "x86", ClientType = ClientType.ElteRex, LocalTime = DateTime.Now, HomeDir = ApplicationPaths.Bin, FilesDir = ApplicationPaths.ElteRexDataFolder,
-					UserName = Environment.UserName, DeviceModel = "test",
-				};
-				ConnectionManager.Instance.Authorize(ConnectionInfo.Instance.ConnectionIPs[FrontEndType.Web], request, false);
 				// The zones connect with the keys of the credentials and authorize themselves.
-				Assert.True(WaitFor(() => ConnectionManager.Instance.GetAuthorizedFrontEnd(FrontEndType.Trade) != null
-					&& ConnectionManager.Instance.GetAuthorizedFrontEnd(FrontEndType.Info) != null), "not authorized");
+				SignIn(Password);
+				Assert.True(WaitFor(ZonesAuthorized), "not authorized");
 				Assert.True(WaitFor(() => DataStorageShared.FinInstruments[1001] != null && DataStorageShared.SubAccountRazdels.Values.Any(r => r.CodeSubAccount == Login + "-000")), "no dictionaries");
 
 				SubscriptionManager.Instance.SubscribeStream(SubscribeFilterType.Quotes, 1001);
