@@ -84,13 +84,13 @@ namespace SELRABEX.Common.Helpers
 
         public static string GetDirectoryPath(string fullPath)
         {
-            // Only backslash is treated as a separator; the result keeps a trailing backslash, and
-            // a path without one gives an empty string.
-            var path = fullPath.Split('\\');
+            // Backslash and this OS's separator both split; the result keeps a trailing separator,
+            // and a path without one gives an empty string.
+            var path = fullPath.Split('\\', Path.DirectorySeparatorChar);
             var directoryPath = ""; // Whole path to the file without file name and extension.
             for (var f = 0; f < path.Length - 1; f++)
             {
-                directoryPath += path[f] + "\\";
+                directoryPath += path[f] + Path.DirectorySeparatorChar;
             }
 
             return directoryPath;

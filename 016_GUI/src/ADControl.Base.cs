@@ -466,10 +466,14 @@ namespace GUI
         }
 
         /// <summary>
-        /// The preferences button of the caption (and the menu item) of the window.
+        /// The preferences button of the caption (and the menu item) of the window: the window's
+        /// own settings, where it offers any.
         /// </summary>
         public virtual void OnPrefenrecesButtonClick()
         {
+            using (var dialog = new GridFormPreferences(this))
+                if (dialog.HasPages)
+                    dialog.ShowDialog(BaseForm);
         }
 
         protected virtual void ADControl_DragDrop(object sender, DragEventArgs e)

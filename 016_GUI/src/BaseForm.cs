@@ -715,7 +715,7 @@ namespace GUI
                     case 0x232: // WM_EXITSIZEMOVE
                         if (Core.AppConfig.Appearance.SaveWindowLocationWhenDragged)
                         {
-                            Config.Instance.SaveAs(Core.AppConfig.Common.LastAutoSave);
+                            Config.Instance.AutoSave();
                         }
                         break;
                 }

@@ -658,7 +658,7 @@ namespace GUI
 
 				//InitialSettings
 				el = document.CreateElement("InitialSettings");
-				document.AppendNode(el, "ConfigName", Core.AppConfig.Common.LastConfig);
+				document.AppendNode(el, "ConfigName", autoSave ? Core.AppConfig.Common.LastConfig : fileName);
 				document.AppendNode(el, "ConfigVersion", CurrentConfigVersion);
 				document.AppendNode(el, "SkinName", SkinName);
 				document.AppendNode(el, "NewsDetailPopupOpacity", Core.AppConfig.Appearance.NewsDetailPopupOpacity);

@@ -14,6 +14,7 @@ namespace GUI
     {
         private static readonly PageControl instance = new PageControl();
         private int _selectedPageIndex = -1;
+        private PageInfo _shownPage;
 
         public static PageControl Instance
         {
@@ -64,13 +65,14 @@ namespace GUI
             {
                 if (value < 0 || (Pages.Count > 0 && value >= Pages.Count))
                     return;
-                PageInfo old = _selectedPageIndex >= 0 && _selectedPageIndex < Pages.Count ? Pages[_selectedPageIndex] : null;
+                PageInfo old = _shownPage;
                 _selectedPageIndex = value;
                 if (Pages.Count == 0)
                     return;
                 PageInfo page = Pages[value];
                 if (old == page)
                     return;
+                _shownPage = page;
                 if (old != null)
                     foreach (var form in old.Forms.ToList())
                         form.HideEx();
@@ -153,8 +155,13 @@ namespace GUI
             return _pages.IndexOf(page);
         }
 
+        /// <summary>
+        /// Closes the pages' windows and drops the pages.
+        /// </summary>
         public void Clear()
         {
+            foreach (var form in _pages.SelectMany(p => p.Forms).ToList())
+                form.Close();
             _pages.Clear();
             GenerateOnChangeEvent();
         }

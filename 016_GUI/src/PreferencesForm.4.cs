@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Drawing;
+using System.Linq;
 using Core;
 using DevExpress.XtraEditors;
 
@@ -33,9 +34,17 @@ namespace GUI
         private IEnumerable<GUI.Services.HotkeyGroup> _hotkeyGroups;
         private GUI.Services.Hotkey _selectedHotkey;
 
+        /// <summary>
+        /// The section list on the left names the shown pages (their headers are hidden); the
+        /// focused section's page is shown.
+        /// </summary>
         public PreferencesForm()
         {
             InitializeComponent();
+            var sections = xtraTabControl.TabPages.Where(p => p.PageVisible).ToList();
+            gridSections.DataSource = sections.Select(p => new { Name = p.Text }).ToList();
+            gridViewSections.FocusedRowChanged += (s, e) => { if (e.FocusedRowHandle >= 0) xtraTabControl.SelectedTabPage = sections[e.FocusedRowHandle]; };
+            xtraTabControl.SelectedTabPage = sections[0];
         }
 
         /// <summary>

@@ -33,14 +33,14 @@ namespace Core
 
 		public long IdDefaultCertificate { get; set; }
 
-		private string m_LastAutoSave;
+		private string m_LastAutoSave = "";
 		public string LastAutoSave
 		{
 			get { return m_LastAutoSave; }
 			set { m_LastAutoSave = value; }
 		}
 
-		private string m_LastConfig;
+		private string m_LastConfig = "";
 		public string LastConfig
 		{
 			get { return m_LastConfig; }
@@ -475,7 +475,7 @@ namespace Core
 			}
 		}
 
-		private int robotExtendedLogMb;
+		private int robotExtendedLogMb = 1;
 		public int RobotExtendedLogMb
 		{
 			get { return robotExtendedLogMb; }
@@ -646,7 +646,7 @@ namespace Core
 		}
 
 		public int IdeaRequestTimeout { get; set; }
-		public string IdeaApiServer { get; set; }
+		public string IdeaApiServer { get; set; } = "";
 
         public int RestRequestTimeout { get; set; }
         public string RestApiServer { get; set; }

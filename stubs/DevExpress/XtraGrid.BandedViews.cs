@@ -212,6 +212,51 @@ namespace DevExpress.XtraGrid.Views.BandedGrid
 
         protected virtual void EndBandSizing() { Painter.StopSizing(); }
         protected virtual void EndColumnSizing() { Painter.StopSizing(); }
+
+        // The layout also keeps each column's band, its place in the band and its row/column position there.
+        public override void SaveLayoutToStream(System.IO.Stream stream, OptionsLayoutBase options)
+        {
+            var ms = new System.IO.MemoryStream();
+            base.SaveLayoutToStream(ms, options);
+            ms.Position = 0;
+            var doc = System.Xml.Linq.XElement.Load(ms);
+            foreach (var e in doc.Elements("Column"))
+                if (Columns.FirstOrDefault(c => c.Name == (string)e.Attribute("Name")) is BandedGridColumn col && col.OwnerBand != null)
+                    e.Add(new System.Xml.Linq.XAttribute("Band", col.OwnerBand.Name), new System.Xml.Linq.XAttribute("BandPlace", col.OwnerBand.Columns.IndexOf(col)),
+                        new System.Xml.Linq.XAttribute("RowIndex", col.RowIndex), new System.Xml.Linq.XAttribute("ColVIndex", col.ColVIndex));
+            doc.Save(stream);
+        }
+
+        public override void RestoreLayoutFromStream(System.IO.Stream stream, OptionsLayoutBase options)
+        {
+            System.Xml.Linq.XElement doc;
+            try { doc = System.Xml.Linq.XElement.Load(stream); } catch (System.Xml.XmlException) { return; }
+            var ms = new System.IO.MemoryStream();
+            doc.Save(ms);
+            ms.Position = 0;
+            BeginUpdate();
+            try
+            {
+                foreach (var e in doc.Elements("Column").Where(x => x.Attribute("Band") != null).OrderBy(x => (int?)x.Attribute("BandPlace") ?? 0))
+                {
+                    var col = Columns.FirstOrDefault(c => c.Name == (string)e.Attribute("Name")) as BandedGridColumn;
+                    var band = FindBand(Bands, (string)e.Attribute("Band"));
+                    if (col == null || band == null) continue;
+                    band.Columns.Add(col);
+                    col.RowIndex = (int?)e.Attribute("RowIndex") ?? 0;
+                    col.ColVIndex = (int?)e.Attribute("ColVIndex") ?? -1;
+                }
+                base.RestoreLayoutFromStream(ms, options);
+            }
+            finally { EndUpdate(); }
+        }
+
+        static GridBand FindBand(IEnumerable<GridBand> bands, string name)
+        {
+            foreach (var b in bands)
+                if ((b.Name == name ? b : FindBand(b.Children, name)) is GridBand found) return found;
+            return null;
+        }
     }
 
     public class AdvBandedGridView : BandedGridView

@@ -204,6 +204,8 @@ namespace DevExpress.XtraGrid.Views.Base
         {
             dataController.SetSource(source, member);
             BuildRows();
+            // A new data source focuses its first row unless the focused one is still a row.
+            if (!IsValidRowHandle(focusedRowHandle)) SetFocusedRow(rows.Count > 0 ? 0 : GridControl.InvalidRowHandle);
         }
 
         protected internal virtual GridColumn CreateColumn() { return new GridColumn(); }

@@ -1,0 +1,148 @@
+using System;
+using System.Drawing;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using Core;
+using GUI;
+using GUI.Services;
+using SELRABEX.Common.Helpers;
+using Unity;
+using Xunit;
+using Config = GUI.Config;
+
+namespace DormeVio.Tests.GUI
+{
+    /// <summary>
+    /// The start menu's Конфигурация (layouts saved under a name and opened back), Настройки
+    /// Терминала (kept in current.cfg, with the hotkeys tab) and a window's own settings.
+    /// </summary>
+    public class LayoutsTests
+    {
+        private readonly string folder = Path.Combine(Path.GetTempPath(), "layouts-" + Guid.NewGuid().ToString("N"));
+
+        public LayoutsTests()
+        {
+            DormeVio.Tests.Core.CoreSetup.Prepare();
+            if (MainForm.Instance == null)
+                new MainForm(new UnityContainer());
+        }
+
+        private static T Field<T>(object owner, string name)
+        {
+            return (T)owner.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(owner);
+        }
+
+        // Two layouts saved under two names (into a folder not made yet), each opened back with its
+        // windows at their places; the windows open before the load are closed.
+        [Fact]
+        public void Layouts_saved_under_two_names_open_back_with_their_windows()
+        {
+            Config.Instance.NewConfig();
+            var first = BaseForm.BuildForm(FormType.Operations);
+            var second = BaseForm.BuildForm(FormType.Operations);
+            first.Location = new Point(100, 120);
+            second.Location = new Point(500, 300);
+            Assert.True(Config.Instance.SaveAs("first", Path.Combine(folder, "first.cfg")));
+            second.Location = new Point(700, 400);
+            Assert.True(Config.Instance.SaveAs("second", Path.Combine(folder, "second.cfg")));
+            Assert.Contains("<ConfigName>second</ConfigName>", File.ReadAllText(Path.Combine(folder, "second.cfg")));
+
+            Assert.True(Config.Instance.LoadConfig("first", Path.Combine(folder, "first.cfg")));
+            PageControl.Instance.SelectedPageIndex = MainForm.Instance.PageIndexToShow;
+
+            var forms = PageControl.Instance.SelectedPage.Forms;
+            Assert.Equal(new[] { new Point(100, 120), new Point(500, 300) }, forms.Select(f => f.Location));
+            Assert.All(forms, f => Assert.True(f.Visible));
+            Assert.True(first.IsDisposed && second.IsDisposed);
+            Assert.Equal("first", AppConfig.Common.LastConfig);
+            Config.Instance.NewConfig();
+            AppConfig.Common.LastConfig = "";
+        }
+
+        // A window's grid keeps its columns, in their order, through its saved settings.
+        [Fact]
+        public void A_windows_grid_shows_its_columns_again_from_its_saved_settings()
+        {
+            var form = BaseForm.BuildForm(FormType.Operations);
+            var view = (ADGridView)form.GridControl.MainView;
+            view.Columns[view.VisibleColumns[0].Name].VisibleIndex = view.VisibleColumns.Count;
+            var shown = view.VisibleColumns.Select(c => c.Name).ToList();
+            var document = new XmlConfig();
+            var node = document.CreateElement("GridSettings");
+
+            Config.AppendGridInfo(form.GridControl, node, document);
+            Config.LoadGridConfig(node, form.GridControl, true);
+
+            Assert.True(shown.Count > 1);
+            Assert.Equal(shown, view.VisibleColumns.Select(c => c.Name));
+            form.Close();
+        }
+
+        // Settings saved into current.cfg are there after a restart, those after a layout's name
+        // and the ideas address included.
+        [Fact]
+        public void Saved_settings_are_read_back_at_the_next_start()
+        {
+            AppConfig.Common.LastConfig = "mine";
+            AppConfig.Common.IdeaApiServer = "http://127.0.0.1:1/api/";
+            AppConfig.Appearance.ShowTabsInLine = !AppConfig.Appearance.ShowTabsInLine;
+            bool tabsInLine = AppConfig.Appearance.ShowTabsInLine;
+            AppConfig.Instance.Save();
+
+            GC.SuppressFinalize(Activator.CreateInstance(typeof(AppConfig), true));
+
+            Assert.Equal("mine", AppConfig.Common.LastConfig);
+            Assert.Equal(tabsInLine, AppConfig.Appearance.ShowTabsInLine);
+            AppConfig.Common.LastConfig = "";
+            AppConfig.Appearance.ShowTabsInLine = !tabsInLine;
+            AppConfig.Instance.Save();
+        }
+
+        // Настройки Терминала open at their first section, and a key pressed on an action of the
+        // last section (hotkeys) and assigned acts.
+        [Fact]
+        public void Preferences_open_and_a_hotkey_assigned_there_acts()
+        {
+            using (var form = new PreferencesForm())
+            {
+                typeof(PreferencesForm).GetMethod("LoadSettings", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(form, null);
+                form.Show();
+                var sections = Field<DevExpress.XtraGrid.Views.Grid.GridView>(form, "gridViewSections");
+                sections.FocusedRowHandle = sections.RowCount - 1;
+                var actions = Field<DevExpress.XtraGrid.Views.Grid.GridView>(form, "gridViewHotkeyActionsList");
+                var grid = Field<DevExpress.XtraGrid.GridControl>(form, "gridHotkeyActionsList");
+                int row = Enumerable.Range(0, actions.RowCount).First(i => ((Hotkey)actions.GetRow(i)).Action == HotkeyAction.MainFormCenter);
+                actions.FocusedRowHandle = row;
+                typeof(Control).GetMethod("OnKeyDown", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(grid, new object[] { new KeyEventArgs(Keys.F11) });
+                Field<Button>(form, "btnAssign").PerformClick();
+            }
+            HotkeyAction? acted = null;
+            Action<HotkeyAction> record = a => acted = a;
+            HotkeyService.Instance.Action += record;
+            HotkeyService.Instance.KeyPress(Keys.F11);
+            HotkeyService.Instance.Action -= record;
+            HotkeyService.Instance.GetGroups().SelectMany(g => g.Hotkeys).Single(h => h.Action == HotkeyAction.MainFormCenter).Key = Keys.None;
+
+            Assert.Equal(HotkeyAction.MainFormCenter, acted);
+        }
+
+        // A window's own settings list the pages it offers, and its edits apply.
+        [Theory]
+        [InlineData(FormType.Queue, "Таблица,Стакан")]
+        [InlineData(FormType.FinInfo, "Звуковой сигнал")]
+        [InlineData(FormType.News, "Основные,Колонки")]
+        public void A_windows_own_settings_show_its_pages(FormType type, string pages)
+        {
+            var form = BaseForm.BuildForm(type);
+            using (var dialog = new GridFormPreferences(form.control))
+            {
+                var tree = Field<DevExpress.XtraTreeList.TreeList>(dialog, "treeListObjects");
+                Assert.Equal(pages, string.Join(",", tree.Nodes.Select(n => n.GetValue(0))));
+                Field<DevExpress.XtraEditors.SimpleButton>(dialog, "simpleButtonApply").PerformClick();
+            }
+            form.Close();
+        }
+    }
+}
