@@ -521,6 +521,15 @@ namespace GUI
         public event ShowPopupEvent ShowPopup;
 
         /// <summary>
+        /// Asks the hosting form to show the context menu at a screen point.
+        /// </summary>
+        protected void OnShowPopup(Point p)
+        {
+            if (ShowPopup != null)
+                ShowPopup(p);
+        }
+
+        /// <summary>
         /// Raised before the context menu opens (it may be cancelled).
         /// </summary>
         public event System.ComponentModel.CancelEventHandler BeforePopup;

@@ -1573,7 +1573,11 @@ namespace ChartEngines
 
         protected override void OnPaintBackground(PaintEventArgs e)
         {
-            // The whole area is painted by DrawChart.
+            // DrawChart paints the whole area once the chart is active and has panels; until then the background is painted here.
+            if (Active && ChartPanels.Count > 0)
+                return;
+            InitBackgroundBrushes(ClientRectangle);
+            e.Graphics.FillRectangle(_activeBackgroundBrush, ClientRectangle);
         }
 
         protected override void OnResize(EventArgs e)

@@ -74,6 +74,43 @@ namespace DevExpress.XtraEditors
         public virtual Skins.XtraForm.FormPainter FormPainter { get { return formPainter ?? (formPainter = CreateFormBorderPainter()); } protected set { formPainter = value; } }
         protected virtual bool SupportAdvancedTitlePainting { get { return true; } }
         protected virtual Skins.XtraForm.FormPainter CreateFormBorderPainter() { return null; }
+
+        /// <summary>The stand-in has no skinned frame: the painter's caption is a strip at the top of the window (none without painter or border).</summary>
+        int CaptionStripHeight { get { return FormBorderStyle == FormBorderStyle.None || FormPainter == null ? 0 : FormPainter.GetCaptionHeight(); } }
+        /// <summary>Docked controls lie below the caption strip.</summary>
+        public override Rectangle DisplayRectangle
+        {
+            get { var r = base.DisplayRectangle; int h = CaptionStripHeight; return new Rectangle(r.X, r.Y + h, r.Width, Math.Max(0, r.Height - h)); }
+        }
+        protected override void OnPaint(PaintEventArgs e)
+        {
+            base.OnPaint(e);
+            if (CaptionStripHeight > 0) using (var cache = new Utils.Drawing.GraphicsCache(e.Graphics)) FormPainter.Paint(cache);
+        }
+        /// <summary>Mouse on the caption strip goes to the painter; a press it leaves moves the window, as a caption does.</summary>
+        Point dragFrom = Point.Empty;
+        protected override void OnMouseDown(MouseEventArgs e)
+        {
+            if (CaptionStripHeight > 0 && e.Y < CaptionStripHeight && !FormPainter.OnMouseDown(e) && e.Button == MouseButtons.Left) dragFrom = e.Location;
+            base.OnMouseDown(e);
+        }
+        protected override void OnMouseUp(MouseEventArgs e)
+        {
+            dragFrom = Point.Empty;
+            if (CaptionStripHeight > 0) FormPainter.OnMouseUp(e);
+            base.OnMouseUp(e);
+        }
+        protected override void OnMouseMove(MouseEventArgs e)
+        {
+            if (dragFrom != Point.Empty) Location = new Point(Left + e.X - dragFrom.X, Top + e.Y - dragFrom.Y);
+            else if (CaptionStripHeight > 0) FormPainter.OnMouseMove(e);
+            base.OnMouseMove(e);
+        }
+        protected override void OnMouseLeave(EventArgs e)
+        {
+            if (CaptionStripHeight > 0) FormPainter.OnMouseLeave();
+            base.OnMouseLeave(e);
+        }
     }
 
     public class XtraUserControl : UserControl

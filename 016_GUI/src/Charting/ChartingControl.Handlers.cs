@@ -40,6 +40,9 @@ namespace GUI.Charting
         {
             ToolBarAction.CursorDefault, ToolBarAction.CursorTarget, ToolBarAction.CursorTargetWithInfo
         };
+        /// <summary>The timeframes of the timeframe menu: minutes, hours, days.</summary>
+        private static readonly ToolBarAction[] _PeriodActions = Enum.GetValues(typeof(ToolBarAction)).Cast<ToolBarAction>().Distinct().Where(a =>
+            new[] { AdSubMenus.asmMinutes, AdSubMenus.asmHours, AdSubMenus.asmDays }.Contains(GUIObjectPropertiesControl.GetDescriptionAttribute<ToolbarActionAttribute>(a)?.SubMenu ?? AdSubMenus.asmUnused)).ToArray();
 
         private Dictionary<Type, string> CreateLoadedPrimitives()
         {
@@ -189,7 +192,11 @@ namespace GUI.Charting
         private void ChartEngine_PreMouseDown(TorlafenChart chart, MouseEventArgs e, out bool cancel)
         {
             Active = true;
-            cancel = false;
+            // A press on a navigation or zoom button is the button's (back and forward act on the press).
+            AdImageButton button = null;
+            cancel = e.Button == MouseButtons.Left && MouseOnAnyToolbar(out button);
+            if (cancel)
+                ToolBarItemChecked(button.Action, true, false);
         }
 
         private void ChartEngine_PreMouseUp(TorlafenChart chart, MouseEventArgs e, out bool cancel)
@@ -197,6 +204,12 @@ namespace GUI.Charting
             // A dragged order label is dropped: the engine itself has nothing to do.
             cancel = ObjectToDrag != null;
             ObjectToDrag = null;
+            AdImageButton button;
+            if (!cancel && e.Button == MouseButtons.Left && MouseOnAnyToolbar(out button))
+            {
+                cancel = true;
+                ToolBarItemChecked(button.Action, true, true);
+            }
         }
 
         private void ChartEngine_PreMouseDoubleClick(TorlafenChart chart, MouseEventArgs e, out bool cancel)
@@ -274,6 +287,36 @@ namespace GUI.Charting
         private void ChartEngine_AfterDrawChart(IChartEngine chart)
         {
             Updated = DateTime.Now;
+            // The navigation and zoom buttons lie over the drawn chart.
+            if (TopPanels != null && _chartEngine.IsHandleCreated)
+                using (var g = _chartEngine.CreateGraphics())
+                    foreach (var panel in TopPanels)
+                        panel.Draw(g);
+        }
+
+        /// <summary>
+        /// Live bars: a trade changed candles of an instrument the chart shows; its last candles
+        /// at the chart's period are read again (the last one updated, a new one added).
+        /// </summary>
+        private void Aggregator_OnDataAggregated(IList<PointWithPeriod> changed)
+        {
+            if (IsDisposed || !IsHandleCreated)
+                return;
+            if (InvokeRequired)
+            {
+                BeginInvoke(new Action(() => Aggregator_OnDataAggregated(changed)));
+                return;
+            }
+            foreach (var master in GetMasters().Where(m => changed.Any(p => p.Id == m.IdFI.ToString() && p.PointType == (DataPointsEnum)(sbyte)m.dataKind)).ToList())
+            {
+                var points = Aggregator.GetNLastPoints(this, master.IdFI, Period, (DataPointsEnum)(sbyte)master.dataKind, 2, DaysCount, null, Aggregator.Round2Day);
+                if (points == null)
+                    continue;
+                foreach (var point in points)
+                    AddDataPoint(master, point, _chartEngine.PointsCount > 0 && DataPoint.SecondsFromDateTime(point.DateTime) <= _chartEngine.GetLastPointTime());
+                RecalculateIndicatorsForSeries(master, false);
+                ChartInvalidate();
+            }
         }
 
         private void ChartEngine_OneOfColorsChanged(object sender, TorlafenColorsCategory category, Color oldColor, Color newColor)
@@ -326,8 +369,9 @@ namespace GUI.Charting
 
         private void ChartEngine_MouseUp(object sender, MouseEventArgs e)
         {
-            if (e.Button == MouseButtons.Right && popupMenuBase != null)
-                popupMenuBase.ShowPopup(_chartEngine.PointToScreen(e.Location));
+            // The hosting form shows the menu (built on first use).
+            if (e.Button == MouseButtons.Right)
+                OnShowPopup(_chartEngine.PointToScreen(e.Location));
         }
 
         private void ChartEngine_MouseWheel(object sender, MouseEventArgs e)
@@ -347,10 +391,49 @@ namespace GUI.Charting
             VisibleEx = BaseForm == null || BaseForm.Visible;
         }
 
+        /// <summary>
+        /// A caption button: the instrument picker, the timeframe, indicator and drawing menus
+        /// under the button, the order panel; the others as their toolbar action.
+        /// </summary>
         private void parent_FormCaptionButtonPressed(ADCaptionButton button)
         {
-            if (button?.Action != null)
-                DoSomeDrawing(button.Action.Action);
+            if (button?.Action == null)
+                return;
+            var under = BaseForm.PointToScreen(new Point(button.ButtonRectangle.Left, button.ButtonRectangle.Bottom));
+            switch (button.Action.Action)
+            {
+                case ToolBarAction.SymbolForChart:
+                case ToolBarAction.SymbolObjectForChart:
+                case ToolBarAction.SymbolMarketForChart:
+                    var picked = InstrumentsControl.SelectSingleSymbol(BaseForm, BaseForm.Filter);
+                    if (picked != null && picked.SecurityID > 0)
+                        BaseForm.Filter = picked;
+                    break;
+                case ToolBarAction.ChartMenuTimeframes:
+                    PeriodsStrip.Show(under);
+                    break;
+                case ToolBarAction.Indicators:
+                    // The user's script indicators follow the standard ones, as the library has them now.
+                    foreach (var item in StandardIndicatorsStrip.Items.Cast<ToolStripItem>().Where(i => (i.Tag as ToolBarActionAndData)?.Action == ToolBarAction.IndFromUserScript).ToList())
+                        StandardIndicatorsStrip.Items.Remove(item);
+                    foreach (var script in ScriptLibrary.GetIndicatorsList())
+                        StandardIndicatorsStrip.AddItem(item_IndicatorClick, script.Name, null, new ToolBarActionAndData(ToolBarAction.IndFromUserScript, script, AdSubMenus.asmUnused), false);
+                    StandardIndicatorsStrip.Show(under);
+                    break;
+                case ToolBarAction.Drawing:
+                    StandardPrimitivesStrip.Show(under);
+                    break;
+                case ToolBarAction.EnableTrade:
+                    TradingStateChanged();
+                    break;
+                case ToolBarAction.NavigationBack:
+                case ToolBarAction.NavigationForward:
+                    ToolBarItemChecked(button.Action, button.Checked, false);
+                    break;
+                default:
+                    ToolBarItemChecked(button.Action, button.Checked, true);
+                    break;
+            }
         }
 
         private void parent_OnButtonChecked(ADCaptionButton button, bool from, bool to)
@@ -813,7 +896,7 @@ namespace GUI.Charting
                 if (indicatorTypes == null)
                 {
                     var types = new Dictionary<IndicatorsList, Type>();
-                    foreach (var t in new[] { typeof(ciADX), typeof(ciATR), typeof(ciCommodityChannelIndex), typeof(ciRSI), typeof(ciSMA), typeof(ciEMA), typeof(ciMACD), typeof(ciBollinger), typeof(ciMFI), typeof(ciEnvelopes), typeof(ciParabolicSAR), typeof(ciWMA), typeof(ciMomentum), typeof(ciROC), typeof(ciAwesomeOscillator), typeof(ciVolume), typeof(ciOpenInterest), typeof(ciComposite), typeof(ciScriptIndicator) })
+                    foreach (var t in new[] { typeof(ciADX), typeof(ciATR), typeof(ciCommodityChannelIndex), typeof(ciRSI), typeof(ciSMA), typeof(ciEMA), typeof(ciMACD), typeof(ciBollinger), typeof(ciMFI), typeof(ciEnvelopes), typeof(ciParabolicSAR), typeof(ciWMA), typeof(ciMomentum), typeof(ciROC), typeof(ciAwesomeOscillator), typeof(ciVolume), typeof(ciOpenInterest), typeof(ciComposite), typeof(ciScriptIndicator), typeof(ciStochastic), typeof(ciBidAskVolume) })
                     {
                         var typeField = t.GetField("_IndicatorType", BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public);
                         if (typeField != null && typeField.GetValue(null) is IndicatorsList)

@@ -822,7 +822,32 @@ namespace GUI.Charting
             OrderModule.SelectedSubAccount = idSubAccount.ToString();
         }
 
-        public int GroupInstrument { get; set; }
+        /// <summary>
+        /// The chart's caption toolbar; the drawing tools show pressed while their mode is on.
+        /// </summary>
+        public override IEnumerable<ToolBarActionAndData> GetAllowedActions()
+        {
+            var actions = ChartManager.Instance.GetAllowedActions(this);
+            foreach (var action in actions.Where(a => a.Action == ToolBarAction.Trend || a.Action == ToolBarAction.TrendRay || a.Action == ToolBarAction.Level || a.Action == ToolBarAction.DrawVertical))
+                action.ButtonIsChecked = DrawingButtonIsChecked;
+            return actions;
+        }
+
+        /// <summary>
+        /// A linked window's instrument becomes the chart's (through the form's filter, as the
+        /// chart's own picker does).
+        /// </summary>
+        public int GroupInstrument
+        {
+            get { return GetMainSecurity(); }
+            set
+            {
+                if (BaseForm != null)
+                    BaseForm.Filter = new Filter(value);
+                else
+                    SetMainSecurity(value, false);
+            }
+        }
         public int GroupObject { get; set; }
         public int GroupSubAccount { get; set; }
         public long GroupNumEDocument { get; set; }

@@ -178,6 +178,7 @@ namespace GUI.Charting
             //menu items
             PeriodsStrip.Renderer = new AdContextMenuStripRenderer();
             PeriodsStrip.MouseLeave += Strip_MouseLeave;
+            PrepareMenuItems(PeriodsStrip, _PeriodActions, item_ImageStripClick);
 
             TimeLine = new AcTimeLine(this);
             TradingAreaColors = new TradingArea(this);
@@ -470,6 +471,7 @@ namespace GUI.Charting
             ChartManager.Instance.RegisterChart(this);
 
             QuotesManager.Instance.OnQuotesUpdated += Instance_OnQuotesUpdated;
+            Aggregator.OnDataAggregated += Aggregator_OnDataAggregated;
             // Date pickers are built once the form's custom buttons have been initialised, not
             // during construction.
             BaseForm.CustomButtonsInited += _ => InitDatePickers();

@@ -210,6 +210,8 @@ namespace GUI.Charting
                     args = new object[] { this["Fast"], this["Slow"], 0, SELRABEX.Common.DataStructures.OhlcStreams.Bar, this["UpColor"], this["DownColor"] };
                     break;
                 case IndicatorsList.ATR:
+                    args = new object[] { this["Period"], 0, SELRABEX.Common.DataStructures.OhlcStreams.Bar };// period, slave, stream 
+                    break;
                 case IndicatorsList.StdDev:
                     {
                         SeriesStyle style = (SeriesStyle)this["Visualisation"];
@@ -362,6 +364,7 @@ namespace GUI.Charting
                 case IndicatorsList.StdDev:
                 case IndicatorsList.DrawingMA:
                 case IndicatorsList.DrawingEMA:
+                case IndicatorsList.ilBidAskVolume:
                     args = new object[] { 0, SELRABEX.Common.DataStructures.OhlcStreams.Bar, SeriesStyle.Histogram };// slave, stream, style 
                     break;
                 case IndicatorsList.OBV:

@@ -1,0 +1,159 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using Core.DataAggregation;
+using DevExpress.Utils.Drawing;
+using DormeVio.Tests.Core;
+using SELRABEX.Common.DataStructures;
+using Xunit;
+using GUI;
+using GUI.Charting;
+
+namespace DormeVio.Tests.GUI
+{
+    /// <summary>
+    /// The chart window as the start menu opens it: its caption buttons, its link group, its
+    /// right-click menu, its live bars and the toolbar indicators it adds.
+    /// </summary>
+    public class ChartWindowTests
+    {
+        private const int IdFi = 991301;
+
+        public ChartWindowTests()
+        {
+            CoreSetup.Prepare();
+        }
+
+        private static AllTradeEntity Trade(int idFi, int minute, double price, long tradeNo, long qty = 1, OrderDirection side = OrderDirection.Buy)
+        {
+            return new AllTradeEntity { IdFI = idFi, TradeTime = new DateTime(2024, 3, 4, 10, 0, 0).AddMinutes(minute), Price = price, Qty = qty, TradeNo = tradeNo, BuySell = side };
+        }
+
+        /// <summary>
+        /// A chart of the instrument (5-minute bars from the trades): in a window as Создать окно > График
+        /// makes it, or on a bare form as the other chart tests do.
+        /// </summary>
+        private static ChartingControl OpenChart(int idFi, int bars, bool window = true)
+        {
+            DataAggregator.Instance.SubscribeToAggregate(idFi, 5, DataPointsEnum.OHLCV);
+            for (int i = 0; i < bars; i++)
+                DataAggregator.Instance.AddTrade(Trade(idFi, i * 5, 100 + (i % 3) * 2 - (i % 2), idFi * 100L + i, 10 + i, i % 2 == 0 ? OrderDirection.Buy : OrderDirection.Sell));
+            var form = window ? new BaseForm(FormType.Chart, new Filter(idFi), false, false) { Width = 1400 } : new BaseForm();
+            var chart = window ? (ChartingControl)form.control : new ChartingControl(form, DataAggregator.Instance, null);
+            form.Filter = new Filter(idFi);
+            return chart;
+        }
+
+        private static void Click(ADFormPainter painter, ToolBarAction action)
+        {
+            var button = painter.CustomButtons.First(b => b.Action.Action == action);
+            var at = new MouseEventArgs(MouseButtons.Left, 1, button.ButtonRectangle.X + 2, button.ButtonRectangle.Y + 2, 0);
+            painter.OnMouseDown(at);
+            painter.OnMouseUp(at);
+        }
+
+        // The chart's caption holds its toolbar (instrument, timeframe, drawing tools,
+        // indicators, trading); a press on a tool turns its drawing mode on, the timeframe
+        // button opens the list of timeframes.
+        [Fact]
+        public void Caption_buttons_reach_the_chart()
+        {
+            var chart = OpenChart(IdFi, 3);
+            var painter = (ADFormPainter)chart.BaseForm.ActualFormPainter;
+            painter.InitCustomButtons();
+            using (var bitmap = new Bitmap(1400, 30))
+            using (var g = Graphics.FromImage(bitmap))
+                painter.DrawButtons(new GraphicsCache(g), false);
+
+            var actions = painter.CustomButtons.Select(b => b.Action.Action).ToList();
+            Assert.Contains(ToolBarAction.SymbolForChart, actions);
+            Assert.Contains(ToolBarAction.ChartMenuTimeframes, actions);
+            Assert.Contains(ToolBarAction.Indicators, actions);
+
+            Click(painter, ToolBarAction.Level);
+            Assert.True(chart.CheckMode(ToolBarAction.Level));
+            Click(painter, ToolBarAction.ChartMenuTimeframes);
+            Assert.True(chart.PeriodsStrip.Visible);
+            Assert.Contains(chart.PeriodsStrip.Items.Cast<ToolStripItem>(), i => i.Text == "1 час");
+            chart.PeriodsStrip.Close();
+        }
+
+        // A window of the chart's link group that picks another instrument makes it the chart's.
+        [Fact]
+        public void Link_group_changes_the_instrument()
+        {
+            var chart = OpenChart(IdFi + 1, 3);
+            DataAggregator.Instance.SubscribeToAggregate(IdFi + 2, 5, DataPointsEnum.OHLCV);
+            DataAggregator.Instance.AddTrade(Trade(IdFi + 2, 0, 50, 1));
+
+            ((IGroupOutsideSelection)chart).GroupInstrument = IdFi + 2;
+
+            Assert.Equal(IdFi + 2, chart.GetMaster().IdFI);
+        }
+
+        // A right click on the chart asks its window for the menu, which then holds the chart's items.
+        [Fact]
+        public void Right_click_opens_the_windows_menu()
+        {
+            var chart = OpenChart(IdFi + 3, 3);
+            Point? asked = null;
+            chart.ShowPopup += p => asked = p;
+
+            typeof(Control).GetMethod("OnMouseUp", BindingFlags.NonPublic | BindingFlags.Instance)
+                .Invoke(chart.ChartEngine, new object[] { new MouseEventArgs(MouseButtons.Right, 1, 10, 10, 0) });
+
+            Assert.NotNull(asked);
+            Assert.Contains(chart.popupMenuBase.ItemLinks.Cast<DevExpress.XtraBars.BarItemLink>(),
+                l => l.Item.Caption == "Настройки" && l.Item.Visibility == DevExpress.XtraBars.BarItemVisibility.Always);
+        }
+
+        // A trade after the chart opened updates its last bar, and one of a later period adds a bar by itself.
+        [Fact]
+        public void Trades_make_live_bars()
+        {
+            var chart = OpenChart(IdFi + 4, 3, false);
+            var handle = chart.Handle;
+            var master = chart.GetMaster();
+            ChartEngines.Interfaces.IAcValue first, last;
+
+            DataAggregator.Instance.AddTrade(Trade(IdFi + 4, 11, 120, 9001));
+            Assert.True(chart.ChartEngine.TryGetFirstAndLastPoints4Series(master.SystemId, out first, out last));
+            Assert.Equal(3, chart.ChartEngine.PointsCount);
+            Assert.Equal(120d, ((OhlcvDataPointEntity)last.Value).High);
+
+            DataAggregator.Instance.AddTrade(Trade(IdFi + 4, 16, 90, 9002));
+            Assert.True(chart.ChartEngine.TryGetFirstAndLastPoints4Series(master.SystemId, out first, out last));
+            Assert.Equal(4, chart.ChartEngine.PointsCount);
+            Assert.Equal(90d, ((OhlcvDataPointEntity)last.Value).Close);
+            Assert.Equal(new DateTime(2024, 3, 4, 10, 15, 0), last.Time);
+        }
+
+        // The toolbar's Stochastic and bid/ask volume are drawn on the bars; a saved ATR is built again with its period.
+        [Fact]
+        public void Toolbar_stochastic_bidask_volume_and_saved_atr()
+        {
+            var chart = OpenChart(IdFi + 5, 20, false);
+            var master = chart.GetMaster();
+            ChartEngines.Interfaces.IAcValue first, last;
+
+            var stochastic = (ComplexIndicator)chart.Action4Indicator(new ToolBarActionAndData(ToolBarAction.IndStoch, null, AdSubMenus.asmUnused), master);
+            Assert.IsType<ciStochastic>(stochastic);
+            Assert.True(chart.ChartEngine.TryGetFirstAndLastPoints4Series(stochastic.GetAllSeries().First.Value, out first, out last));
+            Assert.InRange(last.ValueAsDouble, 0.0, 100.0);
+
+            var bidAsk = (ComplexIndicator)chart.Action4Indicator(new ToolBarActionAndData(ToolBarAction.IndBidAskVolume, null, AdSubMenus.asmUnused), master);
+            Assert.IsType<ciBidAskVolume>(bidAsk);
+            Assert.True(chart.ChartEngine.TryGetFirstAndLastPoints4Series(bidAsk.GetAllSeries().First.Value, out first, out last));
+            var lastBar = DataAggregator.Instance.GetNLastPoints(chart, master.IdFI, 5, DataPointsEnum.OHLCV, 1, 10, null, false).Last.Value as OhlcvDataPointEntity;
+            Assert.Equal(lastBar.Volume - 2 * lastBar.VolumeAsk, last.ValueAsDouble);
+
+            var atr = (ciATR)chart.Action4Indicator(new ToolBarActionAndData(ToolBarAction.IndATR, null, AdSubMenus.asmUnused), master);
+            atr.Period = 7;
+            var again = ChartingControl.BuildIndicator(chart, master, new IndicatorDefinition(atr));
+            Assert.Equal(7d, Assert.IsType<ciATR>(again).Period);
+        }
+    }
+}
