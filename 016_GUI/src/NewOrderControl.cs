@@ -112,8 +112,8 @@ namespace GUI
 
         private void InitializeComponent()
         {
-            newOrderInstrumentSelection = new NewOrderInstrumentSelection(NewOrderInstrumentFilter.Standard, OrderUpdated, IdFiChanged) { Dock = DockStyle.Top, Name = "newOrderInstrumentSelection" };
             labelOrder = new LabelControl { Dock = DockStyle.Fill, Name = "labelOrder", AutoSizeMode = LabelAutoSizeMode.None };
+            newOrderInstrumentSelection = new NewOrderInstrumentSelection(NewOrderInstrumentFilter.Standard, OrderUpdated, IdFiChanged) { Dock = DockStyle.Top, Name = "newOrderInstrumentSelection" };
             buttonSend = new SimpleButton { Dock = DockStyle.Right, Width = 100, Text = "Отправить", Name = "buttonSend" };
             buttonSend.Click += (s, e) => SendOrder();
             panelSend = new PanelControl { Dock = DockStyle.Top, Height = 30, Name = "panelSend" };

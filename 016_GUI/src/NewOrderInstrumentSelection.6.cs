@@ -404,6 +404,7 @@ namespace GUI
             {
                 _parentControl.SelectedSubAccount = lookUpEditSubAccount.EditValue.ToString();
             }
+            SelectedSubAccountCodeOrigin = lookUpEditSubAccount.EditValue?.ToString();
 
             if (id != -1)
             {

@@ -26,6 +26,7 @@ namespace FrontEnd
             EntityType.MarketBoard, EntityType.ObjectEntity, EntityType.FinInstrument, EntityType.SubAccountRazdel,
             EntityType.ClientSubAccount, EntityType.ClientMoneyAccount, EntityType.Account, EntityType.PositionTablePart,
             EntityType.OrdersTablePart, EntityType.FinInfoEntity, EntityType.FinInfoExt, EntityType.OrderBookEntity, EntityType.AllTradeEntity,
+            EntityType.ObjectType, EntityType.AllowedOrderParams,
         };
 
         private readonly object _lock = new object();
@@ -34,7 +35,9 @@ namespace FrontEnd
         private readonly Dictionary<long, OrderEntity> _orders = new Dictionary<long, OrderEntity>();
         private readonly Dictionary<int, ClientSubAccPositionEntity> _positions = new Dictionary<int, ClientSubAccPositionEntity>();
         private readonly string _subAccount;
-        private long _numEDocument = 1000000;
+        // numbered on from the start's second, so a terminal that saw an earlier run's orders
+        // gets new numbers
+        private long _numEDocument = DateTime.UtcNow.Ticks / TimeSpan.TicksPerSecond % 10000000 * 100;
         private long _tradeNo = 5000000;
 
         /// <summary>
@@ -88,17 +91,26 @@ namespace FrontEnd
                 switch (flow)
                 {
                     case EntityType.MarketBoard:
-                        list.Add(new MarketBoardEntity { IdMarketBoard = Board, CodeMarketBoard = "EQxx", NameMarketBoard = "Shares", RCode = "EQxx", IdObjectCurrency = IdMoney, Version = 1 });
+                        list.Add(new MarketBoardEntity { IdMarketBoard = Board, IdBoardType = 1, CodeMarketBoard = "EQxx", NameMarketBoard = "Shares", RCode = "EQxx", IdObjectCurrency = IdMoney, Version = 1 });
                         break;
                     case EntityType.ObjectEntity:
                         list.Add(new ObjectEntity { IdObject = IdMoney, SymbolObject = "RUB", NameObject = "Rouble", IsEnabledObject = true, Nominal = 1, Version = 1 });
-                        list.AddRange(_instruments.Values.Select(i => new ObjectEntity { IdObject = i.IdObject, SymbolObject = i.Symbol, NameObject = i.Name, IdObjectFaceUnit = IdMoney, IsEnabledObject = true, Nominal = 1, Version = 1 }));
+                        list.AddRange(_instruments.Values.Select(i => new ObjectEntity { IdObject = i.IdObject, IdObjectType = ObjectType.AO, SymbolObject = i.Symbol, NameObject = i.Name, IdObjectFaceUnit = IdMoney, IsEnabledObject = true, Nominal = 1, Version = 1 }));
+                        break;
+                    case EntityType.ObjectType:
+                        list.Add(new ObjectTypeEntity { IdObjectType = ObjectType.AO, CodeObjectType = "AO", NameObjectType = "Ordinary shares", ShortNameObjectType = "AO", IdObjectGroup = ObjectGroup.Stocks, Version = 1 });
+                        break;
+                    case EntityType.AllowedOrderParams:
+                        // shares trade on the board at a limit price or at the market, for the
+                        // session, in pieces
+                        list.Add(new AllowedOrderParamEntity { IdAllowedOrderParams = 1, IdObjectGroup = ObjectGroup.Stocks, IdMarketBoard = Board, IdDocumentType = DocumentType.TRD, IdOrderType = OrderType.LMT, IdQuantityType = QuantityType.QTY, IdPriceType = PriceType.LastPrice, IdLifeTime = LifeTime.DAY, Version = 1 });
+                        list.Add(new AllowedOrderParamEntity { IdAllowedOrderParams = 2, IdObjectGroup = ObjectGroup.Stocks, IdMarketBoard = Board, IdDocumentType = DocumentType.TRD, IdOrderType = OrderType.MKT, IdQuantityType = QuantityType.QTY, IdPriceType = PriceType.Market, IdLifeTime = LifeTime.DAY, Version = 1 });
                         break;
                     case EntityType.FinInstrument:
                         list.AddRange(_instruments.Values.Select(i => new FinInstrumentEntity { IdFi = i.IdFi, IdObject = i.IdObject, IdMarketBoard = Board, Version = 1 }));
                         break;
                     case EntityType.SubAccountRazdel:
-                        list.Add(new SubAccountRazdelEntity { IdSubAccount = IdSubAccount, IdRazdel = IdRazdel, IdAccount = IdAccount, CodeSubAccount = _subAccount, RCode = _subAccount, NameSubAccount = _subAccount, NameClient = "Test client", Version = 1 });
+                        list.Add(new SubAccountRazdelEntity { IdSubAccount = IdSubAccount, IdRazdel = IdRazdel, IdAccount = IdAccount, CodeSubAccount = _subAccount, RCode = "EQxx", NameSubAccount = _subAccount, NameClient = "Test client", Version = 1 });
                         break;
                     case EntityType.ClientSubAccount:
                         list.Add(new ClientSubAccountEntity { IdSubAccount = IdSubAccount, IdAccount = IdAccount, BackDate = DateTime.Today, Version = 1 });

@@ -1,0 +1,151 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using System.Windows.Forms;
+using Core;
+using FrontEnd;
+using SELRABEX.Common.DataStructures;
+using SELRABEX.Common.Helpers;
+using Xunit;
+using BaseForm = global::GUI.BaseForm;
+
+namespace DormeVio.Tests.GUI
+{
+	/// <summary>
+	/// A terminal signed in to the front end stand-in on 127.0.0.1 (as FrontEndTests signs in), with
+	/// its start bar built and preloaded as Program does, so the windows find the sub-accounts.
+	/// </summary>
+	public sealed class SignedInTerminal : IDisposable
+	{
+		public const string Login = "tester";
+		public readonly FrontEndServer Server;
+
+		public SignedInTerminal()
+		{
+			DormeVio.Tests.Core.CoreSetup.Prepare();
+			Server = new FrontEndServer(Login, "secret", 0);
+			Server.Start();
+			AppConfig.Connection.DefaultTcpPort = (ushort)Server.Port;
+			AppConfig.Connection.UseSSL = false;
+			var hosts = new Dictionary<FrontEndType, string>
+			{
+				{ FrontEndType.Web, "127.0.0.1" }, { FrontEndType.Trade, "127.1" }, { FrontEndType.Info, "127.0.1" },
+				{ FrontEndType.InfoDelayed, "127.0.1" }, { FrontEndType.Arch, "2130706433" },
+			};
+			foreach (var host in hosts)
+				ConnectionInfo.Instance.ConnectionIPs[host.Key] = new List<ConnectionIP> { new ConnectionIP(host.Value) };
+			if (global::GUI.MainForm.Instance == null)
+				new global::GUI.MainForm(null).PreLoad();
+			var request = new AuthenticationRequestEntity
+			{
+				ClientIp = "unknown", Login = Login, Password = "secret", ClientVersion = "1.0", DeveloperCode = "0_DEVELOPER-CODE-PLACEHOLDER",
+				ProtocolVersion = ConnectionManager.Instance.GetProtocolVersion(), OsVersion = "10.0", OsType = OsType.Windows, CryptoType = CryptoType.Standard,
+				CpuType = "x86", ClientType = ClientType.ElteRex, LocalTime = DateTime.Now, HomeDir = ApplicationPaths.Bin, FilesDir = ApplicationPaths.ElteRexDataFolder,
+				UserName = Environment.UserName, DeviceModel = "test",
+			};
+			Assert.NotNull(ADConnection.Instance);
+			AfterSignOut();
+			ConnectionManager.Instance.Authorize(ConnectionInfo.Instance.ConnectionIPs[FrontEndType.Web], request, false);
+			var zones = new[] { FrontEndType.Trade, FrontEndType.Info, FrontEndType.Arch };
+			Assert.True(WaitFor(() => zones.All(z => ConnectionManager.Instance.GetConnectionStatus(z) == ConnectionStatus.Connected)), "zones not connected");
+			var credentials = ConnectionManager.Instance.UserCredentials;
+			foreach (var zone in zones)
+				ConnectionManager.Instance[zone].AuthorizeConnection(new AuthorizeWithConnectionKeyEntity { ConnectionKey = credentials.GetSessionId(zone), Login = credentials.Login });
+			Assert.True(WaitFor(() => ConnectionManager.Instance.GetAuthorizedFrontEnd(FrontEndType.Trade) != null && ConnectionManager.Instance.GetAuthorizedFrontEnd(FrontEndType.Info) != null), "not authorized");
+			Assert.True(WaitFor(() => DataStorageShared.AllowedOrderParams.Count > 0 && global::GUI.MainForm.Instance.SubAccountRazdelsIdx != null), "no dictionaries");
+			SubscriptionManager.Instance.SubscribeStream(SubscribeFilterType.Quotes, 1001);
+			Assert.True(WaitFor(() => QuotesManager.Instance.GetPrice(1001, PriceControlType.Ask) > 0), "no quote");
+		}
+
+		public void Dispose()
+		{
+			ADConnection.Instance.Disconnect();
+			AfterSignOut();
+			Server.Dispose();
+		}
+
+		/// <summary>
+		/// ADConnection.Disconnect returns before its teardown ends, and the teardown's reconnect of
+		/// a dropped zone comes 2 s later: a sign-in of the same process waits for both.
+		/// </summary>
+		private static void AfterSignOut()
+		{
+			WaitFor(() => new[] { FrontEndType.Web, FrontEndType.Trade, FrontEndType.Info, FrontEndType.Arch }.All(z => ConnectionManager.Instance.GetConnectionStatus(z) != ConnectionStatus.Connected));
+			Thread.Sleep(3000);
+		}
+
+		/// <summary>
+		/// Waits for the condition, letting the windows' queued work run meanwhile.
+		/// </summary>
+		public static bool WaitFor(Func<bool> condition, int ms = 20000)
+		{
+			var watch = Stopwatch.StartNew();
+			while (!condition())
+			{
+				if (watch.ElapsedMilliseconds > ms)
+					return false;
+				Application.DoEvents();
+				Thread.Sleep(50);
+			}
+			return true;
+		}
+
+		public static T Field<T>(object owner, string name)
+		{
+			return (T)owner.GetType().GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).GetValue(owner);
+		}
+	}
+
+	/// <summary>
+	/// The order ticket, the orders, positions, balances, operations and certificates windows of a
+	/// signed-in terminal, on the stand-in's market.
+	/// </summary>
+	public class OrdersTests : IClassFixture<SignedInTerminal>
+	{
+		private readonly SignedInTerminal _terminal;
+
+		public OrdersTests(SignedInTerminal terminal)
+		{
+			_terminal = terminal;
+		}
+
+		// Торговый приказ: a limit buy of SBER above the ask fills, a market buy fills, quantity 0
+		// is refused.
+		[Fact]
+		public void Order_ticket_sends_limit_and_market_orders()
+		{
+			using (var form = new BaseForm(global::GUI.FormType.NewOrder, new global::GUI.Filter(), false, false))
+			{
+				var ticket = Assert.IsType<global::GUI.NewOrderControl>(form.control);
+				var selection = SignedInTerminal.Field<global::GUI.NewOrderInstrumentSelection>(ticket, "newOrderInstrumentSelection");
+				var quantity = SignedInTerminal.Field<global::GUI.ADSpinEdit>(selection, "eQuantity");
+				ticket.GroupSubAccount = Market.IdSubAccount;
+				ticket.GroupInstrument = 1001;
+				selection.BuySell = OrderDirection.Buy;
+				var ask = QuotesManager.Instance.GetPrice(1001, PriceControlType.Ask);
+
+				quantity.Value = 0;
+				Assert.Null(ticket.SendOrder());
+
+				quantity.Value = 20;
+				selection.PriceLimit = (decimal)ask + 1;
+				var limit = ticket.SendOrder();
+				Assert.NotNull(limit);
+				Assert.True(SignedInTerminal.WaitFor(() => OrdersManager.Instance.GetOrderByClientNumEDocument(limit)?.IdOrderStatus == OrderStatus.Filled), "limit buy not filled");
+				var order = OrdersManager.Instance.GetOrderByClientNumEDocument(limit);
+				Assert.Equal(OrderType.LMT, order.IdOrderType);
+				Assert.Equal(ask + 1, order.LimitPrice, 6);
+
+				ticket.GroupInstrument = 1002;
+				quantity.Value = 10;
+				typeof(global::GUI.NewOrderInstrumentSelection).GetProperty("IsMarket", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(selection, true);
+				var market = ticket.SendOrder();
+				Assert.True(SignedInTerminal.WaitFor(() => OrdersManager.Instance.GetOrderByClientNumEDocument(market)?.IdOrderStatus == OrderStatus.Filled), "market buy not filled");
+				Assert.Equal(OrderType.MKT, OrdersManager.Instance.GetOrderByClientNumEDocument(market).IdOrderType);
+			}
+		}
+	}
+}
