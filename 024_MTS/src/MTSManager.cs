@@ -39,7 +39,20 @@ namespace MTS
         public ConcurrentDictionary<int, List<MTSWorker>> TradingSecurities { get; } = new ConcurrentDictionary<int, List<MTSWorker>>();
 
         public IReportsManager ReportsManager { get; set; }
-        public IStrategyDownloader StratDownloader { get; set; }
+        private IStrategyDownloader stratDownloader;
+
+        /// <summary>
+        /// Downloads the site's strategies; the service loop's script updater gets it too.
+        /// </summary>
+        public IStrategyDownloader StratDownloader
+        {
+            get { return stratDownloader; }
+            set
+            {
+                stratDownloader = value;
+                doService.SetStrategyDownloader(value);
+            }
+        }
 
         public event OnWorkerAddedDelegate OnWorkerAdded;
         public event OnWorkerKilledDelegate OnWorkerKilled;
@@ -78,13 +91,17 @@ namespace MTS
         }
 
         /// <summary>
-        /// Takes the robots saved by the last session into the list.
+        /// Takes the robots saved by the last session into the list and starts the working ones.
         /// </summary>
         public void LoadWorkers()
         {
             foreach (var worker in WorkerSaver.GetAllWorkers())
             {
                 AddWorker(worker, false);
+                if (worker.IsWorking)
+                {
+                    worker.StartWorkingThread();
+                }
             }
         }
 

@@ -9,7 +9,7 @@ using SELRABEX.Common.Helpers;
 
 namespace FrontEnd
 {
-    public sealed class Market
+    public sealed partial class Market
     {
         public const int IdAccount = 1;
         public const int IdSubAccount = 11;
@@ -26,6 +26,7 @@ namespace FrontEnd
             EntityType.MarketBoard, EntityType.ObjectEntity, EntityType.FinInstrument, EntityType.SubAccountRazdel,
             EntityType.ClientSubAccount, EntityType.ClientMoneyAccount, EntityType.Account, EntityType.PositionTablePart,
             EntityType.OrdersTablePart, EntityType.FinInfoEntity, EntityType.FinInfoExt, EntityType.OrderBookEntity, EntityType.AllTradeEntity,
+            EntityType.ReadyRobot, EntityType.TorlafenScriptEntity,
         };
 
         private readonly object _lock = new object();
@@ -129,6 +130,12 @@ namespace FrontEnd
                     case EntityType.AllTradeEntity:
                         list.AddRange(instruments.SelectMany(i => i.Trades.Skip(Math.Max(0, i.Trades.Count - 20))));
                         return list;
+                    case EntityType.ReadyRobot:
+                        list.AddRange(ReadyRobots());
+                        break;
+                    case EntityType.TorlafenScriptEntity:
+                        list.Add(SiteScriptEntity());
+                        break;
                 }
             }
             return list.OfType<EntityBase>().Where(e => e.Version > version).Cast<IADSerializable>().ToList();

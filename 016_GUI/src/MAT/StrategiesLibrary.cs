@@ -500,12 +500,12 @@ namespace GUI.MAT
                 // For a non-compiled strategy the same button and menu item read "Компилировать".
                 // They keep the same click handler.
                 _testStrategyButton.Text = "Тестировать";
-                bbTest.Caption = "Тестировать";
+                if (bbTest != null) bbTest.Caption = "Тестировать";
             }
             else
             {
                 _testStrategyButton.Text = "Компилировать";
-                bbTest.Caption = "Компилировать";
+                if (bbTest != null) bbTest.Caption = "Компилировать";
             }
             _launchStrategyButton.Enabled = enabled;
             _optimizeStrategyButton.Enabled = enabled;

@@ -237,8 +237,9 @@ namespace GUI.MAT
                 var code = ScriptCompiler.BuildInitializer(ScriptedCodeType.Strategy, source, errors);
                 inputs.Clear();
                 parameters.Clear();
-                var codeInputs = code != null ? ((ScriptedCode)code).AllInputs.Values.ToList() : item.Inputs;
-                var codeParameters = code != null ? ((ScriptedCode)code).GetParameters() : item.GetParameters();
+                var initializer = code as ScriptInitializer;
+                var codeInputs = initializer != null ? initializer.AllInputs : item.Inputs;
+                var codeParameters = initializer != null ? initializer.Parameters : item.GetParameters();
                 foreach (var input in codeInputs)
                     inputs.Add(input);
                 foreach (var parameter in codeParameters)

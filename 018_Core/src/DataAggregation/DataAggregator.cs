@@ -269,12 +269,49 @@ namespace Core.DataAggregation
             return GetNLastPoints(initiator, IdFI, period, pointType, points, DaysLimit, null, false);
         }
 
+        /// <summary>
+        /// Every candle of the interval; the days not loaded yet are taken from the archive first.
+        /// </summary>
         public SortedDictionary<long, DataPoint> GetAllInInterval(IControlForArchiveRequest initiator, int IdFI, int period, DataPointsEnum pointType, DateTime from, DateTime to)
         {
             var result = new SortedDictionary<long, DataPoint>();
-            foreach (var point in GetAllPointsInInInterval(initiator, IdFI, period, pointType, from, to, out var missing))
+            var points = GetAllPointsInInInterval(initiator, IdFI, period, pointType, from, to, out var missing);
+            if (missing.Count > 0 && LoadDays(IdFI, period, pointType, missing))
+                points = GetAllPointsInInInterval(initiator, IdFI, period, pointType, from, to, out missing);
+            foreach (var point in points)
                 result[DataPoint.SecondsFromDateTime(point.DateTime)] = point;
             return result;
+        }
+
+        /// <summary>
+        /// Asks the archive (when connected) for the days and waits, a minute at most, until the
+        /// last of them has come; false when nothing was asked.
+        /// </summary>
+        private bool LoadDays(int IdFI, int period, DataPointsEnum pointType, List<DateTime> days)
+        {
+            if (ConnectionManager.Instance.GetAuthorizedFrontEnd(FrontEndType.Arch) == null)
+                return false;
+            var requestId = HistoryId;
+            using (var received = new ManualResetEventSlim())
+            {
+                OnArchiveDataAggregatedEventHandler onDay = (id, idFi, p, type, begin, end, count, final) =>
+                {
+                    if (id == requestId && final)
+                        received.Set();
+                };
+                OnArchiveDataAggregated += onDay;
+                try
+                {
+                    ChartRequest4Days(ToCandleType(pointType), requestId, IdFI, period, days, -1, "GetAllInInterval");
+                    received.Wait(TimeSpan.FromMinutes(1));
+                    return true;
+                }
+                finally
+                {
+                    OnArchiveDataAggregated -= onDay;
+                    UnsubscribeRequest(requestId);
+                }
+            }
         }
 
         public IList<DataPoint> GetAllPointsInInInterval(IControlForArchiveRequest initiator, int IdFI, int period, DataPointsEnum pointType, DateTime from, DateTime to, out List<DateTime> missingDates)

@@ -12,8 +12,8 @@ using System.Threading;
 namespace MTS.ManagerHelper
 {
     /// <summary>
-    /// Background service loop: every 15 s checks stop rules; every fourth pass (60 s) trims logs
-    /// and refreshes contract values.
+    /// Background service loop: every 15 s checks stop rules; every fourth pass (60 s) trims logs,
+    /// refreshes contract values and updates the outdated site strategies.
     /// </summary>
     public class DoService
     {
@@ -50,6 +50,7 @@ namespace MTS.ManagerHelper
                     var savedOnDisk = RemoveOldMessages(counter);
 
                     UpdateTradingSecurities();
+                    CheckScripts();
 
                     if (savedOnDisk == false)
                     {
@@ -59,6 +60,26 @@ namespace MTS.ManagerHelper
 
                 CheckStopRules();
             }
+        }
+
+        /// <summary>
+        /// The site's newer versions replace the outdated strategies (ScriptUpdater).
+        /// </summary>
+        private void CheckScripts()
+        {
+            try
+            {
+                scriptUpdater.Check();
+            }
+            catch (Exception ex)
+            {
+                LogFileManager.AddError("DoService.CheckScripts", ex, "error");
+            }
+        }
+
+        public void SetStrategyDownloader(IStrategyDownloader stratDownloader)
+        {
+            scriptUpdater = new ScriptUpdater(stratDownloader);
         }
 
         private bool RemoveOldMessages(int counter)

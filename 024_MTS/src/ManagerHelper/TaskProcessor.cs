@@ -11,10 +11,6 @@ namespace MTS.ManagerHelper
 {
     public class TaskProcessor
     {
-        /// <summary>
-        /// Despite the name, this holds the last time any front end was still connected, or no
-        /// account was found.
-        /// </summary>
         private DateTime lastTimeDisconnected;
 
         public TaskProcessor()
@@ -58,7 +54,7 @@ namespace MTS.ManagerHelper
             // not an alert.
             var disconnectAlert = cntDisconnected > 0 && cntDisconnected == fef.Values.Count;
 
-            if (!disconnectAlert)
+            if (disconnectAlert)
                 lastTimeDisconnected = DateTime.Now;
         }
 

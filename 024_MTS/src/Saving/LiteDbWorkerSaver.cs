@@ -328,7 +328,8 @@ namespace MTS.Saving
                     case TA.Script.WorkingModes.Auto: worker = new MTSWorkerAdviser(workerConParams); break;
                     case TA.Script.WorkingModes.Replay: worker = new MTSWorkerReal(workerConParams); break;
                     // Testing robots ignore the stored constructor parameters.
-                    case TA.Script.WorkingModes.Testing: worker = new MTSWorkerTesting(); break;
+                    case TA.Script.WorkingModes.Testing:
+                    case TA.Script.WorkingModes.FromFile: worker = new MTSWorkerTesting(); break;
                 }
 
                 if (worker == null)
@@ -435,6 +436,9 @@ namespace MTS.Saving
                         lock (obtainLock)
                         {
                             newCopyMT = TA.Script.ScriptsManager.Instance.ObtainNewStrategy(strategyName, strategySrc, strategyAsm);
+                            var errors = new List<System.CodeDom.Compiler.CompilerError>();
+                            newCopyMT.Binary.Assembly = TA.Script.ScriptCompiler.DoBuild(newCopyMT.Binary, out _, errors, false)
+                                ?? throw new InvalidOperationException(string.Join("; ", errors.Select(e => e.ErrorText)));
                             worker.SetItem(newCopyMT, false, true);
                         }
 

@@ -577,7 +577,7 @@ namespace TA.Script
     /// <summary>
     /// Класс для определения параметров, определяемых в разделе №1 и помечаемых атрибутом ParameterProperty
     /// </summary>
-    [AttributeUsage(AttributeTargets.Field)]
+    [AttributeUsage(AttributeTargets.Field | AttributeTargets.Property)]
     public class ParameterProperty : Attribute
     {
         public string Name; // Имя параметра

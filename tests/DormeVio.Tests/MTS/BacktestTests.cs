@@ -107,7 +107,7 @@ namespace DormeVio.Tests.MTS
             };
         }
 
-        private static Dictionary<string, Dictionary<long, OhlcvDataPointEntity>> Bars()
+        internal static Dictionary<string, Dictionary<long, OhlcvDataPointEntity>> Bars()
         {
             var bars = new[] { Bar(0, 100, 100), Bar(1, 100, 101), Bar(2, 102, 99), Bar(3, 98, 98) };
             return new Dictionary<string, Dictionary<long, OhlcvDataPointEntity>>

@@ -1,0 +1,131 @@
+using System;
+using System.CodeDom.Compiler;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using MTS;
+using MTS.Saving;
+using MTS.Saving.Reports;
+using SELRABEX.Common.DataStructures;
+using TA;
+using TA.Script;
+using Xunit;
+
+namespace DormeVio.Tests.MTS
+{
+    /// <summary>
+    /// A compiled strategy script with a parameter: it is tested, its report saved and loaded
+    /// back, and a saved robot comes back with its strategy compiled.
+    /// </summary>
+    [Collection("ScriptsManager wiring")]
+    public class StrategyJobsTests : IDisposable
+    {
+        private const int IdFi = 7;
+        private static readonly DateTime Day0 = new DateTime(2020, 3, 2);
+        private readonly List<string> files = new List<string>();
+
+        // Long Lots on an up close, flat on a down close (BacktestTests' strategy as a script).
+        private const string Source =
+            "function Initialize()\n{\n\tStrategyName = \"JobsUpDown\";\n\tAddInput(\"Input1\", Inputs.Candle, 1440);\n" +
+            "\tAddParameter(\"Lots\", 1, 1);\n\tLongLimit = 2;\n\tShortLimit = 0;\n}\n" +
+            "function OnUpdate()\n{\n\tif (CurrentPosition() == 0 && Close(0) > Close(1))\n\t\tEnterLong((int)Lots);\n" +
+            "\telse if (CurrentPosition() > 0 && Close(0) < Close(1))\n\t\tCloseLong((int)Lots);\n}\n";
+
+        public StrategyJobsTests()
+        {
+            var unused = global::GUI.Charting.ChartManager.Instance;
+            ScriptsManager.Instance.Initialize(null, null, null, new AdDataStorageAccess());
+            Directory.CreateDirectory(ScriptPaths.Instance.GetBinaryPath(ScriptedCodeType.Strategy));
+        }
+
+        public void Dispose()
+        {
+            foreach (var file in files)
+                File.Delete(file);
+        }
+
+        private string TempFile(string extension)
+        {
+            var file = Path.Combine(Path.GetTempPath(), "mts-test-" + Guid.NewGuid().ToString("N") + extension);
+            files.Add(file);
+            return file;
+        }
+
+        private MTSItem Compile(string source)
+        {
+            var script = new global::GUI.TorlafenScriptStrategy("JobsUpDown", source, null) { TemporaryPath = TempFile(".tmp") };
+            var errors = new List<CompilerError>();
+            script.Assembly = ScriptCompiler.DoBuild(script, out IScriptedCode unused, errors, false);
+            Assert.True(script.Assembly != null, string.Join("\n", errors.Select(e => e.Line + ": " + e.ErrorText)));
+            return new MTSItem(script, null, null, ScriptsManager.Instance);
+        }
+
+        private MTSWorkerTesting RunTest()
+        {
+            var item = Compile(Source);
+            item.AddInput(new AdsInput("Input1", (int)DataPointsEnum.DpOhlcv, 1440, IdFi) { IsForTrading = true });
+            item.AddParameter(new AdsFuncParameter("Lots", enumAllowedTypes.Double, 1d));
+            var worker = new MTSWorkerTesting(Guid.NewGuid(), item)
+            {
+                TradingSecurity = new AdsSecurity { IdFI = IdFi, LotSize = 1, PriceStep = 0.01, PriceStepCost = 0.01, SymbolObject = "TST", WasInited = true },
+                LimitType = LimitsControl.ByQuantity,
+                MaxLong = 2,
+                StartCapital = 1000,
+                HistoryStart = Day0,
+                HistoryEnd = Day0.AddDays(10),
+                ReportType = ReportType.Fifo
+            };
+            // BacktestTests' four daily bars: one trade, bought at 101 and sold at 98.
+            new MTSTestOptimize(worker, BacktestTests.Bars(), null, null).RunTestTaskNotShowReport();
+            return worker;
+        }
+
+        // The default template's parameter (and every script parameter) reaches the strategy.
+        [Fact]
+        public void Script_parameter_compiles_and_is_read_by_the_strategy()
+        {
+            var item = Compile(Source);
+
+            var strategy = (ScriptedStrategy)item.Binary.CreateObject(null, null);
+            Assert.Equal(new[] { "Lots" }, strategy.GetParameters().Select(p => p.parName));
+        }
+
+        // A tested strategy's report, saved to a file, loads back with its trade.
+        [Fact]
+        public void Saved_report_loads_back_with_its_trades()
+        {
+            var tested = RunTest();
+            Assert.Equal(-3, tested.CurrentReportFullRebuilded.ReportDraft.sumPL, 6);
+            var file = TempFile(".xml");
+            new ReportSignalsSaver(tested).SaveToFile(file);
+
+            var loaded = new ReportSignalsSaver(file).Mts;
+
+            var trade = Assert.Single(loaded.CurrentReportFullRebuilded.Trades.Values);
+            Assert.Equal(101, trade.EnterPrice, 6);
+            Assert.Equal(98, trade.ExitPrice, 6);
+        }
+
+        // A saved robot comes back with its own source compiled, so it has a strategy to run; a
+        // source that no longer compiles leaves it on the library's strategy.
+        [Fact]
+        public void Saved_robot_comes_back_with_its_strategy_compiled()
+        {
+            var record = LiteDbWorkerSaver.GetObjectForSave(RunTest());
+            record.WorkingMode = (int)WorkingModes.Auto;
+            record.StateOfWork = (int)WorkingStates.Working;
+
+            var robot = LiteDbWorkerSaver.GetWorker(record).Worker;
+
+            Assert.IsType<MTSWorkerAdviser>(robot);
+            Assert.NotNull(robot.Strategy);
+            Assert.True(robot.Item.Binary.HasAssebmly);
+            Assert.True(robot.IsWorking);
+
+            record.Src = Source.Replace("EnterLong", "EnterLung");
+            var broken = LiteDbWorkerSaver.GetWorker(record).Worker;
+            Assert.NotNull(broken);
+            Assert.Same(record, broken.WorkerSaveObject);
+        }
+    }
+}
