@@ -26,7 +26,7 @@ namespace DormeVio.Tests.GUI
         {
             DormeVio.Tests.Core.CoreSetup.Prepare();
             if (MainForm.Instance == null)
-                new MainForm(new UnityContainer());
+                new MainForm(new UnityContainer()).PreLoad();
         }
 
         private static T Field<T>(object owner, string name)

@@ -51,7 +51,9 @@ namespace DormeVio.Tests.GUI
         [Fact]
         public void Layout_read_from_its_file_loads_the_strategies()
         {
-            var unused = global::GUI.Charting.ChartManager.Instance;
+            var manager = global::GUI.Charting.ChartManager.Instance;
+            // the first layout read of the process loads them: a layout test may have read one already
+            typeof(global::GUI.Charting.ChartManager).GetField("scriptsLoading", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(manager, false);
             var ready = new System.Threading.ManualResetEventSlim();
             Action<Func<bool, List<MTSItem>>> onReady = strategies => ready.Set();
             ScriptsManager.Instance.ManagerInitilized += onReady;
