@@ -466,10 +466,14 @@ namespace GUI
         }
 
         /// <summary>
-        /// The preferences button of the caption (and the menu item) of the window.
+        /// The preferences button of the caption (and the menu item) of the window: the window's
+        /// own settings, where it offers any.
         /// </summary>
         public virtual void OnPrefenrecesButtonClick()
         {
+            using (var dialog = new GridFormPreferences(this))
+                if (dialog.HasPages)
+                    dialog.ShowDialog(BaseForm);
         }
 
         protected virtual void ADControl_DragDrop(object sender, DragEventArgs e)
@@ -519,6 +523,15 @@ namespace GUI
         #region Context menu
 
         public event ShowPopupEvent ShowPopup;
+
+        /// <summary>
+        /// Asks the hosting form to show the context menu at a screen point.
+        /// </summary>
+        protected void OnShowPopup(Point p)
+        {
+            if (ShowPopup != null)
+                ShowPopup(p);
+        }
 
         /// <summary>
         /// Raised before the context menu opens (it may be cancelled).
