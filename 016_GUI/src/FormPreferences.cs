@@ -209,6 +209,7 @@ namespace GUI
             // panelButtons
             // 
             panelButtons.BorderStyle = DevExpress.XtraEditors.Controls.BorderStyles.NoBorder;
+            panelButtons.Size = new Size(600, 35);
             panelButtons.Controls.Add(dropDownButtonOK);
             panelButtons.Controls.Add(simpleButtonApply);
             panelButtons.Controls.Add(simpleButtonCancel);

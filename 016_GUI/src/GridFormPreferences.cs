@@ -18,6 +18,8 @@ namespace GUI
         public GridFormPreferences(ADControl control)
         {
             ActiveControl = control;
+            PanelBase.Dock = DockStyle.Fill;
+            StartPosition = FormStartPosition.CenterParent;
             Text = "Настройки: " + control.BaseForm?.Text;
             foreach (var item in control.GetPreferencesControls())
                 AddPage(item.IsColumns ? "Колонки" : "Основные",

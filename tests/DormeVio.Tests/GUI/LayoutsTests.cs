@@ -18,6 +18,7 @@ namespace DormeVio.Tests.GUI
     /// The start menu's Конфигурация (layouts saved under a name and opened back), Настройки
     /// Терминала (kept in current.cfg, with the hotkeys tab) and a window's own settings.
     /// </summary>
+    [Collection("ScriptsManager wiring")]
     public class LayoutsTests
     {
         private readonly string folder = Path.Combine(Path.GetTempPath(), "layouts-" + Guid.NewGuid().ToString("N"));
@@ -59,6 +60,9 @@ namespace DormeVio.Tests.GUI
             Assert.Equal("first", AppConfig.Common.LastConfig);
             Config.Instance.NewConfig();
             AppConfig.Common.LastConfig = "";
+            // The load started the script library once for the process; RobotLaunchTests start it themselves.
+            typeof(global::GUI.Charting.ChartManager).GetField("scriptsLoading", BindingFlags.NonPublic | BindingFlags.Instance)
+                .SetValue(global::GUI.Charting.ChartManager.Instance, false);
         }
 
         // A window's grid keeps its columns, in their order, through its saved settings.
