@@ -539,10 +539,10 @@ namespace GUI
 
             bbiNewOrder = NewItem("Новая заявка", (s, e) => BaseForm.BuildForm(FormType.NewOrder, Filter ?? (BaseForm == null ? null : BaseForm.Filter)).Show());
             bbiInstrument = NewItem("Выбрать инструмент", null);
-            bbiCenterQueue = NewItem("Центрировать", null);
+            bbiCenterQueue = NewItem("Центрировать", (s, e) => (this as QueueControl)?.CenterQueue());
             bbiAutoScroll = NewItem("Автопрокрутка", (s, e) => ADAutoScroll = !ADAutoScroll);
-            _addInstrumentItem = NewItem("Добавить инструмент", null);
-            _removeInstrumentItem = NewItem("Удалить инструмент", null);
+            _addInstrumentItem = NewItem("Добавить инструмент", (s, e) => (this as QuotesControl)?.AddInstrument());
+            _removeInstrumentItem = NewItem("Удалить инструмент", (s, e) => (this as QuotesControl)?.RemoveInstrument());
             bbiBestFit = NewItem("Подбор ширины колонок", (s, e) => { if (GridView != null) GridView.BestFitColumns(); });
             bbiRobotEdit = NewItem("Редактировать робота", null);
             bbiRobotRemove = NewItem("Удалить робота", null);

@@ -1528,7 +1528,6 @@ namespace GUI
                     case FormType.QueueGorizontal:
                     case FormType.OperationsRepo:
                     case FormType.OperationsTransfer:
-                    case FormType.OptionDesk:
                     case FormType.NewOrder:
                     case FormType.PositionsByMarketBoard:
                     case FormType.Certificates:
@@ -1549,17 +1548,20 @@ namespace GUI
                         control.bbiNewOrder.Visibility = BarItemVisibility.Always;
                         break;
                     case FormType.FinInfo:
+                        bbiDelete.Visibility = BarItemVisibility.Always;
                         control._removeInstrumentItem.Visibility = BarItemVisibility.Always;
                         control._addInstrumentItem.Visibility = BarItemVisibility.Always;
                         control.bbiNewOrder.Visibility = BarItemVisibility.Always;
                         break;
                     case FormType.FinInfoEx:
+                        bbiDelete.Visibility = BarItemVisibility.Always;
                         control._removeInstrumentItem.Visibility = BarItemVisibility.Always;
                         control._addInstrumentItem.Visibility = BarItemVisibility.Always;
                         control.bbiBestFit.Visibility = BarItemVisibility.Always;
                         control.bbiNewOrder.Visibility = BarItemVisibility.Always;
                         break;
                     case FormType.IndexEx:
+                        bbiDelete.Visibility = BarItemVisibility.Always;
                         control._removeInstrumentItem.Visibility = BarItemVisibility.Always;
                         control._addInstrumentItem.Visibility = BarItemVisibility.Always;
                         control.bbiBestFit.Visibility = BarItemVisibility.Always;
@@ -1613,8 +1615,14 @@ namespace GUI
                     case FormType.Operations:
                     case FormType.Positions:
                     case FormType.Balance:
-                    case FormType.DetailedQuote:
                         control.bbiNewOrder.Visibility = BarItemVisibility.Always;
+                        break;
+                    case FormType.DetailedQuote:
+                        control.bbiInstrument.Visibility = BarItemVisibility.Always;
+                        control.bbiNewOrder.Visibility = BarItemVisibility.Always;
+                        break;
+                    case FormType.OptionDesk:
+                        control.bbiInstrument.Visibility = BarItemVisibility.Always;
                         break;
                 }
             }
@@ -1869,7 +1877,7 @@ namespace GUI
             Filter filter = InstrumentsControl.SelectSingleSymbol(null, null);
             if (filter == null)
                 return;
-            Filter = InstrumentsControl.SelectSingleSymbol(null, null);
+            Filter = filter;
             if (Filter.PapersList.Count == 1)
                 InstrumentSelected(Filter.SecurityID);
         }

@@ -75,7 +75,10 @@ namespace GUI
             if (idFi == _securityId)
                 return;
             if (_securityId != 0)
+            {
                 SubscriptionManager.Instance.UnSubscribeStream(SubscribeFilterType.FinInfo, _securityId);
+                SubscriptionManager.Instance.UnSubscribeStream(SubscribeFilterType.FinInfoExt, _securityId);
+            }
             _securityId = idFi;
             _prices.Clear();
             _last = 0;
@@ -84,6 +87,7 @@ namespace GUI
             if (idFi != 0)
             {
                 SubscriptionManager.Instance.SubscribeStream(SubscribeFilterType.FinInfo, idFi);
+                SubscriptionManager.Instance.SubscribeStream(SubscribeFilterType.FinInfoExt, idFi);
                 UpdateQuote(QuotesManager.Instance.GetSafeCopy(idFi));
             }
             _quotePanel.Invalidate();

@@ -77,15 +77,21 @@ namespace GUI
         public void SubscribeNews(NewsControl control)
         {
             lock (_locker)
-                if (!_news.Contains(control))
-                    _news.Add(control);
+            {
+                if (_news.Contains(control))
+                    return;
+                _news.Add(control);
+            }
+            Core.SubscriptionManager.Instance.SubscribeNews();
             StartRobotsTimer();
         }
 
         public void UnsubscribeNews(NewsControl control)
         {
             lock (_locker)
-                _news.Remove(control);
+                if (!_news.Remove(control))
+                    return;
+            Core.SubscriptionManager.Instance.UnsubscribeNews();
         }
 
         private void OnRobotsTimer(object state)

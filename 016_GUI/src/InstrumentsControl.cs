@@ -1,9 +1,11 @@
+using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
 using DevExpress.XtraEditors;
 using DevExpress.XtraTab;
+using SELRABEX.Common.DataStructures;
 using Core;
 
 namespace GUI
@@ -18,16 +20,83 @@ namespace GUI
         private readonly XtraTabControl _tabs = new XtraTabControl { Dock = DockStyle.Fill };
         private Form _dialog;
         private string _currentListName;
+        private ComboBoxEdit _listCombo;
 
         public InstrumentsControl(BaseForm parent)
             : base(parent)
         {
             Type = FormType.Instruments;
             Size = new Size(760, 520);
+            // a tab for the instruments of each object group the dictionaries hold (indexes in their own)
+            foreach (var group in DataStorageShared.ObjectGroups.Values.Where(g => g.IdObjectGroup != ObjectGroup.Indexes).OrderBy(g => g.IdObjectGroup))
+            {
+                var groupPage = new XtraTabPage { Text = group.NameObjectGroup };
+                groupPage.Controls.Add(new ObjectGroupSymbolListControl(this, group.IdObjectGroup) { Dock = DockStyle.Fill });
+                _tabs.TabPages.Add(groupPage);
+            }
             var page = new XtraTabPage { Text = "Индексы" };
             page.Controls.Add(new IndexSymbolListControl(this, SymbolLists) { Dock = DockStyle.Fill });
             _tabs.TabPages.Add(page);
             Controls.Add(_tabs);
+            if (parent != null)
+                AddListStrip();
+        }
+
+        /// <summary>
+        /// Группы инструментов: the user's lists (ToolBarAction.ComboBoxSymbolLists) - the one the
+        /// tabs fill is chosen in the combo; a new one is made, the current one takes the name typed
+        /// in the combo or is deleted.
+        /// </summary>
+        private void AddListStrip()
+        {
+            var strip = new FlowLayoutPanel { Dock = DockStyle.Top, Height = 30 };
+            _listCombo = new ComboBoxEdit { Width = 180 };
+            _listCombo.SelectedIndexChanged += (s, e) => { if (_listCombo.SelectedIndex >= 0 && (string)_listCombo.SelectedItem != _currentListName) SetCurrentList((string)_listCombo.SelectedItem); };
+            strip.Controls.Add(new LabelControl { Text = "Список инструментов:", AutoSize = true, Padding = new Padding(0, 5, 0, 0) });
+            strip.Controls.Add(_listCombo);
+            foreach (var button in new[]
+                     {
+                         Tuple.Create("Создать", (Action)(() => { string name = SymbolLists.GetNewlyAddingListName(); SymbolLists.AddList(name); SetCurrentList(name); })),
+                         Tuple.Create("Переименовать", (Action)(() => { string name = (_listCombo.Text ?? "").Trim(); SymbolLists.RenameList(CurrentListName, name); SetCurrentList(name); })),
+                         Tuple.Create("Удалить", (Action)(() => { SymbolLists.RemoveList(CurrentListName); SetCurrentList(null); })),
+                     })
+            {
+                var action = button.Item2;
+                var simpleButton = new SimpleButton { Text = button.Item1, Width = 100 };
+                simpleButton.Click += (s, e) =>
+                {
+                    try
+                    {
+                        action();
+                    }
+                    catch (InvalidOperationException ex)
+                    {
+                        MessageBox.Show(this, ex.Message, "Список инструментов", MessageBoxButtons.OK, MessageBoxIcon.Warning);
+                        SetCurrentList(CurrentListName);
+                    }
+                };
+                strip.Controls.Add(simpleButton);
+            }
+            Controls.Add(strip);
+            SetCurrentList(CurrentListName);
+        }
+
+        /// <summary>
+        /// Makes the list the one the tabs fill (the first list for null) and shows the lists.
+        /// </summary>
+        internal void SetCurrentList(string name)
+        {
+            _currentListName = name;
+            name = CurrentListName;
+            if (_listCombo != null)
+            {
+                _listCombo.Properties.Items.Clear();
+                foreach (var list in SymbolLists.GetListNames())
+                    _listCombo.Properties.Items.Add(list);
+                _listCombo.SelectedIndex = _listCombo.Properties.Items.IndexOf(name);
+            }
+            foreach (var tab in _tabs.TabPages.Cast<XtraTabPage>().SelectMany(p => p.Controls.OfType<InstrumentsTabControl>()))
+                tab.UpdateInSymbolListColumn();
         }
 
         public SymbolLists SymbolLists
@@ -85,7 +154,7 @@ namespace GUI
         /// </summary>
         public static Filter SelectSingleSymbol(IWin32Window owner, Filter current = null)
         {
-            using (var form = new XtraForm { Text = "Выбор инструмента", StartPosition = FormStartPosition.CenterParent, ShowInTaskbar = false })
+            using (var form = new XtraForm { Text = "Выбор инструмента", StartPosition = FormStartPosition.CenterScreen, ShowInTaskbar = false })
             {
                 var control = new InstrumentsControl(null) { Dock = DockStyle.Fill };
                 control._dialog = form;

@@ -135,7 +135,7 @@ namespace GUI
                 lists.RemoveSymbolFromList(list, id);
         }
 
-        protected void UpdateInSymbolListColumn()
+        protected internal void UpdateInSymbolListColumn()
         {
             var list = new HashSet<int>(_parentControl.SymbolLists.Contains(_parentControl.CurrentListName)
                 ? _parentControl.SymbolLists.GetList(_parentControl.CurrentListName) : Enumerable.Empty<int>());
@@ -166,9 +166,17 @@ namespace GUI
             return ids;
         }
 
+        /// <summary>
+        /// The selected rows are the picker's choice (the focused one when none is selected).
+        /// </summary>
         protected void okButton_Click(object sender, EventArgs e)
         {
-            ChooseSymbol();
+            var ids = SymbolGridView.GetSelectedRows().Select(h => SymbolGridView.GetDataRow(h)).Where(r => r != null && !r.IsNull(_idDataColumn))
+                .Select(r => (int)r[_idDataColumn]).ToList();
+            if (ids.Count == 0)
+                ChooseSymbol();
+            else
+                _parentControl.Choose(ids);
         }
 
         protected void AddAllButton_Click(object sender, EventArgs e)

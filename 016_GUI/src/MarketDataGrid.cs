@@ -14,7 +14,14 @@ namespace GUI
         public static BandedGridColumn Column(DataTable table, string name, string caption, Type type)
         {
             table.Columns.Add(name, type);
-            return new BandedGridColumn { Name = name, FieldName = name, Caption = caption, Visible = true };
+            var column = new BandedGridColumn { Name = name, FieldName = name, Caption = caption, Visible = true };
+            // prices and changes without the binary remainders of their sums (0.07, not 0.0700000000001)
+            if (type == typeof(double))
+            {
+                column.DisplayFormat.FormatType = DevExpress.Utils.FormatType.Numeric;
+                column.DisplayFormat.FormatString = "#,##0.######";
+            }
+            return column;
         }
 
         public static ADGridControl Create(Control host, DataTable table, params BandedGridColumn[] columns)

@@ -38,7 +38,7 @@ namespace GUI
             _time = MarketDataGrid.Column(_table, "TradeTime", "Время", typeof(DateTime));
             _price = MarketDataGrid.Column(_table, "Price", "Цена", typeof(double));
             _qty = MarketDataGrid.Column(_table, "Qty", "Кол-во", typeof(long));
-            _direction = MarketDataGrid.Column(_table, "BuySell", "", typeof(string));
+            _direction = MarketDataGrid.Column(_table, "BuySell", "Направление", typeof(string));
             _table.Columns.Add("IdFI", typeof(int));
             _table.Columns.Add("Received", typeof(DateTime));
             _time.DisplayFormat.FormatType = DevExpress.Utils.FormatType.DateTime;

@@ -84,6 +84,7 @@ namespace GUI
             GridControl = gridControl;
             gridView.RowCellStyle += OnRowCellStyle;
             gridView.CustomDrawCell += OnCustomDrawCell;
+            gridView.RowClick += OnLevelClick;
             ApplyColors();
             _moodBar.Paint += OnMoodPaint;
             Controls.Add(_moodBar);
@@ -189,6 +190,34 @@ namespace GUI
                 bar.X = e.Bounds.Right - bar.Width;
             using (var brush = new SolidBrush(Color.FromArgb(80, e.Column == BuyQty ? BuyColor : SellColor)))
                 e.Graphics.FillRectangle(brush, bar);
+        }
+
+        /// <summary>
+        /// A click on a level opens the order ticket on the instrument at the level's price.
+        /// </summary>
+        private void OnLevelClick(object sender, DevExpress.XtraGrid.Views.Grid.RowClickEventArgs e)
+        {
+            var row = gridView.GetDataRow(e.RowHandle);
+            if (row == null || e.Button != System.Windows.Forms.MouseButtons.Left || _securityId == 0)
+                return;
+            OrderTicket.CreateOrder(new OrderTicket.Params
+            {
+                IdFI = _securityId, Price = (double)row[Price.FieldName], Rect = gridControl.RectangleToScreen(new Rectangle(e.X, e.Y, 1, 1)),
+                SendFrom = Core.Enums.MetricaEnums.OrderSendFrom.QueueControlClick
+            });
+        }
+
+        /// <summary>
+        /// Центрировать: scrolls the book so that the spread (best ask over best bid) is in the
+        /// middle.
+        /// </summary>
+        public void CenterQueue()
+        {
+            int bestAsk = Table.Rows.Cast<DataRow>().ToList().FindLastIndex(r => !r.IsNull(SellQty.FieldName));
+            if (bestAsk < 0)
+                return;
+            int shown = Math.Max(1, gridControl.Height / Math.Max(1, MainRowFont.Height + 4));
+            gridView.TopRowIndex = Math.Max(0, bestAsk - shown / 2);
         }
 
         /// <summary>

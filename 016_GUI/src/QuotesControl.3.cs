@@ -100,9 +100,15 @@ namespace GUI
         private void SetInstruments(IList<int> ids)
         {
             foreach (int id in _instruments.Except(ids).ToList())
+            {
                 SubscriptionManager.Instance.UnSubscribeStream(SubscribeFilterType.FinInfo, id);
+                SubscriptionManager.Instance.UnSubscribeStream(SubscribeFilterType.FinInfoExt, id);
+            }
             foreach (int id in ids.Where(Accepts).Except(_instruments).ToList())
+            {
                 SubscriptionManager.Instance.SubscribeStream(SubscribeFilterType.FinInfo, id);
+                SubscriptionManager.Instance.SubscribeStream(SubscribeFilterType.FinInfoExt, id);
+            }
             _instruments.Clear();
             _instruments.AddRange(ids.Where(Accepts).Distinct());
 

@@ -1658,7 +1658,7 @@ namespace Core
         private void OnUserCredentials(UserCredentialsEntity userCredentials)
         {
             // Credentials that carry an error message end the session instead of authorizing it.
-            if (userCredentials.MessageId != Messages.MsgNone)
+            if (userCredentials.MessageId != Messages.Ok)
             {
                 LogFileManager.AddInfo($"Отключаемся: ошибка в userCredentials: {userCredentials.MessageId}",
                     this.FrontEndType.ToString());

@@ -404,7 +404,21 @@ namespace DevExpress.XtraBars
         int maxItemId; int initCount;
         public BarManager() { Items = new BarItems(this); Bars = new Bars(this); DockControls = new BarDockControls(this); }
         public BarManager(IContainer container) : this() { container?.Add(this); }
-        public Control Form { get; set; }
+        Control form;
+        /// <summary>The form; a key pressed in it runs the visible item of that shortcut.</summary>
+        public Control Form
+        {
+            get { return form; }
+            set { form = value; if (value is Form f) { f.KeyPreview = true; f.KeyDown += OnFormKeyDown; } }
+        }
+        void OnFormKeyDown(object sender, KeyEventArgs e)
+        {
+            foreach (BarItem item in Items.Cast<BarItem>().Where(i => i.IsVisible && i.Enabled && i.ItemShortcut != null && i.ItemShortcut.IsExist && i.ItemShortcut.Key == e.KeyData).ToList())
+            {
+                item.PerformClick();
+                e.Handled = true;
+            }
+        }
         public BarItems Items { get; }
         public Bars Bars { get; }
         public BarDockControls DockControls { get; }

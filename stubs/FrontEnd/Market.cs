@@ -26,6 +26,17 @@ namespace FrontEnd
             EntityType.MarketBoard, EntityType.ObjectEntity, EntityType.FinInstrument, EntityType.SubAccountRazdel,
             EntityType.ClientSubAccount, EntityType.ClientMoneyAccount, EntityType.Account, EntityType.PositionTablePart,
             EntityType.OrdersTablePart, EntityType.FinInfoEntity, EntityType.FinInfoExt, EntityType.OrderBookEntity, EntityType.AllTradeEntity,
+            EntityType.ObjectGroup, EntityType.ObjectType, EntityType.NewsFlow, EntityType.NewsBrief, EntityType.NewsDetail,
+        };
+
+        /// <summary>
+        /// A few news items of the day (headline, body) on one news flow.
+        /// </summary>
+        private static readonly string[][] News =
+        {
+            new[] { "SBER: board recommends dividends", "The board of directors recommended a dividend for the year; the meeting of shareholders will decide." },
+            new[] { "GAZP: exports grow", "Gas exports rose in the last quarter against the quarter before." },
+            new[] { "LKOH: new field started", "Production started at a new field; the first oil goes to the refinery next month." },
         };
 
         private readonly object _lock = new object();
@@ -48,6 +59,12 @@ namespace FrontEnd
             Add(1001, 101, "SBER", "Sberbank", 10, 0.01, 250);
             Add(1002, 102, "GAZP", "Gazprom", 10, 0.01, 160);
             Add(1003, 103, "LKOH", "Lukoil", 1, 0.5, 7000);
+            // calls and puts on SBER, one expiration
+            foreach (var strike in new[] { 240, 250, 260 })
+            {
+                Add(2000 + strike, 200 + strike, "SBER C" + strike, "Call on SBER at " + strike, 100, 0.01, Math.Max(250 - strike, 0) + 3, ObjectType.PO, 101);
+                Add(3000 + strike, 300 + strike, "SBER P" + strike, "Put on SBER at " + strike, 100, 0.01, Math.Max(strike - 250, 0) + 3, ObjectType.PI, 101);
+            }
             _positions[IdMoney] = Position(IdMoney, 1000000);
             // the days before today, minute by minute, so that the archive has bars
             var start = DateTime.Today.AddDays(-5).AddHours(10);
@@ -59,9 +76,9 @@ namespace FrontEnd
 
         public IEnumerable<int> IdFIs => _instruments.Keys;
 
-        private void Add(int idFi, int idObject, string symbol, string name, int lot, double step, double price)
+        private void Add(int idFi, int idObject, string symbol, string name, int lot, double step, double price, ObjectType type = ObjectType.AO, int idObjectBase = 0)
         {
-            _instruments[idFi] = new Instrument { IdFi = idFi, IdObject = idObject, Symbol = symbol, Name = name, Lot = lot, Step = step, Mid = price, Last = price, Open = price, High = price, Low = price };
+            _instruments[idFi] = new Instrument { IdFi = idFi, IdObject = idObject, Symbol = symbol, Name = name, Lot = lot, Step = step, Mid = price, Last = price, Open = price, High = price, Low = price, Type = type, IdObjectBase = idObjectBase };
         }
 
         private ClientSubAccPositionEntity Position(int idObject, double backPos)
@@ -92,8 +109,29 @@ namespace FrontEnd
                         break;
                     case EntityType.ObjectEntity:
                         list.Add(new ObjectEntity { IdObject = IdMoney, SymbolObject = "RUB", NameObject = "Rouble", IsEnabledObject = true, Nominal = 1, Version = 1 });
-                        list.AddRange(_instruments.Values.Select(i => new ObjectEntity { IdObject = i.IdObject, SymbolObject = i.Symbol, NameObject = i.Name, IdObjectFaceUnit = IdMoney, IsEnabledObject = true, Nominal = 1, Version = 1 }));
+                        list.AddRange(_instruments.Values.Select(i => new ObjectEntity { IdObject = i.IdObject, SymbolObject = i.Symbol, NameObject = i.Name, DescObject = i.Name, IdObjectFaceUnit = IdMoney, IsEnabledObject = true, Nominal = 1, Version = 1,
+                            IdObjectType = i.Type, IdObjectBase = i.IdObjectBase, MatDateObject = i.IdObjectBase == 0 ? default(DateTime) : DateTime.Today.AddMonths(1) }));
                         break;
+                    case EntityType.ObjectGroup:
+                        list.Add(new ObjectGroupEntity { IdObjectGroup = ObjectGroup.Stocks, NameObjectGroup = "Акции", Version = 1 });
+                        list.Add(new ObjectGroupEntity { IdObjectGroup = ObjectGroup.Options, NameObjectGroup = "Опционы", Version = 1 });
+                        break;
+                    case EntityType.ObjectType:
+                        list.Add(new ObjectTypeEntity { IdObjectType = ObjectType.AO, CodeObjectType = "AO", NameObjectType = "Акции обыкновенные", ShortNameObjectType = "АО", IdObjectGroup = ObjectGroup.Stocks, Version = 1 });
+                        list.Add(new ObjectTypeEntity { IdObjectType = ObjectType.PO, CodeObjectType = "PO", NameObjectType = "Опционы покупателя", ShortNameObjectType = "Call", IdObjectGroup = ObjectGroup.Options, Version = 1 });
+                        list.Add(new ObjectTypeEntity { IdObjectType = ObjectType.PI, CodeObjectType = "PI", NameObjectType = "Опционы продавца", ShortNameObjectType = "Put", IdObjectGroup = ObjectGroup.Options, Version = 1 });
+                        break;
+                    case EntityType.NewsFlow:
+                        list.Add(new NewsFlowEntity { IdNewsFlow = 1, NameNewsFlow = "Market news", DescNewsFlow = "Market news", Version = 1 });
+                        break;
+                    case EntityType.NewsBrief:
+                        // the headlines, then the end of the first load
+                        list.AddRange(News.Select((n, i) => new NewsEntity { IdNews = i + 1, IdNewsFlow = 1, DtNews = DateTime.Today.AddHours(9).AddMinutes(i * 15), SubjectNews = n[0], Operation = Operation.Insert, Version = i + 1 }));
+                        list.Add(new NewsEntity { Operation = Operation.Clean, DtNews = DateTime.Now });
+                        return list;
+                    case EntityType.NewsDetail:
+                        list.AddRange(keys.Where(k => k > 0 && k <= News.Length).Select(k => new NewsEntity { IdNews = k, IdNewsFlow = 1, DtNews = DateTime.Today.AddHours(9).AddMinutes((k - 1) * 15), SubjectNews = News[k - 1][0], BodyNews = News[k - 1][1], Operation = Operation.Replace, Version = k }));
+                        return list;
                     case EntityType.FinInstrument:
                         list.AddRange(_instruments.Values.Select(i => new FinInstrumentEntity { IdFi = i.IdFi, IdObject = i.IdObject, IdMarketBoard = Board, Version = 1 }));
                         break;
@@ -324,6 +362,7 @@ namespace FrontEnd
                 instrument.High = Math.Max(instrument.High, price);
                 instrument.Low = Math.Min(instrument.Low, price);
                 instrument.Volume += lots;
+                instrument.NumTrades++;
             }
             instrument.Trades.Add(trade);
             if (instrument.Trades.Count > 200)
@@ -355,6 +394,7 @@ namespace FrontEnd
                 IdFiWithMask = instrument.IdFi, IdBoardWithMask = Board, IdTradePeriodStatusWithMask = TradePeriodType.Trdng,
                 LastWithMask = instrument.Last, LastTimeWithMask = DateTime.Now, BidWithMask = instrument.Mid - instrument.Step, AskWithMask = instrument.Mid + instrument.Step,
                 OpenWithMask = instrument.Open, HighWithMask = instrument.High, LowWithMask = instrument.Low, ValTodayWithMask = instrument.Volume * instrument.Lot * instrument.Last,
+                VolTodayWithMask = instrument.Volume, NumTradesWithMask = instrument.NumTrades,
             };
         }
 
@@ -369,22 +409,26 @@ namespace FrontEnd
             {
                 var ask = Math.Round(instrument.Mid + i * instrument.Step, 6);
                 var bid = Math.Round(instrument.Mid - i * instrument.Step, 6);
-                levels[ask] = new OrderBookLevelEntity { Price = ask, SellQty = 100 * i };
-                levels[bid] = new OrderBookLevelEntity { Price = bid, BuyQty = 100 * i };
+                levels[ask] = new OrderBookLevelEntity { LineId = -1, Price = ask, SellQty = 100 * i + _random.Next(50) };
+                levels[bid] = new OrderBookLevelEntity { LineId = -1, Price = bid, BuyQty = 100 * i + _random.Next(50) };
             }
             foreach (var order in _orders.Values.Where(o => o.IdObject == instrument.IdObject && o.IdOrderStatus == OrderStatus.Accepted && o.IdOrderType == OrderType.LMT))
             {
                 var price = Math.Round(order.LimitPrice, 6);
                 OrderBookLevelEntity level;
                 if (!levels.TryGetValue(price, out level))
-                    levels[price] = level = new OrderBookLevelEntity { Price = price };
+                    levels[price] = level = new OrderBookLevelEntity { LineId = -1, Price = price };
                 if (order.BuySell == OrderDirection.Buy)
                     level.BuyQty += order.Rest;
                 else
                     level.SellQty += order.Rest;
             }
+            // the client reads a book as a whole (Init: price-keyed levels, LineId -1) with a newer revision
             var data = levels.Values.Reverse().ToArray();
-            return new OrderBookEntity { IdFI = instrument.IdFi, IdBoard = Board, Data = data, Count = data.Length, BaTime = DateTime.Now };
+            instrument.Revision++;
+            foreach (var level in data)
+                level.Revision = instrument.Revision;
+            return new OrderBookEntity { IdFI = instrument.IdFi, IdBoard = Board, Data = data, Count = data.Length, BaTime = DateTime.Now, Flags = InitFlagType.Init };
         }
 
         /// <summary>
@@ -399,10 +443,11 @@ namespace FrontEnd
 
         private sealed class Instrument
         {
-            public int IdFi, IdObject, Lot;
+            public int IdFi, IdObject, Lot, IdObjectBase;
             public string Symbol, Name;
+            public ObjectType Type;
             public double Step, Mid, Last, Open, High, Low;
-            public long Volume;
+            public long Volume, NumTrades, Revision;
             public readonly List<AllTradeEntity> Trades = new List<AllTradeEntity>();
             public readonly List<OhlcvDataPointEntity> Bars = new List<OhlcvDataPointEntity>();
         }

@@ -1,0 +1,167 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Diagnostics;
+using System.Linq;
+using System.Threading;
+using System.Windows.Forms;
+using Core;
+using FrontEnd;
+using SELRABEX.Common.DataStructures;
+using SELRABEX.Common.Helpers;
+using Xunit;
+using BaseForm = global::GUI.BaseForm;
+using Filter = global::GUI.Filter;
+
+namespace DormeVio.Tests.GUI
+{
+    /// <summary>
+    /// The market-data windows on a terminal signed in to the front end stand-in (127.0.0.1, a
+    /// free port): instruments chosen in the picker, quotes with their change fields, order
+    /// books, news with their text, the option desk of an underlying.
+    /// </summary>
+    public class MarketDataJobsTests : IClassFixture<MarketDataJobsTests.SignedIn>
+    {
+        private const int Sber = 1001, Gazp = 1002, Lkoh = 1003;
+
+        /// <summary>
+        /// One sign-in for the class, as FrontEndTests signs in (its set-up starts the stand-in and
+        /// points the settings at it; its Dispose signs out).
+        /// </summary>
+        public sealed class SignedIn : IDisposable
+        {
+            private readonly DormeVio.Tests.Core.FrontEndTests _frontEnd = new DormeVio.Tests.Core.FrontEndTests();
+
+            public SignedIn()
+            {
+                var request = new AuthenticationRequestEntity
+                {
+                    ClientIp = "unknown", Login = "tester", Password = "secret", ClientVersion = "1.0", DeveloperCode = "0_DEVELOPER-CODE-PLACEHOLDER",
+                    ProtocolVersion = ConnectionManager.Instance.GetProtocolVersion(), OsVersion = "10.0", OsType = OsType.Windows, CryptoType = CryptoType.Standard,
+                    CpuType = "x86", ClientType = ClientType.ElteRex, LocalTime = DateTime.Now, UserName = Environment.UserName, DeviceModel = "test",
+                };
+                Assert.NotNull(ADConnection.Instance);
+                ConnectionManager.Instance.Authorize(ConnectionInfo.Instance.ConnectionIPs[FrontEndType.Web], request, false);
+                var zones = new[] { FrontEndType.Trade, FrontEndType.Info, FrontEndType.Arch };
+                Assert.True(WaitFor(() => zones.All(z => ConnectionManager.Instance.GetAuthorizedFrontEnd(z) != null)), "not authorized");
+                Assert.True(WaitFor(() => DataStorageShared.FinInstruments[3260] != null && DataStorageShared.ObjectTypes[ObjectType.PI] != null
+                    && DataStorageShared.ObjectGroups[ObjectGroup.Options] != null), "no dictionaries");
+            }
+
+            public void Dispose()
+            {
+                _frontEnd.Dispose();
+            }
+        }
+
+        public MarketDataJobsTests(SignedIn signedIn)
+        {
+        }
+
+        private static bool WaitFor(Func<bool> condition, int ms = 20000)
+        {
+            var watch = Stopwatch.StartNew();
+            while (!condition())
+            {
+                if (watch.ElapsedMilliseconds > ms)
+                    return false;
+                // the windows' own work posted to this thread (the picker's search)
+                Application.DoEvents();
+                Thread.Sleep(50);
+            }
+            return true;
+        }
+
+        private static List<DataRow> Rows(global::GUI.ADControl control)
+        {
+            return ((DataTable)control.GridControl.DataSource).Rows.Cast<DataRow>().ToList();
+        }
+
+        private static void Click(Control button)
+        {
+            typeof(Control).GetMethod("OnClick", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(button, new object[] { EventArgs.Empty });
+        }
+
+        private static IEnumerable<T> All<T>(Control control) where T : Control
+        {
+            return control.Controls.Cast<Control>().SelectMany(c => (c is T ? new[] { (T)c } : new T[0]).Concat(All<T>(c)));
+        }
+
+        // The picker has a tab per object group; the shares tab finds GAZP by a part of its code and
+        // OK returns the rows selected; a search that matches nothing chooses nothing.
+        [Fact]
+        public void Picker_finds_shares_and_returns_the_chosen_rows()
+        {
+            var picker = new global::GUI.InstrumentsControl(null);
+            var tabs = All<TabPage>(picker).Select(p => p.Text).ToList();
+            Assert.Equal(new[] { "Акции", "Опционы", "Индексы" }, tabs);
+            var shares = All<global::GUI.ObjectGroupSymbolListControl>(picker).First();
+            var view = (DevExpress.XtraGrid.Views.Grid.GridView)All<DevExpress.XtraGrid.GridControl>(shares).First().MainView;
+            var search = All<DevExpress.XtraEditors.TextEdit>(shares).First();
+            var ok = All<DevExpress.XtraEditors.SimpleButton>(shares).First(b => b.Text == "OK");
+
+            search.Text = "xyz";
+            Assert.True(WaitFor(() => view.RowCount == 0), "a search for nothing shows rows");
+            Click(ok);
+            Assert.Null(picker.Selected);
+
+            search.Text = "gaz";
+            Assert.True(WaitFor(() => view.RowCount == 1), "the search does not find GAZP");
+            view.SelectRow(0);
+            Click(ok);
+            Assert.Equal(new[] { Gazp }, picker.Selected.PapersList);
+        }
+
+        // One-row quotes: the change fields, volume and trade count move; "Удалить инструмент"
+        // takes the focused row out.
+        [Fact]
+        public void Quotes_show_changes_and_the_menu_removes_an_instrument()
+        {
+            var form = new BaseForm();
+            using (var quotes = new global::GUI.QuotesControl(form))
+            {
+                form.Filter = new Filter(Sber + ";" + Gazp);
+                Assert.True(WaitFor(() => Rows(quotes).All(r => r["PrevLast"] is double p && p > 0 && r["Change"] is double
+                    && r["VolToday"] is long v && v > 0 && r["NumTrades"] is long n && n > 0)), "no change fields, volume or trade count");
+                var row = Rows(quotes)[0];
+                Assert.Equal((double)row["Last"] - (double)row["PrevLast"], (double)row["Change"], 6);
+
+                quotes.gridView.FocusedRowHandle = 0;
+                quotes._removeInstrumentItem.PerformClick();
+                Assert.Equal(new[] { Gazp }, Rows(quotes).Select(r => (int)r["IdFI"]));
+            }
+        }
+
+        // The order book of LKOH: sell levels over buy levels, and they move.
+        [Fact]
+        public void Queue_shows_the_book_levels_that_move()
+        {
+            var form = new BaseForm();
+            using (var queue = new global::GUI.QueueControl(form, null))
+            {
+                form.Filter = new Filter(Lkoh);
+                Func<string> levels = () => string.Join(";", Rows(queue).Select(r => r["BuyQty"] + "/" + r["Price"] + "/" + r["SellQty"]));
+                Assert.True(WaitFor(() => Rows(queue).Count >= 10), "no levels");
+                var first = levels();
+                var prices = Rows(queue).Select(r => (double)r["Price"]).ToList();
+                Assert.Equal(prices.OrderByDescending(p => p), prices);
+                Assert.True(WaitFor(() => levels() != first), "the levels do not move");
+            }
+        }
+
+        // The option desk of SBER lists its calls and puts.
+        [Fact]
+        public void Option_desk_shows_the_calls_and_puts_of_its_underlying()
+        {
+            var form = new BaseForm();
+            using (var desk = new global::GUI.OptionDeskControl(form))
+            {
+                form.Filter = new Filter(Sber);
+                var rows = Rows(desk);
+                Assert.Equal(3, rows.Count(r => (string)r["Kind"] == "Call"));
+                Assert.Equal(3, rows.Count(r => (string)r["Kind"] == "Put"));
+                Assert.True(WaitFor(() => Rows(desk).All(r => r["Last"] is double p && p > 0)), "no option quotes");
+            }
+        }
+    }
+}
