@@ -245,12 +245,16 @@ namespace GUI
                         imgOn = (Bitmap)rm.GetObject(attr.ImageNameChecked ?? attr.ButtonImageName);
                         if (action.Action == ToolBarAction.ChartIntervalSelector)
                             displayStyle = ToolStripItemDisplayStyle.ImageAndText;
+                        // A blank picture (the resources hold placeholders) shows the short name instead.
+                        if (imgOff == null || Enumerable.Range(0, imgOff.Width * imgOff.Height).All(i => imgOff.GetPixel(i % imgOff.Width, i / imgOff.Width).A == 0))
+                            displayStyle = ToolStripItemDisplayStyle.Text;
                     }
                     else
                         displayStyle = ToolStripItemDisplayStyle.Text;
                     Size size = imgOff != null && imgOff.Width > 16
                                     ? new Size(Math.Max(attr.MinWidth, imgOff.Width + 4), 20)
-                                    : new Size(Math.Max(attr.MinWidth, displayStyle == ToolStripItemDisplayStyle.Image ? 20 : 50), 20);
+                                    : new Size(Math.Max(attr.MinWidth, displayStyle == ToolStripItemDisplayStyle.Image ? 20
+                                        : Math.Min(80, Math.Max(50, TextRenderer.MeasureText(attr.ShortName ?? "", Core.AppConfig.Appearance.CaptionFont ?? SystemFonts.CaptionFont).Width + 6))), 20);
                     button = new ADCaptionButtonCustom(_form, imgOn, imgOver, imgOff, 0, GetCaptionHeight(), action,
                                                        attr.ShortName, displayStyle, attr.ToolTip ?? attr.FullName, size);
                     button.IsCheckButton = attr.ControlType == ControlType.Check;

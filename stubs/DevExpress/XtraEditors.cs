@@ -65,7 +65,7 @@ namespace DevExpress.XtraEditors
 
     public class XtraForm : Form
     {
-        public XtraForm() { }
+        public XtraForm() { SetStyle(ControlStyles.ResizeRedraw, true); }
         public UserLookAndFeel LookAndFeel { get; } = new UserLookAndFeel(null);
         public AppearanceObject Appearance { get; } = new AppearanceObject();
         /// <summary>The painter of the caption area (FormPainter subclasses set by the project).</summary>
@@ -77,21 +77,26 @@ namespace DevExpress.XtraEditors
 
         /// <summary>The stand-in has no skinned frame: the painter's caption is a strip at the top of the window (none without painter or border).</summary>
         int CaptionStripHeight { get { return FormBorderStyle == FormBorderStyle.None || FormPainter == null ? 0 : FormPainter.GetCaptionHeight(); } }
-        /// <summary>Docked controls lie below the caption strip.</summary>
+        /// <summary>Docked controls lie below the caption strip and above a 4-pixel bottom border that sizes the window.</summary>
         public override Rectangle DisplayRectangle
         {
-            get { var r = base.DisplayRectangle; int h = CaptionStripHeight; return new Rectangle(r.X, r.Y + h, r.Width, Math.Max(0, r.Height - h)); }
+            get { var r = base.DisplayRectangle; int h = CaptionStripHeight; int b = h > 0 ? 4 : 0; return new Rectangle(r.X, r.Y + h, r.Width, Math.Max(0, r.Height - h - b)); }
         }
         protected override void OnPaint(PaintEventArgs e)
         {
             base.OnPaint(e);
             if (CaptionStripHeight > 0) using (var cache = new Utils.Drawing.GraphicsCache(e.Graphics)) FormPainter.Paint(cache);
         }
-        /// <summary>Mouse on the caption strip goes to the painter; a press it leaves moves the window, as a caption does.</summary>
+        /// <summary>
+        /// Mouse on the caption strip goes to the painter; a press it leaves moves the window, as a caption does, and a
+        /// press on the bottom border sizes it, as a frame does.
+        /// </summary>
         Point dragFrom = Point.Empty;
+        bool sizing;
         protected override void OnMouseDown(MouseEventArgs e)
         {
-            if (CaptionStripHeight > 0 && e.Y < CaptionStripHeight && !FormPainter.OnMouseDown(e) && e.Button == MouseButtons.Left) dragFrom = e.Location;
+            sizing = CaptionStripHeight > 0 && e.Y >= ClientSize.Height - 4;
+            if (CaptionStripHeight > 0 && (sizing || e.Y < CaptionStripHeight && !FormPainter.OnMouseDown(e)) && e.Button == MouseButtons.Left) dragFrom = e.Location;
             base.OnMouseDown(e);
         }
         protected override void OnMouseUp(MouseEventArgs e)
@@ -102,7 +107,8 @@ namespace DevExpress.XtraEditors
         }
         protected override void OnMouseMove(MouseEventArgs e)
         {
-            if (dragFrom != Point.Empty) Location = new Point(Left + e.X - dragFrom.X, Top + e.Y - dragFrom.Y);
+            if (dragFrom != Point.Empty && sizing) { Size = new Size(Width + e.X - dragFrom.X, Height + e.Y - dragFrom.Y); dragFrom = e.Location; }
+            else if (dragFrom != Point.Empty) Location = new Point(Left + e.X - dragFrom.X, Top + e.Y - dragFrom.Y);
             else if (CaptionStripHeight > 0) FormPainter.OnMouseMove(e);
             base.OnMouseMove(e);
         }

@@ -41,7 +41,7 @@ namespace DormeVio.Tests.GUI
             DataAggregator.Instance.SubscribeToAggregate(idFi, 5, DataPointsEnum.OHLCV);
             for (int i = 0; i < bars; i++)
                 DataAggregator.Instance.AddTrade(Trade(idFi, i * 5, 100 + (i % 3) * 2 - (i % 2), idFi * 100L + i, 10 + i, i % 2 == 0 ? OrderDirection.Buy : OrderDirection.Sell));
-            var form = window ? new BaseForm(FormType.Chart, new Filter(idFi), false, false) { Width = 1400 } : new BaseForm();
+            var form = window ? new BaseForm(FormType.Chart, new Filter(idFi), false, false) { Width = 2400 } : new BaseForm();
             var chart = window ? (ChartingControl)form.control : new ChartingControl(form, DataAggregator.Instance, null);
             form.Filter = new Filter(idFi);
             return chart;
@@ -64,7 +64,7 @@ namespace DormeVio.Tests.GUI
             var chart = OpenChart(IdFi, 3);
             var painter = (ADFormPainter)chart.BaseForm.ActualFormPainter;
             painter.InitCustomButtons();
-            using (var bitmap = new Bitmap(1400, 30))
+            using (var bitmap = new Bitmap(2400, 30))
             using (var g = Graphics.FromImage(bitmap))
                 painter.DrawButtons(new GraphicsCache(g), false);
 
