@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
@@ -76,12 +77,28 @@ namespace GUI.Charting
             return Buttons.FirstOrDefault(b => new Rectangle(bounds.X + b.Bounds.X - left, bounds.Y + b.Bounds.Y, b.Bounds.Width, b.Bounds.Height).Contains(point));
         }
 
+        /// <summary>
+        /// The buttons' pictures; a button whose picture is blank (the resources hold placeholders) is
+        /// framed with the first letters of its action's short name.
+        /// </summary>
         public void Draw(Graphics g)
         {
             Rectangle bounds = GetBounds();
             int left = Buttons.Count == 0 ? 0 : Buttons.Min(b => b.Bounds.Left);
-            foreach (var button in Buttons.Where(b => b.Image != null))
-                g.DrawImage(button.Image, new Rectangle(bounds.X + button.Bounds.X - left, bounds.Y + button.Bounds.Y, button.Bounds.Width, button.Bounds.Height));
+            foreach (var button in Buttons)
+            {
+                var place = new Rectangle(bounds.X + button.Bounds.X - left, bounds.Y + button.Bounds.Y, button.Bounds.Width, button.Bounds.Height);
+                var bitmap = button.Image as Bitmap;
+                if (bitmap != null && Enumerable.Range(0, bitmap.Width * bitmap.Height).Any(i => bitmap.GetPixel(i % bitmap.Width, i / bitmap.Width).A != 0))
+                {
+                    g.DrawImage(bitmap, place);
+                    continue;
+                }
+                var attribute = GUIObjectPropertiesControl.GetDescriptionAttribute<ToolbarActionAttribute>(button.Action.Action);
+                string text = attribute == null || string.IsNullOrEmpty(attribute.ShortName) ? "" : attribute.ShortName.Substring(0, Math.Min(2, attribute.ShortName.Length));
+                g.DrawRectangle(Pens.Gray, place.X, place.Y, place.Width - 1, place.Height - 1);
+                TextRenderer.DrawText(g, text, SystemFonts.DefaultFont, place, Color.Gray, TextFormatFlags.HorizontalCenter | TextFormatFlags.VerticalCenter);
+            }
         }
     }
 }

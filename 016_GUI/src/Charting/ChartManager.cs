@@ -150,7 +150,7 @@ namespace GUI.Charting
 
         /// <summary>
         /// The toolbar of a chart: symbol choice (not on an equity chart, whose instrument is a
-        /// robot), timeframes, navigation, drawing tools, indicators, and trading and deals on
+        /// robot), timeframes, indicators, drawing tools, navigation, and trading and deals on
         /// security charts.
         /// </summary>
         public List<ToolBarActionAndData> GetAllowedActions(ChartingControl chart)
@@ -162,11 +162,11 @@ namespace GUI.Charting
                 actions.AddRange(new[] { ToolBarAction.SymbolForChart, ToolBarAction.SymbolObjectForChart, ToolBarAction.SymbolMarketForChart,
                                          ToolBarAction.TimeframeAndSymbolDelimiter });
             }
-            actions.Add(ToolBarAction.ChartMenuTimeframes);
+            actions.AddRange(new[] { ToolBarAction.ChartMenuTimeframes, ToolBarAction.Indicators });
+            actions.AddRange(new[] { ToolBarAction.EnableDrawing, ToolBarAction.Trend, ToolBarAction.TrendRay, ToolBarAction.Level,
+                                     ToolBarAction.DrawVertical, ToolBarAction.Drawing, ToolBarAction.ListOfObjects });
             actions.AddRange(new[] { ToolBarAction.NavigationBack, ToolBarAction.NavigationDoubleBack, ToolBarAction.NavigationForward,
                                      ToolBarAction.NavigationDoubleForward, ToolBarAction.NavigationLast, ToolBarAction.ZoomRect });
-            actions.AddRange(new[] { ToolBarAction.EnableDrawing, ToolBarAction.Trend, ToolBarAction.TrendRay, ToolBarAction.Level,
-                                     ToolBarAction.DrawVertical, ToolBarAction.Drawing, ToolBarAction.ListOfObjects, ToolBarAction.Indicators });
             if (!equity)
                 actions.AddRange(new[] { ToolBarAction.EnableTrade, ToolBarAction.ShowDeals });
             return actions.Select(a => new ToolBarActionAndData(a, null, SubMenuOf(a))).ToList();
