@@ -594,14 +594,20 @@ namespace GUI.Charting
                 e.Graphics.FillRectangle(brush, e.Bounds);
         }
 
-        /// <summary>The strips take the chart's colours.</summary>
+        /// <summary>
+        /// The strips take the chart's colours (its text colour, or white or black where that would not
+        /// show on the chart's background), their renderers too.
+        /// </summary>
         public void ApplySkin(bool invalidate)
         {
+            var back = _chartEngine.BackColor;
+            var fore = Math.Abs(TextFontColor.GetBrightness() - back.GetBrightness()) < 0.4 ? (back.GetBrightness() < 0.5 ? Color.White : Color.Black) : TextFontColor;
             foreach (var strip in new[] { IndicatorsStrip, SeriesStylesStrip, CursorModesStrip, StandardIndicatorsStrip, UserIndicatorsStrip,
                                           ObjectsStrip, PrimitivesStrip, StandardPrimitivesStrip, PeriodsStrip })
             {
-                strip.BackColor = _chartEngine.BackColor;
-                strip.ForeColor = TextFontColor;
+                strip.BackColor = back;
+                strip.ForeColor = fore;
+                (strip.Renderer as AdContextMenuStripRenderer)?.SetBrush(back, back, fore);
             }
             if (invalidate)
                 ChartInvalidate();
