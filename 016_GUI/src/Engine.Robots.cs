@@ -13,7 +13,7 @@ namespace GUI
     /// The robots' and the news windows' part of the data pump: every second the signals of the
     /// running robots go to the signal windows and the news changes NewsManager has gathered
     /// (TryGetChanges) to the news windows; the strategy libraries get the strategy list when they
-    /// subscribe and whenever it is handed on with UpdateLibraries.
+    /// subscribe, when the strategy files change and whenever it is handed on with UpdateLibraries.
     /// </summary>
     public partial class Engine
     {
@@ -50,6 +50,7 @@ namespace GUI
                     _libraries.Add(control);
             var strategies = ScriptsManager.Instance.ObtainLoadedStrategies(false) ?? new List<MTSItem>();
             ScreenGrid.OnUi(control, () => control.UpdateData(strategies));
+            StartRobotsTimer();
         }
 
         public void UnsubscribeLibraries(StrategiesLibrary control)
@@ -107,6 +108,9 @@ namespace GUI
                     foreach (var control in signalControls)
                         ScreenGrid.OnUi(control, () => control.UpdateData(signals));
                 }
+                IEnumerable<MTSItem> strategies;
+                if (ScriptLibrary.TryGetLoadedStrategiesWhenUpdate(out strategies))
+                    UpdateLibraries(strategies);
                 IEnumerable<KeyValuePair<int, Operation>> changes;
                 if (NewsManager.Instance.TryGetChanges(out changes))
                 {

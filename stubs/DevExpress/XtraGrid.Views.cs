@@ -208,6 +208,7 @@ namespace DevExpress.XtraGrid.Views.Base
 
         protected internal virtual GridColumn CreateColumn() { return new GridColumn(); }
         internal Type GetFieldType(string field) { return dataController.GetFieldType(field); }
+        internal int GetFieldIndex(string field) { return dataController.Properties.IndexOf(dataController.Properties.Find(field, true)); }
 
         internal void OnColumnAdded(GridColumn c) { OnColumnsChanged(); }
         internal void OnColumnRemoved(GridColumn c) { if (focusedColumn == c) focusedColumn = null; OnColumnsChanged(); }

@@ -486,7 +486,8 @@ namespace DevExpress.XtraGrid.Columns
         public object Tag { get; set; }
         public virtual ColumnView View { get { return view; } }
         public int AbsoluteIndex { get { return view == null ? -1 : view.Columns.IndexOf(this); } }
-        public int ColumnHandle { get { return AbsoluteIndex; } }
+        /// <summary>The index of the column's field among the data source's fields (a row's values are read by it); a column bound to no field keeps its place in the view.</summary>
+        public int ColumnHandle { get { int index = view == null ? -1 : view.GetFieldIndex(FieldName); return index >= 0 ? index : AbsoluteIndex; } }
 
         public bool Visible
         {

@@ -562,15 +562,18 @@ namespace GUI.MAT
                 return;
             // The strategy is refreshed before it opens in the editor.
             ScriptCompiler.RefreshMTS(mts);
-            GUI.Charting.ChartManager.Instance.StrategyEditor.Run(BaseForm, mts, false);
+            if (GUI.Charting.ChartManager.Instance.StrategyEditor.Run(BaseForm, mts, false) == DialogResult.OK)
+                Engine.Instance.UpdateLibraries(ScriptLibrary.GetLoadedStrategies(true));
         }
 
         public void CreateStrategy()
         {
             if (BaseForm == null)
                 return;
-            // A null strategy with true opens the editor for a new strategy.
-            GUI.Charting.ChartManager.Instance.StrategyEditor.Run(BaseForm, null, true);
+            // A null strategy with true opens the editor for a new strategy; the libraries get the
+            // strategy it built.
+            if (GUI.Charting.ChartManager.Instance.StrategyEditor.Run(BaseForm, null, true) == DialogResult.OK)
+                Engine.Instance.UpdateLibraries(ScriptLibrary.GetLoadedStrategies(true));
         }
 
         #endregion
