@@ -49,6 +49,9 @@ namespace GUI.MAT
                                 MessageBoxButtons.OK, MessageBoxIcon.Warning);
                 return null;
             }
+            // A strategy loaded from its files learns its inputs and parameters from its code.
+            if (item.Inputs.Count == 0)
+                ScriptCompiler.RefreshMTS(item);
             return item;
         }
 
