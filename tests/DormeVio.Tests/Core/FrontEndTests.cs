@@ -46,6 +46,7 @@ namespace DormeVio.Tests.Core
 		public void Dispose()
 		{
 			ADConnection.Instance.Disconnect();
+			DormeVio.Tests.GUI.SignedInTerminal.AfterSignOut();
 			_server.Dispose();
 			// The login's logging started LogFileManager's queue writer (a loop until Stop); it ends
 			// here, long before the runner unloads the domain (see CommonSetup).

@@ -71,7 +71,7 @@ namespace DormeVio.Tests.GUI
 		/// ADConnection.Disconnect returns before its teardown ends, and the teardown's reconnect of
 		/// a dropped zone comes 2 s later: a sign-in of the same process waits for both.
 		/// </summary>
-		private static void AfterSignOut()
+		public static void AfterSignOut()
 		{
 			WaitFor(() => new[] { FrontEndType.Web, FrontEndType.Trade, FrontEndType.Info, FrontEndType.Arch }.All(z => ConnectionManager.Instance.GetConnectionStatus(z) != ConnectionStatus.Connected));
 			Thread.Sleep(3000);
