@@ -175,8 +175,21 @@ namespace GUI.Charting
         public ChartOrderModule()
         {
             Width = 120;
+            // Its buttons do what the chart gives them (a Dock Top control added later lies above the earlier ones).
+            AddButton("Закрыть всё", () => DoKill);
+            AddButton("Перевернуть", () => DoReverse);
+            AddButton("Закрыть позицию", () => DoClose);
+            AddButton("Снять заявки", () => DoCancel);
+            AddButton("Новая заявка", () => DoSend);
             Controls.Add(orderTypes);
             orderTypes.SelectedIndexChanged += (s, e) => SetSelectedOrderTypeChanged?.Invoke();
+        }
+
+        private void AddButton(string text, Func<Action> action)
+        {
+            var button = new Button { Text = text, Dock = DockStyle.Top, Height = 26 };
+            button.Click += (s, e) => action()?.Invoke();
+            Controls.Add(button);
         }
 
         public ChartingControl Owner { get; set; }
