@@ -42,7 +42,7 @@ namespace GUI
             eQuantity = new ADSpinEdit { Name = "eQuantity", Location = new Point(84, 96), Size = new Size(150, 20), NeedSelectAll = true };
             simpleButton1 = new SimpleButton { Name = "simpleButton1", Text = "…", Location = new Point(238, 96), Size = new Size(30, 20) };
             panelPrice = new ADPanelControl { Name = "panelPrice", Location = new Point(0, 120), Size = new Size(354, 26), BorderStyle = BorderStyles.NoBorder };
-            lPrice = new LabelButton { Name = "lPrice", Text = "Цена:", Location = new Point(4, 6), Size = new Size(76, 13) };
+            lPrice = new LabelButton { Name = "lPrice", AllowHtmlString = true, Text = "Цена:", Location = new Point(4, 6), Size = new Size(76, 13) };
             ePriceLimit = new ADSpinEdit { Name = "ePriceLimit", Location = new Point(84, 3), Size = new Size(150, 20), NeedSelectAll = true };
             simpleButtonPrice = new SimpleButton { Name = "simpleButtonPrice", Text = "…", Location = new Point(238, 3), Size = new Size(50, 20) };
             simpleButtonPriceType = new SimpleButton { Name = "simpleButtonPriceType", Text = "Цена:", Location = new Point(292, 3), Size = new Size(58, 20) };

@@ -5,6 +5,8 @@ using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
 using Core;
+using Core.Extensions;
+using Core.Extensions.EntityExtensions;
 using Core.Enums.MetricaEnums;
 using Core.Helpers;
 using DevExpress.XtraBars;
@@ -30,6 +32,7 @@ namespace GUI
 
         private readonly Dictionary<long, OrderEntityEx> _orders = new Dictionary<long, OrderEntityEx>();
         private readonly Dictionary<long, DataRow> _rows = new Dictionary<long, DataRow>();
+        private readonly HashSet<int> _priceStepIdFis = new HashSet<int>();
         private OrderFilterType _statusFilter;
         private GridGroupType _grouping = GridGroupType.None;
         private int _selectedGroup = -1;
@@ -159,10 +162,13 @@ namespace GUI
             StatusFilter = ToFilterType(filter);
 
             dataTable = gridControl.GenerateDataTable(typeof(OrderEntityEx), DataTableFields.ByName);
-            foreach (var name in new[] { "SymbolObject", "NameMarketBoard", "DisplayPrice", "NameObject" })
+            // the unbound text columns, and the columns Apply gives from other members
+            foreach (var name in new[] { "SymbolObject", "NameMarketBoard", "DisplayPrice", "NameObject", "IdOrderStatus", "BuySell", "IdOrderType", "IdLifeTime", "WithDrawTime", "IdQuantityType", "CodeSubAccount", "Executed", "AcceptTime1", "AcceptTime2" })
             {
+                Type type = name == "Executed" ? typeof(int) : name.StartsWith("AcceptTime") ? typeof(DateTime) : typeof(string);
                 if (!dataTable.Columns.Contains(name))
-                    dataTable.Columns.Add(name, typeof(string));
+                    dataTable.Columns.Add(name, type);
+                dataTable.Columns[name].DataType = type;
                 gridView.Columns[name].FieldName = name;
             }
             gridControl.DataSource = dataTable;
@@ -350,6 +356,44 @@ namespace GUI
             row["NameObject"] = instrument == null ? null : instrument.NameObject;
             row["NameMarketBoard"] = board == null ? order.IdMarketBoard.ToString() : board.NameMarketBoard;
             row["DisplayPrice"] = order.LimitPrice != 0 ? order.LimitPrice.ToString() : order.StopPrice != 0 ? order.StopPrice.ToString() : "Рын.";
+            row["IdOrderStatus"] = order.IdOrderStatus.ToString();
+            row["BuySell"] = order.BuySell == OrderDirection.Buy ? "Купить" : order.BuySell == OrderDirection.Sell ? "Продать" : "";
+            row["IdOrderType"] = TypeText(order.IdOrderType);
+            row["IdLifeTime"] = order.IdLifeTime.GetDescriptionAttribute()?.Description ?? order.IdLifeTime.ToString();
+            row["WithDrawTime"] = order.GetWithDrawTimeDescription();
+            row["IdQuantityType"] = order.GetInstructionDescription();
+            row["CodeSubAccount"] = order.GetSubAccountDescription();
+            row["Executed"] = order.FilledQuantity;
+            row["AcceptTime1"] = row["AcceptTime2"] = order.AcceptTime;
+            // the price steps of the edit cells come with the instrument's FinInfoExt
+            int idFi = DataStorageShared.GetIdFI(order);
+            if (idFi > 0 && _priceStepIdFis.Add(idFi))
+                SubscriptionManager.Instance.SubscribeStream(SubscribeFilterType.FinInfoExt, idFi);
+        }
+
+        /// <summary>
+        /// The text of the order type's wire code, from whichever of its names carries one
+        /// ("Лимит", "Маркет").
+        /// </summary>
+        private static string TypeText(OrderType type)
+        {
+            var text = typeof(OrderType).GetFields(System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Static)
+                .Where(f => Equals(f.GetValue(null), type))
+                .Select(f => (EnumDescriptionAttribute)Attribute.GetCustomAttribute(f, typeof(EnumDescriptionAttribute)))
+                .FirstOrDefault(a => a != null);
+            return text != null ? text.Text : type.ToString();
+        }
+
+        /// <summary>
+        /// The active box shows the number of active orders the window's kind of documents holds.
+        /// </summary>
+        private void ShowActiveCount()
+        {
+            var saved = _statusFilter;
+            _statusFilter = OrderFilterType.Active;
+            int count = _orders.Values.Count(o => Accepts(o) && StateOf(o) == OrderFilterType.Active);
+            _statusFilter = saved;
+            isActive.Properties.Caption = string.Format("Активные <color=255, 0, 0><b>({0})</b></color>", count);
         }
 
         private void Instance_LocalOrdersUpdated(IEnumerable<OrderEntityEx> orders, bool init)
@@ -377,6 +421,7 @@ namespace GUI
                     Apply(order);
                 }
                 dataTable.EndLoadData();
+                ShowActiveCount();
                 if (ADAutoScroll)
                     AutoScroll(gridView.AutoScrollDirection);
             });
@@ -439,6 +484,7 @@ namespace GUI
             foreach (var order in _orders.Values.OrderBy(o => o.NumEDocument))
                 Apply(order);
             dataTable.EndLoadData();
+            ShowActiveCount();
         }
 
         private OrderEntityEx OrderOfRow(int rowHandle)
@@ -568,6 +614,8 @@ namespace GUI
             if (disposing)
             {
                 OrdersManager.Instance.LocalOrdersUpdated -= Instance_LocalOrdersUpdated;
+                foreach (var idFi in _priceStepIdFis)
+                    SubscriptionManager.Instance.UnSubscribeStream(SubscribeFilterType.FinInfoExt, idFi);
                 if (BaseForm != null)
                     BaseForm.FormCaptionButtonPressed -= parent_FormCaptionButtonPressed;
                 if (components != null)

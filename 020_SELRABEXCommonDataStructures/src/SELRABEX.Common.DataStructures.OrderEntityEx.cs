@@ -41,8 +41,8 @@ namespace SELRABEX.Common.DataStructures
         #region Methods
 
         /// <summary>
-        /// True for every working or in-flight status, including Filled. Any status not listed, for
-        /// example one added to the enum later, counts as inactive.
+        /// True for every working or in-flight status (a filled order is done, as an exchange-filled
+        /// one). Any status not listed, for example one added to the enum later, counts as inactive.
         /// </summary>
         public bool IsActive()
         {
@@ -52,7 +52,6 @@ namespace SELRABEX.Common.DataStructures
                 case OrderStatus.New:
                 case OrderStatus.UnExeced:
                 case OrderStatus.PartFilled:
-                case OrderStatus.Filled:
                 case OrderStatus.Placed:
                 case OrderStatus.Pending:
                 case OrderStatus.Activated:

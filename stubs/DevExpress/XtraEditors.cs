@@ -31,6 +31,12 @@ namespace DevExpress.XtraEditors
 
     internal static class Look
     {
+        /// <summary>The text of HTML-drawn markup (&lt;color=...&gt;, &lt;b&gt;) without its tags.</summary>
+        public static string PlainText(string markup)
+        {
+            return markup == null ? null : System.Text.RegularExpressions.Regex.Replace(markup, "<[^>]*>", "");
+        }
+
         /// <summary>Copies what an AppearanceObject sets onto a WinForms control.</summary>
         public static void Apply(Control c, AppearanceObject a)
         {
@@ -145,6 +151,8 @@ namespace DevExpress.XtraEditors
         }
         public AppearanceObject Appearance { get; } = new AppearanceObject();
         public UserLookAndFeel LookAndFeel { get; } = new UserLookAndFeel(null);
+        public bool AllowHtmlString { get; set; }
+        public override string Text { get { return base.Text; } set { base.Text = AllowHtmlString ? Look.PlainText(value) : value; } }
         public LabelAutoSizeMode AutoSizeMode
         {
             get { return autoSizeMode; }
@@ -959,7 +967,7 @@ namespace DevExpress.XtraEditors
         void ApplyProperties()
         {
             var p = Properties;
-            if (!string.IsNullOrEmpty(p.Caption)) Text = p.Caption;
+            if (!string.IsNullOrEmpty(p.Caption)) Text = p.AllowHtmlDraw == DefaultBoolean.True ? Look.PlainText(p.Caption) : p.Caption;
             AutoCheck = !p.ReadOnly;
             Look.Apply(this, p.Appearance);
         }

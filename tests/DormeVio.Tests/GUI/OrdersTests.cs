@@ -49,11 +49,6 @@ namespace DormeVio.Tests.GUI
 			Assert.NotNull(ADConnection.Instance);
 			AfterSignOut();
 			ConnectionManager.Instance.Authorize(ConnectionInfo.Instance.ConnectionIPs[FrontEndType.Web], request, false);
-			var zones = new[] { FrontEndType.Trade, FrontEndType.Info, FrontEndType.Arch };
-			Assert.True(WaitFor(() => zones.All(z => ConnectionManager.Instance.GetConnectionStatus(z) == ConnectionStatus.Connected)), "zones not connected");
-			var credentials = ConnectionManager.Instance.UserCredentials;
-			foreach (var zone in zones)
-				ConnectionManager.Instance[zone].AuthorizeConnection(new AuthorizeWithConnectionKeyEntity { ConnectionKey = credentials.GetSessionId(zone), Login = credentials.Login });
 			Assert.True(WaitFor(() => ConnectionManager.Instance.GetAuthorizedFrontEnd(FrontEndType.Trade) != null && ConnectionManager.Instance.GetAuthorizedFrontEnd(FrontEndType.Info) != null), "not authorized");
 			Assert.True(WaitFor(() => DataStorageShared.AllowedOrderParams.Count > 0 && global::GUI.MainForm.Instance.SubAccountRazdelsIdx != null), "no dictionaries");
 			SubscriptionManager.Instance.SubscribeStream(SubscribeFilterType.Quotes, 1001);
@@ -114,6 +109,65 @@ namespace DormeVio.Tests.GUI
 
 		// Торговый приказ: a limit buy of SBER above the ask fills, a market buy fills, quantity 0
 		// is refused.
+		private static string SendFromTicket(int idFi, decimal quantity, decimal price, bool market = false)
+		{
+			using (var form = new BaseForm(global::GUI.FormType.NewOrder, new global::GUI.Filter(), false, false))
+			{
+				var ticket = Assert.IsType<global::GUI.NewOrderControl>(form.control);
+				var selection = SignedInTerminal.Field<global::GUI.NewOrderInstrumentSelection>(ticket, "newOrderInstrumentSelection");
+				ticket.GroupSubAccount = Market.IdSubAccount;
+				ticket.GroupInstrument = idFi;
+				selection.BuySell = OrderDirection.Buy;
+				SignedInTerminal.Field<global::GUI.ADSpinEdit>(selection, "eQuantity").Value = quantity;
+				selection.PriceLimit = price;
+				typeof(global::GUI.NewOrderInstrumentSelection).GetProperty("IsMarket", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(selection, market);
+				return ticket.SendOrder();
+			}
+		}
+
+		private static OrderEntityEx WaitForStatus(string number, OrderStatus status)
+		{
+			Assert.True(SignedInTerminal.WaitFor(() => OrdersManager.Instance.GetOrderByClientNumEDocument(number)?.IdOrderStatus == status), number + " not " + status);
+			return OrdersManager.Instance.GetOrderByClientNumEDocument(number);
+		}
+
+		// Заявки: the orders with readable texts, the count of active ones; a working order is
+		// moved by price steps and cancelled from its cells; a filled one offers neither.
+		[Fact]
+		public void Orders_window_shows_moves_and_cancels_orders()
+		{
+			var filled = WaitForStatus(SendFromTicket(1001, 10, (decimal)QuotesManager.Instance.GetPrice(1001, PriceControlType.Ask) + 1), OrderStatus.Filled);
+			var working = WaitForStatus(SendFromTicket(1001, 10, 100), OrderStatus.Accepted);
+			Assert.False(OrderSendManager.IsOrderKillable(filled.NumEDocument));
+			using (var form = new BaseForm(global::GUI.FormType.Orders, new global::GUI.Filter(), false, false))
+			{
+				var orders = Assert.IsType<global::GUI.OrdersControl>(form.control);
+				var table = (System.Data.DataTable)orders.GridControl.DataSource;
+				Func<OrderEntityEx, System.Data.DataRow> row = o => table.Rows.Cast<System.Data.DataRow>().Single(r => (long)r["NumEDocument"] == o.NumEDocument);
+				Assert.Equal("Filled", row(filled)["IdOrderStatus"]);
+				Assert.Equal("Купить", row(filled)["BuySell"]);
+				Assert.Equal("Лимит", row(filled)["IdOrderType"]);
+				Assert.Equal(10, row(filled)["Executed"]);
+				Assert.Equal(SignedInTerminal.Login + "-000", row(filled)["CodeSubAccount"]);
+				var active = SignedInTerminal.Field<DevExpress.XtraEditors.CheckEdit>(orders, "isActive");
+				int count = OrdersManager.Instance.AllOrders.Values.Count(o => o.IsActive());
+				Assert.Equal("Активные (" + count + ")", active.Text);
+
+				// + 1 step: the stand-in's SBER steps by 0.01
+				Assert.True(SignedInTerminal.WaitFor(() => DataStorageShared.GetPriceStep(1001) > 0), "no price step");
+				typeof(global::GUI.OrdersControl).GetField("_editNumEDocument", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(orders, working.NumEDocument);
+				SignedInTerminal.Field<DevExpress.XtraBars.BarButtonItem>(orders, "barButtonItem1").PerformClick();
+				Assert.True(SignedInTerminal.WaitFor(() => Math.Abs(OrdersManager.Instance[working.NumEDocument].LimitPrice - 100.01) < 1e-6), "price not moved");
+
+				var view = orders.GridControl.MainView as DevExpress.XtraGrid.Views.Grid.GridView;
+				var click = typeof(global::GUI.OrdersControl).GetMethod("OnRowCellClick", BindingFlags.Instance | BindingFlags.NonPublic);
+				var delete = SignedInTerminal.Field<DevExpress.XtraGrid.Columns.GridColumn>(orders, "Delete");
+				click.Invoke(orders, new object[] { view, new DevExpress.XtraGrid.Views.Grid.RowCellClickEventArgs(new MouseEventArgs(MouseButtons.Left, 1, 0, 0, 0), view.LocateByValue("NumEDocument", working.NumEDocument), delete) });
+				WaitForStatus(working.ClientNumEDocument, OrderStatus.Cancelled);
+				Assert.True(SignedInTerminal.WaitFor(() => { Application.DoEvents(); return active.Text == "Активные (" + (count - 1) + ")"; }), "active count not updated");
+			}
+		}
+
 		[Fact]
 		public void Order_ticket_sends_limit_and_market_orders()
 		{
