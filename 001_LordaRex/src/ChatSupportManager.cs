@@ -315,9 +315,20 @@ namespace LordaRex
 
         private void FeedbackViewSendFeedback(object sender, EventArgs e)
         {
+            // The operator's rating goes as a message with an icon: the stars, the ticked
+            // complaints and the user's words.
+            var text = $"Оценка: {FeedbackViewModel.RatingValue}"
+                + (FeedbackViewModel.RatingFeedback != RatingFeedback.None ? $" ({FeedbackViewModel.RatingFeedback})" : "")
+                + (string.IsNullOrWhiteSpace(FeedbackViewModel.Message) ? "" : ". " + FeedbackViewModel.Message);
             var message = new Message
             {
-                Created = DateTime.UtcNow
+                MessageId = Guid.NewGuid(),
+                Created = DateTime.UtcNow,
+                SourceChannelId = "AD_CHAT",
+                ChannelApp = "AD",
+                Sender = new Sender { Id = connectionManager.UserPin, Name = connectionManager.UserName, Type = "CLIENT" },
+                IsRead = true,
+                FeedElements = new[] { new FeedElement { Type = FeedElementType.MESSAGE_WITH_ICON, Body = new Body { Text = text } } }
             };
             MessageService.SendMessage(message);
             FeedbackViewModel.Visibility = System.Windows.Visibility.Collapsed;

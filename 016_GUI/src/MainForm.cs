@@ -435,7 +435,30 @@ namespace GUI {
             ShowMessage(Text + "\nВерсия " + labelVersion.Text, bbiAbout.Caption, MessageBoxButtons.OK);
         }
 
-        private void bbiStatistic_ItemClick(object sender, ItemClickEventArgs e) { ShowNotAvailable(bbiStatistic.Caption); }
+        /// <summary>
+        /// Статистика: the pings of each connection, a line per minute, in a plain text window
+        /// (opened again to read the newer minutes).
+        /// </summary>
+        private void bbiStatistic_ItemClick(object sender, ItemClickEventArgs e)
+        {
+            var form = new XtraForm { Text = bbiStatistic.Caption, ClientSize = new Size(560, 320), StartPosition = FormStartPosition.CenterScreen };
+            form.Controls.Add(new TextBox { Multiline = true, ReadOnly = true, ScrollBars = ScrollBars.Both, WordWrap = false, Dock = DockStyle.Fill, Text = PingStatisticsText() });
+            form.Show(this);
+        }
+
+        public static string PingStatisticsText()
+        {
+            var lines = new List<string>();
+            if (!AppConfig.Common.CollectStatistic)
+                lines.Add("Сбор статистики выключен (Настройки, «Сбор статистики»).");
+            foreach (var connection in ConnectionManager.Instance.FrontEnds.Values.OrderBy(c => c.FrontEndType))
+            {
+                lines.Add(connection.FrontEndType + " (" + connection.Status + "):");
+                lock (connection.PingStatistic.Locker)
+                    lines.AddRange(connection.PingStatistic.Select(stat => "    " + stat));
+            }
+            return string.Join(Environment.NewLine, lines);
+        }
         private void bbiOneAccount_ItemClick(object sender, ItemClickEventArgs e) { ShowNotAvailable(bbiOneAccount.Caption); }
         private void barButtonItem11_ItemClick(object sender, ItemClickEventArgs e) { ShowNotAvailable(barButtonItem11.Caption); }
 

@@ -566,6 +566,13 @@ namespace Core
                 /*Соединение...*/
                 var mess = new ClientMessageEntity(Messages.Connecting, new object[] { }, ClientMessageFlags.Info);
                 Notifications.Instance.AddMessage(mess);
+                // The admin questions go with every sign-in (the trading connection that once asked them
+                // is made after this event, so it missed the first one).
+                if (ApplicationInfo.IsInternal)
+                {
+                    ApplicationInfo.AskForAdminSession();
+                    ApplicationInfo.AskForMarginCallRights();
+                }
 
                 // The pool is rebuilt on every successful sign-in. Only the servers enabled in the
                 // settings take part.

@@ -110,7 +110,7 @@ namespace Core
                 return;
             }
 
-            if (data.Is(AdminCommands.UserHasRights))
+            if (data.Is(AdminCommands.HasAccess))
             {
                 IsAdminForMargincalls = data.Data.Success;
             }

@@ -257,6 +257,10 @@ namespace Core
                 if (first is ClientMessageEntity)
                     foreach (ClientMessageEntity message in list)
                         OnClientMessage?.Invoke(type, message);
+                else if (first is ChatMessageEntity)
+                    Managers.ChatManager.ChatManager.Instance.OnChatMessages(list);
+                else if (first is ChatUserInfoEntity)
+                    Managers.ChatManager.ChatManager.Instance.OnChatUserInfo(list);
                 else if (first is UserCredentialsEntity)
                     foreach (UserCredentialsEntity credentials in list)
                         AcceptCredentials(credentials);

@@ -1673,11 +1673,6 @@ namespace Core
             // Credential delivery marks the session authorized and resets the retry counters
             // directly, without waiting for MsgAuthorizationComplete.
             this.Status = ConnectionStatus.Authorized;
-            if (ApplicationInfo.IsInternal)
-            {
-                ApplicationInfo.AskForAdminSession();
-                ApplicationInfo.AskForMarginCallRights();
-            }
         }
 
         /// <summary>

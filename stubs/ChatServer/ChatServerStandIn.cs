@@ -2,7 +2,9 @@
 // answers what the chat client (002 MessageService, StompClient, MessageCheckService) calls:
 // STOMP 1.2 over WebSocket at /ws (CONNECT, SUBSCRIBE, SEND; a sent chat message comes back on
 // the subscription), GET /history[?messageId=], GET /unread, POST /upload (multipart) and
-// GET /images/<name>. Every call needs "Authorization: Bearer <Token>". Used by the tests.
+// GET /images/<name>. Every call needs "Authorization: Bearer <Token>"; the token itself is bought
+// at GET /token (or a new one at /token/update) with the terminal's access token as the bearer.
+// Used by the tests, and run as a program by Program.cs (ChatServer.csproj).
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -19,12 +21,13 @@ namespace DormeVio.Stubs.ChatServer
 {
     public class ChatServerStandIn : IDisposable
     {
-        private readonly TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
+        private readonly TcpListener listener;
         private readonly List<WebSocketConnection> connections = new List<WebSocketConnection>();
         private int messageNumber;
 
-        public ChatServerStandIn()
+        public ChatServerStandIn(int port = 0)
         {
+            listener = new TcpListener(IPAddress.Loopback, port);
             listener.Start();
             Port = ((IPEndPoint)listener.LocalEndpoint).Port;
             _ = Accept();
@@ -154,7 +157,16 @@ namespace DormeVio.Stubs.ChatServer
 
                 Requests.Enqueue(method + " " + path);
                 headers.TryGetValue("Authorization", out var authorization);
-                if (authorization != "Bearer " + Token)
+                if (method == "GET" && (path == "/token" || path == "/token/update") && authorization?.StartsWith("Bearer ") == true && authorization.Length > 7)
+                {
+                    if (path == "/token/update")
+                    {
+                        Token = Guid.NewGuid().ToString("N");
+                    }
+
+                    Json(stream, "\"" + Token + "\"");
+                }
+                else if (authorization != "Bearer " + Token)
                 {
                     Respond(stream, 401, "text/plain", new byte[0]);
                 }

@@ -39,7 +39,10 @@ namespace FrontEnd
                 Packer.ADFactory = new RequestFactory(Packer.ADFactory);
             Market = new Market(login);
             Market.Changed += Push;
+            Chat = new Chat(login);
         }
+
+        public Chat Chat { get; }
 
         public Market Market { get; }
 
@@ -149,6 +152,9 @@ namespace FrontEnd
                 case ClientOrderEntity order when session.Authorized && session.Zone == FrontEndType.Trade:
                     Market.Command(order);
                     break;
+                case ChatMessageEntity message when session.Authorized && session.Zone == FrontEndType.Trade:
+                    SendToChat(Chat.Send(message));
+                    break;
                 case ArchiveRequestEntity request when session.Authorized:
                     session.Send(Market.History(request));
                     break;
@@ -218,6 +224,17 @@ namespace FrontEnd
             session.Send(limits);
             session.Authorized = true;
             session.Send(new ClientMessageEntity { MessageId = Messages.MsgAuthorizationComplete, Objects = new List<object>() });
+            if (zone == FrontEndType.Trade)
+                session.Send(Chat.Join());
+        }
+
+        private void SendToChat(ChatMessageEntity message)
+        {
+            List<Session> sessions;
+            lock (_sessions)
+                sessions = _sessions.Where(s => s.Authorized && s.Zone == FrontEndType.Trade).ToList();
+            foreach (var session in sessions)
+                session.Send(message);
         }
 
         private void Subscribe(Session session, DataFlowSubscribeEntity request)

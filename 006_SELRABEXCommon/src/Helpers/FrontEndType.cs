@@ -38,7 +38,7 @@ namespace SELRABEX.Common.Helpers
         /// </summary>
         Web = 10,
         // Names the Core parts use (008/010/013/014/015/018/019); codes past the ones above are not known here.
-        ChatPlugin = 32,
+        ChatPlugin = AuthAndOperInitServer, // the chat goes over the trading server's connection (ConnectionManager sends there by default)
         Main = 33,
         Monitor = 34,
         Stocks = AuthAndOperInitServer, // the trade-limit request goes to the trading server, as the order ticket's (WPF)

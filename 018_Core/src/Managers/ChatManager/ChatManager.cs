@@ -281,10 +281,10 @@ namespace Core.Managers.ChatManager
 
         #region * ConnectionStatusChanged Event Handlers *
 
-        // Clear the Chats when the connection is disconnected
+        // Clear the Chats when the connection is disconnected (lost, or closed by the user: Idle)
         private void Instance_ConnectionStatusChanged(FrontEndType type, ConnectionStatus status)
         {
-            if (type != FrontEndType.ChatPlugin || status != ConnectionStatus.Disconnected)
+            if (type != FrontEndType.ChatPlugin || (status != ConnectionStatus.Disconnected && status != ConnectionStatus.Idle))
                 return;
 
             // Empty the ChatMessage 

@@ -227,11 +227,12 @@ namespace SELRABEX.Common.DataStructures
         }
 
         /// <summary>
-        /// The index at that position; callers cast it to the index shape they expect.
+        /// The index at that position, or null (an index added later, e.g. the chat's by-user one,
+        /// is looked for before it is there); callers cast it to the index shape they expect.
         /// </summary>
         public dynamic this[int index]
         {
-            get { return _indexes[index]; }
+            get { return index < _indexes.Count ? _indexes[index] : null; }
         }
 
         /// <summary>

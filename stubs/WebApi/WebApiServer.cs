@@ -1,0 +1,275 @@
+// Stand-in for the broker's web APIs (not available), on 127.0.0.1 only, written from the terminal's
+// calls: the invest ideas API (InvestIdeaApiService: GET <IdeaApiServer>article/terminal with limit,
+// offset, status, days_closed; an idea's page at its url) and the administration API
+// (AdminWebApiController: GET <WebAdminConnection><controller>/<command>?..., signed in with the
+// forms cookie): phone sessions ("ps"), margin calls ("mc"). Answers come from what it holds: the
+// ideas it is given, the clients it knows, the sessions and passwords it was asked for.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+
+namespace WebApi
+{
+    public sealed class WebApiServer : IDisposable
+    {
+        private const string AuthCookie = ".ASPXAUTH=";
+        private readonly List<TcpListener> _listeners = new List<TcpListener>();
+        private readonly object _lock = new object();
+        private readonly Random _random = new Random();
+        private readonly Dictionary<string, string> _passwords = new Dictionary<string, string>();
+        private JObject _phoneSession;
+        private bool _marginCall;
+
+        /// <param name="ideas">the ideas as the API gives them (a closed idea's yield_date is its closing day)</param>
+        /// <param name="clients">the clients a manager may open a phone session for (system name, full name)</param>
+        public WebApiServer(JArray ideas, IDictionary<string, string> clients, params int[] ports)
+        {
+            Ideas = ideas;
+            Clients = clients;
+            foreach (var port in ports)
+                _listeners.Add(new TcpListener(IPAddress.Loopback, port));
+        }
+
+        public JArray Ideas { get; }
+
+        public IDictionary<string, string> Clients { get; }
+
+        /// <summary>
+        /// Whether a signed-in manager may run margin calls (mc/HasAccess).
+        /// </summary>
+        public bool MarginCallRight { get; set; } = true;
+
+        public int[] Ports => _listeners.Select(l => ((IPEndPoint)l.LocalEndpoint).Port).ToArray();
+
+        public void Start()
+        {
+            foreach (var listener in _listeners)
+            {
+                listener.Start();
+                var accepting = listener;
+                new Thread(() => Accept(accepting)) { IsBackground = true, Name = "WebApi accept" }.Start();
+            }
+        }
+
+        public void Dispose()
+        {
+            foreach (var listener in _listeners)
+                listener.Stop();
+        }
+
+        private void Accept(TcpListener listener)
+        {
+            try
+            {
+                while (true)
+                {
+                    var client = listener.AcceptTcpClient();
+                    new Thread(() => Serve(client)) { IsBackground = true, Name = "WebApi request" }.Start();
+                }
+            }
+            catch (SocketException) { }
+            catch (ObjectDisposedException) { }
+        }
+
+        private void Serve(TcpClient client)
+        {
+            using (client)
+            {
+                try
+                {
+                    var stream = client.GetStream();
+                    var request = ReadLine(stream)?.Split(' ');
+                    var headers = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
+                    string line;
+                    while (!string.IsNullOrEmpty(line = ReadLine(stream)))
+                    {
+                        var colon = line.IndexOf(':');
+                        if (colon > 0)
+                            headers[line.Substring(0, colon).Trim()] = line.Substring(colon + 1).Trim();
+                    }
+                    if (request == null || request.Length < 2 || request[0] != "GET")
+                    {
+                        Respond(stream, 405, "text/plain", "GET only");
+                        return;
+                    }
+                    var target = request[1];
+                    var path = Uri.UnescapeDataString(target.Split('?')[0]);
+                    var query = (target.Contains("?") ? target.Substring(target.IndexOf('?') + 1) : "")
+                        .Split(new[] { '&' }, StringSplitOptions.RemoveEmptyEntries)
+                        .Select(p => p.Split(new[] { '=' }, 2))
+                        .GroupBy(p => p[0].ToLowerInvariant())
+                        .ToDictionary(g => g.Key, g => g.Last().Length > 1 ? Uri.UnescapeDataString(g.Last()[1]) : "");
+                    Route(stream, path, query, headers.TryGetValue("Cookie", out var cookie) && cookie.Contains(AuthCookie));
+                }
+                catch (IOException) { }
+                catch (Exception e)
+                {
+                    Console.Error.WriteLine("web API stand-in: " + e);
+                }
+            }
+        }
+
+        private void Route(Stream stream, string path, IDictionary<string, string> query, bool signedIn)
+        {
+            var parts = path.Trim('/').Split('/');
+            if (path.TrimEnd('/').EndsWith("/article/terminal"))
+                Respond(stream, 200, "application/json", IdeaList(query).ToString(Formatting.None));
+            else if (parts.Length == 2 && parts[0] == "article")
+                IdeaPage(stream, parts[1]);
+            else if (parts.Length != 2 || (parts[0] != "ps" && parts[0] != "mc"))
+                Respond(stream, 404, "text/plain", "not found");
+            else if (!signedIn)
+                Respond(stream, 401, "text/plain", "sign in first");
+            else
+            {
+                query.TryGetValue("manager", out var client);
+                query.TryGetValue("name", out var name);
+                JObject answer;
+                lock (_lock)
+                    answer = parts[0] == "ps" ? PhoneSession(parts[1], client, name) : MarginCall(parts[1]);
+                if (answer == null)
+                    Respond(stream, 404, "text/plain", "unknown command");
+                else
+                    Respond(stream, 200, "application/json", answer.ToString(Formatting.None));
+            }
+        }
+
+        /// <summary>
+        /// Ideas of the asked status (closed ones within days_closed days of their closing), newest
+        /// first, one page of them with the count of all that match.
+        /// </summary>
+        private JObject IdeaList(IDictionary<string, string> query)
+        {
+            IEnumerable<JToken> ideas = Ideas;
+            if (query.TryGetValue("status", out var status))
+            {
+                var closed = status == "closed" || status == "1";
+                ideas = ideas.Where(i => ((int?)i["status"] ?? 0) == (closed ? 1 : 0));
+            }
+            if (query.TryGetValue("days_closed", out var days) && int.TryParse(days, out var dayCount))
+                ideas = ideas.Where(i => ((int?)i["status"] ?? 0) == 0 || Day(i["yield_date"]) >= DateTime.Today.AddDays(-dayCount));
+            var list = ideas.OrderByDescending(i => Day(i["date"])).ToList();
+            var offset = query.TryGetValue("offset", out var o) && int.TryParse(o, out var skip) ? skip : 0;
+            var limit = query.TryGetValue("limit", out var l) && int.TryParse(l, out var take) ? take : 50;
+            return new JObject { ["articles"] = new JArray(list.Skip(offset).Take(limit)), ["count"] = list.Count };
+        }
+
+        private static DateTime Day(JToken value)
+        {
+            DateTime.TryParseExact(((string)value ?? "").Split(' ')[0], "dd-MM-yyyy", null, System.Globalization.DateTimeStyles.None, out var day);
+            return day;
+        }
+
+        private void IdeaPage(Stream stream, string id)
+        {
+            var idea = Ideas.FirstOrDefault(i => (string)i["id"] == id);
+            if (idea == null)
+                Respond(stream, 404, "text/plain", "no such idea");
+            else
+                Respond(stream, 200, "text/html; charset=utf-8", $"<html><body><h1>{WebUtility.HtmlEncode((string)idea["isin"])}</h1><p>{WebUtility.HtmlEncode((string)idea["subject"])}</p></body></html>");
+        }
+
+        /// <summary>
+        /// The manager's phone session with a client: its state, the clients found by name, a
+        /// one-time password for a client, the start and the end.
+        /// </summary>
+        private JObject PhoneSession(string command, string client, string name)
+        {
+            switch (command)
+            {
+                case "GetSessionState":
+                case "GetSession":
+                case "GetPhoneSession":
+                    return _phoneSession ?? new JObject { ["Code"] = 0, ["Message"] = "Нет сессии" };
+                case "GetManagersNames":
+                case "SearchUser":
+                    var found = Clients.Where(c => string.IsNullOrEmpty(name) || c.Key.IndexOf(name, StringComparison.OrdinalIgnoreCase) >= 0 || c.Value.IndexOf(name, StringComparison.OrdinalIgnoreCase) >= 0);
+                    return new JObject { ["Code"] = 0, ["Managers"] = new JArray(found.Select(c => new JObject { ["SystemName"] = c.Key, ["FullName"] = c.Value, ["Type"] = "client" })) };
+                case "AskForPassword":
+                case "CreateClientAccessPassword":
+                case "RandomPassword":
+                    if (client == null || !Clients.ContainsKey(client))
+                        return new JObject { ["Code"] = 1, ["Message"] = "Клиент не найден: " + client };
+                    _passwords[client] = _random.Next(100000, 1000000).ToString();
+                    return new JObject { ["Code"] = 0, ["Client"] = client, ["Password"] = _passwords[client], ["Message"] = "Пароль клиента " + client };
+                case "BeginClientSession":
+                case "StartPhoneSession":
+                case "TurnOnClientSession":
+                case "Start":
+                    if (client == null || !Clients.ContainsKey(client))
+                        return new JObject { ["Code"] = 1, ["Message"] = "Клиент не найден: " + client };
+                    if (_phoneSession != null)
+                        return new JObject { ["Code"] = 2, ["Message"] = "Сессия с клиентом " + _phoneSession["Client"] + " уже идёт" };
+                    _phoneSession = new JObject
+                    {
+                        ["Code"] = 0, ["Message"] = "Сессия с клиентом " + client + " начата", ["Client"] = client,
+                        ["ClientInfo"] = new JObject { ["SystemName"] = client, ["FullName"] = Clients[client], ["Type"] = "client" }, ["Started"] = DateTime.Now,
+                    };
+                    return _phoneSession;
+                case "EndClientSession":
+                case "TurnOffClientSession":
+                case "Stop":
+                    if (_phoneSession == null)
+                        return new JObject { ["Code"] = 3, ["Message"] = "Нет сессии" };
+                    var ended = _phoneSession;
+                    ended["Finished"] = DateTime.Now;
+                    ended["Message"] = "Сессия с клиентом " + ended["Client"] + " завершена";
+                    _phoneSession = null;
+                    return ended;
+                default:
+                    return null;
+            }
+        }
+
+        /// <summary>
+        /// The margin-call right and the margin-call session.
+        /// </summary>
+        private JObject MarginCall(string command)
+        {
+            switch (command)
+            {
+                case "HasAccess":
+                case "UserHasRights":
+                    return new JObject { ["Code"] = 0, ["Success"] = MarginCallRight };
+                case "StartMarginCall":
+                case "TurnOnClientSession":
+                    _marginCall = MarginCallRight;
+                    return new JObject { ["Code"] = MarginCallRight ? 0 : 1, ["Success"] = MarginCallRight, ["Message"] = MarginCallRight ? "Режим маржин-коллов включён" : "Нет прав на маржин-коллы" };
+                case "StopMarginCall":
+                case "TurnOffClientSession":
+                    var wasOn = _marginCall;
+                    _marginCall = false;
+                    return new JObject { ["Code"] = wasOn ? 0 : 1, ["Success"] = wasOn, ["Message"] = wasOn ? "Режим маржин-коллов выключен" : "Режим маржин-коллов не был включён" };
+                case "GetMarginCallUser":
+                    return new JObject { ["Code"] = _marginCall ? 0 : 1, ["Message"] = _marginCall ? "Маржин-коллы идут" : "Маржин-коллов нет" };
+                default:
+                    return null;
+            }
+        }
+
+        private static string ReadLine(Stream stream)
+        {
+            var bytes = new List<byte>();
+            int b;
+            while ((b = stream.ReadByte()) >= 0 && b != '\n')
+                bytes.Add((byte)b);
+            return b < 0 && bytes.Count == 0 ? null : Encoding.ASCII.GetString(bytes.ToArray()).TrimEnd('\r');
+        }
+
+        private static void Respond(Stream stream, int status, string contentType, string body)
+        {
+            var content = Encoding.UTF8.GetBytes(body);
+            var head = Encoding.ASCII.GetBytes($"HTTP/1.1 {status} {(status == 200 ? "OK" : "Error")}\r\nContent-Type: {contentType}\r\nContent-Length: {content.Length}\r\nConnection: close\r\n\r\n");
+            stream.Write(head, 0, head.Length);
+            stream.Write(content, 0, content.Length);
+            stream.Flush();
+        }
+    }
+}
