@@ -13,7 +13,7 @@ namespace GUI
     /// The robots' and the news windows' part of the data pump: every second the signals of the
     /// running robots go to the signal windows and the news changes NewsManager has gathered
     /// (TryGetChanges) to the news windows; the strategy libraries get the strategy list when they
-    /// subscribe and whenever it is handed on with UpdateLibraries.
+    /// subscribe, when the strategy files change and whenever it is handed on with UpdateLibraries.
     /// </summary>
     public partial class Engine
     {
@@ -50,6 +50,7 @@ namespace GUI
                     _libraries.Add(control);
             var strategies = ScriptsManager.Instance.ObtainLoadedStrategies(false) ?? new List<MTSItem>();
             ScreenGrid.OnUi(control, () => control.UpdateData(strategies));
+            StartRobotsTimer();
         }
 
         public void UnsubscribeLibraries(StrategiesLibrary control)
@@ -77,15 +78,21 @@ namespace GUI
         public void SubscribeNews(NewsControl control)
         {
             lock (_locker)
-                if (!_news.Contains(control))
-                    _news.Add(control);
+            {
+                if (_news.Contains(control))
+                    return;
+                _news.Add(control);
+            }
+            Core.SubscriptionManager.Instance.SubscribeNews();
             StartRobotsTimer();
         }
 
         public void UnsubscribeNews(NewsControl control)
         {
             lock (_locker)
-                _news.Remove(control);
+                if (!_news.Remove(control))
+                    return;
+            Core.SubscriptionManager.Instance.UnsubscribeNews();
         }
 
         private void OnRobotsTimer(object state)
@@ -107,6 +114,9 @@ namespace GUI
                     foreach (var control in signalControls)
                         ScreenGrid.OnUi(control, () => control.UpdateData(signals));
                 }
+                IEnumerable<MTSItem> strategies;
+                if (ScriptLibrary.TryGetLoadedStrategiesWhenUpdate(out strategies))
+                    UpdateLibraries(strategies);
                 IEnumerable<KeyValuePair<int, Operation>> changes;
                 if (NewsManager.Instance.TryGetChanges(out changes))
                 {
