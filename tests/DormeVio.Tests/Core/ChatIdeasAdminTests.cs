@@ -108,6 +108,7 @@ namespace DormeVio.Tests.Core
 	/// The chat, the admin questions and the ping statistics of the signed-in terminal, and the ideas
 	/// of the ideas API.
 	/// </summary>
+	[Xunit.Collection("Front end")]
 	public class ChatIdeasAdminTests : IClassFixture<SignedInTerminal>
 	{
 		private const string Login = SignedInTerminal.Login;

@@ -14,6 +14,7 @@ namespace DormeVio.Tests.Core
 	/// A front end on this machine sends one packet of several kinds of entities; the connection
 	/// manager raises the event that belongs to each kind.
 	/// </summary>
+	[Xunit.Collection("Front end")]
 	public class ConnectionManagerTests
 	{
 		public ConnectionManagerTests()

@@ -6,6 +6,15 @@ using SELRABEX.Common.Helpers;
 namespace DormeVio.Tests.Core
 {
 	/// <summary>
+	/// The classes that sign in to a front end stand-in or connect the core's zones share the
+	/// process-wide connection state: they run one after another, in one fixed order.
+	/// </summary>
+	[Xunit.CollectionDefinition("Front end", DisableParallelization = true)]
+	public class FrontEndCollection
+	{
+	}
+
+	/// <summary>
 	/// Sets up what the program's start has before the core runs: the protocol, the program's
 	/// folder as the current one (AppConfig reads languages.ini from there; the build puts it and the
 	/// other shipped settings beside the program) and the user's settings folder.

@@ -17,6 +17,7 @@ namespace DormeVio.Tests.Core
 	/// instrument's quote and order book come on subscription, and orders come back with their
 	/// status and move the position.
 	/// </summary>
+	[Xunit.Collection("Front end")]
 	public class FrontEndTests : IDisposable
 	{
 		private const string Login = "tester";

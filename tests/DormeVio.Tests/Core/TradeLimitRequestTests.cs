@@ -14,6 +14,7 @@ namespace DormeVio.Tests.Core
 	/// The client connection's trade-limit request (sent to FrontEndType.Stocks) goes out over the
 	/// trading front end's connection, the one the terminal opens.
 	/// </summary>
+	[Xunit.Collection("Front end")]
 	public class TradeLimitRequestTests
 	{
 		public TradeLimitRequestTests()

@@ -20,6 +20,7 @@ namespace DormeVio.Tests.GUI
     /// free port): instruments chosen in the picker, quotes with their change fields, order
     /// books, news with their text, the option desk of an underlying.
     /// </summary>
+    [Xunit.Collection("Front end")]
     public class MarketDataJobsTests : IClassFixture<MarketDataJobsTests.SignedIn>
     {
         private const int Sber = 1001, Gazp = 1002, Lkoh = 1003;

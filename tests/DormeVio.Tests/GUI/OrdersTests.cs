@@ -98,6 +98,7 @@ namespace DormeVio.Tests.GUI
 	/// The order ticket, the orders, positions, balances, operations and certificates windows of a
 	/// signed-in terminal, on the stand-in's market.
 	/// </summary>
+	[Xunit.Collection("Front end")]
 	public class OrdersTests : IClassFixture<SignedInTerminal>
 	{
 		private readonly SignedInTerminal _terminal;
