@@ -42,6 +42,8 @@ namespace DormeVio.Tests.Core
 			listener.Start();
 			var port = ((IPEndPoint)listener.LocalEndpoint).Port;
 			var manager = ConnectionManager.Instance;
+			// an earlier sign-in's trading link (and its retries) is ended first
+			manager.FrontEnds[FrontEndType.Trade]?.Disconnect(false);
 			// The test front end speaks plain TCP.
 			var useSsl = AppConfig.Connection.UseSSL;
 			AppConfig.Connection.UseSSL = false;
