@@ -1100,6 +1100,17 @@ namespace DevExpress.XtraGrid.Views.Grid
             var me = new MouseEventArgs(button, clicks, location.X, location.Y, 0);
             if (column != null) RowCellClick?.Invoke(this, new RowCellClickEventArgs(me, rowHandle, column, GetRowCellValue(rowHandle, column)));
             RowClick?.Invoke(this, new RowClickEventArgs(me, rowHandle) { HitInfo = CalcGridHitInfo(location) });
+            // A click on an editable cell with a button editor (not a popup) opens it, as pressing its button.
+            var edit = column?.ColumnEdit as RepositoryItemButtonEdit;
+            if (edit != null && !(edit is RepositoryItemPopupBase) && OptionsBehavior.Editable && !column.OptionsColumn.ReadOnly)
+            {
+                FocusedColumn = column;
+                if (RaiseShowingEditor())
+                {
+                    edit.RaiseClick(this);
+                    edit.RaiseButtonClick(this, edit.Buttons.Count > 0 ? edit.Buttons[0] : null);
+                }
+            }
         }
 
         internal override void OnGridHeaderClick(GridColumn column)

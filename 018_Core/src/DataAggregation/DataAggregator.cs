@@ -159,12 +159,14 @@ namespace Core.DataAggregation
         }
 
         /// <summary>
-        /// Puts a day of history candles into the item and tells the screens about it.
+        /// Puts a day of history candles into the item (the day counts as loaded) and tells the
+        /// screens about it.
         /// </summary>
         public void HistoryReceived(int requestId, int idFi, int period, DataPointsEnum pointType, DateTime day, ICollection<DataPoint> points, bool final)
         {
             var item = GetAggregatedItem(idFi, period, pointType, true);
             var count = item.AddPoints2Day(day.Date, points);
+            item.GetCachedDay(day.Date, false, null)?.SetIsLoaded(true, "HistoryReceived");
             if (final)
                 item.HistoryReceived(long.MaxValue, true);
             OnArchiveDataAggregated?.Invoke(requestId, idFi, item.Timeframe, pointType, day.Date, day.Date.AddDays(1), count, final);

@@ -55,5 +55,19 @@ namespace DormeVio.Tests.Core
 
 			Assert.Empty(DataAggregator.Instance.GetNLastPoints(null, IdFi + 1, 1, DataPointsEnum.OHLCV, 10, 1, null, false));
 		}
+
+		// A backtest reads the days the archive answered with (MTSManager.GetHistoryForTest).
+		[Fact]
+		public void DaysFromTheArchiveAreReadForTheTestInterval()
+		{
+			var aggregator = DataAggregator.Instance;
+			var day = new DateTime(2024, 3, 5);
+			var bars = new DataPoint[] { new OhlcvDataPointEntity(day.AddHours(10), 100, 5, 0, 0, 0), new OhlcvDataPointEntity(day.AddHours(10).AddMinutes(1), 101, 7, 0, 0, 0) };
+
+			aggregator.HistoryReceived(aggregator.HistoryId, IdFi + 2, 1, DataPointsEnum.OHLCV, day, bars, true);
+
+			var read = aggregator.GetAllInInterval(null, IdFi + 2, 1, DataPointsEnum.OHLCV, day, day.AddDays(1));
+			Assert.Equal(new[] { 100d, 101d }, read.Values.Cast<OhlcvDataPointEntity>().Select(b => b.Close));
+		}
 	}
 }
