@@ -10,6 +10,7 @@ using DevExpress.XtraGrid.Views.Grid;
 
 using SELRABEX.Common.Helpers;
 using Core.Extensions;
+using Core.Helpers;
 using GUI.Controls;
 using MTS;
 using TA.Script;
@@ -70,7 +71,8 @@ namespace GUI.MAT
             gridView.CustomRowFilter += gridView_CustomRowFilter;
             gridView.DoubleClick += (s, e) => ShowReport();
 
-            foreach (WorkingStates state in Enum.GetValues(typeof(WorkingStates)))
+            // One flag a state: the enum's other names of a state are left out.
+            foreach (WorkingStates state in Enum.GetValues(typeof(WorkingStates)).Cast<WorkingStates>().Distinct())
                 filterPanel.AddFlag(new StrategyFilteredByState(this, state, dataTable), true);
 
             bbiRobotEdit.ItemClick += (s, e) => EditRobot();
@@ -140,6 +142,11 @@ namespace GUI.MAT
                     bool added = row == null;
                     if (added)
                         row = dataTable.NewRow();
+                    // A robot restored before the dictionaries came learns its sub-account code and
+                    // its instrument once they are there.
+                    if (string.IsNullOrEmpty(worker.Account) && worker.IdSubAccount != 0)
+                        worker.Account = DataStorageSharedHelper.GetCodeBySubAccountId(worker.IdSubAccount);
+                    worker.TradingSecurity?.InitIfNeed();
                     row["MTSID"] = worker.MTSID;
                     row["StrategyName"] = string.IsNullOrEmpty(worker.StrategyPseudonym) ? worker.ItemName : worker.StrategyPseudonym;
                     row["Account"] = worker.AccountWithMode;
@@ -180,13 +187,19 @@ namespace GUI.MAT
                 MTSManager.Instance.ReportsManager.AddMTSReport(worker);
         }
 
+        /// <summary>
+        /// Редактировать робота: the robot's settings in the robot wizard; the changes are saved.
+        /// </summary>
         private void EditRobot()
         {
             var worker = GetSelectedWorker();
-            if (worker == null || worker.Item == null || BaseForm == null)
+            if (worker == null || worker.IsTest || BaseForm == null)
                 return;
-            ScriptCompiler.RefreshMTS(worker.Item);
-            GUI.Charting.ChartManager.Instance.StrategyEditor.Run(BaseForm, worker.Item, false);
+            using (var properties = new StrategyProperties(new StartPositionCounter(new PositionDataAccess())))
+            {
+                if (properties.RunChange(BaseForm, worker) == DialogResult.OK)
+                    MtsObjectsFactory.Instance.GetWorkerSaver().UpdateWorker(worker);
+            }
         }
 
         private void RemoveRobot()
