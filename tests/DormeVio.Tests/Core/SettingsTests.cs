@@ -40,6 +40,8 @@ namespace DormeVio.Tests.Core
 			Assert.False(AppConfig.Connection.UseSSL);
 			Assert.StartsWith("http://127.0.0.1:", ConnectionInfo.Instance.WebConnection);
 			Assert.StartsWith("http://127.0.0.1:", ConnectionInfo.Instance.WebAdminConnection);
+			Assert.StartsWith("ws://127.0.0.1:", ConnectionInfo.Instance.ChatMessageAddress);
+			Assert.StartsWith("http://127.0.0.1:", AppConfig.Common.IdeaApiServer);
 			Assert.Equal(WorkingCircuit.NORMAL, AppConfig.Connection.ActiveCircuit);
 		}
 	}
