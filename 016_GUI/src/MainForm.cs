@@ -699,6 +699,8 @@ namespace GUI {
             {
                 InvestIdeasNotificationButton.Text = count.ToString();
                 InvestIdeasNotificationButton.Visible = true;
+                // it lies on the form under the bar's panel, which covers it
+                InvestIdeasNotificationButton.BringToFront();
             });
         }
 

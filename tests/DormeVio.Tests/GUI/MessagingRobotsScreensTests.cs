@@ -29,6 +29,9 @@ namespace DormeVio.Tests.GUI
             });
 
             var chat = new global::GUI.ChatControl(new BaseForm());
+            // other chats (a signed-in test's) may come first: this chat's tab is chosen
+            var tabs = chat.Controls.OfType<DevExpress.XtraTab.XtraTabControl>().Single();
+            tabs.SelectedTabPage = tabs.TabPages.Cast<DevExpress.XtraTab.XtraTabPage>().Single(p => p.Tag.Equals(new ChatGroupUserKey(920, 0)));
 
             var rows = ((DataTable)chat.GridControl.DataSource).Rows.Cast<DataRow>().ToList();
             Assert.Equal(new[] { "first", "second" }, rows.Select(r => (string)r["Text"]));
