@@ -8,7 +8,6 @@ using Core;
 using GUI;
 using GUI.Services;
 using SELRABEX.Common.Helpers;
-using Unity;
 using Xunit;
 using Config = GUI.Config;
 
@@ -18,7 +17,16 @@ namespace DormeVio.Tests.GUI
     /// The start menu's Конфигурация (layouts saved under a name and opened back), Настройки
     /// Терминала (kept in current.cfg, with the hotkeys tab) and a window's own settings.
     /// </summary>
-    [Collection("ScriptsManager wiring")]
+    /// <summary>
+    /// The layout tests close and open the desktop's windows and load layouts (which start the
+    /// script library once): they run alone, after the other tests.
+    /// </summary>
+    [CollectionDefinition("Layouts", DisableParallelization = true)]
+    public class LayoutsCollection
+    {
+    }
+
+    [Collection("Layouts")]
     public class LayoutsTests
     {
         private readonly string folder = Path.Combine(Path.GetTempPath(), "layouts-" + Guid.NewGuid().ToString("N"));
@@ -27,7 +35,7 @@ namespace DormeVio.Tests.GUI
         {
             DormeVio.Tests.Core.CoreSetup.Prepare();
             if (MainForm.Instance == null)
-                new MainForm(new UnityContainer());
+                new MainForm(null).PreLoad();
         }
 
         private static T Field<T>(object owner, string name)
@@ -60,9 +68,6 @@ namespace DormeVio.Tests.GUI
             Assert.Equal("first", AppConfig.Common.LastConfig);
             Config.Instance.NewConfig();
             AppConfig.Common.LastConfig = "";
-            // The load started the script library once for the process; RobotLaunchTests start it themselves.
-            typeof(global::GUI.Charting.ChartManager).GetField("scriptsLoading", BindingFlags.NonPublic | BindingFlags.Instance)
-                .SetValue(global::GUI.Charting.ChartManager.Instance, false);
         }
 
         // A window's grid keeps its columns, in their order, through its saved settings.

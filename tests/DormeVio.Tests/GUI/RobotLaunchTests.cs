@@ -52,6 +52,8 @@ namespace DormeVio.Tests.GUI
         public void Layout_read_from_its_file_loads_the_strategies()
         {
             var unused = global::GUI.Charting.ChartManager.Instance;
+            // The start-up runs once a process: another test's layout load may have run it already.
+            typeof(global::GUI.Charting.ChartManager).GetField("scriptsLoading", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(unused, false);
             var ready = new System.Threading.ManualResetEventSlim();
             Action<Func<bool, List<MTSItem>>> onReady = strategies => ready.Set();
             ScriptsManager.Instance.ManagerInitilized += onReady;
