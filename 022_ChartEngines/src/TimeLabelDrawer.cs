@@ -34,9 +34,10 @@ namespace ChartEngines
 		public bool Major;
 
 		private Font _font;
+		/// <summary>A drawer the chart made before its time line font was set draws in that font.</summary>
 		public Font Font
 		{
-			get { return _font; }
+			get { return _font ?? Chart.TimeLineFont.Font; }
 			set { SetFont(value); }
 		}
 
@@ -48,9 +49,12 @@ namespace ChartEngines
 			this.Format = this.Format;
 		}
 
-		public Brush Brush { get; set; }
-		public Brush InvertedBrush { get; set; }
-		public Pen Pen { get; set; }
+		private Brush _brush, _invertedBrush;
+		private Pen _pen;
+		public Brush Brush { get { return _brush ?? Chart.TimeLineFont.Brush; } set { _brush = value; } }
+		public Brush InvertedBrush { get { return _invertedBrush ?? Brush; } set { _invertedBrush = value; } }
+		/// <summary>The notches: the chart's line pen (or gray) unless set.</summary>
+		public Pen Pen { get { return _pen ?? Chart.PenLine ?? Pens.Gray; } set { _pen = value; } }
 
 		private string _format;
 		public string Format

@@ -384,6 +384,8 @@ namespace GUI.Charting
             UpColor = Color.Green;
             DownColor = Color.Red;
             LineColor = Color.Black;
+            // The chart's own colours (black text and lines, gray grid) are for a light background; the engine's own is black.
+            _chartEngine.BackColor = Color.White;
 
             ShowVolume = false;
             ShowQty = false;

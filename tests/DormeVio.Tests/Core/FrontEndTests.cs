@@ -118,6 +118,28 @@ namespace DormeVio.Tests.Core
 			Assert.True(WaitFor(ZonesAuthorized, 60000), "not signed back in");
 		}
 
+		// A chart's history request (the chart asks through ChartManager.RequestArchive) brings the day's bars from the
+		// archive zone into the aggregation.
+		[Fact]
+		public void ArchiveZoneAnswersAChartsHistoryRequest()
+		{
+			int received = -1;
+			global::Core.DataAggregation.OnArchiveDataAggregatedEventHandler onHistory = (id, idFi, period, type, begin, end, count, final) => { if (id == 424242 && final) received = count; };
+			global::Core.DataAggregation.DataAggregator.Instance.OnArchiveDataAggregated += onHistory;
+			try
+			{
+				SignIn(Password);
+				Assert.True(WaitFor(ZonesAuthorized), "not authorized");
+				global::Core.DataAggregation.DataAggregator.Instance.ChartRequestByDays(CandleType.Standard, 424242, 1001, DateTime.Today.AddDays(-1).AddHours(12), 5, -1, true, "test");
+				Assert.True(WaitFor(() => received >= 0), "no history");
+				Assert.True(received > 0);
+			}
+			finally
+			{
+				global::Core.DataAggregation.DataAggregator.Instance.OnArchiveDataAggregated -= onHistory;
+			}
+		}
+
 		[Fact]
 		public void LoggedInTerminalGetsQuotesBookAndOrderFills()
 		{
