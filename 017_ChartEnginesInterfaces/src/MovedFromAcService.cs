@@ -298,7 +298,7 @@ namespace ChartEngines.Interfaces
         Point = 319,
         Renko = 320,
         Stair = 321,
-        VolumeBars = 322,
+        VolumeBars = ssCandle, // the chart window's default master style: drawn as candles
         ssExtendedLine = 323,
     }
 
