@@ -568,8 +568,8 @@ namespace GUI.Charting
 
                 if (PointsType != DataPointsEnum.VolumeProfile)
                 {
-                    // Slaves are collected first and recalculated after the walk over MasterSeries
-                    // ends. The walk is skipped in volume profile mode.
+                    // Composite slaves are collected first and recalculated after the walk over
+                    // MasterSeries ends. The walk is skipped in volume profile mode.
                     var SlaveRecalculations = new List<ciComposite>();
                     foreach (var v in MasterSeries)
                     {
@@ -577,7 +577,8 @@ namespace GUI.Charting
                         {
                             foreach (var slave in aseries.ListOfSlaveSeries)
                             {
-                                SlaveRecalculations.Add(slave as ciComposite);
+                                if (slave is ciComposite)
+                                    SlaveRecalculations.Add((ciComposite)slave);
                             }
                         }
                     }
