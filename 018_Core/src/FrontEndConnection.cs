@@ -882,6 +882,10 @@ namespace Core
                     break;
 
                 case Messages.MsgAuthorizationFailed:
+                    // A refusal of the old link's key that is read after a new connect began
+                    // (fresh keys after the front end came back) must not stop the new link.
+                    if (Status == ConnectionStatus.Idle || Status == ConnectionStatus.Connecting)
+                        break;
                     LogFileManager.AddInfo(
                         $"Соединение будет разорвано. ID: { clientMessageEntity.MessageId}, WasAuthorized {_wasAuthorized}, wrongSessionKey {_wrongSessionKey}",
                         FrontEndType.ToString());

@@ -116,7 +116,8 @@ namespace DormeVio.Tests.Core
 			// the restarted front end knows none of the old session keys: the web sign-in is repeated
 			_server = new FrontEndServer(Login, Password, port);
 			_server.Start();
-			Assert.True(WaitFor(ZonesAuthorized, 60000), "not signed back in");
+			Assert.True(WaitFor(ZonesAuthorized, 60000), "not signed back in: " + string.Join(", ", new[] { FrontEndType.Web, FrontEndType.Trade, FrontEndType.Info, FrontEndType.Arch }
+				.Select(zone => zone + " " + ConnectionManager.Instance.GetConnectionStatus(zone))));
 		}
 
 		[Fact]
