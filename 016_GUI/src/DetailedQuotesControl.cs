@@ -106,8 +106,10 @@ namespace GUI
             for (int i = 0; i < Fields.Length; i++)
             {
                 var property = quote.GetType().GetProperty(Fields[i][0]);
+                var value = property == null ? null : property.GetValue(quote, null);
+                // prices and changes without the binary remainders of their sums
                 if (property != null)
-                    _table.Rows[i]["Value"] = property.GetValue(quote, null) ?? DBNull.Value;
+                    _table.Rows[i]["Value"] = value is double ? Math.Round((double)value, 6) : value ?? DBNull.Value;
             }
             if (quote.Last != 0)
             {

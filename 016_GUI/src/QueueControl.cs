@@ -368,6 +368,8 @@ namespace GUI
 
         public void UpdateData(LocalQueue queue, int SecurityID)
         {
+            // the rows are filled anew: the book stays scrolled where it was (as Центрировать left it)
+            int top = gridView.TopRowIndex;
             Table.BeginLoadData();
             Table.Rows.Clear();
             if (queue != null && SecurityID == _securityId)
@@ -377,6 +379,7 @@ namespace GUI
                         level.SellQty == 0 ? (object)DBNull.Value : level.SellQty);
             }
             Table.EndLoadData();
+            gridView.TopRowIndex = top;
         }
 
         public void UpdateDataByFilter(LocalQueue queue)

@@ -43,9 +43,10 @@ namespace DormeVio.Tests.GUI
                 Assert.NotNull(ADConnection.Instance);
                 ConnectionManager.Instance.Authorize(ConnectionInfo.Instance.ConnectionIPs[FrontEndType.Web], request, false);
                 var zones = new[] { FrontEndType.Trade, FrontEndType.Info, FrontEndType.Arch };
-                Assert.True(WaitFor(() => zones.All(z => ConnectionManager.Instance.GetAuthorizedFrontEnd(z) != null)), "not authorized");
+                // after an earlier sign-out in this process the zones may first wait out their reconnect delay (15 s)
+                Assert.True(WaitFor(() => zones.All(z => ConnectionManager.Instance.GetAuthorizedFrontEnd(z) != null), 60000), "not authorized");
                 Assert.True(WaitFor(() => DataStorageShared.FinInstruments[3260] != null && DataStorageShared.ObjectTypes[ObjectType.PI] != null
-                    && DataStorageShared.ObjectGroups[ObjectGroup.Options] != null), "no dictionaries");
+                    && DataStorageShared.ObjectGroups[ObjectGroup.Options] != null, 60000), "no dictionaries");
             }
 
             public void Dispose()
@@ -65,8 +66,6 @@ namespace DormeVio.Tests.GUI
             {
                 if (watch.ElapsedMilliseconds > ms)
                     return false;
-                // the windows' own work posted to this thread (the picker's search)
-                Application.DoEvents();
                 Thread.Sleep(50);
             }
             return true;
@@ -100,6 +99,8 @@ namespace DormeVio.Tests.GUI
             var search = All<DevExpress.XtraEditors.TextEdit>(shares).First();
             var ok = All<DevExpress.XtraEditors.SimpleButton>(shares).First(b => b.Text == "OK");
 
+            // the search's continuation runs on the pool here (the test thread pumps no window messages)
+            SynchronizationContext.SetSynchronizationContext(null);
             search.Text = "xyz";
             Assert.True(WaitFor(() => view.RowCount == 0), "a search for nothing shows rows");
             Click(ok);
@@ -146,6 +147,28 @@ namespace DormeVio.Tests.GUI
                 var prices = Rows(queue).Select(r => (double)r["Price"]).ToList();
                 Assert.Equal(prices.OrderByDescending(p => p), prices);
                 Assert.True(WaitFor(() => levels() != first), "the levels do not move");
+            }
+        }
+
+        // The news window subscribes the news: the headlines come, and an item's text on request.
+        [Fact]
+        public void News_window_gets_the_headlines_and_their_text()
+        {
+            var form = new BaseForm();
+            var news = new global::GUI.NewsControl(form);
+            Assert.True(WaitFor(() => global::Core.Managers.NewsManager.Instance.GetNews().Count() >= 3), "no headlines");
+            string body = null;
+            Action<NewsEntity> onBody = n => body = n.BodyNews;
+            global::Core.Managers.NewsManager.Instance.OnNewsBodyUpdate += onBody;
+            try
+            {
+                global::Core.Managers.NewsManager.Instance.RequestNewsBody(1);
+                Assert.True(WaitFor(() => body != null), "no news text");
+                Assert.Contains("dividend", body);
+            }
+            finally
+            {
+                global::Core.Managers.NewsManager.Instance.OnNewsBodyUpdate -= onBody;
             }
         }
 
