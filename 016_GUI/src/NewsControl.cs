@@ -237,11 +237,14 @@ namespace GUI
 				{
 					switch (kvp.Value)
 					{
+						case Operation.Insert:
+						case Operation.Replace:
 						case Operation.Update:
 						case Operation.Delete:
-							// A Delete, or an Update whose entity is no longer held by the
-							// manager, both fall through to removal; a missing id is ignored.
-							NewsEntity newsEntity = kvp.Value == Operation.Update
+							// A Delete, or an Insert/Replace/Update (as NewsManager passes on the
+							// items' operations) whose entity is no longer held by the manager,
+							// both fall through to removal; a missing id is ignored.
+							NewsEntity newsEntity = kvp.Value != Operation.Delete
 														? Core.Managers.NewsManager.Instance[kvp.Key]
 														: null;
 							if (newsEntity != null)

@@ -113,6 +113,43 @@ namespace DormeVio.Tests.GUI
             Assert.Equal(new[] { Gazp }, picker.Selected.PapersList);
         }
 
+        // Группы инструментов: a list is made, gets two shares from the shares tab, takes the name
+        // typed in its combo and is deleted, from the window's buttons.
+        [Fact]
+        public void Instrument_lists_are_created_renamed_and_deleted()
+        {
+            var form = new BaseForm();
+            using (var groups = new global::GUI.InstrumentsControl(form))
+            {
+                var lists = SubscriptionManager.Instance.SymbolLists;
+                Func<Control, string, Control> button = (parent, text) => All<DevExpress.XtraEditors.SimpleButton>(parent).First(b => b.Text == text);
+                var combo = All<FlowLayoutPanel>(groups).SelectMany(p => p.Controls.OfType<DevExpress.XtraEditors.ComboBoxEdit>()).Single();
+                var shares = All<global::GUI.ObjectGroupSymbolListControl>(groups).First();
+                var view = (DevExpress.XtraGrid.Views.Grid.GridView)All<DevExpress.XtraGrid.GridControl>(shares).First().MainView;
+                var search = All<DevExpress.XtraEditors.TextEdit>(shares).First();
+                SynchronizationContext.SetSynchronizationContext(null);
+
+                Click(button(groups, "Создать"));
+                string created = groups.CurrentListName;
+                Assert.Equal(created, combo.Text);
+                foreach (var code in new[] { "sber", "gazp" })
+                {
+                    search.Text = code;
+                    Assert.True(WaitFor(() => view.RowCount == 1 && (string)view.GetDataRow(0)["issue"] == code.ToUpperInvariant()), "the search does not find " + code);
+                    Click(button(shares, "Добавить все"));
+                }
+                Assert.Equal(new[] { Sber, Gazp }, lists.GetList(created));
+
+                combo.Text = "Мои акции";
+                Click(button(groups, "Переименовать"));
+                Assert.DoesNotContain(created, lists.GetListNames());
+                Assert.Equal(new[] { Sber, Gazp }, lists.GetList("Мои акции"));
+
+                Click(button(groups, "Удалить"));
+                Assert.DoesNotContain("Мои акции", lists.GetListNames());
+            }
+        }
+
         // One-row quotes: the change fields, volume and trade count move; "Удалить инструмент"
         // takes the focused row out.
         [Fact]
@@ -156,7 +193,7 @@ namespace DormeVio.Tests.GUI
         {
             var form = new BaseForm();
             var news = new global::GUI.NewsControl(form);
-            Assert.True(WaitFor(() => global::Core.Managers.NewsManager.Instance.GetNews().Count() >= 3), "no headlines");
+            Assert.True(WaitFor(() => ((System.Collections.IList)news.GridControl.DataSource).Count >= 3), "no headlines in the window");
             string body = null;
             Action<NewsEntity> onBody = n => body = n.BodyNews;
             global::Core.Managers.NewsManager.Instance.OnNewsBodyUpdate += onBody;
