@@ -44,9 +44,10 @@ namespace DormeVio.Tests.GUI
                 Assert.NotNull(ADConnection.Instance);
                 ConnectionManager.Instance.Authorize(ConnectionInfo.Instance.ConnectionIPs[FrontEndType.Web], request, false);
                 var zones = new[] { FrontEndType.Trade, FrontEndType.Info, FrontEndType.Arch };
-                Assert.True(WaitFor(() => zones.All(z => ConnectionManager.Instance.GetAuthorizedFrontEnd(z) != null)), "not authorized");
+                // after an earlier sign-out in this process the zones may first wait out their reconnect delay (15 s)
+                Assert.True(WaitFor(() => zones.All(z => ConnectionManager.Instance.GetAuthorizedFrontEnd(z) != null), 60000), "not authorized");
                 Assert.True(WaitFor(() => DataStorageShared.FinInstruments[3260] != null && DataStorageShared.ObjectTypes[ObjectType.PI] != null
-                    && DataStorageShared.ObjectGroups[ObjectGroup.Options] != null), "no dictionaries");
+                    && DataStorageShared.ObjectGroups[ObjectGroup.Options] != null, 60000), "no dictionaries");
             }
 
             public void Dispose()
@@ -66,8 +67,6 @@ namespace DormeVio.Tests.GUI
             {
                 if (watch.ElapsedMilliseconds > ms)
                     return false;
-                // the windows' own work posted to this thread (the picker's search)
-                Application.DoEvents();
                 Thread.Sleep(50);
             }
             return true;
@@ -101,6 +100,8 @@ namespace DormeVio.Tests.GUI
             var search = All<DevExpress.XtraEditors.TextEdit>(shares).First();
             var ok = All<DevExpress.XtraEditors.SimpleButton>(shares).First(b => b.Text == "OK");
 
+            // the search's continuation runs on the pool here (the test thread pumps no window messages)
+            SynchronizationContext.SetSynchronizationContext(null);
             search.Text = "xyz";
             Assert.True(WaitFor(() => view.RowCount == 0), "a search for nothing shows rows");
             Click(ok);
@@ -111,6 +112,43 @@ namespace DormeVio.Tests.GUI
             view.SelectRow(0);
             Click(ok);
             Assert.Equal(new[] { Gazp }, picker.Selected.PapersList);
+        }
+
+        // Группы инструментов: a list is made, gets two shares from the shares tab, takes the name
+        // typed in its combo and is deleted, from the window's buttons.
+        [Fact]
+        public void Instrument_lists_are_created_renamed_and_deleted()
+        {
+            var form = new BaseForm();
+            using (var groups = new global::GUI.InstrumentsControl(form))
+            {
+                var lists = SubscriptionManager.Instance.SymbolLists;
+                Func<Control, string, Control> button = (parent, text) => All<DevExpress.XtraEditors.SimpleButton>(parent).First(b => b.Text == text);
+                var combo = All<FlowLayoutPanel>(groups).SelectMany(p => p.Controls.OfType<DevExpress.XtraEditors.ComboBoxEdit>()).Single();
+                var shares = All<global::GUI.ObjectGroupSymbolListControl>(groups).First();
+                var view = (DevExpress.XtraGrid.Views.Grid.GridView)All<DevExpress.XtraGrid.GridControl>(shares).First().MainView;
+                var search = All<DevExpress.XtraEditors.TextEdit>(shares).First();
+                SynchronizationContext.SetSynchronizationContext(null);
+
+                Click(button(groups, "Создать"));
+                string created = groups.CurrentListName;
+                Assert.Equal(created, combo.Text);
+                foreach (var code in new[] { "sber", "gazp" })
+                {
+                    search.Text = code;
+                    Assert.True(WaitFor(() => view.RowCount == 1 && (string)view.GetDataRow(0)["issue"] == code.ToUpperInvariant()), "the search does not find " + code);
+                    Click(button(shares, "Добавить все"));
+                }
+                Assert.Equal(new[] { Sber, Gazp }, lists.GetList(created));
+
+                combo.Text = "Мои акции";
+                Click(button(groups, "Переименовать"));
+                Assert.DoesNotContain(created, lists.GetListNames());
+                Assert.Equal(new[] { Sber, Gazp }, lists.GetList("Мои акции"));
+
+                Click(button(groups, "Удалить"));
+                Assert.DoesNotContain("Мои акции", lists.GetListNames());
+            }
         }
 
         // One-row quotes: the change fields, volume and trade count move; "Удалить инструмент"
@@ -147,6 +185,28 @@ namespace DormeVio.Tests.GUI
                 var prices = Rows(queue).Select(r => (double)r["Price"]).ToList();
                 Assert.Equal(prices.OrderByDescending(p => p), prices);
                 Assert.True(WaitFor(() => levels() != first), "the levels do not move");
+            }
+        }
+
+        // The news window subscribes the news: the headlines come, and an item's text on request.
+        [Fact]
+        public void News_window_gets_the_headlines_and_their_text()
+        {
+            var form = new BaseForm();
+            var news = new global::GUI.NewsControl(form);
+            Assert.True(WaitFor(() => ((System.Collections.IList)news.GridControl.DataSource).Count >= 3), "no headlines in the window");
+            string body = null;
+            Action<NewsEntity> onBody = n => body = n.BodyNews;
+            global::Core.Managers.NewsManager.Instance.OnNewsBodyUpdate += onBody;
+            try
+            {
+                global::Core.Managers.NewsManager.Instance.RequestNewsBody(1);
+                Assert.True(WaitFor(() => body != null), "no news text");
+                Assert.Contains("dividend", body);
+            }
+            finally
+            {
+                global::Core.Managers.NewsManager.Instance.OnNewsBodyUpdate -= onBody;
             }
         }
 
