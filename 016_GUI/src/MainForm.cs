@@ -189,6 +189,8 @@ namespace GUI {
             ADCore.Instance.OnTableLoadedDelayed += OnTableLoaded;
             InvestIdeaManager.Instance.IdeasAdded += OnIdeasAdded;
             HotkeyService.Instance.Action += OnHotkeyAction;
+            // the GUI's data pump: positions and balances are computed from the start
+            _ = Engine.Instance;
 
             Config.Instance.LoadConfig(AppConfig.Common.LastConfig);
             labelLogin.Text = AppConfig.Connection.UserName;

@@ -313,8 +313,10 @@ namespace GUI
             dataTable.Columns.Add(DangerLevelColumnName, typeof(PositionsDangerLevel));
             dataTable.Columns.Add(Instructions.Name, typeof(int));
             // The caption stores the position type's name alongside the column.
-            dataTable.Columns.Add(IsCloseEnabledColumnName, typeof(bool)).Caption = typeof(ClientTradePosition).ToString();
-            dataTable.Columns.Add(IdRazdelColumnName, typeof(int));
+            // GenerateDataTable has made the position's own IsCloseEnabled and IdRazdel already
+            (dataTable.Columns[IsCloseEnabledColumnName] ?? dataTable.Columns.Add(IsCloseEnabledColumnName, typeof(bool))).Caption = typeof(ClientTradePosition).ToString();
+            if (!dataTable.Columns.Contains(IdRazdelColumnName))
+                dataTable.Columns.Add(IdRazdelColumnName, typeof(int));
             // Column indexes are taken only after every column has been added, so the cached
             // handles match the final layout. IndexOf returns -1 for a column that is not in the
             // table.
@@ -574,8 +576,12 @@ namespace GUI
                 bciGroupByAccount.CheckedChanged -= bciGroupNone_CheckedChanged;
                 bciGroupBySybaccount.CheckedChanged -= bciGroupNone_CheckedChanged;
                 gridView.DataRowSelectedEx -= gridView_DataRowSelectedEx;
-                _bbiWithdraw.ItemClick -= bbiWithdraw_ItemClick;
-                _bbiRefresh.ItemClick -= bbiRefresh_ItemClick;
+                // the menu items exist once the context menu has opened
+                if (_bbiRefresh != null)
+                {
+                    _bbiWithdraw.ItemClick -= bbiWithdraw_ItemClick;
+                    _bbiRefresh.ItemClick -= bbiRefresh_ItemClick;
+                }
 
                 BeforePopup -= PositionsControl_BeforePopup;
                 

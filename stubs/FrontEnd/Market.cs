@@ -15,6 +15,8 @@ namespace FrontEnd
         public const int IdSubAccount = 11;
         public const int IdRazdel = 111;
         public const int IdMoney = (int)TsObjectCurrency.RUB;
+        // the roubles' own instrument, the balance instrument of the money position
+        public const int IdFiMoney = 1000;
         private const MarketBoardType Board = MarketBoardType.EQxx;
         private const int Depth = 5;
 
@@ -26,7 +28,7 @@ namespace FrontEnd
             EntityType.MarketBoard, EntityType.ObjectEntity, EntityType.FinInstrument, EntityType.SubAccountRazdel,
             EntityType.ClientSubAccount, EntityType.ClientMoneyAccount, EntityType.Account, EntityType.PositionTablePart,
             EntityType.OrdersTablePart, EntityType.FinInfoEntity, EntityType.FinInfoExt, EntityType.OrderBookEntity, EntityType.AllTradeEntity,
-            EntityType.ObjectType, EntityType.AllowedOrderParams,
+            EntityType.ObjectType, EntityType.AllowedOrderParams, EntityType.RemotePortfolioTablePart,
             EntityType.ReadyRobot, EntityType.TorlafenScriptEntity,
         };
 
@@ -35,6 +37,7 @@ namespace FrontEnd
         private readonly Dictionary<int, Instrument> _instruments = new Dictionary<int, Instrument>();
         private readonly Dictionary<long, OrderEntity> _orders = new Dictionary<long, OrderEntity>();
         private readonly Dictionary<int, ClientSubAccPositionEntity> _positions = new Dictionary<int, ClientSubAccPositionEntity>();
+        private readonly List<ClientOperationEntity> _operations = new List<ClientOperationEntity>();
         private readonly string _subAccount;
         // numbered on from the start's second, so a terminal that saw an earlier run's orders
         // gets new numbers
@@ -53,6 +56,7 @@ namespace FrontEnd
             Add(1002, 102, "GAZP", "Gazprom", 10, 0.01, 160);
             Add(1003, 103, "LKOH", "Lukoil", 1, 0.5, 7000);
             _positions[IdMoney] = Position(IdMoney, 1000000);
+            Operate(OperationType.MON, IdMoney, OrderDirection.Buy, 1000000, 1, 0);
             // the days before today, minute by minute, so that the archive has bars
             var start = DateTime.Today.AddDays(-5).AddHours(10);
             for (var time = start; time < DateTime.Now; time = time.AddMinutes(1))
@@ -73,8 +77,8 @@ namespace FrontEnd
             return new ClientSubAccPositionEntity
             {
                 IdPosition = idObject, IdObject = idObject, IdRazdel = IdRazdel, IdSubAccount = IdSubAccount, IdAccount = IdAccount,
-                IdFiBalance = _instruments.Values.Where(i => i.IdObject == idObject).Select(i => i.IdFi).FirstOrDefault(),
-                BackPos = backPos, BackDate = DateTime.Today, Version = 1,
+                IdFiBalance = idObject == IdMoney ? IdFiMoney : _instruments.Values.Where(i => i.IdObject == idObject).Select(i => i.IdFi).FirstOrDefault(),
+                BackPos = backPos, BackDate = DateTime.Today, CurRate = 1, Version = 1,
             };
         }
 
@@ -95,7 +99,7 @@ namespace FrontEnd
                         list.Add(new MarketBoardEntity { IdMarketBoard = Board, IdBoardType = 1, CodeMarketBoard = "EQxx", NameMarketBoard = "Shares", RCode = "EQxx", IdObjectCurrency = IdMoney, Version = 1 });
                         break;
                     case EntityType.ObjectEntity:
-                        list.Add(new ObjectEntity { IdObject = IdMoney, SymbolObject = "RUB", NameObject = "Rouble", IsEnabledObject = true, Nominal = 1, Version = 1 });
+                        list.Add(new ObjectEntity { IdObject = IdMoney, IdObjectType = ObjectType.MONEY, SymbolObject = "RUB", NameObject = "Rouble", IsEnabledObject = true, Nominal = 1, Version = 1 });
                         list.AddRange(_instruments.Values.Select(i => new ObjectEntity { IdObject = i.IdObject, IdObjectType = ObjectType.AO, SymbolObject = i.Symbol, NameObject = i.Name, IdObjectFaceUnit = IdMoney, IsEnabledObject = true, Nominal = 1, Version = 1 }));
                         break;
                     case EntityType.ObjectType:
@@ -109,9 +113,10 @@ namespace FrontEnd
                         break;
                     case EntityType.FinInstrument:
                         list.AddRange(_instruments.Values.Select(i => new FinInstrumentEntity { IdFi = i.IdFi, IdObject = i.IdObject, IdMarketBoard = Board, Version = 1 }));
+                        list.Add(new FinInstrumentEntity { IdFi = IdFiMoney, IdObject = IdMoney, IdMarketBoard = MarketBoardType.MONY, Version = 1 });
                         break;
                     case EntityType.SubAccountRazdel:
-                        list.Add(new SubAccountRazdelEntity { IdSubAccount = IdSubAccount, IdRazdel = IdRazdel, IdAccount = IdAccount, CodeSubAccount = _subAccount, RCode = "EQxx", NameSubAccount = _subAccount, NameClient = "Test client", Version = 1 });
+                        list.Add(new SubAccountRazdelEntity { IdSubAccount = IdSubAccount, IdRazdel = IdRazdel, IdAccount = IdAccount, IdRazdelGroup = RazdelGroupType.MICEX, CodeRazdelType = "EQxx", CodeSubAccount = _subAccount, RCode = "EQxx", NameSubAccount = _subAccount, NameClient = "Test client", Version = 1 });
                         break;
                     case EntityType.ClientSubAccount:
                         list.Add(new ClientSubAccountEntity { IdSubAccount = IdSubAccount, IdAccount = IdAccount, BackDate = DateTime.Today, Version = 1 });
@@ -126,6 +131,11 @@ namespace FrontEnd
                         list.AddRange(_positions.Values);
                         list.Add(new InitFinishedEntity { Command = flow });
                         return list;
+                    case EntityType.RemotePortfolioTablePart:
+                        // the operations, then the end of the snapshot
+                        list.AddRange(_operations);
+                        list.Add(new ClientOperationEntity { Operation = Operation.Full });
+                        return list;
                     case EntityType.OrdersTablePart:
                         list.AddRange(_orders.Values);
                         list.Add(new InitFinishedEntity { Command = flow });
@@ -135,6 +145,9 @@ namespace FrontEnd
                         return list;
                     case EntityType.FinInfoExt:
                         list.AddRange(instruments.Select(i => new FinInfoExtEntity { IdFI = i.IdFi, IdBoard = Board, Lot = i.Lot, PriceStep = i.Step, PriceStepCost = i.Step, IdObjectCurrency = IdMoney, PrevLast = i.Open, FaceValue = 1, Version = 1 }));
+                        // a rouble is worth a rouble
+                        if (keys.Contains(0) || keys.Contains(IdFiMoney))
+                            list.Add(new FinInfoExtEntity { IdFI = IdFiMoney, IdBoard = MarketBoardType.MONY, Lot = 1, PriceStep = 0.01, PriceStepCost = 0.01, IdObjectCurrency = IdMoney, PrevLast = 1, PrevQuote = 1, FaceValue = 1, Version = 1 });
                         return list;
                     case EntityType.OrderBookEntity:
                         list.AddRange(instruments.Select(Book));
@@ -289,11 +302,29 @@ namespace FrontEnd
                 }
                 position.Operation = money.Operation = Operation.Updated;
                 Emit(EntityType.PositionTablePart, 0, position, money);
+                Emit(EntityType.RemotePortfolioTablePart, 0, Operate(OperationType.TRD, instrument.IdObject, order.BuySell, qty, touch, order.NumEDocument));
                 Emit(EntityType.AllTradeEntity, instrument.IdFi, Trade(instrument, touch, (long)lots, order.BuySell));
                 filled = true;
             }
             if (filled)
                 MarketData(instrument);
+        }
+
+        /// <summary>
+        /// A trade or a money movement of the client, as an operation.
+        /// </summary>
+        private ClientOperationEntity Operate(OperationType type, int idObject, OrderDirection side, double quantity, double price, long numEDocument)
+        {
+            var operation = new ClientOperationEntity
+            {
+                IdOperation = _operations.Count + 1, ExtOperNo = _operations.Count + 1, TimeOperation = DateTime.Now, SettleDate = DateTime.Today,
+                IdMarketBoard = idObject == IdMoney ? MarketBoardType.MONY : Board, IdOperationType = type, IdObject = idObject, BuySell = side,
+                Quantity = quantity, Price = price, Value = quantity * price, IdObjectCurrency = IdMoney, IdOperationStatus = OperationStatus.Settled,
+                IdSubAccount = IdSubAccount, IdRazdel = IdRazdel, IdAccount = IdAccount, NumEDocument = numEDocument,
+                Description = type == OperationType.TRD ? "Сделка по заявке " + numEDocument : "Зачисление средств", Version = 1, Operation = Operation.Inserted,
+            };
+            _operations.Add(operation);
+            return operation;
         }
 
         private ClientSubAccPositionEntity Held(int idObject)

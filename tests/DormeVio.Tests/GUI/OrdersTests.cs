@@ -168,6 +168,37 @@ namespace DormeVio.Tests.GUI
 			}
 		}
 
+		private static System.Data.DataTable Rows(BaseForm form)
+		{
+			return (System.Data.DataTable)((global::GUI.ADControl)form.control).GridControl.DataSource;
+		}
+
+		// Позиции, Балансы, Операции: a fill shows as the position, the money it took and the trade.
+		[Fact]
+		public void Positions_balances_and_operations_show_fills_and_money()
+		{
+			SubscriptionManager.Instance.SubscribeStream(SubscribeFilterType.Quotes, 1003);
+			Assert.True(SignedInTerminal.WaitFor(() => QuotesManager.Instance.GetPrice(1003, PriceControlType.Ask) > 0), "no quote");
+			var ask = QuotesManager.Instance.GetPrice(1003, PriceControlType.Ask);
+			var filled = WaitForStatus(SendFromTicket(1003, 2, (decimal)ask + 10), OrderStatus.Filled);
+			using (var positions = new BaseForm(global::GUI.FormType.Positions, new global::GUI.Filter(), false, false))
+			{
+				positions.Show();
+				Assert.True(SignedInTerminal.WaitFor(() => Rows(positions).Rows.Cast<System.Data.DataRow>().Any(r => Equals(r["IdObject"], 103) && Convert.ToDouble(r["TorgPos"]) == 2)), "no LKOH position");
+			}
+			using (var balances = new BaseForm(global::GUI.FormType.Balance, new global::GUI.Filter(), false, false))
+			{
+				Func<System.Data.DataRow> micex = () => Rows(balances).Rows.Cast<System.Data.DataRow>().FirstOrDefault(r => Equals(r["NameBalanceGroup"], "РЦБ"));
+				Assert.True(SignedInTerminal.WaitFor(() => micex() != null && Convert.ToDouble(micex()["Money"]) < 1000000), "no money spent");
+				Assert.Equal(1000000.0, Convert.ToDouble(micex()["MoneyInitial"]));
+				Assert.True(1000000 - Convert.ToDouble(micex()["Money"]) >= 2 * ask);
+			}
+			using (var operations = new BaseForm(global::GUI.FormType.Operations, new global::GUI.Filter(), false, false))
+				Assert.True(SignedInTerminal.WaitFor(() => Rows(operations).Rows.Cast<System.Data.DataRow>().Any(r => Equals(r["NumEDocument"], filled.NumEDocument))), "no trade operation");
+			using (var transfers = new BaseForm(global::GUI.FormType.OperationsTransfer, new global::GUI.Filter(), false, false))
+				Assert.True(SignedInTerminal.WaitFor(() => Rows(transfers).Rows.Cast<System.Data.DataRow>().Any(r => Convert.ToDouble(r["Quantity"]) == 1000000)), "no money operation");
+		}
+
 		[Fact]
 		public void Order_ticket_sends_limit_and_market_orders()
 		{
