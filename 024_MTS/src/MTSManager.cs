@@ -59,14 +59,16 @@ namespace MTS
         public event Action<MTSWorker, OptimizationResult> OnOptimizationResultReady;
 
         /// <summary>
-        /// Starts the service loop and the batch task threads; the robots saved by the last session
-        /// are taken in once the user's strategies are loaded, so each gets its strategy.
+        /// Starts the service loop and the batch task threads and hands the quotes to the robots; the
+        /// robots saved by the last session are taken in once the user's strategies are loaded, so
+        /// each gets its strategy.
         /// </summary>
         private MTSManager()
         {
             mtsLogger = new MTSLogger(GetRobotName);
             doService = new DoService(mtsLogger, StratDownloader);
             taskProcessor = new TaskProcessor();
+            ConnectionManager.Instance.OnQuote += OnQuote;
             ScriptsManager.Instance.ManagerInitilized += strategies =>
             {
                 try
@@ -107,6 +109,7 @@ namespace MTS
 
         /// <summary>
         /// A new robot gets the next free id and is saved; robots loaded from the saver keep theirs.
+        /// A robot trades the instrument of its trading input when none is set, and gets its quotes.
         /// </summary>
         public void AddWorker(MTSWorker worker, bool save = true)
         {
@@ -120,12 +123,22 @@ namespace MTS
                 workers.Add(worker);
             }
 
+            if (worker.TradingSecurity == null && !worker.IsTest && worker.InputTrading != null)
+            {
+                worker.TradingSecurity = new AdsSecurity(worker.InputTrading.IdFI);
+            }
+
             if (worker.TradingSecurity != null)
             {
                 var list = TradingSecurities.GetOrAdd(worker.TradingSecurity.IdFI, id => new List<MTSWorker>());
                 lock (list)
                 {
                     list.Add(worker);
+                }
+
+                if (!worker.IsTest)
+                {
+                    SubscriptionManager.Instance.SubscribeStream(SubscribeFilterType.Quotes, worker.TradingSecurity.IdFI);
                 }
             }
 
@@ -161,6 +174,26 @@ namespace MTS
             }
 
             OnWorkerKilled?.Invoke(worker);
+        }
+
+        /// <summary>
+        /// A quote of an instrument goes to the robots that trade it: their bars and orders follow it.
+        /// </summary>
+        private void OnQuote(FinInfoEntity quote, DateTime time)
+        {
+            if (TradingSecurities.TryGetValue(quote.IdFI, out List<MTSWorker> list))
+            {
+                List<MTSWorker> robots;
+                lock (list)
+                {
+                    robots = list.ToList();
+                }
+
+                foreach (var robot in robots)
+                {
+                    robot.QuotesUpdated(quote);
+                }
+            }
         }
 
         public void UnsubscribeFi(MTSWorker mts, int idfi)
