@@ -142,6 +142,13 @@ namespace MTS
                 }
             }
 
+            // A live robot's bars grow from the market trades of its inputs.
+            foreach (var input in worker.IsTest ? new List<AdsInput>() : worker.Inputs)
+            {
+                Core.DataAggregation.DataAggregator.Instance.SubscribeToAggregate(input.IdFI, input.Timeframe, input.Type);
+                SubscriptionManager.Instance.SubscribeStream(SubscribeFilterType.MarketTrades, input.IdFI);
+            }
+
             if (save && !worker.IsTest)
             {
                 WorkerSaver.AddWorker(worker);

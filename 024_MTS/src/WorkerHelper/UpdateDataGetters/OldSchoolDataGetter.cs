@@ -27,10 +27,13 @@ namespace MTS.WorkerHelper.UpdateDataGetters
         }
 
         /// <summary>
-        /// Reports success without starting anything.
+        /// The days of the last bars that are not loaded yet come from the archive first.
         /// </summary>
         public bool GetNLastPointsAsync(int idfi, int timeFrame, DataPointsEnum type, int days)
         {
+            var bar = timeFrame >= 1 ? System.TimeSpan.FromMinutes(timeFrame) : System.TimeSpan.FromSeconds(-timeFrame);
+            var now = System.DateTime.Now;
+            Core.DataAggregation.DataAggregator.Instance.GetAllInInterval(null, idfi, timeFrame, type, now - System.TimeSpan.FromTicks(bar.Ticks * days), now);
             return true;
         }
     }
