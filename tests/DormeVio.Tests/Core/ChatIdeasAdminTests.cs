@@ -70,6 +70,7 @@ namespace DormeVio.Tests.Core
 			Controller.SetValue(null, null);
 			AppConfig.Common.CollectStatistic = false;
 			ADConnection.Instance.Disconnect();
+			DormeVio.Tests.GUI.SignedInTerminal.AfterSignOut();
 			_server.Dispose();
 			Web.Dispose();
 			LogFileManager.Instance.Stop();
