@@ -20,43 +20,12 @@ namespace DormeVio.Tests.GUI
     /// free port): instruments chosen in the picker, quotes with their change fields, order
     /// books, news with their text, the option desk of an underlying.
     /// </summary>
-    [Xunit.Collection("Front end")]
-    public class MarketDataJobsTests : IClassFixture<MarketDataJobsTests.SignedIn>
+    [Collection("Signed-in terminal")]
+    public class MarketDataJobsTests
     {
         private const int Sber = 1001, Gazp = 1002, Lkoh = 1003;
 
-        /// <summary>
-        /// One sign-in for the class, as FrontEndTests signs in (its set-up starts the stand-in and
-        /// points the settings at it; its Dispose signs out).
-        /// </summary>
-        public sealed class SignedIn : IDisposable
-        {
-            private readonly DormeVio.Tests.Core.FrontEndTests _frontEnd = new DormeVio.Tests.Core.FrontEndTests();
-
-            public SignedIn()
-            {
-                var request = new AuthenticationRequestEntity
-                {
-                    ClientIp = "unknown", Login = "tester", Password = "secret", ClientVersion = "1.0", DeveloperCode = "0_DEVELOPER-CODE-PLACEHOLDER",
-                    ProtocolVersion = ConnectionManager.Instance.GetProtocolVersion(), OsVersion = "10.0", OsType = OsType.Windows, CryptoType = CryptoType.Standard,
-                    CpuType = "x86", ClientType = ClientType.ElteRex, LocalTime = DateTime.Now, UserName = Environment.UserName, DeviceModel = "test",
-                };
-                Assert.NotNull(ADConnection.Instance);
-                ConnectionManager.Instance.Authorize(ConnectionInfo.Instance.ConnectionIPs[FrontEndType.Web], request, false);
-                var zones = new[] { FrontEndType.Trade, FrontEndType.Info, FrontEndType.Arch };
-                // after an earlier sign-out in this process the zones may first wait out their reconnect delay (15 s)
-                Assert.True(WaitFor(() => zones.All(z => ConnectionManager.Instance.GetAuthorizedFrontEnd(z) != null), 60000), "not authorized");
-                Assert.True(WaitFor(() => DataStorageShared.FinInstruments[3260] != null && DataStorageShared.ObjectTypes[ObjectType.PI] != null
-                    && DataStorageShared.ObjectGroups[ObjectGroup.Options] != null, 60000), "no dictionaries");
-            }
-
-            public void Dispose()
-            {
-                _frontEnd.Dispose();
-            }
-        }
-
-        public MarketDataJobsTests(SignedIn signedIn)
+        public MarketDataJobsTests(SignedInTerminal signedIn)
         {
         }
 

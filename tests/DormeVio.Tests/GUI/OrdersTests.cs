@@ -49,8 +49,12 @@ namespace DormeVio.Tests.GUI
 			Assert.NotNull(ADConnection.Instance);
 			AfterSignOut();
 			ConnectionManager.Instance.Authorize(ConnectionInfo.Instance.ConnectionIPs[FrontEndType.Web], request, false);
-			Assert.True(WaitFor(() => ConnectionManager.Instance.GetAuthorizedFrontEnd(FrontEndType.Trade) != null && ConnectionManager.Instance.GetAuthorizedFrontEnd(FrontEndType.Info) != null), "not authorized");
-			Assert.True(WaitFor(() => DataStorageShared.AllowedOrderParams.Count > 0 && global::GUI.MainForm.Instance.SubAccountRazdelsIdx != null), "no dictionaries");
+			// after an earlier sign-out in this process the zones may first wait out their reconnect delay (15 s)
+			var zones = new[] { FrontEndType.Trade, FrontEndType.Info, FrontEndType.Arch };
+			Assert.True(WaitFor(() => zones.All(z => ConnectionManager.Instance.GetAuthorizedFrontEnd(z) != null), 60000), "not authorized");
+			Assert.True(WaitFor(() => DataStorageShared.AllowedOrderParams.Count > 0 && global::GUI.MainForm.Instance.SubAccountRazdelsIdx != null
+				&& DataStorageShared.FinInstruments[3260] != null && DataStorageShared.ObjectTypes[ObjectType.PI] != null
+				&& DataStorageShared.ObjectGroups[ObjectGroup.Options] != null, 60000), "no dictionaries");
 			SubscriptionManager.Instance.SubscribeStream(SubscribeFilterType.Quotes, 1001);
 			Assert.True(WaitFor(() => QuotesManager.Instance.GetPrice(1001, PriceControlType.Ask) > 0), "no quote");
 		}
@@ -95,11 +99,19 @@ namespace DormeVio.Tests.GUI
 	}
 
 	/// <summary>
+	/// The windows' jobs on the stand-in's market share one sign-in, made before the first of them.
+	/// </summary>
+	[CollectionDefinition("Signed-in terminal", DisableParallelization = true)]
+	public class SignedInTerminalCollection : ICollectionFixture<SignedInTerminal>
+	{
+	}
+
+	/// <summary>
 	/// The order ticket, the orders, positions, balances, operations and certificates windows of a
 	/// signed-in terminal, on the stand-in's market.
 	/// </summary>
-	[Xunit.Collection("Front end")]
-	public class OrdersTests : IClassFixture<SignedInTerminal>
+	[Collection("Signed-in terminal")]
+	public class OrdersTests
 	{
 		private readonly SignedInTerminal _terminal;
 
@@ -190,9 +202,9 @@ namespace DormeVio.Tests.GUI
 			using (var balances = new BaseForm(global::GUI.FormType.Balance, new global::GUI.Filter(), false, false))
 			{
 				Func<System.Data.DataRow> micex = () => Rows(balances).Rows.Cast<System.Data.DataRow>().FirstOrDefault(r => Equals(r["NameBalanceGroup"], "РЦБ"));
-				Assert.True(SignedInTerminal.WaitFor(() => micex() != null && Convert.ToDouble(micex()["Money"]) < 1000000), "no money spent");
+				// the earlier tests' fills may be counted before this one's
+				Assert.True(SignedInTerminal.WaitFor(() => micex() != null && 1000000 - Convert.ToDouble(micex()["Money"]) >= 2 * ask), "no money spent");
 				Assert.Equal(1000000.0, Convert.ToDouble(micex()["MoneyInitial"]));
-				Assert.True(1000000 - Convert.ToDouble(micex()["Money"]) >= 2 * ask);
 			}
 			using (var operations = new BaseForm(global::GUI.FormType.Operations, new global::GUI.Filter(), false, false))
 				Assert.True(SignedInTerminal.WaitFor(() => Rows(operations).Rows.Cast<System.Data.DataRow>().Any(r => Equals(r["NumEDocument"], filled.NumEDocument))), "no trade operation");
