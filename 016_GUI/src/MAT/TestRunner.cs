@@ -259,6 +259,8 @@ namespace GUI.MAT
                     continuationStart?.Invoke();
                 }
 
+                if (item.Inputs.Count == 0)
+                    ScriptCompiler.RefreshMTS(item);
                 MTSWorkerTesting tester = null;
                 if (command.Inputs != null && command.Inputs.Count > 0)
                 {
@@ -313,7 +315,8 @@ namespace GUI.MAT
                                       errors != null ? string.Join("; ", errors.Select(e => e.ErrorText)) : string.Empty);
                 return null;
             }
-            ScriptLibrary.LoadAllStrategies(true);
+            // The loaded list is rebuilt too, so the lookup below finds the installed strategy.
+            ScriptLibrary.GetLoadedStrategies(true);
             error = null;
             return ScriptLibrary.GetLoadedStrategy(name);
         }
