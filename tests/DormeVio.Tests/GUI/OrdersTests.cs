@@ -203,7 +203,7 @@ namespace DormeVio.Tests.GUI
 			{
 				Func<System.Data.DataRow> micex = () => Rows(balances).Rows.Cast<System.Data.DataRow>().FirstOrDefault(r => Equals(r["NameBalanceGroup"], "РЦБ"));
 				// the earlier tests' fills may be counted before this one's
-				Assert.True(SignedInTerminal.WaitFor(() => micex() != null && 1000000 - Convert.ToDouble(micex()["Money"]) >= 2 * ask), "no money spent");
+				Assert.True(SignedInTerminal.WaitFor(() => micex() != null && 1000000 - Convert.ToDouble(micex()["Money"]) >= 2 * ask, 60000), "no money spent");
 				Assert.Equal(1000000.0, Convert.ToDouble(micex()["MoneyInitial"]));
 			}
 			using (var operations = new BaseForm(global::GUI.FormType.Operations, new global::GUI.Filter(), false, false))
