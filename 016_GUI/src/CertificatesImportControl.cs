@@ -48,6 +48,7 @@ namespace GUI
             // Таблица с данными - основа для грида
             _dataTable = gridControl.GenerateDataTable(typeof (CertificateRow), DataTableFields.ByName);
             FillDataTable(list);
+            gridControl.DataSource = _dataTable;
         }
 
         private void FillDataTable(List<byte[]> list)
@@ -459,9 +460,9 @@ namespace GUI
 
         public int Id { get; set; }
         public string Type {get{return "???";}}
-        public string Issuer { get { return X509.IssuerName.CommonName(); } }
+        public string Issuer { get { return global::Templates.MyExtensions.CommonName(X509.IssuerName); } }
         public string Algorithm { get { return X509.AlgorithmFriendlyName(); } }
         public DateTime ValidTo { get { return X509.NotAfter; } }
-        public string Subject { get { return X509.SubjectName.CommonName(); } }
+        public string Subject { get { return global::Templates.MyExtensions.CommonName(X509.SubjectName); } }
     }
 }
