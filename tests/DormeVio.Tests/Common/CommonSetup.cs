@@ -4,9 +4,20 @@ using Xunit;
 // The protocol engine's singletons (built in a fixed order on first touch) and
 // LogFileManager.Instance are process-wide: test classes that set them up must not run side by side.
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
+// ... and run in one order, the same in every run: the sign-in tests of the "Front end" collection
+// first, before a signed-in start bar's timers exist in the process
+[assembly: TestCollectionOrderer("DormeVio.Tests.Common.CollectionsByName", "DormeVio.Tests")]
 
 namespace DormeVio.Tests.Common
 {
+	public class CollectionsByName : ITestCollectionOrderer
+	{
+		public System.Collections.Generic.IEnumerable<Xunit.Abstractions.ITestCollection> OrderTestCollections(System.Collections.Generic.IEnumerable<Xunit.Abstractions.ITestCollection> testCollections)
+		{
+			return System.Linq.Enumerable.OrderBy(testCollections, c => c.DisplayName, System.StringComparer.Ordinal);
+		}
+	}
+
 	/// <summary>
 	/// Sets the protocol up as the program's start does (ApplicationInfo: the client factory, then
 	/// Packer.Initialize on the ad.xml beside the program) before a test touches an entity.

@@ -147,13 +147,15 @@ namespace DormeVio.Tests.GUI
             var form = new BaseForm();
             using (var queue = new global::GUI.QueueControl(form, null))
             {
+                // a window with its handle, as on screen: the book's updates come on its thread
+                Assert.NotEqual(IntPtr.Zero, queue.Handle);
                 form.Filter = new Filter(Lkoh);
                 Func<string> levels = () => string.Join(";", Rows(queue).Select(r => r["BuyQty"] + "/" + r["Price"] + "/" + r["SellQty"]));
-                Assert.True(WaitFor(() => Rows(queue).Count >= 10), "no levels");
+                Assert.True(SignedInTerminal.WaitFor(() => Rows(queue).Count >= 10), "no levels");
                 var first = levels();
                 var prices = Rows(queue).Select(r => (double)r["Price"]).ToList();
                 Assert.Equal(prices.OrderByDescending(p => p), prices);
-                Assert.True(WaitFor(() => levels() != first), "the levels do not move");
+                Assert.True(SignedInTerminal.WaitFor(() => levels() != first), "the levels do not move");
             }
         }
 

@@ -225,8 +225,10 @@ namespace DormeVio.Tests.GUI
 				selection.BuySell = OrderDirection.Buy;
 				var ask = QuotesManager.Instance.GetPrice(1001, PriceControlType.Ask);
 
+				// refused by the ticket's checks (asked without the warning's flash: its worker waits for
+				// the start bar's thread, which no message loop runs in a test)
 				quantity.Value = 0;
-				Assert.Null(ticket.SendOrder());
+				Assert.Null(selection.GetNewOrder(false));
 
 				quantity.Value = 20;
 				selection.PriceLimit = (decimal)ask + 1;
