@@ -154,7 +154,8 @@ namespace ChartEngines.Interfaces
         OHLC = 205,
         Profile = 206,
         // Names the chart window (016 Charting) uses; the kinds it shares with DataPointsEnum keep its codes.
-        SimpleDots = ptSimple,
+        // SimpleDots: an indicator's plain values, which the series draws as Any (boxed doubles).
+        SimpleDots = Any,
         Copy = 207,
         prsYieldData = 208,
         PriceVolume = 113,

@@ -1386,6 +1386,7 @@ namespace ChartEngines
                         res = DrawOneOfOHLC(canvas, x, value, Style, first, selected, visible);
                         break;
 
+                    case SeriesStyle.Histogram:
                     case SeriesStyle.Bar_Area:
                     case SeriesStyle.Bar_Step:
                     case SeriesStyle.Bar_Positive:

@@ -1157,6 +1157,25 @@ namespace ChartEngines
             Invalidate();
         }
 
+        /// <summary>
+        /// Drops the values of one series (the times no other series has a value at go with them).
+        /// </summary>
+        public void ClearOneSeries(int seriesId)
+        {
+            LockChart(LockingMode.lmWriteLock, "ClearOneSeries");
+            try
+            {
+                foreach (var time in _points.Keys.ToList())
+                    if (_points[time].Remove(seriesId) && _points[time].Count == 0)
+                        _points.Remove(time);
+                _lastPoints.Remove(seriesId);
+            }
+            finally
+            {
+                UnlockChart(LockingMode.lmWriteLock, "ClearOneSeries");
+            }
+        }
+
         public void ClearAllSeries()
         {
             LockChart(LockingMode.lmWriteLock, "ClearAllSeries");

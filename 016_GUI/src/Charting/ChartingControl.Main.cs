@@ -390,7 +390,7 @@ namespace GUI.Charting
 
         public void ClearOneSeries(int seriesId, string where)
         {
-            // The engine keeps one value per series and time: the values drawn next replace these.
+            _chartEngine.ClearOneSeries(seriesId);
             Changed = true;
         }
 

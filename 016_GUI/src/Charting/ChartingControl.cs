@@ -64,6 +64,7 @@ namespace GUI.Charting
             Aggregator = aggregator;
 
             DataVisualization = dataVisualization;
+            DisplayProperties = new ChartingControlDisplayProperties("График", false, true);
 
             // Order and position counters start at zero for a fresh chart, before any orders are
             // attached.
@@ -368,6 +369,8 @@ namespace GUI.Charting
             TextFontColor = Color.Black;
             // The engine font colour is taken from the colour table entry for AcFont.
             _chartEngine.FontColor = GetColorByType(typeof (AcFont));
+            // The engine made its fonts (the time axis's among them) while sizing, before this colour: they take it.
+            _chartEngine.ChartFont.Color = _chartEngine.TimeLineFont.Color = _chartEngine.FontColor;
 
             // The default view is daily intervals with a period of 5. Period must be set before
             // DaysCount, because DaysCount is derived from PointsType and Period through the
