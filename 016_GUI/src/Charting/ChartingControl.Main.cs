@@ -304,6 +304,8 @@ namespace GUI.Charting
                 s.UpBrush = new SolidBrush(series.UpColor);
                 s.DownBrush = new SolidBrush(series.DownColor);
                 s.StepPrice = DataVisualization != null ? DataVisualization.GetPriceStep(series.IdFI) : series.GetPriceStep();
+                // The axis rounds a level drawn by hand to the step's digits (the series' step was not known when it was added).
+                s.Decimals = DecimalsOf(s.StepPrice);
             }
             LinkedList<AdSeries> list;
             if (!MasterSeries.TryGetValue(series.IdFI, out list))
