@@ -304,6 +304,8 @@ namespace GUI.Charting
                 s.UpBrush = new SolidBrush(series.UpColor);
                 s.DownBrush = new SolidBrush(series.DownColor);
                 s.StepPrice = DataVisualization != null ? DataVisualization.GetPriceStep(series.IdFI) : series.GetPriceStep();
+                // The axis rounds a level drawn by hand to the step's digits (the series' step was not known when it was added).
+                s.Decimals = DecimalsOf(s.StepPrice);
             }
             LinkedList<AdSeries> list;
             if (!MasterSeries.TryGetValue(series.IdFI, out list))
@@ -390,7 +392,7 @@ namespace GUI.Charting
 
         public void ClearOneSeries(int seriesId, string where)
         {
-            // The engine keeps one value per series and time: the values drawn next replace these.
+            _chartEngine.ClearOneSeries(seriesId);
             Changed = true;
         }
 
