@@ -99,7 +99,9 @@ namespace DormeVio.Tests.GUI
 	}
 
 	/// <summary>
-	/// The windows' jobs on the stand-in's market share one sign-in, made before the first of them.
+	/// The market-data windows' jobs share one sign-in, made before the first of them (the orders
+	/// tests sign in on their own: after the market tests in the same session, the balance never
+	/// counted the money of their LKOH fill - open).
 	/// </summary>
 	[CollectionDefinition("Signed-in terminal", DisableParallelization = true)]
 	public class SignedInTerminalCollection : ICollectionFixture<SignedInTerminal>
@@ -110,8 +112,7 @@ namespace DormeVio.Tests.GUI
 	/// The order ticket, the orders, positions, balances, operations and certificates windows of a
 	/// signed-in terminal, on the stand-in's market.
 	/// </summary>
-	[Collection("Signed-in terminal")]
-	public class OrdersTests
+	public class OrdersTests : IClassFixture<SignedInTerminal>
 	{
 		private readonly SignedInTerminal _terminal;
 
