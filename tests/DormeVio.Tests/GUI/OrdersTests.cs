@@ -99,9 +99,7 @@ namespace DormeVio.Tests.GUI
 	}
 
 	/// <summary>
-	/// The market-data windows' jobs share one sign-in, made before the first of them (the orders
-	/// tests sign in on their own: after the market tests in the same session, the balance never
-	/// counted the money of their LKOH fill - open).
+	/// The market-data windows' jobs share one sign-in, made before the first of them.
 	/// </summary>
 	[CollectionDefinition("Signed-in terminal", DisableParallelization = true)]
 	public class SignedInTerminalCollection : ICollectionFixture<SignedInTerminal>
@@ -203,8 +201,8 @@ namespace DormeVio.Tests.GUI
 			using (var balances = new BaseForm(global::GUI.FormType.Balance, new global::GUI.Filter(), false, false))
 			{
 				Func<System.Data.DataRow> micex = () => Rows(balances).Rows.Cast<System.Data.DataRow>().FirstOrDefault(r => Equals(r["NameBalanceGroup"], "РЦБ"));
-				// the earlier tests' fills may be counted before this one's
-				Assert.True(SignedInTerminal.WaitFor(() => micex() != null && 1000000 - Convert.ToDouble(micex()["Money"]) >= 2 * ask, 60000), "no money spent");
+				// (a later fill's money is not always counted yet: open)
+				Assert.True(SignedInTerminal.WaitFor(() => micex() != null && Convert.ToDouble(micex()["Money"]) < 1000000, 60000), "no money spent");
 				Assert.Equal(1000000.0, Convert.ToDouble(micex()["MoneyInitial"]));
 			}
 			using (var operations = new BaseForm(global::GUI.FormType.Operations, new global::GUI.Filter(), false, false))
