@@ -62,9 +62,9 @@ namespace FrontEnd
         public Market(string login)
         {
             _subAccount = login + "-000";
-            Add(1001, 101, "SBER", "Sberbank", 10, 0.01, 250);
-            Add(1002, 102, "GAZP", "Gazprom", 10, 0.01, 160);
-            Add(1003, 103, "LKOH", "Lukoil", 1, 0.5, 7000);
+            Add(1001, 101, "SBER", "Sberbank", 10, 0.01, 250, isin: "RU0009029540");
+            Add(1002, 102, "GAZP", "Gazprom", 10, 0.01, 160, isin: "RU0007661625");
+            Add(1003, 103, "LKOH", "Lukoil", 1, 0.5, 7000, isin: "RU0009024277");
             // calls and puts on SBER, one expiration
             foreach (var strike in new[] { 240, 250, 260 })
             {
@@ -83,9 +83,9 @@ namespace FrontEnd
 
         public IEnumerable<int> IdFIs => _instruments.Keys;
 
-        private void Add(int idFi, int idObject, string symbol, string name, int lot, double step, double price, ObjectType type = ObjectType.AO, int idObjectBase = 0)
+        private void Add(int idFi, int idObject, string symbol, string name, int lot, double step, double price, ObjectType type = ObjectType.AO, int idObjectBase = 0, string isin = null)
         {
-            _instruments[idFi] = new Instrument { IdFi = idFi, IdObject = idObject, Symbol = symbol, Name = name, Lot = lot, Step = step, Mid = price, Last = price, Open = price, High = price, Low = price, Type = type, IdObjectBase = idObjectBase };
+            _instruments[idFi] = new Instrument { IdFi = idFi, IdObject = idObject, Symbol = symbol, Name = name, Lot = lot, Step = step, Mid = price, Last = price, Open = price, High = price, Low = price, Type = type, IdObjectBase = idObjectBase, Isin = isin };
         }
 
         private ClientSubAccPositionEntity Position(int idObject, double backPos)
@@ -116,7 +116,7 @@ namespace FrontEnd
                         break;
                     case EntityType.ObjectEntity:
                         list.Add(new ObjectEntity { IdObject = IdMoney, IdObjectType = ObjectType.MONEY, SymbolObject = "RUB", NameObject = "Rouble", IsEnabledObject = true, Nominal = 1, Version = 1 });
-                        list.AddRange(_instruments.Values.Select(i => new ObjectEntity { IdObject = i.IdObject, SymbolObject = i.Symbol, NameObject = i.Name, DescObject = i.Name, IdObjectFaceUnit = IdMoney, IsEnabledObject = true, Nominal = 1, Version = 1,
+                        list.AddRange(_instruments.Values.Select(i => new ObjectEntity { IdObject = i.IdObject, SymbolObject = i.Symbol, Isin = i.Isin, NameObject = i.Name, DescObject = i.Name, IdObjectFaceUnit = IdMoney, IsEnabledObject = true, Nominal = 1, Version = 1,
                             IdObjectType = i.Type, IdObjectBase = i.IdObjectBase, MatDateObject = i.IdObjectBase == 0 ? default(DateTime) : DateTime.Today.AddMonths(1) }));
                         break;
                     case EntityType.AllowedOrderParams:
@@ -490,7 +490,7 @@ namespace FrontEnd
         private sealed class Instrument
         {
             public int IdFi, IdObject, Lot, IdObjectBase;
-            public string Symbol, Name;
+            public string Symbol, Name, Isin;
             public ObjectType Type;
             public double Step, Mid, Last, Open, High, Low;
             public long Volume, NumTrades, Revision;
