@@ -78,8 +78,9 @@ namespace GUI
         private void simpleButtonOk_Click(object sender, EventArgs e)
         {
             // Clearing the flag here is what keeps FormClosed from rolling layouts back. Closing
-            // any other way leaves the flag as it was.
+            // any other way leaves the flag as it was. OK saves and applies as Применить does.
             _needCancel = false;
+            simpleButtonApply_Click(sender, e);
         }
 
         private void gridLookUpEdit2_EditValueChanged(object sender, EventArgs e)
