@@ -43,8 +43,8 @@ namespace SELRABEX.Common.Helpers
         Monitor = 34,
         Stocks = AuthAndOperInitServer, // the trade-limit request goes to the trading server, as the order ticket's (WPF)
         btsc_client = 36,
-        // Name MTS (024) uses.
-        BackEndArbitrageServer = 37,
+        // Name MTS (024) uses for where a signal's chat message goes: the chat rides on the trading server, as ChatPlugin.
+        BackEndArbitrageServer = AuthAndOperInitServer,
         // Name the order ticket (016) uses for the trading server its limit request goes to.
         WPF = AuthAndOperInitServer,
     }

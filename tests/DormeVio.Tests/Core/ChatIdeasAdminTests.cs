@@ -140,6 +140,18 @@ namespace DormeVio.Tests.Core
 			Assert.NotEqual(0, back.IdChatMessage);
 		}
 
+		// A robot's note to the chat (MTS.BrokerReportSender) reaches the user's own chat.
+		[Fact]
+		public void A_robots_chat_note_reaches_the_users_own_chat()
+		{
+			Assert.True(WaitFor(() => ChatManager.Instance.MyInfo.NickName == Login), "no chat user");
+			var text = "Сигнал " + Guid.NewGuid().ToString("N");
+			typeof(global::MTS.BrokerReportSender).GetMethod("SendMessage", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(new global::MTS.BrokerReportSender(), new object[] { text });
+
+			var own = new ChatGroupUserKey(0, ChatManager.Instance.MyInfo.IdChatUser);
+			Assert.True(WaitFor(() => ChatManager.Instance[own].Any(m => m.Text == text)), "note not in the own chat");
+		}
+
 		// The admin questions go out at the first sign-in of an internal terminal with the
 		// administration part, and their answers set the phone-session and margin-call rights; a
 		// failed question clears the right.
@@ -171,7 +183,7 @@ namespace DormeVio.Tests.Core
 		}
 
 		// Идеи и аналитика: the active ideas and those closed in the last days come from the ideas
-		// API, as new ones, and an idea's page is on the API's server.
+		// API, as new ones, named by their instrument (found by its ISIN), and an idea's page is on the API's server.
 		[Fact]
 		public void Ideas_come_from_the_ideas_api()
 		{
@@ -181,6 +193,7 @@ namespace DormeVio.Tests.Core
 			InvestIdeaManager.Instance.IdeasAdded += onAdded;
 			try
 			{
+				Assert.True(WaitFor(() => DataStorageShared.GetObjectByIsin("RU0009029540") != null), "no instrument by ISIN");
 				InvestIdeaManager.Instance.Initialize().Wait(20000);
 
 				Assert.Equal(new[] { 71, 72, 73 }, InvestIdeaManager.Instance.GetIdeas().Select(i => i.Id).OrderBy(i => i));
@@ -188,6 +201,7 @@ namespace DormeVio.Tests.Core
 				var idea = InvestIdeaManager.Instance.GetIdeaById(71);
 				Assert.Equal("http://127.0.0.1:" + _web.Ports[1] + "/article/71", idea.Url);
 				Assert.Equal(10, idea.Profit, 6);
+				Assert.Equal("SBER", idea.Ticker);
 			}
 			finally
 			{
