@@ -137,6 +137,29 @@ namespace DormeVio.Tests.GUI
             Assert.Equal(HotkeyAction.MainFormCenter, acted);
         }
 
+        // Настройки Терминала: OK keeps what was changed, as Применить does.
+        [Fact]
+        public void Preferences_OK_saves_the_settings()
+        {
+            bool before = AppConfig.Appearance.PopupTopRight;
+            try
+            {
+                using (var form = new PreferencesForm())
+                {
+                    typeof(PreferencesForm).GetMethod("LoadSettings", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(form, null);
+                    form.Show();
+                    Field<DevExpress.XtraEditors.CheckEdit>(form, "cbPopupTopRight").Checked = !before;
+                    Field<DevExpress.XtraEditors.SimpleButton>(form, "simpleButtonOk").PerformClick();
+                }
+                Assert.Equal(!before, AppConfig.Appearance.PopupTopRight);
+            }
+            finally
+            {
+                AppConfig.Appearance.PopupTopRight = before;
+                AppConfig.Instance.Save();
+            }
+        }
+
         // A window's own settings list the pages it offers, and its edits apply.
         [Theory]
         [InlineData(FormType.Queue, "Таблица,Стакан")]
