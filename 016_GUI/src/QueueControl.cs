@@ -216,8 +216,8 @@ namespace GUI
             int bestAsk = Table.Rows.Cast<DataRow>().ToList().FindLastIndex(r => !r.IsNull(SellQty.FieldName));
             if (bestAsk < 0)
                 return;
-            int shown = Math.Max(1, gridControl.Height / Math.Max(1, MainRowFont.Height + 4));
-            gridView.TopRowIndex = Math.Max(0, bestAsk - shown / 2);
+            int shown = Enumerable.Range(0, gridView.RowCount).Count(h => gridView.IsRowVisible(h) == DevExpress.XtraGrid.Views.Base.RowVisibleState.Visible);
+            gridView.TopRowIndex = Math.Max(0, bestAsk + 1 - shown / 2);
         }
 
         /// <summary>

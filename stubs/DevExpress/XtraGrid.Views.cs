@@ -449,21 +449,20 @@ namespace DevExpress.XtraGrid.Views.Base
         {
             var grid = GridControl?.Grid;
             if (grid == null || rowHandle < 0 || rowHandle >= grid.RowCount) return;
-            if (grid.Rows[rowHandle].Displayed) return;
-            try { grid.FirstDisplayedScrollingRowIndex = rowHandle; } catch (InvalidOperationException) { }
+            if (IsRowVisible(rowHandle) == RowVisibleState.Visible) return;
+            grid.TopRow = rowHandle;
         }
         public RowVisibleState IsRowVisible(int rowHandle)
         {
             var grid = GridControl?.Grid;
             if (grid == null || rowHandle < 0 || rowHandle >= grid.RowCount) return RowVisibleState.Hidden;
-            var r = grid.GetRowDisplayRectangle(rowHandle, false);
-            var part = grid.GetRowDisplayRectangle(rowHandle, true);
-            return r.IsEmpty ? RowVisibleState.Hidden : part.Height < r.Height ? RowVisibleState.Partially : RowVisibleState.Visible;
+            int i = rowHandle - grid.TopRow;
+            return i < 0 || i >= grid.DisplayedRowCount(true) ? RowVisibleState.Hidden : i < grid.DisplayedRowCount(false) ? RowVisibleState.Visible : RowVisibleState.Partially;
         }
         public int TopRowIndex
         {
-            get { return GridControl?.Grid.FirstDisplayedScrollingRowIndex ?? 0; }
-            set { var g = GridControl?.Grid; if (g != null && value >= 0 && value < g.RowCount) try { g.FirstDisplayedScrollingRowIndex = value; } catch (InvalidOperationException) { } }
+            get { return GridControl?.Grid.TopRow ?? 0; }
+            set { var g = GridControl?.Grid; if (g != null) g.TopRow = value; }
         }
 
         public void DeleteRow(int rowHandle)
@@ -1282,7 +1281,7 @@ namespace DevExpress.XtraGrid.Views.Grid.ViewInfo
                 var list = new List<GridRowInfo>();
                 var g = Grid;
                 if (g == null) return list;
-                int first = Math.Max(0, g.FirstDisplayedScrollingRowIndex);
+                int first = ((GridDataView)g).TopRow;
                 for (int i = first; i < g.RowCount; i++)
                 {
                     var r = g.GetRowDisplayRectangle(i, false);

@@ -305,6 +305,32 @@ namespace DevExpress.XtraGrid
             Invalidate();
         }
 
+        /// <summary>
+        /// The first row shown, read from the scrolled offset. Set: FirstDisplayedScrollingRowIndex, and as that scrolls
+        /// nothing where the grid keeps the number only and scrolls by its scroll bar (Mono's, which also shows the top
+        /// again when its rows are refilled), the bar is moved to the row and the rows follow it, as on a resize.
+        /// </summary>
+        internal int TopRow
+        {
+            get
+            {
+                int y = VerticalScrollingOffset, i = 0;
+                while (i < RowCount - 1 && y >= Rows.SharedRow(i).Height) y -= Rows.SharedRow(i++).Height;
+                return i;
+            }
+            set
+            {
+                if (value < 0 || value >= RowCount) return;
+                try { FirstDisplayedScrollingRowIndex = value; } catch (InvalidOperationException) { }
+                var bar = VerticalScrollBar;
+                if (!bar.Visible) return;
+                int y = 0;
+                for (int i = 0; i < value; i++) y += Rows.SharedRow(i).Height;
+                bar.Value = Math.Max(bar.Minimum, Math.Min(y, bar.Maximum - bar.LargeChange + 1));
+                OnResize(EventArgs.Empty);
+            }
+        }
+
         public GridColumn ColumnAt(int index) { return index >= 0 && index < Columns.Count ? Columns[index].Tag as GridColumn : null; }
 
         public int IndexOf(GridColumn col)
