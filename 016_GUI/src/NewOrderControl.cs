@@ -28,8 +28,9 @@ namespace GUI
             InitializeComponent();
             Type = FormType.NewOrder;
             newOrderInstrumentSelection.Init(this);
-            if (parent != null && parent.Filter != null && parent.Filter.SecurityID != 0)
-                GroupInstrument = parent.Filter.SecurityID;
+            // the form is given its filter (the window's instrument) after it has made the ticket
+            if (parent != null)
+                parent.FilterChanged += previous => { if (parent.Filter != null && parent.Filter.SecurityID != 0) GroupInstrument = parent.Filter.SecurityID; };
         }
 
         /// <summary>
