@@ -159,6 +159,59 @@ namespace DormeVio.Tests.GUI
             }
         }
 
+        // Центрировать: in a window shorter than the book the best ask and bid come to the middle, and
+        // stay there while the book refills.
+        [Fact]
+        public void Queue_centres_the_spread_and_keeps_it_there()
+        {
+            var form = new BaseForm();
+            using (var host = new Form { ClientSize = new System.Drawing.Size(300, 140) })
+            using (var queue = new global::GUI.QueueControl(form, null) { Dock = DockStyle.Fill })
+            {
+                host.Controls.Add(queue);
+                host.Show();
+                form.Filter = new Filter(Lkoh);
+                Assert.True(SignedInTerminal.WaitFor(() => Rows(queue).Count >= 10), "no levels");
+                var grid = All<DataGridView>(queue).Single();
+                Func<int, System.Drawing.Rectangle> at = i => grid.GetRowDisplayRectangle(i, false);
+                Func<string> shown = () => string.Join(",", Enumerable.Range(0, grid.RowCount).Where(i => !at(i).IsEmpty && at(i).Y >= 0 && at(i).Bottom <= grid.ClientSize.Height));
+                queue.CenterQueue();
+                int bestAsk = Rows(queue).FindLastIndex(r => r["SellQty"] is int);
+                string centred = shown();
+                var rows = centred.Split(',').Select(int.Parse).ToList();
+                Assert.True(rows.Count < 10 && rows[0] > 0 && rows.Last() < 9 && rows.Contains(bestAsk) && rows.Contains(bestAsk + 1), "rows shown: " + centred);
+                var prices = Rows(queue)[0]["Price"];
+                Assert.True(SignedInTerminal.WaitFor(() => !Equals(Rows(queue)[0]["Price"], prices)), "the book does not refill");
+                Assert.Equal(centred, shown());
+            }
+        }
+
+        // A level clicked in the book opens the order ticket on the book's instrument at that price.
+        [Fact]
+        public void A_level_clicked_in_the_book_opens_the_ticket_on_it()
+        {
+            var form = new BaseForm();
+            using (var queue = new global::GUI.QueueControl(form, null))
+            {
+                Assert.NotEqual(IntPtr.Zero, queue.Handle);
+                form.Filter = new Filter(Lkoh);
+                Assert.True(SignedInTerminal.WaitFor(() => Rows(queue).Count >= 10), "no levels");
+                var grid = All<DataGridView>(queue).Single();
+                // a level of a whole price (the ticket's rounding to the price step is not what is asked here)
+                int level = Enumerable.Range(5, 5).First(i => (double)Rows(queue)[i]["Price"] % 1 == 0);
+                double price = (double)Rows(queue)[level]["Price"];
+                var before = Application.OpenForms.OfType<BaseForm>().ToList();
+                typeof(DataGridView).GetMethod("OnCellMouseClick", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                    .Invoke(grid, new object[] { new DataGridViewCellMouseEventArgs(1, level, 5, 5, new MouseEventArgs(MouseButtons.Left, 1, 5, 5, 0)) });
+                using (var ticketForm = Application.OpenForms.OfType<BaseForm>().Except(before).Single())
+                {
+                    var ticket = Assert.IsType<global::GUI.NewOrderControl>(ticketForm.control);
+                    Assert.Equal(Lkoh, ticket.GroupInstrument);
+                    Assert.Equal((decimal)price, SignedInTerminal.Field<global::GUI.NewOrderInstrumentSelection>(ticket, "newOrderInstrumentSelection").PriceLimit);
+                }
+            }
+        }
+
         // The news window subscribes the news: the headlines come, and an item's text on request.
         [Fact]
         public void News_window_gets_the_headlines_and_their_text()
