@@ -152,6 +152,9 @@ namespace FrontEnd
                 case ClientOrderEntity order when session.Authorized && session.Zone == FrontEndType.Trade:
                     Market.Command(order);
                     break;
+                case EnrollCertificateEntity enroll when session.Authorized && session.Zone == FrontEndType.Trade:
+                    Market.Enroll(enroll);
+                    break;
                 case ChatMessageEntity message when session.Authorized && session.Zone == FrontEndType.Trade:
                     SendToChat(Chat.Send(message));
                     break;

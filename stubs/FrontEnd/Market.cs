@@ -30,6 +30,7 @@ namespace FrontEnd
             EntityType.OrdersTablePart, EntityType.FinInfoEntity, EntityType.FinInfoExt, EntityType.OrderBookEntity, EntityType.AllTradeEntity,
             EntityType.ObjectGroup, EntityType.ObjectType, EntityType.NewsFlow, EntityType.NewsBrief, EntityType.NewsDetail,
             EntityType.AllowedOrderParams, EntityType.RemotePortfolioTablePart, EntityType.ReadyRobot, EntityType.TorlafenScriptEntity,
+            EntityType.ClientCertificate,
         };
 
         /// <summary>
@@ -194,6 +195,9 @@ namespace FrontEnd
                         break;
                     case EntityType.TorlafenScriptEntity:
                         list.Add(SiteScriptEntity());
+                        break;
+                    case EntityType.ClientCertificate:
+                        list.AddRange(_certificates);
                         break;
                 }
             }
