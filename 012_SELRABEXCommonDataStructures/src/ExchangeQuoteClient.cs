@@ -88,6 +88,9 @@ namespace SELRABEX.Common.DataStructures
                 case PriceControlType.Limit_Offer:
                 case PriceControlType.Limit_Offer_LPP:
                     return Ask;
+                // the order ticket's price seed: between the best bid and offer
+                case PriceControlType.MidPrice:
+                    return Bid > 0 && Ask > 0 ? (Bid + Ask) / 2 : Last;
             }
             return 0;
         }

@@ -187,6 +187,7 @@ namespace GUI
                 if (idFI > 0)
                 {
                     Core.SubscriptionManager.Instance.UnSubscribeStream(Core.SubscribeFilterType.FinInfo, idFI);
+                    Core.SubscriptionManager.Instance.UnSubscribeStream(Core.SubscribeFilterType.FinInfoExt, idFI);
                     idFI = -1;
                 }
 

@@ -29,6 +29,7 @@ namespace GUI
             if (IdFI > 0)
             {
                 SubscriptionManager.Instance.UnSubscribeStream(SubscribeFilterType.BestCurrentPrice, IdFI);
+                SubscriptionManager.Instance.UnSubscribeStream(SubscribeFilterType.FinInfoExt, IdFI);
             }
             if (_balanceIdFI >= 0)
             {
@@ -61,6 +62,8 @@ namespace GUI
             {
                 _idFiChanged(IdFI, this);
                 SubscriptionManager.Instance.SubscribeStream(SubscribeFilterType.BestCurrentPrice, IdFI);
+                // the price step and lot below (GetPriceStep, GetLotSize) come with the instrument's FinInfoExt
+                SubscriptionManager.Instance.SubscribeStream(SubscribeFilterType.FinInfoExt, IdFI);
             }
             if (_balanceIdFI >= 0)
             {

@@ -65,6 +65,17 @@ namespace GUI
         /// </summary>
         private void DataStorage_OnTableLoaded(EntityType entityType)
         {
+            // the instrument's FinInfoExt (subscribed in InstrumentChanged) brings its price step and lot
+            if (entityType == EntityType.FinInfoExt && IsHandleCreated && !IsDisposed)
+                BeginInvoke(new Action(() =>
+                {
+                    var step = DataStorageShared.GetPriceStep(IdFI);
+                    if (step > 0 && step != _priceStep)
+                    {
+                        SetPriceStep(step);
+                        UpdateLot();
+                    }
+                }));
             if (entityType != EntityType.AllowedOrderParams && entityType != EntityType.FinInstrument && entityType != EntityType.MarketBoard)
                 return;
             if (IsHandleCreated && !IsDisposed)
