@@ -698,7 +698,9 @@ namespace SELRABEX.Common.DataStructures
         FORTS = 2,
         SELT = 3,
         // Names the Core parts use (008/010/013/014/015/018/019); codes past the ones above are not known here.
-        AggregatedBalance = 4,
+        // The sub-account's sum of its groups: slot 0 of PositionManager.RecalcBalance's per-group array,
+        // which TryGetChanges leaves out of BalanceChanged.
+        AggregatedBalance = None,
         Bonds = 5,
         CASH = 6,
         Currency = 7,

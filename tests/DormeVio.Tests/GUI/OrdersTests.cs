@@ -185,24 +185,28 @@ namespace DormeVio.Tests.GUI
 			return (System.Data.DataTable)((global::GUI.ADControl)form.control).GridControl.DataSource;
 		}
 
-		// Позиции, Балансы, Операции: a fill shows as the position, the money it took and the trade.
+		// Позиции, Балансы, Операции: each fill shows as the position, the money it took and the trade.
 		[Fact]
 		public void Positions_balances_and_operations_show_fills_and_money()
 		{
 			SubscriptionManager.Instance.SubscribeStream(SubscribeFilterType.Quotes, 1003);
 			Assert.True(SignedInTerminal.WaitFor(() => QuotesManager.Instance.GetPrice(1003, PriceControlType.Ask) > 0), "no quote");
-			var ask = QuotesManager.Instance.GetPrice(1003, PriceControlType.Ask);
-			var filled = WaitForStatus(SendFromTicket(1003, 2, (decimal)ask + 10), OrderStatus.Filled);
+			OrderEntityEx filled = null;
 			using (var positions = new BaseForm(global::GUI.FormType.Positions, new global::GUI.Filter(), false, false))
-			{
-				positions.Show();
-				Assert.True(SignedInTerminal.WaitFor(() => Rows(positions).Rows.Cast<System.Data.DataRow>().Any(r => Equals(r["IdObject"], 103) && Convert.ToDouble(r["TorgPos"]) == 2)), "no LKOH position");
-			}
 			using (var balances = new BaseForm(global::GUI.FormType.Balance, new global::GUI.Filter(), false, false))
 			{
+				positions.Show();
 				Func<System.Data.DataRow> micex = () => Rows(balances).Rows.Cast<System.Data.DataRow>().FirstOrDefault(r => Equals(r["NameBalanceGroup"], "РЦБ"));
-				// (a later fill's money is not always counted yet: open)
-				Assert.True(SignedInTerminal.WaitFor(() => micex() != null && Convert.ToDouble(micex()["Money"]) < 1000000, 60000), "no money spent");
+				// the money the stand-in's fills took: each filled buy's quantity at its trade price
+				Func<double> spent = () => OrdersManager.Instance.AllOrders.Values.Where(o => o.IdOrderStatus == OrderStatus.Filled).Sum(o => o.Quantity * o.Price);
+				for (var lots = 1; lots <= 2; lots++)
+				{
+					filled = WaitForStatus(SendFromTicket(1003, lots, (decimal)QuotesManager.Instance.GetPrice(1003, PriceControlType.Ask) + 10), OrderStatus.Filled);
+					var held = OrdersManager.Instance.AllOrders.Values.Where(o => o.IdObject == 103 && o.IdOrderStatus == OrderStatus.Filled).Sum(o => o.Quantity);
+					Assert.True(SignedInTerminal.WaitFor(() => Rows(positions).Rows.Cast<System.Data.DataRow>().Any(r => Equals(r["IdObject"], 103) && Convert.ToDouble(r["TorgPos"]) == held)), "no LKOH position of " + held);
+					Assert.True(SignedInTerminal.WaitFor(() => micex() != null && Math.Abs(Convert.ToDouble(micex()["Money"]) - (1000000 - spent())) < 0.01, 30000),
+						"money " + (micex() == null ? "none" : micex()["Money"]) + ", spent " + spent());
+				}
 				Assert.Equal(1000000.0, Convert.ToDouble(micex()["MoneyInitial"]));
 			}
 			using (var operations = new BaseForm(global::GUI.FormType.Operations, new global::GUI.Filter(), false, false))
@@ -223,6 +227,10 @@ namespace DormeVio.Tests.GUI
 				ticket.GroupInstrument = 1001;
 				selection.BuySell = OrderDirection.Buy;
 				var ask = QuotesManager.Instance.GetPrice(1001, PriceControlType.Ask);
+				// the instrument's price step and lot come with its FinInfoExt, the price is seeded from its quote
+				var price = SignedInTerminal.Field<global::GUI.ADSpinEdit>(selection, "ePriceLimit");
+				Assert.True(SignedInTerminal.WaitFor(() => price.Properties.Increment == 0.01m && selection.PriceLimit > 0), "no price step or price: " + price.Properties.Increment + " " + selection.PriceLimit);
+				Assert.Equal(10, SignedInTerminal.Field<int>(selection, "Lot"));
 
 				// refused by the ticket's checks (asked without the warning's flash: its worker waits for
 				// the start bar's thread, which no message loop runs in a test)
