@@ -171,7 +171,8 @@ namespace GUI
                         xtraTabControl.TabPages.Clear();
                         xtraTabControl.TabPages.Add(xtraTabPage1);
                     }
-                    xtraTabPage1.Controls.Add(gridControl);
+                    // the grid's place on the one page is its panel (a grid on the page itself lies under the panel)
+                    panelControl.Controls.Add(gridControl);
                     xtraTabControl.SelectedTabPage = xtraTabPage1;
                     return;
                 }

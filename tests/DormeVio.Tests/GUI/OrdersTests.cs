@@ -196,6 +196,9 @@ namespace DormeVio.Tests.GUI
 			using (var balances = new BaseForm(global::GUI.FormType.Balance, new global::GUI.Filter(), false, false))
 			{
 				positions.Show();
+				// the grid is what the window shows: no other control lies over it
+				var grid = ((global::GUI.ADControl)positions.control).GridControl;
+				Assert.Same(grid, grid.Parent.GetChildAtPoint(new System.Drawing.Point(grid.Left + grid.Width / 2, grid.Top + grid.Height / 2)));
 				Func<System.Data.DataRow> micex = () => Rows(balances).Rows.Cast<System.Data.DataRow>().FirstOrDefault(r => Equals(r["NameBalanceGroup"], "РЦБ"));
 				// the money the stand-in's fills took: each filled buy's quantity at its trade price
 				Func<double> spent = () => OrdersManager.Instance.AllOrders.Values.Where(o => o.IdOrderStatus == OrderStatus.Filled).Sum(o => o.Quantity * o.Price);
