@@ -38,7 +38,8 @@ namespace GUI
             gridView.FocusedRowChanged += (s, e) => ShowPositions(FocusedSubAccount());
             List<ClientSubAccountBalance> balances;
             lock (PositionManager.Instance.Balances.Locker)
-                balances = PositionManager.Instance.Balances.Values.ToList();
+                // the groups' balances of the sub-accounts, as BalanceChanged brings them (no sums)
+                balances = PositionManager.Instance.Balances.Values.Where(b => b.IdSubAccount > 0 && b.IdBalanceGroup != 0).ToList();
             ApplyBalances(balances);
         }
 

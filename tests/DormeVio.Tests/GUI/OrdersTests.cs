@@ -212,6 +212,9 @@ namespace DormeVio.Tests.GUI
 				}
 				Assert.Equal(1000000.0, Convert.ToDouble(micex()["MoneyInitial"]));
 			}
+			// a window opened later shows the same rows: the sub-account's group, no sums
+			using (var later = new BaseForm(global::GUI.FormType.Balance, new global::GUI.Filter(), false, false))
+				Assert.Equal(new object[] { "РЦБ" }, Rows(later).Rows.Cast<System.Data.DataRow>().Select(r => r["NameBalanceGroup"]).ToArray());
 			using (var operations = new BaseForm(global::GUI.FormType.Operations, new global::GUI.Filter(), false, false))
 				Assert.True(SignedInTerminal.WaitFor(() => Rows(operations).Rows.Cast<System.Data.DataRow>().Any(r => Equals(r["NumEDocument"], filled.NumEDocument))), "no trade operation");
 			using (var transfers = new BaseForm(global::GUI.FormType.OperationsTransfer, new global::GUI.Filter(), false, false))
