@@ -13,11 +13,12 @@ namespace GUI
 			}
 
 		/// <summary>
-		/// Turns design mode on (the program starts in it; login turns it off).
+		/// Design mode only where the forms designer hosts the code: a running program reads ad.xml
+		/// from the start (windows restored or opened before sign-in need it).
 		/// </summary>
 		public static void ApplyDesignMode()
 			{
-			ReaderAdFile.DesignMode = true;
+			ReaderAdFile.DesignMode = System.ComponentModel.LicenseManager.UsageMode == System.ComponentModel.LicenseUsageMode.Designtime;
 			}
 		}
 	}
