@@ -224,9 +224,11 @@ namespace ChartEngines.Interfaces
         fvFan,
         /// <summary>Дуга</summary>
         fvArc,
-        fvBasic,
-        fvFull,
-        WithLines,
+        // Names the engine reads for the chart's views: its retracements (0) are the full set of
+        // ratios drawn as level lines, its fan (1) the basic ratios.
+        fvFull = fvLevels,
+        WithLines = fvLevels,
+        fvBasic = fvFan,
     }
 
     /// <summary>Детализированный тип примитива.</summary>

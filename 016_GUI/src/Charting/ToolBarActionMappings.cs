@@ -12,7 +12,7 @@ namespace GUI.Charting
     {
         public static readonly Dictionary<ToolBarAction, TrendType> TrendsMapping = new Dictionary<ToolBarAction, TrendType>
         {
-            { ToolBarAction.Trend, TrendType.Trend },
+            { ToolBarAction.Trend, TrendType.Simple },
             { ToolBarAction.TrendRay, TrendType.Ray },
             { ToolBarAction.TrendRange, TrendType.Range },
         };

@@ -155,5 +155,42 @@ namespace DormeVio.Tests.GUI
             var again = ChartingControl.BuildIndicator(chart, master, new IndicatorDefinition(atr));
             Assert.Equal(7d, Assert.IsType<ciATR>(again).Period);
         }
+
+        private static void Mouse(Control control, string what, int x, int y)
+        {
+            typeof(Control).GetMethod("OnMouse" + what, BindingFlags.NonPublic | BindingFlags.Instance)
+                .Invoke(control, new object[] { new MouseEventArgs(MouseButtons.Left, what == "Move" ? 0 : 1, x, y, 0) });
+        }
+
+        // A drawing tool chosen, a drag over the bars draws its figure from the press to the release.
+        [Fact]
+        public void Drawing_tools_draw_by_dragging()
+        {
+            var chart = OpenChart(IdFi + 6, 30);
+            chart.BaseForm.Size = new Size(900, 600);
+            var engine = chart.ChartEngine;
+            using (var bitmap = new Bitmap(engine.Width, engine.Height))
+            using (var g = Graphics.FromImage(bitmap))
+                typeof(Control).GetMethod("OnPaint", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(engine, new object[] { new PaintEventArgs(g, engine.ClientRectangle) });
+            var axis = engine.ChartPanels.Values[0].RightAxis;
+            int y = engine.ChartPanels.Values[0].Top + 100;
+
+            foreach (var tool in new[] { ToolBarAction.Trend, ToolBarAction.DrawFibonacciRetracements })
+            {
+                chart.DoSomeDrawing(tool);
+                Mouse(engine, "Down", engine.GetXByIndex(3), y);
+                Mouse(engine, "Move", engine.GetXByIndex(20), y + 60);
+                Mouse(engine, "Up", engine.GetXByIndex(20), y + 60);
+                Assert.False(chart.CheckMode(tool));
+            }
+
+            var drawn = axis.GetPrimitives<ChartEngines.Interfaces.IAcPrimitive>(ChartEngines.Interfaces.PrimitiveTypes.All).Cast<ChartEngines.AcLinePrimitive>().ToList();
+            Assert.Equal(new[] { "AcTrendSimple", "AcFibonacciLevels" }, drawn.Select(p => p.GetType().Name).OrderByDescending(n => n));
+            foreach (var line in drawn)
+            {
+                Assert.True(line.GetPoint(1).X > line.GetPoint(0).X, line + " has no length");
+                Assert.True(line.GetPoint(1).Y < line.GetPoint(0).Y, line + " does not go down");
+            }
+        }
     }
 }
