@@ -188,7 +188,7 @@ namespace GUI.Charting
                         // The search runs over every master and slave series except those with
                         // SystemIDNone. The sign is flipped so that a time before from gives a
                         // negative, backward index.
-                        ret = Aggregator.GetIndexOfTime(allSeries.Select(s => s.SystemId).ToList(), PointsType, Period, from, time);
+                        ret = Aggregator.GetIndexOfTime(allSeries.Select(s => s.IdFI).ToList(), PointsType, Period, from, time);
                         if (from > time)
                             ret *= -1;
                         index = ret;

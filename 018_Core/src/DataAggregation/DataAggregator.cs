@@ -369,7 +369,7 @@ namespace Core.DataAggregation
             if (item == null)
                 return new List<long>();
             bool last;
-            var points = ToPeriod(item, item.GetElementsForInterval(0, long.MaxValue, out last, null, 0), Period);
+            var points = ToPeriod(item, item.GetElementsForInterval(DataPoint.SecondsFromDateTime(item.GetFirstDate()), DataPoint.SecondsFromDateTime(DateTime.MaxValue.Date), out last, null, 0), Period);
             return points.Select(p => DataPoint.SecondsFromDateTime(p.DateTime)).ToList();
         }
 

@@ -162,26 +162,37 @@ namespace DormeVio.Tests.GUI
                 .Invoke(control, new object[] { new MouseEventArgs(MouseButtons.Left, what == "Move" ? 0 : 1, x, y, 0) });
         }
 
-        // A drawing tool chosen, a drag over the bars draws its figure from the press to the release.
+        private static Bitmap Paint(Control engine)
+        {
+            var bitmap = new Bitmap(engine.Width, engine.Height);
+            using (var g = Graphics.FromImage(bitmap))
+                typeof(Control).GetMethod("OnPaint", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(engine, new object[] { new PaintEventArgs(g, engine.ClientRectangle) });
+            return bitmap;
+        }
+
+        // A drawing tool chosen, a drag over the bars draws its figure from the press to the
+        // release: the trend line is painted between them.
         [Fact]
         public void Drawing_tools_draw_by_dragging()
         {
             var chart = OpenChart(IdFi + 6, 30);
             chart.BaseForm.Size = new Size(900, 600);
             var engine = chart.ChartEngine;
-            using (var bitmap = new Bitmap(engine.Width, engine.Height))
-            using (var g = Graphics.FromImage(bitmap))
-                typeof(Control).GetMethod("OnPaint", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(engine, new object[] { new PaintEventArgs(g, engine.ClientRectangle) });
+            Paint(engine).Dispose();
             var axis = engine.ChartPanels.Values[0].RightAxis;
-            int y = engine.ChartPanels.Values[0].Top + 100;
+            int x1 = engine.GetXByIndex(3), x2 = engine.GetXByIndex(20), y1 = engine.ChartPanels.Values[0].Top + 100, y2 = y1 + 60;
 
             foreach (var tool in new[] { ToolBarAction.Trend, ToolBarAction.DrawFibonacciRetracements })
             {
                 chart.DoSomeDrawing(tool);
-                Mouse(engine, "Down", engine.GetXByIndex(3), y);
-                Mouse(engine, "Move", engine.GetXByIndex(20), y + 60);
-                Mouse(engine, "Up", engine.GetXByIndex(20), y + 60);
+                Mouse(engine, "Down", x1, y1);
+                Mouse(engine, "Move", x2, y2);
+                Mouse(engine, "Up", x2, y2);
                 Assert.False(chart.CheckMode(tool));
+                if (tool != ToolBarAction.Trend)
+                    continue;
+                using (var bitmap = Paint(engine))
+                    Assert.True(Enumerable.Range(-2, 5).Any(d => bitmap.GetPixel((x1 + x2) / 2, (y1 + y2) / 2 + d).GetBrightness() < 0.3), "the trend line is not painted");
             }
 
             var drawn = axis.GetPrimitives<ChartEngines.Interfaces.IAcPrimitive>(ChartEngines.Interfaces.PrimitiveTypes.All).Cast<ChartEngines.AcLinePrimitive>().ToList();
