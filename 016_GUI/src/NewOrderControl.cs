@@ -28,8 +28,10 @@ namespace GUI
             InitializeComponent();
             Type = FormType.NewOrder;
             newOrderInstrumentSelection.Init(this);
-            if (parent != null && parent.Filter != null && parent.Filter.SecurityID != 0)
-                GroupInstrument = parent.Filter.SecurityID;
+            // The window's filter (the instrument of the window that opened the ticket) is set
+            // after the ticket is made.
+            if (parent != null)
+                parent.FilterChanged += previous => { if (parent.Filter != null && parent.Filter.SecurityID != 0) GroupInstrument = parent.Filter.SecurityID; };
         }
 
         /// <summary>

@@ -140,10 +140,9 @@ namespace GUI.Charting
 
         private void item_PrimitiveClick(object sender, MouseEventArgs e)
         {
-            var tag = (sender as ToolStripItem)?.Tag;
-            var action = tag?.GetType().GetProperty("Action")?.GetValue(tag);
-            if (action is ToolBarAction)
-                DoSomeDrawing((ToolBarAction)action);
+            var action = (sender as ToolStripItem)?.Tag as ToolBarActionAndData;
+            if (action != null)
+                DoSomeDrawing(action.Action);
         }
 
         private void popupMenuBase_Popup(object sender, EventArgs e)
@@ -880,6 +879,12 @@ namespace GUI.Charting
         protected void DoCallSettings()
         {
             CallEditSettigs(null, Cursor.Position);
+        }
+
+        /// <summary>The window's settings button and its menu item open the chart's settings.</summary>
+        public override void OnPrefenrecesButtonClick()
+        {
+            DoCallSettings();
         }
 
         /// <summary>The list of indicators to add opens at the given screen point.</summary>

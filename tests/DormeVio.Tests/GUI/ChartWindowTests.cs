@@ -182,9 +182,15 @@ namespace DormeVio.Tests.GUI
             var axis = engine.ChartPanels.Values[0].RightAxis;
             int x1 = engine.GetXByIndex(3), x2 = engine.GetXByIndex(20), y1 = engine.ChartPanels.Values[0].Top + 100, y2 = y1 + 60;
 
+            // The trend from its caption button, the Fibonacci levels from the chart's drawing menu.
             foreach (var tool in new[] { ToolBarAction.Trend, ToolBarAction.DrawFibonacciRetracements })
             {
-                chart.DoSomeDrawing(tool);
+                if (tool == ToolBarAction.Trend)
+                    chart.DoSomeDrawing(tool);
+                else
+                    typeof(ToolStripItem).GetMethod("OnMouseDown", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(
+                        chart.StandardPrimitivesStrip.Items.Cast<ToolStripItem>().Single(i => ((ToolBarActionAndData)i.Tag).Action == tool),
+                        new object[] { new MouseEventArgs(MouseButtons.Left, 1, 2, 2, 0) });
                 Mouse(engine, "Down", x1, y1);
                 Mouse(engine, "Move", x2, y2);
                 Mouse(engine, "Up", x2, y2);
@@ -201,6 +207,31 @@ namespace DormeVio.Tests.GUI
             {
                 Assert.True(line.GetPoint(1).X > line.GetPoint(0).X, line + " has no length");
                 Assert.True(line.GetPoint(1).Y < line.GetPoint(0).Y, line + " does not go down");
+            }
+        }
+    }
+
+    /// <summary>The chart's trading on the stand-in's market (a signed-in terminal).</summary>
+    [Collection("Signed-in terminal")]
+    public class ChartTradingTests
+    {
+        public ChartTradingTests(SignedInTerminal signedIn)
+        {
+        }
+
+        // The chart's Новая заявка (its menu item and its order panel's button) opens the order
+        // ticket with the chart's instrument.
+        [Fact]
+        public void New_order_from_the_chart_takes_its_instrument()
+        {
+            const int sber = 1001;
+            using (var chartForm = new BaseForm(FormType.Chart, new Filter(sber), false, false))
+            using (var ticketForm = BaseForm.BuildForm(FormType.NewOrder, chartForm.Filter))
+            {
+                var ticket = Assert.IsType<NewOrderControl>(ticketForm.control);
+                Assert.Equal(sber, ticket.GroupInstrument);
+                var selection = SignedInTerminal.Field<NewOrderInstrumentSelection>(ticket, "newOrderInstrumentSelection");
+                Assert.Equal(sber, SignedInTerminal.Field<AggregateSymbolControl>(selection, "symbolEdit").Symbol);
             }
         }
     }
