@@ -1294,6 +1294,8 @@ namespace ChartEngines
                 if (_timeLineFont == null)
                 {
                     _timeLineFont = new AcFont(ChartFont);
+                    // The strip under the chart takes the height of this font's labels, as for a font set.
+                    _timeTextSize = TextRenderer.MeasureText(DateTime.Now.ToString("HH:mm:ss"), _timeLineFont.Font);
                 }
                 return _timeLineFont;
             }
