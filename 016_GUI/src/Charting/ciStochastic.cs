@@ -8,13 +8,14 @@ namespace GUI.Charting
 {
     /// <summary>
     /// Stochastic Oscillator (TA IndStochasticOscillator) in a panel of its own: %K over the period, its
-    /// 3-bar average D and the 3-bar Signal of D; the bars it is shifted by, the stream of the master and
-    /// the bottom and top levels (the strip's defaults: 14, 0, Bar, -100, 100).
+    /// D and Signal over TA's default periods of SO (3 and 12); the bars it is shifted by, the stream of
+    /// the master and the bottom and top levels (the strip's defaults: 14, 0, Bar, -100, 100).
     /// </summary>
     public class ciStochastic : ComplexIndicator
     {
         private static readonly IndicatorsList _IndicatorType = IndicatorsList.Stochastic;
-        private const double Smoothing = 3;
+        private const double PeriodD = 3;
+        private const double PeriodSignal = 12;
 
         public double period;
 
@@ -26,7 +27,7 @@ namespace GUI.Charting
             {
                 period = value;
                 if (Functions.ContainsKey("SO"))
-                    Functions["SO"].ChangeParameters(new object[] { period, Smoothing, Smoothing });
+                    Functions["SO"].ChangeParameters(new object[] { period, PeriodD, PeriodSignal });
                 RaiseChanged();
             }
         }
@@ -62,7 +63,7 @@ namespace GUI.Charting
                     baseSeries.AddSlave(id);
                 AddChartSeries(name, id);
             }
-            Functions.Add("SO", new IndStochasticOscillator(new object[] { Period, Smoothing, Smoothing }));
+            Functions.Add("SO", new IndStochasticOscillator(new object[] { Period, PeriodD, PeriodSignal }));
             AddPoints4Calculation(new string[] { "K", "D", "Signal" });
             IsOnParentAxis = false;
         }
