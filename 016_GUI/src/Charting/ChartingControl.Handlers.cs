@@ -318,6 +318,28 @@ namespace GUI.Charting
             }
         }
 
+        /// <summary>
+        /// The chart's orders: an active order of an instrument the chart shows is labelled on it
+        /// (and cancelled by Снять заявки); a done one leaves.
+        /// </summary>
+        private void OrdersManager_OrderUpdatedByIdFI(int idFI, string codeSubAccount, OrderEntityEx order)
+        {
+            if (IsDisposed || !IsHandleCreated)
+                return;
+            if (InvokeRequired)
+            {
+                BeginInvoke(new Action(() => OrdersManager_OrderUpdatedByIdFI(idFI, codeSubAccount, order)));
+                return;
+            }
+            var master = GetMasters().FirstOrDefault(m => m.IdFI == idFI);
+            var shown = ActiveOrders.Values.FirstOrDefault(o => o.Order.NumEDocument == order.NumEDocument);
+            if (shown != null)
+                ActiveOrders.Remove(shown);
+            if (master != null && order.IsActive())
+                ActiveOrders.Add(new ChartTradingOrder(idFI, order, _chartEngine.Series[master.SystemId], order.Price, false, _chartEngine.DeltaLabels, codeSubAccount));
+            ChartInvalidate();
+        }
+
         private void ChartEngine_OneOfColorsChanged(object sender, TorlafenColorsCategory category, Color oldColor, Color newColor)
         {
             Changed = true;

@@ -220,18 +220,32 @@ namespace DormeVio.Tests.GUI
         }
 
         // The chart's Новая заявка (its menu item and its order panel's button) opens the order
-        // ticket with the chart's instrument.
+        // ticket with the chart's instrument; a limit sent from it is the chart's active order,
+        // which its panel's Снять заявки cancels.
         [Fact]
-        public void New_order_from_the_chart_takes_its_instrument()
+        public void Order_from_the_chart_is_shown_and_cancelled_there()
         {
             const int sber = 1001;
             using (var chartForm = new BaseForm(FormType.Chart, new Filter(sber), false, false))
             using (var ticketForm = BaseForm.BuildForm(FormType.NewOrder, chartForm.Filter))
             {
+                var chart = (ChartingControl)chartForm.control;
+                var handle = chart.Handle;
                 var ticket = Assert.IsType<NewOrderControl>(ticketForm.control);
                 Assert.Equal(sber, ticket.GroupInstrument);
                 var selection = SignedInTerminal.Field<NewOrderInstrumentSelection>(ticket, "newOrderInstrumentSelection");
                 Assert.Equal(sber, SignedInTerminal.Field<AggregateSymbolControl>(selection, "symbolEdit").Symbol);
+
+                ticket.GroupSubAccount = FrontEnd.Market.IdSubAccount;
+                selection.BuySell = OrderDirection.Buy;
+                selection.PriceLimit = 100;
+                var number = ticket.SendOrder();
+                Assert.NotNull(number);
+                Func<OrderEntityEx> order = () => global::Core.OrdersManager.Instance.GetOrderByClientNumEDocument(number);
+                Assert.True(SignedInTerminal.WaitFor(() => order() != null && chart.ActiveOrders.Values.Any(o => o.Order.NumEDocument == order().NumEDocument)), "the order is not on the chart");
+
+                chart.OrderModule.DoCancel();
+                Assert.True(SignedInTerminal.WaitFor(() => order().IdOrderStatus == OrderStatus.Cancelled && chart.ActiveOrders.Values.Count == 0), "the order is not cancelled from the chart");
             }
         }
     }
