@@ -1038,7 +1038,11 @@ namespace GUI.Charting
 
         public List<AcPrimitive> GetAllPrimitives(object filter)
         {
-            return _chartEngine.AllPrimitives.OfType<AcPrimitive>().ToList();
+            // The vertical lines the engine keeps and the figures the panels' axes keep.
+            var primitives = new List<IAcPrimitive>(_chartEngine.AllPrimitives);
+            foreach (var panel in _chartEngine.ChartPanels.Values)
+                panel.GetPrimitives<IAcPrimitive>(PrimitiveTypes.All, primitives);
+            return primitives.OfType<AcPrimitive>().Distinct().ToList();
         }
 
         public List<AdSeries> GetMasters(bool all, bool unique)

@@ -179,7 +179,6 @@ namespace DormeVio.Tests.GUI
             chart.BaseForm.Size = new Size(900, 600);
             var engine = chart.ChartEngine;
             Paint(engine).Dispose();
-            var axis = engine.ChartPanels.Values[0].RightAxis;
             int x1 = engine.GetXByIndex(3), x2 = engine.GetXByIndex(20), y1 = engine.ChartPanels.Values[0].Top + 100, y2 = y1 + 60;
 
             // The trend from its caption button, the Fibonacci levels from the chart's drawing menu.
@@ -201,7 +200,8 @@ namespace DormeVio.Tests.GUI
                     Assert.True(Enumerable.Range(-2, 5).Any(d => bitmap.GetPixel((x1 + x2) / 2, (y1 + y2) / 2 + d).GetBrightness() < 0.3), "the trend line is not painted");
             }
 
-            var drawn = axis.GetPrimitives<ChartEngines.Interfaces.IAcPrimitive>(ChartEngines.Interfaces.PrimitiveTypes.All).Cast<ChartEngines.AcLinePrimitive>().ToList();
+            // The figures as the chart's settings list them (Графические объекты).
+            var drawn = chart.GetAllPrimitives(null).Cast<ChartEngines.AcLinePrimitive>().ToList();
             Assert.Equal(new[] { "AcTrendSimple", "AcFibonacciLevels" }, drawn.Select(p => p.GetType().Name).OrderByDescending(n => n));
             foreach (var line in drawn)
             {
