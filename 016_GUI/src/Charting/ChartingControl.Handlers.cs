@@ -140,10 +140,9 @@ namespace GUI.Charting
 
         private void item_PrimitiveClick(object sender, MouseEventArgs e)
         {
-            var tag = (sender as ToolStripItem)?.Tag;
-            var action = tag?.GetType().GetProperty("Action")?.GetValue(tag);
-            if (action is ToolBarAction)
-                DoSomeDrawing((ToolBarAction)action);
+            var action = (sender as ToolStripItem)?.Tag as ToolBarActionAndData;
+            if (action != null)
+                DoSomeDrawing(action.Action);
         }
 
         private void popupMenuBase_Popup(object sender, EventArgs e)
@@ -317,6 +316,28 @@ namespace GUI.Charting
                 RecalculateIndicatorsForSeries(master, false);
                 ChartInvalidate();
             }
+        }
+
+        /// <summary>
+        /// The chart's orders: an active order of an instrument the chart shows is labelled on it
+        /// (and cancelled by Снять заявки); a done one leaves.
+        /// </summary>
+        private void OrdersManager_OrderUpdatedByIdFI(int idFI, string codeSubAccount, OrderEntityEx order)
+        {
+            if (IsDisposed || !IsHandleCreated)
+                return;
+            if (InvokeRequired)
+            {
+                BeginInvoke(new Action(() => OrdersManager_OrderUpdatedByIdFI(idFI, codeSubAccount, order)));
+                return;
+            }
+            var master = GetMasters().FirstOrDefault(m => m.IdFI == idFI);
+            var shown = ActiveOrders.Values.FirstOrDefault(o => o.Order.NumEDocument == order.NumEDocument);
+            if (shown != null)
+                ActiveOrders.Remove(shown);
+            if (master != null && order.IsActive())
+                ActiveOrders.Add(new ChartTradingOrder(idFI, order, _chartEngine.Series[master.SystemId], order.Price, false, _chartEngine.DeltaLabels, codeSubAccount));
+            ChartInvalidate();
         }
 
         private void ChartEngine_OneOfColorsChanged(object sender, TorlafenColorsCategory category, Color oldColor, Color newColor)
@@ -882,6 +903,12 @@ namespace GUI.Charting
             CallEditSettigs(null, Cursor.Position);
         }
 
+        /// <summary>The window's settings button and its menu item open the chart's settings.</summary>
+        public override void OnPrefenrecesButtonClick()
+        {
+            DoCallSettings();
+        }
+
         /// <summary>The list of indicators to add opens at the given screen point.</summary>
         protected void AddNewIndicator(Point location)
         {
@@ -1011,7 +1038,11 @@ namespace GUI.Charting
 
         public List<AcPrimitive> GetAllPrimitives(object filter)
         {
-            return _chartEngine.AllPrimitives.OfType<AcPrimitive>().ToList();
+            // The vertical lines the engine keeps and the figures the panels' axes keep.
+            var primitives = new List<IAcPrimitive>(_chartEngine.AllPrimitives);
+            foreach (var panel in _chartEngine.ChartPanels.Values)
+                panel.GetPrimitives<IAcPrimitive>(PrimitiveTypes.All, primitives);
+            return primitives.OfType<AcPrimitive>().Distinct().ToList();
         }
 
         public List<AdSeries> GetMasters(bool all, bool unique)

@@ -155,5 +155,98 @@ namespace DormeVio.Tests.GUI
             var again = ChartingControl.BuildIndicator(chart, master, new IndicatorDefinition(atr));
             Assert.Equal(7d, Assert.IsType<ciATR>(again).Period);
         }
+
+        private static void Mouse(Control control, string what, int x, int y)
+        {
+            typeof(Control).GetMethod("OnMouse" + what, BindingFlags.NonPublic | BindingFlags.Instance)
+                .Invoke(control, new object[] { new MouseEventArgs(MouseButtons.Left, what == "Move" ? 0 : 1, x, y, 0) });
+        }
+
+        private static Bitmap Paint(Control engine)
+        {
+            var bitmap = new Bitmap(engine.Width, engine.Height);
+            using (var g = Graphics.FromImage(bitmap))
+                typeof(Control).GetMethod("OnPaint", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(engine, new object[] { new PaintEventArgs(g, engine.ClientRectangle) });
+            return bitmap;
+        }
+
+        // A drawing tool chosen, a drag over the bars draws its figure from the press to the
+        // release: the trend line is painted between them.
+        [Fact]
+        public void Drawing_tools_draw_by_dragging()
+        {
+            var chart = OpenChart(IdFi + 6, 30);
+            chart.BaseForm.Size = new Size(900, 600);
+            var engine = chart.ChartEngine;
+            Paint(engine).Dispose();
+            int x1 = engine.GetXByIndex(3), x2 = engine.GetXByIndex(20), y1 = engine.ChartPanels.Values[0].Top + 100, y2 = y1 + 60;
+
+            // The trend from its caption button, the Fibonacci levels from the chart's drawing menu.
+            foreach (var tool in new[] { ToolBarAction.Trend, ToolBarAction.DrawFibonacciRetracements })
+            {
+                if (tool == ToolBarAction.Trend)
+                    chart.DoSomeDrawing(tool);
+                else
+                    typeof(ToolStripItem).GetMethod("OnMouseDown", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(
+                        chart.StandardPrimitivesStrip.Items.Cast<ToolStripItem>().Single(i => ((ToolBarActionAndData)i.Tag).Action == tool),
+                        new object[] { new MouseEventArgs(MouseButtons.Left, 1, 2, 2, 0) });
+                Mouse(engine, "Down", x1, y1);
+                Mouse(engine, "Move", x2, y2);
+                Mouse(engine, "Up", x2, y2);
+                Assert.False(chart.CheckMode(tool));
+                if (tool != ToolBarAction.Trend)
+                    continue;
+                using (var bitmap = Paint(engine))
+                    Assert.True(Enumerable.Range(-2, 5).Any(d => bitmap.GetPixel((x1 + x2) / 2, (y1 + y2) / 2 + d).GetBrightness() < 0.3), "the trend line is not painted");
+            }
+
+            // The figures as the chart's settings list them (Графические объекты).
+            var drawn = chart.GetAllPrimitives(null).Cast<ChartEngines.AcLinePrimitive>().ToList();
+            Assert.Equal(new[] { "AcTrendSimple", "AcFibonacciLevels" }, drawn.Select(p => p.GetType().Name).OrderByDescending(n => n));
+            foreach (var line in drawn)
+            {
+                Assert.True(line.GetPoint(1).X > line.GetPoint(0).X, line + " has no length");
+                Assert.True(line.GetPoint(1).Y < line.GetPoint(0).Y, line + " does not go down");
+            }
+        }
+    }
+
+    /// <summary>The chart's trading on the stand-in's market (a signed-in terminal).</summary>
+    [Collection("Signed-in terminal")]
+    public class ChartTradingTests
+    {
+        public ChartTradingTests(SignedInTerminal signedIn)
+        {
+        }
+
+        // The chart's Новая заявка (its menu item and its order panel's button) opens the order
+        // ticket with the chart's instrument; a limit sent from it is the chart's active order,
+        // which its panel's Снять заявки cancels.
+        [Fact]
+        public void Order_from_the_chart_is_shown_and_cancelled_there()
+        {
+            const int sber = 1001;
+            using (var chartForm = new BaseForm(FormType.Chart, new Filter(sber), false, false))
+            using (var ticketForm = BaseForm.BuildForm(FormType.NewOrder, chartForm.Filter))
+            {
+                var chart = (ChartingControl)chartForm.control;
+                var handle = chart.Handle;
+                var ticket = Assert.IsType<NewOrderControl>(ticketForm.control);
+                Assert.Equal(sber, ticket.GroupInstrument);
+                var selection = SignedInTerminal.Field<NewOrderInstrumentSelection>(ticket, "newOrderInstrumentSelection");
+                Assert.Equal(sber, SignedInTerminal.Field<AggregateSymbolControl>(selection, "symbolEdit").Symbol);
+
+                ticket.GroupSubAccount = FrontEnd.Market.IdSubAccount;
+                selection.BuySell = OrderDirection.Buy;
+                selection.PriceLimit = 100;
+                var number = ticket.SendOrder();
+                Assert.NotNull(number);
+                Func<OrderEntityEx> order = () => global::Core.OrdersManager.Instance.GetOrderByClientNumEDocument(number);
+                Assert.True(SignedInTerminal.WaitFor(() => order() != null && chart.ActiveOrders.Values.Any(o => o.Order.NumEDocument == order().NumEDocument)), "the order is not on the chart");
+
+                chart.OrderModule.DoCancel();
+                Assert.True(SignedInTerminal.WaitFor(() => order().IdOrderStatus == OrderStatus.Cancelled && chart.ActiveOrders.Values.Count == 0), "the order is not cancelled from the chart");
+            }
+        }
     }
 }
