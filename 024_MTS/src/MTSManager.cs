@@ -69,6 +69,9 @@ namespace MTS
             doService = new DoService(mtsLogger, StratDownloader);
             taskProcessor = new TaskProcessor();
             ConnectionManager.Instance.OnQuote += OnQuote;
+            // The real robots learn the states of their orders and the trades made by them.
+            OrdersManager.Instance.LocalOrdersUpdated += (orders, init) => ForRealWorkers(w => w.UpdateOrders(orders));
+            OperationsManager.Instance.OnOperations += (operations, init) => ForRealWorkers(w => w.ProcessOperations(operations));
             ScriptsManager.Instance.ManagerInitilized += strategies =>
             {
                 try
@@ -83,6 +86,21 @@ namespace MTS
         }
 
         #region Workers
+
+        private void ForRealWorkers(Action<MTSWorker> action)
+        {
+            foreach (var worker in GetMTSList(null).Where(w => w.IsReal))
+            {
+                try
+                {
+                    action(worker);
+                }
+                catch (Exception ex)
+                {
+                    LogFileManager.AddError("MTSManager.ForRealWorkers", ex, "error");
+                }
+            }
+        }
 
         private IWorkerSaver WorkerSaver => workerSaver ?? (workerSaver = MtsObjectsFactory.Instance.GetWorkerSaver());
 

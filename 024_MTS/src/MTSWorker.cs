@@ -772,6 +772,23 @@ namespace MTS
             return Strategy.DoExecution(index, signals, calculate, lastClosePoints ?? GetLastClosePoints());
         }
 
+        /// <summary>
+        /// Changes of orders on the trading server: the signal processor takes those of this robot.
+        /// </summary>
+        public void UpdateOrders(IEnumerable<OrderEntityEx> orders)
+        {
+            foreach (var order in orders)
+                signalProcessor.UpdateOrder(order);
+        }
+
+        /// <summary>
+        /// The client's operations: the trades of this robot's orders fill its signals.
+        /// </summary>
+        public void ProcessOperations(List<OperationEntityClient> operations)
+        {
+            signalProcessor.ProcessOperations(operations);
+        }
+
         public virtual void ProcessSignal(DateTime time, double price, AvailableActions action, int quantity, bool stop = false)
         {
             StrategyLogger.WriteSignal(price, action, quantity);

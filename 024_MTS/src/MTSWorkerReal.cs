@@ -73,6 +73,8 @@ namespace MTS
                 Log($"Не удалось создать заявку по сигналу {signalPoint.SignalID}", RobotMessageCategory.Error, RobotMessageInitiator.ServerComponent);
                 return null;
             }
+            // the server's order is marked with the robot, so the robot finds it among the orders
+            clientOrder.ClientNumStrategy = MTSID;
 
             var order = new OrderEntity
             {

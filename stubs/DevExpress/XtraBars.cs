@@ -583,6 +583,8 @@ namespace DevExpress.XtraBars
             HidePopup();
             Parent?.Controls.Remove(this);
             Visible = true;
+            // the drop-down shows the container from its corner (Mono's host keeps the designer's place in the form)
+            Location = Point.Empty;
             var host = new ToolStripControlHost(this) { Margin = Padding.Empty, Padding = Padding.Empty, AutoSize = false, Size = Size };
             dropDown = new ToolStripDropDown { Padding = Padding.Empty, AutoClose = CloseOnOuterMouseClick || CloseOnLostFocus };
             dropDown.Items.Add(host);

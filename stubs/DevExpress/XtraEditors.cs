@@ -123,6 +123,14 @@ namespace DevExpress.XtraEditors
             if (CaptionStripHeight > 0) FormPainter.OnMouseLeave();
             base.OnMouseLeave(e);
         }
+        /// <summary>A window centred on a smaller owner stays on the screen, as Windows keeps it (Mono centres it past the screen's edge).</summary>
+        protected override void OnShown(EventArgs e)
+        {
+            var area = Screen.FromControl(this).WorkingArea;
+            if (StartPosition == FormStartPosition.CenterParent)
+                Location = new Point(Math.Max(area.X, Math.Min(Left, area.Right - Width)), Math.Max(area.Y, Math.Min(Top, area.Bottom - Height)));
+            base.OnShown(e);
+        }
     }
 
     public class XtraUserControl : UserControl

@@ -140,8 +140,11 @@ namespace DevExpress.XtraTab
             get { return showTabHeader ? DefaultBoolean.True : DefaultBoolean.False; }
             set
             {
-                showTabHeader = value != DefaultBoolean.False;
-                if (showTabHeader) { Appearance2 = TabAppearance.Normal; ItemSize = Size.Empty; SizeMode = TabSizeMode.Normal; }
+                bool show = value != DefaultBoolean.False;
+                if (show == showTabHeader) return;
+                showTabHeader = show;
+                // Mono draws an ItemSize once set as it is (an empty one gives headers of no height): shown again, they take the font's.
+                if (showTabHeader) { Appearance2 = TabAppearance.Normal; SizeMode = TabSizeMode.Normal; ItemSize = new Size(0, FontHeight + 7); }
                 else { SizeMode = TabSizeMode.Fixed; ItemSize = new Size(0, 1); }
             }
         }

@@ -50,6 +50,33 @@ namespace GUI.MAT
             MainTabs.TabPages.Remove(_progressTabPage);
             progressTimer.Tick += (s, e) => ShowProgress();
             Disposed += (s, e) => progressTimer.Dispose();
+            // Редактировать...: a working robot's settings, from the report's menu.
+            bbiRobotEdit.ItemClick += (s, e) => EditRobot();
+            BeforePopup += (s, e) => bbiRobotEdit.Visibility = GetWorkingRobot() != null ? DevExpress.XtraBars.BarItemVisibility.Always : DevExpress.XtraBars.BarItemVisibility.Never;
+        }
+
+        private MTSWorker GetWorkingRobot()
+        {
+            var worker = workerReport as MTSWorker;
+            return worker == null || worker.IsTest ? null : MTSManager.Instance.GetMTS(worker.MTSID);
+        }
+
+        /// <summary>
+        /// The robot's settings in the robot wizard; the changes are saved and shown.
+        /// </summary>
+        private void EditRobot()
+        {
+            var worker = GetWorkingRobot();
+            if (worker == null || BaseForm == null)
+                return;
+            using (var properties = new StrategyProperties(new StartPositionCounter(new PositionDataAccess())))
+            {
+                if (properties.RunChange(BaseForm, worker) != DialogResult.OK)
+                    return;
+            }
+            MtsObjectsFactory.Instance.GetWorkerSaver().UpdateWorker(worker);
+            UpdateCaption();
+            UpdateData(true);
         }
 
         #region IMTSReport

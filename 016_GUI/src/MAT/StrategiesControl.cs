@@ -215,7 +215,7 @@ namespace GUI.MAT
 
         public override IEnumerable<ToolBarActionAndData> GetAllowedActions()
         {
-            return new List<ToolBarActionAndData> { new ToolBarActionAndData(ToolBarAction.BestFitColumns, null, AdSubMenus.asmUnused) };
+            return new List<ToolBarActionAndData> { new ToolBarActionAndData(ToolBarAction.BestFitColumns, null, AdSubMenus.asmUnused), new ToolBarActionAndData(ToolBarAction.CheckIt, null, AdSubMenus.asmUnused) };
         }
 
         public override IEnumerable<PreferencesItem> GetPreferencesControls()
@@ -227,6 +227,9 @@ namespace GUI.MAT
         {
             if (button.Action.Action == ToolBarAction.BestFitColumns)
                 gridView.BestFitColumns();
+            // Сверить позиции: the real robots' positions against their sub-accounts'.
+            else if (button.Action.Action == ToolBarAction.CheckIt)
+                new CheckControls.PositionCheckerForm(new PositionChecker()).Show(BaseForm);
         }
 
         private void Instance_OnWorkersChanged(MTSWorker worker)
