@@ -106,6 +106,36 @@ namespace DormeVio.Tests.MTS
             Assert.Equal(98, trade.ExitPrice, 6);
         }
 
+        // A real robot's order goes to the server marked with the robot: the robot knows the
+        // server's changes of its orders by that mark (an unmarked order stayed unconfirmed).
+        [Fact]
+        public void Real_robot_order_is_marked_with_the_robot()
+        {
+            var robot = new MTSWorkerReal(global::MTS.WorkerHelper.WorkerConstructorParams.Empty, new OrderMaker(), RunTest()) { MTSID = 42, IdSubAccount = 11 };
+
+            var pair = (SignalOrderPairWorking)robot.GetSignalOrderPair(new SignalPoint { OrderPrice = 100, OperationSize = 1 }, OrderDirection.Buy, OrderType.LMT, LifeTime.DAY);
+
+            Assert.Equal(42, pair.ClientOrder.ClientNumStrategy);
+            Assert.Equal(42, pair.Order.ClientNumStrategy);
+        }
+
+        private sealed class OrderMaker : IOrderManager
+        {
+            public ClientOrderEntity TryCreateOrder(OrderType idOrderType, OrderDirection idDirection, int idfi, int idSubAccount, long qty, double[] prices, bool useLot = true, LifeTime idLifeTime = (LifeTime)5)
+            {
+                return new ClientOrderEntity { IdOrderType = idOrderType, BuySell = idDirection, Quantity = (int)qty, LimitPrice = prices[0], IdSubAccount = idSubAccount };
+            }
+            public bool SetOrderLifeTime(LifeTime idLifeTime, ClientOrderEntity editOrder, DateTime? withdrawTime = null) { return true; }
+            public string SendOrder(ClientOrderEntity newOrderEntity, bool userCommand) { return "1"; }
+            public List<OperationEntityClient> GetOperationsManually(ISignalOrderPair activeOrder) { return null; }
+            public Tuple<double, double, double> GetCurrentStopPriceAndStopPrice(long numEDocument) { return null; }
+            public List<long> KillOrderByClientNumStrategy(int strategyNum, long exceptNumEDocument = -1) { return new List<long>(); }
+            public bool IsOrderExists(global::TA.SignalOrderPairInfo activeOrder) { return false; }
+            public OrderZeroNumEDocument GetOrderZeroNumEDocument(string clientNumEDocument, long numEDocument, int mtsId) { return null; }
+            public bool AreServersConnected() { return true; }
+            public bool IsKeyLoaded() { return true; }
+        }
+
         // A saved robot comes back with its own source compiled, so it has a strategy to run; a
         // source that no longer compiles leaves it on the library's strategy.
         [Fact]
