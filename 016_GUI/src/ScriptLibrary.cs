@@ -1121,7 +1121,8 @@ namespace GUI
         /// </summary>
         public static MTSItem GetLoadedStrategy(string name)
         {
-            return ListOfStrategies.FirstOrDefault(item => item.Name == name);
+            // the list as the last load left it (it is built on the first read after a load)
+            return GetStrategyItems(false).FirstOrDefault(item => item.Name == name);
         }
 
         private static List<MTSItem> ListOfStrategies = new List<MTSItem>();
