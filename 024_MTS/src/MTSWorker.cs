@@ -268,6 +268,8 @@ namespace MTS
 
         public void AddInput(AdsInput input)
         {
+            // an input of the strategy's own name is set anew (a batch tester's Input1)
+            Inputs.RemoveAll(i => i.Name == input.Name);
             Inputs.Add(input);
         }
 
