@@ -41,7 +41,8 @@ namespace MTS.Saving
 
         private LiteDatabase GetDbConnection()
         {
-            return new LiteDatabase(string.Format("filename={0};", dbFileName));
+            // shared, as LiteDB 4 opened a file: robots of one strategy keep their orders in one file
+            return new LiteDatabase(string.Format("filename={0};connection=shared", dbFileName));
         }
 
         private void CreateDirectory()

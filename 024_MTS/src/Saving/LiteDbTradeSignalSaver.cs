@@ -26,7 +26,8 @@ namespace MTS.Saving
         private LiteDatabase GetDbConnection()
         {
             // Every call opens a new connection, which callers dispose within a single operation.
-            return new LiteDatabase(string.Format("filename={0};", DbFileName));
+            // shared, as LiteDB 4 opened a file: robots of one strategy keep their signals in one file
+            return new LiteDatabase(string.Format("filename={0};connection=shared", DbFileName));
         }
 
         static LiteDbTradeSignalSaver()
