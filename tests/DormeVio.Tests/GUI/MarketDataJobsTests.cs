@@ -175,6 +175,8 @@ namespace DormeVio.Tests.GUI
                 var grid = All<DataGridView>(queue).Single();
                 Func<int, System.Drawing.Rectangle> at = i => grid.GetRowDisplayRectangle(i, false);
                 Func<string> shown = () => string.Join(",", Enumerable.Range(0, grid.RowCount).Where(i => !at(i).IsEmpty && at(i).Y >= 0 && at(i).Bottom <= grid.ClientSize.Height));
+                // the book is laid out longer than its window (its scroll bar shown) before it is centred
+                Assert.True(SignedInTerminal.WaitFor(() => grid.Controls.OfType<VScrollBar>().Any(b => b.Visible)), "no scroll bar");
                 queue.CenterQueue();
                 int bestAsk = Rows(queue).FindLastIndex(r => r["SellQty"] is int);
                 string centred = shown();
