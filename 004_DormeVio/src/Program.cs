@@ -67,6 +67,8 @@ namespace DormeVio
             // the other one.
             try { 
                 Thread.CurrentThread.CurrentUICulture = culture;
+                // also for the workers, under whose context the windows' invoked work runs
+                CultureInfo.DefaultThreadCurrentUICulture = culture;
             }
             catch (Exception ex)
             {
@@ -76,6 +78,7 @@ namespace DormeVio
 
             try { 
                 Thread.CurrentThread.CurrentCulture = culture;
+                CultureInfo.DefaultThreadCurrentCulture = culture;
             }
             catch (Exception ex)
             {

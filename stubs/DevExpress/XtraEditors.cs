@@ -939,6 +939,14 @@ namespace DevExpress.XtraEditors
             return Math.Max(2, inc);
         }
 
+        protected override void UpdateEditText()
+        {
+            base.UpdateEditText();
+            // a text set equal to the shown one raises no TextChanged, which would clear the flag: left set,
+            // the next typed text was taken for this one's and never became the value
+            ChangingText = false;
+        }
+
         protected override void OnValueChanged(EventArgs e)
         {
             var args = new ChangingEventArgs(oldValue, Value);
@@ -946,6 +954,8 @@ namespace DevExpress.XtraEditors
             Properties.RaiseEditValueChanging(this, args);
             if (args.Cancel) { Value = oldValue; return; }
             oldValue = Value;
+            // the text shows the new value before the change is told (NumericUpDown writes it after)
+            if (!UserEdit) UpdateEditText();
             base.OnValueChanged(e);
             EditValueChanged?.Invoke(this, EventArgs.Empty);
             Properties.RaiseEditValueChanged(this);

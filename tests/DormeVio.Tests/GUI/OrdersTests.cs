@@ -242,11 +242,15 @@ namespace DormeVio.Tests.GUI
 
 				// refused by the ticket's checks (asked without the warning's flash: its worker waits for
 				// the start bar's thread, which no message loop runs in a test)
-				quantity.Value = 0;
+				// a 0 typed over a quantity set in code
+				quantity.Value = 20;
+				quantity.Text = "0";
 				Assert.Null(selection.GetNewOrder(false));
 
 				quantity.Value = 20;
 				selection.PriceLimit = (decimal)ask + 1;
+				// the summary shows the price set in code
+				Assert.Contains("@ " + price.Text, SignedInTerminal.Field<DevExpress.XtraEditors.LabelControl>(ticket, "labelOrder").Text);
 				var limit = ticket.SendOrder();
 				Assert.NotNull(limit);
 				Assert.True(SignedInTerminal.WaitFor(() => OrdersManager.Instance.GetOrderByClientNumEDocument(limit)?.IdOrderStatus == OrderStatus.Filled), "limit buy not filled");
