@@ -167,7 +167,8 @@ namespace FrontEnd
                         list.Add(new InitFinishedEntity { Command = flow });
                         return list;
                     case EntityType.RemotePortfolioTablePart:
-                        // the operations, then the end of the snapshot
+                        // the positions and money (the sign-in asks no PositionTablePart), the operations, then the end of the snapshot
+                        list.AddRange(_positions.Values);
                         list.AddRange(_operations);
                         list.Add(new ClientOperationEntity { Operation = Operation.Full });
                         return list;

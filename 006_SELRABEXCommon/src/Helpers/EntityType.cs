@@ -708,6 +708,6 @@ namespace SELRABEX.Common.Helpers
         Обороты_по_клиентам_бумажный_учет = 64008,
         Покупка_продажа_бумажный_учет = 64009,
         Обороты_по_клиентам_торги_в_валюте = 64010,
-        КотироватьсяНаБирже = 64011,
+        КотироватьсяНаБирже = FinInfoExtEntity, // PositionManager's refresh of the positions by a FinInfoExt loaded after them
     }
 }

@@ -204,11 +204,15 @@ namespace DormeVio.Tests.GUI
 				Func<System.Data.DataRow> micex = () => Rows(balances).Rows.Cast<System.Data.DataRow>().FirstOrDefault(r => Equals(r["NameBalanceGroup"], "РЦБ"));
 				// the money the fills took: each filled buy's quantity at its trade price, less each sale's
 				Func<double> spent = () => OrdersManager.Instance.AllOrders.Values.Where(o => o.IdOrderStatus == OrderStatus.Filled && o.AcceptTime >= _terminal.Start).Sum(o => (o.BuySell == OrderDirection.Buy ? 1 : -1) * o.Quantity * o.Price);
-				for (var lots = 1; lots <= 2; lots++)
+				// the money shows from the sign-in on, before any fill
+				for (var lots = 0; lots <= 2; lots++)
 				{
-					filled = WaitForStatus(SendFromTicket(1003, lots, (decimal)QuotesManager.Instance.GetPrice(1003, PriceControlType.Ask) + 10), OrderStatus.Filled);
-					var held = OrdersManager.Instance.AllOrders.Values.Where(o => o.IdObject == 103 && o.IdOrderStatus == OrderStatus.Filled && o.AcceptTime >= _terminal.Start).Sum(o => (o.BuySell == OrderDirection.Buy ? 1 : -1) * o.Quantity);
-					Assert.True(SignedInTerminal.WaitFor(() => Rows(positions).Rows.Cast<System.Data.DataRow>().Any(r => Equals(r["IdObject"], 103) && Convert.ToDouble(r["TorgPos"]) == held)), "no LKOH position of " + held);
+					if (lots > 0)
+					{
+						filled = WaitForStatus(SendFromTicket(1003, lots, (decimal)QuotesManager.Instance.GetPrice(1003, PriceControlType.Ask) + 10), OrderStatus.Filled);
+						var held = OrdersManager.Instance.AllOrders.Values.Where(o => o.IdObject == 103 && o.IdOrderStatus == OrderStatus.Filled && o.AcceptTime >= _terminal.Start).Sum(o => (o.BuySell == OrderDirection.Buy ? 1 : -1) * o.Quantity);
+						Assert.True(SignedInTerminal.WaitFor(() => Rows(positions).Rows.Cast<System.Data.DataRow>().Any(r => Equals(r["IdObject"], 103) && Convert.ToDouble(r["TorgPos"]) == held)), "no LKOH position of " + held);
+					}
 					Assert.True(SignedInTerminal.WaitFor(() => micex() != null && Math.Abs(Convert.ToDouble(micex()["Money"]) - (1000000 - spent())) < 0.01, 30000),
 						"money " + (micex() == null ? "none" : micex()["Money"]) + ", spent " + spent());
 				}
