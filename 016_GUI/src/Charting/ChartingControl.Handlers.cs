@@ -340,6 +340,27 @@ namespace GUI.Charting
             ChartInvalidate();
         }
 
+        /// <summary>
+        /// The order panel's position: the chart's instrument's position (in lots) in the panel's
+        /// sub-account, or the position's own when none is chosen; Закрыть позицию and Перевернуть
+        /// send against it.
+        /// </summary>
+        private void PositionManager_PositionChanged(ClientTradePosition position)
+        {
+            if (IsDisposed || !IsHandleCreated)
+                return;
+            if (InvokeRequired)
+            {
+                BeginInvoke(new Action(() => PositionManager_PositionChanged(position)));
+                return;
+            }
+            if (position.IdObject != DataStorageShared.GetIdObject(GetIdFI()) || (ActiveSubAccount != string.Empty && ActiveSubAccount != position.CodeSubAccount))
+                return;
+            OrderModule.SelectedSubAccount = position.CodeSubAccount;
+            OrderModule.Position = position.TorgPos / DataStorageShared.GetLotSize(GetIdFI());
+            ChartInvalidate();
+        }
+
         private void ChartEngine_OneOfColorsChanged(object sender, TorlafenColorsCategory category, Color oldColor, Color newColor)
         {
             Changed = true;

@@ -478,6 +478,7 @@ namespace GUI.Charting
             QuotesManager.Instance.OnQuotesUpdated += Instance_OnQuotesUpdated;
             Aggregator.OnDataAggregated += Aggregator_OnDataAggregated;
             OrdersManager.Instance.OrderUpdatedByIdFI += OrdersManager_OrderUpdatedByIdFI;
+            Core.Managers.PositionManager.Instance.PositionChanged += PositionManager_PositionChanged;
             // Date pickers are built once the form's custom buttons have been initialised, not
             // during construction.
             BaseForm.CustomButtonsInited += _ => InitDatePickers();

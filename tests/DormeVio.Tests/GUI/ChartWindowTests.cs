@@ -248,5 +248,25 @@ namespace DormeVio.Tests.GUI
                 Assert.True(SignedInTerminal.WaitFor(() => order().IdOrderStatus == OrderStatus.Cancelled && chart.ActiveOrders.Values.Count == 0), "the order is not cancelled from the chart");
             }
         }
+
+        // A buy filled on the chart's instrument is the position of its order panel: Закрыть
+        // позицию sends the closing order and the position goes to 0.
+        [Fact]
+        public void Chart_closes_its_instruments_position()
+        {
+            const int sber = 1001;
+            using (var chartForm = new BaseForm(FormType.Chart, new Filter(sber), false, false))
+            {
+                var chart = (ChartingControl)chartForm.control;
+                var handle = chart.Handle;
+                Func<double> held = () => global::Core.Managers.PositionManager.Instance.Positions.Values.Where(p => p.IdObject == 101).Sum(p => p.TorgPos);
+                var buy = global::Core.OrderSendManager.TryCreateOrder(OrderType.Market, OrderDirection.Buy, sber, "EQxx", 2, null, true, LifeTime.Day);
+                global::Core.OrderSendManager.SendOrder(buy);
+                Assert.True(SignedInTerminal.WaitFor(() => held() != 0 && chart.OrderModule.Position == held() / 10), "the chart has not the position " + held());
+
+                chart.OrderModule.DoClose();
+                Assert.True(SignedInTerminal.WaitFor(() => held() == 0 && chart.OrderModule.Position == 0), "the position is not closed from the chart: " + held());
+            }
+        }
     }
 }
