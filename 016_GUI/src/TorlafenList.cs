@@ -121,6 +121,8 @@ namespace GUI
             if (ExpandedItem == item)
                 ExpandedItem = null;
             Controls.Remove(item);
+            // What the owner put in the section (a settings editor it keeps for reuse) stays alive.
+            item.ContainerPanel.Controls.Clear();
             item.Dispose();
             Renumber();
             LayoutItems();
@@ -143,6 +145,7 @@ namespace GUI
             foreach (var item in _items.ToList())
             {
                 Controls.Remove(item);
+                item.ContainerPanel.Controls.Clear();
                 item.Dispose();
             }
             _items.Clear();

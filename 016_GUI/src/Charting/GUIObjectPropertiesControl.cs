@@ -28,6 +28,8 @@ namespace GUI.Charting
             new ConcurrentDictionary<Tuple<Type, Enum>, Attribute>();
 
         private readonly List<AcPropertyDefinition> _properties = new List<AcPropertyDefinition>();
+        // Rows hidden by UpdateElements (an editor's Visible reads false while the panel is hidden).
+        private readonly HashSet<AcPropertyDefinition> _hidden = new HashSet<AcPropertyDefinition>();
 
         public event ComboSelectChanged OnComboSelectChanged;
         public event CheckBoxChanged OnCheckBoxChanged;
@@ -108,6 +110,7 @@ namespace GUI.Charting
             {
                 Controls.Clear();
                 _properties.Clear();
+                _hidden.Clear();
                 Subject = subject;
                 if (subject == null)
                     return 0;
@@ -243,8 +246,8 @@ namespace GUI.Charting
             foreach (var definition in _properties)
             {
                 var control = (Control)definition.LinkedControl;
-                bool visible = definition.LinkedControl.Visible;
-                definition.LinkedLabel.Visible = visible;
+                bool visible = !_hidden.Contains(definition);
+                control.Visible = definition.LinkedLabel.Visible = visible;
                 if (!visible)
                     continue;
                 control.Top = y;
@@ -267,7 +270,10 @@ namespace GUI.Charting
         public void UpdateElements(string[] labels, bool visible)
         {
             foreach (var definition in _properties.Where(p => labels.Contains(p.CProperty.Label)))
-                definition.LinkedControl.Visible = visible;
+                if (visible)
+                    _hidden.Remove(definition);
+                else
+                    _hidden.Add(definition);
             LayoutRows();
         }
 

@@ -156,6 +156,45 @@ namespace DormeVio.Tests.GUI
             Assert.Equal(7d, Assert.IsType<ciATR>(again).Period);
         }
 
+        // A drawn figure's settings (the chart's Настройки on the figure) show its editors: the
+        // Графические объекты page lists it expanded, with a labelled row for each of its settings.
+        [Fact]
+        public void Figure_settings_show_its_editors()
+        {
+            var chart = OpenChart(IdFi + 7, 30);
+            chart.BaseForm.Size = new Size(900, 600);
+            var engine = chart.ChartEngine;
+            Paint(engine).Dispose();
+            int x = engine.GetXByIndex(3), y = engine.ChartPanels.Values[0].Top + 100;
+            chart.DoSomeDrawing(ToolBarAction.Trend);
+            Mouse(engine, "Down", x, y);
+            Mouse(engine, "Move", x + 200, y + 60);
+            Mouse(engine, "Up", x + 200, y + 60);
+
+            string[] shown = null;
+            var timer = new System.Windows.Forms.Timer { Interval = 200 };
+            timer.Tick += (s, e) =>
+            {
+                var dialog = Application.OpenForms.OfType<ChartFormPreferences>().FirstOrDefault();
+                if (dialog == null)
+                    return;
+                timer.Stop();
+                try
+                {
+                    var item = SignedInTerminal.Field<TorlafenList>(dialog, "torlafenList").Items.Single();
+                    shown = item.Height > item.CollapsedHeight + 40 ? item.ContainerPanel.Controls.OfType<GUIObjectPropertiesControl>().Where(c => !c.IsDisposed)
+                        .SelectMany(c => c.Controls.OfType<DevExpress.XtraEditors.LabelControl>()).Where(l => l.Visible).Select(l => l.Text).ToArray() : new string[0];
+                }
+                finally
+                {
+                    dialog.Close();
+                }
+            };
+            timer.Start();
+            chart.CallEditSettigs(chart.GetAllPrimitives(null).Single(), new Point(10, 10));
+            Assert.Equal(new[] { "Влево", "Вправо", "Последнее знач." }, shown);
+        }
+
         private static void Mouse(Control control, string what, int x, int y)
         {
             typeof(Control).GetMethod("OnMouse" + what, BindingFlags.NonPublic | BindingFlags.Instance)
