@@ -1137,22 +1137,11 @@ namespace ChartEngines
         }
 
         /// <summary>
-        /// Drops the primitives a user drew (those no series owns) and the vertical lines.
+        /// Drops what the chart's settings left on it once applied (the object they selected to show
+        /// what was edited); the figures drawn stay.
         /// </summary>
         public void ClearAllNonsence()
         {
-            foreach (IAcPanel panel in ChartPanels.Values)
-            {
-                foreach (IAcValueAxis axis in panel.GetAxes())
-                {
-                    foreach (IAcPrimitive primitive in axis.GetPrimitives<IAcPrimitive>(PrimitiveTypes.All, false))
-                    {
-                        axis.RemovePrimitive(primitive);
-                        AllPrimitives.Remove(primitive);
-                    }
-                }
-            }
-            VerticalLines.Clear();
             SelectedObject = null;
             Invalidate();
         }

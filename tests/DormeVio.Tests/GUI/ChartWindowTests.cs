@@ -184,6 +184,9 @@ namespace DormeVio.Tests.GUI
                     var item = SignedInTerminal.Field<TorlafenList>(dialog, "torlafenList").Items.Single();
                     shown = item.Height > item.CollapsedHeight + 40 ? item.ContainerPanel.Controls.OfType<GUIObjectPropertiesControl>().Where(c => !c.IsDisposed)
                         .SelectMany(c => c.Controls.OfType<DevExpress.XtraEditors.LabelControl>()).Where(l => l.Visible).Select(l => l.Text).ToArray() : new string[0];
+                    // Вправо ticked and applied: the trend is a ray and stays on the chart.
+                    ((CheckBox)item.ContainerPanel.Controls.Find("chkRayRight", true).Single()).Checked = true;
+                    SignedInTerminal.Field<Button>(dialog, "simpleButtonApply").PerformClick();
                 }
                 finally
                 {
@@ -193,6 +196,7 @@ namespace DormeVio.Tests.GUI
             timer.Start();
             chart.CallEditSettigs(chart.GetAllPrimitives(null).Single(), new Point(10, 10));
             Assert.Equal(new[] { "Влево", "Вправо", "Последнее знач." }, shown);
+            Assert.True(((ChartEngines.AcTrendSimple)chart.GetAllPrimitives(null).Single()).RayRight);
         }
 
         private static void Mouse(Control control, string what, int x, int y)
