@@ -156,6 +156,49 @@ namespace DormeVio.Tests.GUI
             Assert.Equal(7d, Assert.IsType<ciATR>(again).Period);
         }
 
+        // A drawn figure's settings (the chart's Настройки on the figure) show its editors: the
+        // Графические объекты page lists it expanded, with a labelled row for each of its settings.
+        [Fact]
+        public void Figure_settings_show_its_editors()
+        {
+            var chart = OpenChart(IdFi + 7, 30);
+            chart.BaseForm.Size = new Size(900, 600);
+            var engine = chart.ChartEngine;
+            Paint(engine).Dispose();
+            int x = engine.GetXByIndex(3), y = engine.ChartPanels.Values[0].Top + 100;
+            chart.DoSomeDrawing(ToolBarAction.Trend);
+            Mouse(engine, "Down", x, y);
+            Mouse(engine, "Move", x + 200, y + 60);
+            Mouse(engine, "Up", x + 200, y + 60);
+
+            string[] shown = null;
+            var timer = new System.Windows.Forms.Timer { Interval = 200 };
+            timer.Tick += (s, e) =>
+            {
+                var dialog = Application.OpenForms.OfType<ChartFormPreferences>().FirstOrDefault();
+                if (dialog == null)
+                    return;
+                timer.Stop();
+                try
+                {
+                    var item = SignedInTerminal.Field<TorlafenList>(dialog, "torlafenList").Items.Single();
+                    shown = item.Height > item.CollapsedHeight + 40 ? item.ContainerPanel.Controls.OfType<GUIObjectPropertiesControl>().Where(c => !c.IsDisposed)
+                        .SelectMany(c => c.Controls.OfType<DevExpress.XtraEditors.LabelControl>()).Where(l => l.Visible).Select(l => l.Text).ToArray() : new string[0];
+                    // Вправо ticked and applied: the trend is a ray and stays on the chart.
+                    ((CheckBox)item.ContainerPanel.Controls.Find("chkRayRight", true).Single()).Checked = true;
+                    SignedInTerminal.Field<Button>(dialog, "simpleButtonApply").PerformClick();
+                }
+                finally
+                {
+                    dialog.Close();
+                }
+            };
+            timer.Start();
+            chart.CallEditSettigs(chart.GetAllPrimitives(null).Single(), new Point(10, 10));
+            Assert.Equal(new[] { "Влево", "Вправо", "Последнее знач." }, shown);
+            Assert.True(((ChartEngines.AcTrendSimple)chart.GetAllPrimitives(null).Single()).RayRight);
+        }
+
         private static void Mouse(Control control, string what, int x, int y)
         {
             typeof(Control).GetMethod("OnMouse" + what, BindingFlags.NonPublic | BindingFlags.Instance)
@@ -246,6 +289,26 @@ namespace DormeVio.Tests.GUI
 
                 chart.OrderModule.DoCancel();
                 Assert.True(SignedInTerminal.WaitFor(() => order().IdOrderStatus == OrderStatus.Cancelled && chart.ActiveOrders.Values.Count == 0), "the order is not cancelled from the chart");
+            }
+        }
+
+        // A buy filled on the chart's instrument is the position of its order panel: Закрыть
+        // позицию sends the closing order and the position goes to 0.
+        [Fact]
+        public void Chart_closes_its_instruments_position()
+        {
+            const int sber = 1001;
+            using (var chartForm = new BaseForm(FormType.Chart, new Filter(sber), false, false))
+            {
+                var chart = (ChartingControl)chartForm.control;
+                var handle = chart.Handle;
+                Func<double> held = () => global::Core.Managers.PositionManager.Instance.Positions.Values.Where(p => p.IdObject == 101).Sum(p => p.TorgPos);
+                var buy = global::Core.OrderSendManager.TryCreateOrder(OrderType.Market, OrderDirection.Buy, sber, "EQxx", 2, null, true, LifeTime.Day);
+                global::Core.OrderSendManager.SendOrder(buy);
+                Assert.True(SignedInTerminal.WaitFor(() => held() != 0 && chart.OrderModule.Position == held() / 10), "the chart has not the position " + held());
+
+                chart.OrderModule.DoClose();
+                Assert.True(SignedInTerminal.WaitFor(() => held() == 0 && chart.OrderModule.Position == 0), "the position is not closed from the chart: " + held());
             }
         }
     }
