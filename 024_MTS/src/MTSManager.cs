@@ -66,6 +66,12 @@ namespace MTS
         private MTSManager()
         {
             mtsLogger = new MTSLogger(GetRobotName);
+            // The robots' messages (and the saved log, read first) go to the Сообщения window's Роботы page.
+            IRobotsMessagesSubscriber robotMessages = RobotsNotifications.Instance;
+            mtsLogger.MessageAdded += robotMessages.MessageAdded;
+            mtsLogger.MessageReload += robotMessages.MessageReload;
+            mtsLogger.MessageClear += robotMessages.MessageClear;
+            mtsLogger.Log(new ProcessLogRequest { Category = RobotMessageCategory.Load });
             doService = new DoService(mtsLogger, StratDownloader);
             taskProcessor = new TaskProcessor();
             ConnectionManager.Instance.OnQuote += OnQuote;
