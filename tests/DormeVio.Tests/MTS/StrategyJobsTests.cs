@@ -136,6 +136,18 @@ namespace DormeVio.Tests.MTS
             public bool IsKeyLoaded() { return true; }
         }
 
+        // A robot's message reaches the robots' page of the Сообщения window.
+        [Fact]
+        public void Robot_message_reaches_the_robots_messages()
+        {
+            var text = "signal " + Guid.NewGuid().ToString("N");
+
+            MTSManager.Instance.LogIt(text, RobotMessageCategory.System, RobotMessageInitiator.Robot, 42);
+
+            Assert.True(global::DormeVio.Tests.GUI.SignedInTerminal.WaitFor(
+                () => global::Core.RobotsNotifications.Instance.GetAllMessages().Any(m => m.Text == text && m.MTSID == 42)));
+        }
+
         // A saved robot comes back with its own source compiled, so it has a strategy to run; a
         // source that no longer compiles leaves it on the library's strategy.
         [Fact]
