@@ -447,8 +447,9 @@ namespace DevExpress.XtraWizard
 
         void PlaceButtons()
         {
+            // The buttons keep their own size: a form's auto-scaling shrank them below the height Mono draws a text in.
             int y = ClientSize.Height - 32, x = ClientSize.Width - 8;
-            foreach (var b in new[] { cancel, next, back }) { x -= b.Width + 6; b.Location = new Point(x, y); b.Anchor = AnchorStyles.Bottom | AnchorStyles.Right; }
+            foreach (var b in new[] { cancel, next, back }) { b.Size = new Size(80, 23); x -= b.Width + 6; b.Location = new Point(x, y); b.Anchor = AnchorStyles.Bottom | AnchorStyles.Right; }
         }
     }
 }
