@@ -282,7 +282,9 @@ namespace GUI
             // Setting FileSystemWatcher.Path throws if the folder does not exist. The strategy
             // folders must therefore already exist here, unlike the indicator folders created
             // below.
-            MtsSrcWatcher.Path = ScriptPaths.Instance.GetSourcePath(ScriptedCodeType.Strategy);
+            // The watchers take the folders in the system's own separators: Mono's watcher given the
+            // backslash form reports no change, so a library never learnt of a saved strategy.
+            MtsSrcWatcher.Path = ScriptPaths.Instance.GetSourcePath(ScriptedCodeType.Strategy).Replace('\\', Path.DirectorySeparatorChar);
             MtsSrcWatcher.NotifyFilter = NotifyFilters.FileName | NotifyFilters.LastWrite;
             MtsSrcWatcher.Filter = "*" + ScriptPaths.StrategySourceExtension;
             MtsSrcWatcher.Changed += MtsSrcWatcher_Changed;
@@ -290,7 +292,7 @@ namespace GUI
             MtsSrcWatcher.Deleted += MtsSrcWatcher_Changed;
             MtsSrcWatcher.Renamed += MtsSrcWatcher_Renamed;
 
-            MtsBinWatcher.Path = ScriptPaths.Instance.GetBinaryPath(ScriptedCodeType.Strategy);
+            MtsBinWatcher.Path = ScriptPaths.Instance.GetBinaryPath(ScriptedCodeType.Strategy).Replace('\\', Path.DirectorySeparatorChar);
             MtsBinWatcher.NotifyFilter = NotifyFilters.FileName | NotifyFilters.LastWrite;
             MtsBinWatcher.Filter = "*" + ScriptPaths.StrategyBinaryExtension;
             MtsBinWatcher.Changed += MtsBinWatcher_Changed;
@@ -299,7 +301,7 @@ namespace GUI
             MtsBinWatcher.Renamed += MtsBinWatcher_Renamed;
 
 
-            IndSrcWatcher.Path = ScriptPaths.Instance.GetSourcePath(ScriptedCodeType.Indicator);
+            IndSrcWatcher.Path = ScriptPaths.Instance.GetSourcePath(ScriptedCodeType.Indicator).Replace('\\', Path.DirectorySeparatorChar);
             if (!Directory.Exists(IndSrcWatcher.Path))
                 Directory.CreateDirectory(IndSrcWatcher.Path);
             IndSrcWatcher.NotifyFilter = NotifyFilters.FileName | NotifyFilters.LastWrite;
@@ -309,7 +311,7 @@ namespace GUI
             IndSrcWatcher.Deleted += IndSrcWatcher_Changed;
             IndSrcWatcher.Renamed += IndSrcWatcher_Renamed;
 
-            IndBinWatcher.Path = ScriptPaths.Instance.GetBinaryPath(ScriptedCodeType.Indicator);
+            IndBinWatcher.Path = ScriptPaths.Instance.GetBinaryPath(ScriptedCodeType.Indicator).Replace('\\', Path.DirectorySeparatorChar);
             if (!Directory.Exists(IndBinWatcher.Path))
                 Directory.CreateDirectory(IndBinWatcher.Path);
             IndBinWatcher.NotifyFilter = NotifyFilters.FileName | NotifyFilters.LastWrite;
