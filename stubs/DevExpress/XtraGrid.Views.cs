@@ -75,6 +75,13 @@ namespace DevExpress.XtraGrid.Views.Base
             if (row == null || string.IsNullOrEmpty(field)) return null;
             if (row is DataRowView drv) return drv.Row.Table.Columns.Contains(field) && drv.Row.RowState != DataRowState.Deleted && drv.Row.RowState != DataRowState.Detached ? drv[field] : null;
             var p = Properties.Find(field, false) ?? Properties.Find(field, true);
+            if (p == null && field.IndexOf('.') > 0)
+            {
+                // A field of a field ("SubAccount.Name"): each step read from the value before it.
+                object v = row;
+                foreach (var part in field.Split('.')) v = v == null ? null : TypeDescriptor.GetProperties(v).Find(part, true)?.GetValue(v);
+                return v;
+            }
             return p?.GetValue(row);
         }
         public void SetValue(int listIndex, string field, object value)

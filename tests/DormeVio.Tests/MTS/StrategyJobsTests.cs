@@ -119,6 +119,34 @@ namespace DormeVio.Tests.MTS
             Assert.Equal(42, pair.Order.ClientNumStrategy);
         }
 
+        // Сверить позиции shows a real robot's sub-account and instrument (its columns read a field
+        // of a field: SubAccount.Name, Ticker.Name).
+        [Fact]
+        public void Position_check_shows_the_robots_subaccount_and_ticker()
+        {
+            var robot = new MTSWorkerReal(global::MTS.WorkerHelper.WorkerConstructorParams.Empty, new OrderMaker(), RunTest()) { MTSID = 43, IdSubAccount = 11 };
+            using (var form = new global::GUI.MAT.CheckControls.PositionCheckerForm(new PositionChecker(null, new Robots(robot))))
+            {
+                form.Show();
+                var view = (DevExpress.XtraGrid.Views.Grid.GridView)form.Controls.Find("gridControl1", true).Cast<DevExpress.XtraGrid.GridControl>().Single().MainView;
+
+                Assert.Equal("TST", view.GetRowCellValue(0, "Ticker.Name"));
+                Assert.Equal(robot.AccountWithMode, view.GetRowCellValue(0, "SubAccount.Name"));
+            }
+        }
+
+        private sealed class Robots : IMTSManager
+        {
+            private readonly MTSWorker robot;
+            public Robots(MTSWorker robot) { this.robot = robot; }
+            public List<MTSWorker> GetMTSList(List<WorkingStates> states) { return new List<MTSWorker> { robot }; }
+            public MTSWorker GetMTS(int id) { return robot; }
+            public void AddToTemplates(MTSWorker mts, List<OptimizatonParameters> parameters = null) { }
+            public void SetParamsAddToTemplates(MTSWorker mts, Dictionary<string, double> paramValues = null, List<AdsInput> input = null) { }
+            public void RemoveTemplateByName(string templateName) { }
+            public void CancelOptimization(IMTSDriver driver) { }
+        }
+
         private sealed class OrderMaker : IOrderManager
         {
             public ClientOrderEntity TryCreateOrder(OrderType idOrderType, OrderDirection idDirection, int idfi, int idSubAccount, long qty, double[] prices, bool useLot = true, LifeTime idLifeTime = (LifeTime)5)
