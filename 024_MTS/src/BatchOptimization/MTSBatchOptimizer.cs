@@ -300,6 +300,9 @@ namespace MTS.BatchOptimization
         {
             var countedBars = GetHistoryBars(timeFrame);
 
+            // A strategy loaded from its files learns its inputs and parameters from its code.
+            if (mtsItem.Inputs.Count == 0)
+                ScriptCompiler.RefreshMTS(mtsItem);
             if (!mtsItem.IsCompiled)
                 throw new Exception(string.Format("Strategy {0} is not compiled", mtsItem.Name));
             var tester = new MTSWorkerTesting(Guid.NewGuid(), mtsItem);            
