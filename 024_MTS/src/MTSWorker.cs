@@ -73,6 +73,7 @@ namespace MTS
             reportProcessor = new ReportProcessor(this, this);
             signalProcessor = new SignalProcessor(this, this, this, this, StrategyLogger);
             signalProcessor.CurrentStateChanged += SignalProcessor_CurrentStateChanged;
+            signalProcessor.SignalAdded += SignalProcessor_SignalAdded;
         }
 
         protected MTSWorker(Guid id, MTSItem mts) : this()
@@ -821,6 +822,19 @@ namespace MTS
         }
 
         /// <summary>
+        /// A robot's new signal (the signal processor saves it only while this listens): the saved
+        /// robot keeps its signal counters and its open reports show the signal. A test run saves
+        /// nothing and refreshes its report at its end.
+        /// </summary>
+        private void SignalProcessor_SignalAdded()
+        {
+            if (IsTest)
+                return;
+            MtsObjectsFactory.Instance.GetWorkerSaver().UpdateWorker(this);
+            MTSManager.Instance.ReportsManager?.UpdateReports(this);
+        }
+
+        /// <summary>
         /// After a fill the cached report, when one is kept, takes the signal.
         /// </summary>
         public virtual void CurrentStateChangedPostAction(SignalPoint signal)
@@ -1310,6 +1324,7 @@ namespace MTS
             {
                 updateDataProcessor?.Dispose();
                 signalProcessor.CurrentStateChanged -= SignalProcessor_CurrentStateChanged;
+                signalProcessor.SignalAdded -= SignalProcessor_SignalAdded;
                 signalProcessor.Dispose();
                 readyForTest.Dispose();
                 tokenSource.Dispose();
