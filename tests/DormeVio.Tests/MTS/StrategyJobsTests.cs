@@ -169,5 +169,22 @@ namespace DormeVio.Tests.MTS
             Assert.NotNull(broken);
             Assert.Same(record, broken.WorkerSaveObject);
         }
+
+        // A working robot's signal is saved: the robot restored from its record has it back.
+        [Fact]
+        public void Robot_signal_is_back_after_a_restart()
+        {
+            var record = LiteDbWorkerSaver.GetObjectForSave(RunTest());
+            record.WorkingMode = (int)WorkingModes.Auto;
+            record.MTSID = new Random().Next(1000, 1000000);
+            var robot = LiteDbWorkerSaver.GetWorker(record).Worker;
+            robot.TradingSecurity = new AdsSecurity { IdFI = IdFi, LotSize = 1, PriceStep = 0.01, PriceStepCost = 0.01, SymbolObject = "TST", WasInited = true };
+
+            robot.ProcessSignal(Day0, 100, AvailableActions.BuyLong, 1);
+
+            Assert.Equal(1, robot.GetSignalsCount());
+            Assert.True(global::DormeVio.Tests.GUI.SignedInTerminal.WaitFor(
+                () => LiteDbWorkerSaver.GetWorker(record).Worker.GetSignalsCount() == 1));
+        }
     }
 }
