@@ -211,11 +211,12 @@ namespace MTS
                 SetItem(template.Item, false, false);
             }
 
-            // The new strategy object shares the template's inputs, points, bar times and parameters.
+            // The new strategy object shares the template's inputs, points and parameters, and its
+            // default-input cache follows them (it read an empty list before); bar times are copied.
             if (Strategy != null && template.Strategy != null)
             {
                 Strategy.ApplyTemplate(template.Strategy);
-                Strategy.Times = template.Strategy.Times;
+                Strategy.LinkToTemplate(template.Strategy);
             }
 
             Inputs.Clear();

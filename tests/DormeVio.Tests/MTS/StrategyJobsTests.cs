@@ -135,6 +135,19 @@ namespace DormeVio.Tests.MTS
             }
         }
 
+        // An adviser made from a template keeps a virtual position: a quote that reaches its buy
+        // limit fills it (the bar's High/Low must be readable on the default input).
+        [Fact]
+        public void Adviser_buy_is_filled_by_a_quote()
+        {
+            var robot = new MTSWorkerAdviser(global::MTS.WorkerHelper.WorkerConstructorParams.Empty, RunTest()) { MTSID = 44 };
+            robot.StateOfWork = WorkingStates.RobotStarted;
+            robot.ProcessSignal(Day0, 100, AvailableActions.BuyLong, 1);
+
+            Assert.True(robot.QuotesUpdated(new FinInfoEntity { IdFI = IdFi, Bid = 99.99, Ask = 100.01, Last = 100 }));
+            Assert.Equal(1, robot.CurrentPosition);
+        }
+
         private sealed class Robots : IMTSManager
         {
             private readonly MTSWorker robot;
