@@ -50,9 +50,6 @@ namespace MTS.BatchOptimization
 
             if (mtsItem == null)
                 throw new Exception(string.Format("Algorithm {0} not exists even on server", testTask.AlgorithmName));
-            // A strategy loaded from its files learns its inputs and parameters from its code.
-            if (mtsItem.Inputs.Count == 0)
-                ScriptCompiler.RefreshMTS(mtsItem);
 
             MTSWorkerTesting mts = MTSBatchOptimizer.GetTesterConfigured(mtsItem, idInstrument, tf, "77546-000", 0, 0);
 
