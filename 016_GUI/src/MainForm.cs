@@ -206,6 +206,17 @@ namespace GUI {
             _chatCheckTimer.Interval = Math.Max(1000, AppConfig.Chat.CheckInterval * 1000);
             _chatCheckTimer.Tick += ChatCheckTimerTick;
             _chatCheckTimer.Start();
+
+            // A newer installation found by the version check (also one found before this window) is offered.
+            AutomaticUpdater.Instance.StateChanged += OnUpdateStateChanged;
+            if (AutomaticUpdater.Instance.State == AutomaticUpdater.UpdateState.Found)
+                InvokeAction(UpdateForm.ShowUpdate);
+        }
+
+        private void OnUpdateStateChanged(AutomaticUpdater.UpdateState updateState, int downloadingPercent, double totalSize, Version newVersion)
+        {
+            if (updateState == AutomaticUpdater.UpdateState.Found)
+                InvokeAction(UpdateForm.ShowUpdate);
         }
 
         private void MainControl_Shown(object sender, EventArgs e)
@@ -462,7 +473,7 @@ namespace GUI {
             return string.Join(Environment.NewLine, lines);
         }
         private void bbiOneAccount_ItemClick(object sender, ItemClickEventArgs e) { ShowNotAvailable(bbiOneAccount.Caption); }
-        private void barButtonItem11_ItemClick(object sender, ItemClickEventArgs e) { ShowNotAvailable(barButtonItem11.Caption); }
+        private void barButtonItem11_ItemClick(object sender, ItemClickEventArgs e) { OpenAddress(ApplicationInfo.AboutVersion.Url); }
 
         private static void ShowNotAvailable(string caption)
         {

@@ -2,16 +2,22 @@
 // calls: the invest ideas API (InvestIdeaApiService: GET <IdeaApiServer>article/terminal with limit,
 // offset, status, days_closed; an idea's page at its url) and the administration API
 // (AdminWebApiController: GET <WebAdminConnection><controller>/<command>?..., signed in with the
-// forms cookie): phone sessions ("ps"), margin calls ("mc"). Answers come from what it holds: the
-// ideas it is given, the clients it knows, the sessions and passwords it was asked for.
+// forms cookie): phone sessions ("ps"), margin calls ("mc"); and the update address
+// (AutomaticUpdater.CheckVersion: GET <WebConnection>version?circuit=..., read by
+// ApplicationInfo.AcceptSoftwareInformation): the circuit's version list and the files it names
+// (installer, protocol, connection file, version history page). Answers come from what it holds: the
+// ideas it is given, the clients it knows, the sessions and passwords it was asked for, the versions
+// and files it publishes.
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.IO.Compression;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
 using System.Threading;
+using System.Xml.Linq;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 
@@ -38,6 +44,15 @@ namespace WebApi
         }
 
         public JArray Ideas { get; }
+
+        /// <summary>
+        /// The published versions per circuit: {"NORMAL": [{"SoftwareType", "Version", "InstallationMode",
+        /// "file", "name"}]}; a file is a path from DataFolder (a folder is published as its zip), published
+        /// under its name or the given one.
+        /// </summary>
+        public JObject Versions { get; set; } = new JObject();
+
+        public string DataFolder { get; set; } = AppDomain.CurrentDomain.BaseDirectory;
 
         public IDictionary<string, string> Clients { get; }
 
@@ -106,7 +121,10 @@ namespace WebApi
                         .Select(p => p.Split(new[] { '=' }, 2))
                         .GroupBy(p => p[0].ToLowerInvariant())
                         .ToDictionary(g => g.Key, g => g.Last().Length > 1 ? Uri.UnescapeDataString(g.Last()[1]) : "");
-                    Route(stream, path, query, headers.TryGetValue("Cookie", out var cookie) && cookie.Contains(AuthCookie));
+                    if (path == "/version" || path.StartsWith("/files/"))
+                        Publish(stream, path, query, headers.TryGetValue("Host", out var host) ? host : "127.0.0.1");
+                    else
+                        Route(stream, path, query, headers.TryGetValue("Cookie", out var cookie) && cookie.Contains(AuthCookie));
                 }
                 catch (IOException) { }
                 catch (Exception e)
@@ -174,6 +192,56 @@ namespace WebApi
                 Respond(stream, 404, "text/plain", "no such idea");
             else
                 Respond(stream, 200, "text/html; charset=utf-8", $"<html><body><h1>{WebUtility.HtmlEncode((string)idea["isin"])}</h1><p>{WebUtility.HtmlEncode((string)idea["subject"])}</p></body></html>");
+        }
+
+        /// <summary>
+        /// The version list of the asked circuit (each entry's HTTP is its file here), or one of its
+        /// files: an XML file goes out with the version it is listed at (the root's version attribute
+        /// and Version element), a folder as a zip of its files.
+        /// </summary>
+        private void Publish(Stream stream, string path, IDictionary<string, string> query, string host)
+        {
+            var parts = path.Trim('/').Split('/');
+            query.TryGetValue("circuit", out var circuit);
+            var entries = Versions[parts[0] == "files" && parts.Length == 4 ? parts[1] : circuit ?? ""] as JArray;
+            if (entries == null)
+            {
+                Respond(stream, 404, "text/plain", "no versions for circuit " + circuit);
+                return;
+            }
+            XNamespace ns = "http://schemas.datacontract.org/2004/07/AdWeb.CommonClasses";
+            if (parts[0] == "version")
+            {
+                var list = new XElement(ns + "VersionList", new XElement(ns + "AllVersions", entries.Select(e => new XElement(ns + "VersionInfo",
+                    new XElement(ns + "SoftwareType", (string)e["SoftwareType"]), new XElement(ns + "Version", (string)e["Version"]),
+                    new XElement(ns + "HTTP", $"http://{host}/files/{circuit}/{e["SoftwareType"]}/{(string)e["name"] ?? Path.GetFileName((string)e["file"])}"),
+                    new XElement(ns + "InstallationMode", (int?)e["InstallationMode"] ?? 0)))));
+                Respond(stream, 200, "text/xml; charset=utf-8", list.ToString());
+                return;
+            }
+            var entry = parts.Length == 4 ? entries.FirstOrDefault(e => (string)e["SoftwareType"] == parts[2]) : null;
+            var file = entry == null ? "" : Path.Combine(DataFolder, (string)entry["file"]);
+            if (Directory.Exists(file))
+            {
+                using (var zip = new MemoryStream())
+                {
+                    using (var archive = new ZipArchive(zip, ZipArchiveMode.Create, true))
+                        foreach (var name in Directory.GetFiles(file, "*", SearchOption.AllDirectories))
+                            archive.CreateEntryFromFile(name, name.Substring(file.TrimEnd('/').Length + 1), CompressionLevel.Fastest);
+                    Respond(stream, 200, "application/zip", zip.ToArray());
+                }
+            }
+            else if (!File.Exists(file))
+                Respond(stream, 404, "text/plain", "not published");
+            else if (file.EndsWith(".xml") || file.EndsWith(".cfg"))
+            {
+                var doc = XDocument.Load(file);
+                doc.Root.Attribute("version")?.SetValue((string)entry["Version"]);
+                doc.Root.Element("Version")?.SetValue((string)entry["Version"]);
+                Respond(stream, 200, "text/xml; charset=utf-8", doc.Declaration + Environment.NewLine + doc);
+            }
+            else
+                Respond(stream, 200, file.EndsWith(".html") ? "text/html; charset=utf-8" : "application/octet-stream", File.ReadAllBytes(file));
         }
 
         /// <summary>
@@ -265,7 +333,11 @@ namespace WebApi
 
         private static void Respond(Stream stream, int status, string contentType, string body)
         {
-            var content = Encoding.UTF8.GetBytes(body);
+            Respond(stream, status, contentType, Encoding.UTF8.GetBytes(body));
+        }
+
+        private static void Respond(Stream stream, int status, string contentType, byte[] content)
+        {
             var head = Encoding.ASCII.GetBytes($"HTTP/1.1 {status} {(status == 200 ? "OK" : "Error")}\r\nContent-Type: {contentType}\r\nContent-Length: {content.Length}\r\nConnection: close\r\n\r\n");
             stream.Write(head, 0, head.Length);
             stream.Write(content, 0, content.Length);
