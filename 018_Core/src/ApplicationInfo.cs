@@ -121,17 +121,16 @@ namespace Core
             try
             {
                 var doc = System.Xml.Linq.XDocument.Parse(xml);
-                // This is reset only after the parse succeeds. Malformed XML keeps the previous
-                // set and rethrows.
-                NewSoftware = new Dictionary<string, SoftwareInfo>();
-                if (doc.Root == null) return;
-                var allVersions = doc.Root.Element(XmlNamespace + "AllVersions");
-                if (allVersions == null) return;
-                var versionInfos = allVersions.Elements(XmlNamespace + "VersionInfo");
+                // This is replaced only after the parse succeeds, by the whole new set (a check
+                // running beside this one never reads a set being filled). Malformed XML keeps the
+                // previous set and rethrows.
+                var software = new Dictionary<string, SoftwareInfo>();
+                var versionInfos = doc.Root?.Element(XmlNamespace + "AllVersions")?.Elements(XmlNamespace + "VersionInfo") ?? Enumerable.Empty<System.Xml.Linq.XElement>();
                 // Elements without children and empty infos are dropped. If a name repeats, the
                 // last entry wins.
                 var result = versionInfos.Where(e => e.HasElements).Select(element => element.ToSoftwareInfo()).Where(si => !si.IsEmpty);
-                foreach (var si in result) AddSoftware(NewSoftware, si);
+                foreach (var si in result) AddSoftware(software, si);
+                NewSoftware = software;
             }
             catch (Exception ex)
             {

@@ -196,14 +196,15 @@ namespace Core
                     if (circuit != null && Enum.TryParse<WorkingCircuit>(circuit.InnerText, out var servername))
                     {
                         AppConfig.Connection.ActiveCircuit = servername;
-                        ApplicationInfo.SetActiveCircuit(AppConfig.Connection.ActiveCircuit, true);
                     }
                     else
                     {
                         AppConfig.Connection.ActiveCircuit = WorkingCircuit.NORMAL;
-                        ApplicationInfo.SetActiveCircuit(WorkingCircuit.NORMAL, true);
                     }
                 }
+                // The version list is asked once, for the circuit the files leave (a check per file ran
+                // two at once, each saving the same downloads).
+                ApplicationInfo.SetActiveCircuit(AppConfig.Connection.ActiveCircuit, true);
 
             }
             catch (Exception ex)
