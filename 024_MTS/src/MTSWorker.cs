@@ -211,8 +211,9 @@ namespace MTS
                 SetItem(template.Item, false, false);
             }
 
-            // The new strategy object shares the template's inputs, points and parameters, and its
-            // default-input cache follows them (it read an empty list before); bar times are copied.
+            // The new strategy object shares the template's inputs and points (its parameters stay
+            // its own), and its default-input cache follows them (it read an empty list before);
+            // bar times are copied.
             if (Strategy != null && template.Strategy != null)
             {
                 Strategy.ApplyTemplate(template.Strategy);

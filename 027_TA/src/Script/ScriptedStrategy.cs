@@ -905,9 +905,10 @@ namespace TA.Script
         }
 
         /// <summary>
-        /// The inputs, point stores and parameters are shared by reference with the template, not
-        /// copied. The Worker is set first so that the limit setters below find it, though with
-        /// doWorker = false they still only set the local fields.
+        /// The inputs and point stores are shared by reference with the template, not copied; the
+        /// parameters stay this strategy's own, which its script reads. The Worker is set first so
+        /// that the limit setters below find it, though with doWorker = false they still only set
+        /// the local fields.
         /// </summary>
         public void ApplyTemplate(ScriptedStrategy template)
         {
@@ -923,7 +924,6 @@ namespace TA.Script
             AllInputs = template.AllInputs;
             OhlcPoints = template.OhlcPoints;
             DoublePoints = template.DoublePoints;
-            Parameters = template.Parameters;
         }
 
         public void SwitchToTestCalculation()
