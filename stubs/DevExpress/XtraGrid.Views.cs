@@ -196,7 +196,7 @@ namespace DevExpress.XtraGrid.Views.Base
         public ColumnViewOptionsFind OptionsFind { get; } = new ColumnViewOptionsFind();
         public string GroupFormat { get; set; } = "{0}: [#image]{1} {2}";
         public virtual int GroupCount { get; set; }
-        /// <summary>The in-place editor (the stand-in edits no cells in place).</summary>
+        /// <summary>The in-place editor (the stand-in types into a cell through the grid's own text box, no editor object).</summary>
         public XtraEditors.BaseEdit ActiveEditor { get { return null; } }
 
         public CriteriaOperator ActiveFilterCriteria { get { return filterCriteria; } set { filterCriteria = value; RefreshData(); } }
@@ -1192,6 +1192,27 @@ namespace DevExpress.XtraGrid.Views.Grid
         public object GetGroupRowValue(int rowHandle, GridColumn column) { return null; }
         public bool CanDragColumn(GridColumn column) { return column != null && column.OptionsColumn.AllowMove && OptionsCustomization.AllowColumnMoving; }
         protected void RaiseFilterEditorCreated(FilterControlEventArgs e) { FilterEditorCreated?.Invoke(this, e); }
+        /// <summary>An editable column whose editor takes typed text (a text or spin editor) is typed into in place.</summary>
+        internal bool CanTypeInto(GridColumn column)
+        {
+            var edit = column.ColumnEdit;
+            return OptionsBehavior.Editable && !OptionsBehavior.ReadOnly && column.OptionsColumn.AllowEdit && !column.OptionsColumn.ReadOnly
+                && edit is RepositoryItemTextEdit && (!(edit is RepositoryItemButtonEdit) || edit is RepositoryItemSpinEdit);
+        }
+
+        internal bool BeginTyping() { if (!RaiseShowingEditor()) return false; RaiseShownEditor(); return true; }
+
+        /// <summary>The typed text is the editor's new value, which its EditValueChanging may refuse; else it goes into the row.</summary>
+        internal void PostTypedValue(int rowHandle, GridColumn column, object text)
+        {
+            var e = new ChangingEventArgs(GetRowCellValue(rowHandle, column), text);
+            column.ColumnEdit.RaiseEditValueChanging(column.ColumnEdit, e);
+            var type = GetFieldType(column.FieldName);
+            if (e.Cancel || type == null) return;
+            try { SetRowCellValue(rowHandle, column, string.IsNullOrWhiteSpace(Convert.ToString(e.NewValue)) ? null : Convert.ChangeType(e.NewValue, Nullable.GetUnderlyingType(type) ?? type)); }
+            catch (FormatException) { }
+        }
+
         protected bool RaiseShowingEditor() { var e = new CancelEventArgs(); ShowingEditor?.Invoke(this, e); return !e.Cancel; }
         protected void RaiseShownEditor() { ShownEditor?.Invoke(this, EventArgs.Empty); ColumnFilterChanged?.Invoke(this, EventArgs.Empty); }
         protected void RaiseCustomDrawGroupRow(RowObjectCustomDrawEventArgs e) { CustomDrawGroupRow?.Invoke(this, e); }

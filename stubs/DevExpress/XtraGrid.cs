@@ -225,7 +225,6 @@ namespace DevExpress.XtraGrid
         {
             this.owner = owner;
             VirtualMode = true;
-            ReadOnly = true;
             AllowUserToAddRows = false;
             AllowUserToDeleteRows = false;
             AllowUserToResizeRows = false;
@@ -234,7 +233,7 @@ namespace DevExpress.XtraGrid
             BackgroundColor = SystemColors.Window;
             BorderStyle = BorderStyle.None;
             DoubleBuffered = true;
-            EditMode = DataGridViewEditMode.EditProgrammatically;
+            EditMode = DataGridViewEditMode.EditOnKeystrokeOrF2;
         }
 
         ColumnView View { get { return owner.MainView as ColumnView; } }
@@ -258,6 +257,7 @@ namespace DevExpress.XtraGrid
                         Name = col.Name ?? col.FieldName,
                         HeaderText = col.OptionsColumn.ShowCaption ? col.GetCaption() : "",
                         Tag = col,
+                        ReadOnly = !((view as GridView)?.CanTypeInto(col) ?? false),
                         SortMode = DataGridViewColumnSortMode.Programmatic,
                         Resizable = col.OptionsColumn.AllowSize ? DataGridViewTriState.True : DataGridViewTriState.False,
                         MinimumWidth = Math.Max(2, col.MinWidth),
@@ -347,6 +347,10 @@ namespace DevExpress.XtraGrid
             base.OnCellValueNeeded(e);
         }
 
+        // A typed cell: the view's ShowingEditor may refuse it; the text goes to the view when the edit ends.
+        protected override void OnCellBeginEdit(DataGridViewCellCancelEventArgs e) { e.Cancel = !((View as GridView)?.BeginTyping() ?? false); base.OnCellBeginEdit(e); }
+        protected override void OnCellValuePushed(DataGridViewCellValueEventArgs e) { (View as GridView)?.PostTypedValue(e.RowIndex, ColumnAt(e.ColumnIndex), e.Value); base.OnCellValuePushed(e); }
+
         protected override void OnCellPainting(DataGridViewCellPaintingEventArgs e)
         {
             base.OnCellPainting(e);
@@ -399,6 +403,7 @@ namespace DevExpress.XtraGrid
             var view = View;
             if (view == null) return;
             var p = PointToClient(Cursor.Position);
+            if (e.RowIndex >= 0 && e.ColumnIndex >= 0 && !Columns[e.ColumnIndex].ReadOnly) BeginEdit(true);
             if (e.RowIndex >= 0) view.OnGridCellClick(e.RowIndex, ColumnAt(e.ColumnIndex), e.Button, e.Clicks, p);
             else if (e.ColumnIndex >= 0 && e.Button == MouseButtons.Left) view.OnGridHeaderClick(ColumnAt(e.ColumnIndex));
         }
