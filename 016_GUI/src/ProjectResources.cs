@@ -10,7 +10,8 @@ namespace GUI
     /// <summary>
     /// The terminal's resources: window captions and button texts, images and icons. The original
     /// image files are not in the repository, so every image and icon is a blank (transparent)
-    /// placeholder of 16x16 pixels (the server lamps a dot of their colour); the strings are written out.
+    /// placeholder of 16x16 pixels (the server lamps and the strategy library's compiled and open-code
+    /// marks a dot of their colour); the strings are written out.
     /// </summary>
     internal class ProjectResources
     {
@@ -92,7 +93,7 @@ namespace GUI
             return bitmap;
         }
 
-        /// <summary>The start bar's server lamps: a dot of the state's colour.</summary>
+        /// <summary>The start bar's server lamps (and the library's marks): a dot of the state's colour.</summary>
         private static Bitmap LampBitmap(Color color)
         {
             var bitmap = BlankBitmap();
@@ -165,8 +166,8 @@ namespace GUI
         internal static Bitmap star { get { return BlankBitmap(); } }
         internal static Bitmap red_ellipse { get { return BlankBitmap(); } }
         internal static Bitmap idea_btn { get { return BlankBitmap(); } }
-        internal static Bitmap edUnlocked { get { return BlankBitmap(); } }
-        internal static Bitmap edAdd { get { return BlankBitmap(); } }
+        internal static Bitmap edUnlocked { get { return LampBitmap(Color.Silver); } }
+        internal static Bitmap edAdd { get { return LampBitmap(Color.LimeGreen); } }
         internal static Bitmap circle_indicator_white { get { return BlankBitmap(); } }
         internal static Bitmap TypeLimit { get { return BlankBitmap(); } }
         internal static Bitmap ResetAxis { get { return BlankBitmap(); } }
