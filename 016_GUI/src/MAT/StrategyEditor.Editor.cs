@@ -379,7 +379,25 @@ namespace GUI.MAT
             string source = tecScript.Text;
             source = SetInitializationValue(source, "StrategyName", "\"" + teMTSName.Text.Trim() + "\"");
             source = SetInitializationValue(source, "UseClosedBar", chkOnCloseBar.Checked ? "true" : "false");
-            return source;
+            return SetAlgorithm(source, cbxGroup.Text.Trim());
+        }
+
+        /// <summary>
+        /// Replaces "Algorithm = value;" in the description block, where the library reads the
+        /// strategy's algorithm, or adds it at the block's end (and the block when there is none).
+        /// </summary>
+        private static string SetAlgorithm(string source, string value)
+        {
+            string line = string.Format("Algorithm = {0};", value);
+            int open = source.IndexOf("/**", StringComparison.Ordinal);
+            int close = open >= 0 ? source.IndexOf("**/", open, StringComparison.Ordinal) : -1;
+            int at = close >= 0 ? source.IndexOf("Algorithm = ", open, close - open, StringComparison.Ordinal) : -1;
+            int end = at >= 0 ? source.IndexOf(';', at, close - at) : -1;
+            if (end >= 0)
+                return source.Remove(at, end + 1 - at).Insert(at, line);
+            if (string.IsNullOrEmpty(value))
+                return source;
+            return close >= 0 ? source.Insert(close, line + "\r\n") : "/**\r\n" + line + "\r\n**/\r\n" + source;
         }
 
         /// <summary>
