@@ -24,6 +24,7 @@ namespace WebApi
         private readonly object _lock = new object();
         private readonly Random _random = new Random();
         private readonly Dictionary<string, string> _passwords = new Dictionary<string, string>();
+        private readonly Dictionary<string, int> _issued = new Dictionary<string, int>();
         private JObject _phoneSession;
         private bool _marginCall;
 
@@ -198,7 +199,8 @@ namespace WebApi
                     if (client == null || !Clients.ContainsKey(client))
                         return new JObject { ["Code"] = 1, ["Message"] = "Клиент не найден: " + client };
                     _passwords[client] = _random.Next(100000, 1000000).ToString();
-                    return new JObject { ["Code"] = 0, ["Client"] = client, ["Password"] = _passwords[client], ["Message"] = "Пароль клиента " + client };
+                    _issued[client] = (_issued.TryGetValue(client, out var issued) ? issued : 0) + 1;
+                    return new JObject { ["Code"] = 0, ["RowNumber"] = _issued[client], ["Password"] = _passwords[client], ["Message"] = "Пароль клиента " + client };
                 case "BeginClientSession":
                 case "StartPhoneSession":
                 case "TurnOnClientSession":

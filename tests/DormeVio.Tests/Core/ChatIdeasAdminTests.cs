@@ -5,11 +5,13 @@ using System.Linq;
 using System.Reflection;
 using System.Threading;
 using Core;
+using Core.Admin;
 using Core.Managers;
 using Core.Managers.ChatManager;
 using FrontEnd;
 using Newtonsoft.Json.Linq;
 using SELRABEX.Common.DataStructures;
+using SELRABEX.Common.DataStructures.Admin;
 using SELRABEX.Common.Helpers;
 using WebApi;
 using Xunit;
@@ -52,9 +54,7 @@ namespace DormeVio.Tests.Core
 			Web.Start();
 
 			// The administration part is there (its assembly beside the program) and the terminal is
-			// internal (Application.info's key); the forms cookie needs the host's site path, which a
-			// program under Mono lacks (Windows' has it).
-			AppDomain.CurrentDomain.SetData(".appVPath", "/");
+			// internal (Application.info's key).
 			LocalKey.SetValue(null, ApplicationInfo.LocalBankKey);
 			Controller.SetValue(null, new AdministrationController());
 			new AdministrationController().Initialize("http://127.0.0.1:" + Web.Ports[0] + "/");
@@ -170,6 +170,19 @@ namespace DormeVio.Tests.Core
 			{
 				_web.MarginCallRight = true;
 			}
+		}
+
+		// Телефонная Сессия: the password asked for a client comes back as the password the manager
+		// checks what the client tells against.
+		[Fact]
+		public void Phone_session_password_reply_is_the_password()
+		{
+			IAdminApiResultData reply = null;
+			var ask = ApplicationInfo.CreatePhoneSessionCommand(AdminCommands.AskForPassword, new UriParameter { Name = "manager", Value = "client1" });
+			Assert.True(ApplicationInfo.ProcessPhoneSessionCommand(ask, data => reply = data, null));
+			Assert.True(WaitFor(() => reply != null), "no reply");
+			var password = Assert.IsType<PhonePasswordDto>((object)reply.Data);
+			Assert.Matches("^[0-9]{6}$", password.Password);
 		}
 
 		// Статистика: each connection's pings, minute by minute.

@@ -227,6 +227,21 @@ namespace DormeVio.Tests.GUI
 				Assert.True(SignedInTerminal.WaitFor(() => Rows(transfers).Rows.Cast<System.Data.DataRow>().Any(r => Convert.ToDouble(r["Quantity"]) == 1000000)), "no money operation");
 		}
 
+		// Балансы: a securities group's Баланс is the worth of its positions, so a fill shows in it.
+		[Fact]
+		public void Securities_group_balance_is_its_positions_worth_after_a_fill()
+		{
+			using (var balances = new BaseForm(global::GUI.FormType.Balance, new global::GUI.Filter(), false, false))
+			{
+				WaitForStatus(SendFromTicket(1001, 10, (decimal)QuotesManager.Instance.GetPrice(1001, PriceControlType.Ask) + 1), OrderStatus.Filled);
+				Func<double> worth = () => global::Core.Managers.PositionManager.Instance.GetPositions("IdSubAccount key", Market.IdSubAccount)
+					.Where(p => p.SubAccountRazdel?.IdRazdelGroup == RazdelGroupType.MICEX).Sum(p => p.TorgPosCostRur + p.NKD);
+				Func<System.Data.DataRow> micex = () => Rows(balances).Rows.Cast<System.Data.DataRow>().FirstOrDefault(r => Equals(r["NameBalanceGroup"], "РЦБ"));
+				Assert.True(SignedInTerminal.WaitFor(() => micex() != null && worth() > 0 && Math.Abs(Convert.ToDouble(micex()["Balance"]) - worth()) < 0.01, 30000),
+					"balance " + micex()?["Balance"] + ", worth " + worth());
+			}
+		}
+
 		[Fact]
 		public void Order_ticket_sends_limit_and_market_orders()
 		{

@@ -53,6 +53,10 @@ namespace Core.Admin
         public AdminWebApiController(Func<string> getUser)
         {
             _getUser = getUser;
+            // The forms cookie is made for the host's site path, which a program has not: Mono's
+            // FormsAuthentication needs one (Windows' does without), so the program's is the root.
+            if (Type.GetType("Mono.Runtime") != null)
+                AppDomain.CurrentDomain.SetData(".appVPath", "/");
         }
 
         /// <summary>

@@ -19,6 +19,7 @@ namespace SELRABEX.Common.DataStructures.Admin
             {
                 case AdminCommands.GetManagersNames:
                     return typeof(PhoneSessionManagersDto);
+                case AdminCommands.AskForPassword:
                 case AdminCommands.CreateClientAccessPassword:
                     return typeof(PhonePasswordDto);
                 default:
