@@ -220,11 +220,10 @@ namespace WebApi
                 case "Stop":
                     if (_phoneSession == null)
                         return new JObject { ["Code"] = 3, ["Message"] = "Нет сессии" };
+                    // what is left after it: no running session (nothing started), the client and when it ended
                     var ended = _phoneSession;
-                    ended["Finished"] = DateTime.Now;
-                    ended["Message"] = "Сессия с клиентом " + ended["Client"] + " завершена";
                     _phoneSession = null;
-                    return ended;
+                    return new JObject { ["Code"] = 0, ["Message"] = "Сессия с клиентом " + ended["Client"] + " завершена", ["Client"] = ended["Client"], ["Finished"] = DateTime.Now };
                 default:
                     return null;
             }
