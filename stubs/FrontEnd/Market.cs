@@ -114,6 +114,7 @@ namespace FrontEnd
                 {
                     case EntityType.MarketBoard:
                         list.Add(new MarketBoardEntity { IdMarketBoard = Board, IdBoardType = 1, CodeMarketBoard = "EQxx", NameMarketBoard = "Shares", RCode = "EQxx", IdObjectCurrency = IdMoney, Version = 1 });
+                        list.Add(new MarketBoardEntity { IdMarketBoard = MarketBoardType.MONY, IdBoardType = 1, CodeMarketBoard = "MONY", NameMarketBoard = "Money", RCode = "MONY", IdObjectCurrency = IdMoney, Version = 1 });
                         break;
                     case EntityType.ObjectEntity:
                         list.Add(new ObjectEntity { IdObject = IdMoney, IdObjectType = ObjectType.MONEY, SymbolObject = "RUB", NameObject = "Rouble", IsEnabledObject = true, Nominal = 1, Version = 1 });
@@ -134,6 +135,7 @@ namespace FrontEnd
                         list.Add(new ObjectTypeEntity { IdObjectType = ObjectType.AO, CodeObjectType = "AO", NameObjectType = "Акции обыкновенные", ShortNameObjectType = "АО", IdObjectGroup = ObjectGroup.Stocks, Version = 1 });
                         list.Add(new ObjectTypeEntity { IdObjectType = ObjectType.PO, CodeObjectType = "PO", NameObjectType = "Опционы покупателя", ShortNameObjectType = "Call", IdObjectGroup = ObjectGroup.Options, Version = 1 });
                         list.Add(new ObjectTypeEntity { IdObjectType = ObjectType.PI, CodeObjectType = "PI", NameObjectType = "Опционы продавца", ShortNameObjectType = "Put", IdObjectGroup = ObjectGroup.Options, Version = 1 });
+                        list.Add(new ObjectTypeEntity { IdObjectType = ObjectType.MONEY, CodeObjectType = "MONEY", NameObjectType = "Деньги", ShortNameObjectType = "Деньги", IdObjectGroup = ObjectGroup.Currency, Version = 1 });
                         break;
                     case EntityType.NewsFlow:
                         list.Add(new NewsFlowEntity { IdNewsFlow = 1, NameNewsFlow = "Market news", DescNewsFlow = "Market news", Version = 1 });
