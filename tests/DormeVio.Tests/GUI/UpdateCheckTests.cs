@@ -39,6 +39,8 @@ namespace DormeVio.Tests.GUI
                 while ((form = Application.OpenForms.OfType<UpdateForm>().FirstOrDefault()) == null && watch.Elapsed < TimeSpan.FromSeconds(15))
                     Application.DoEvents();
                 MainForm.Instance.Hide();
+                // the start bar's window goes with this test's thread: later tests' work runs where they call it
+                typeof(Control).GetMethod("DestroyHandle", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(MainForm.Instance, null);
 
                 Assert.NotNull(form);
                 Assert.Contains(form.Controls.OfType<Control>(), c => c.Text == $"Доступна новая версия {newer}.");
