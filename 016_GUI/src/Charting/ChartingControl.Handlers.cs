@@ -449,7 +449,10 @@ namespace GUI.Charting
                 case ToolBarAction.SymbolMarketForChart:
                     var picked = InstrumentsControl.SelectSingleSymbol(BaseForm, BaseForm.Filter);
                     if (picked != null && picked.SecurityID > 0)
+                    {
                         BaseForm.Filter = picked;
+                        BaseForm.InstrumentSelected(picked.SecurityID, BaseForm);
+                    }
                     break;
                 case ToolBarAction.ChartMenuTimeframes:
                     PeriodsStrip.Show(under);
@@ -500,7 +503,13 @@ namespace GUI.Charting
         private void AllowTradesChanged() { ChartInvalidate(); }
         private void AllowPositionChanged() { ChartInvalidate(); }
         private void AllowIdeaChanged() { ChartInvalidate(); }
-        private void TradingStateChanged() { OrderModule.Visible = !OrderModule.Visible; ChartInvalidate(); }
+        private void TradingStateChanged()
+        {
+            // Trading on, the chart's orders and position are drawn in its trading area.
+            OrderModule.Visible = !OrderModule.Visible;
+            _chartEngine.ShowTradingObjects = OrderModule.Visible ? ShowTradingModes.Orders | ShowTradingModes.Position : ShowTradingModes.No;
+            ChartInvalidate();
+        }
         private void PriceChanged() { ChartInvalidate(); }
         private void SellStateChanged() { ChartInvalidate(); }
         private void SlippageChanged() { ChartInvalidate(); }

@@ -682,6 +682,14 @@ namespace GUI.Charting
         {
         }
 
+        protected override void Dispose(bool disposing)
+        {
+            // A closed chart lets its instruments' data go.
+            if (disposing)
+                UnSubscribe2();
+            base.Dispose(disposing);
+        }
+
         public virtual void OnFactorChanged(AdSeriesBase series)
         {
             var master = series as AdSeries;
@@ -697,6 +705,10 @@ namespace GUI.Charting
 
         public virtual void SecurityChanged(AdSeriesBase sender)
         {
+            // The series' legend and axis take the new instrument's name.
+            var series = (sender as AdSeries)?.ChartSeries as AcSeries;
+            if (series != null)
+                series.SeriesName = ((AdSeries)sender).GetCaption(false, false);
             UpdateFormCaption();
         }
 

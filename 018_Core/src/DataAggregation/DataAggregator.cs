@@ -115,6 +115,8 @@ namespace Core.DataAggregation
         {
             var item = GetAggregatedItem(id, period, pointType, true);
             Interlocked.Increment(ref item.Subscribers);
+            // The candles are built from the instrument's market trades: asked for while subscribed.
+            SubscriptionManager.Instance.SubscribeStream(SubscribeFilterType.MarketTrades, id);
             return true;
         }
 
@@ -130,6 +132,7 @@ namespace Core.DataAggregation
             if (item == null || item.Subscribers <= 0)
                 return false;
             Interlocked.Decrement(ref item.Subscribers);
+            SubscriptionManager.Instance.UnSubscribeStream(SubscribeFilterType.MarketTrades, idFI);
             return true;
         }
 

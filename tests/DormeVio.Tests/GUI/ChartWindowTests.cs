@@ -94,6 +94,39 @@ namespace DormeVio.Tests.GUI
             Assert.Equal(IdFi + 2, chart.GetMaster().IdFI);
         }
 
+        // An instrument picked with the chart's Инструмент goes to its link group: a linked trades window follows.
+        [Fact]
+        public void Picked_instrument_goes_to_the_link_group()
+        {
+            var chart = OpenChart(IdFi + 8, 3);
+            using (var trades = new BaseForm(FormType.MarketTrades, new Filter(IdFi + 8), false, false))
+            {
+                chart.BaseForm.LinkGroup = trades.LinkGroup = BaseForm.LinkGroupEnum.Red;
+                chart.BaseForm.Show();
+                trades.Show();
+                var painter = (ADFormPainter)chart.BaseForm.ActualFormPainter;
+                painter.InitCustomButtons();
+                using (var bitmap = new Bitmap(2400, 30))
+                using (var g = Graphics.FromImage(bitmap))
+                    painter.DrawButtons(new GraphicsCache(g), false);
+                var timer = new System.Windows.Forms.Timer { Interval = 200 };
+                timer.Tick += (s, e) =>
+                {
+                    var picker = Application.OpenForms.Cast<Form>().SelectMany(f => f.Controls.OfType<InstrumentsControl>()).FirstOrDefault();
+                    if (picker == null)
+                        return;
+                    timer.Stop();
+                    typeof(InstrumentsControl).GetMethod("Choose", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(picker, new object[] { new[] { IdFi + 9 } });
+                };
+                timer.Start();
+                Click(painter, ToolBarAction.SymbolForChart);
+
+                Assert.Equal(IdFi + 9, chart.GetMaster().IdFI);
+                Assert.Equal(IdFi + 9, ((IGroupOutsideSelection)trades.control).GroupInstrument);
+                chart.BaseForm.Close();
+            }
+        }
+
         // A right click on the chart asks its window for the menu, which then holds the chart's items.
         [Fact]
         public void Right_click_opens_the_windows_menu()
@@ -205,7 +238,7 @@ namespace DormeVio.Tests.GUI
                 .Invoke(control, new object[] { new MouseEventArgs(MouseButtons.Left, what == "Move" ? 0 : 1, x, y, 0) });
         }
 
-        private static Bitmap Paint(Control engine)
+        internal static Bitmap Paint(Control engine)
         {
             var bitmap = new Bitmap(engine.Width, engine.Height);
             using (var g = Graphics.FromImage(bitmap))
@@ -289,6 +322,78 @@ namespace DormeVio.Tests.GUI
 
                 chart.OrderModule.DoCancel();
                 Assert.True(SignedInTerminal.WaitFor(() => order().IdOrderStatus == OrderStatus.Cancelled && chart.ActiveOrders.Values.Count == 0), "the order is not cancelled from the chart");
+            }
+        }
+
+        // Торговля on, a working order of the chart's instrument is labelled in its trading area.
+        [Fact]
+        public void Trading_on_draws_the_order_on_the_chart()
+        {
+            const int sber = 1001;
+            using (var chartForm = new BaseForm(FormType.Chart, new Filter(sber), false, false) { Size = new Size(900, 600) })
+            {
+                var chart = (ChartingControl)chartForm.control;
+                chartForm.Show();
+                Assert.True(SignedInTerminal.WaitFor(() => chart.ChartEngine.PointsCount > 10), "no bars");
+                ChartWindowTests.Paint(chart.ChartEngine).Dispose();
+                // a limit between the price and the edge of the shown range farther from it, so that it waits
+                var axis = chart.ChartEngine.Series[chart.GetMaster().SystemId].Axis;
+                double ask = global::Core.QuotesManager.Instance.GetPrice(sber, PriceControlType.Ask), bid = global::Core.QuotesManager.Instance.GetPrice(sber, PriceControlType.Bid);
+                bool sell = axis.FMax - ask > bid - axis.FMin;
+                var order = global::Core.OrderSendManager.TryCreateOrder(OrderType.Limit, sell ? OrderDirection.Sell : OrderDirection.Buy, sber, "EQxx", 1,
+                    new[] { Math.Round(sell ? (ask + axis.FMax) / 2 : (bid + axis.FMin) / 2, 2) }, true, LifeTime.Day);
+                var number = global::Core.OrderSendManager.SendOrder(order);
+                Func<ChartTradingOrder> shown = () => chart.ActiveOrders.Values.FirstOrDefault(o => o.Order.NumEDocument == global::Core.OrdersManager.Instance.GetOrderByClientNumEDocument(number)?.NumEDocument);
+                Assert.True(SignedInTerminal.WaitFor(() => shown() != null), "the order is not the chart's");
+
+                chart.OrderModule.TradingStateChanged();
+                ChartWindowTests.Paint(chart.ChartEngine).Dispose();
+                Assert.False(shown().LeftArea.IsEmpty, "the order is not drawn");
+                chart.OrderModule.DoCancel();
+            }
+        }
+
+        // With no other window on GAZP the chart asks for its trades: a trade of the market is its
+        // last bar; on SBER it lets GAZP's trades go.
+        [Fact]
+        public void Chart_brings_and_lets_go_its_instruments_trades()
+        {
+            const int gazp = 1002;
+            AllTradeEntity last = null;
+            global::Core.OnMarketTradesEvent seen = t => { if (t.IdFI == gazp) last = t; };
+            global::Core.MarketTradesManager.Instance.OnMarketTrades += seen;
+            try
+            {
+                using (var chartForm = new BaseForm(FormType.Chart, new Filter(gazp), false, false))
+                {
+                    var chart = (ChartingControl)chartForm.control;
+                    var handle = chart.Handle;
+                    ChartEngines.Interfaces.IAcValue first, bar;
+                    Assert.True(SignedInTerminal.WaitFor(() => last != null && chart.ChartEngine.TryGetFirstAndLastPoints4Series(chart.GetMaster().SystemId, out first, out bar)
+                        && ((OhlcvDataPointEntity)bar.Value).Close == last.Price), "no live bar");
+
+                    chartForm.Filter = new Filter(1001);
+                    SignedInTerminal.WaitFor(() => false, 1500);
+                    last = null;
+                    SignedInTerminal.WaitFor(() => false, 2500);
+                    Assert.Null(last);
+                }
+            }
+            finally
+            {
+                global::Core.MarketTradesManager.Instance.OnMarketTrades -= seen;
+            }
+        }
+
+        // SBER, then GAZP on the chart: its series, in the legend and Настройки > Оси, is GAZP.
+        [Fact]
+        public void Series_name_follows_the_instrument()
+        {
+            using (var chartForm = new BaseForm(FormType.Chart, new Filter(1001), false, false))
+            {
+                var chart = (ChartingControl)chartForm.control;
+                chartForm.Filter = new Filter(1002);
+                Assert.Equal("Ось [GAZP=Shares]", chart.ChartEngine.Series[chart.GetMaster().SystemId].Axis.ToString());
             }
         }
 
