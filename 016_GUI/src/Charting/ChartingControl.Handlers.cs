@@ -505,9 +505,9 @@ namespace GUI.Charting
         private void AllowIdeaChanged() { ChartInvalidate(); }
         private void TradingStateChanged()
         {
-            // Trading on, the chart's orders and position are drawn in its trading area.
-            OrderModule.Visible = !OrderModule.Visible;
-            _chartEngine.ShowTradingObjects = OrderModule.Visible ? ShowTradingModes.Orders | ShowTradingModes.Position : ShowTradingModes.No;
+            // Trading on, the order panel is shown and the chart's orders and position are drawn in its trading area.
+            _chartEngine.ShowTradingObjects = _chartEngine.ShowTradingObjects == ShowTradingModes.No ? ShowTradingModes.Orders | ShowTradingModes.Position : ShowTradingModes.No;
+            OrderModule.Visible = _chartEngine.ShowTradingObjects != ShowTradingModes.No;
             ChartInvalidate();
         }
         private void PriceChanged() { ChartInvalidate(); }

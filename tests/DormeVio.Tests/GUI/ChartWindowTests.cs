@@ -47,7 +47,7 @@ namespace DormeVio.Tests.GUI
             return chart;
         }
 
-        private static void Click(ADFormPainter painter, ToolBarAction action)
+        internal static void Click(ADFormPainter painter, ToolBarAction action)
         {
             var button = painter.CustomButtons.First(b => b.Action.Action == action);
             var at = new MouseEventArgs(MouseButtons.Left, 1, button.ButtonRectangle.X + 2, button.ButtonRectangle.Y + 2, 0);
@@ -94,37 +94,20 @@ namespace DormeVio.Tests.GUI
             Assert.Equal(IdFi + 2, chart.GetMaster().IdFI);
         }
 
-        // An instrument picked with the chart's Инструмент goes to its link group: a linked trades window follows.
+        // Торговля on, a working order of the chart's instrument is labelled in its trading area.
         [Fact]
-        public void Picked_instrument_goes_to_the_link_group()
+        public void Trading_on_draws_the_order_on_the_chart()
         {
-            var chart = OpenChart(IdFi + 8, 3);
-            using (var trades = new BaseForm(FormType.MarketTrades, new Filter(IdFi + 8), false, false))
-            {
-                chart.BaseForm.LinkGroup = trades.LinkGroup = BaseForm.LinkGroupEnum.Red;
-                chart.BaseForm.Show();
-                trades.Show();
-                var painter = (ADFormPainter)chart.BaseForm.ActualFormPainter;
-                painter.InitCustomButtons();
-                using (var bitmap = new Bitmap(2400, 30))
-                using (var g = Graphics.FromImage(bitmap))
-                    painter.DrawButtons(new GraphicsCache(g), false);
-                var timer = new System.Windows.Forms.Timer { Interval = 200 };
-                timer.Tick += (s, e) =>
-                {
-                    var picker = Application.OpenForms.Cast<Form>().SelectMany(f => f.Controls.OfType<InstrumentsControl>()).FirstOrDefault();
-                    if (picker == null)
-                        return;
-                    timer.Stop();
-                    typeof(InstrumentsControl).GetMethod("Choose", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(picker, new object[] { new[] { IdFi + 9 } });
-                };
-                timer.Start();
-                Click(painter, ToolBarAction.SymbolForChart);
+            var chart = OpenChart(IdFi + 8, 30);
+            chart.BaseForm.Size = new Size(900, 600);
+            var handle = chart.Handle;
+            var order = new OrderEntityEx { NumEDocument = IdFi + 8, Price = 101, BuySell = OrderDirection.Buy, Quantity = 1, Rest = 1, IdOrderStatus = OrderStatus.Accepted };
+            typeof(ChartingControl).GetMethod("OrdersManager_OrderUpdatedByIdFI", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(chart, new object[] { IdFi + 8, null, order });
+            var shown = chart.ActiveOrders.Values.Single();
 
-                Assert.Equal(IdFi + 9, chart.GetMaster().IdFI);
-                Assert.Equal(IdFi + 9, ((IGroupOutsideSelection)trades.control).GroupInstrument);
-                chart.BaseForm.Close();
-            }
+            chart.OrderModule.TradingStateChanged();
+            Paint(chart.ChartEngine).Dispose();
+            Assert.False(shown.LeftArea.IsEmpty, "the order is not drawn");
         }
 
         // A right click on the chart asks its window for the menu, which then holds the chart's items.
@@ -325,36 +308,8 @@ namespace DormeVio.Tests.GUI
             }
         }
 
-        // Торговля on, a working order of the chart's instrument is labelled in its trading area.
-        [Fact]
-        public void Trading_on_draws_the_order_on_the_chart()
-        {
-            const int sber = 1001;
-            using (var chartForm = new BaseForm(FormType.Chart, new Filter(sber), false, false) { Size = new Size(900, 600) })
-            {
-                var chart = (ChartingControl)chartForm.control;
-                chartForm.Show();
-                Assert.True(SignedInTerminal.WaitFor(() => chart.ChartEngine.PointsCount > 10), "no bars");
-                ChartWindowTests.Paint(chart.ChartEngine).Dispose();
-                // a limit between the price and the edge of the shown range farther from it, so that it waits
-                var axis = chart.ChartEngine.Series[chart.GetMaster().SystemId].Axis;
-                double ask = global::Core.QuotesManager.Instance.GetPrice(sber, PriceControlType.Ask), bid = global::Core.QuotesManager.Instance.GetPrice(sber, PriceControlType.Bid);
-                bool sell = axis.FMax - ask > bid - axis.FMin;
-                var order = global::Core.OrderSendManager.TryCreateOrder(OrderType.Limit, sell ? OrderDirection.Sell : OrderDirection.Buy, sber, "EQxx", 1,
-                    new[] { Math.Round(sell ? (ask + axis.FMax) / 2 : (bid + axis.FMin) / 2, 2) }, true, LifeTime.Day);
-                var number = global::Core.OrderSendManager.SendOrder(order);
-                Func<ChartTradingOrder> shown = () => chart.ActiveOrders.Values.FirstOrDefault(o => o.Order.NumEDocument == global::Core.OrdersManager.Instance.GetOrderByClientNumEDocument(number)?.NumEDocument);
-                Assert.True(SignedInTerminal.WaitFor(() => shown() != null), "the order is not the chart's");
-
-                chart.OrderModule.TradingStateChanged();
-                ChartWindowTests.Paint(chart.ChartEngine).Dispose();
-                Assert.False(shown().LeftArea.IsEmpty, "the order is not drawn");
-                chart.OrderModule.DoCancel();
-            }
-        }
-
         // With no other window on GAZP the chart asks for its trades: a trade of the market is its
-        // last bar; on SBER it lets GAZP's trades go.
+        // last bar; closed, it lets them go.
         [Fact]
         public void Chart_brings_and_lets_go_its_instruments_trades()
         {
@@ -372,7 +327,8 @@ namespace DormeVio.Tests.GUI
                     Assert.True(SignedInTerminal.WaitFor(() => last != null && chart.ChartEngine.TryGetFirstAndLastPoints4Series(chart.GetMaster().SystemId, out first, out bar)
                         && ((OhlcvDataPointEntity)bar.Value).Close == last.Price), "no live bar");
 
-                    chartForm.Filter = new Filter(1001);
+                    chartForm.Close();
+                    chartForm.Dispose();
                     SignedInTerminal.WaitFor(() => false, 1500);
                     last = null;
                     SignedInTerminal.WaitFor(() => false, 2500);
@@ -382,6 +338,39 @@ namespace DormeVio.Tests.GUI
             finally
             {
                 global::Core.MarketTradesManager.Instance.OnMarketTrades -= seen;
+            }
+        }
+
+        // GAZP picked with the chart's Инструмент goes to its link group: a linked trades window follows.
+        [Fact]
+        public void Picked_instrument_goes_to_the_link_group()
+        {
+            using (var chartForm = new BaseForm(FormType.Chart, new Filter(1001), false, false))
+            using (var trades = new BaseForm(FormType.MarketTrades, new Filter(1001), false, false))
+            {
+                var chart = (ChartingControl)chartForm.control;
+                chartForm.LinkGroup = trades.LinkGroup = BaseForm.LinkGroupEnum.Red;
+                chartForm.Show();
+                chartForm.Width = 2400;
+                var painter = (ADFormPainter)chartForm.ActualFormPainter;
+                painter.InitCustomButtons();
+                using (var bitmap = new Bitmap(2400, 30))
+                using (var g = Graphics.FromImage(bitmap))
+                    painter.DrawButtons(new GraphicsCache(g), false);
+                var timer = new System.Windows.Forms.Timer { Interval = 200 };
+                timer.Tick += (s, e) =>
+                {
+                    var picker = Application.OpenForms.Cast<Form>().SelectMany(f => f.Controls.OfType<InstrumentsControl>()).FirstOrDefault();
+                    if (picker == null)
+                        return;
+                    timer.Stop();
+                    typeof(InstrumentsControl).GetMethod("Choose", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(picker, new object[] { new[] { 1002 } });
+                };
+                timer.Start();
+                ChartWindowTests.Click(painter, ToolBarAction.SymbolForChart);
+
+                Assert.Equal(1002, chart.GetMaster().IdFI);
+                Assert.Equal(1002, ((IGroupOutsideSelection)trades.control).GroupInstrument);
             }
         }
 
