@@ -47,7 +47,7 @@ namespace DormeVio.Tests.GUI
             return chart;
         }
 
-        private static void Click(ADFormPainter painter, ToolBarAction action)
+        internal static void Click(ADFormPainter painter, ToolBarAction action)
         {
             var button = painter.CustomButtons.First(b => b.Action.Action == action);
             var at = new MouseEventArgs(MouseButtons.Left, 1, button.ButtonRectangle.X + 2, button.ButtonRectangle.Y + 2, 0);
@@ -92,6 +92,22 @@ namespace DormeVio.Tests.GUI
             ((IGroupOutsideSelection)chart).GroupInstrument = IdFi + 2;
 
             Assert.Equal(IdFi + 2, chart.GetMaster().IdFI);
+        }
+
+        // Торговля on, a working order of the chart's instrument is labelled in its trading area.
+        [Fact]
+        public void Trading_on_draws_the_order_on_the_chart()
+        {
+            var chart = OpenChart(IdFi + 8, 30);
+            chart.BaseForm.Size = new Size(900, 600);
+            var handle = chart.Handle;
+            var order = new OrderEntityEx { NumEDocument = IdFi + 8, Price = 101, BuySell = OrderDirection.Buy, Quantity = 1, Rest = 1, IdOrderStatus = OrderStatus.Accepted };
+            typeof(ChartingControl).GetMethod("OrdersManager_OrderUpdatedByIdFI", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(chart, new object[] { IdFi + 8, null, order });
+            var shown = chart.ActiveOrders.Values.Single();
+
+            chart.OrderModule.TradingStateChanged();
+            Paint(chart.ChartEngine).Dispose();
+            Assert.False(shown.LeftArea.IsEmpty, "the order is not drawn");
         }
 
         // A right click on the chart asks its window for the menu, which then holds the chart's items.
@@ -205,7 +221,7 @@ namespace DormeVio.Tests.GUI
                 .Invoke(control, new object[] { new MouseEventArgs(MouseButtons.Left, what == "Move" ? 0 : 1, x, y, 0) });
         }
 
-        private static Bitmap Paint(Control engine)
+        internal static Bitmap Paint(Control engine)
         {
             var bitmap = new Bitmap(engine.Width, engine.Height);
             using (var g = Graphics.FromImage(bitmap))
@@ -289,6 +305,84 @@ namespace DormeVio.Tests.GUI
 
                 chart.OrderModule.DoCancel();
                 Assert.True(SignedInTerminal.WaitFor(() => order().IdOrderStatus == OrderStatus.Cancelled && chart.ActiveOrders.Values.Count == 0), "the order is not cancelled from the chart");
+            }
+        }
+
+        // With no other window on GAZP the chart asks for its trades: a trade of the market is its
+        // last bar; closed, it lets them go.
+        [Fact]
+        public void Chart_brings_and_lets_go_its_instruments_trades()
+        {
+            const int gazp = 1002;
+            AllTradeEntity last = null;
+            global::Core.OnMarketTradesEvent seen = t => { if (t.IdFI == gazp) last = t; };
+            global::Core.MarketTradesManager.Instance.OnMarketTrades += seen;
+            try
+            {
+                using (var chartForm = new BaseForm(FormType.Chart, new Filter(gazp), false, false))
+                {
+                    var chart = (ChartingControl)chartForm.control;
+                    var handle = chart.Handle;
+                    ChartEngines.Interfaces.IAcValue first, bar;
+                    Assert.True(SignedInTerminal.WaitFor(() => last != null && chart.ChartEngine.TryGetFirstAndLastPoints4Series(chart.GetMaster().SystemId, out first, out bar)
+                        && ((OhlcvDataPointEntity)bar.Value).Close == last.Price), "no live bar");
+
+                    chartForm.Close();
+                    chartForm.Dispose();
+                    SignedInTerminal.WaitFor(() => false, 1500);
+                    last = null;
+                    SignedInTerminal.WaitFor(() => false, 2500);
+                    Assert.Null(last);
+                }
+            }
+            finally
+            {
+                global::Core.MarketTradesManager.Instance.OnMarketTrades -= seen;
+            }
+        }
+
+        // GAZP picked with the chart's Инструмент goes to its link group: a linked trades window follows.
+        [Fact]
+        public void Picked_instrument_goes_to_the_link_group()
+        {
+            using (var chartForm = new BaseForm(FormType.Chart, new Filter(1001), false, false))
+            using (var trades = new BaseForm(FormType.MarketTrades, new Filter(1001), false, false))
+            {
+                var chart = (ChartingControl)chartForm.control;
+                chartForm.LinkGroup = trades.LinkGroup = BaseForm.LinkGroupEnum.Red;
+                chartForm.Show();
+                chartForm.Width = 2400;
+                var painter = (ADFormPainter)chartForm.ActualFormPainter;
+                painter.InitCustomButtons();
+                using (var bitmap = new Bitmap(2400, 30))
+                using (var g = Graphics.FromImage(bitmap))
+                    painter.DrawButtons(new GraphicsCache(g), false);
+                var timer = new System.Windows.Forms.Timer { Interval = 200 };
+                timer.Tick += (s, e) =>
+                {
+                    var picker = Application.OpenForms.Cast<Form>().SelectMany(f => f.Controls.OfType<InstrumentsControl>()).FirstOrDefault();
+                    if (picker == null)
+                        return;
+                    timer.Stop();
+                    typeof(InstrumentsControl).GetMethod("Choose", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(picker, new object[] { new[] { 1002 } });
+                };
+                timer.Start();
+                ChartWindowTests.Click(painter, ToolBarAction.SymbolForChart);
+
+                Assert.Equal(1002, chart.GetMaster().IdFI);
+                Assert.Equal(1002, ((IGroupOutsideSelection)trades.control).GroupInstrument);
+            }
+        }
+
+        // SBER, then GAZP on the chart: its series, in the legend and Настройки > Оси, is GAZP.
+        [Fact]
+        public void Series_name_follows_the_instrument()
+        {
+            using (var chartForm = new BaseForm(FormType.Chart, new Filter(1001), false, false))
+            {
+                var chart = (ChartingControl)chartForm.control;
+                chartForm.Filter = new Filter(1002);
+                Assert.Equal("Ось [GAZP=Shares]", chart.ChartEngine.Series[chart.GetMaster().SystemId].Axis.ToString());
             }
         }
 
