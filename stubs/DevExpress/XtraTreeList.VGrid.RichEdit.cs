@@ -567,7 +567,8 @@ namespace DevExpress.XtraVerticalGrid
         public event CustomDrawRowHeaderCellEventHandler CustomDrawRowHeaderCell;
         public event CustomDrawRowValueCellEventHandler CustomDrawRowValueCell;
 
-        public object DataSource { get { return dataSource; } set { dataSource = value; RefreshGrid(); } }
+        // A bound grid repaints on its source's changes (the project sets values and repaints the control around it).
+        public object DataSource { get { return dataSource; } set { dataSource = value; if (Records is IBindingList b) b.ListChanged += (s, e) => grid.Invalidate(); RefreshGrid(); } }
         protected IList Records { get { return ListBindingHelper.GetList(dataSource) as IList; } }
         internal List<BaseRow> ShownRows { get { return Rows.All().Where(r => r.Visible).ToList(); } }
         protected virtual int RecordCount { get { return Records?.Count ?? 0; } }

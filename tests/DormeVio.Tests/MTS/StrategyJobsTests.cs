@@ -60,7 +60,7 @@ namespace DormeVio.Tests.MTS
             return new MTSItem(script, null, null, ScriptsManager.Instance);
         }
 
-        private MTSWorkerTesting RunTest()
+        private MTSWorkerTesting RunTest(Dictionary<string, Dictionary<long, OhlcvDataPointEntity>> bars = null, Action<MTSWorkerTesting> beforeRun = null)
         {
             var item = Compile(Source);
             item.AddInput(new AdsInput("Input1", (int)DataPointsEnum.DpOhlcv, 1440, IdFi) { IsForTrading = true });
@@ -75,9 +75,16 @@ namespace DormeVio.Tests.MTS
                 HistoryEnd = Day0.AddDays(10),
                 ReportType = ReportType.Fifo
             };
-            // BacktestTests' four daily bars: one trade, bought at 101 and sold at 98.
-            new MTSTestOptimize(worker, BacktestTests.Bars(), null, null).RunTestTaskNotShowReport();
+            // By default BacktestTests' four daily bars: one trade, bought at 101 and sold at 98.
+            beforeRun?.Invoke(worker);
+            new MTSTestOptimize(worker, bars ?? BacktestTests.Bars(), null, null).RunTestTaskNotShowReport();
             return worker;
+        }
+
+        private static Dictionary<string, Dictionary<long, OhlcvDataPointEntity>> Bars(double[] closes)
+        {
+            var bars = closes.Select((c, i) => new OhlcvDataPointEntity(Day0.AddDays(i), c, 100, 0, 0, i) { Open = c, High = c + 1, Low = c - 1, Close = c });
+            return new Dictionary<string, Dictionary<long, OhlcvDataPointEntity>> { { "Input1", bars.ToDictionary(b => DataPoint.SecondsFromDateTime(b.DateTime), b => b) } };
         }
 
         // The default template's parameter (and every script parameter) reaches the strategy.
@@ -146,6 +153,34 @@ namespace DormeVio.Tests.MTS
 
             Assert.True(robot.QuotesUpdated(new FinInfoEntity { IdFI = IdFi, Bid = 99.99, Ask = 100.01, Last = 100 }));
             Assert.Equal(1, robot.CurrentPosition);
+        }
+
+        // The report window opened before the test shows the summary figures its trades give
+        // (a win of 3 and a loss of 1: profit factor 3, period from the first entry).
+        [Fact]
+        public void Report_summary_shows_the_figures_of_the_trades()
+        {
+            using (var form = new System.Windows.Forms.Form())
+            using (var report = new global::GUI.MAT.MTSReport(null, null) { Dock = System.Windows.Forms.DockStyle.Fill })
+            {
+                form.Controls.Add(report);
+                var shown = new Dictionary<string, string>();
+                var grid = report.Controls.Find("vGridControl1", true).Cast<DevExpress.XtraVerticalGrid.VGridControl>().Single();
+                grid.CustomDrawRowValueCell += (s, e) => shown[e.Properties.FieldName] = e.DisplayText;
+                form.Show();
+                RunTest(Bars(new[] { 100d, 101, 99, 100, 102, 101, 103, 106, 108, 104, 100 }), worker =>
+                {
+                    report.SetupSources(worker.MTSID, worker, worker, worker, null);
+                    report.UpdateData(true);
+                    System.Windows.Forms.Application.DoEvents();
+                });
+
+                report.UpdateData(false);
+                System.Windows.Forms.Application.DoEvents();
+
+                Assert.Equal("3,00", shown["ProfitFactor"]);
+                Assert.Equal("03.03.2020", shown["PeriodFrom"]);
+            }
         }
 
         private sealed class Robots : IMTSManager
