@@ -816,10 +816,15 @@ namespace MTS
             }
         }
 
+        /// <summary>
+        /// A fill moves the position: the saved robot keeps it (a restart restores what it holds).
+        /// </summary>
         private void SignalProcessor_CurrentStateChanged(enumOperationState operationState, SignalPoint signal, DateTime time, double price, int size)
         {
             stateProcessor.UpdateStateAndSignal(operationState, signal, time, price, size);
             CurrentStateChangedPostAction(signal);
+            if (!IsTest)
+                MtsObjectsFactory.Instance.GetWorkerSaver().UpdateWorker(this);
         }
 
         /// <summary>
@@ -881,6 +886,8 @@ namespace MTS
             reportProcessor.SetStartCapital(StartCapital);
             if (currentPosition != 0 && signalProcessor.Signals.Count == 0)
             {
+                // the initial signal's fill brings the saved position (it was counted twice)
+                stateProcessor.Init(0);
                 signalProcessor.InitializeWorker(averagePrice, currentPosition);
                 return true;
             }

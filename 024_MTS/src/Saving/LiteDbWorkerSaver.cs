@@ -39,8 +39,9 @@ namespace MTS.Saving
         LiteDatabase GetDbConnection()
         {
             // Only the file name is used by the format string; the second argument has no
-            // placeholder and is ignored.
-            return new LiteDatabase(String.Format(@"filename={0};", DbFileName, System.Reflection.Assembly.GetCallingAssembly().ManifestModule.ScopeName));
+            // placeholder and is ignored. Shared, as LiteDB 4 opened a file: each GetWorkerSaver
+            // is a saver of its own (a robot saves after its signal and after its fill).
+            return new LiteDatabase(String.Format(@"filename={0};connection=shared", DbFileName, System.Reflection.Assembly.GetCallingAssembly().ManifestModule.ScopeName));
         }
         #endregion
 

@@ -155,6 +155,24 @@ namespace DormeVio.Tests.MTS
             Assert.Equal(1, robot.CurrentPosition);
         }
 
+        // A robot's fill moves its position: the robot restored from the saved robots holds it.
+        [Fact]
+        public void Robot_position_after_a_fill_is_back_after_a_restart()
+        {
+            var saver = MtsObjectsFactory.Instance.GetWorkerSaver();
+            var robot = new MTSWorkerAdviser(global::MTS.WorkerHelper.WorkerConstructorParams.Empty, RunTest()) { MTSID = new Random().Next(1000, 1000000) };
+            robot.AddSecurity(robot.TradingSecurity);
+            robot.StateOfWork = WorkingStates.RobotStarted;
+            saver.AddWorker(robot);
+            robot.ProcessSignal(Day0, 100, AvailableActions.BuyLong, 1);
+            saver.WaitSaver(200).Wait();
+
+            Assert.True(robot.QuotesUpdated(new FinInfoEntity { IdFI = IdFi, Bid = 99.99, Ask = 100.01, Last = 100 }));
+
+            Assert.True(global::DormeVio.Tests.GUI.SignedInTerminal.WaitFor(
+                () => saver.GetAllWorkers().Single(w => w.MTSID == robot.MTSID).CurrentPosition == 1));
+        }
+
         // The report window opened before the test shows the summary figures its trades give
         // (a win of 3 and a loss of 1: profit factor 3, period from the first entry).
         [Fact]
