@@ -18,6 +18,16 @@ namespace MTS
 
         private readonly ReadOnlyCollection<OrderType> typesForRecommendation;
 
+        /// <summary>
+        /// Orders are made as the real robots make them; a recommendation carries a limit or a
+        /// stop price, so only limit and stop orders are recommended.
+        /// </summary>
+        public BrokerReportSender()
+        {
+            this.orderManager = new RealOrderManager();
+            this.typesForRecommendation = new ReadOnlyCollection<OrderType>(new[] { OrderType.Limit, OrderType.Stop });
+        }
+
         public void SendRecommendation(SignalPoint signalPoint, OrderDirection orderDirection, OrderType ordType, LifeTime lifeTime, AdsSecurity tradingSecurity, double additionalPrice, int idSubAccount)
         {
             // A signal with no comment text sends nothing at all.

@@ -158,6 +158,11 @@ namespace FrontEnd
                 case ChatMessageEntity message when session.Authorized && session.Zone == FrontEndType.Trade:
                     SendToChat(Chat.Send(message));
                     break;
+                // a recommendation reaches its chat group as a message with its comment (group 0: the user's own chat)
+                case BrokerRecommendationEntity recommendation when session.Authorized && session.Zone == FrontEndType.Trade:
+                    SendToChat(Chat.Send(new ChatMessageEntity { Text = recommendation.Comment, IdChatGroup = recommendation.IdChatGroup,
+                        IdRecipient = recommendation.IdChatGroup == 0 ? Chat.User.IdChatUser : 0, RecipientNickname = Chat.User.NickName }));
+                    break;
                 case ArchiveRequestEntity request when session.Authorized:
                     session.Send(Market.History(request));
                     break;

@@ -60,7 +60,7 @@ namespace DormeVio.Tests.MTS
             return new MTSItem(script, null, null, ScriptsManager.Instance);
         }
 
-        private MTSWorkerTesting RunTest(Dictionary<string, Dictionary<long, OhlcvDataPointEntity>> bars = null, Action<MTSWorkerTesting> beforeRun = null)
+        internal MTSWorkerTesting RunTest(Dictionary<string, Dictionary<long, OhlcvDataPointEntity>> bars = null, Action<MTSWorkerTesting> beforeRun = null)
         {
             var item = Compile(Source);
             item.AddInput(new AdsInput("Input1", (int)DataPointsEnum.DpOhlcv, 1440, IdFi) { IsForTrading = true });
