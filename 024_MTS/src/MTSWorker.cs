@@ -884,7 +884,8 @@ namespace MTS
             signalProcessor.LoadTrades();
             stateProcessor.Init(currentPosition);
             reportProcessor.SetStartCapital(StartCapital);
-            if (currentPosition != 0 && signalProcessor.Signals.Count == 0)
+            // a tested robot's signals come from its report file after it (none is made up here)
+            if (currentPosition != 0 && signalProcessor.Signals.Count == 0 && !IsTest)
             {
                 // the initial signal's fill brings the saved position (it was counted twice)
                 stateProcessor.Init(0);
