@@ -163,6 +163,8 @@ namespace MTS
                 if (!worker.IsTest)
                 {
                     SubscriptionManager.Instance.SubscribeStream(SubscribeFilterType.Quotes, worker.TradingSecurity.IdFI);
+                    // its lot and price step (the security is ready for orders and recommendations)
+                    SubscriptionManager.Instance.SubscribeStream(SubscribeFilterType.FinInfoExt, worker.TradingSecurity.IdFI);
                 }
             }
 

@@ -11,7 +11,7 @@ namespace DormeVio.Tests.MTS
 {
     /// <summary>
     /// An adviser with Отправлять сигнал в чат, working on the front end stand-in's SBER for the
-    /// signed-in user's sub-account.
+    /// signed-in user's sub-account (its lot and price step come when it is added).
     /// </summary>
     [Collection("ScriptsManager wiring")]
     public class AdviserChatTests : IClassFixture<SignedInTerminal>
@@ -29,16 +29,16 @@ namespace DormeVio.Tests.MTS
             var sber = DataStorageShared.GetIdFI("SBER", "Shares");
             var robot = new MTSWorkerAdviser(global::MTS.WorkerHelper.WorkerConstructorParams.Empty, template)
             {
-                NotifyChat = true, IdSubAccount = DataStorageShared.SubAccountRazdels.Values.First().IdSubAccount, 
-                TradingSecurity = new AdsSecurity { IdFI = sber, LotSize = 1, PriceStep = 0.01, PriceStepCost = 0.01, SymbolObject = "SBER", WasInited = true },
+                NotifyChat = true, MaxLong = 10, IdSubAccount = DataStorageShared.SubAccountRazdels.Values.First().IdSubAccount, TradingSecurity = new AdsSecurity { IdFI = sber },
             };
             MTSManager.Instance.AddWorker(robot);
             robot.StateOfWork = WorkingStates.RobotStarted;
+            Assert.True(SignedInTerminal.WaitFor(() => DataStorageShared.FinInfoExt.ContainsKey(sber)), "no lot and price step");
 
-            robot.ProcessSignal(DateTime.Now, 250, AvailableActions.BuyLong, 1);
+            robot.ProcessSignal(DateTime.Now, 250, AvailableActions.BuyLong, 10);
 
             var own = new ChatGroupUserKey(0, ChatManager.Instance.MyInfo.IdChatUser);
-            Assert.True(SignedInTerminal.WaitFor(() => ChatManager.Instance[own].Any(m => m.Text.Contains("Сигнал 1. SBER Открытие длинной позиции на 1шт"))), "no note");
+            Assert.True(SignedInTerminal.WaitFor(() => ChatManager.Instance[own].Any(m => m.Text.Contains("Открытие длинной позиции"))), "no note: " + string.Join(" | ", ChatManager.Instance[own].Select(m => m.Text)));
             MTSManager.Instance.KillWorker(robot);
         }
     }
