@@ -396,7 +396,8 @@ namespace DormeVio.Tests.GUI
             {
                 var chart = (ChartingControl)chartForm.control;
                 var handle = chart.Handle;
-                Func<double> held = () => global::Core.Managers.PositionManager.Instance.Positions.Values.Where(p => p.IdObject == 101).Sum(p => p.TorgPos);
+                var positions = global::Core.Managers.PositionManager.Instance.Positions;
+                Func<double> held = () => { lock (positions.Locker) return positions.Values.Where(p => p.IdObject == 101).Sum(p => p.TorgPos); };
                 var buy = global::Core.OrderSendManager.TryCreateOrder(OrderType.Market, OrderDirection.Buy, sber, "EQxx", 2, null, true, LifeTime.Day);
                 global::Core.OrderSendManager.SendOrder(buy);
                 Assert.True(SignedInTerminal.WaitFor(() => held() != 0 && chart.OrderModule.Position == held() / 10), "the chart has not the position " + held());
