@@ -302,6 +302,15 @@ namespace DormeVio.Tests.GUI
                 Assert.NotNull(number);
                 Func<OrderEntityEx> order = () => global::Core.OrdersManager.Instance.GetOrderByClientNumEDocument(number);
                 Assert.True(SignedInTerminal.WaitFor(() => order() != null && chart.ActiveOrders.Values.Any(o => o.Order.NumEDocument == order().NumEDocument)), "the order is not on the chart");
+                // a chart opened after it shows it once Торговля is on
+                using (var laterForm = new BaseForm(FormType.Chart, new Filter(sber), false, false))
+                {
+                    var later = (ChartingControl)laterForm.control;
+                    handle = later.Handle;
+                    Assert.True(SignedInTerminal.WaitFor(() => later.GetMasters().Count > 0), "the later chart has no instrument");
+                    later.OrderModule.TradingStateChanged();
+                    Assert.True(SignedInTerminal.WaitFor(() => later.ActiveOrders.Values.Any(o => o.Order.NumEDocument == order().NumEDocument)), "a working order is not on a later chart");
+                }
 
                 chart.OrderModule.DoCancel();
                 Assert.True(SignedInTerminal.WaitFor(() => order().IdOrderStatus == OrderStatus.Cancelled && chart.ActiveOrders.Values.Count == 0), "the order is not cancelled from the chart");
