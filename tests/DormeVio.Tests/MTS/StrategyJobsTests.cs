@@ -62,23 +62,28 @@ namespace DormeVio.Tests.MTS
 
         internal MTSWorkerTesting RunTest(Dictionary<string, Dictionary<long, OhlcvDataPointEntity>> bars = null, Action<MTSWorkerTesting> beforeRun = null)
         {
-            var item = Compile(Source);
+            var worker = NewWorker(Source, 2);
+            // By default BacktestTests' four daily bars: one trade, bought at 101 and sold at 98.
+            beforeRun?.Invoke(worker);
+            new MTSTestOptimize(worker, bars ?? BacktestTests.Bars(), null, null).RunTestTaskNotShowReport();
+            return worker;
+        }
+
+        private MTSWorkerTesting NewWorker(string source, int maxLong)
+        {
+            var item = Compile(source);
             item.AddInput(new AdsInput("Input1", (int)DataPointsEnum.DpOhlcv, 1440, IdFi) { IsForTrading = true });
             item.AddParameter(new AdsFuncParameter("Lots", enumAllowedTypes.Double, 1d));
-            var worker = new MTSWorkerTesting(Guid.NewGuid(), item)
+            return new MTSWorkerTesting(Guid.NewGuid(), item)
             {
                 TradingSecurity = new AdsSecurity { IdFI = IdFi, LotSize = 1, PriceStep = 0.01, PriceStepCost = 0.01, SymbolObject = "TST", WasInited = true },
                 LimitType = LimitsControl.ByQuantity,
-                MaxLong = 2,
+                MaxLong = maxLong,
                 StartCapital = 1000,
                 HistoryStart = Day0,
                 HistoryEnd = Day0.AddDays(10),
                 ReportType = ReportType.Fifo
             };
-            // By default BacktestTests' four daily bars: one trade, bought at 101 and sold at 98.
-            beforeRun?.Invoke(worker);
-            new MTSTestOptimize(worker, bars ?? BacktestTests.Bars(), null, null).RunTestTaskNotShowReport();
-            return worker;
         }
 
         private static Dictionary<string, Dictionary<long, OhlcvDataPointEntity>> Bars(double[] closes)
@@ -95,6 +100,22 @@ namespace DormeVio.Tests.MTS
 
             var strategy = (ScriptedStrategy)item.Binary.CreateObject(null, null);
             Assert.Equal(new[] { "Lots" }, strategy.GetParameters().Select(p => p.parName));
+        }
+
+        // An optimization's pooled runs each read their own value: one trade of -3 a lot on 1000.
+        [Fact]
+        public void Optimization_of_a_script_gives_each_value_its_own_result()
+        {
+            var worker = NewWorker(Source.Replace("LongLimit = 2", "LongLimit = 3"), 3);
+            var grid = new List<OptimizatonParameters>
+            {
+                new OptimizatonParameters { Name = "Lots", Minimum = 1, Maximum = 3, Step = 1, Selected = true }
+            };
+
+            var results = new MTSTestOptimize(worker, BacktestTests.Bars(), null, MTSManager.Instance).DoOptimization(grid, false);
+
+            Assert.Equal(new[] { -0.3, -0.6, -0.9 }, results.OrderBy(r => r.Parameters[0])
+                .Select(r => Math.Round(r.Report[OptimizationResult.Kind.YieldPercent], 6)));
         }
 
         // A tested strategy's report, saved to a file, loads back with its trade.
