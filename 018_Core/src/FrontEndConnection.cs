@@ -314,12 +314,16 @@ namespace Core
                 return;
             }
             var level2Connection = ConnectionManager.Instance[FrontEndType.Orders];
+            // With no Orders zone the orders snapshot comes with the sign-in's requests, replacing
+            // the orders held (as the Orders zone's sign-in does).
             if (level2Connection == null)
             {
+                OrdersManager.Instance.Clear();
+                CoreHelper.Subscribe(subscEntity, EntityType.OrdersTablePart);
                 return;
             }
-            // Orders are requested here only while the Orders zone is authorized and its init has
-            // not yet finished.
+            // With an Orders zone, orders are requested here only while it is authorized and its
+            // init has not yet finished.
             if (level2Connection.Status == ConnectionStatus.Authorized &&
                 !OrdersManager.Instance.IsInitFinished)
             {

@@ -41,6 +41,11 @@ namespace DormeVio.Tests.GUI
 				ConnectionInfo.Instance.ConnectionIPs[host.Key] = new List<ConnectionIP> { new ConnectionIP(host.Value) };
 			if (global::GUI.MainForm.Instance == null)
 				new global::GUI.MainForm(null).PreLoad();
+			SignIn();
+		}
+
+		public static void SignIn()
+		{
 			var request = new AuthenticationRequestEntity
 			{
 				ClientIp = "unknown", Login = Login, Password = "secret", ClientVersion = "1.0", DeveloperCode = "0_DEVELOPER-CODE-PLACEHOLDER",
@@ -119,6 +124,29 @@ namespace DormeVio.Tests.GUI
 		public OrdersTests(SignedInTerminal terminal)
 		{
 			_terminal = terminal;
+		}
+
+		// A restart (the terminal holds no orders), Заявки opened, a second sign-in: the window lists
+		// the day's orders from the sign-in's snapshot, each once, and cancels a working one.
+		[Fact]
+		public void Sign_in_lists_the_days_orders_once()
+		{
+			var filled = WaitForStatus(SendFromTicket(1001, 10, (decimal)QuotesManager.Instance.GetPrice(1001, PriceControlType.Ask) + 1), OrderStatus.Filled);
+			var working = WaitForStatus(SendFromTicket(1001, 20, 100), OrderStatus.Accepted);
+			ADConnection.Instance.Disconnect();
+			OrdersManager.Instance.Clear();
+			SignedInTerminal.SignIn();
+			using (var form = new BaseForm(global::GUI.FormType.Orders, new global::GUI.Filter(), false, false))
+			{
+				ADConnection.Instance.Disconnect();
+				SignedInTerminal.SignIn();
+				Func<OrderEntityEx, string> state = o => string.Join(",", Rows(form).Rows.Cast<System.Data.DataRow>().Where(r => (long)r["NumEDocument"] == o.NumEDocument).Select(r => r["IdOrderStatus"]));
+				Assert.True(SignedInTerminal.WaitFor(() => OrdersManager.Instance.IsInitFinished && state(filled) == "Filled" && state(working) == "Accepted"), "listed: " + state(filled) + " / " + state(working));
+				var view = (DevExpress.XtraGrid.Views.Grid.GridView)((global::GUI.OrdersControl)form.control).GridControl.MainView;
+				typeof(global::GUI.OrdersControl).GetMethod("OnRowCellClick", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(form.control, new object[] { view, new DevExpress.XtraGrid.Views.Grid.RowCellClickEventArgs(
+					new MouseEventArgs(MouseButtons.Left, 1, 0, 0, 0), view.LocateByValue("NumEDocument", working.NumEDocument), SignedInTerminal.Field<DevExpress.XtraGrid.Columns.GridColumn>(form.control, "Delete")) });
+				WaitForStatus(working.ClientNumEDocument, OrderStatus.Cancelled);
+			}
 		}
 
 		// Торговый приказ: a limit buy of SBER above the ask fills, a market buy fills, quantity 0
