@@ -508,16 +508,23 @@ namespace GUI.Charting
             // Trading on, the order panel is shown and the chart's orders and position are drawn in its trading area.
             _chartEngine.ShowTradingObjects = _chartEngine.ShowTradingObjects == ShowTradingModes.No ? ShowTradingModes.Orders | ShowTradingModes.Position : ShowTradingModes.No;
             OrderModule.Visible = _chartEngine.ShowTradingObjects != ShowTradingModes.No;
-            // The orders working before it are taken at once; later ones come as they change.
-            if (_chartEngine.ShowTradingObjects != ShowTradingModes.No)
-            {
-                List<OrderEntityEx> working;
-                lock (OrdersManager.Instance.AllOrders.Locker)
-                    working = OrdersManager.Instance.AllOrders.Values.Where(o => o.IsActive()).ToList();
-                foreach (var order in working)
-                    OrdersManager_OrderUpdatedByIdFI(OrdersManager.GetIdFI(order), DataStorageShared.SubAccountRazdels.Primary[order.IdRazdel]?.CodeSubAccount, order);
-            }
+            TakeWorkingOrders();
             ChartInvalidate();
+        }
+
+        /// <summary>
+        /// Trading on, the working orders of the chart's instruments are taken at once; later ones
+        /// come as they change.
+        /// </summary>
+        private void TakeWorkingOrders()
+        {
+            if (_chartEngine.ShowTradingObjects == ShowTradingModes.No)
+                return;
+            List<OrderEntityEx> working;
+            lock (OrdersManager.Instance.AllOrders.Locker)
+                working = OrdersManager.Instance.AllOrders.Values.Where(o => o.IsActive()).ToList();
+            foreach (var order in working)
+                OrdersManager_OrderUpdatedByIdFI(OrdersManager.GetIdFI(order), DataStorageShared.SubAccountRazdels.Primary[order.IdRazdel]?.CodeSubAccount, order);
         }
         private void PriceChanged() { ChartInvalidate(); }
         private void SellStateChanged() { ChartInvalidate(); }

@@ -473,6 +473,10 @@ namespace GUI.Charting
             ClearOneSeries(master.SystemId, "ReplaceMaster");
             Subscribe2(newIdFI.ToString(), (DataPointsEnum)(sbyte)master.dataKind, true, false, true, master, false, safe);
             LoadMaster(master);
+            // The chart's orders follow its instrument: the old one's leave, the new one's working ones come.
+            foreach (var order in ActiveOrders.Values.Where(o => o.IdFI == oldIdFI).ToList())
+                ActiveOrders.Remove(order);
+            TakeWorkingOrders();
         }
 
         public Color GetNextColor4Indicator(TorlafenColorsCategory category)

@@ -317,6 +317,28 @@ namespace DormeVio.Tests.GUI
             }
         }
 
+        // Торговля on, an SBER order drawn; Инструмент GAZP: the chart holds no SBER order (Снять
+        // заявки has none to cancel); back on SBER it holds it again and cancels it.
+        [Fact]
+        public void Chart_orders_follow_its_instrument()
+        {
+            using (var chartForm = new BaseForm(FormType.Chart, new Filter(1001), false, false))
+            {
+                var chart = (ChartingControl)chartForm.control;
+                var handle = chart.Handle;
+                chart.OrderModule.TradingStateChanged();
+                var number = global::Core.OrderSendManager.SendOrder(global::Core.OrderSendManager.TryCreateOrder(OrderType.Limit, OrderDirection.Buy, 1001, "EQxx", 1, new[] { 100.0 }, true, LifeTime.Day));
+                Func<bool> shown = () => chart.ActiveOrders.Values.Any(o => o.Order.ClientNumEDocument == number);
+                Assert.True(SignedInTerminal.WaitFor(shown), "the order is not on the chart");
+                chartForm.Filter = new Filter(1002);
+                Assert.Empty(chart.ActiveOrders.Values.Where(o => o.IdFI == 1001));
+                chartForm.Filter = new Filter(1001);
+                Assert.True(shown(), "the order is not on the chart again");
+                chart.OrderModule.DoCancel();
+                Assert.True(SignedInTerminal.WaitFor(() => global::Core.OrdersManager.Instance.GetOrderByClientNumEDocument(number).IdOrderStatus == OrderStatus.Cancelled), "not cancelled");
+            }
+        }
+
         // With no other window on GAZP the chart asks for its trades: a trade of the market is its
         // last bar; closed, it lets them go.
         [Fact]
