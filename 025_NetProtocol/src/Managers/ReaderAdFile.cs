@@ -25,9 +25,9 @@ namespace NetProtocol.Managers
 
         private readonly ConcurrentDictionary<ushort, Mapping> _cacheMappingByCode = new ConcurrentDictionary<ushort, Mapping>();
 
-        private static Version _version;
+        private Version _version;
 
-        private static Version _maxVersion;
+        private Version _maxVersion;
 
         public static volatile bool DesignMode;
 		#endregion
@@ -86,8 +86,8 @@ namespace NetProtocol.Managers
         }
         public Version GetVersion(string fileName)
         {
-            // The parsed version is static, so the first file read wins for every instance and
-            // later calls ignore fileName; a missing or unparsable attribute is not cached and is
+            // The parsed version is kept per instance (each load of the file makes its own reader),
+            // so later calls ignore fileName; a missing or unparsable attribute is not cached and is
             // reread each time.
             if (_version != null)
             {
@@ -108,7 +108,7 @@ namespace NetProtocol.Managers
         }
         public Version GetMaxVersion(string fileName)
         {
-            // Cached statically like _version: the first successful read is returned for any later
+            // Cached like _version: the instance's first successful read is returned for any later
             // file name.
             if (_maxVersion != null)
             {

@@ -1,7 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
+using System.IO;
 using System.Linq;
+using System.Threading;
 using System.Windows.Forms;
 using Core;
 using GUI;
@@ -45,6 +47,50 @@ namespace DormeVio.Tests.GUI
                 Assert.NotNull(form);
                 Assert.Contains(form.Controls.OfType<Control>(), c => c.Text == $"Доступна новая версия {newer}.");
                 form.Close();
+            }
+        }
+
+        // A newer protocol and connection file in the list: each is saved once over a backup of the old one
+        // (saving the connection file asks the list again, which must see the protocol just loaded).
+        [Fact]
+        public void A_newer_protocol_is_saved_once_and_its_backup_is_the_old_file()
+        {
+            DormeVio.Tests.Core.CoreSetup.Prepare();
+            string protocol = ApplicationInfo.ProtocolPath, connection = ApplicationInfo.ConnectionPath, old = File.ReadAllText(protocol);
+            var circuit = ApplicationInfo.ActiveCircuit;
+            int checks = 0;
+            Action<WorkingCircuit> checkDone = c => Interlocked.Increment(ref checks);
+            ApplicationInfo.OnCircuitCancelled += checkDone;
+            try
+            {
+                using (var web = new WebApiServer(new JArray(), new Dictionary<string, string>(), 8080))
+                {
+                    web.Versions = new JObject { ["NORMAL"] = new JArray(
+                        new JObject { ["SoftwareType"] = "Protocol", ["Version"] = "1.1", ["file"] = protocol },
+                        new JObject { ["SoftwareType"] = "Connection", ["Version"] = "1.2", ["file"] = Path.Combine(SELRABEX.Common.Helpers.ApplicationPaths.ApplicationDefaultFolders, "Config", "ConnectionInfo.cfg") }) };
+                    web.Start();
+                    // as at the start: no circuit yet
+                    ApplicationInfo.SetActiveCircuit(WorkingCircuit.Unknown, false);
+                    ConnectionInfo.Instance.Load();
+                    var watch = Stopwatch.StartNew();
+                    while (checks < 2 && watch.Elapsed < TimeSpan.FromSeconds(15))
+                        Thread.Sleep(50);
+                }
+                Assert.Equal("1.0", (string)System.Xml.Linq.XDocument.Load(protocol + ".bak").Root.Attribute("version"));
+                Assert.Equal("1.1", (string)System.Xml.Linq.XDocument.Load(protocol).Root.Attribute("version"));
+                Assert.Equal(new Version(1, 2), ConnectionInfo.Instance.Version);
+            }
+            finally
+            {
+                ApplicationInfo.OnCircuitCancelled -= checkDone;
+                File.WriteAllText(protocol, old);
+                File.Delete(protocol + ".bak");
+                if (File.Exists(connection + ".bak"))
+                    File.Copy(connection + ".bak", connection, true);
+                File.Delete(connection + ".bak");
+                SELRABEX.Common.Helpers.Packer.Initialize(protocol);
+                ConnectionInfo.Instance.Load();
+                ApplicationInfo.SetActiveCircuit(circuit, false);
             }
         }
     }
