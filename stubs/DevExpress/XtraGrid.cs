@@ -299,7 +299,9 @@ namespace DevExpress.XtraGrid
             if (RowCount != n)
             {
                 rebuilding = true;
-                try { RowCount = n; } finally { rebuilding = false; }
+                // a current cell whose row goes is dropped first: the grid would move it up row by row and scroll
+                // to it (its scroll bar hidden once the rows left fit), and a refill keeps the view's TopRowIndex
+                try { if (CurrentCell?.RowIndex >= n) CurrentCell = null; RowCount = n; } finally { rebuilding = false; }
                 SyncFocus();
             }
             Invalidate();

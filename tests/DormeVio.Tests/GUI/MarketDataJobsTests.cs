@@ -214,6 +214,35 @@ namespace DormeVio.Tests.GUI
             }
         }
 
+        // The scalper's book (Создать окно > Скальперский стакан), centred: a level clicked by the mouse opens
+        // the ticket and the book stays centred through its refills.
+        [Fact]
+        public void A_level_clicked_in_the_centred_book_leaves_it_centred()
+        {
+            using (var form = new BaseForm(global::GUI.FormType.Queue, new Filter(Gazp), false, false) { ClientSize = new System.Drawing.Size(300, 160) })
+            {
+                form.Show();
+                var queue = (global::GUI.QueueControl)form.control;
+                var grid = All<DataGridView>(queue).Single();
+                Assert.True(SignedInTerminal.WaitFor(() => Rows(queue).Count >= 10 && grid.Controls.OfType<VScrollBar>().Any(b => b.Visible)), "no levels over the window");
+                queue.CenterQueue();
+                int top = grid.FirstDisplayedScrollingRowIndex, level = top + 2;
+                Assert.True(top > 0, "not centred");
+                var before = Application.OpenForms.OfType<BaseForm>().ToList();
+                var cell = grid.GetCellDisplayRectangle(1, level, false);
+                foreach (var name in new[] { "OnMouseDown", "OnMouseClick", "OnMouseUp" })
+                    typeof(DataGridView).GetMethod(name, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                        .Invoke(grid, new object[] { new MouseEventArgs(MouseButtons.Left, 1, cell.X + 5, cell.Y + 5, 0) });
+                using (var ticketForm = Application.OpenForms.OfType<BaseForm>().Except(before).Single())
+                {
+                    var prices = Rows(queue)[0]["Price"];
+                    Assert.True(SignedInTerminal.WaitFor(() => !Equals(Rows(queue)[0]["Price"], prices)), "the book does not refill");
+                    Application.DoEvents();
+                    Assert.Equal(top, grid.FirstDisplayedScrollingRowIndex);
+                }
+            }
+        }
+
         // The news window subscribes the news: the headlines come, and an item's text on request.
         [Fact]
         public void News_window_gets_the_headlines_and_their_text()
