@@ -33,6 +33,7 @@ namespace GUI {
 	using Newtonsoft.Json;
 	using Core;
 	using Core.Managers;
+	using Core.Model.ClientMessages;
 	using GUI.Charting;
 	using GUI.Services;
 	using GUI.Views.Forms;
@@ -188,6 +189,8 @@ namespace GUI {
             ADConnection.Instance.OnFrontEndConnectionStatusChanged += OnFrontEndConnectionStatusChanged;
             ADCore.Instance.OnTableLoadedDelayed += OnTableLoaded;
             InvestIdeaManager.Instance.IdeasAdded += OnIdeasAdded;
+            Notifications.Instance.NewMessage += OnNewMessage;
+            NewsManager.Instance.NewsReceived += OnNewsReceived;
             HotkeyService.Instance.Action += OnHotkeyAction;
             // the GUI's data pump: positions and balances are computed from the start
             _ = Engine.Instance;
@@ -714,7 +717,77 @@ namespace GUI {
                 InvestIdeasNotificationButton.Visible = true;
                 // it lies on the form under the bar's panel, which covers it
                 InvestIdeasNotificationButton.BringToFront();
+                if (AppConfig.Appearance.PopupInvestIdesMessages)
+                    ShowPopup(new NewPopupMessage { DisplayName = "Идеи и аналитика", Name = "Ideas" }, "Новых идей: " + count,
+                        new ClientMessageOptions { NotificationClickAction = () => InvestIdeasNotificationButton_Click(null, null) });
             });
+        }
+
+        /// <summary>
+        /// The pop-up messages on screen; they stand by their Order.
+        /// </summary>
+        private readonly List<PopupMessage> _popups = new List<PopupMessage>();
+        private int _popupOrder;
+
+        /// <summary>
+        /// Pop-up, error and warning messages pop up, and the trading ones (the trade server's) too where
+        /// PopupTradingMessages is set; never one marked DisablePopup.
+        /// </summary>
+        private void OnNewMessage(ClientMessageEntity message, ClientMessageOptions messageOptions)
+        {
+            var flags = message.ClientMessageFlags;
+            if ((flags & ClientMessageFlags.DisablePopup) != 0 || (flags & (ClientMessageFlags.PopUp | ClientMessageFlags.Error | ClientMessageFlags.Warning)) == 0
+                && !(message.MessageId == Messages.TradeMessage && AppConfig.Appearance.PopupTradingMessages))
+                return;
+            var caption = (flags & ClientMessageFlags.Error) != 0 ? "Ошибка" : (flags & ClientMessageFlags.Warning) != 0 ? "Предупреждение" : "Системное сообщение";
+            var text = ADMessages.Instance.GetMessage(message).Text;
+            InvokeAction(() => ShowPopup(new NewPopupMessage { DisplayName = caption, Name = caption }, text, messageOptions));
+        }
+
+        /// <summary>
+        /// A news item that arrives after the first load pops up with its headline where PopupNews is set;
+        /// a click on it opens the news.
+        /// </summary>
+        private void OnNewsReceived(NewsEntity news)
+        {
+            if (AppConfig.Appearance.PopupNews)
+                InvokeAction(() => ShowPopup(new NewPopupMessage { DisplayName = "Новости", Name = "News" + news.IdNews, IdNews = news.IdNews }, news.SubjectNews, null));
+        }
+
+        /// <summary>
+        /// With Всплывающие сообщения on: the text goes to the open pop-up of its kind where messages share
+        /// a window (PopupMessageInNewWindow off), else to a new pop-up after the others.
+        /// </summary>
+        private void ShowPopup(NewPopupMessage kind, string text, ClientMessageOptions messageOptions)
+        {
+            if (!AppConfig.Appearance.PopupMessageEnabled || Closing)
+                return;
+            var popup = AppConfig.Appearance.PopupMessageInNewWindow ? null : _popups.FirstOrDefault(p => p.FormName == kind.Name);
+            if (popup == null)
+            {
+                popup = new PopupMessage(messageOptions?.NotificationClickAction) { Order = ++_popupOrder };
+                popup.InitWindow(kind, (m, o) => o?.CaptionImage, (s, e) => { _popups.Remove(popup); StackPopups(); }, (s, e) => StackPopups(), messageOptions);
+                _popups.Add(popup);
+            }
+            popup.AddMessage(text);
+            popup.RefreshMessage();
+            popup.ShowInactive();
+        }
+
+        /// <summary>
+        /// The pop-ups stand one above the other by Order at the right of the screen's working area, from its
+        /// top (PopupTopRight) or from its bottom up; again whenever one grows or closes.
+        /// </summary>
+        private void StackPopups()
+        {
+            var area = Screen.FromControl(this).WorkingArea;
+            bool top = AppConfig.Appearance.PopupTopRight;
+            int y = top ? area.Top : area.Bottom;
+            foreach (var popup in _popups.OrderBy(p => p.Order))
+            {
+                popup.Location = new Point(area.Right - popup.Width, top ? y : y - popup.Height);
+                y += top ? popup.Height : -popup.Height;
+            }
         }
 
         private void InvestIdeasNotificationButton_Click(object sender, EventArgs e)

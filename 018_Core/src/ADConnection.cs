@@ -539,7 +539,7 @@ namespace Core
                 /*Нет соединения с сервером*/
                 Status = LogicConnectionStatus.LoggedOff;
 
-                var message = new ClientMessageEntity(userCredentials.MessageId);
+                var message = new ClientMessageEntity(userCredentials.MessageId, new object[] { }, ClientMessageFlags.Show | ClientMessageFlags.Error);
                 Notifications.Instance.AddMessage(message);
                 TorlafenMetricaService.Instance.TrackError(message);
 

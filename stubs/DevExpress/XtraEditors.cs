@@ -170,8 +170,17 @@ namespace DevExpress.XtraEditors
         public LabelAutoSizeMode AutoSizeMode
         {
             get { return autoSizeMode; }
-            set { autoSizeMode = value; AutoSize = value == LabelAutoSizeMode.Horizontal || value == LabelAutoSizeMode.Default; }
+            set { autoSizeMode = value; AutoSize = value == LabelAutoSizeMode.Horizontal || value == LabelAutoSizeMode.Default; FitHeight(); }
         }
+        // Vertical: the width stays, the height follows the text (wrapped at the width) and the font.
+        void FitHeight()
+        {
+            if (autoSizeMode == LabelAutoSizeMode.Vertical)
+                Height = GetPreferredSize(new Size(Width, 0)).Height;
+        }
+        protected override void OnTextChanged(EventArgs e) { base.OnTextChanged(e); FitHeight(); }
+        protected override void OnFontChanged(EventArgs e) { base.OnFontChanged(e); FitHeight(); }
+        protected override void OnResize(EventArgs e) { base.OnResize(e); FitHeight(); }
         void ApplyAppearance()
         {
             Look.Apply(this, Appearance);

@@ -34,9 +34,9 @@ namespace FrontEnd
         };
 
         /// <summary>
-        /// A few news items of the day (headline, body) on one news flow.
+        /// A few news items of the day (headline, body) on one news flow, and those typed in since.
         /// </summary>
-        private static readonly string[][] News =
+        private readonly List<string[]> News = new List<string[]>
         {
             new[] { "SBER: board recommends dividends", "The board of directors recommended a dividend for the year; the meeting of shareholders will decide." },
             new[] { "GAZP: exports grow", "Gas exports rose in the last quarter against the quarter before." },
@@ -146,7 +146,7 @@ namespace FrontEnd
                         list.Add(new NewsEntity { Operation = Operation.Clean, DtNews = DateTime.Now });
                         return list;
                     case EntityType.NewsDetail:
-                        list.AddRange(keys.Where(k => k > 0 && k <= News.Length).Select(k => new NewsEntity { IdNews = k, IdNewsFlow = 1, DtNews = DateTime.Today.AddHours(9).AddMinutes((k - 1) * 15), SubjectNews = News[k - 1][0], BodyNews = News[k - 1][1], Operation = Operation.Replace, Version = k }));
+                        list.AddRange(keys.Where(k => k > 0 && k <= News.Count).Select(k => new NewsEntity { IdNews = k, IdNewsFlow = 1, DtNews = DateTime.Today.AddHours(9).AddMinutes((k - 1) * 15), SubjectNews = News[k - 1][0], BodyNews = News[k - 1][1], Operation = Operation.Replace, Version = k }));
                         return list;
                     case EntityType.FinInstrument:
                         list.AddRange(_instruments.Values.Select(i => new FinInstrumentEntity { IdFi = i.IdFi, IdObject = i.IdObject, IdMarketBoard = Board, Version = 1 }));
@@ -482,6 +482,19 @@ namespace FrontEnd
             foreach (var level in data)
                 level.Revision = instrument.Revision;
             return new OrderBookEntity { IdFI = instrument.IdFi, IdBoard = Board, Data = data, Count = data.Length, BaTime = DateTime.Now, Flags = InitFlagType.Init };
+        }
+
+        /// <summary>
+        /// A news item typed into the stand-in (its headline and body the line) goes to the readers of the
+        /// headlines as a new one.
+        /// </summary>
+        public void AddNews(string headline)
+        {
+            lock (_lock)
+            {
+                News.Add(new[] { headline, headline });
+                Emit(EntityType.NewsBrief, 0, new NewsEntity { IdNews = News.Count, IdNewsFlow = 1, DtNews = DateTime.Now, SubjectNews = headline, Operation = Operation.Insert, Version = News.Count });
+            }
         }
 
         /// <summary>

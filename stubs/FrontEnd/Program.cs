@@ -21,8 +21,10 @@ namespace FrontEnd
             using (var server = new FrontEndServer(args[0], args[1], port))
             {
                 server.Start();
-                Console.WriteLine($"front end stand-in on 127.0.0.1:{server.Port}; Enter stops it");
-                Console.ReadLine();
+                Console.WriteLine($"front end stand-in on 127.0.0.1:{server.Port}; each line typed is a new news item (its headline), an empty one stops it");
+                string line;
+                while (!string.IsNullOrEmpty(line = Console.ReadLine()))
+                    server.Market.AddNews(line);
             }
             return 0;
         }

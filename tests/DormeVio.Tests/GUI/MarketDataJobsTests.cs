@@ -25,8 +25,11 @@ namespace DormeVio.Tests.GUI
     {
         private const int Sber = 1001, Gazp = 1002, Lkoh = 1003;
 
+        private readonly SignedInTerminal _signedIn;
+
         public MarketDataJobsTests(SignedInTerminal signedIn)
         {
+            _signedIn = signedIn;
         }
 
         private static bool WaitFor(Func<bool> condition, int ms = 20000)
@@ -234,6 +237,26 @@ namespace DormeVio.Tests.GUI
             {
                 global::Core.Managers.NewsManager.Instance.OnNewsBodyUpdate -= onBody;
             }
+        }
+
+        // News that come after the first load pop up, each in its own window with its news id and
+        // headline, the second stacked above the first at the bottom right.
+        [Fact]
+        public void Arriving_news_pop_up_stacked()
+        {
+            // the news window subscribes the news
+            var news = new global::GUI.NewsControl(new BaseForm());
+            Assert.True(WaitFor(() => ((System.Collections.IList)news.GridControl.DataSource).Count >= 3), "no headlines in the window");
+            _signedIn.Server.Market.AddNews("First typed headline");
+            _signedIn.Server.Market.AddNews("Second typed headline");
+            Func<List<global::GUI.PopupMessage>> popups = () => Application.OpenForms.OfType<global::GUI.PopupMessage>().Where(p => p.IDNews > 3).OrderBy(p => p.Order).ToList();
+            Assert.True(SignedInTerminal.WaitFor(() => popups().Count == 2), "no news pop-ups");
+            var shown = popups();
+            Assert.Equal(new[] { "First typed headline", "Second typed headline" }, shown.Select(p => All<Label>(p).Single().Text));
+            Assert.Equal(new[] { "Новости", "Новости" }, shown.Select(p => All<GroupBox>(p).Single().Text));
+            Assert.Equal(shown[0].Top, shown[1].Bottom);
+            foreach (var popup in shown)
+                popup.Close();
         }
 
         // The option desk of SBER lists its calls and puts.
