@@ -760,7 +760,7 @@ namespace GUI {
         /// </summary>
         private void ShowPopup(NewPopupMessage kind, string text, ClientMessageOptions messageOptions)
         {
-            if (!AppConfig.Appearance.PopupMessageEnabled || Closing)
+            if (!AppConfig.Appearance.PopupMessageEnabled)
                 return;
             var popup = AppConfig.Appearance.PopupMessageInNewWindow ? null : _popups.FirstOrDefault(p => p.FormName == kind.Name);
             if (popup == null)
