@@ -28,6 +28,9 @@ namespace FrontEnd
         private readonly Dictionary<long, FrontEndType> _keys = new Dictionary<long, FrontEndType>();
         private readonly HashSet<string> _tokens = new HashSet<string>();
         private readonly Random _random = new Random();
+        // each sign-in gets its own order prefix, so the client numbers of a restarted terminal (counted again
+        // from 1) stay apart from the day's earlier orders
+        private int _signIns;
         private Timer _timer;
 
         public FrontEndServer(string login, string password, int port)
@@ -186,7 +189,7 @@ namespace FrontEnd
                 FullName = _login,
                 MessageId = Messages.Ok,
                 ProtocolVersion = Packer.GetVersion()?.ToString(),
-                OrderPrefix = "FE",
+                OrderPrefix = "FE" + Interlocked.Increment(ref _signIns),
                 AccessToken = Guid.NewGuid().ToString("N"),
                 RefreshToken = Guid.NewGuid().ToString("N"),
             };
