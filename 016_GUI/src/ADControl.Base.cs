@@ -96,8 +96,31 @@ namespace GUI
                     ((ADGridView)_gridControl.MainView).ShowPopup -= GridView_ShowPopup;
                 _gridControl = value;
                 if (_gridControl != null && _gridControl.MainView is ADGridView)
+                {
                     ((ADGridView)_gridControl.MainView).ShowPopup += GridView_ShowPopup;
+                    ((ADGridView)_gridControl.MainView).IncreaseFontSize += (s, e) => ChangeFontSize(1);
+                    ((ADGridView)_gridControl.MainView).DecreaseFontSize += (s, e) => ChangeFontSize(-1);
+                }
             }
+        }
+
+        /// <summary>
+        /// Ctrl + wheel over the grid: the table's font a point larger or smaller (a two-row
+        /// window's both rows, as FontModule sets them).
+        /// </summary>
+        private void ChangeFontSize(int delta)
+        {
+            var twoRows = this as ITwoRowsControl;
+            if (twoRows == null)
+            {
+                MainFontSize += delta;
+                return;
+            }
+            var settings = (TwoRowsControlHelper)twoRows.ControlSettings;
+            settings.ApplyFontToAll = true;
+            settings.FirstRowFontSize += delta;
+            settings.ApplyFontToAll = true;
+            settings.SecondRowFontSize += delta;
         }
 
         /// <summary>

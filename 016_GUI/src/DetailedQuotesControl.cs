@@ -70,6 +70,11 @@ namespace GUI
         [SaveInConfig] public Color ChartLineColor { get; set; } = Color.DeepSkyBlue;
         [SaveInConfig] public Color ChartRegionColor { get; set; } = Color.FromArgb(60, 30, 144, 255);
 
+        public override IEnumerable<PreferencesItem> GetPreferencesControls()
+        {
+            return new[] { PreferencesItem.Main(new DetailedQuoteFont()) };
+        }
+
         private void SetSecurity(int idFi)
         {
             if (idFi == _securityId)

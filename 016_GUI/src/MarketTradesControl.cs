@@ -79,6 +79,11 @@ namespace GUI
         [SaveInConfig] public bool AutoCleanQueue { get; set; }
         [SaveInConfig] public int AutoCleanQueueInterval { get; set; } = 60;
 
+        public override IEnumerable<PreferencesItem> GetPreferencesControls()
+        {
+            return new[] { PreferencesItem.Main(new MarketTradesControlMainPreferencesModule()) };
+        }
+
         private Filter ParentFilter
         {
             get { return BaseForm != null ? BaseForm.Filter : Filter; }

@@ -60,6 +60,11 @@ namespace GUI
             gridView.Appearance.FocusedCell.BackColor = _focusedCellColor;
         }
 
+        public override IEnumerable<PreferencesItem> GetPreferencesControls()
+        {
+            return new[] { PreferencesItem.Main(new GUI.Preferences.Modules.Individual.OptionDeskFocusedCellColorPreferencesModule()) };
+        }
+
         /// <summary>
         /// The options of the underlying's object: calls (PO) and puts (PI) whose base object it
         /// is, nearest expiration first.

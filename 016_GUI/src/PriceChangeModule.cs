@@ -19,6 +19,7 @@ namespace GUI
             colorEditBuyColor.Color = f.BuyColor;
             colorEditSellColor.Color = f.SellColor;
             checkEditHighlightRow.Checked = f.HighlightRow;
+            UseColorsForChangeColumns.Checked = f.UseColorsForChangeColumns;
             // Transparency is stored as a fraction and shown as a percent, truncated, so 0.257
             // shows as 25. The spin box accepts only 5 to 50.
             adSpinEdit1.Value = (int)(f.HighlightTransparency * 100);

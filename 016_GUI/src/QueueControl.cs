@@ -138,6 +138,11 @@ namespace GUI
             base.RefreshControl();
         }
 
+        public override IEnumerable<PreferencesItem> GetPreferencesControls()
+        {
+            return new[] { PreferencesItem.Main(new QueueMarketMoodPreferences(this)) };
+        }
+
         private void ApplyColors()
         {
             gridView.Appearance.Row.Font = MainRowFont;

@@ -15,5 +15,13 @@ namespace GUI
             ShowBuySellHistogram = false;
             TradesCount = 0;
         }
+
+        /// <summary>
+        /// No market mood here, so no page of its settings.
+        /// </summary>
+        public override System.Collections.Generic.IEnumerable<PreferencesItem> GetPreferencesControls()
+        {
+            return new PreferencesItem[0];
+        }
     }
 }

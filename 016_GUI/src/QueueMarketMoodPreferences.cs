@@ -6,7 +6,7 @@ namespace GUI;
 /// Preferences page for a QueueControl. FillParamsFromControl loads the control's current values
 /// into the editors, and Apply writes the edited values back.
 /// </summary>
-public class QueueMarketMoodPreferences : XtraUserControl, ControlPreferencesInterface
+public class QueueMarketMoodPreferences : XtraUserControl, ControlPreferencesInterface, IPreferencesModule
 {
     private System.ComponentModel.IContainer components;
 
@@ -129,6 +129,21 @@ public class QueueMarketMoodPreferences : XtraUserControl, ControlPreferencesInt
         }
 
         comboBoxBuySellRatioInterval.SelectedIndex = intervalIndex;
+    }
+
+    public void LoadSettings(BaseForm form)
+    {
+        FillParamsFromControl();
+    }
+
+    public void StoreSettings(BaseForm form)
+    {
+        Apply();
+    }
+
+    public System.Windows.Forms.Control GetControl()
+    {
+        return this;
     }
 
     /// <summary>

@@ -60,6 +60,7 @@ namespace GUI
                 _table.Columns.Add(name, typeof(int));
             foreach (var name in new[] { AllowOrderStatusName, NameObjectTypeName, Currency, AvailableMarketsName })
                 _table.Columns.Add(name, typeof(string));
+            _table.Columns.Add(PriceChangeLocalName, typeof(double));
 
             gridControl = MarketDataGrid.Create(this, _table);
             GridControl = gridControl;
@@ -207,8 +208,9 @@ namespace GUI
         #endregion
 
         /// <summary>
-        /// Change columns take the buy colour when up and the sell colour when down; a row an
-        /// active indicator fires on is highlighted.
+        /// Change columns take the buy colour when up and the sell colour when down; a row whose
+        /// price just changed (the quote's PriceChangeLocal, kept by QuotesManager for 2 s) is
+        /// highlighted in the rise or the fall colour, and one an active indicator fires on.
         /// </summary>
         private void OnRowCellStyle(object sender, DevExpress.XtraGrid.Views.Grid.RowCellStyleEventArgs e)
         {
@@ -221,11 +223,13 @@ namespace GUI
                 if (change != 0)
                     e.Appearance.ForeColor = change > 0 ? BuyColor : SellColor;
             }
-            if (HighlightRow && _indicators.Values.Any(i => i.IsActive && i.IsActiv(row)))
+            double moved = row.IsNull(PriceChangeLocalName) ? 0 : (double)row[PriceChangeLocalName];
+            if (HighlightRow && (moved != 0 || _indicators.Values.Any(i => i.IsActive && i.IsActiv(row))))
             {
                 Color back = e.Appearance.BackColor.IsEmpty ? RowColor : e.Appearance.BackColor;
+                Color color = moved < 0 ? SellColor : BuyColor;
                 double t = HighlightTransparency;
-                e.Appearance.BackColor = Color.FromArgb((int)(back.R * t + BuyColor.R * (1 - t)), (int)(back.G * t + BuyColor.G * (1 - t)), (int)(back.B * t + BuyColor.B * (1 - t)));
+                e.Appearance.BackColor = Color.FromArgb((int)(back.R * t + color.R * (1 - t)), (int)(back.G * t + color.G * (1 - t)), (int)(back.B * t + color.B * (1 - t)));
             }
         }
 
@@ -265,6 +269,7 @@ namespace GUI
         public string IdObjectTypeName { get { return "IdObjectType"; } }
         public string NameObjectTypeName { get { return "NameObjectType"; } }
         public string Currency { get { return "Currency"; } }
+        private string PriceChangeLocalName { get { return "PriceChangeLocal"; } }
 
         public ADGridControl Grid { get { return gridControl; } }
         public ADGridView View { get { return gridView; } }

@@ -135,6 +135,11 @@ namespace GUI
             base.RefreshControl();
         }
 
+        public override IEnumerable<PreferencesItem> GetPreferencesControls()
+        {
+            return new[] { PreferencesItem.Main(new PriceChangeModule(), new IssuerInfoFontModule()) };
+        }
+
         public override void RefreshControlAfterConfig()
         {
             if (gridBand0.Visible)

@@ -31,6 +31,11 @@ namespace GUI
         [SaveInConfig] public Color ChartLineColor { get; set; } = Color.DeepSkyBlue;
         [SaveInConfig] public Color ChartRegionColor { get; set; } = Color.FromArgb(60, 30, 144, 255);
 
+        public override IEnumerable<PreferencesItem> GetPreferencesControls()
+        {
+            return new[] { PreferencesItem.Main(new PriceChangeModule(), new IssuerInfoFontModule(), new TwoRowQuoteMiniChartBandPreferencesModule()) };
+        }
+
         protected override void UpdateRow(int idFi, FinInfoEntity quote)
         {
             base.UpdateRow(idFi, quote);

@@ -162,8 +162,8 @@ namespace DormeVio.Tests.GUI
 
         // A window's own settings list the pages it offers, and its edits apply.
         [Theory]
-        [InlineData(FormType.Queue, "Таблица,Стакан")]
-        [InlineData(FormType.FinInfo, "Звуковой сигнал")]
+        [InlineData(FormType.Queue, "Основные,Таблица,Стакан")]
+        [InlineData(FormType.FinInfo, "Основные,Звуковой сигнал")]
         [InlineData(FormType.News, "Основные,Колонки")]
         public void A_windows_own_settings_show_its_pages(FormType type, string pages)
         {
@@ -174,6 +174,61 @@ namespace DormeVio.Tests.GUI
                 Assert.Equal(pages, string.Join(",", tree.Nodes.Select(n => n.GetValue(0))));
                 Field<DevExpress.XtraEditors.SimpleButton>(dialog, "simpleButtonApply").PerformClick();
             }
+            form.Close();
+        }
+
+        // A window's Основные page edits what its module names at once; the dialog cancelled puts
+        // it back, OK keeps it.
+        [Theory]
+        [InlineData(FormType.Queue, "TradeBuy", "MoodBuy", "Orange")]
+        [InlineData(FormType.FinInfo, "checkEditHighlightRow", "HighlightRow", true)]
+        [InlineData(FormType.FinInfo, "linkColor", "LinkColor", "Orange")]
+        [InlineData(FormType.FinInfoEx, "QuotesExChartLineColor", "ChartLineColor", "Orange")]
+        [InlineData(FormType.OptionDesk, "colorEditFocusedCell", "FocusedCellColor", "Orange")]
+        [InlineData(FormType.DetailedQuote, "QuoteFontColor", "QuoteFontColor", "Orange")]
+        [InlineData(FormType.MarketTrades, "MarketTradesBidColor", "BidColor", "Orange")]
+        public void A_windows_main_page_edits_it_until_cancelled(FormType type, string editor, string setting, object value)
+        {
+            var form = BaseForm.BuildForm(type);
+            var property = form.control.GetType().GetProperty(setting);
+            object before = property.GetValue(form.control), after = value is string ? Color.FromName((string)value) : value;
+            foreach (string button in new[] { "simpleButtonCancel", "dropDownButtonOK" })
+                using (var dialog = new GridFormPreferences(form.control))
+                {
+                    dialog.Show();
+                    var module = All(dialog).First(c => c.GetType().GetField(editor, BindingFlags.NonPublic | BindingFlags.Instance) != null);
+                    var edit = Field<Control>(module, editor);
+                    edit.GetType().GetProperty("EditValue").SetValue(edit, after);
+                    Assert.Equal(after, property.GetValue(form.control));
+                    // OK's own handler: the stand-in's drop-down button also opens its menu on a click
+                    typeof(FormPreferences).GetMethod(button + "_Click", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(dialog, new object[] { null, EventArgs.Empty });
+                    Assert.Equal(button == "dropDownButtonOK" ? after : before, property.GetValue(form.control));
+                }
+            form.Close();
+        }
+
+        private static System.Collections.Generic.IEnumerable<Control> All(Control control)
+        {
+            return control.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(All(c)));
+        }
+
+        // Ctrl + wheel over the quotes' and the orders' table (the grid's DecreaseFontSize and
+        // IncreaseFontSize): the table's font a point smaller, then larger.
+        [Theory]
+        [InlineData(FormType.FinInfo)]
+        [InlineData(FormType.Orders)]
+        public void Ctrl_wheel_over_a_table_sizes_its_font(FormType type)
+        {
+            var form = BaseForm.BuildForm(type);
+            var view = form.control.gridView;
+            var column = view.Columns.OfType<DevExpress.XtraGrid.Views.BandedGrid.BandedGridColumn>().First(c => c.Visible && c.RowIndex == 0);
+            Func<string, float> wheel = name =>
+            {
+                ((EventHandler)typeof(ADGridView).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(view))(view, null);
+                return (column.AppearanceCell.Options.UseFont ? column.AppearanceCell.Font : view.Appearance.Row.Font).Size;
+            };
+            float smaller = wheel("DecreaseFontSize");
+            Assert.Equal(smaller + 1, wheel("IncreaseFontSize"));
             form.Close();
         }
     }

@@ -64,6 +64,27 @@ namespace DormeVio.Tests.GUI
             Assert.Equal(101.5, (double)rows[0]["Last"]);
         }
 
+        // With the row highlight on (the quotes' Настройки), the row whose price just changed is
+        // drawn in the highlight.
+        [Fact]
+        public void Quotes_highlight_the_row_whose_price_changed()
+        {
+            QuotesManager.Instance.UpdateWithMask(new FinInfoEntity { IdFiWithMask = 90605, LastWithMask = 100 });
+            var form = new BaseForm();
+            var quotes = new global::GUI.QuotesControl(form) { HighlightRow = true };
+            form.Filter = new Filter("90605");
+            form.Show();
+            var onQuote = (Action<FinInfoEntity, DateTime>)typeof(ConnectionManager).GetField("OnQuote", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(ConnectionManager.Instance);
+            onQuote(new FinInfoEntity { IdFiWithMask = 90605, LastWithMask = 101 }, DateTime.Now);
+
+            var appearance = typeof(DevExpress.XtraGrid.Views.Grid.GridView).GetMethod("GetCellAppearance", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+            Func<System.Drawing.Color> back = () => ((DevExpress.Utils.AppearanceObject)appearance.Invoke(quotes.gridView, new object[] { 0, quotes.Last, false })).BackColor;
+            var lit = back();
+            quotes.HighlightRow = false;
+            Assert.NotEqual(lit, back());
+            form.Close();
+        }
+
         // The trades feed adds the market trades of its instruments, newest on top, and no others.
         [Fact]
         public void Trades_feed_shows_the_market_trades_of_its_instruments()
