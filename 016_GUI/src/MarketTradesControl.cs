@@ -81,7 +81,7 @@ namespace GUI
 
         public override IEnumerable<PreferencesItem> GetPreferencesControls()
         {
-            return new[] { PreferencesItem.Main(new MarketTradesControlMainPreferencesModule()) };
+            return new[] { PreferencesItem.Main(new MarketTradesControlMainPreferencesModule(), new FontModule(true)) };
         }
 
         private Filter ParentFilter

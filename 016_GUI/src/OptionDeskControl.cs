@@ -62,7 +62,7 @@ namespace GUI
 
         public override IEnumerable<PreferencesItem> GetPreferencesControls()
         {
-            return new[] { PreferencesItem.Main(new GUI.Preferences.Modules.Individual.OptionDeskFocusedCellColorPreferencesModule()) };
+            return new[] { PreferencesItem.Main(new GUI.Preferences.Modules.Individual.OptionDeskFocusedCellColorPreferencesModule(), new FontModule(true)) };
         }
 
         /// <summary>

@@ -187,6 +187,7 @@ namespace DormeVio.Tests.GUI
         [InlineData(FormType.OptionDesk, "colorEditFocusedCell", "FocusedCellColor", "Orange")]
         [InlineData(FormType.DetailedQuote, "QuoteFontColor", "QuoteFontColor", "Orange")]
         [InlineData(FormType.MarketTrades, "MarketTradesBidColor", "BidColor", "Orange")]
+        [InlineData(FormType.OptionDesk, "MainFontColor", "MainFontColor", "Orange")]
         public void A_windows_main_page_edits_it_until_cancelled(FormType type, string editor, string setting, object value)
         {
             var form = BaseForm.BuildForm(type);
