@@ -232,6 +232,9 @@ namespace MTS
                 Parameters.Add(new AdsFuncParameter(parameter));
             }
 
+            // the new strategy runs with these values, not its script's defaults
+            ResetParameters();
+
             securities4Trade.Clear();
             securities4Trade.AddRange(template.GetSecurities4Trade());
             TradingSecurity = template.TradingSecurity;
