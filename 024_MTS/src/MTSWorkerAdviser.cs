@@ -117,6 +117,9 @@ namespace MTS
                 return false;
             }
 
+            // its bars follow the quotes as a robot's do (without, the script ran only at the start)
+            base.QuotesUpdated(update);
+
             // TryEnter rather than lock: a quote that arrives while the previous one is still
             // being processed is dropped instead of queued.
             if (!System.Threading.Monitor.TryEnter(lockQuotesUpdated))

@@ -223,24 +223,23 @@ namespace DormeVio.Tests.MTS
         }
 
         // A robot made during a session (Создать робот: the wizard's template, then ActivateMTS)
-        // runs its strategy with the wizard's parameter values: Lots 2 buys 2 on the closed bars
-        // it starts with (it ran with the script's default until a restart).
+        // runs its strategy with the wizard's parameter values on the bars that close after it is
+        // made: Lots 2 buys 2 (it ran with the script's default until a restart; an adviser's
+        // script ran only at its start).
         [Fact]
         public void Robot_made_during_a_session_signals_with_its_parameter_values()
         {
-            var aggregator = global::Core.DataAggregation.DataAggregator.Instance;
-            aggregator.SubscribeToAggregate(IdFi, 1, DataPointsEnum.DpOhlcv);
-            for (int i = 0; i < 3; i++)
-                aggregator.AddTrade(new AllTradeEntity { IdFI = IdFi, TradeTime = DateTime.Today.AddHours(10).AddMinutes(i), Price = 100 + i, Qty = 1, TradeNo = i + 1, BuySell = OrderDirection.Buy });
             var tester = NewWorker(Source, 2, 1);
             var template = new Template(tester.Item) { WorkingMode = WorkingModes.Adviser, TradingSecurity = tester.TradingSecurity, LimitType = LimitsControl.ByQuantity, MaxLong = 2 };
             template.SetParameters(new List<double> { 2 });
 
             var robot = MTSManager.Instance.GetMTS(new global::GUI.MAT.TestRunner(null, null).ActivateMTS(template.Item, new global::GUI.MAT.Helper.TestRunnerActivateMtsParams(false, template, null)));
+            for (int i = 0; i < 3; i++)
+                global::Core.DataAggregation.DataAggregator.Instance.AddTrade(new AllTradeEntity { IdFI = IdFi, TradeTime = DateTime.Today.AddHours(10).AddMinutes(i), Price = 100 + i, Qty = 1, TradeNo = i + 1, BuySell = OrderDirection.Buy });
 
             try
             {
-                // the market's quotes fill the adviser's buy
+                // the market's quotes run the adviser on its bars and fill its buy
                 var quote = new FinInfoEntity { IdFI = IdFi, Bid = 100.99, Ask = 101, Last = 101 };
                 Assert.True(global::DormeVio.Tests.GUI.SignedInTerminal.WaitFor(() => robot.QuotesUpdated(quote) && robot.CurrentPosition != 0), "no signal");
                 Assert.Equal(2, robot.CurrentPosition);
