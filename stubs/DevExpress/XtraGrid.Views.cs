@@ -236,7 +236,8 @@ namespace DevExpress.XtraGrid.Views.Base
         {
             var g = GridControl;
             if (g != null && g.InvokeRequired) { try { g.BeginInvoke((Action)RefreshData); } catch (InvalidOperationException) { } return; }
-            RefreshData();
+            // a grid without a window takes a change on the thread that makes it: one refill of its rows at a time
+            lock (dataController) RefreshData();
         }
 
         void BuildRows()
