@@ -56,6 +56,9 @@ namespace Core
 
         private bool _wrongSessionKey;
 
+        // The credentials whose key the link showed last.
+        private UserCredentialsEntity _keyCredentials;
+
         DateTime _packetTime;
 
         Stopwatch _connectionAlive = new Stopwatch();
@@ -887,8 +890,9 @@ namespace Core
 
                 case Messages.MsgAuthorizationFailed:
                     // A refusal of the old link's key that is read after a new connect began
-                    // (fresh keys after the front end came back) must not stop the new link.
-                    if (Status == ConnectionStatus.Idle || Status == ConnectionStatus.Connecting)
+                    // (fresh keys after the front end came back) must not stop the new link: it
+                    // is read while the new link is not up yet, or before it showed its new key.
+                    if (Status == ConnectionStatus.Idle || Status == ConnectionStatus.Connecting || _keyCredentials != UserCredentials)
                         break;
                     LogFileManager.AddInfo(
                         $"Соединение будет разорвано. ID: { clientMessageEntity.MessageId}, WasAuthorized {_wasAuthorized}, wrongSessionKey {_wrongSessionKey}",
@@ -1075,6 +1079,7 @@ namespace Core
             {
                 // The adapter's MAC address is sent as the device identifier.
                 GetIPsAndMacs(out var ip, out var mac);
+                _keyCredentials = UserCredentials;
                 AuthorizeWithConnectionKeyEntity authenticationRequest = new AuthorizeWithConnectionKeyEntity()
                 {
                     ConnectionKey = UserCredentials.GetSessionId(ft),

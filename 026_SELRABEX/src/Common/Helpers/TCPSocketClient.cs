@@ -362,11 +362,13 @@ namespace SELRABEX.Common.Helpers
                 {
                     var len = _streamOut.Read(buffer, 0, buffer.Length);
 
-                    // A zero-length read means the server closed the connection.
+                    // A zero-length read means the server closed the connection. The thread ends
+                    // here: the close's ConnectionLost may already have begun a new Connect, whose
+                    // client a second close below would shut.
                     if (len == 0)
                     {
                         CloseIfConnectWithMessage("Соединение закрыто");
-                        break;
+                        return;
                     }
 
                     if (WriteLog)
@@ -381,8 +383,6 @@ namespace SELRABEX.Common.Helpers
                     debugFileNameRecv = null;
                     debugFileNameSend = null;
                 }
-                // Also runs after the break above; because SetConnected ignores the repeat, only
-                // the first message is reported.
                 CloseIfConnectWithMessage("Соединение завершено");
             }
             catch (ObjectDisposedException exc)
