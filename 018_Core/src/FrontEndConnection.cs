@@ -56,7 +56,7 @@ namespace Core
 
         private bool _wrongSessionKey;
 
-        // The credentials whose key the link showed last.
+        // The credentials whose key the link sent last.
         private UserCredentialsEntity _keyCredentials;
 
         DateTime _packetTime;
@@ -556,6 +556,7 @@ namespace Core
                 this._protocolUpdateWait.WaitOne(1000);
             }
             authEntity.ProtocolVersion = this.ProtocolVersion;
+            _keyCredentials = UserCredentials;
             this.SendPacketToFrontEnd(authEntity);
         }
 
@@ -891,7 +892,7 @@ namespace Core
                 case Messages.MsgAuthorizationFailed:
                     // A refusal of the old link's key that is read after a new connect began
                     // (fresh keys after the front end came back) must not stop the new link: it
-                    // is read while the new link is not up yet, or before it showed its new key.
+                    // is read while the new link is not up yet, or before it sent its new key.
                     if (Status == ConnectionStatus.Idle || Status == ConnectionStatus.Connecting || _keyCredentials != UserCredentials)
                         break;
                     LogFileManager.AddInfo(
@@ -1079,7 +1080,6 @@ namespace Core
             {
                 // The adapter's MAC address is sent as the device identifier.
                 GetIPsAndMacs(out var ip, out var mac);
-                _keyCredentials = UserCredentials;
                 AuthorizeWithConnectionKeyEntity authenticationRequest = new AuthorizeWithConnectionKeyEntity()
                 {
                     ConnectionKey = UserCredentials.GetSessionId(ft),
