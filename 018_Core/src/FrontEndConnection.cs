@@ -56,6 +56,9 @@ namespace Core
 
         private bool _wrongSessionKey;
 
+        // The credentials whose key the link sent last.
+        private UserCredentialsEntity _keyCredentials;
+
         DateTime _packetTime;
 
         Stopwatch _connectionAlive = new Stopwatch();
@@ -553,6 +556,7 @@ namespace Core
                 this._protocolUpdateWait.WaitOne(1000);
             }
             authEntity.ProtocolVersion = this.ProtocolVersion;
+            _keyCredentials = UserCredentials;
             this.SendPacketToFrontEnd(authEntity);
         }
 
@@ -887,8 +891,9 @@ namespace Core
 
                 case Messages.MsgAuthorizationFailed:
                     // A refusal of the old link's key that is read after a new connect began
-                    // (fresh keys after the front end came back) must not stop the new link.
-                    if (Status == ConnectionStatus.Idle || Status == ConnectionStatus.Connecting)
+                    // (fresh keys after the front end came back) must not stop the new link: it
+                    // is read while the new link is not up yet, or before it sent its new key.
+                    if (Status == ConnectionStatus.Idle || Status == ConnectionStatus.Connecting || _keyCredentials != UserCredentials)
                         break;
                     LogFileManager.AddInfo(
                         $"Соединение будет разорвано. ID: { clientMessageEntity.MessageId}, WasAuthorized {_wasAuthorized}, wrongSessionKey {_wrongSessionKey}",
