@@ -163,7 +163,7 @@ namespace DormeVio.Tests.Core
 				// The zones connect with the keys of the credentials and authorize themselves.
 				SignIn(Password);
 				Assert.True(WaitFor(ZonesAuthorized), "not authorized");
-				Assert.True(WaitFor(() => DataStorageShared.FinInstruments[1001] != null && DataStorageShared.SubAccountRazdels.Values.Any(r => r.CodeSubAccount == Login + "-000")), "no dictionaries");
+				Assert.True(WaitFor(() => DataStorageShared.FinInstruments[1001] != null && DataStorageShared.SubAccountRazdels.Values.Any(r => r?.CodeSubAccount == Login + "-000")), "no dictionaries");
 
 				SubscriptionManager.Instance.SubscribeStream(SubscribeFilterType.Quotes, 1001);
 				SubscriptionManager.Instance.SubscribeStream(SubscribeFilterType.Queue, 1001);

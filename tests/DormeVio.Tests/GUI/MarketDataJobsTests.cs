@@ -278,9 +278,14 @@ namespace DormeVio.Tests.GUI
             Assert.True(WaitFor(() => ((System.Collections.IList)news.GridControl.DataSource).Count >= 3), "no headlines in the window");
             _signedIn.Server.Market.AddNews("First typed headline");
             _signedIn.Server.Market.AddNews("Second typed headline");
-            Func<List<global::GUI.PopupMessage>> popups = () => Application.OpenForms.OfType<global::GUI.PopupMessage>().Where(p => p.IDNews > 3).OrderBy(p => p.Order).ToList();
-            Assert.True(SignedInTerminal.WaitFor(() => popups().Count == 2), "no news pop-ups");
-            var shown = popups();
+            // the open forms are read again when a pop-up made meanwhile changed them
+            Func<List<global::GUI.PopupMessage>> popups = () =>
+            {
+                try { return Application.OpenForms.OfType<global::GUI.PopupMessage>().Where(p => p.IDNews > 3).OrderBy(p => p.Order).ToList(); }
+                catch (InvalidOperationException) { return new List<global::GUI.PopupMessage>(); }
+            };
+            List<global::GUI.PopupMessage> shown = null;
+            Assert.True(SignedInTerminal.WaitFor(() => (shown = popups()).Count == 2), "no news pop-ups");
             Assert.Equal(new[] { "First typed headline", "Second typed headline" }, shown.Select(p => All<Label>(p).Single().Text));
             Assert.Equal(new[] { "Новости", "Новости" }, shown.Select(p => All<GroupBox>(p).Single().Text));
             Assert.Equal(shown[0].Top, shown[1].Bottom);
