@@ -26,7 +26,7 @@ namespace MTS.Saving
         private LiteDatabase GetDbConnection()
         {
             // Every call opens a new connection, which callers dispose within a single operation.
-            // shared, as LiteDB 4 opened a file: robots of one strategy keep their signals in one file
+            // shared, as LiteDB 4 opened a file
             return new LiteDatabase(string.Format("filename={0};connection=shared", DbFileName));
         }
 
@@ -81,12 +81,13 @@ namespace MTS.Saving
             this.workerReport = workerReport;
             this.logger = logger;
 
-            // The path depends on StrategyName, so two savers with the same strategy name share
-            // one file.
+            // The path depends on StrategyName and MTSID: each robot of a strategy keeps its own
+            // file, as its signals are numbered from 1 and its trades refer to them by that number.
             this.dbFileName =
                 Path.Combine(
                     ApplicationPaths.Signals,
                     workerReport.StrategyName,
+                    workerReport.MTSID.ToString(),
                     "signals_trades.rdb");
         }
 
@@ -116,8 +117,8 @@ namespace MTS.Saving
             CreateDirectory();
             using (LiteDatabase db = GetDbConnection())
             {
-                // The file holds one folder per strategy name, yet rows are still filtered by
-                // MTSID, so signals saved under another strategy id in the same file are left out.
+                // Rows are still filtered by MTSID, so signals saved under another strategy id in
+                // the same file are left out.
                 List<SignalPoint> items = 
                     db.GetCollection<SignalPoint>(CollectionNameSignals)
                         .FindAll()

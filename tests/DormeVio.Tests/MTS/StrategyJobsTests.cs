@@ -250,6 +250,33 @@ namespace DormeVio.Tests.MTS
             }
         }
 
+        // Two robots of one strategy made during a session signal on the same bars: each robot
+        // restored from the saved robots has its own signals back (both number theirs from 1 and
+        // kept them in one stored list, where one's signal was refused or overwritten by the other's).
+        [Fact]
+        public void Two_robots_of_one_strategy_are_back_with_their_own_signals()
+        {
+            var tester = NewWorker(Source, 2, 1);
+            var template = new Template(tester.Item) { WorkingMode = WorkingModes.Adviser, TradingSecurity = tester.TradingSecurity, LimitType = LimitsControl.ByQuantity, MaxLong = 2 };
+            var runner = new global::GUI.MAT.TestRunner(null, null);
+            var robots = Enumerable.Range(0, 2).Select(i => MTSManager.Instance.GetMTS(runner.ActivateMTS(template.Item, new global::GUI.MAT.Helper.TestRunnerActivateMtsParams(false, template, null)))).ToList();
+            for (int i = 0; i < 3; i++)
+                global::Core.DataAggregation.DataAggregator.Instance.AddTrade(new AllTradeEntity { IdFI = IdFi, TradeTime = DateTime.Today.AddHours(11).AddMinutes(i), Price = 100 + i, Qty = 1, TradeNo = i + 11, BuySell = OrderDirection.Buy });
+
+            try
+            {
+                var quote = new FinInfoEntity { IdFI = IdFi, Bid = 100.99, Ask = 101, Last = 101 };
+                Assert.True(global::DormeVio.Tests.GUI.SignedInTerminal.WaitFor(() => robots.All(r => r.QuotesUpdated(quote) && r.CurrentPosition != 0)), "no signal");
+                var saver = MtsObjectsFactory.Instance.GetWorkerSaver();
+                Assert.True(global::DormeVio.Tests.GUI.SignedInTerminal.WaitFor(() => robots.All(r =>
+                    saver.GetAllWorkers().Single(w => w.MTSID == r.MTSID).GetSignals().Select(s => s.ActionType).SequenceEqual(r.GetSignals().Select(s => s.ActionType)))));
+            }
+            finally
+            {
+                robots.ForEach(MTSManager.Instance.KillWorker);
+            }
+        }
+
         private sealed class Template : MTSWorker
         {
             public Template(MTSItem item) : base(Guid.NewGuid(), item) { }
