@@ -58,6 +58,7 @@ namespace Core
 
         // The credentials whose key the link sent last.
         private UserCredentialsEntity _keyCredentials;
+        private readonly object _connectLocker = new object();
 
         DateTime _packetTime;
 
@@ -419,45 +420,50 @@ namespace Core
         /// </param>
         public void Connect(List<ConnectionInfoEntity> hosts, UserCredentialsEntity userCredentials, bool useHttp, bool silence)
         {
-            _hosts = hosts;
-            UserCredentials = userCredentials;
-            _useHttp = useHttp;
-            // Any earlier connect thread is aborted so two attempts do not run side by side.
-            if (_connectionThread != null)
+            // A refusal of the old key (OnClientMessage) takes its link down under the same lock, so it
+            // can neither stop this connect nor close its new client.
+            lock (_connectLocker)
             {
-                try
+                _hosts = hosts;
+                UserCredentials = userCredentials;
+                _useHttp = useHttp;
+                // Any earlier connect thread is aborted so two attempts do not run side by side.
+                if (_connectionThread != null)
                 {
-                    _connectionThread.Abort();
+                    try
+                    {
+                        _connectionThread.Abort();
+                    }
+                    catch (Exception e)
+                    {
+                        LogFileManager.AddError(e.Message, e, "error");
+                    }
                 }
-                catch (Exception e)
+                if (Status != ConnectionStatus.Idle && !silence)
                 {
-                    LogFileManager.AddError(e.Message, e, "error");
+                    this.Disconnect(false);
                 }
+                // A silent call keeps the retry counters, the current host and the session flags. A
+                // normal call starts from the first host with clean counters.
+                if (!silence)
+                {
+                    Interlocked.Exchange(ref _failedTries, 0);
+                    _currentHostNum = 0;
+                    Interlocked.Exchange(ref _singleZoneFail, 0);
+                    _wasAuthorized = false;
+                    _needReconnect = true;
+                    _wrongSessionKey = false;
+                }
+                // SSL is used only on the Orders and Level1 zones, and only when enabled in the
+                // settings.
+                _useSsl = (this.FrontEndType == FrontEndType.Orders || this.FrontEndType == FrontEndType.Level1) && AppConfig.Connection.UseSSL;
+                if (useHttp)
+                {
+                    this.ConnectVIAHttp();
+                    return;
+                }
+                this.ConnectViaTCP(0, silence);
             }
-            if (Status != ConnectionStatus.Idle && !silence)
-            {
-                this.Disconnect(false);
-            }
-            // A silent call keeps the retry counters, the current host and the session flags. A
-            // normal call starts from the first host with clean counters.
-            if (!silence)
-            {
-                Interlocked.Exchange(ref _failedTries, 0);
-                _currentHostNum = 0;
-                Interlocked.Exchange(ref _singleZoneFail, 0);
-                _wasAuthorized = false;
-                _needReconnect = true;
-                _wrongSessionKey = false;
-            }
-            // SSL is used only on the Orders and Level1 zones, and only when enabled in the
-            // settings.
-            _useSsl = (this.FrontEndType == FrontEndType.Orders || this.FrontEndType == FrontEndType.Level1) && AppConfig.Connection.UseSSL;
-            if (useHttp)
-            {
-                this.ConnectVIAHttp();
-                return;
-            }
-            this.ConnectViaTCP(0, silence);
         }
 
         /// <summary>
@@ -893,16 +899,19 @@ namespace Core
                     // A refusal of the old link's key that is read after a new connect began
                     // (fresh keys after the front end came back) must not stop the new link: it
                     // is read while the new link is not up yet, or before it sent its new key.
-                    if (Status == ConnectionStatus.Idle || Status == ConnectionStatus.Connecting || _keyCredentials != UserCredentials)
-                        break;
-                    LogFileManager.AddInfo(
-                        $"Соединение будет разорвано. ID: { clientMessageEntity.MessageId}, WasAuthorized {_wasAuthorized}, wrongSessionKey {_wrongSessionKey}",
-                        FrontEndType.ToString());
+                    lock (_connectLocker)
+                    {
+                        if (Status == ConnectionStatus.Idle || Status == ConnectionStatus.Connecting || _keyCredentials != UserCredentials)
+                            break;
+                        LogFileManager.AddInfo(
+                            $"Соединение будет разорвано. ID: { clientMessageEntity.MessageId}, WasAuthorized {_wasAuthorized}, wrongSessionKey {_wrongSessionKey}",
+                            FrontEndType.ToString());
 
-                    _wasAuthorized = false;
-                    _needReconnect = false;
-                    Status = ConnectionStatus.Idle;
-                    Disconnect(false);
+                        _wasAuthorized = false;
+                        _needReconnect = false;
+                        Status = ConnectionStatus.Idle;
+                        Disconnect(false);
+                    }
                     break;
 
                 case Messages.MsgIPDenied:
