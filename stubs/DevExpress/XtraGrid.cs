@@ -87,6 +87,12 @@ namespace DevExpress.XtraGrid
             if (mainView is ColumnView cv) cv.RefreshData();
         }
 
+        // a grid without a window is refilled on the thread of a change, under this lock (ColumnView.OnDataChanged)
+        protected override void Dispose(bool disposing)
+        {
+            lock ((object)(mainView as ColumnView)?.DataController ?? this) base.Dispose(disposing);
+        }
+
         public void BeginUpdate() { mainView?.BeginUpdate(); }
         public void EndUpdate() { mainView?.EndUpdate(); }
         public void ForceInitialize() { Grid.Rebuild(); }
