@@ -12,10 +12,10 @@ namespace SELRABEX.Common.DataStructures
         RUB = 174368,
         GBP = 378207,
         CHF = 422180,
-        // Names the Core parts use (008/010/013/014/015/018/019); codes past the ones above are not known here.
-        Dollar = 422181,
-        Euro = 422182,
-        Ruble = 422183,
+        // Names the Core parts use (008/010/013/014/015/018/019): the currencies above under their names, a code past them otherwise.
+        Dollar = USD,
+        Euro = EUR,
+        Ruble = RUB,
         Yen = 422184,
     }
 }

@@ -30,16 +30,16 @@ namespace SELRABEX.Common.DataStructures
         StockRf = 101,
         StockUsa,
         #endregion
-        // Names the Core parts use (008/010/013/014/015/018/019); codes past the ones above are not known here.
-        DR = 103,
+        // Names the Core parts use (008/010/013/014/015/018/019): the groups above under their names, codes past them otherwise.
+        DR = Receipts,
         Forward = 104,
-        Index = 105,
+        Index = Indexes,
         LSE = 106,
         LiquidBonds = 107,
         NotSet = 108,
         NullValue = 109,
-        Share = 110,
-        Shares = 111,
-        Shares_of_mutual_investing_funds = 112,
+        Share = Stocks,
+        Shares = Stocks,
+        Shares_of_mutual_investing_funds = EquityParticipations,
     }
 }
