@@ -270,6 +270,27 @@ namespace DormeVio.Tests.GUI
 			}
 		}
 
+		// Балансы after a purchase: П/У дня is the day's result, Баланс less Баланс на начало (the money
+		// spent is no loss: the rouble row's П/У дня is 0).
+		[Fact]
+		public void Balances_day_result_leaves_out_the_money_spent()
+		{
+			using (var balances = new BaseForm(global::GUI.FormType.Balance, new global::GUI.Filter(), false, false))
+			{
+				balances.Show();
+				WaitForStatus(SendFromTicket(1001, 10, (decimal)QuotesManager.Instance.GetPrice(1001, PriceControlType.Ask) + 1), OrderStatus.Filled);
+				var lower = (System.Data.DataTable)SignedInTerminal.Field<global::GUI.ADGridControl>(balances.control, "gridControlPositions").DataSource;
+				Func<System.Data.DataRow> micex = () => Rows(balances).Rows.Cast<System.Data.DataRow>().FirstOrDefault(r => Equals(r["NameBalanceGroup"], "РЦБ"));
+				Func<string, double> value = c => Convert.ToDouble(micex()[c]);
+				Func<double> rub = () => lower.Rows.Cast<System.Data.DataRow>().Where(r => Equals(r["SymbolObject"], "RUB")).Select(r => Convert.ToDouble(r["DailyPL"])).DefaultIfEmpty(double.NaN).First();
+				// the fills' money shows, and with it the day's result
+				Func<double> spent = () => OrdersManager.Instance.AllOrders.Values.Where(o => o.IdOrderStatus == OrderStatus.Filled && o.AcceptTime >= _terminal.Start).Sum(o => (o.BuySell == OrderDirection.Buy ? 1 : -1) * o.Quantity * o.Price);
+				Assert.True(SignedInTerminal.WaitFor(() => micex() != null && Math.Abs(value("Money") - (1000000 - spent())) < 0.01
+					&& rub() == 0 && Math.Abs(value("DailyPL") - (value("Balance") - value("BalanceInitial"))) < 0.01, 30000),
+					micex() == null ? "no row" : "Деньги " + micex()["Money"] + ", П/У дня " + micex()["DailyPL"] + ", Баланс " + micex()["Balance"] + " on " + micex()["BalanceInitial"] + ", RUB " + rub());
+			}
+		}
+
 		[Fact]
 		public void Order_ticket_sends_limit_and_market_orders()
 		{
