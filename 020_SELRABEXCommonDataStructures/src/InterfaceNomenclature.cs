@@ -528,16 +528,16 @@ namespace SELRABEX.Common.DataStructures
         XS = 53, // индекс сроков
         XF = 54, // индекс дат
         SS  = 55, // простые векселя
-        // Names the Core parts use (008/010/013/014/015/018/019); codes past the ones above are not known here.
+        // Names the Core parts use (008/010/013/014/015/018/019): the types above under their names, codes past them otherwise.
         AuxIndex = 56,
         CURRENCY = 57,
-        CrossRate = 58,
+        CrossRate = CC,
         GroupIndex = 59,
         Index = 60,
         Instrument = 61,
         MONEY = 62,
         Market = 63,
-        None = 64,
+        None = NA,
         ObjectGroup = 65,
         Portfel = 66,
         RussianCurrency = 67,
@@ -599,16 +599,17 @@ namespace SELRABEX.Common.DataStructures
         Delivered = 7,
         Payed = 8,
         Default = 9,
-        // Names the Core parts use (008/010/013/014/015/018/019); codes past the ones above are not known here.
-        CLIENT_OPERATION_STATUS_AVANS = 10,
-        CLIENT_OPERATION_STATUS_CANCELED = 11,
-        CLIENT_OPERATION_STATUS_CLOSED = 12,
-        CLIENT_OPERATION_STATUS_DEFAULT = 13,
-        CLIENT_OPERATION_STATUS_DELIVERY = 14,
-        CLIENT_OPERATION_STATUS_EXLOCUTED = 15,
-        CLIENT_OPERATION_STATUS_NEW = 16,
-        CLIENT_OPERATION_STATUS_REJECTED = 17,
-        OPERATION_STATUS_PARTIALLY = 18,
+        // Names the Core parts use (008/010/013/014/015/018/019) for the statuses above (their texts in
+        // OperationEntityClient.OperationStatusRus go in the same order: Новая, Расчеты, Выкуп, Закрыта, ...).
+        CLIENT_OPERATION_STATUS_AVANS = Payed,
+        CLIENT_OPERATION_STATUS_CANCELED = Settled,
+        CLIENT_OPERATION_STATUS_CLOSED = Repo,
+        CLIENT_OPERATION_STATUS_DEFAULT = Default,
+        CLIENT_OPERATION_STATUS_DELIVERY = Delivered,
+        CLIENT_OPERATION_STATUS_EXLOCUTED = Clearing,
+        CLIENT_OPERATION_STATUS_NEW = New,
+        CLIENT_OPERATION_STATUS_REJECTED = Cancelled,
+        OPERATION_STATUS_PARTIALLY = Partial,
     }
 
     public enum OperationType

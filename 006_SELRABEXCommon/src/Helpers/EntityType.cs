@@ -702,9 +702,9 @@ namespace SELRABEX.Common.Helpers
         BackOfficePapers = 64004,
 
         #endregion,
-        // Names the Core parts use (008/010/013/014/015/018/019); codes past the ones above are not known here.
-        finInstrument = 64006,
-        finMarketBoard = 64007,
+        // Names the Core parts use (008/010/013/014/015/018/019): the tables above under their names, codes past them otherwise.
+        finInstrument = FinInstrumentEntity,
+        finMarketBoard = MarketBoardEntity,
         Обороты_по_клиентам_бумажный_учет = 64008,
         Покупка_продажа_бумажный_учет = 64009,
         Обороты_по_клиентам_торги_в_валюте = 64010,
