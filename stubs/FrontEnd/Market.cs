@@ -331,6 +331,15 @@ namespace FrontEnd
                 Emit(EntityType.OrdersTablePart, 0, order);
                 var position = Held(instrument.IdObject);
                 var money = _positions[IdMoney];
+                // the position's cost price (in roubles, the board's money), as the server keeps it: the
+                // mean price of what is held, the fill's when the position opens or turns
+                var held = position.BackPos + position.BuyQty - position.SellQty;
+                var after = held + (buy ? qty : -qty);
+                if (Math.Sign(after) != Math.Sign(held))
+                    position.UchPrice = after == 0 ? 0 : touch;
+                else if (Math.Abs(after) > Math.Abs(held))
+                    position.UchPrice = (position.UchPrice * Math.Abs(held) + qty * touch) / Math.Abs(after);
+                position.UchPriceRur = position.UchPrice;
                 if (buy)
                 {
                     position.BuyQty += qty; position.SessionBuyQty += qty; position.SessionBuyVal += qty * touch;
