@@ -155,6 +155,9 @@ namespace FrontEnd
                 case ClientOrderEntity order when session.Authorized && session.Zone == FrontEndType.Trade:
                     Market.Command(order);
                     break;
+                case TradeLimitRequestEntity request when session.Authorized && session.Zone == FrontEndType.Trade:
+                    session.Send(Market.Limit(request));
+                    break;
                 case EnrollCertificateEntity enroll when session.Authorized && session.Zone == FrontEndType.Trade:
                     Market.Enroll(enroll);
                     break;

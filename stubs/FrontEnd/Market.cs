@@ -14,10 +14,15 @@ namespace FrontEnd
         public const int IdAccount = 1;
         public const int IdSubAccount = 11;
         public const int IdRazdel = 111;
+        // the money's own razdel, of a rouble razdel type (money is not closed as a position)
+        public const int IdRazdelMoney = 112;
         public const int IdMoney = (int)TsObjectCurrency.RUB;
         // the roubles' own instrument, the balance instrument of the money position
         public const int IdFiMoney = 1000;
         private const MarketBoardType Board = MarketBoardType.EQxx;
+        // the RCode of the shares' board and razdel: their razdel group's name as the program writes it (the
+        // ticket's По позиции compares that name with the board's RCode, other lookups the two RCodes)
+        private static readonly string SharesRCode = RazdelGroupType.MICEX.ToString();
         private const int Depth = 5;
 
         /// <summary>
@@ -93,10 +98,15 @@ namespace FrontEnd
         {
             return new ClientSubAccPositionEntity
             {
-                IdPosition = idObject, IdObject = idObject, IdRazdel = IdRazdel, IdSubAccount = IdSubAccount, IdAccount = IdAccount,
+                IdPosition = idObject, IdObject = idObject, IdRazdel = Razdel(idObject), IdSubAccount = IdSubAccount, IdAccount = IdAccount,
                 IdFiBalance = idObject == IdMoney ? IdFiMoney : _instruments.Values.Where(i => i.IdObject == idObject).Select(i => i.IdFi).FirstOrDefault(),
                 BackPos = backPos, BackDate = DateTime.Today, CurRate = 1, Version = 1,
             };
+        }
+
+        private static int Razdel(int idObject)
+        {
+            return idObject == IdMoney ? IdRazdelMoney : IdRazdel;
         }
 
         #region answers
@@ -113,7 +123,7 @@ namespace FrontEnd
                 switch (flow)
                 {
                     case EntityType.MarketBoard:
-                        list.Add(new MarketBoardEntity { IdMarketBoard = Board, IdBoardType = 1, CodeMarketBoard = "EQxx", NameMarketBoard = "Shares", RCode = "EQxx", IdObjectCurrency = IdMoney, Version = 1 });
+                        list.Add(new MarketBoardEntity { IdMarketBoard = Board, IdBoardType = 1, CodeMarketBoard = "EQxx", NameMarketBoard = "Shares", RCode = SharesRCode, IdObjectCurrency = IdMoney, Version = 1 });
                         list.Add(new MarketBoardEntity { IdMarketBoard = MarketBoardType.MONY, IdBoardType = 1, CodeMarketBoard = "MONY", NameMarketBoard = "Money", RCode = "MONY", IdObjectCurrency = IdMoney, Version = 1 });
                         break;
                     case EntityType.ObjectEntity:
@@ -153,7 +163,8 @@ namespace FrontEnd
                         list.Add(new FinInstrumentEntity { IdFi = IdFiMoney, IdObject = IdMoney, IdMarketBoard = MarketBoardType.MONY, Version = 1 });
                         break;
                     case EntityType.SubAccountRazdel:
-                        list.Add(new SubAccountRazdelEntity { IdSubAccount = IdSubAccount, IdRazdel = IdRazdel, IdAccount = IdAccount, IdRazdelGroup = RazdelGroupType.MICEX, CodeRazdelType = "EQxx", CodeSubAccount = _subAccount, RCode = "EQxx", NameSubAccount = _subAccount, NameClient = "Test client", Version = 1 });
+                        list.Add(new SubAccountRazdelEntity { IdSubAccount = IdSubAccount, IdRazdel = IdRazdel, IdAccount = IdAccount, IdRazdelGroup = RazdelGroupType.MICEX, CodeRazdelType = "EQxx", CodeSubAccount = _subAccount, RCode = SharesRCode, NameSubAccount = _subAccount, NameClient = "Test client", Version = 1 });
+                        list.Add(new SubAccountRazdelEntity { IdSubAccount = IdSubAccount, IdRazdel = IdRazdelMoney, IdAccount = IdAccount, IdRazdelGroup = RazdelGroupType.MICEX, CodeRazdelType = "TORLAFEN_RUB", CodeSubAccount = _subAccount, RCode = "MONY", NameSubAccount = _subAccount, NameClient = "Test client", Version = 1 });
                         break;
                     case EntityType.ClientSubAccount:
                         list.Add(new ClientSubAccountEntity { IdSubAccount = IdSubAccount, IdAccount = IdAccount, BackDate = DateTime.Today, Version = 1 });
@@ -293,6 +304,28 @@ namespace FrontEnd
             }
         }
 
+        /// <summary>
+        /// A trade limit: the pieces, in whole lots, that the money buys at the request's price (at
+        /// the ask without one), or that the position sells.
+        /// </summary>
+        public TradeLimitResponseEntity Limit(TradeLimitRequestEntity request)
+        {
+            var response = new TradeLimitResponseEntity();
+            response.Copy(request);
+            lock (_lock)
+            {
+                var instrument = _instruments.Values.FirstOrDefault(i => i.IdObject == request.IdObject);
+                ClientSubAccPositionEntity held;
+                if (instrument == null || !_positions.TryGetValue(request.BuySell == OrderDirection.Buy ? IdMoney : request.IdObject, out held))
+                    return response;
+                var pieces = held.BackPos + held.BuyQty - held.SellQty;
+                if (request.BuySell == OrderDirection.Buy)
+                    pieces /= request.Price > 0 ? request.Price : instrument.Mid + instrument.Step;
+                response.Quantity = Math.Max(0, (int)(pieces / instrument.Lot) * instrument.Lot);
+            }
+            return response;
+        }
+
         private static void Update(OrderEntity order, OrderStatus status)
         {
             order.IdOrderStatusWithMask = status;
@@ -361,7 +394,7 @@ namespace FrontEnd
                 IdOperation = _operations.Count + 1, ExtOperNo = _operations.Count + 1, TimeOperation = DateTime.Now, SettleDate = DateTime.Today,
                 IdMarketBoard = idObject == IdMoney ? MarketBoardType.MONY : Board, IdOperationType = type, IdObject = idObject, BuySell = side,
                 Quantity = quantity, Price = price, Value = quantity * price, IdObjectCurrency = IdMoney, IdOperationStatus = OperationStatus.Settled,
-                IdSubAccount = IdSubAccount, IdRazdel = IdRazdel, IdAccount = IdAccount, NumEDocument = numEDocument,
+                IdSubAccount = IdSubAccount, IdRazdel = Razdel(idObject), IdAccount = IdAccount, NumEDocument = numEDocument,
                 Description = type == OperationType.TRD ? "Сделка по заявке " + numEDocument : "Зачисление средств", Version = 1, Operation = Operation.Inserted,
             };
             _operations.Add(operation);

@@ -327,7 +327,7 @@ namespace DormeVio.Tests.GUI
                 var chart = (ChartingControl)chartForm.control;
                 var handle = chart.Handle;
                 chart.OrderModule.TradingStateChanged();
-                var number = global::Core.OrderSendManager.SendOrder(global::Core.OrderSendManager.TryCreateOrder(OrderType.Limit, OrderDirection.Buy, 1001, "EQxx", 1, new[] { 100.0 }, true, LifeTime.Day));
+                var number = global::Core.OrderSendManager.SendOrder(global::Core.OrderSendManager.TryCreateOrder(OrderType.Limit, OrderDirection.Buy, 1001, SignedInTerminal.Login + "-000", 1, new[] { 100.0 }, true, LifeTime.Day));
                 Func<bool> shown = () => chart.ActiveOrders.Values.Any(o => o.Order.ClientNumEDocument == number);
                 Assert.True(SignedInTerminal.WaitFor(shown), "the order is not on the chart");
                 chartForm.Filter = new Filter(1002);
@@ -429,7 +429,7 @@ namespace DormeVio.Tests.GUI
                 var handle = chart.Handle;
                 var positions = global::Core.Managers.PositionManager.Instance.Positions;
                 Func<double> held = () => { lock (positions.Locker) return positions.Values.Where(p => p.IdObject == 101).Sum(p => p.TorgPos); };
-                var buy = global::Core.OrderSendManager.TryCreateOrder(OrderType.Market, OrderDirection.Buy, sber, "EQxx", 2, null, true, LifeTime.Day);
+                var buy = global::Core.OrderSendManager.TryCreateOrder(OrderType.Market, OrderDirection.Buy, sber, SignedInTerminal.Login + "-000", 2, null, true, LifeTime.Day);
                 global::Core.OrderSendManager.SendOrder(buy);
                 Assert.True(SignedInTerminal.WaitFor(() => held() != 0 && chart.OrderModule.Position == held() / 10), "the chart has not the position " + held());
 

@@ -270,6 +270,77 @@ namespace DormeVio.Tests.GUI
 			}
 		}
 
+		// The ticket of SBER for the sub-account, buying.
+		private static BaseForm Ticket(out global::GUI.NewOrderInstrumentSelection selection)
+		{
+			var form = new BaseForm(global::GUI.FormType.NewOrder, new global::GUI.Filter(), false, false);
+			var ticket = Assert.IsType<global::GUI.NewOrderControl>(form.control);
+			selection = SignedInTerminal.Field<global::GUI.NewOrderInstrumentSelection>(ticket, "newOrderInstrumentSelection");
+			ticket.GroupSubAccount = Market.IdSubAccount;
+			ticket.GroupInstrument = 1001;
+			selection.BuySell = OrderDirection.Buy;
+			var seeded = selection;
+			Assert.True(SignedInTerminal.WaitFor(() => seeded.PriceLimit > 0), "no price");
+			return form;
+		}
+
+		// The quantity menu's item (По лимиту, По позиции, По деньгам) at a percent, clicked.
+		private static decimal ClickQuantity(global::GUI.NewOrderInstrumentSelection selection, string menu, double percent)
+		{
+			var link = SignedInTerminal.Field<DevExpress.XtraBars.BarSubItem>(selection, menu).ItemLinks.Single(l => Equals(l.Item.Tag, percent));
+			typeof(DevExpress.XtraBars.BarItem).GetMethod("PerformClick", BindingFlags.Instance | BindingFlags.NonPublic, null, new[] { typeof(DevExpress.XtraBars.BarItemLink) }, null).Invoke(link.Item, new object[] { link });
+			return SignedInTerminal.Field<global::GUI.ADSpinEdit>(selection, "eQuantity").Value;
+		}
+
+		private static double Held(int idObject)
+		{
+			return global::Core.Managers.PositionManager.Instance.GetSubAccountPositionsByObject(idObject).Sum(p => p.GetPosition().TorgPos);
+		}
+
+		// Торговый приказ at 250: Cash and Lim show what the money buys in whole lots; По деньгам 50 %
+		// gives half of it, at once.
+		[Fact]
+		public void Ticket_quantity_on_cash_is_what_the_money_buys()
+		{
+			using (var form = Ticket(out var selection))
+			{
+				// the request for the seeded price answered, the one for 250 goes out
+				Assert.True(SignedInTerminal.WaitFor(() => !SignedInTerminal.Field<bool>(selection, "_limitRequestSended")), "the trade limit is not answered");
+				selection.PriceLimit = 250;
+				var all = (int)(Held(Market.IdMoney) / 2500) * 10;
+				var cash = SignedInTerminal.Field<Control>(selection, "labelCashLimits");
+				var limit = SignedInTerminal.Field<Control>(selection, "labelLimits");
+				Assert.True(SignedInTerminal.WaitFor(() => cash.Text == "Cash: " + all && limit.Text == " Lim: " + all), cash.Text + limit.Text + ", not " + all);
+				Assert.Equal(all / 20 * 10, ClickQuantity(selection, "barSubItem3", 0.5));
+			}
+		}
+
+		// По позиции 50 % with SBER held: half the position in whole lots.
+		[Fact]
+		public void Ticket_quantity_on_position_is_a_share_of_the_position()
+		{
+			WaitForStatus(SendFromTicket(1001, 40, (decimal)QuotesManager.Instance.GetPrice(1001, PriceControlType.Ask) + 1), OrderStatus.Filled);
+			var bought = OrdersManager.Instance.AllOrders.Values.Where(o => o.IdObject == 101 && o.IdOrderStatus == OrderStatus.Filled && o.AcceptTime >= _terminal.Start).Sum(o => (o.BuySell == OrderDirection.Buy ? 1 : -1) * o.Quantity);
+			Assert.True(SignedInTerminal.WaitFor(() => Held(101) == bought), "held " + Held(101) + ", not " + bought);
+			using (var form = Ticket(out var selection))
+				Assert.Equal((int)(bought * 0.5 / 10) * 10, ClickQuantity(selection, "setQuantityBuPosition", 0.5));
+		}
+
+		// Позиции: the money row offers no Закр., Рев. or ×2; a share's row does.
+		[Fact]
+		public void Money_row_of_positions_is_not_closed()
+		{
+			WaitForStatus(SendFromTicket(1001, 10, (decimal)QuotesManager.Instance.GetPrice(1001, PriceControlType.Ask) + 1), OrderStatus.Filled);
+			using (var positions = new BaseForm(global::GUI.FormType.Positions, new global::GUI.Filter(), false, false))
+			{
+				var allow = typeof(global::GUI.PositionsControl).GetMethod("AllowKillPosition", BindingFlags.Instance | BindingFlags.NonPublic);
+				Func<int, System.Data.DataRow> row = id => Rows(positions).Rows.Cast<System.Data.DataRow>().FirstOrDefault(r => Equals(r["IdObject"], id) && Convert.ToDouble(r["TorgPos"]) != 0);
+				Assert.True(SignedInTerminal.WaitFor(() => row(Market.IdMoney) != null && row(101) != null), "no money or SBER row");
+				Assert.False((bool)allow.Invoke(positions.control, new object[] { row(Market.IdMoney) }));
+				Assert.True((bool)allow.Invoke(positions.control, new object[] { row(101) }));
+			}
+		}
+
 		[Fact]
 		public void Order_ticket_sends_limit_and_market_orders()
 		{
