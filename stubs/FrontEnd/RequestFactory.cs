@@ -10,7 +10,7 @@ namespace FrontEnd
 {
     public sealed class RequestFactory : IADFactory
     {
-        private static readonly Type[] Requests = { typeof(ClientOrderEntity), typeof(ArchiveRequestEntity), typeof(EnrollCertificateEntity), typeof(BrokerRecommendationEntity) };
+        private static readonly Type[] Requests = { typeof(ClientOrderEntity), typeof(ArchiveRequestEntity), typeof(EnrollCertificateEntity), typeof(BrokerRecommendationEntity), typeof(TradeLimitRequestEntity) };
         private readonly IADFactory _inner;
 
         public RequestFactory(IADFactory inner)
