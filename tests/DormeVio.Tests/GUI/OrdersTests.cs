@@ -333,9 +333,10 @@ namespace DormeVio.Tests.GUI
 			WaitForStatus(SendFromTicket(1001, 10, (decimal)QuotesManager.Instance.GetPrice(1001, PriceControlType.Ask) + 1), OrderStatus.Filled);
 			using (var positions = new BaseForm(global::GUI.FormType.Positions, new global::GUI.Filter(), false, false))
 			{
+				positions.Show();
 				var allow = typeof(global::GUI.PositionsControl).GetMethod("AllowKillPosition", BindingFlags.Instance | BindingFlags.NonPublic);
 				Func<int, System.Data.DataRow> row = id => Rows(positions).Rows.Cast<System.Data.DataRow>().FirstOrDefault(r => Equals(r["IdObject"], id) && Convert.ToDouble(r["TorgPos"]) != 0);
-				Assert.True(SignedInTerminal.WaitFor(() => row(Market.IdMoney) != null && row(101) != null), "no money or SBER row");
+				Assert.True(SignedInTerminal.WaitFor(() => row(Market.IdMoney) != null && row(101) != null), "no money or SBER row: " + string.Join("; ", Rows(positions).Rows.Cast<System.Data.DataRow>().Select(r => r["IdObject"] + " " + r["TorgPos"])));
 				Assert.False((bool)allow.Invoke(positions.control, new object[] { row(Market.IdMoney) }));
 				Assert.True((bool)allow.Invoke(positions.control, new object[] { row(101) }));
 			}
