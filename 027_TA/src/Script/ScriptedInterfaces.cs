@@ -888,6 +888,7 @@ namespace TA.Script
         Undefined,
 
         // Modes the MTS workers and the robot manager use (024, 016).
+        [Description("Робот")]
         Real,
         FromFile,
         OnlySgl,
@@ -896,7 +897,7 @@ namespace TA.Script
         [Description("Советник")] [EnumDescription("WorkingModes.Adviser", 0)] Visualization = Adviser,
         [Description("Советник")] [EnumDescription("WorkingModes.Adviser", 0)] Auto = Adviser,
         [Description("Тестирование")] [EnumDescription("WorkingModes.Test", 3)] Testing = Test,
-        Replay = Real
+        [Description("Робот")] Replay = Real
     }
 
     /// <summary>

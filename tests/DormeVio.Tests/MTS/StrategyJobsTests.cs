@@ -277,6 +277,44 @@ namespace DormeVio.Tests.MTS
             }
         }
 
+        // Диспетчер роботов as the menu opens it: a double-click on a robot's row opens one report of
+        // that robot, captioned with it; a second double-click brings back the same window.
+        [Fact]
+        public void Robot_report_opens_once_from_the_manager()
+        {
+            var tester = NewWorker(Source, 2, 1);
+            var template = new Template(tester.Item) { WorkingMode = WorkingModes.Real, TradingSecurity = tester.TradingSecurity, LimitType = LimitsControl.ByQuantity, MaxLong = 2 };
+            var robot = MTSManager.Instance.GetMTS(new global::GUI.MAT.TestRunner(null, null).ActivateMTS(template.Item, new global::GUI.MAT.Helper.TestRunnerActivateMtsParams(false, template, null)));
+            global::DormeVio.Tests.Core.CoreSetup.Prepare();
+            if (global::GUI.MainForm.Instance == null)
+                new global::GUI.MainForm(null).PreLoad();
+            var manager = global::GUI.BaseForm.BuildForm(global::GUI.FormType.Strategies);
+            try
+            {
+                manager.Show();
+                var grid = manager.GridControl;
+                var view = (DevExpress.XtraGrid.Views.Grid.GridView)grid.MainView;
+                Assert.True(global::DormeVio.Tests.GUI.SignedInTerminal.WaitFor(() => view.LocateByValue("MTSID", robot.MTSID) >= 0), "no row");
+                view.FocusedRowHandle = view.LocateByValue("MTSID", robot.MTSID);
+                var rows = grid.Controls.OfType<System.Windows.Forms.DataGridView>().Single();
+                Func<List<System.Windows.Forms.Form>> reports = () => System.Windows.Forms.Application.OpenForms.OfType<global::GUI.BaseForm>().Where(f => f.Type == global::GUI.FormType.MTSReport).Cast<System.Windows.Forms.Form>().ToList();
+                for (int i = 0; i < 2; i++)
+                {
+                    typeof(System.Windows.Forms.Control).GetMethod("OnDoubleClick", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(rows, new object[] { EventArgs.Empty });
+                    System.Windows.Forms.Application.DoEvents();
+                }
+
+                var report = Assert.Single(reports());
+                Assert.EndsWith(": JobsUpDown TST", report.Text);
+                report.Close();
+            }
+            finally
+            {
+                manager.Close();
+                MTSManager.Instance.KillWorker(robot);
+            }
+        }
+
         private sealed class Template : MTSWorker
         {
             public Template(MTSItem item) : base(Guid.NewGuid(), item) { }
