@@ -20,12 +20,14 @@ namespace MTS.WorkerHelper
             {
                 case TA.Script.AvailableActions.Buy:
                 case TA.Script.AvailableActions.BuyStopDynamic:
+                case TA.Script.AvailableActions.EnterLongLimit:
                 case TA.Script.AvailableActions.BuyStop: return new ActionPositionEnterLong(getFreeSignalId, workerReport, worker, workerParameters, getMaxLong, getMaxShort);
                 case TA.Script.AvailableActions.SellExit:
                 case TA.Script.AvailableActions.SellExitLMT: return new ActionPositionCloseLong(getFreeSignalId, workerReport, worker, workerParameters, getMaxLong, getMaxShort);
                     
                 case TA.Script.AvailableActions.Sell:
                 case TA.Script.AvailableActions.SellStopDynamic: 
+                case TA.Script.AvailableActions.EnterShortLimit:
                 case TA.Script.AvailableActions.SellStop: return new ActionPositionEnterShort(getFreeSignalId, workerReport, worker, workerParameters, getMaxLong, getMaxShort);
                     
                 case TA.Script.AvailableActions.BuyExit:

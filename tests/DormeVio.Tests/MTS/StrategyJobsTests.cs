@@ -315,6 +315,22 @@ namespace DormeVio.Tests.MTS
             }
         }
 
+        // A real robot's limit entry goes to the server as a limit order at the script's price (the
+        // entry had no position kind, and the robot stopped on it at once).
+        [Fact]
+        public void Real_robot_sends_a_limit_entry_at_its_price()
+        {
+            var orders = new OrderMaker();
+            var robot = new MTSWorkerReal(global::MTS.WorkerHelper.WorkerConstructorParams.Empty, orders, RunTest()) { MTSID = 45, IdSubAccount = 11 };
+
+            robot.ProcessSignal(DateTime.Now, 99, AvailableActions.EnterLongLimit, 1);
+
+            var buy = Assert.Single(orders.Sent);
+            Assert.Equal(OrderType.Limit, buy.IdOrderType);
+            Assert.Equal(OrderDirection.Buy, buy.BuySell);
+            Assert.Equal(99, buy.LimitPrice, 6);
+        }
+
         private sealed class Template : MTSWorker
         {
             public Template(MTSItem item) : base(Guid.NewGuid(), item) { }
@@ -339,7 +355,12 @@ namespace DormeVio.Tests.MTS
                 return new ClientOrderEntity { IdOrderType = idOrderType, BuySell = idDirection, Quantity = (int)qty, LimitPrice = prices[0], IdSubAccount = idSubAccount };
             }
             public bool SetOrderLifeTime(LifeTime idLifeTime, ClientOrderEntity editOrder, DateTime? withdrawTime = null) { return true; }
-            public string SendOrder(ClientOrderEntity newOrderEntity, bool userCommand) { return "1"; }
+            public readonly List<ClientOrderEntity> Sent = new List<ClientOrderEntity>();
+            public string SendOrder(ClientOrderEntity newOrderEntity, bool userCommand)
+            {
+                Sent.Add(newOrderEntity);
+                return newOrderEntity.ClientNumEDocument = "T" + Guid.NewGuid().ToString("N");
+            }
             public List<OperationEntityClient> GetOperationsManually(ISignalOrderPair activeOrder) { return null; }
             public Tuple<double, double, double> GetCurrentStopPriceAndStopPrice(long numEDocument) { return null; }
             public List<long> KillOrderByClientNumStrategy(int strategyNum, long exceptNumEDocument = -1) { return new List<long>(); }
