@@ -886,6 +886,16 @@ namespace MTS
             saversReady = true;
             signalProcessor.LoadSignals();
             signalProcessor.LoadTrades();
+            // its orders still pending come back, so their later updates and trades find them
+            foreach (var saved in signalProcessor.LoadActiveOrders() ?? new List<ActiveOrderParameters>())
+            {
+                if (signalProcessor.Signals.TryGetValue(saved.SignalId, out SignalPoint signal) && SignalProcessor.NonTerminalStatuses.Contains(signal.OperationState))
+                {
+                    ISignalOrderPair pair = GetSavedOrderPair(signal, saved);
+                    if (pair != null)
+                        signalProcessor.ResumeActiveOrder(pair);
+                }
+            }
             stateProcessor.Init(currentPosition);
             reportProcessor.SetStartCapital(StartCapital);
             // a tested robot's signals come from its report file after it (none is made up here)
@@ -1193,6 +1203,14 @@ namespace MTS
         public virtual ISignalOrderPair GetSignalOrderPair(SignalPoint signalPoint, OrderDirection orderDirection, OrderType ordType, LifeTime lifeTime)
         {
             return new SignalOrderPairTesting(signalPoint, orderDirection, ordType);
+        }
+
+        /// <summary>
+        /// The pair of a saved order that was sent to the server; null where orders live only here.
+        /// </summary>
+        protected virtual ISignalOrderPair GetSavedOrderPair(SignalPoint signal, ActiveOrderParameters saved)
+        {
+            return null;
         }
 
         public virtual KillActiveOrdersObject DoKillActiveOrders(ISignalOrderPair signalOrderPair = null, List<ISignalOrderPair> ordersZeroNumEDocument = null)

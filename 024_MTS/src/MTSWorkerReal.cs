@@ -89,6 +89,29 @@ namespace MTS
         }
 
         /// <summary>
+        /// A saved order the server numbered, as sent: the server's updates of it replace the order.
+        /// </summary>
+        protected override ISignalOrderPair GetSavedOrderPair(SignalPoint signal, ActiveOrderParameters saved)
+        {
+            if (string.IsNullOrEmpty(saved.ClientNumEDocument) && saved.NumEDocument == 0)
+            {
+                return null;
+            }
+
+            var order = new OrderEntity
+            {
+                ClientNumEDocument = saved.ClientNumEDocument,
+                NumEDocument = saved.NumEDocument,
+                BuySell = saved.BuySell,
+                Price = signal.OrderPrice,
+                Quantity = saved.Quantity,
+                Rest = signal.OperationRest,
+                ClientNumStrategy = MTSID
+            };
+            return new SignalOrderPairWorking(signal, order, null) { Sent = true };
+        }
+
+        /// <summary>
         /// Sends the pair's order; the client number the server gives is kept on the order.
         /// </summary>
         public override void SendRealOrder(ISignalOrderPair order)

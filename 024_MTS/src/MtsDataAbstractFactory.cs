@@ -57,8 +57,7 @@ namespace MTS
         public SignalSaverType DefaultSignalSaverType { get { return SignalSaverType.LiteDb; } }
 
         /// <summary>
-        /// Same choice as for signal savers, keyed by strategy name: File data is converted into
-        /// LiteDB.
+        /// Same choice as for signal savers, kept per robot: File data is converted into LiteDB.
         /// </summary>
         public IActiveOrderSaver GetActiveOrderSaver(IWorkerReport worker)
         {
@@ -70,14 +69,14 @@ namespace MTS
             if (worker.SignalSaverType == SignalSaverType.File)
             {
                 var fileActiveOrderSaver = new FileActiveOrderSaver(worker.StrategyName); 
-                var liteDbActiveOrderSaver = new LiteDbActiveOrderSaver(worker.StrategyName, GetLogger());
+                var liteDbActiveOrderSaver = new LiteDbActiveOrderSaver(worker.StrategyName, worker.MTSID, GetLogger());
                 fileActiveOrderSaver.ConvertTo(liteDbActiveOrderSaver);
                 return liteDbActiveOrderSaver;
             }
 
             if (worker.SignalSaverType == SignalSaverType.LiteDb)
             {
-                return new LiteDbActiveOrderSaver(worker.StrategyName, GetLogger());
+                return new LiteDbActiveOrderSaver(worker.StrategyName, worker.MTSID, GetLogger());
             }
 
             return null;

@@ -9,8 +9,8 @@ using System.Threading.Tasks;
 namespace MTS.Saving
 {
     /// <summary>
-    /// Keeps a strategy's active orders (its live stop) in a LiteDB file beside its signals; every
-    /// save replaces the stored list.
+    /// Keeps a robot's active orders (its live stop) in a LiteDB file beside its signals, in the
+    /// robot's own folder; every save replaces the stored list.
     /// </summary>
     public class LiteDbActiveOrderSaver : IActiveOrderSaver
     {
@@ -30,18 +30,19 @@ namespace MTS.Saving
                 .Id(o => o.SignalId, false);
         }
 
-        public LiteDbActiveOrderSaver(string strategyName, ILogger logger)
+        public LiteDbActiveOrderSaver(string strategyName, int mtsId, ILogger logger)
         {
             this.strategyName = strategyName;
             this.logger = logger;
-            dbFileName = Path.Combine(ApplicationPaths.Signals, strategyName, "active_orders.rdb");
+            // each robot of a strategy keeps its own orders, keyed by its own signal numbers
+            dbFileName = Path.Combine(ApplicationPaths.Signals, strategyName, mtsId.ToString(), "active_orders.rdb");
         }
 
         public SignalSaverType SaverType => SignalSaverType.LiteDb;
 
         private LiteDatabase GetDbConnection()
         {
-            // shared, as LiteDB 4 opened a file: robots of one strategy keep their orders in one file
+            // shared, as LiteDB 4 opened a file
             return new LiteDatabase(string.Format("filename={0};connection=shared", dbFileName));
         }
 

@@ -331,6 +331,43 @@ namespace DormeVio.Tests.MTS
             Assert.Equal(99, buy.LimitPrice, 6);
         }
 
+        // Two real robots of one strategy each send a limit buy; restored from their records as a
+        // restart restores them, each has its own order back, and its fill while the terminal was
+        // closed (the sign-in's order and trade) moves its position (before, the orders went to one
+        // file of the strategy, each save dropping the other robot's, and none was loaded back).
+        [Fact]
+        public void Restored_real_robots_get_their_pending_orders_back()
+        {
+            var orders = new OrderMaker();
+            var template = RunTest();
+            var first = new Random().Next(1000, 1000000);
+            var records = new List<WorkerSaveObject>();
+            for (int i = 0; i < 2; i++)
+            {
+                var robot = new MTSWorkerReal(global::MTS.WorkerHelper.WorkerConstructorParams.Empty, orders, template) { MTSID = first + i, IdSubAccount = 11 };
+                robot.InitFromDeserialize(0, 0, 0, 1, -1, 11);
+                robot.ProcessSignal(DateTime.Now, 99 - i, AvailableActions.BuyLong, 1);
+                records.Add(LiteDbWorkerSaver.GetObjectForSave(robot));
+            }
+            Assert.Equal(2, orders.Sent.Count);
+
+            for (int i = 0; i < 2; i++)
+            {
+                var own = orders.Sent[i].ClientNumEDocument;
+                MTSWorker restored = null;
+                Assert.True(global::DormeVio.Tests.GUI.SignedInTerminal.WaitFor(() =>
+                    (restored = LiteDbWorkerSaver.GetWorker(records[i]).Worker).GetActiveOrders(false).Any(o => o.ClientNumEDocument == own)), "no order " + own);
+                Assert.Single(restored.GetActiveOrders(false));
+
+                restored.UpdateOrders(new[] { new OrderEntityEx { ClientNumEDocument = own, NumEDocument = first + i, ClientNumStrategy = restored.MTSID, IdOrderType = OrderType.Limit,
+                    BuySell = OrderDirection.Buy, Quantity = 1, Rest = 0, IdOrderStatus = OrderStatus.Filled } });
+                restored.ProcessOperations(new List<OperationEntityClient> { new OperationEntityClient { NumEDocument = first + i, ExtOperNo = first + i, IdOperation = 1,
+                    Quantity = 1, Price = 99 - i, BuySell = OrderDirection.Buy, TimeOperation = DateTime.Now } });
+                var robotRestored = restored;
+                Assert.True(global::DormeVio.Tests.GUI.SignedInTerminal.WaitFor(() => robotRestored.CurrentPosition == 1), "fill not counted");
+            }
+        }
+
         private sealed class Template : MTSWorker
         {
             public Template(MTSItem item) : base(Guid.NewGuid(), item) { }
