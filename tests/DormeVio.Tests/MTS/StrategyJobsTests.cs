@@ -277,6 +277,97 @@ namespace DormeVio.Tests.MTS
             }
         }
 
+        // Диспетчер роботов as the menu opens it: a double-click on a robot's row opens one report of
+        // that robot, captioned with it; a second double-click brings back the same window.
+        [Fact]
+        public void Robot_report_opens_once_from_the_manager()
+        {
+            var tester = NewWorker(Source, 2, 1);
+            var template = new Template(tester.Item) { WorkingMode = WorkingModes.Real, TradingSecurity = tester.TradingSecurity, LimitType = LimitsControl.ByQuantity, MaxLong = 2 };
+            var robot = MTSManager.Instance.GetMTS(new global::GUI.MAT.TestRunner(null, null).ActivateMTS(template.Item, new global::GUI.MAT.Helper.TestRunnerActivateMtsParams(false, template, null)));
+            global::DormeVio.Tests.Core.CoreSetup.Prepare();
+            if (global::GUI.MainForm.Instance == null)
+                new global::GUI.MainForm(null).PreLoad();
+            var manager = global::GUI.BaseForm.BuildForm(global::GUI.FormType.Strategies);
+            try
+            {
+                manager.Show();
+                var grid = manager.GridControl;
+                var view = (DevExpress.XtraGrid.Views.Grid.GridView)grid.MainView;
+                Assert.True(global::DormeVio.Tests.GUI.SignedInTerminal.WaitFor(() => view.LocateByValue("MTSID", robot.MTSID) >= 0), "no row");
+                view.FocusedRowHandle = view.LocateByValue("MTSID", robot.MTSID);
+                var rows = grid.Controls.OfType<System.Windows.Forms.DataGridView>().Single();
+                Func<List<System.Windows.Forms.Form>> reports = () => System.Windows.Forms.Application.OpenForms.OfType<global::GUI.BaseForm>().Where(f => f.Type == global::GUI.FormType.MTSReport).Cast<System.Windows.Forms.Form>().ToList();
+                for (int i = 0; i < 2; i++)
+                {
+                    typeof(System.Windows.Forms.Control).GetMethod("OnDoubleClick", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(rows, new object[] { EventArgs.Empty });
+                    System.Windows.Forms.Application.DoEvents();
+                }
+
+                var report = Assert.Single(reports());
+                Assert.EndsWith(": JobsUpDown TST", report.Text);
+                report.Close();
+            }
+            finally
+            {
+                manager.Close();
+                MTSManager.Instance.KillWorker(robot);
+            }
+        }
+
+        // A real robot's limit entry goes to the server as a limit order at the script's price (the
+        // entry had no position kind, and the robot stopped on it at once).
+        [Fact]
+        public void Real_robot_sends_a_limit_entry_at_its_price()
+        {
+            var orders = new OrderMaker();
+            var robot = new MTSWorkerReal(global::MTS.WorkerHelper.WorkerConstructorParams.Empty, orders, RunTest()) { MTSID = 45, IdSubAccount = 11 };
+
+            robot.ProcessSignal(DateTime.Now, 99, AvailableActions.EnterLongLimit, 1);
+
+            var buy = Assert.Single(orders.Sent);
+            Assert.Equal(OrderType.Limit, buy.IdOrderType);
+            Assert.Equal(OrderDirection.Buy, buy.BuySell);
+            Assert.Equal(99, buy.LimitPrice, 6);
+        }
+
+        // Two real robots of one strategy each send a limit buy; restored from their records as a
+        // restart restores them, each has its own order back, and its fill while the terminal was
+        // closed (the sign-in's order and trade) moves its position (before, the orders went to one
+        // file of the strategy, each save dropping the other robot's, and none was loaded back).
+        [Fact]
+        public void Restored_real_robots_get_their_pending_orders_back()
+        {
+            var orders = new OrderMaker();
+            var template = RunTest();
+            var first = new Random().Next(1000, 1000000);
+            var records = new List<WorkerSaveObject>();
+            for (int i = 0; i < 2; i++)
+            {
+                var robot = new MTSWorkerReal(global::MTS.WorkerHelper.WorkerConstructorParams.Empty, orders, template) { MTSID = first + i, IdSubAccount = 11 };
+                robot.InitFromDeserialize(0, 0, 0, 1, -1, 11);
+                robot.ProcessSignal(DateTime.Now, 99 - i, AvailableActions.BuyLong, 1);
+                records.Add(LiteDbWorkerSaver.GetObjectForSave(robot));
+            }
+            Assert.Equal(2, orders.Sent.Count);
+
+            for (int i = 0; i < 2; i++)
+            {
+                var own = orders.Sent[i].ClientNumEDocument;
+                MTSWorker restored = null;
+                Assert.True(global::DormeVio.Tests.GUI.SignedInTerminal.WaitFor(() =>
+                    (restored = LiteDbWorkerSaver.GetWorker(records[i]).Worker).GetActiveOrders(false).Any(o => o.ClientNumEDocument == own)), "no order " + own);
+                Assert.Single(restored.GetActiveOrders(false));
+
+                restored.UpdateOrders(new[] { new OrderEntityEx { ClientNumEDocument = own, NumEDocument = first + i, ClientNumStrategy = restored.MTSID, IdOrderType = OrderType.Limit,
+                    BuySell = OrderDirection.Buy, Quantity = 1, Rest = 0, IdOrderStatus = OrderStatus.Filled } });
+                restored.ProcessOperations(new List<OperationEntityClient> { new OperationEntityClient { NumEDocument = first + i, ExtOperNo = first + i, IdOperation = 1,
+                    Quantity = 1, Price = 99 - i, BuySell = OrderDirection.Buy, TimeOperation = DateTime.Now } });
+                var robotRestored = restored;
+                Assert.True(global::DormeVio.Tests.GUI.SignedInTerminal.WaitFor(() => robotRestored.CurrentPosition == 1), "fill not counted");
+            }
+        }
+
         private sealed class Template : MTSWorker
         {
             public Template(MTSItem item) : base(Guid.NewGuid(), item) { }
@@ -301,7 +392,12 @@ namespace DormeVio.Tests.MTS
                 return new ClientOrderEntity { IdOrderType = idOrderType, BuySell = idDirection, Quantity = (int)qty, LimitPrice = prices[0], IdSubAccount = idSubAccount };
             }
             public bool SetOrderLifeTime(LifeTime idLifeTime, ClientOrderEntity editOrder, DateTime? withdrawTime = null) { return true; }
-            public string SendOrder(ClientOrderEntity newOrderEntity, bool userCommand) { return "1"; }
+            public readonly List<ClientOrderEntity> Sent = new List<ClientOrderEntity>();
+            public string SendOrder(ClientOrderEntity newOrderEntity, bool userCommand)
+            {
+                Sent.Add(newOrderEntity);
+                return newOrderEntity.ClientNumEDocument = "T" + Guid.NewGuid().ToString("N");
+            }
             public List<OperationEntityClient> GetOperationsManually(ISignalOrderPair activeOrder) { return null; }
             public Tuple<double, double, double> GetCurrentStopPriceAndStopPrice(long numEDocument) { return null; }
             public List<long> KillOrderByClientNumStrategy(int strategyNum, long exceptNumEDocument = -1) { return new List<long>(); }
