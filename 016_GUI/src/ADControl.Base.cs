@@ -527,7 +527,7 @@ namespace GUI
                     break;
                 case GUI.Services.HotkeyAction.Clone:
                     if (BaseForm != null)
-                        BaseForm.BuildForm(Type, BaseForm.Filter).Show();
+                        BaseForm.Clone();
                     break;
             }
         }
@@ -588,7 +588,7 @@ namespace GUI
             bbiOptimize = NewItem("Оптимизировать", null);
             barSubItemMove = new BarSubItem { Caption = "Переместить", Visibility = BarItemVisibility.Never };
             AddManagerItem(barSubItemMove);
-            barButtonItemClone = NewItem("Клонировать окно", (s, e) => { if (BaseForm != null) BaseForm.BuildForm(Type, BaseForm.Filter).Show(); });
+            barButtonItemClone = NewItem("Клонировать окно", (s, e) => { if (BaseForm != null) BaseForm.Clone(); });
             barButtonItemExport = NewItem("Экспорт", (s, e) => ExportControl());
             barButtonItemPrint = NewItem("Печатать", (s, e) => PrintControl());
             barButtonItemClipboard = NewItem("Копировать в буфер", (s, e) => CopyToClipboard());

@@ -1694,6 +1694,9 @@ namespace GUI
                 GUI.Templates ct = new GUI.Templates(new XmlConfig());
                 ct.SaveTemplate(this);
                 ct.ApllyTemplate(newForm, false);
+                // The quotes' rows are no template setting: copied as the layout keeps them.
+                if (control is QuotesControl)
+                    ((QuotesControl)newForm.control).FilterEx = ((QuotesControl)control).FilterEx;
 
                 newForm.Size = Size;
                 newForm.Show();
