@@ -573,7 +573,7 @@ namespace GUI
                     BeforePopup(this, e);
             };
 
-            bbiNewOrder = NewItem("Новая заявка", (s, e) => BaseForm.BuildForm(FormType.NewOrder, Filter ?? (BaseForm == null ? null : BaseForm.Filter)).Show());
+            bbiNewOrder = NewItem("Новая заявка", (s, e) => BaseForm.BuildForm(FormType.NewOrder, Filter ?? (BaseForm == null ? null : BaseForm.Filter ?? (BaseForm.LastUsedIdFi > 0 ? new Filter(BaseForm.LastUsedIdFi) : null))).Show());
             bbiInstrument = NewItem("Выбрать инструмент", null);
             bbiCenterQueue = NewItem("Центрировать", (s, e) => (this as QueueControl)?.CenterQueue());
             bbiAutoScroll = NewItem("Автопрокрутка", (s, e) => ADAutoScroll = !ADAutoScroll);

@@ -73,6 +73,7 @@ namespace GUI
             }
             _twoRowsControlHelper = new TwoRowsControlHelper(this);
             gridView.RowCellStyle += OnRowCellStyle;
+            gridView.DataRowSelectedEx += row => { if (BaseForm != null) BaseForm.InstrumentSelected((int)row[IdFiName], BaseForm); };
 
             QuotesManager.Instance.OnQuotesUpdated += OnQuotesUpdated;
             if (parent != null)

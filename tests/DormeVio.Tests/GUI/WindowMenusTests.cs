@@ -32,5 +32,24 @@ namespace DormeVio.Tests.GUI
             clone.Close();
             form.Close();
         }
+
+        // Котировки and Детальная котировка in one link group: a row chosen in the quotes moves the
+        // other window to it, and the quotes' Новая заявка opens on it.
+        [Fact]
+        public void A_quotes_row_moves_its_link_group_and_the_ticket_takes_it()
+        {
+            var form = BaseForm.BuildForm(FormType.FinInfo);
+            var detailed = BaseForm.BuildForm(FormType.DetailedQuote, new Filter(Sber));
+            form.LinkGroup = detailed.LinkGroup = BaseForm.LinkGroupEnum.Red;
+            var quotes = (QuotesControl)form.control;
+            quotes.FilterEx = new Filter(Sber + ";" + Gazp).Serialize();
+            quotes.gridView.FocusedRowHandle = 1;
+            Assert.True(SignedInTerminal.WaitFor(() => detailed.Filter.SecurityID == Gazp, 3000), "the linked window stays on " + detailed.Filter.SecurityID);
+            quotes.bbiNewOrder.PerformClick();
+            var ticket = System.Windows.Forms.Application.OpenForms.OfType<BaseForm>().Last(f => f.Type == FormType.NewOrder);
+            Assert.Equal(Gazp, ticket.Filter == null ? 0 : ticket.Filter.SecurityID);
+            foreach (var f in new[] { ticket, detailed, form })
+                f.Close();
+        }
     }
 }
