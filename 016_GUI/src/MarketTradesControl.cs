@@ -149,6 +149,8 @@ namespace GUI
                 while (_table.Rows.Count > 0 && (DateTime)_table.Rows[_table.Rows.Count - 1]["Received"] < limit)
                     _table.Rows.RemoveAt(_table.Rows.Count - 1);
             }
+            if (ADAutoScroll)
+                AutoScroll(ADAutoScrollDirection.Descending);
         }
 
         /// <summary>

@@ -76,6 +76,8 @@ namespace GUI
                   m => new object[] { m.DtPersonalMessage, m.RobotName, m.Category.ToString(), m.Text });
             Merge(tables[3], OrderNotifications.Instance.GetAllMessages(), m => m.IdMessage,
                   m => new object[] { m.Time, m.TextDisplayMessage });
+            if (ADAutoScroll)
+                AutoScroll(ADAutoScrollDirection.Descending);
         }
 
         /// <summary>

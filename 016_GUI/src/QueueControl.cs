@@ -373,7 +373,8 @@ namespace GUI
 
         public void UpdateData(LocalQueue queue, int SecurityID)
         {
-            // the rows are filled anew: the book stays scrolled where it was (as Центрировать left it)
+            // the rows are filled anew: the book stays scrolled where it was (as Центрировать left it),
+            // or comes back to its centre with Автопрокрутка
             int top = gridView.TopRowIndex;
             Table.BeginLoadData();
             Table.Rows.Clear();
@@ -385,6 +386,8 @@ namespace GUI
             }
             Table.EndLoadData();
             gridView.TopRowIndex = top;
+            if (ADAutoScroll)
+                CenterQueue();
         }
 
         public void UpdateDataByFilter(LocalQueue queue)

@@ -1,4 +1,9 @@
+using System;
+using System.Drawing;
 using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using DevExpress.XtraGrid.Views.Base;
 using GUI;
 using Xunit;
 
@@ -46,10 +51,33 @@ namespace DormeVio.Tests.GUI
             quotes.gridView.FocusedRowHandle = 1;
             Assert.True(SignedInTerminal.WaitFor(() => detailed.Filter.SecurityID == Gazp, 3000), "the linked window stays on " + detailed.Filter.SecurityID);
             quotes.bbiNewOrder.PerformClick();
-            var ticket = System.Windows.Forms.Application.OpenForms.OfType<BaseForm>().Last(f => f.Type == FormType.NewOrder);
+            var ticket = Application.OpenForms.OfType<BaseForm>().Last(f => f.Type == FormType.NewOrder);
             Assert.Equal(Gazp, ticket.Filter == null ? 0 : ticket.Filter.SecurityID);
             foreach (var f in new[] { ticket, detailed, form })
                 f.Close();
+        }
+
+        // Автопрокрутка on the scalper: scrolled to its top, it comes back to its centre as the book
+        // refills.
+        [Fact]
+        public void The_scalper_with_autoscroll_comes_back_to_its_centre()
+        {
+            var form = new BaseForm();
+            using (var host = new Form { ClientSize = new Size(300, 140) })
+            using (var queue = new QueueControl(form, null) { Dock = DockStyle.Fill })
+            {
+                host.Controls.Add(queue);
+                host.Show();
+                form.Filter = new Filter(Lkoh);
+                var view = queue.gridView;
+                Assert.True(SignedInTerminal.WaitFor(() => view.RowCount >= 10 && view.IsRowVisible(0) == RowVisibleState.Visible
+                    && view.IsRowVisible(view.RowCount - 1) != RowVisibleState.Visible), "no levels longer than the window");
+                queue.CenterQueue();
+                int centre = view.TopRowIndex;
+                queue.bbiAutoScroll.PerformClick();
+                view.TopRowIndex = 0;
+                Assert.True(SignedInTerminal.WaitFor(() => view.TopRowIndex > 0 && Math.Abs(view.TopRowIndex - centre) <= 1), "the book stays at row " + view.TopRowIndex);
+            }
         }
     }
 }
