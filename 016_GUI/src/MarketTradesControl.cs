@@ -51,11 +51,11 @@ namespace GUI
             bbiMultipleChoice = new BarButtonItem { Caption = "Выбрать инструменты...", Visibility = BarItemVisibility.Never };
             bbiMultipleChoice.ItemClick += (s, e) =>
             {
-                // The instruments picked join the feed's.
+                // The instruments picked join the feed's; as time and sales they replace its one.
                 var picked = InstrumentsControl.SelectSingleSymbol(null, ParentFilter);
                 if (picked == null)
                     return;
-                var filter = ParentFilter == null ? new Filter() : ParentFilter.Copy();
+                var filter = ParentFilter == null || _timeAndSales ? new Filter() : ParentFilter.Copy();
                 picked.PapersList.ForEach(filter.Subscribe);
                 SetFilter(filter);
             };

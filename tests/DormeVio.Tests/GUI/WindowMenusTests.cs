@@ -79,5 +79,26 @@ namespace DormeVio.Tests.GUI
                 Assert.True(SignedInTerminal.WaitFor(() => view.TopRowIndex > 0 && Math.Abs(view.TopRowIndex - centre) <= 1), "the book stays at row " + view.TopRowIndex);
             }
         }
+
+        // Лента сделок as time and sales on GAZP, then Выбрать инструменты… LKOH: it follows LKOH.
+        [Fact]
+        public void Time_and_sales_takes_the_second_pick_in_place_of_the_first()
+        {
+            using (var form = new BaseForm(FormType.TimeAndSales, new Filter(Gazp), false, false))
+            {
+                var timer = new Timer { Interval = 200 };
+                timer.Tick += (s, e) =>
+                {
+                    var picker = Application.OpenForms.Cast<Form>().SelectMany(f => f.Controls.OfType<InstrumentsControl>()).FirstOrDefault();
+                    if (picker == null)
+                        return;
+                    timer.Stop();
+                    typeof(InstrumentsControl).GetMethod("Choose", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(picker, new object[] { new[] { Lkoh } });
+                };
+                timer.Start();
+                ((MarketTradesControl)form.control).bbiMultipleChoice.PerformClick();
+                Assert.Equal(Lkoh, form.Filter.SecurityID);
+            }
+        }
     }
 }
