@@ -508,7 +508,7 @@ namespace GUI
         /// descending order.
         /// </summary>
         /// <summary>
-        /// Window hotkeys: column widths, window settings, export and cloning; windows handle
+        /// Window hotkeys: column widths, window settings, export, cloning and the book's centring; windows handle
         /// their own and pass the rest here.
         /// </summary>
         public virtual void OnHotkey(GUI.Services.HotkeyAction hotkeyAction)
@@ -528,6 +528,9 @@ namespace GUI
                 case GUI.Services.HotkeyAction.Clone:
                     if (BaseForm != null)
                         BaseForm.Clone();
+                    break;
+                case GUI.Services.HotkeyAction.CenterQueue:
+                    (this as QueueControl)?.CenterQueue();
                     break;
             }
         }

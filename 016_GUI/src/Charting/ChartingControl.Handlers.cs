@@ -526,6 +526,33 @@ namespace GUI.Charting
             foreach (var order in working)
                 OrdersManager_OrderUpdatedByIdFI(OrdersManager.GetIdFI(order), DataStorageShared.SubAccountRazdels.Primary[order.IdRazdel]?.CodeSubAccount, order);
         }
+        /// <summary>
+        /// The chart's hotkeys: В конец графика, the Торговля button, the next cursor kind, the list
+        /// of indicators to add under the mouse.
+        /// </summary>
+        public override void OnHotkey(GUI.Services.HotkeyAction hotkeyAction)
+        {
+            switch (hotkeyAction)
+            {
+                case GUI.Services.HotkeyAction.ScrollToEnd:
+                    ScrollToLast();
+                    break;
+                case GUI.Services.HotkeyAction.ShowHideTradeArea:
+                    TradingStateChanged();
+                    BaseForm?.SetButtonChecked(ToolBarAction.EnableTrade, _chartEngine.ShowTradingObjects != ShowTradingModes.No);
+                    break;
+                case GUI.Services.HotkeyAction.ChangeChartMode:
+                    CursorType = (ChartCursorType)(((int)CursorType + 1) % 3);
+                    break;
+                case GUI.Services.HotkeyAction.AddIndicator:
+                    AddNewIndicator(Cursor.Position);
+                    break;
+                default:
+                    base.OnHotkey(hotkeyAction);
+                    break;
+            }
+        }
+
         private void PriceChanged() { ChartInvalidate(); }
         private void SellStateChanged() { ChartInvalidate(); }
         private void SlippageChanged() { ChartInvalidate(); }

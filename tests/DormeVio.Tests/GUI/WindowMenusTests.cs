@@ -100,5 +100,23 @@ namespace DormeVio.Tests.GUI
                 Assert.Equal(Lkoh, form.Filter.SecurityID);
             }
         }
+
+        // Переключение вида курсора and Скрыть / открыть торговую область pressed over the chart: the
+        // next cursor kind, the trading area shown.
+        [Fact]
+        public void Chart_hotkeys_switch_its_cursor_and_trading_area()
+        {
+            using (var form = new BaseForm(FormType.Chart, new Filter(Sber), false, false))
+            {
+                var chart = (global::GUI.Charting.ChartingControl)form.control;
+                var cursor = chart.CursorType;
+                var trading = chart.ChartEngine.ShowTradingObjects;
+                global::GUI.Services.IHotkeyReceiver receiver = chart;
+                receiver.OnHotkey(global::GUI.Services.HotkeyAction.ChangeChartMode);
+                receiver.OnHotkey(global::GUI.Services.HotkeyAction.ShowHideTradeArea);
+                Assert.NotEqual(cursor, chart.CursorType);
+                Assert.NotEqual(trading, chart.ChartEngine.ShowTradingObjects);
+            }
+        }
     }
 }
