@@ -269,6 +269,8 @@ namespace DevExpress.XtraGrid
                         MinimumWidth = Math.Max(2, col.MinWidth),
                     };
                     c.Width = Math.Max(c.MinimumWidth, col.Width > 0 ? col.Width : 75);
+                    // with ColumnAutoWidth (Fill) the columns share the grid's width by their widths
+                    c.FillWeight = c.Width;
                     if (col.OptionsColumn.FixedWidth) c.Resizable = DataGridViewTriState.False;
                     Columns.Add(c);
                 }
@@ -413,7 +415,12 @@ namespace DevExpress.XtraGrid
             var p = PointToClient(Cursor.Position);
             if (e.RowIndex >= 0 && e.ColumnIndex >= 0 && !Columns[e.ColumnIndex].ReadOnly) BeginEdit(true);
             if (e.RowIndex >= 0) view.OnGridCellClick(e.RowIndex, ColumnAt(e.ColumnIndex), e.Button, e.Clicks, p);
-            else if (e.ColumnIndex >= 0 && e.Button == MouseButtons.Left) view.OnGridHeaderClick(ColumnAt(e.ColumnIndex));
+        }
+
+        protected override void OnColumnHeaderMouseClick(DataGridViewCellMouseEventArgs e)
+        {
+            base.OnColumnHeaderMouseClick(e);
+            if (e.ColumnIndex >= 0 && e.Button == MouseButtons.Left) View?.OnGridHeaderClick(ColumnAt(e.ColumnIndex));
         }
 
         protected override void OnCellMouseDoubleClick(DataGridViewCellMouseEventArgs e)

@@ -54,7 +54,7 @@ namespace DormeVio.Tests.GUI
             typeof(Control).GetMethod("OnClick", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(button, new object[] { EventArgs.Empty });
         }
 
-        private static IEnumerable<T> All<T>(Control control) where T : Control
+        internal static IEnumerable<T> All<T>(Control control) where T : Control
         {
             return control.Controls.Cast<Control>().SelectMany(c => (c is T ? new[] { (T)c } : new T[0]).Concat(All<T>(c)));
         }

@@ -118,5 +118,28 @@ namespace DormeVio.Tests.GUI
                 Assert.NotEqual(trading, chart.ChartEngine.ShowTradingObjects);
             }
         }
+
+        // Заявки (columns fitted to the window): Подбор ширины колонок changes their widths, and a left
+        // click on a header sorts by its column.
+        [Fact]
+        public void Orders_grid_fits_its_columns_and_sorts_by_a_header_click()
+        {
+            var form = BaseForm.BuildForm(FormType.Orders);
+            form.Show();
+            var grid = MarketDataJobsTests.All<DataGridView>(form).First(g => g.Visible && g.ColumnCount > 1);
+            Func<string> widths = () => string.Join(",", grid.Columns.Cast<DataGridViewColumn>().Select(c => c.Width));
+            string before = widths();
+            form.control.bbiBestFit.PerformClick();
+            Application.DoEvents();
+            Assert.NotEqual(before, widths());
+
+            var column = grid.Columns.Cast<DataGridViewColumn>().Select(c => (DevExpress.XtraGrid.Columns.GridColumn)c.Tag)
+                .First(c => c.OptionsColumn.AllowSort != DevExpress.Utils.DefaultBoolean.False && c.SortOrder == DevExpress.Data.ColumnSortOrder.None);
+            var header = grid.GetCellDisplayRectangle(grid.Columns.Cast<DataGridViewColumn>().First(c => c.Tag == column).Index, -1, false);
+            typeof(Control).GetMethod("OnMouseClick", BindingFlags.NonPublic | BindingFlags.Instance)
+                .Invoke(grid, new object[] { new MouseEventArgs(MouseButtons.Left, 1, header.X + header.Width / 2, header.Y + header.Height / 2, 0) });
+            Assert.Equal(DevExpress.Data.ColumnSortOrder.Ascending, column.SortOrder);
+            form.Close();
+        }
     }
 }
