@@ -93,6 +93,13 @@ namespace DevExpress.XtraEditors
             base.OnPaint(e);
             if (CaptionStripHeight > 0) using (var cache = new Utils.Drawing.GraphicsCache(e.Graphics)) FormPainter.Paint(cache);
         }
+        /// <summary>A new border style shows or hides the caption strip: the docked controls are laid out again and the strip drawn.</summary>
+        protected override void OnStyleChanged(EventArgs e)
+        {
+            base.OnStyleChanged(e);
+            PerformLayout();
+            Invalidate();
+        }
         /// <summary>
         /// Mouse on the caption strip goes to the painter; a press it leaves moves the window, as a caption does, and a
         /// press on the bottom border sizes it, as a frame does.

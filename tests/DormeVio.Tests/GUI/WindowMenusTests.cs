@@ -141,5 +141,21 @@ namespace DormeVio.Tests.GUI
             Assert.Equal(DevExpress.Data.ColumnSortOrder.Ascending, column.SortOrder);
             form.Close();
         }
+
+        // Скрыть, then a click on the 5 px strip: the caption comes back at once, the window's content
+        // below it.
+        [Fact]
+        public void The_caption_comes_back_after_a_click_on_the_strip()
+        {
+            var form = BaseForm.BuildForm(FormType.Orders);
+            form.Show();
+            form.DoHideFormCaption();
+            var content = SignedInTerminal.Field<Control>(form, "panelControl1");
+            Assert.Equal(0, content.Top);
+            typeof(Control).GetMethod("OnMouseUp", BindingFlags.NonPublic | BindingFlags.Instance)
+                .Invoke(SignedInTerminal.Field<Control>(form, "panelHideCaption"), new object[] { new MouseEventArgs(MouseButtons.Left, 1, 5, 2, 0) });
+            Assert.True(content.Top > 0 && content.Top == form.DisplayRectangle.Top, "the content at " + content.Top + ", the caption " + form.DisplayRectangle.Top);
+            form.Close();
+        }
     }
 }
