@@ -72,11 +72,12 @@ namespace DormeVio.Tests.GUI
                 var view = queue.gridView;
                 Assert.True(SignedInTerminal.WaitFor(() => view.RowCount >= 10 && view.IsRowVisible(0) == RowVisibleState.Visible
                     && view.IsRowVisible(view.RowCount - 1) != RowVisibleState.Visible), "no levels longer than the window");
-                queue.CenterQueue();
-                int centre = view.TopRowIndex;
                 queue.bbiAutoScroll.PerformClick();
                 view.TopRowIndex = 0;
-                Assert.True(SignedInTerminal.WaitFor(() => view.TopRowIndex > 0 && Math.Abs(view.TopRowIndex - centre) <= 1), "the book stays at row " + view.TopRowIndex);
+                // the best ask and bid shown again, the book scrolled down to them
+                Func<int> bestAsk = () => ((System.Data.DataTable)queue.GridControl.DataSource).Rows.Cast<System.Data.DataRow>().ToList().FindLastIndex(r => r["SellQty"] is int);
+                Assert.True(SignedInTerminal.WaitFor(() => view.TopRowIndex > 0 && view.IsRowVisible(bestAsk()) == RowVisibleState.Visible
+                    && view.IsRowVisible(bestAsk() + 1) == RowVisibleState.Visible), "the book stays at row " + view.TopRowIndex);
             }
         }
 
