@@ -508,7 +508,7 @@ namespace GUI
         /// descending order.
         /// </summary>
         /// <summary>
-        /// Window hotkeys: column widths, window settings, export and cloning; windows handle
+        /// Window hotkeys: column widths, window settings, export, cloning and the book's centring; windows handle
         /// their own and pass the rest here.
         /// </summary>
         public virtual void OnHotkey(GUI.Services.HotkeyAction hotkeyAction)
@@ -527,7 +527,10 @@ namespace GUI
                     break;
                 case GUI.Services.HotkeyAction.Clone:
                     if (BaseForm != null)
-                        BaseForm.BuildForm(Type, BaseForm.Filter).Show();
+                        BaseForm.Clone();
+                    break;
+                case GUI.Services.HotkeyAction.CenterQueue:
+                    (this as QueueControl)?.CenterQueue();
                     break;
             }
         }
@@ -573,7 +576,7 @@ namespace GUI
                     BeforePopup(this, e);
             };
 
-            bbiNewOrder = NewItem("Новая заявка", (s, e) => BaseForm.BuildForm(FormType.NewOrder, Filter ?? (BaseForm == null ? null : BaseForm.Filter)).Show());
+            bbiNewOrder = NewItem("Новая заявка", (s, e) => BaseForm.BuildForm(FormType.NewOrder, Filter ?? (BaseForm == null ? null : BaseForm.Filter ?? (BaseForm.LastUsedIdFi > 0 ? new Filter(BaseForm.LastUsedIdFi) : null))).Show());
             bbiInstrument = NewItem("Выбрать инструмент", null);
             bbiCenterQueue = NewItem("Центрировать", (s, e) => (this as QueueControl)?.CenterQueue());
             bbiAutoScroll = NewItem("Автопрокрутка", (s, e) => ADAutoScroll = !ADAutoScroll);
@@ -588,7 +591,7 @@ namespace GUI
             bbiOptimize = NewItem("Оптимизировать", null);
             barSubItemMove = new BarSubItem { Caption = "Переместить", Visibility = BarItemVisibility.Never };
             AddManagerItem(barSubItemMove);
-            barButtonItemClone = NewItem("Клонировать окно", (s, e) => { if (BaseForm != null) BaseForm.BuildForm(Type, BaseForm.Filter).Show(); });
+            barButtonItemClone = NewItem("Клонировать окно", (s, e) => { if (BaseForm != null) BaseForm.Clone(); });
             barButtonItemExport = NewItem("Экспорт", (s, e) => ExportControl());
             barButtonItemPrint = NewItem("Печатать", (s, e) => PrintControl());
             barButtonItemClipboard = NewItem("Копировать в буфер", (s, e) => CopyToClipboard());
