@@ -1409,7 +1409,8 @@ namespace ChartEngines
             }
             canvas.FillPath(back, path);
             canvas.FillPath(back, ending);
-            string text = daily ? time.ToString(dateDrawer.Format) : time.ToString(timeDrawer.Format);
+            // a daily chart draws its dates with the minor drawer (GetLabelDrawers); the major one is null
+            string text = time.ToString(timeDrawer.Format);
             RectangleF bounds = path.GetBounds();
             canvas.DrawString(text, TimeLineFont.Font, back == fontBrush ? GetSolidBrush(BackColor) : fontBrush, bounds.Left + 3, bounds.Top + 1);
         }

@@ -268,6 +268,30 @@ namespace DormeVio.Tests.GUI
                 Assert.True(line.GetPoint(1).Y < line.GetPoint(0).Y, line + " does not go down");
             }
         }
+
+        // Таймфрейм > день: the time axis draws its bound date label (the daily date drawer is the
+        // minor one, the major one stays null).
+        [Fact]
+        public void Daily_chart_draws_its_bound_date()
+        {
+            var chart = OpenChart(IdFi + 12, 3, false);
+            var handle = chart.Handle;
+            typeof(ToolStripItem).GetMethod("OnMouseDown", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(
+                chart.PeriodsStrip.Items.Cast<ToolStripItem>().Single(i => i.Text == "день"), new object[] { new MouseEventArgs(MouseButtons.Left, 1, 2, 2, 0) });
+            for (int day = 1; day < 6; day++)
+                DataAggregator.Instance.AddTrade(Trade(IdFi + 12, day * 1440, 100 + day, (IdFi + 12) * 100L + 50 + day));
+            var engine = chart.ChartEngine;
+            Paint(engine).Dispose();
+            using (var bitmap = Paint(engine))
+            {
+                var bounds = Rectangle.Round(SignedInTerminal.Field<System.Drawing.Drawing2D.GraphicsPath>(engine, "_rightPath").GetBounds());
+                var colours = new HashSet<int>();
+                for (int x = Math.Max(0, bounds.Left + 1); x < bounds.Right - 1; x++)
+                    for (int y = bounds.Top + 1; y < bounds.Bottom - 1; y++)
+                        colours.Add(bitmap.GetPixel(x, y).ToArgb());
+                Assert.True(colours.Count > 1, "the bound date label is empty");
+            }
+        }
     }
 
     /// <summary>The chart's trading on the stand-in's market (a signed-in terminal).</summary>
