@@ -577,6 +577,9 @@ namespace GUI
         {
             int height = 0;
             torlafenList.Clear();
+            // the editor of the page before (Основные, Торговая область, Сводка) sits on the list itself
+            if (ObjectProperties != null)
+                ObjectProperties.Visible = false;
             // A chart can suppress sections. The list is cleared first, so a skipped section shows
             // empty.
             if (chart.DisplayProperties.SkipPanelIndex.Contains(index))

@@ -47,7 +47,7 @@ namespace GUI.Charting
       {
         ControlValueChanged(this, new System.EventArgs());
       }
-      if (ControlValue is SeriesStyle)
+      if (SelectedItem is SeriesStyleDescription)
         ControlValue = (SelectedItem as SeriesStyleDescription).Style;
     }
 

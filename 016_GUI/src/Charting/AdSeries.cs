@@ -179,7 +179,8 @@ namespace GUI.Charting
         public string IdSeries { get { return Id; } }
 
         /// <summary>How the series is drawn.</summary>
-        public SeriesStyle ShowType { get { return Style; } }
+        [EditableProperty("Отображение", "Отображение", null, 25, 100, 23)]
+        public SeriesStyle ShowType { get { return Style; } set { ChangeStyle(value); } }
 
         /// <summary>Time of the last point applied to the series (reset to 1900 to reload it all).</summary>
         public DateTime lastTime;
@@ -203,10 +204,11 @@ namespace GUI.Charting
             }
         }
 
+        [EditableProperty("Линия", "Линия", null, 22, 100, 23)]
         public Color LineColor
         {
             get { return lineColorPen != null ? lineColorPen.PenColor : Color.Empty; }
-            set { LineColorPen = new AcPen(new Pen(value)); }
+            set { LineColorPen = new AcPen(new Pen(value)); var s = ChartSeries; if (s != null) s.LineColor = value; }
         }
 
         public IAcPen LineColorPen
@@ -221,18 +223,21 @@ namespace GUI.Charting
             }
         }
 
+        [EditableProperty("Бычья свеча", "Бычья свеча", null, 23, 100, 23)]
         public Color UpColor
         {
             get { return upColor; }
-            set { upColor = value; }
+            set { upColor = value; var s = ChartSeries; if (s != null) s.UpColor = value; }
         }
 
+        [EditableProperty("Медвежья свеча", "Медвежья свеча", null, 24, 100, 23)]
         public Color DownColor
         {
             get { return downColor; }
-            set { downColor = value; }
+            set { downColor = value; var s = ChartSeries; if (s != null) s.DownColor = value; }
         }
 
+        [EditableProperty("Последнее знач.", "Последнее значение", null, 30, 100, 23)]
         public bool ShowLastValue
         {
             get { var s = ChartSeries; return s != null ? s.ShowLastValue : showLastValue; }
@@ -240,7 +245,13 @@ namespace GUI.Charting
         }
         private bool showLastValue;
 
-        public bool DrawOutline { get; set; }
+        [EditableProperty("Контур", "Контур", null, 27, 100, 23)]
+        public bool DrawOutline
+        {
+            get { return drawOutline; }
+            set { drawOutline = value; var s = ChartSeries as AcSeries; if (s != null) s.DrawOutline = value; }
+        }
+        private bool drawOutline;
 
         #endregion
 

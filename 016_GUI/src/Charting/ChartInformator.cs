@@ -34,6 +34,7 @@ namespace GUI.Charting
         public event EventHandler ValuesFontChanged;
         public event EventHandler NamesFontChanged;
 
+        [EditableProperty("Шрифт названий", "Шрифт названий", null, 1, 120, 23, false, "")]
         public AcFont NamesFont
         {
             get { return namesFont; }
@@ -44,6 +45,7 @@ namespace GUI.Charting
             }
         }
 
+        [EditableProperty("Шрифт значений", "Шрифт значений", null, 2, 120, 23, false, "")]
         public AcFont ValuesFont
         {
             get { return valuesFont; }
@@ -66,6 +68,7 @@ namespace GUI.Charting
             }
         }
 
+        [EditableProperty("Фон", "Фон сводки", null, 3, 120, 23, false, "")]
         public Color Background
         {
             get { var b = backgroundBrush as SolidBrush; return b != null ? b.Color : Color.Empty; }
@@ -82,6 +85,7 @@ namespace GUI.Charting
             }
         }
 
+        [EditableProperty("Рамка", "Цвет рамки", null, 4, 120, 23, false, "")]
         public Color Border
         {
             get { return borderPen.Color; }

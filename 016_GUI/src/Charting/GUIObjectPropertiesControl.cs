@@ -49,7 +49,8 @@ namespace GUI.Charting
         #region Enum descriptions
 
         /// <summary>
-        /// The attribute of type T on the enum member, or null.
+        /// The attribute of type T on the enum member, or null; of members sharing the value (the
+        /// styles' other names), the one that has it.
         /// </summary>
         public static T GetDescriptionAttribute<T>(Enum value) where T : Attribute
         {
@@ -57,7 +58,8 @@ namespace GUI.Charting
                 return null;
             return (T)AttributeCache.GetOrAdd(Tuple.Create(typeof(T), value), key =>
             {
-                FieldInfo field = key.Item2.GetType().GetField(key.Item2.ToString());
+                FieldInfo field = key.Item2.GetType().GetFields(BindingFlags.Public | BindingFlags.Static)
+                    .FirstOrDefault(f => f.IsDefined(typeof(T), false) && Equals(f.GetValue(null), key.Item2));
                 return field == null ? null : Attribute.GetCustomAttribute(field, typeof(T));
             });
         }
@@ -195,8 +197,8 @@ namespace GUI.Charting
                 if (definition.CProperty.Values != null)
                     combo.Properties.Items.AddRange(definition.CProperty.Values);
                 else
-                    foreach (Enum value in Enum.GetValues(type))
-                        combo.Properties.Items.Add(GetDescription(value));
+                    foreach (var item in Enum.GetValues(type).Cast<Enum>().Select(GetDescription).Distinct())
+                        combo.Properties.Items.Add(item);
                 return combo;
             }
             if (type == typeof(Color))

@@ -269,6 +269,49 @@ namespace DormeVio.Tests.GUI
             }
         }
 
+        // Настройки: Инструменты lists the instrument's style and colours, and a bull candle colour
+        // applied there is the chart's; Основные and Сводка list their settings.
+        [Fact]
+        public void Settings_pages_list_and_apply()
+        {
+            var chart = OpenChart(IdFi + 10, 30);
+            var master = chart.GetMaster();
+            Func<Control, string[]> rows = c => c.Controls.OfType<GUIObjectPropertiesControl>().Where(p => p.Visible && !p.IsDisposed)
+                .SelectMany(p => p.Controls.OfType<DevExpress.XtraEditors.LabelControl>()).Where(l => l.Visible).Select(l => l.Text).ToArray();
+            string[] series = null, main = null, summary = null;
+            var timer = new System.Windows.Forms.Timer { Interval = 200 };
+            timer.Tick += (s, e) =>
+            {
+                var dialog = Application.OpenForms.OfType<ChartFormPreferences>().FirstOrDefault();
+                if (dialog == null)
+                    return;
+                timer.Stop();
+                try
+                {
+                    var item = dialog.torlafenList.Items.Single(i => i.Tag == master);
+                    item.Expanded = true;
+                    series = rows(item.ContainerPanel);
+                    ((ExtendedColorEdit)item.ContainerPanel.Controls.Find("clrUpColor", true).Single()).Color = Color.Blue;
+                    SignedInTerminal.Field<DevExpress.XtraEditors.SimpleButton>(dialog, "simpleButtonApply").PerformClick();
+                    var tree = SignedInTerminal.Field<DevExpress.XtraTreeList.TreeList>(dialog, "treeListObjects");
+                    tree.FocusedNode = tree.Nodes[0];
+                    main = rows(dialog.torlafenList);
+                    tree.FocusedNode = tree.Nodes[6];
+                    summary = rows(dialog.torlafenList);
+                }
+                finally
+                {
+                    dialog.Close();
+                }
+            };
+            timer.Start();
+            chart.CallEditSettigs(master, new Point(10, 10));
+            Assert.Equal(new[] { "Линия", "Бычья свеча", "Медвежья свеча", "Отображение", "Контур", "Последнее знач." }, series);
+            Assert.Equal(Color.Blue, chart.ChartEngine.Series[master.SystemId].UpColor);
+            Assert.Equal(new[] { "Фон", "Шрифт", "Сетка" }, main);
+            Assert.Equal(new[] { "Шрифт названий", "Шрифт значений", "Фон", "Рамка" }, summary);
+        }
+
         // Таймфрейм > день: the time axis draws its bound date label (the daily date drawer is the
         // minor one, the major one stays null).
         [Fact]
