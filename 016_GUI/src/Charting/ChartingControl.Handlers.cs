@@ -43,6 +43,9 @@ namespace GUI.Charting
         /// <summary>The timeframes of the timeframe menu: minutes, hours, days.</summary>
         private static readonly ToolBarAction[] _PeriodActions = Enum.GetValues(typeof(ToolBarAction)).Cast<ToolBarAction>().Distinct().Where(a =>
             new[] { AdSubMenus.asmMinutes, AdSubMenus.asmHours, AdSubMenus.asmDays }.Contains(GUIObjectPropertiesControl.GetDescriptionAttribute<ToolbarActionAttribute>(a)?.SubMenu ?? AdSubMenus.asmUnused)).ToArray();
+        /// <summary>The tools of the drawing panel: the drawing group.</summary>
+        private static readonly ToolBarAction[] _DrawingActions = Enum.GetValues(typeof(ToolBarAction)).Cast<ToolBarAction>().Distinct().Where(a =>
+            GUIObjectPropertiesControl.GetDescriptionAttribute<ToolbarActionAttribute>(a)?.SubMenu == AdSubMenus.asmDrawing).ToArray();
 
         private Dictionary<Type, string> CreateLoadedPrimitives()
         {

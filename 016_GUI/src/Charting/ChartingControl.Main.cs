@@ -59,7 +59,7 @@ namespace GUI.Charting
             PrimitivesStrip = new AdContextMenuStrip(new Size(16, 16));
             StandardPrimitivesStrip = new AdContextMenuStrip(new Size(16, 16));
             PeriodsStrip = new AdContextMenuStrip(new Size(16, 16));
-            DrawingBar = new Panel { Dock = DockStyle.Left, Width = 28, Visible = false };
+            DrawingBar = new Panel { Dock = DockStyle.Left, Width = 140, Visible = false };
             OrderModule = new ChartOrderModule { Dock = DockStyle.Right, Visible = false };
             Controls.Add(_chartEngine);
             Controls.Add(DrawingBar);
@@ -136,7 +136,12 @@ namespace GUI.Charting
         protected ChartCursorType _cursorType;
         protected bool _volumeProfile;
         public Point LastInfoWindowPosition { get; set; }
-        public bool ShowDrawingPanel { get; set; }
+        public bool ShowDrawingPanel
+        {
+            get { return showDrawingPanel; }
+            set { showDrawingPanel = DrawingBar.Visible = value; }
+        }
+        private bool showDrawingPanel;
         public bool VisibleEx { get; set; }
         public bool Active { get; set; }
         public int CandleStep { get; set; } = 1;

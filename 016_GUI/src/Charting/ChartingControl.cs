@@ -181,6 +181,16 @@ namespace GUI.Charting
             PeriodsStrip.MouseLeave += Strip_MouseLeave;
             PrepareMenuItems(PeriodsStrip, _PeriodActions, item_ImageStripClick);
 
+            // The drawing panel (Рисование): the drawing group's tools, each done as its caption button.
+            foreach (var action in _DrawingActions)
+            {
+                var data = new ToolBarActionAndData(action, null, AdSubMenus.asmDrawing);
+                var button = new Button { Text = GUIObjectPropertiesControl.GetDescriptionAttribute<ToolbarActionAttribute>(action).FullName, Dock = DockStyle.Top, FlatStyle = FlatStyle.Flat, TextAlign = ContentAlignment.MiddleLeft };
+                button.Click += (s, e) => ToolBarItemChecked(data, true, true);
+                DrawingBar.Controls.Add(button);
+                button.BringToFront();
+            }
+
             TimeLine = new AcTimeLine(this);
             TradingAreaColors = new TradingArea(this);
             popupMenuBase.Popup += popupMenuBase_Popup;

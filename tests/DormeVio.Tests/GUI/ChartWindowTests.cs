@@ -335,6 +335,36 @@ namespace DormeVio.Tests.GUI
                 Assert.True(colours.Count > 1, "the bound date label is empty");
             }
         }
+
+        // Рисование shows the drawing panel with the drawing group's tools: its Прямоугольник and
+        // a drag over the bars draw a rectangle; Рисование again hides the panel.
+        [Fact]
+        public void Drawing_panel_draws_a_rectangle()
+        {
+            var chart = OpenChart(IdFi + 9, 30, false);
+            using (var host = new Form { Size = new Size(900, 600) })
+            {
+                chart.Dock = DockStyle.Fill;
+                host.Controls.Add(chart);
+                host.Show();
+                var engine = chart.ChartEngine;
+                var drawing = new ToolBarActionAndData(ToolBarAction.EnableDrawing, null, AdSubMenus.asmUnused);
+                chart.ToolBarItemChecked(drawing, true, true);
+                var bar = SignedInTerminal.Field<Control>(chart, "DrawingBar");
+                Assert.True(bar.Visible, "no drawing panel");
+
+                bar.Controls.OfType<Button>().Single(b => b.Text == "Прямоугольник").PerformClick();
+                Paint(engine).Dispose();
+                int x = engine.GetXByIndex(3), y = engine.ChartPanels.Values[0].Top + 100;
+                Mouse(engine, "Down", x, y);
+                Mouse(engine, "Move", x + 200, y + 60);
+                Mouse(engine, "Up", x + 200, y + 60);
+                Assert.IsType<ChartEngines.AcShapeRectangle>(chart.GetAllPrimitives(null).Single());
+
+                chart.ToolBarItemChecked(drawing, true, true);
+                Assert.False(bar.Visible, "the drawing panel stays");
+            }
+        }
     }
 
     /// <summary>The chart's trading on the stand-in's market (a signed-in terminal).</summary>
