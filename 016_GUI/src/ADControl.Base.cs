@@ -695,24 +695,48 @@ namespace GUI
         }
 
         /// <summary>
-        /// Copies the grid (captions and rows, tab-separated) to the clipboard.
+        /// A picture of the window, as Печатать prints it.
+        /// </summary>
+        private Bitmap Picture()
+        {
+            var bitmap = new Bitmap(Math.Max(1, Width), Math.Max(1, Height));
+            DrawToBitmap(bitmap, new Rectangle(0, 0, bitmap.Width, bitmap.Height));
+            return bitmap;
+        }
+
+        /// <summary>
+        /// Copies the grid (captions and rows, tab-separated) to the clipboard; a window with no
+        /// grid (the chart), its picture.
         /// </summary>
         public void CopyToClipboard()
         {
+            if (GridView == null)
+            {
+                // the clipboard keeps the picture (Mono reads it when the clipboard is asked)
+                Clipboard.SetImage(Picture());
+                return;
+            }
             string text = TableText();
             if (text.Length > 0)
                 Clipboard.SetText(text);
         }
 
         /// <summary>
-        /// Saves the grid as a text file with tab-separated columns.
+        /// Saves the grid as a text file with tab-separated columns; a window with no grid (the
+        /// chart), its picture as an image file.
         /// </summary>
         public void ExportControl()
         {
-            using (var dialog = new SaveFileDialog { Filter = "Текст (*.txt)|*.txt|Все файлы|*.*" })
+            bool picture = GridView == null;
+            using (var dialog = new SaveFileDialog { Filter = picture ? "Рисунок (*.png)|*.png|Все файлы|*.*" : "Текст (*.txt)|*.txt|Все файлы|*.*" })
             {
-                if (dialog.ShowDialog(this) == DialogResult.OK)
+                if (dialog.ShowDialog(this) != DialogResult.OK)
+                    return;
+                if (!picture)
                     File.WriteAllText(dialog.FileName, TableText(), Encoding.UTF8);
+                else
+                    using (var bitmap = Picture())
+                        bitmap.Save(dialog.FileName, System.Drawing.Imaging.ImageFormat.Png);
             }
         }
 
@@ -721,8 +745,7 @@ namespace GUI
         /// </summary>
         public void PrintControl()
         {
-            var bitmap = new Bitmap(Math.Max(1, Width), Math.Max(1, Height));
-            DrawToBitmap(bitmap, new Rectangle(0, 0, bitmap.Width, bitmap.Height));
+            var bitmap = Picture();
             using (var document = new PrintDocument())
             using (var dialog = new PrintDialog { Document = document })
             {

@@ -312,6 +312,17 @@ namespace DormeVio.Tests.GUI
             Assert.Equal(new[] { "Шрифт названий", "Шрифт значений", "Фон", "Рамка" }, summary);
         }
 
+        // Копировать в буфер on the chart puts its picture on the clipboard.
+        [Fact]
+        public void Copy_puts_the_charts_picture_on_the_clipboard()
+        {
+            var chart = OpenChart(IdFi + 11, 30);
+            chart.BaseForm.Size = new Size(900, 600);
+            Clipboard.Clear();
+            chart.CopyToClipboard();
+            Assert.True(Clipboard.ContainsImage(), "no picture on the clipboard");
+        }
+
         // Таймфрейм > день: the time axis draws its bound date label (the daily date drawer is the
         // minor one, the major one stays null).
         [Fact]
