@@ -268,6 +268,114 @@ namespace DormeVio.Tests.GUI
                 Assert.True(line.GetPoint(1).Y < line.GetPoint(0).Y, line + " does not go down");
             }
         }
+
+        // Настройки: Инструменты lists the instrument's style and colours, and a bull candle colour
+        // applied there is the chart's; Основные and Сводка list their settings.
+        [Fact]
+        public void Settings_pages_list_and_apply()
+        {
+            var chart = OpenChart(IdFi + 10, 30);
+            var master = chart.GetMaster();
+            Func<Control, string[]> rows = c => c.Controls.OfType<GUIObjectPropertiesControl>().Where(p => p.Visible && !p.IsDisposed)
+                .SelectMany(p => p.Controls.OfType<DevExpress.XtraEditors.LabelControl>()).Where(l => l.Visible).Select(l => l.Text).ToArray();
+            string[] series = null, main = null, summary = null;
+            var timer = new System.Windows.Forms.Timer { Interval = 200 };
+            timer.Tick += (s, e) =>
+            {
+                var dialog = Application.OpenForms.OfType<ChartFormPreferences>().FirstOrDefault();
+                if (dialog == null)
+                    return;
+                timer.Stop();
+                try
+                {
+                    var item = dialog.torlafenList.Items.Single(i => i.Tag == master);
+                    item.Expanded = true;
+                    series = rows(item.ContainerPanel);
+                    ((ExtendedColorEdit)item.ContainerPanel.Controls.Find("clrUpColor", true).Single()).Color = Color.Blue;
+                    SignedInTerminal.Field<DevExpress.XtraEditors.SimpleButton>(dialog, "simpleButtonApply").PerformClick();
+                    var tree = SignedInTerminal.Field<DevExpress.XtraTreeList.TreeList>(dialog, "treeListObjects");
+                    tree.FocusedNode = tree.Nodes[0];
+                    main = rows(dialog.torlafenList);
+                    tree.FocusedNode = tree.Nodes[6];
+                    summary = rows(dialog.torlafenList);
+                }
+                finally
+                {
+                    dialog.Close();
+                }
+            };
+            timer.Start();
+            chart.CallEditSettigs(master, new Point(10, 10));
+            Assert.Equal(new[] { "Линия", "Бычья свеча", "Медвежья свеча", "Отображение", "Контур", "Последнее знач." }, series);
+            Assert.Equal(Color.Blue, chart.ChartEngine.Series[master.SystemId].UpColor);
+            Assert.Equal(new[] { "Фон", "Шрифт", "Сетка" }, main);
+            Assert.Equal(new[] { "Шрифт названий", "Шрифт значений", "Фон", "Рамка" }, summary);
+        }
+
+        // Копировать в буфер on the chart puts its picture on the clipboard.
+        [Fact]
+        public void Copy_puts_the_charts_picture_on_the_clipboard()
+        {
+            var chart = OpenChart(IdFi + 11, 30);
+            chart.BaseForm.Size = new Size(900, 600);
+            Clipboard.Clear();
+            chart.CopyToClipboard();
+            Assert.True(Clipboard.ContainsImage(), "no picture on the clipboard");
+        }
+
+        // Таймфрейм > день: the time axis draws its bound date label (the daily date drawer is the
+        // minor one, the major one stays null).
+        [Fact]
+        public void Daily_chart_draws_its_bound_date()
+        {
+            var chart = OpenChart(IdFi + 12, 3, false);
+            var handle = chart.Handle;
+            typeof(ToolStripItem).GetMethod("OnMouseDown", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(
+                chart.PeriodsStrip.Items.Cast<ToolStripItem>().Single(i => i.Text == "день"), new object[] { new MouseEventArgs(MouseButtons.Left, 1, 2, 2, 0) });
+            for (int day = 1; day < 6; day++)
+                DataAggregator.Instance.AddTrade(Trade(IdFi + 12, day * 1440, 100 + day, (IdFi + 12) * 100L + 50 + day));
+            var engine = chart.ChartEngine;
+            Paint(engine).Dispose();
+            using (var bitmap = Paint(engine))
+            {
+                var bounds = Rectangle.Round(SignedInTerminal.Field<System.Drawing.Drawing2D.GraphicsPath>(engine, "_rightPath").GetBounds());
+                var colours = new HashSet<int>();
+                for (int x = Math.Max(0, bounds.Left + 1); x < bounds.Right - 1; x++)
+                    for (int y = bounds.Top + 1; y < bounds.Bottom - 1; y++)
+                        colours.Add(bitmap.GetPixel(x, y).ToArgb());
+                Assert.True(colours.Count > 1, "the bound date label is empty");
+            }
+        }
+
+        // Рисование shows the drawing panel with the drawing group's tools: its Прямоугольник and
+        // a drag over the bars draw a rectangle; Рисование again hides the panel.
+        [Fact]
+        public void Drawing_panel_draws_a_rectangle()
+        {
+            var chart = OpenChart(IdFi + 9, 30, false);
+            using (var host = new Form { Size = new Size(900, 600) })
+            {
+                chart.Dock = DockStyle.Fill;
+                host.Controls.Add(chart);
+                host.Show();
+                var engine = chart.ChartEngine;
+                var drawing = new ToolBarActionAndData(ToolBarAction.EnableDrawing, null, AdSubMenus.asmUnused);
+                chart.ToolBarItemChecked(drawing, true, true);
+                var bar = SignedInTerminal.Field<Control>(chart, "DrawingBar");
+                Assert.True(bar.Visible, "no drawing panel");
+
+                bar.Controls.OfType<Button>().Single(b => b.Text == "Прямоугольник").PerformClick();
+                Paint(engine).Dispose();
+                int x = engine.GetXByIndex(3), y = engine.ChartPanels.Values[0].Top + 100;
+                Mouse(engine, "Down", x, y);
+                Mouse(engine, "Move", x + 200, y + 60);
+                Mouse(engine, "Up", x + 200, y + 60);
+                Assert.IsType<ChartEngines.AcShapeRectangle>(chart.GetAllPrimitives(null).Single());
+
+                chart.ToolBarItemChecked(drawing, true, true);
+                Assert.False(bar.Visible, "the drawing panel stays");
+            }
+        }
     }
 
     /// <summary>The chart's trading on the stand-in's market (a signed-in terminal).</summary>
