@@ -178,7 +178,8 @@ namespace GUI
             if (Text != "")
             {
                 // текст на кнопке
-                StringFormat sFormat = StringFormat.GenericDefault;
+                // A copy: the generic default is the format of every DrawString given none.
+                StringFormat sFormat = new StringFormat(StringFormat.GenericDefault);
                 sFormat.Alignment = StringAlignment.Near;
                 sFormat.LineAlignment = StringAlignment.Center;
                 

@@ -59,14 +59,20 @@ namespace GUI
 
         protected abstract void DrawOneItem(Graphics canvas, Rectangle rect, int index, DrawItemState state, bool ineditor);
 
-        protected override void OnPaint(PaintEventArgs e)
+        /// <summary>
+        /// The box and its list are drawn item by item (the edit part as the ComboBoxEdit item).
+        /// </summary>
+        protected override void ApplyProperties()
         {
-            base.OnPaint(e);
-            if (SelectedIndex < 0 || SelectedIndex >= Properties.Items.Count)
-                return;
-            // The selected item over the text part of the box, left of the drop-down button.
-            var rect = new Rectangle(1, 1, System.Math.Max(1, Width - SystemInformation.VerticalScrollBarWidth - 2), System.Math.Max(1, Height - 2));
-            DrawOneItem(e.Graphics, rect, SelectedIndex, DrawItemState.None, true);
+            base.ApplyProperties();
+            DropDownStyle = ComboBoxStyle.DropDownList;
+            DrawMode = DrawMode.OwnerDrawFixed;
+        }
+
+        protected override void OnDrawItem(DrawItemEventArgs e)
+        {
+            if (e.Index >= 0 && e.Index < Properties.Items.Count)
+                DrawOneItem(e.Graphics, e.Bounds, e.Index, e.State, (e.State & DrawItemState.ComboBoxEdit) != 0);
         }
     }
 }

@@ -208,6 +208,38 @@ namespace DormeVio.Tests.GUI
             form.Close();
         }
 
+        // Торговый стакан > Настройки > Таблица: the width box beside Разделитель Bid/Ask shows the
+        // width as its item draws it ("1 px"), not the item's text "System.Object[]", also once the
+        // start bar has drawn its count of new ideas.
+        [Fact]
+        public void The_pen_width_box_shows_its_width()
+        {
+            var ideas = Field<Button>(MainForm.Instance, "InvestIdeasNotificationButton");
+            ideas.Text = "2";
+            using (var bitmap = new Bitmap(ideas.Width, ideas.Height))
+                ideas.DrawToBitmap(bitmap, new Rectangle(Point.Empty, ideas.Size));
+            var form = BaseForm.BuildForm(FormType.Queue);
+            using (var dialog = new GridFormPreferences(form.control))
+            {
+                var tree = Field<DevExpress.XtraTreeList.TreeList>(dialog, "treeListObjects");
+                tree.FocusedNode = tree.Nodes.First(n => (string)n.GetValue(0) == "Таблица");
+                dialog.Show();
+                var box = All(dialog).OfType<global::GUI.Charting.Controls.PenWidth>().Single();
+                for (int i = 0; i < 10; i++, System.Threading.Thread.Sleep(50))
+                    Application.DoEvents();
+                using (var shot = new Bitmap(box.Width, box.Height))
+                {
+                    using (var g = Graphics.FromImage(shot))
+                        g.CopyFromScreen(box.PointToScreen(Point.Empty), Point.Empty, box.Size);
+                    Func<int, int, bool> dark = (from, to) => Enumerable.Range(from, to - from)
+                        .Any(x => Enumerable.Range(3, box.Height - 6).Any(y => shot.GetPixel(x, y).GetBrightness() < 0.3));
+                    Assert.True(dark(3, 30), "no width drawn in the box");
+                    Assert.False(dark(40, box.Width - 22), "the box shows a longer text than the width");
+                }
+            }
+            form.Close();
+        }
+
         private static System.Collections.Generic.IEnumerable<Control> All(Control control)
         {
             return control.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(All(c)));
