@@ -688,9 +688,16 @@ namespace GUI.Charting
 
         protected override void Dispose(bool disposing)
         {
-            // A closed chart lets its instruments' data go.
+            // A closed chart lets its instruments' data and the process-wide events go.
             if (disposing)
+            {
                 UnSubscribe2();
+                ADCore.Instance.OnTableLoadedDelayed -= DataStorageShared_OnTableLoadedDelayed;
+                QuotesManager.Instance.OnQuotesUpdated -= Instance_OnQuotesUpdated;
+                Aggregator.OnDataAggregated -= Aggregator_OnDataAggregated;
+                OrdersManager.Instance.OrderUpdatedByIdFI -= OrdersManager_OrderUpdatedByIdFI;
+                Core.Managers.PositionManager.Instance.PositionChanged -= PositionManager_PositionChanged;
+            }
             base.Dispose(disposing);
         }
 

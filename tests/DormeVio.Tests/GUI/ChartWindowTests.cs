@@ -11,6 +11,7 @@ using SELRABEX.Common.DataStructures;
 using Xunit;
 using GUI;
 using GUI.Charting;
+using EntityType = SELRABEX.Common.Helpers.EntityType;
 
 namespace DormeVio.Tests.GUI
 {
@@ -108,6 +109,29 @@ namespace DormeVio.Tests.GUI
             chart.OrderModule.TradingStateChanged();
             Paint(chart.ChartEngine).Dispose();
             Assert.False(shown.LeftArea.IsEmpty, "the order is not drawn");
+        }
+
+        // Создать окно > График, closed: ADCore's table-loaded call (process-wide) calls the chart no
+        // more, so a window opened after it still gets its call.
+        [Fact]
+        public void A_closed_chart_leaves_the_table_loaded_call_to_later_windows()
+        {
+            var chart = OpenChart(IdFi + 9, 3);
+            var handle = chart.Handle;
+            chart.BaseForm.Close();
+            chart.BaseForm.Dispose();
+            var called = new System.Threading.ManualResetEventSlim();
+            Action<EntityType> later = t => { if (t == EntityType.AllowedDiscountTypeEntity) called.Set(); };
+            global::Core.ADCore.Instance.OnTableLoadedDelayed += later;
+            try
+            {
+                global::Core.ADCore.Instance.NotifyOnTableLoaded(EntityType.AllowedDiscountTypeEntity);
+                Assert.True(called.Wait(10000), "the window opened after the closed chart gets no call");
+            }
+            finally
+            {
+                global::Core.ADCore.Instance.OnTableLoadedDelayed -= later;
+            }
         }
 
         // A right click on the chart asks its window for the menu, which then holds the chart's items.
