@@ -208,6 +208,7 @@ namespace GUI
         #endregion
 
         /// <summary>
+        /// The issuer column takes the issuer info's font, colour and background (Описание эмитента).
         /// Change columns take the buy colour when up and the sell colour when down; a row whose
         /// price just changed (the quote's PriceChangeLocal, kept by QuotesManager for 2 s) is
         /// highlighted in the rise or the fall colour, and one an active indicator fires on.
@@ -217,6 +218,12 @@ namespace GUI
             var row = gridView.GetDataRow(e.RowHandle);
             if (row == null)
                 return;
+            if (e.Column == IssuerInfo)
+            {
+                e.Appearance.Font = IssuerInfoFont;
+                e.Appearance.ForeColor = IssuerInfoFontColor;
+                e.Appearance.BackColor = BackgroundColor;
+            }
             if (UseColorsForChangeColumns && (e.Column == Change || e.Column == ChangePercent) && !row.IsNull(Change.FieldName))
             {
                 double change = (double)row[Change.FieldName];

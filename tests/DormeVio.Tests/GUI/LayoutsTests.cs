@@ -208,6 +208,28 @@ namespace DormeVio.Tests.GUI
             form.Close();
         }
 
+        // Котировки > Настройки > Основные, Описание эмитента: the issuer column is drawn at once in
+        // the colour and font set there.
+        [Fact]
+        public void The_quotes_issuer_column_takes_the_issuer_info_settings()
+        {
+            var form = BaseForm.BuildForm(FormType.FinInfo);
+            form.Filter = new Filter("90611");
+            var quotes = (QuotesControl)form.control;
+            var appearance = typeof(DevExpress.XtraGrid.Views.Grid.GridView).GetMethod("GetCellAppearance", BindingFlags.NonPublic | BindingFlags.Instance);
+            using (var dialog = new GridFormPreferences(quotes))
+            {
+                dialog.Show();
+                var module = All(dialog).OfType<IssuerInfoFontModule>().Single();
+                Field<ExtendedColorEdit>(module, "mainFontColor").EditValue = Color.Orange;
+                Field<DevExpress.XtraEditors.CheckButton>(module, "fontBold").Checked = true;
+                var cell = (DevExpress.Utils.AppearanceObject)appearance.Invoke(quotes.gridView, new object[] { 0, quotes.IssuerInfo, false });
+                Assert.Equal(Color.Orange, cell.ForeColor);
+                Assert.True(cell.Font.Bold);
+            }
+            form.Close();
+        }
+
         // Торговый стакан > Настройки > Таблица: the width box beside Разделитель Bid/Ask shows the
         // width as its item draws it ("1 px"), not the item's text "System.Object[]", also once the
         // start bar has drawn its count of new ideas.
