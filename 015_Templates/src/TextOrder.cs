@@ -74,7 +74,7 @@ namespace Templates
                 case RazdelGroupType.Stock:
                     market = "КЦБ ММВБ";
                     break;
-                case RazdelGroupType.Forts:
+                case RazdelGroupType.FORTS:
                     textOrder = null;
                     errorMessage = "Вывод ДС с рынка ФОРТС не поддерживается";
                     return false;
@@ -189,7 +189,7 @@ namespace Templates
                 case RazdelGroupType.Tod:
                     sourceMarket = "ВР(TOD)";
                     break;
-                case RazdelGroupType.Forts:
+                case RazdelGroupType.FORTS:
                     sourceMarket = "ФОРТС";
                     break;
             }
@@ -203,7 +203,7 @@ namespace Templates
                 case RazdelGroupType.Tod:
                     targetMarket = "ВР(TOD)";
                     break;
-                case RazdelGroupType.Forts:
+                case RazdelGroupType.FORTS:
                     targetMarket = "ФОРТС";
                     break;
             }
@@ -260,7 +260,7 @@ namespace Templates
                 case RazdelGroupType.Tod:
                     transfer.TargetPlaceCode = "MICEX_SELT_TOD";
                     break;
-                case RazdelGroupType.Forts:
+                case RazdelGroupType.FORTS:
                     transfer.TargetPlaceCode = "FORTS";
                     break;
             }
@@ -280,7 +280,7 @@ namespace Templates
                 case RazdelGroupType.Tod:
                     transfer.PlaceCode = "MICEX_SELT_TOD";
                     break;
-                case RazdelGroupType.Forts:
+                case RazdelGroupType.FORTS:
                     transfer.PlaceCode = "FORTS";
                     break;
             }

@@ -738,7 +738,7 @@ namespace GUI
                 return 0;
             }
 
-            if (parameters.IdRazdelGroup != RazdelGroupType.Currency)
+            if (parameters.IdRazdelGroup != RazdelGroupType.SELT)
             {
                 if (PriceLimit == decimal.Zero)
                 {
@@ -779,7 +779,7 @@ namespace GUI
             ClientGTSubAccountEntity gtSubAcc;
             // The margin requirement is subtracted only when the razdel belongs to the currency
             // group. Otherwise mrFortsMoney stays 0.
-            if (parameters.SubAccountRazdel.IdRazdelGroup == RazdelGroupType.Currency)
+            if (parameters.SubAccountRazdel.IdRazdelGroup == RazdelGroupType.SELT)
             {
                 if (DataStorageShared.ClientGTSubAccount.TryGetValue((DataStorageShared.ClientGTKey)cspos, out gtSubAcc))
                 {

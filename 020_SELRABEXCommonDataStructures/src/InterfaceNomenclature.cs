@@ -699,19 +699,11 @@ namespace SELRABEX.Common.DataStructures
         FORTS = 2,
         SELT = 3,
         // Names the Core parts use (008/010/013/014/015/018/019); codes past the ones above are not known here.
-        // The sub-account's sum of its groups: slot 0 of PositionManager.RecalcBalance's per-group array,
-        // which TryGetChanges leaves out of BalanceChanged.
-        AggregatedBalance = None,
         Bonds = 5,
         CASH = 6,
-        Currency = SELT,
-        Forts = FORTS,
-        Futures = FORTS,
-        Money = 9,
         RG_FORTS_MICEX_STOCK = 10,
         RG_POSITIONS = 11,
         RG_UNKNOWN = 12,
-        Securities = MICEX,
         Stock = 14,
         Tod = 15,
     }

@@ -305,7 +305,7 @@ namespace Core.Managers
                         .Where(p => p.SubAccountRazdel != null))
                     {
                         // The first position of a group creates the balance. Later ones are merged
-                        // into it. For example, three Money positions give one Money balance built
+                        // into it. For example, three MICEX positions give one MICEX balance built
                         // from one CreateBalance and two Merge calls.
                         int index = (int)pos.IdBalanceGroup;
                         if (balances[index] == null)
@@ -330,8 +330,8 @@ namespace Core.Managers
                                 //расчет требований
                                 switch (b.IdBalanceGroup)
                                 {
-                                    case RazdelGroupType.Money:
-                                    case RazdelGroupType.Futures:
+                                    case RazdelGroupType.MICEX:
+                                    case RazdelGroupType.FORTS:
                                         b.InitialMarginWithOrders = gtBalance.MarginInitial;
                                         b.InitialMargin = gtBalance.MarginInitial;
                                         b.MinimumMargin = gtBalance.MarginRequirement;
@@ -409,7 +409,7 @@ namespace Core.Managers
 
                                 ba.SubAccountRazdel = new SubAccountRazdelEntity()
                                 {
-                                    IdRazdelGroup = RazdelGroupType.AggregatedBalance,
+                                    IdRazdelGroup = RazdelGroupType.None,
                                     CodeSubAccount = b.CodeSubAccount,
                                     ClientCode = b.SubAccountRazdel.ClientCode,
                                     NameClient = b.SubAccountRazdel.NameClient,
@@ -425,7 +425,7 @@ namespace Core.Managers
                         }
                     }
                     // Slot 0 now holds the aggregate, written under BalanceKey (account,
-                    // sub-account, AggregatedBalance group).
+                    // sub-account, None group).
                     if (balances[0] != null)
                     {
                         helper.ApplyValueWithReplace(balances[0]);
@@ -481,7 +481,7 @@ namespace Core.Managers
 
         /// <summary>
         /// Regroups per-sub-account balance dictionaries by account or sub-account into a single
-        /// AggregatedBalance entry per key. SubAccount grouping returns the input unchanged, with
+        /// None (aggregate) entry per key. SubAccount grouping returns the input unchanged, with
         /// no aggregate added.
         /// </summary>
         public static IDictionary<int, Dictionary<RazdelGroupType, ClientSubAccountBalance>> AggregateBalances(IDictionary<int, Dictionary<RazdelGroupType, ClientSubAccountBalance>> balances, GridGroupType aggregation)
@@ -497,7 +497,7 @@ namespace Core.Managers
                 {
                     var balance = e2.Value;
                     // For any grouping other than Account, rows are keyed by sub-account. Each
-                    // outer key then gets only one merged AggregatedBalance.
+                    // outer key then gets only one merged None entry.
                     int idMajorKey = aggregation == GridGroupType.Account ? balance.IdAccount : balance.IdSubAccount;
 
 
@@ -508,13 +508,13 @@ namespace Core.Managers
                         retval.Add(idMajorKey, accountBalance);
                     }
                     ClientSubAccountBalance summaryBalance;
-                    // The returned dictionaries contain only the AggregatedBalance entry. The
+                    // The returned dictionaries contain only the None (aggregate) entry. The
                     // per-group balances are folded into it and not copied.
-                    if (!accountBalance.TryGetValue(RazdelGroupType.AggregatedBalance, out summaryBalance))
+                    if (!accountBalance.TryGetValue(RazdelGroupType.None, out summaryBalance))
                     {
                         summaryBalance = balance.CreateAggregatedBalance();
 
-                        accountBalance.Add(RazdelGroupType.AggregatedBalance, summaryBalance);
+                        accountBalance.Add(RazdelGroupType.None, summaryBalance);
                     }
                     else
                     {
@@ -581,8 +581,8 @@ namespace Core.Managers
                             //расчет требований
                             switch (balance.Value.IdBalanceGroup)
                             {
-                                case RazdelGroupType.Money:
-                                case RazdelGroupType.Futures:
+                                case RazdelGroupType.MICEX:
+                                case RazdelGroupType.FORTS:
                                     balance.Value.InitialMarginWithOrders = gtBalance.MarginInitial;
                                     break;
                                 case RazdelGroupType.Bonds:
@@ -651,11 +651,11 @@ namespace Core.Managers
                     {
                         if (p.SubAccountRazdel != null && p.TorgPos != 0)
                         {
-                            if (p.SubAccountRazdel.IdRazdelGroup == RazdelGroupType.Money ||
-                                p.SubAccountRazdel.IdRazdelGroup == RazdelGroupType.Futures)
+                            if (p.SubAccountRazdel.IdRazdelGroup == RazdelGroupType.MICEX ||
+                                p.SubAccountRazdel.IdRazdelGroup == RazdelGroupType.FORTS)
                             {
                                 // Only positions whose razdel type code starts with one of these
-                                // prefixes are withdrawable, and only in the Money or Futures
+                                // prefixes are withdrawable, and only in the MICEX or FORTS
                                 // groups with a non-zero trading position.
                                 return p.SubAccountRazdel.CodeRazdelType.StartsWith("TORLAFEN_RUB") ||
                                        p.SubAccountRazdel.CodeRazdelType.StartsWith("TORLAFEN_CUR") ||
@@ -680,8 +680,8 @@ namespace Core.Managers
                         {
                             // Same prefix rule as WithdrawablePositions, but it also admits Bonds
                             // and keeps zero positions.
-                            if (p.SubAccountRazdel.IdRazdelGroup == RazdelGroupType.Money ||
-                                p.SubAccountRazdel.IdRazdelGroup == RazdelGroupType.Futures ||
+                            if (p.SubAccountRazdel.IdRazdelGroup == RazdelGroupType.MICEX ||
+                                p.SubAccountRazdel.IdRazdelGroup == RazdelGroupType.FORTS ||
                                 p.SubAccountRazdel.IdRazdelGroup == RazdelGroupType.Bonds)
                             {
                                 return p.SubAccountRazdel.CodeRazdelType.StartsWith("TORLAFEN_RUB") ||
@@ -1419,7 +1419,7 @@ namespace Core.Managers
             }
 
             //для рсчета портфеля по торговой ликвидности
-            if (pos.IdBalanceGroup == RazdelGroupType.Money || pos.IdBalanceGroup == RazdelGroupType.Futures)
+            if (pos.IdBalanceGroup == RazdelGroupType.MICEX || pos.IdBalanceGroup == RazdelGroupType.FORTS)
             {
                 if (
                     objType.IdObjectGroup == ObjectGroup.Share ||
@@ -1682,8 +1682,8 @@ namespace Core.Managers
                        $"\tLongPositionRur=LongPosition*QuoteRur: {pos.LongPositionRur}" +
                        $"\tShortPositionRur=LongPosition*QuoteRur: {pos.ShortPositionRur}");
                 if (!pos.IsRur &&
-                    (pos.IdBalanceGroup == RazdelGroupType.Money ||
-                     pos.IdBalanceGroup == RazdelGroupType.Futures))
+                    (pos.IdBalanceGroup == RazdelGroupType.MICEX ||
+                     pos.IdBalanceGroup == RazdelGroupType.FORTS))
                 {
                     if (pos.MarginDiscountBuyD0 > 0 && pos.MarginDiscountBuyD0 < 1)
                     {

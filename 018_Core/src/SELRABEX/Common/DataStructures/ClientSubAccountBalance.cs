@@ -39,7 +39,7 @@ namespace SELRABEX.Common.DataStructures
                 // Futures money leaves out the day's traded volumes. For other groups, 1000
                 // initial, 300 sold, 200 bought and 50 in gives 1150.
                 var currency = IdBalanceGroup;
-                if (currency == RazdelGroupType.Futures)
+                if (currency == RazdelGroupType.FORTS)
                     return MoneyInitial + MoneyTrnIn - MoneyTrnOut;
                 else
                     return MoneyInitial + DailySellVolume - DailyBuylVolume + MoneyTrnIn - MoneyTrnOut;
@@ -53,13 +53,13 @@ namespace SELRABEX.Common.DataStructures
                 if (_useAggregatedValues) return _balanceAggregated;
                 switch (IdBalanceGroup)
                 {
-                    case RazdelGroupType.Currency:
-                    case RazdelGroupType.Securities:
+                    case RazdelGroupType.SELT:
+                    case RazdelGroupType.MICEX:
                     {
                         // None and any other group fall through to zero below.
                         return TorgPosCostRur + NKD;
                     }
-                    case RazdelGroupType.Futures:
+                    case RazdelGroupType.FORTS:
                     {
                         // Futures balance is cash plus the day's profit or loss, so it moves with
                         // DailyPL.
@@ -78,12 +78,12 @@ namespace SELRABEX.Common.DataStructures
                 if (_useAggregatedValues) return _balanceInitialAggregated;
                 switch (IdBalanceGroup)
                 {
-                    case RazdelGroupType.Currency:
-                    case RazdelGroupType.Securities:
+                    case RazdelGroupType.SELT:
+                    case RazdelGroupType.MICEX:
                     {
                         return BackPosCostRur;
                     }
-                    case RazdelGroupType.Futures:
+                    case RazdelGroupType.FORTS:
                     {
                         return MoneyInitial;
                     }
@@ -102,15 +102,15 @@ namespace SELRABEX.Common.DataStructures
                 if (_useAggregatedValues) return _portfolioValueAggregated;
                 switch (IdBalanceGroup)
                 {
-                    case RazdelGroupType.Currency:
-                    case RazdelGroupType.Securities:
+                    case RazdelGroupType.SELT:
+                    case RazdelGroupType.MICEX:
                         {
                         // A nonzero PortfolioCost overrides the computed value. A cost of exactly
                         // zero falls back to the formula.
                         if (PortfolioCost != 0) return PortfolioCost;
                         return TorgPosCostRurForPortfolio + LongTorgPosLiquidRur - ShortTorgPosRur;
                     }
-                    case RazdelGroupType.Futures:
+                    case RazdelGroupType.FORTS:
                     {
                         // For futures the portfolio value equals Balance, which is Money plus
                         // DailyPL.
@@ -153,14 +153,14 @@ namespace SELRABEX.Common.DataStructures
 
                 switch (IdBalanceGroup)
                 {
-                    case RazdelGroupType.Currency:
-                    case RazdelGroupType.Securities:
+                    case RazdelGroupType.SELT:
+                    case RazdelGroupType.MICEX:
                     {
                         // This is a shortfall and never goes negative. An initial margin of 500
                         // against a portfolio of 700 gives 0, and against 300 gives 200.
                         return Math.Max(InitialMargin - PortfolioValue, 0);
                     }
-                    case RazdelGroupType.Futures:
+                    case RazdelGroupType.FORTS:
                     {
                         // This is the same shortfall as Money plus DailyPL, which is the futures
                         // Balance, measured against InitialMargin.
@@ -179,12 +179,12 @@ namespace SELRABEX.Common.DataStructures
                 if (_useAggregatedValues) return _immediateRequirementsAggregated;
                 switch (IdBalanceGroup)
                 {
-                    case RazdelGroupType.Currency:
-                    case RazdelGroupType.Securities:
+                    case RazdelGroupType.SELT:
+                    case RazdelGroupType.MICEX:
                     {
                         return Math.Max(MinimumMargin - PortfolioValue, 0);
                     }
-                    case RazdelGroupType.Futures:
+                    case RazdelGroupType.FORTS:
                     {
                         // Futures use MarginRequirement in place of MinimumMargin as the minimum
                         // level.
@@ -301,9 +301,9 @@ namespace SELRABEX.Common.DataStructures
             get
             {
                 var currency = IdBalanceGroup;
-                // Accrued coupon interest applies only to the None and Securities groups. Currency
+                // Accrued coupon interest applies only to the None and MICEX groups. Currency
                 // and futures always report zero.
-                if (currency == RazdelGroupType.None || currency == RazdelGroupType.Securities)
+                if (currency == RazdelGroupType.None || currency == RazdelGroupType.MICEX)
                     return NkdForBalance;
                 return 0;
             }
@@ -378,7 +378,7 @@ namespace SELRABEX.Common.DataStructures
             NPLtoMarketCurPrice += balance.NPLtoMarketCurPrice;
             NplForBalance += balance.NplForBalance;
             // NKD is overridden here, so its setter belongs to the base class. The getter of the
-            // source balance returns zero outside the None and Securities groups.
+            // source balance returns zero outside the None and MICEX groups.
             NKD += balance.NKD;
             DailyPLtoMarketCurPrice += balance.DailyPLtoMarketCurPrice;
             DailyPLForBalance += balance.DailyPLForBalance;
@@ -412,7 +412,7 @@ namespace SELRABEX.Common.DataStructures
                 MoneyTrnOut += pos.TrnOut;
             }
 
-            if (pos.IsRur || pos.IdBalanceGroup == RazdelGroupType.Futures)
+            if (pos.IsRur || pos.IdBalanceGroup == RazdelGroupType.FORTS)
             {
                 // These are subtracted before base.Merge runs. Given the field names, this looks
                 // meant to offset what the base merge adds for ruble and futures positions, but
@@ -472,7 +472,7 @@ namespace SELRABEX.Common.DataStructures
             get
             {
                 var currency = IdBalanceGroup;
-                if (currency == RazdelGroupType.Futures)
+                if (currency == RazdelGroupType.FORTS)
                     return MarginRequirement;
                 else
                     return MinimumMargin;
