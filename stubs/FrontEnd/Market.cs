@@ -68,9 +68,9 @@ namespace FrontEnd
         public Market(string login)
         {
             _subAccount = login + "-000";
-            Add(1001, 101, "SBER", "Sberbank", 10, 0.01, 250, isin: "RU0009029540");
-            Add(1002, 102, "GAZP", "Gazprom", 10, 0.01, 160, isin: "RU0007661625");
-            Add(1003, 103, "LKOH", "Lukoil", 1, 0.5, 7000, isin: "RU0009024277");
+            Add(1001, 101, "SBER", "Sberbank", 10, 0.01, 250, isin: "RU0009029540", discount: 0.15);
+            Add(1002, 102, "GAZP", "Gazprom", 10, 0.01, 160, isin: "RU0007661625", discount: 0.2);
+            Add(1003, 103, "LKOH", "Lukoil", 1, 0.5, 7000, isin: "RU0009024277", discount: 0.15);
             // calls and puts on SBER, one expiration
             foreach (var strike in new[] { 240, 250, 260 })
             {
@@ -89,18 +89,22 @@ namespace FrontEnd
 
         public IEnumerable<int> IdFIs => _instruments.Keys;
 
-        private void Add(int idFi, int idObject, string symbol, string name, int lot, double step, double price, ObjectType type = ObjectType.AO, int idObjectBase = 0, string isin = null)
+        private void Add(int idFi, int idObject, string symbol, string name, int lot, double step, double price, ObjectType type = ObjectType.AO, int idObjectBase = 0, string isin = null, double discount = 0)
         {
-            _instruments[idFi] = new Instrument { IdFi = idFi, IdObject = idObject, Symbol = symbol, Name = name, Lot = lot, Step = step, Mid = price, Last = price, Open = price, High = price, Low = price, Type = type, IdObjectBase = idObjectBase, Isin = isin };
+            _instruments[idFi] = new Instrument { IdFi = idFi, IdObject = idObject, Symbol = symbol, Name = name, Lot = lot, Step = step, Mid = price, Last = price, Open = price, High = price, Low = price, Type = type, IdObjectBase = idObjectBase, Isin = isin, Discount = discount };
         }
 
         private ClientSubAccPositionEntity Position(int idObject, double backPos)
         {
+            var instrument = _instruments.Values.FirstOrDefault(i => i.IdObject == idObject);
+            var discount = instrument?.Discount ?? 0;
             return new ClientSubAccPositionEntity
             {
                 IdPosition = idObject, IdObject = idObject, IdRazdel = Razdel(idObject), IdSubAccount = IdSubAccount, IdAccount = IdAccount,
-                IdFiBalance = idObject == IdMoney ? IdFiMoney : _instruments.Values.Where(i => i.IdObject == idObject).Select(i => i.IdFi).FirstOrDefault(),
+                IdFiBalance = idObject == IdMoney ? IdFiMoney : instrument?.IdFi ?? 0,
                 BackPos = backPos, BackDate = DateTime.Today, CurRate = 1, Version = 1,
+                // the instrument's discount (risk rate), the same today and the next day, buying and selling
+                MarginDiscountBuyD0 = discount, MarginDiscountSellD0 = discount, MarginDiscountBuyDX = discount, MarginDiscountSellDX = discount,
             };
         }
 
@@ -555,6 +559,8 @@ namespace FrontEnd
             public string Symbol, Name, Isin;
             public ObjectType Type;
             public double Step, Mid, Last, Open, High, Low;
+            // the broker's discount of a held piece (the share of its value the money must cover); 0: none
+            public double Discount;
             public long Volume, NumTrades, Revision;
             public readonly List<AllTradeEntity> Trades = new List<AllTradeEntity>();
             public readonly List<OhlcvDataPointEntity> Bars = new List<OhlcvDataPointEntity>();

@@ -288,6 +288,8 @@ namespace DormeVio.Tests.GUI
 				Assert.True(SignedInTerminal.WaitFor(() => micex() != null && Math.Abs(value("Money") - (1000000 - spent())) < 0.01
 					&& rub() == 0 && Math.Abs(value("DailyPL") - (value("Balance") - value("BalanceInitial"))) < 0.01, 30000),
 					micex() == null ? "no row" : "Деньги " + micex()["Money"] + ", П/У дня " + micex()["DailyPL"] + ", Баланс " + micex()["Balance"] + " on " + micex()["BalanceInitial"] + ", RUB " + rub());
+				// Портфель holds the shares' value beside the money (the stand-in's shares have a discount), as Баланс does
+				Assert.True(SignedInTerminal.WaitFor(() => Math.Abs(value("PortfolioValue") - value("Balance")) < 0.01, 30000), "Портфель " + micex()["PortfolioValue"] + ", Баланс " + micex()["Balance"]);
 			}
 		}
 
