@@ -596,9 +596,13 @@ namespace GUI.MAT
                 return false;
             }
             string name = ActiveItem.Name;
+            bool blocked = CreateItem(name, source).IsBlocked;
             source = SetInitializationValue(source, "StrategyName", "\"" + name + "\"");
             ActiveItem = CreateItem(name, source);
             LoadItem();
+            // The copy of a strategy written as code opens in source mode, as editing it does.
+            constructorMode = blocked;
+            ShowEditingMode();
             return true;
         }
 
