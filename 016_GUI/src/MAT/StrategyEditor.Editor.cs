@@ -370,7 +370,7 @@ namespace GUI.MAT
 
         /// <summary>
         /// The source to build: generated in the constructor, otherwise the edited text with the
-        /// description page's values written into it.
+        /// description page's values (name, description, algorithm) written into it.
         /// </summary>
         private string CurrentSource()
         {
@@ -378,8 +378,25 @@ namespace GUI.MAT
                 return GenerateSource();
             string source = tecScript.Text;
             source = SetInitializationValue(source, "StrategyName", "\"" + teMTSName.Text.Trim() + "\"");
-            source = SetInitializationValue(source, "UseClosedBar", chkOnCloseBar.Checked ? "true" : "false");
+            source = SetDescription(source, memDescription.Text.Trim());
             return SetAlgorithm(source, cbxGroup.Text.Trim());
+        }
+
+        /// <summary>
+        /// Replaces the description the library reads from the description block (the text up to
+        /// "Algorithm = ", the checksum or the block's end), or adds the block; an unchanged
+        /// description leaves the source as it is.
+        /// </summary>
+        private static string SetDescription(string source, string value)
+        {
+            int open = source.IndexOf("/**", StringComparison.Ordinal);
+            string old = open >= 0 ? ScriptAnalyzer.ExtractDescriptionBlock(ScriptAnalyzer.ExtractBlock(source, "/**", "**/")) : string.Empty;
+            if (old == value)
+                return source;
+            if (open < 0)
+                return "/**\r\n" + value + "\r\n**/\r\n" + source;
+            int at = old.Length > 0 ? source.IndexOf(old, open, StringComparison.Ordinal) : open + 3;
+            return source.Remove(at, old.Length).Insert(at, old.Length > 0 ? value : "\r\n" + value);
         }
 
         /// <summary>

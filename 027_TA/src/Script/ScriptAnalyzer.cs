@@ -302,9 +302,11 @@ namespace TA.Script
             return source.Substring(start, end - start);
         }
 
+        // source is the block's text without its "**/": with no algorithm or checksum line the
+        // description runs to the block's end.
         public static string ExtractDescriptionBlock(string source)
         {
-            return ExtractBlock(source, null, "Algorithm = ", GetHashCodeString(), "**/").Trim();
+            return ExtractBlock(source + "**/", null, "Algorithm = ", GetHashCodeString(), "**/").Trim();
         }
 
         // Парсинг встроенной процедуры вызова OnUpdate (аналогично: OnUpdate(value)=>DoSomeThing([queue])
