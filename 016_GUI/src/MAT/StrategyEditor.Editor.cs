@@ -839,7 +839,8 @@ namespace GUI.MAT
         }
 
         /// <summary>
-        /// Conditions and actions are copied and inserted between rules with the grids' menu.
+        /// Conditions and actions are copied and inserted between rules, and the rule is saved to
+        /// and read from a file, with the grids' menu.
         /// </summary>
         private void ShowCopyMenu(PopupMenuShowingEventArgs e, GridView view)
         {
@@ -848,10 +849,7 @@ namespace GUI.MAT
             bbiInsert.Tag = view;
             bbiCopy.Enabled = view.FocusedRowHandle >= 0;
             bbiInsert.Enabled = view == gvLookFor ? copied is AdsIF : copied is AdsAction;
-            pmConditions.ItemLinks.Clear();
-            pmConditions.ItemLinks.Add(bbiCopy);
-            pmConditions.ItemLinks.Add(bbiInsert);
-            pmConditions.ShowPopup(Control.MousePosition);
+            ppmTemplates.ShowPopup(Control.MousePosition);
         }
 
         private void bbiCopy_ItemClick(object sender, DevExpress.XtraBars.ItemClickEventArgs e)
