@@ -1274,6 +1274,7 @@ namespace GUI
                     break;
                 case FormType.MTSOptimizationReport:
                     MtsOptimizationReportControl optimizationReport = new MtsOptimizationReportControl(this, MTSManager.Instance, ReportsManager.Instance);
+                    optimizationReport.ShowPopup += BaseForm_ShowPopup;
                     // This applies only when an owner is already set. The report is then centred
                     // on the owner's screen.
                     if (Owner != null)

@@ -227,6 +227,8 @@ namespace GUI.MAT
             lbInfo = new LabelControl { Location = new Point(364, 8), AutoSizeMode = LabelAutoSizeMode.Horizontal };
             panelTop.Controls.AddRange(new Control[] { cbKind, sbSave, sbCancel, lbInfo });
             chart = new OptimizationChart.OptimizationChart { Dock = DockStyle.Fill };
+            // A right click on the chart asks the hosting form for the window's menu, as on the price charts.
+            chart.MouseUp += (s, e) => { if (e.Button == MouseButtons.Right) OnShowPopup(Control.MousePosition); };
             Controls.Add(chart);
             Controls.Add(panelTop);
             Name = "MtsOptimizationReportControl";

@@ -116,6 +116,7 @@ namespace GUI.MAT.OptimizationChart
 			this._canvas.MouseEnter += new System.EventHandler(this._canvas_MouseEnter);
 			this._canvas.MouseLeave += new System.EventHandler(this._canvas_MouseLeave);
 			this._canvas.MouseMove += new System.Windows.Forms.MouseEventHandler(this._canvas_MouseMove);
+			this._canvas.MouseUp += new System.Windows.Forms.MouseEventHandler(this._canvas_MouseUp);
 			// 
 			// _captionLabel
 			// 

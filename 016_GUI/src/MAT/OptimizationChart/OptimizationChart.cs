@@ -543,6 +543,12 @@ namespace GUI.MAT.OptimizationChart
 			}
 		}
 
+		// A click on the canvas is the chart's own (the window that hosts it opens its menu on it).
+		private void _canvas_MouseUp(object sender, MouseEventArgs e)
+		{
+			OnMouseUp(e);
+		}
+
 		private void _canvas_MouseLeave(object sender, EventArgs e)
 		{
 			Cursor.Show();
