@@ -92,6 +92,11 @@ namespace GUI.MAT
         private ReportInitItem initFromReport;
 
         /// <summary>
+        /// Мастер открыт на значениях готового робота: последний шаблон стратегии их не заменяет.
+        /// </summary>
+        private bool keepValues;
+
+        /// <summary>
         /// Конструктор окошка.
         /// </summary>
         /// <param name="positionCounter">Позиция.</param>
@@ -294,10 +299,12 @@ namespace GUI.MAT
         /// </summary>
         /// <param name="owner">Владелец окна.</param>
         /// <param name="mts">Робот, для которого открывается окно редактирования параметров.</param>
+        /// <param name="keepValues">Оставить значения робота (готового робота), не беря последний шаблон стратегии.</param>
         /// <returns>Результат диалога.</returns>
-        public DialogResult RunTest(Form owner, MTSWorker mts)
+        public DialogResult RunTest(Form owner, MTSWorker mts, bool keepValues = false)
         {
             List<OptimizatonParameters> optimization = null;
+            this.keepValues = keepValues;
             //Пишем в журнал событий наличие открытия окна тестирования
             EventActionEnum action = EventActionEnum.EmulateRobot;
             // The event is logged before the dialog opens, so it is recorded even if the user

@@ -76,7 +76,7 @@ namespace GUI.MAT
             {
                 using (var properties = CreateProperties())
                 {
-                    if (properties.RunTest(parent, tester) != DialogResult.OK)
+                    if (properties.RunTest(parent, tester, template != null) != DialogResult.OK)
                         return;
                 }
             }
