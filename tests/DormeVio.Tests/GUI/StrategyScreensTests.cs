@@ -1,7 +1,11 @@
+using System;
 using System.Data;
+using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
+using MTS;
+using TA;
 using TA.Script;
 using Xunit;
 using BaseForm = global::GUI.BaseForm;
@@ -63,6 +67,173 @@ namespace DormeVio.Tests.GUI
 
             var item = new MTSItem(new global::GUI.TorlafenScriptStrategy("Typed", source, null), null, null, ScriptsManager.Instance);
             Assert.Equal("Тренд", item.Group);
+        }
+
+        // Momentum as the site gives it (BacktestTests' bars are not needed: the copy's source is the point).
+        private const string Momentum =
+            "/**\nОписание: Моментум\n**/\nfunction Initialize()\n{\n\tStrategyName = \"Momentum\";\n\tAddInput(\"Input1\", Inputs.Candle, 1);\n" +
+            "\tAddParameter(\"Period\", 10, 1);\n\tUseClosedBar = true;\n}\nfunction OnUpdate()\n{\n\tif (CurrentPosition() == 0 && Close(0) > Close((int)Period))\n\t\tEnterLong(1);\n}\n";
+
+        private static T Field<T>(global::GUI.MAT.StrategyEditor editor, string name)
+        {
+            return (T)typeof(global::GUI.MAT.StrategyEditor).GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(editor);
+        }
+
+        private static string CurrentSource(global::GUI.MAT.StrategyEditor editor)
+        {
+            return (string)typeof(global::GUI.MAT.StrategyEditor).GetMethod("CurrentSource", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(editor, null);
+        }
+
+        // Новая стратегия > Использовать существующую стратегию (its file), Next: the copy keeps the source's logic.
+        [Fact]
+        public void Copy_of_an_existing_strategy_keeps_its_source()
+        {
+            var unused = global::GUI.Charting.ChartManager.Instance;
+            var file = Path.Combine(Path.GetTempPath(), "copied-" + Guid.NewGuid().ToString("N") + ".ads");
+            File.WriteAllText(file, Momentum);
+            string source = null;
+            try
+            {
+                using (var editor = new global::GUI.MAT.StrategyEditor())
+                {
+                    editor.Shown += (s, e) =>
+                    {
+                        Field<DevExpress.XtraEditors.CheckEdit>(editor, "_useExistingStrategyCheck").Checked = true;
+                        // the file the ellipsis picks (the list offers the loaded strategies)
+                        var existing = Field<DevExpress.XtraEditors.ComboBoxEdit>(editor, "_existingStrategyPath");
+                        existing.Properties.Items.Add(file);
+                        existing.SelectedItem = file;
+                        Field<DevExpress.XtraWizard.WizardControl>(editor, "strategyWizardControl").SetNextPage();
+                        source = CurrentSource(editor);
+                        editor.Close();
+                    };
+                    editor.Run(null, null, true);
+                }
+            }
+            finally
+            {
+                File.Delete(file);
+            }
+
+            Assert.Contains("Close(0) > Close((int)Period)", source);
+            Assert.Contains("EnterLong(1);", source);
+        }
+
+        // A strategy edited in source mode: Описание typed, UseClosedBar changed in the code.
+        [Fact]
+        public void Source_mode_keeps_the_typed_description_and_the_scripts_UseClosedBar()
+        {
+            var unused = global::GUI.Charting.ChartManager.Instance;
+            var strategy = new MTSItem(new global::GUI.TorlafenScriptStrategy("Momentum", Momentum, null), null, null, ScriptsManager.Instance);
+            strategy.ParseFromString(Momentum);
+            string source = null;
+            using (var editor = new global::GUI.MAT.StrategyEditor())
+            {
+                editor.Shown += (s, e) =>
+                {
+                    Field<DevExpress.XtraEditors.MemoEdit>(editor, "memDescription").Text = "Пробой";
+                    var script = Field<LordaRex.AdScriptEditor>(editor, "tecScript");
+                    script.Text = script.Text.Replace("UseClosedBar = true;", "UseClosedBar = false;");
+                    source = CurrentSource(editor);
+                    editor.Close();
+                };
+                editor.Run(null, strategy, false);
+            }
+
+            var item = new MTSItem(new global::GUI.TorlafenScriptStrategy("Momentum", source, null), null, null, ScriptsManager.Instance);
+            item.ParseFromString(source);
+            Assert.Equal("Пробой", item.Description);
+            Assert.False(item.UseClosedBar);
+        }
+
+        // A right click on a rule's conditions offers the rule menu with Сохранить and Загрузить.
+        [Fact]
+        public void Rule_grids_menu_offers_saving_and_loading_the_rule()
+        {
+            var unused = global::GUI.Charting.ChartManager.Instance;
+            DevExpress.XtraBars.PopupMenu shown = null;
+            using (var editor = new global::GUI.MAT.StrategyEditor())
+            {
+                editor.Shown += (s, e) =>
+                {
+                    foreach (var name in new[] { "pmConditions", "ppmTemplates" })
+                    {
+                        var menu = Field<DevExpress.XtraBars.PopupMenu>(editor, name);
+                        menu.BeforePopup += (m, a) => { shown = menu; a.Cancel = true; };
+                    }
+                    var view = Field<DevExpress.XtraGrid.Views.Grid.GridView>(editor, "gvLookFor");
+                    view.GetType().GetMethod("ShowMenu", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(view, new object[] { new System.Drawing.Point(5, 5) });
+                    editor.Close();
+                };
+                editor.Run(null, null, true);
+            }
+
+            Assert.NotNull(shown);
+            Assert.Contains(shown.ItemLinks.Cast<DevExpress.XtraBars.BarItemLink>(), l => l.Item.Caption == "Сохранить");
+            Assert.Contains(shown.ItemLinks.Cast<DevExpress.XtraBars.BarItemLink>(), l => l.Item.Caption == "Загрузить");
+        }
+
+        // Оптимизировать's report: a right click on its chart asks for the window menu (Настройки, Закрыть).
+        [Fact]
+        public void Optimization_report_opens_the_window_menu_on_its_chart()
+        {
+            var unused = global::GUI.Charting.ChartManager.Instance;
+            // made as BuildForm makes it, not shown (a test runner's window focus would end the run)
+            using (var form = new BaseForm(global::GUI.FormType.MTSOptimizationReport, new global::GUI.Filter(), false, false))
+            {
+                var asked = false;
+                form.control.BeforePopup += (s, e) => { asked = true; e.Cancel = true; };
+                var chart = form.control.Controls.OfType<global::GUI.MAT.OptimizationChart.OptimizationChart>().Single();
+                var canvas = (Control)chart.GetType().GetField("_canvas", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(chart);
+                typeof(Control).GetMethod("OnMouseUp", BindingFlags.Instance | BindingFlags.NonPublic)
+                    .Invoke(canvas, new object[] { new MouseEventArgs(MouseButtons.Right, 1, 20, 20, 0) });
+
+                Assert.True(asked);
+            }
+        }
+
+        // Рейтинг роботов > Тестировать on the GAZP row, after a test of the strategy on SBER: the wizard shows GAZP.
+        [Fact]
+        public void Ready_robots_test_wizard_keeps_the_robots_instrument()
+        {
+            const int Sber = 1, Gazp = 2;
+            var unused = global::GUI.Charting.ChartManager.Instance;
+            var script = new global::GUI.TorlafenScriptStrategy("ReadyKept", Momentum.Replace("\"Momentum\"", "\"ReadyKept\""), null)
+            {
+                TemporaryPath = Path.Combine(Path.GetTempPath(), "ready-" + Guid.NewGuid().ToString("N") + ".tmp")
+            };
+            script.Assembly = ScriptCompiler.DoBuild(script, out IScriptedCode built, new System.Collections.Generic.List<System.CodeDom.Compiler.CompilerError>(), false);
+            var item = new MTSItem(script, null, null, ScriptsManager.Instance);
+            ScriptCompiler.RefreshMTS(item);
+            var earlier = new MTSWorkerTesting(Guid.NewGuid(), item);
+            earlier.AddInput(new AdsInput("Input1", (int)SELRABEX.Common.DataStructures.DataPointsEnum.DpOhlcv, 1, Sber) { IsForTrading = true });
+            MTSManager.Instance.AddToTemplates(earlier);
+            var robot = new MTSWorkerTesting(Guid.NewGuid(), item);
+            robot.AddInput(new AdsInput("Input1", (int)SELRABEX.Common.DataStructures.DataPointsEnum.DpOhlcv, 1, Gazp) { IsForTrading = true });
+            int shown = 0;
+            using (var timer = new Timer { Interval = 100 })
+            {
+                timer.Tick += (s, e) =>
+                {
+                    var wizard = Application.OpenForms.OfType<global::GUI.MAT.StrategyProperties>().FirstOrDefault();
+                    if (wizard == null)
+                        return;
+                    timer.Stop();
+                    shown = ((MTSWorker)typeof(global::GUI.MAT.StrategyProperties).GetField("_mts", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(wizard)).Inputs.Single().IdFI;
+                    wizard.DialogResult = DialogResult.Cancel;
+                };
+                timer.Start();
+                try
+                {
+                    new global::GUI.MAT.TestRunner(null, null).RunTest(item, true, robot);
+                }
+                finally
+                {
+                    File.Delete(script.TemporaryPath);
+                }
+            }
+
+            Assert.Equal(Gazp, shown);
         }
     }
 }
