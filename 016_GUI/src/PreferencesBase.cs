@@ -165,7 +165,8 @@ namespace GUI
         protected virtual void FillControl()
         {
             Control = parentForm.control;
-            GridView = (ADGridView)Control.GridControl.MainView;
+            // a window without a grid (the optimization report) has its modules' pages only
+            GridView = (ADGridView)Control.GridControl?.MainView;
         }
 
         protected virtual void FillParamsInternal()

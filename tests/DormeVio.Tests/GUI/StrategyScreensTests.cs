@@ -173,7 +173,7 @@ namespace DormeVio.Tests.GUI
             Assert.Contains(shown.ItemLinks.Cast<DevExpress.XtraBars.BarItemLink>(), l => l.Item.Caption == "Загрузить");
         }
 
-        // Оптимизировать's report: a right click on its chart asks for the window menu (Настройки, Закрыть).
+        // Оптимизировать's report: a right click on its chart asks for the window menu, whose Настройки shows the report's pages.
         [Fact]
         public void Optimization_report_opens_the_window_menu_on_its_chart()
         {
@@ -189,6 +189,9 @@ namespace DormeVio.Tests.GUI
                     .Invoke(canvas, new object[] { new MouseEventArgs(MouseButtons.Right, 1, 20, 20, 0) });
 
                 Assert.True(asked);
+                // its Настройки
+                using (var dialog = new global::GUI.GridFormPreferences(form.control))
+                    Assert.True(dialog.HasPages);
             }
         }
 
