@@ -128,13 +128,15 @@ namespace MTS
         }
 
         /// <summary>
-        /// Cancels the robot's orders on the server, except the stop that is to stay.
+        /// Cancels the robot's orders on the server, except the stop that is to stay; their pairs
+        /// stay until the server answers (a fill that comes before the cancel still counts), and
+        /// the postponed signals are dropped up to a close of the position.
         /// </summary>
         public override KillActiveOrdersObject DoKillActiveOrders(ISignalOrderPair signalOrderPair = null, List<ISignalOrderPair> ordersZeroNumEDocument = null)
         {
             long except = signalOrderPair != null ? signalOrderPair.NumEDocument : -1;
             List<long> killed = orderManager.KillOrderByClientNumStrategy(MTSID, except);
-            return new KillActiveOrdersObject(true, killed);
+            return new KillActiveOrdersObject(false, killed, true);
         }
 
         public override List<OperationEntityClient> GetOperationsManually(ISignalOrderPair activeOrder)

@@ -333,8 +333,10 @@ namespace DormeVio.Tests.MTS
 
         // Two real robots of one strategy each send a limit buy; restored from their records as a
         // restart restores them, each has its own order back, and its fill while the terminal was
-        // closed (the sign-in's order and trade) moves its position (before, the orders went to one
-        // file of the strategy, each save dropping the other robot's, and none was loaded back).
+        // closed (the sign-in's order and trade) moves its position, though its strategy signalled
+        // again before the sign-in (before, the orders went to one file of the strategy, each save
+        // dropping the other robot's, and none was loaded back; the new signal's kill dropped the
+        // order before the server's orders were known).
         [Fact]
         public void Restored_real_robots_get_their_pending_orders_back()
         {
@@ -358,6 +360,8 @@ namespace DormeVio.Tests.MTS
                 Assert.True(global::DormeVio.Tests.GUI.SignedInTerminal.WaitFor(() =>
                     (restored = LiteDbWorkerSaver.GetWorker(records[i]).Worker).GetActiveOrders(false).Any(o => o.ClientNumEDocument == own)), "no order " + own);
                 Assert.Single(restored.GetActiveOrders(false));
+                // its strategy signals again at start, before the sign-in: the server's orders are not known yet
+                restored.ProcessSignal(DateTime.Now, 98 - i, AvailableActions.BuyLong, 1);
 
                 restored.UpdateOrders(new[] { new OrderEntityEx { ClientNumEDocument = own, NumEDocument = first + i, ClientNumStrategy = restored.MTSID, IdOrderType = OrderType.Limit,
                     BuySell = OrderDirection.Buy, Quantity = 1, Rest = 0, IdOrderStatus = OrderStatus.Filled } });
