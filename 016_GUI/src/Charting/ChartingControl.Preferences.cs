@@ -6,7 +6,8 @@ namespace GUI.Charting
 {
     public partial class ChartingControl
     {
-        // The chart's own settings that Настройки > Основные edits: the engine draws with them.
+        // The chart's own settings that Настройки > Основные edits: the engine draws with them (the grid
+        // kept as ShowGridY, which ApplyAll hands on to the engine again).
         [EditableProperty("Фон", "Фон графика", null, 1, 120, 23, false, "")]
         public Color ChartBackColor { get { return _chartEngine.BackColor; } set { _chartEngine.BackColor = value; } }
 
@@ -14,7 +15,7 @@ namespace GUI.Charting
         public AcFont ChartFont { get { return _chartEngine.ChartFont; } set { _chartEngine.ChartFont = value; } }
 
         [EditableProperty("Сетка", "Сетка значений", null, 3, 120, 23, false, "")]
-        public bool ChartGrid { get { return _chartEngine.ShowGridY; } set { _chartEngine.ShowGridY = value; } }
+        public bool ChartGrid { get { return ShowGridY; } set { ShowGridY = _chartEngine.ShowGridY = value; } }
 
         /// <summary>
         /// Edits applied from the chart's settings dialog: as the object popup does, a critical
