@@ -700,7 +700,7 @@ namespace GUI
         /// <summary>
         /// A picture of the window, as Печатать prints it.
         /// </summary>
-        private Bitmap Picture()
+        protected virtual Bitmap Picture()
         {
             var bitmap = new Bitmap(Math.Max(1, Width), Math.Max(1, Height));
             DrawToBitmap(bitmap, new Rectangle(0, 0, bitmap.Width, bitmap.Height));

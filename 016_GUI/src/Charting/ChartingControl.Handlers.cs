@@ -153,13 +153,21 @@ namespace GUI.Charting
             _chartEngine.SelectedObject = null;
         }
 
+        /// <summary>
+        /// The chart's picture (Копировать в буфер, Экспорт, Печатать): the engine, a child of the
+        /// window, paints the chart.
+        /// </summary>
+        protected override Bitmap Picture()
+        {
+            var bitmap = new Bitmap(Math.Max(1, _chartEngine.Width), Math.Max(1, _chartEngine.Height));
+            _chartEngine.DrawToBitmap(bitmap, new Rectangle(Point.Empty, bitmap.Size));
+            return bitmap;
+        }
+
         private void printDocument_PrintPage(object sender, PrintPageEventArgs e)
         {
-            using (var bitmap = new Bitmap(Math.Max(1, _chartEngine.Width), Math.Max(1, _chartEngine.Height)))
-            {
-                _chartEngine.DrawToBitmap(bitmap, new Rectangle(Point.Empty, bitmap.Size));
+            using (var bitmap = Picture())
                 e.Graphics.DrawImage(bitmap, e.MarginBounds);
-            }
             e.HasMorePages = false;
         }
 

@@ -336,7 +336,7 @@ namespace DormeVio.Tests.GUI
             Assert.Equal(new[] { "Шрифт названий", "Шрифт значений", "Фон", "Рамка" }, summary);
         }
 
-        // Копировать в буфер on the chart puts its picture on the clipboard.
+        // Копировать в буфер on the chart puts its picture (the bars, not a blank one) on the clipboard.
         [Fact]
         public void Copy_puts_the_charts_picture_on_the_clipboard()
         {
@@ -345,6 +345,10 @@ namespace DormeVio.Tests.GUI
             Clipboard.Clear();
             chart.CopyToClipboard();
             Assert.True(Clipboard.ContainsImage(), "no picture on the clipboard");
+            // Mono's Clipboard.GetImage gives nothing back in the process that set it: the picture is read where Mono keeps it
+            var store = typeof(Form).Assembly.GetType("System.Windows.Forms.XplatUIX11").GetField("Clipboard", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+            using (var picture = new Bitmap((Image)store.GetType().GetMethod("GetImage").Invoke(store, null)))
+                Assert.True(Enumerable.Range(0, picture.Width).Select(x => picture.GetPixel(x, picture.Height / 2)).Distinct().Count() > 1, "the picture is blank");
         }
 
         // Таймфрейм > день: the time axis draws its bound date label (the daily date drawer is the
