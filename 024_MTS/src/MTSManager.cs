@@ -320,19 +320,31 @@ namespace MTS
 
         /// <summary>
         /// Bars of every input from the CountedBars before HistoryStart to HistoryEnd, keyed by
-        /// input name and then by bar time in seconds. The test starts signalling at HistoryStart.
+        /// input name and then by bar time in seconds. The test starts signalling at HistoryStart;
+        /// with Бары no later than the last CountedBars bars of the trading input up to HistoryEnd,
+        /// and the CountedBars before it are counted in bars as well, across the sessions' gaps.
         /// </summary>
         public void GetHistoryForTest(MTSWorkerTesting mts, out Dictionary<string, Dictionary<long, OhlcvDataPointEntity>> data, bool call_testing, ProgressClass progress)
         {
             data = new Dictionary<string, Dictionary<long, OhlcvDataPointEntity>>();
             mts.PrepareForHistory();
+            bool byBars = mts.HistoryType == HistoryTypes.Bars;
+            if (byBars && mts.InputTrading != null)
+            {
+                var first = BarBack(mts.InputTrading, mts.HistoryEnd, mts.CountedBars, false);
+                if (first < mts.HistoryStart)
+                {
+                    mts.HistoryStart = first;
+                }
+            }
+
             mts.StartTime = mts.HistoryStart;
             mts.LastTime = mts.HistoryEnd;
             foreach (var input in mts.Inputs)
             {
                 mts.CheckIfCancel();
                 var barLength = input.Timeframe >= 1 ? TimeSpan.FromMinutes(input.Timeframe) : TimeSpan.FromSeconds(-input.Timeframe);
-                var from = mts.HistoryStart - TimeSpan.FromTicks(barLength.Ticks * mts.CountedBars);
+                var from = byBars ? BarBack(input, mts.HistoryStart, mts.CountedBars, true) : mts.HistoryStart - TimeSpan.FromTicks(barLength.Ticks * mts.CountedBars);
                 var points = Core.DataAggregation.DataAggregator.Instance.GetAllInInterval(null, input.IdFI, input.Timeframe, input.Type, from, mts.HistoryEnd);
                 var bars = new Dictionary<long, OhlcvDataPointEntity>();
                 foreach (var point in points)
@@ -347,6 +359,35 @@ namespace MTS
             }
 
             mts.SetReadyForTest();
+        }
+
+        /// <summary>
+        /// Time of the count-th bar of the input back from to (counting bars before it only when
+        /// before is set), whatever lies between the sessions: the window goes back until it holds
+        /// count bars, 64 times count bar lengths at most (a weekend in minute bars). The earliest
+        /// bar found when there are fewer; to when none.
+        /// </summary>
+        private static DateTime BarBack(AdsInput input, DateTime to, int count, bool before)
+        {
+            var barLength = input.Timeframe >= 1 ? TimeSpan.FromMinutes(input.Timeframe) : TimeSpan.FromSeconds(-input.Timeframe);
+            var window = TimeSpan.FromTicks(barLength.Ticks * Math.Max(1, count));
+            var result = to;
+            for (int i = 0; i <= 6; i++, window += window)
+            {
+                var times = Core.DataAggregation.DataAggregator.Instance.GetAllInInterval(null, input.IdFI, input.Timeframe, input.Type, to - window, to)
+                    .Values.Select(p => p.DateTime).Where(t => !before || t < to).ToList();
+                if (times.Count > 0)
+                {
+                    result = times[Math.Max(0, times.Count - Math.Max(1, count))];
+                }
+
+                if (times.Count >= count)
+                {
+                    break;
+                }
+            }
+
+            return result;
         }
 
         public void DoChangeOptimizationProgressBar(MTSWorker mts, ProgressClass progress, ProgressState newState)

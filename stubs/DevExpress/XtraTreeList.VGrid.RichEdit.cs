@@ -1,7 +1,8 @@
 // Stand-in for DevExpress (namespaces DevExpress.XtraTreeList*, DevExpress.XtraVerticalGrid*, DevExpress.XtraRichEdit*).
 // Written from the project's callers in 016_GUI and 004_DormeVio, not from the maker's code or documentation: only the
 // types and members the project uses. The tree list derives from the WinForms TreeView (first visible column's text per
-// node), the vertical grids from the PropertyGrid / a table of rows, the rich edit control from the RichTextBox.
+// node; a tree with cell drawing or styling draws each visible column's cell), the vertical grids from the PropertyGrid /
+// a table of rows, the rich edit control from the RichTextBox.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -257,17 +258,23 @@ namespace DevExpress.XtraTreeList
         {
             var node = (e.Node as TreeNodeView)?.Node;
             if (node == null || CustomDrawNodeCell == null && NodeCellStyle == null) { e.DrawDefault = true; base.OnDrawNode(e); return; }
-            var a = new AppearanceObject { Font = Font, ForeColor = (e.State & TreeNodeStates.Selected) != 0 ? SystemColors.HighlightText : ForeColor, BackColor = (e.State & TreeNodeStates.Selected) != 0 ? SystemColors.Highlight : BackColor };
-            var col = Columns.Where(c => c.Visible).OrderBy(c => c.VisibleIndex).FirstOrDefault();
-            NodeCellStyle?.Invoke(this, new GetCustomNodeCellStyleEventArgs(node, col, a));
-            using (var cache = new GraphicsCache(e.Graphics))
+            // Each visible column's cell: the columns share the tree's width, the first one's cell starts at the node's indent.
+            var cols = Columns.Where(c => c.Visible).OrderBy(c => c.VisibleIndex).DefaultIfEmpty().ToList();
+            int width = ClientSize.Width / cols.Count;
+            for (int i = 0; i < cols.Count; i++)
             {
-                var args = new CustomDrawNodeCellEventArgs(cache, e.Bounds, a, node, col, e.Node.Text);
-                CustomDrawNodeCell?.Invoke(this, args);
-                if (!args.Handled)
+                var a = new AppearanceObject { Font = Font, ForeColor = (e.State & TreeNodeStates.Selected) != 0 ? SystemColors.HighlightText : ForeColor, BackColor = (e.State & TreeNodeStates.Selected) != 0 ? SystemColors.Highlight : BackColor };
+                NodeCellStyle?.Invoke(this, new GetCustomNodeCellStyleEventArgs(node, cols[i], a));
+                var bounds = i == 0 ? new Rectangle(e.Bounds.X, e.Bounds.Y, Math.Max(e.Bounds.Width, width - e.Bounds.X), e.Bounds.Height) : new Rectangle(width * i, e.Bounds.Y, width, e.Bounds.Height);
+                using (var cache = new GraphicsCache(e.Graphics))
                 {
-                    a.FillRectangle(cache, e.Bounds);
-                    a.DrawString(cache, args.CellText, e.Bounds);
+                    var args = new CustomDrawNodeCellEventArgs(cache, bounds, a, node, cols[i], i == 0 ? e.Node.Text : node.GetDisplayText(cols[i]));
+                    CustomDrawNodeCell?.Invoke(this, args);
+                    if (!args.Handled)
+                    {
+                        a.FillRectangle(cache, bounds);
+                        a.DrawString(cache, args.CellText, bounds);
+                    }
                 }
             }
             base.OnDrawNode(e);

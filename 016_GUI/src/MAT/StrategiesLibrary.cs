@@ -655,7 +655,34 @@ namespace GUI.MAT
 
         private void _testStrategyButton_Click(object sender, EventArgs e)
         {
-            testRunner.RunTest(null, true, null);
+            TestOrCompile();
+        }
+
+        /// <summary>
+        /// Тестировать, or Компилировать for a strategy that is not compiled: it is built as the
+        /// editor's Компилировать builds it, and its errors are shown when it does not build.
+        /// </summary>
+        private void TestOrCompile()
+        {
+            var item = GetSelectedStrategy();
+            var binary = item?.Binary as TorlafenScriptStrategy;
+            if (item == null || item.IsCompiled || binary == null)
+            {
+                testRunner.RunTest(null, true, null);
+                return;
+            }
+            IList<System.CodeDom.Compiler.CompilerError> errors = null;
+            ScriptCompiler.BuildAndSave(binary, null, e => errors = e);
+            if (binary.Assembly == null)
+            {
+                var lines = (errors ?? new List<System.CodeDom.Compiler.CompilerError>()).Select(e => string.Format("({0}) {1}", e.Line, e.ErrorText));
+                XtraMessageBox.Show(this, string.Format("Стратегия {0} не скомпилирована.\n{1}", item.Name, string.Join("\n", lines)), "Стратегия",
+                                    MessageBoxButtons.OK, MessageBoxIcon.Error);
+                return;
+            }
+            ScriptCompiler.RefreshMTS(item);
+            Engine.Instance.UpdateLibraries(ScriptLibrary.GetLoadedStrategies(true));
+            EnableButtons(item.IsCompiled);
         }
 
         private void _optimizeStrategyButton_Click(object sender, EventArgs e)
@@ -744,7 +771,7 @@ namespace GUI.MAT
                 Caption = "Тестировать",
                 Visibility = BarItemVisibility.Always
             };
-            bbTest.ItemClick += (s, e) => { testRunner.RunTest(null, true, null); };
+            bbTest.ItemClick += (s, e) => { TestOrCompile(); };
             bbOptimize = new BarButtonItem
             {
                 Caption = "Оптимизировать",

@@ -238,5 +238,34 @@ namespace DormeVio.Tests.GUI
 
             Assert.Equal(Gazp, shown);
         }
+
+        // Библиотека стратегий > Компилировать on a strategy saved and not compiled builds it as the editor does.
+        [Fact]
+        public void Library_compile_builds_a_strategy_that_is_not_compiled()
+        {
+            var unused = global::GUI.Charting.ChartManager.Instance;
+            var script = new global::GUI.TorlafenScriptStrategy("LibBuilt", Momentum.Replace("\"Momentum\"", "\"LibBuilt\""), null);
+            var item = new MTSItem(script, null, null, ScriptsManager.Instance);
+            Directory.CreateDirectory(ScriptPaths.Instance.GetBinaryPath(ScriptedCodeType.Strategy));
+            var library = new global::GUI.MAT.StrategiesLibrary(new BaseForm());
+            library.UpdateData(new[] { item });
+            ((DevExpress.XtraGrid.Views.Grid.GridView)library.GridControl.MainView).SelectRow(0);
+            using (var timer = new Timer { Interval = 500 })
+            {
+                // closes the warning of a click that does not compile
+                timer.Tick += (s, e) => Application.OpenForms.Cast<Form>().Where(f => f.Text == "Стратегия").ToList().ForEach(f => f.Close());
+                timer.Start();
+                try
+                {
+                    typeof(global::GUI.MAT.StrategiesLibrary).GetMethod("_testStrategyButton_Click", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(library, new object[] { null, EventArgs.Empty });
+                }
+                finally
+                {
+                    File.Delete(script.BinaryPath);
+                }
+            }
+
+            Assert.True(item.IsCompiled);
+        }
     }
 }

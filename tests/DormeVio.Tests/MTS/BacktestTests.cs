@@ -141,6 +141,25 @@ namespace DormeVio.Tests.MTS
             Assert.Equal(-3, report.ReportDraft.maxDD, 6);
         }
 
+        // Бары N: the last N bars of the trading input before the end, however long ago they
+        // traded (days the archive gave), with as many bars before them for the indicators.
+        [Fact]
+        public void BarsHistory_IsTheLastBarsBeforeTheEnd_NotAClockWindow()
+        {
+            var worker = CreateWorker();
+            foreach (var bar in Bars()["Input1"].Values)
+                global::Core.DataAggregation.DataAggregator.Instance.HistoryReceived(0, IdFi, 1440, worker.Inputs[0].Type, bar.DateTime, new DataPoint[] { bar }, true);
+            worker.HistoryType = HistoryTypes.Bars;
+            worker.CountedBars = 2;
+            // As the test wizard sets it: two bar lengths before the end, days after the last bar.
+            worker.HistoryStart = worker.HistoryEnd.AddDays(-2);
+
+            MTSManager.Instance.GetHistoryForTest(worker, out var history, true, null);
+
+            Assert.Equal(Day0.AddDays(2), worker.HistoryStart);
+            Assert.Equal(4, history["Input1"].Count);
+        }
+
         [Theory]
         [InlineData(1, true)]
         [InlineData(2, false)]

@@ -222,6 +222,28 @@ namespace DormeVio.Tests.MTS
             }
         }
 
+        // The report's Параметры page shows each value beside its name (the working mode, the parameter's value).
+        [Fact]
+        public void Report_parameters_show_their_values()
+        {
+            var worker = RunTest();
+            using (var form = new System.Windows.Forms.Form())
+            using (var parameters = new global::GUI.MAT.MTSParameters { Dock = System.Windows.Forms.DockStyle.Fill })
+            {
+                form.Controls.Add(parameters);
+                var shown = new List<string>();
+                var tree = parameters.Controls.Find("tlParameters", true).Cast<DevExpress.XtraTreeList.TreeList>().Single();
+                tree.CustomDrawNodeCell += (s, e) => { if (e.Column.Name == "tlcolValue") shown.Add(e.CellText); };
+                form.Show();
+                parameters.SetMTS(worker, worker, true);
+                tree.Refresh();
+                System.Windows.Forms.Application.DoEvents();
+
+                Assert.Contains("Тестирование", shown);
+                Assert.Contains("1", shown);
+            }
+        }
+
         // A robot made during a session (Создать робот: the wizard's template, then ActivateMTS)
         // runs its strategy with the wizard's parameter values on the bars that close after it is
         // made: Lots 2 buys 2 (it ran with the script's default until a restart; an adviser's
