@@ -1363,6 +1363,8 @@ namespace Core
                                 };
                                 SetRestrictions(msg);
                             }
+                            // the end of load of the table it names (the positions wait for theirs)
+                            SetInitFinished(initFinished.Command);
                             return false;
                     }
                     return false;

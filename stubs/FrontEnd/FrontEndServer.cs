@@ -238,6 +238,11 @@ namespace FrontEnd
             session.Send(limits);
             session.Authorized = true;
             session.Send(new ClientMessageEntity { MessageId = Messages.MsgAuthorizationComplete, Objects = new List<object>() });
+            // the end of load of the positions' tables, for the authorized info zone, real-time or delayed (the
+            // client reads one end mark of a packet)
+            if (zone == FrontEndType.Info || zone == FrontEndType.InfoDelayed)
+                foreach (var table in Market.PositionTables)
+                    session.Send(new InitFinishedEntity { Command = table });
             if (zone == FrontEndType.Trade)
                 session.Send(Chat.Join());
         }

@@ -35,7 +35,17 @@ namespace FrontEnd
             EntityType.OrdersTablePart, EntityType.FinInfoEntity, EntityType.FinInfoExt, EntityType.OrderBookEntity, EntityType.AllTradeEntity,
             EntityType.ObjectGroup, EntityType.ObjectType, EntityType.NewsFlow, EntityType.NewsBrief, EntityType.NewsDetail,
             EntityType.AllowedOrderParams, EntityType.RemotePortfolioTablePart, EntityType.ReadyRobot, EntityType.TorlafenScriptEntity,
-            EntityType.ClientCertificate,
+            EntityType.ClientCertificate, EntityType.ClientObjectBalanceIdFi,
+        };
+
+        /// <summary>
+        /// The tables of the client's positions and money, whose end of load the info zone reports
+        /// (the terminal values the positions once they have loaded); the market holds them from its start.
+        /// </summary>
+        public static readonly EntityType[] PositionTables =
+        {
+            EntityType.Обороты_по_клиентам_бумажный_учет, EntityType.Покупка_продажа_бумажный_учет, EntityType.ClientGT_SubAccount,
+            EntityType.Обороты_по_клиентам_торги_в_валюте,
         };
 
         /// <summary>
@@ -47,6 +57,11 @@ namespace FrontEnd
             new[] { "GAZP: exports grow", "Gas exports rose in the last quarter against the quarter before." },
             new[] { "LKOH: new field started", "Production started at a new field; the first oil goes to the refinery next month." },
         };
+
+        /// <summary>
+        /// The time each news item was given: the day's a quarter of an hour apart from 9:00, a typed one's when typed.
+        /// </summary>
+        private readonly List<DateTime> NewsTimes = new List<DateTime> { DateTime.Today.AddHours(9), DateTime.Today.AddHours(9.25), DateTime.Today.AddHours(9.5) };
 
         private readonly object _lock = new object();
         private readonly Random _random = new Random(7);
@@ -156,12 +171,16 @@ namespace FrontEnd
                         break;
                     case EntityType.NewsBrief:
                         // the headlines, then the end of the first load
-                        list.AddRange(News.Select((n, i) => new NewsEntity { IdNews = i + 1, IdNewsFlow = 1, DtNews = DateTime.Today.AddHours(9).AddMinutes(i * 15), SubjectNews = n[0], Operation = Operation.Insert, Version = i + 1 }));
+                        list.AddRange(News.Select((n, i) => new NewsEntity { IdNews = i + 1, IdNewsFlow = 1, DtNews = NewsTimes[i], SubjectNews = n[0], Operation = Operation.Insert, Version = i + 1 }));
                         list.Add(new NewsEntity { Operation = Operation.Clean, DtNews = DateTime.Now });
                         return list;
                     case EntityType.NewsDetail:
-                        list.AddRange(keys.Where(k => k > 0 && k <= News.Count).Select(k => new NewsEntity { IdNews = k, IdNewsFlow = 1, DtNews = DateTime.Today.AddHours(9).AddMinutes((k - 1) * 15), SubjectNews = News[k - 1][0], BodyNews = News[k - 1][1], Operation = Operation.Replace, Version = k }));
+                        list.AddRange(keys.Where(k => k > 0 && k <= News.Count).Select(k => new NewsEntity { IdNews = k, IdNewsFlow = 1, DtNews = NewsTimes[k - 1], SubjectNews = News[k - 1][0], BodyNews = News[k - 1][1], Operation = Operation.Replace, Version = k }));
                         return list;
+                    case EntityType.ClientObjectBalanceIdFi:
+                        // each instrument's object is valued at that instrument's price
+                        list.AddRange(_instruments.Values.Select(i => new ClientObjectBalanceIdFiEntity { IdObject = i.IdObject, IdFiBalance = i.IdFi, Version = 1 }));
+                        break;
                     case EntityType.FinInstrument:
                         list.AddRange(_instruments.Values.Select(i => new FinInstrumentEntity { IdFi = i.IdFi, IdObject = i.IdObject, IdMarketBoard = Board, Version = 1 }));
                         list.Add(new FinInstrumentEntity { IdFi = IdFiMoney, IdObject = IdMoney, IdMarketBoard = MarketBoardType.MONY, Version = 1 });
@@ -539,7 +558,8 @@ namespace FrontEnd
             lock (_lock)
             {
                 News.Add(new[] { headline, headline });
-                Emit(EntityType.NewsBrief, 0, new NewsEntity { IdNews = News.Count, IdNewsFlow = 1, DtNews = DateTime.Now, SubjectNews = headline, Operation = Operation.Insert, Version = News.Count });
+                NewsTimes.Add(DateTime.Now);
+                Emit(EntityType.NewsBrief, 0, new NewsEntity { IdNews = News.Count, IdNewsFlow = 1, DtNews = NewsTimes[News.Count - 1], SubjectNews = headline, Operation = Operation.Insert, Version = News.Count });
             }
         }
 
