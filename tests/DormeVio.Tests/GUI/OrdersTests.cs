@@ -270,6 +270,22 @@ namespace DormeVio.Tests.GUI
 			}
 		}
 
+		// Позиции: a held position's Цена follows the market's moves, and its НПУ with it (the repricing pass
+		// runs once the front end has loaded the positions' tables).
+		[Fact]
+		public void Position_price_and_unrealized_result_follow_the_market()
+		{
+			WaitForStatus(SendFromTicket(1001, 10, (decimal)QuotesManager.Instance.GetPrice(1001, PriceControlType.Ask) + 1), OrderStatus.Filled);
+			var manager = global::Core.Managers.PositionManager.Instance;
+			// read under the positions' lock, as the pass rewrites them
+			Func<ClientTradePosition> sber = () => { lock (manager.Positions.Locker) return manager.GetPositions("IdSubAccount key", Market.IdSubAccount).FirstOrDefault(p => p.IdObject == 101); };
+			Assert.True(SignedInTerminal.WaitFor(() => sber()?.TorgPos == Held(101)), "no SBER position of " + Held(101));
+			var first = sber().Price;
+			Assert.True(SignedInTerminal.WaitFor(() => sber().Price != first && sber().Price == QuotesManager.Instance.GetSafeLast(1001)
+				&& Math.Abs(sber().NPLtoMarketCurPrice - sber().TorgPos * (sber().Price - sber().UchPriceLong)) < 0.01, 30000),
+				"Цена " + sber().Price + " (first " + first + ", market " + QuotesManager.Instance.GetSafeLast(1001) + "), НПУ " + sber().NPLtoMarketCurPrice);
+		}
+
 		// Балансы after a purchase: П/У дня is the day's result, Баланс less Баланс на начало (the money
 		// spent is no loss: the rouble row's П/У дня is 0).
 		[Fact]
