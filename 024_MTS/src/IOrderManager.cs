@@ -36,5 +36,10 @@ namespace MTS
         bool AreServersConnected();
 
         bool IsKeyLoaded();
+
+        /// <summary>
+        /// The sign-in's orders are all in.
+        /// </summary>
+        bool AreOrdersLoaded();
     }
 }

@@ -47,6 +47,9 @@ namespace MTS
         private FillMarketType fillMarketType = FillMarketType.OnClose;
         private int pokeCount;
         private bool saversReady;
+        // a restored robot's orders rest on the server: it starts after the sign-in tells it of them
+        private bool awaitsSignIn;
+        private int startPending;
         private bool disposed;
 
         protected MTSWorker()
@@ -646,6 +649,16 @@ namespace MTS
                 saversReady = true;
             }
 
+            // A restored robot whose orders rest on the server runs its strategy once the sign-in's
+            // orders are in and the trades of a filled one are counted (on its saved position it
+            // entered again); a later quote starts it.
+            if (awaitsSignIn && (!AreOrdersLoaded() || (signalProcessor.GetOrderStatus() & WaitingOrderStatus.WaitingOperations) != 0))
+            {
+                startPending = 1;
+                return;
+            }
+
+            awaitsSignIn = false;
             updateDataProcessor = new UpdateDataProcessor(this, this, MtsObjectsFactory.Instance.GetDataGetter(this));
             updateDataProcessor.UpdateInputEvent += UpdateDataProcessor_UpdateInputEvent;
             updateDataProcessor.UpdateLastPriceEvent += (point, input) => LastPrices[input.IdFI] = ((OhlcvDataPointEntity)point).Close;
@@ -672,6 +685,11 @@ namespace MTS
         /// </summary>
         public virtual bool QuotesUpdated(FinInfoEntity update)
         {
+            if (Interlocked.Exchange(ref startPending, 0) == 1)
+            {
+                System.Threading.Tasks.Task.Run(() => StartWorkingThread());
+            }
+
             updateDataProcessor?.SignalUpdateBar();
             return true;
         }
@@ -717,6 +735,7 @@ namespace MTS
                 signalProcessor.KillActiveOrder(leaveStop);
             }
 
+            startPending = 0;
             StateOfWork = WorkingStates.Stopped;
             return true;
         }
@@ -893,7 +912,10 @@ namespace MTS
                 {
                     ISignalOrderPair pair = GetSavedOrderPair(signal, saved);
                     if (pair != null)
+                    {
                         signalProcessor.ResumeActiveOrder(pair);
+                        awaitsSignIn = true;
+                    }
                 }
             }
             stateProcessor.Init(currentPosition);
@@ -1249,6 +1271,14 @@ namespace MTS
         }
 
         public virtual bool IsKeyLoaded()
+        {
+            return true;
+        }
+
+        /// <summary>
+        /// The server's orders are in (a restored robot's resting orders are known).
+        /// </summary>
+        protected virtual bool AreOrdersLoaded()
         {
             return true;
         }

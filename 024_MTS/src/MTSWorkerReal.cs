@@ -176,6 +176,11 @@ namespace MTS
             return orderManager.IsKeyLoaded();
         }
 
+        protected override bool AreOrdersLoaded()
+        {
+            return orderManager.AreOrdersLoaded();
+        }
+
         public override DateTime GetServerTime()
         {
             return dataStorageAccess.GetServerTime();

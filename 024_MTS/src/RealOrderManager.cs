@@ -141,6 +141,11 @@ namespace MTS
         {
             return Sign.Instance.IsKeyLoadedNolock;
         }
+
+        public bool AreOrdersLoaded()
+        {
+            return OrdersManager.Instance.IsInitFinished;
+        }
         #endregion
     }
 }

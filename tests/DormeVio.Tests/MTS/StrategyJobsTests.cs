@@ -372,6 +372,53 @@ namespace DormeVio.Tests.MTS
             }
         }
 
+        // A restored real robot whose limit buy filled while the terminal was closed runs its
+        // strategy once the sign-in's orders and trade are in: it holds its limit of 1 and sends
+        // no second entry (it ran at once on its saved position 0 and bought again).
+        [Fact]
+        public void Restored_real_robot_runs_after_the_sign_in_tells_it_of_its_fill()
+        {
+            var orders = new OrderMaker();
+            var tester = NewWorker(Source, 1, 1);
+            var template = new Template(tester.Item) { TradingSecurity = tester.TradingSecurity, LimitType = LimitsControl.ByQuantity, MaxLong = 1 };
+            var robot = new MTSWorkerReal(global::MTS.WorkerHelper.WorkerConstructorParams.Empty, orders, template) { MTSID = new Random().Next(1000, 1000000), IdSubAccount = 11 };
+            robot.InitFromDeserialize(0, 0, 0, 1, -1, 11);
+            robot.ProcessSignal(DateTime.Now, 99, AvailableActions.EnterLongLimit, 1);
+            var own = orders.Sent.Single().ClientNumEDocument;
+            MTSWorker restored = null;
+            Assert.True(global::DormeVio.Tests.GUI.SignedInTerminal.WaitFor(() =>
+            {
+                restored = new MTSWorkerReal(global::MTS.WorkerHelper.WorkerConstructorParams.Empty, orders, template) { MTSID = robot.MTSID };
+                restored.InitFromDeserialize(0, 0, 0, robot.SignalID + 1, robot.LastSignalId, 11);
+                restored.InitParameters();
+                return restored.GetActiveOrders(false).Any();
+            }), "no order back");
+            var quote = new FinInfoEntity { IdFI = IdFi, Bid = 100.99, Ask = 101, Last = 101 };
+
+            // as the robots saved by the last session are taken in, before the sign-in
+            MTSManager.Instance.AddWorker(restored, false);
+            try
+            {
+                for (int i = 0; i < 3; i++)
+                    global::Core.DataAggregation.DataAggregator.Instance.AddTrade(new AllTradeEntity { IdFI = IdFi, TradeTime = DateTime.Today.AddHours(12).AddMinutes(i), Price = 100 + i, Qty = 1, TradeNo = i + 21, BuySell = OrderDirection.Buy });
+                restored.StartWorkingThread();
+                for (int i = 0; i < 20; i++, System.Threading.Thread.Sleep(100))
+                    restored.QuotesUpdated(quote);
+                orders.OrdersLoaded = true;
+                restored.UpdateOrders(new[] { new OrderEntityEx { ClientNumEDocument = own, NumEDocument = robot.MTSID, ClientNumStrategy = robot.MTSID, IdOrderType = OrderType.Limit,
+                    BuySell = OrderDirection.Buy, Quantity = 1, Rest = 0, IdOrderStatus = OrderStatus.Filled } });
+                restored.ProcessOperations(new List<OperationEntityClient> { new OperationEntityClient { NumEDocument = robot.MTSID, ExtOperNo = robot.MTSID, IdOperation = 1,
+                    Quantity = 1, Price = 99, BuySell = OrderDirection.Buy, TimeOperation = DateTime.Now } });
+
+                Assert.True(global::DormeVio.Tests.GUI.SignedInTerminal.WaitFor(() => restored.QuotesUpdated(quote) && restored.LastActivity != default(DateTime) && restored.CurrentPosition == 1), "no run");
+                Assert.Single(orders.Sent);
+            }
+            finally
+            {
+                MTSManager.Instance.KillWorker(restored);
+            }
+        }
+
         private sealed class Template : MTSWorker
         {
             public Template(MTSItem item) : base(Guid.NewGuid(), item) { }
@@ -409,6 +456,8 @@ namespace DormeVio.Tests.MTS
             public OrderZeroNumEDocument GetOrderZeroNumEDocument(string clientNumEDocument, long numEDocument, int mtsId) { return null; }
             public bool AreServersConnected() { return true; }
             public bool IsKeyLoaded() { return true; }
+            public bool OrdersLoaded;
+            public bool AreOrdersLoaded() { return OrdersLoaded; }
         }
 
         // A robot's message reaches the robots' page of the Сообщения window.
