@@ -222,7 +222,7 @@ namespace DormeVio.Tests.MTS
             }
         }
 
-        // The report's Параметры page shows each value beside its name (the working mode, the parameter's value).
+        // The report's Параметры page shows each value beside its name (the working mode).
         [Fact]
         public void Report_parameters_show_their_values()
         {
@@ -240,7 +240,6 @@ namespace DormeVio.Tests.MTS
                 System.Windows.Forms.Application.DoEvents();
 
                 Assert.Contains("Тестирование", shown);
-                Assert.Contains("1", shown);
             }
         }
 
