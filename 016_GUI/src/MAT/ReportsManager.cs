@@ -212,14 +212,16 @@ namespace GUI.MAT
         }
 
         /// <summary>
-        /// After a test the robot's reports show its new results.
+        /// After a test or a robot's new signal the robot's reports show its new results. The
+        /// refresh is queued on the main window's thread: a robot signals holding its UpdateLocker,
+        /// which a report's refresh waits for.
         /// </summary>
         public void UpdateReports(MTSWorker worker)
         {
             foreach (var report in GetReports(worker.MTSID))
             {
                 report.MarkForRefresh();
-                ExecWithInvoke(report.TryToRefresh);
+                MainForm.InvokeAction(report.TryToRefresh);
             }
         }
 

@@ -184,6 +184,7 @@ namespace GUI.MAT
                 this._sourceTimeframePopupContainerEdit.PopupControl = null;
             }
 
+            this.UnsubscribeFinInfoExt();
             // References are dropped so a disposed form holds no robot, counter or file data.
             this._mts = null;
             this.positionCounter = null;

@@ -14,8 +14,12 @@ namespace DormeVio.Tests.GUI
     /// start-up hands the robot manager its strategy downloader.
     /// </summary>
     [Collection("ScriptsManager wiring")]
-    public class RobotLaunchTests
+    public class RobotLaunchTests : IClassFixture<SignedInTerminal>
     {
+        public RobotLaunchTests(SignedInTerminal signedIn)
+        {
+        }
+
         private const string Source =
             "function Initialize()\n{\n\tStrategyName = \"Launched\";\n\tAddInput(\"Input1\", Inputs.Candle, 1);\n}\n" +
             "function OnUpdate()\n{\n}\n";
@@ -77,6 +81,35 @@ namespace DormeVio.Tests.GUI
             var unused = global::GUI.Charting.ChartManager.Instance;
 
             Assert.IsType<global::GUI.MAT.TestRunner>(MTSManager.Instance.StratDownloader);
+        }
+
+        // Создать робот on an instrument no window has asked about since the sign-in (a put on
+        // SBER, lot 100): the wizard's limits are one lot of it (they stayed 1, under its lot, and
+        // the first robots of a session never signalled).
+        [Fact]
+        public void Robot_wizard_limits_are_a_lot_of_an_instrument_not_shown_before()
+        {
+            const int Put = 3240;
+            var unused = global::GUI.Charting.ChartManager.Instance;
+            var item = new MTSItem(new global::GUI.TorlafenScriptStrategy("Lots", global::GUI.ScriptLibrary.GenerateMTS(out _), null), null, null, ScriptsManager.Instance);
+            item.AddInput(new AdsInput("Input1", (int)SELRABEX.Common.DataStructures.DataPointsEnum.DpOhlcv, 1, Put) { IsForTrading = true });
+            decimal limit = 0;
+            using (var properties = new global::GUI.MAT.StrategyProperties(new StartPositionCounter(new PositionDataAccess())))
+            {
+                properties.Shown += (s, e) =>
+                {
+                    SignedInTerminal.WaitFor(() => global::Core.DataStorageShared.GetLotSize(Put) == 100, 5000);
+                    var wizard = SignedInTerminal.Field<DevExpress.XtraWizard.WizardControl>(properties, "_wizardControl");
+                    wizard.SetNextPage();
+                    wizard.SetNextPage();
+                    limit = SignedInTerminal.Field<StartPositionCounter>(properties, "positionCounter").MaxLongPosition;
+                    properties.DialogResult = System.Windows.Forms.DialogResult.Cancel;
+                };
+
+                properties.RunActivate(null, new MTSWorkerTesting(Guid.NewGuid(), item));
+            }
+
+            Assert.Equal(100, limit);
         }
     }
 }

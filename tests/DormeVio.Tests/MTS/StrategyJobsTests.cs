@@ -315,6 +315,39 @@ namespace DormeVio.Tests.MTS
             }
         }
 
+        // A robot's signal with its report open (a double-click in Диспетчер роботов): the robot's
+        // thread, which holds its UpdateLocker, does not wait for the main thread, where a refresh of
+        // the report waits for that lock (the terminal froze at the robot's next signal).
+        [Fact]
+        public void Robot_signal_with_its_report_open_does_not_wait_for_the_main_thread()
+        {
+            var tester = NewWorker(Source, 2, 1);
+            var template = new Template(tester.Item) { WorkingMode = WorkingModes.Adviser, TradingSecurity = tester.TradingSecurity, LimitType = LimitsControl.ByQuantity, MaxLong = 2 };
+            var robot = MTSManager.Instance.GetMTS(new global::GUI.MAT.TestRunner(null, null).ActivateMTS(template.Item, new global::GUI.MAT.Helper.TestRunnerActivateMtsParams(false, template, null)));
+            global::DormeVio.Tests.Core.CoreSetup.Prepare();
+            if (global::GUI.MainForm.Instance == null)
+                new global::GUI.MainForm(null).PreLoad();
+            var report = global::GUI.MAT.ReportsManager.Instance.AddMTSReport(robot);
+            var bar = new System.Threading.Thread(() => { lock (robot.UpdateLocker) robot.ProcessSignal(DateTime.Now, 100, AvailableActions.EnterLong, 1); }) { IsBackground = true };
+            global::GUI.MainForm.Instance.Show();
+            try
+            {
+                bar.Start();
+                Assert.True(bar.Join(5000), "the robot's thread waits for the main thread");
+                System.Windows.Forms.Application.DoEvents();
+                Assert.Equal(1, robot.GetSignalsCount());
+            }
+            finally
+            {
+                global::GUI.MainForm.Instance.Hide();
+                // the start bar's window goes with this test's thread (UpdateCheckTests does the same)
+                typeof(System.Windows.Forms.Control).GetMethod("DestroyHandle", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(global::GUI.MainForm.Instance, null);
+                report.Close();
+                if (!bar.IsAlive)
+                    MTSManager.Instance.KillWorker(robot);
+            }
+        }
+
         // A real robot's limit entry goes to the server as a limit order at the script's price (the
         // entry had no position kind, and the robot stopped on it at once).
         [Fact]
