@@ -14,12 +14,8 @@ namespace DormeVio.Tests.GUI
     /// start-up hands the robot manager its strategy downloader.
     /// </summary>
     [Collection("ScriptsManager wiring")]
-    public class RobotLaunchTests : IClassFixture<SignedInTerminal>
+    public class RobotLaunchTests
     {
-        public RobotLaunchTests(SignedInTerminal signedIn)
-        {
-        }
-
         private const string Source =
             "function Initialize()\n{\n\tStrategyName = \"Launched\";\n\tAddInput(\"Input1\", Inputs.Candle, 1);\n}\n" +
             "function OnUpdate()\n{\n}\n";
@@ -94,6 +90,7 @@ namespace DormeVio.Tests.GUI
             var item = new MTSItem(new global::GUI.TorlafenScriptStrategy("Lots", global::GUI.ScriptLibrary.GenerateMTS(out _), null), null, null, ScriptsManager.Instance);
             item.AddInput(new AdsInput("Input1", (int)SELRABEX.Common.DataStructures.DataPointsEnum.DpOhlcv, 1, Put) { IsForTrading = true });
             decimal limit = 0;
+            using (new SignedInTerminal())
             using (var properties = new global::GUI.MAT.StrategyProperties(new StartPositionCounter(new PositionDataAccess())))
             {
                 properties.Shown += (s, e) =>
