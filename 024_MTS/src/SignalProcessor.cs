@@ -1703,6 +1703,15 @@ namespace MTS
                                             orderUpdate.Quantity - orderUpdate.Rest), RobotMessageCategory.Warning, RobotMessageInitiator.System);
                                     }
 
+                                    // A limit or market order cancelled with nothing filled (the robot's
+                                    // kill) ends its signal, so its pair leaves the queue and the saved orders.
+                                    if (processor.MktLmt.Contains(orderUpdate.IdOrderType) && orderUpdate.Quantity == orderUpdate.Rest
+                                        && (orderUpdate.IdOrderStatus == OrderStatus.Cancelled || orderUpdate.IdOrderStatus == OrderStatus.UserCanceled))
+                                    {
+                                        realPair.Point.Cancelled();
+                                        processor.tradeSignalSaver.UpdateSignalPoint(realPair.Point);
+                                    }
+
                                     // Cancelling a protective stop-loss + take-profit or a plain
                                     // stop puts the signal back into WaitExecution and does not
                                     // end it. Stops that were entry signals (EnterStopActions) are

@@ -441,6 +441,30 @@ namespace DormeVio.Tests.MTS
             }
         }
 
+        // A real robot's limit buy that its next signal kills and the server then cancels ends: only
+        // the new order is saved and comes back after a restart (the cancelled one stayed pending and
+        // came back at each restart).
+        [Fact]
+        public void Killed_and_cancelled_limit_order_does_not_come_back_after_a_restart()
+        {
+            var orders = new OrderMaker();
+            var robot = new MTSWorkerReal(global::MTS.WorkerHelper.WorkerConstructorParams.Empty, orders, RunTest()) { MTSID = new Random().Next(1000, 1000000), IdSubAccount = 11 };
+            robot.InitFromDeserialize(0, 0, 0, 1, -1, 11);
+            robot.ProcessSignal(DateTime.Now, 99, AvailableActions.EnterLongLimit, 1);
+            var killed = new OrderEntityEx { ClientNumEDocument = orders.Sent[0].ClientNumEDocument, NumEDocument = robot.MTSID, ClientNumStrategy = robot.MTSID, IdOrderType = OrderType.Limit,
+                BuySell = OrderDirection.Buy, Quantity = 1, Rest = 1, IdOrderStatus = OrderStatus.Accepted };
+            robot.UpdateOrders(new[] { killed });
+            Func<IEnumerable<string>> back = () => LiteDbWorkerSaver.GetWorker(LiteDbWorkerSaver.GetObjectForSave(robot)).Worker.GetActiveOrders(false).Select(o => o.ClientNumEDocument);
+            Assert.True(global::DormeVio.Tests.GUI.SignedInTerminal.WaitFor(() => back().Contains(killed.ClientNumEDocument)), "no order back");
+
+            robot.ProcessSignal(DateTime.Now.AddMinutes(1), 98, AvailableActions.EnterLongLimit, 1);
+            killed.IdOrderStatus = OrderStatus.Cancelled;
+            robot.UpdateOrders(new[] { killed });
+
+            var resting = orders.Sent[1].ClientNumEDocument;
+            Assert.True(global::DormeVio.Tests.GUI.SignedInTerminal.WaitFor(() => back().SequenceEqual(new[] { resting })), "the cancelled order is back");
+        }
+
         private sealed class Template : MTSWorker
         {
             public Template(MTSItem item) : base(Guid.NewGuid(), item) { }
