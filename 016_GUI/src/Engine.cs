@@ -112,7 +112,8 @@ namespace GUI
                 List<PositionsControl> positionWindows;
                 lock (_locker)
                     positionWindows = _positions.ToList();
-                foreach (var window in positionWindows)
+                // a window not yet shown loads all its rows when it is (ReloadPositions)
+                foreach (var window in positionWindows.Where(w => w.IsHandleCreated))
                 {
                     var control = window;
                     ScreenGrid.OnUi(control, () => control.UpdatePositions(changed));
