@@ -300,11 +300,13 @@ namespace DormeVio.Tests.GUI
             var form = new BaseForm();
             using (var desk = new global::GUI.OptionDeskControl(form))
             {
+                // the quotes reach the desk on its own thread, as on a shown window
+                desk.CreateControl();
                 form.Filter = new Filter(Sber);
                 var rows = Rows(desk);
                 Assert.Equal(3, rows.Count(r => (string)r["Kind"] == "Call"));
                 Assert.Equal(3, rows.Count(r => (string)r["Kind"] == "Put"));
-                Assert.True(WaitFor(() => Rows(desk).All(r => r["Last"] is double p && p > 0)), "no option quotes");
+                Assert.True(SignedInTerminal.WaitFor(() => Rows(desk).All(r => r["Last"] is double p && p > 0)), "no option quotes");
             }
         }
     }
