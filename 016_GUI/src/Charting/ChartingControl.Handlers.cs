@@ -319,9 +319,15 @@ namespace GUI.Charting
             }
             foreach (var master in GetMasters().Where(m => changed.Any(p => p.Id == m.IdFI.ToString() && p.PointType == (DataPointsEnum)(sbyte)m.dataKind)).ToList())
             {
-                var points = Aggregator.GetNLastPoints(this, master.IdFI, Period, (DataPointsEnum)(sbyte)master.dataKind, 2, DaysCount, null, Aggregator.Round2Day);
+                var points = Aggregator.GetNLastPoints(this, master.IdFI, Period, (DataPointsEnum)(sbyte)master.dataKind, visibleOffset + 2, DaysCount, null, Aggregator.Round2Day);
                 if (points == null)
                     continue;
+                // Scrolled back, the chart keeps its bars: a new one only lies further beyond its right edge (В конец shows it).
+                if (visibleOffset > 0)
+                {
+                    visibleOffset = points.Count(p => DataPoint.SecondsFromDateTime(p.DateTime) > _chartEngine.GetLastPointTime());
+                    continue;
+                }
                 foreach (var point in points)
                     AddDataPoint(master, point, _chartEngine.PointsCount > 0 && DataPoint.SecondsFromDateTime(point.DateTime) <= _chartEngine.GetLastPointTime());
                 RecalculateIndicatorsForSeries(master, false);

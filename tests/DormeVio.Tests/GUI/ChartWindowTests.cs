@@ -171,6 +171,38 @@ namespace DormeVio.Tests.GUI
             Assert.Equal(new DateTime(2024, 3, 4, 10, 15, 0), last.Time);
         }
 
+        // Scrolled back a screen, the chart keeps its bars while new ones come; В конец then shows every bar up to the newest.
+        [Fact]
+        public void Scrolled_back_chart_keeps_its_bars_until_the_end()
+        {
+            const int idFi = IdFi + 13;
+            var start = DateTime.Now.AddDays(-1);
+            start = start.AddTicks(-(start.Ticks % TimeSpan.TicksPerHour));
+            DataAggregator.Instance.SubscribeToAggregate(idFi, 5, DataPointsEnum.OHLCV);
+            for (int i = 0; i < 400; i++)
+                DataAggregator.Instance.AddTrade(new AllTradeEntity { IdFI = idFi, TradeTime = start.AddMinutes(i * 5), Price = 100 + i % 7, Qty = 1, TradeNo = i + 1 });
+            var chart = OpenChart(idFi, 0, false);
+            var handle = chart.Handle;
+            var drawn = new SortedList<long, DataPoint>();
+            Func<DateTime> lastDrawn = () =>
+            {
+                Paint(chart.ChartEngine).Dispose();
+                chart.GetDrawingPoints(chart.GetMaster().SystemId, drawn);
+                return drawn.Values.Last().DateTime;
+            };
+            chart.ToolBarItemChecked(new ToolBarActionAndData(ToolBarAction.NavigationDoubleBack, null, AdSubMenus.asmUnused), true, true);
+            var shown = lastDrawn();
+            Assert.True(shown < start.AddMinutes(399 * 5), "not scrolled back");
+
+            for (int i = 400; i < 402; i++)
+                DataAggregator.Instance.AddTrade(new AllTradeEntity { IdFI = idFi, TradeTime = start.AddMinutes(i * 5), Price = 90, Qty = 1, TradeNo = i + 1 });
+            Assert.Equal(shown, lastDrawn());
+
+            chart.ToolBarItemChecked(new ToolBarActionAndData(ToolBarAction.NavigationLast, null, AdSubMenus.asmUnused), true, true);
+            Assert.Equal(start.AddMinutes(401 * 5), lastDrawn());
+            Assert.All(drawn.Keys.Zip(drawn.Keys.Skip(1), (a, b) => b - a), d => Assert.Equal(300L, d));
+        }
+
         // The toolbar's Stochastic and bid/ask volume are drawn on the bars; a saved ATR is built again with its period.
         [Fact]
         public void Toolbar_stochastic_bidask_volume_and_saved_atr()
