@@ -588,20 +588,25 @@ namespace DevExpress.XtraEditors
         DateTime? value;
         public new RepositoryItemDateEdit Properties { get { return (RepositoryItemDateEdit)base.Properties; } }
         protected override RepositoryItemTextEdit CreateProperties() { return new RepositoryItemDateEdit(); }
-        public DateTime DateTime { get { return value ?? DateTime.MinValue; } set { EditValue = value; } }
+        public DateTime DateTime { get { return (DateTime?)EditValue ?? DateTime.MinValue; } set { EditValue = value; } }
         public event EventHandler DateTimeChanged;
+        /// <summary>A date typed over the shown one counts; text that is no date leaves the last good date.</summary>
         public override object EditValue
         {
-            get { return value.HasValue ? (object)value.Value : null; }
+            get { return Text == Shown || !DateTime.TryParse(Text, out var p) ? (object)value : p; }
             set
             {
                 if (value == null || value is DBNull) this.value = null;
                 else if (value is DateTime d) this.value = d;
                 else if (DateTime.TryParse(Convert.ToString(value), out var p)) this.value = p;
-                Text = this.value.HasValue ? Properties.GetDisplayText(this.value.Value) : "";
+                Text = Shown;
                 DateTimeChanged?.Invoke(this, EventArgs.Empty);
             }
         }
+        string Shown { get { return value.HasValue ? Properties.GetDisplayText(value.Value) : ""; } }
+
+        /// <summary>Leaving the box takes the typed date, or shows the last good one again.</summary>
+        protected override void OnValidated(EventArgs e) { if (Text != Shown) EditValue = EditValue; base.OnValidated(e); }
 
         protected override void ShowPopupCore()
         {
@@ -620,18 +625,23 @@ namespace DevExpress.XtraEditors
         DateTime time = DateTime.Today;
         public new RepositoryItemTimeEdit Properties { get { return (RepositoryItemTimeEdit)base.Properties; } }
         protected override RepositoryItemTextEdit CreateProperties() { return new RepositoryItemTimeEdit(); }
-        public DateTime Time { get { return time; } set { EditValue = value; } }
+        /// <summary>A time typed over the shown one counts; text that is no time leaves the last good time.</summary>
+        public DateTime Time { get { return Text == Shown || !DateTime.TryParse(Text, out var p) ? time : p; } set { EditValue = value; } }
         public override object EditValue
         {
-            get { return time; }
+            get { return Time; }
             set
             {
                 if (value is DateTime d) time = d;
                 else if (value is TimeSpan t) time = DateTime.Today + t;
                 else if (DateTime.TryParse(Convert.ToString(value), out var p)) time = p;
-                Text = string.IsNullOrEmpty(Properties.DisplayFormat.FormatString) ? time.ToString("HH:mm:ss") : Properties.GetDisplayText(time);
+                Text = Shown;
             }
         }
+        string Shown { get { return string.IsNullOrEmpty(Properties.DisplayFormat.FormatString) ? time.ToString("HH:mm:ss") : Properties.GetDisplayText(time); } }
+
+        /// <summary>Leaving the box takes the typed value, or shows the last good one again.</summary>
+        protected override void OnValidated(EventArgs e) { EditValue = EditValue; base.OnValidated(e); }
     }
 
     public class TimeSpanEdit : TimeEdit
@@ -639,10 +649,10 @@ namespace DevExpress.XtraEditors
         TimeSpan span;
         public new RepositoryItemTimeSpanEdit Properties { get { return (RepositoryItemTimeSpanEdit)base.Properties; } }
         protected override RepositoryItemTextEdit CreateProperties() { return new RepositoryItemTimeSpanEdit(); }
-        public TimeSpan TimeSpan { get { return span; } set { EditValue = value; } }
+        public TimeSpan TimeSpan { get { return Text == span.ToString() || !TimeSpan.TryParse(Text, out var p) ? span : p; } set { EditValue = value; } }
         public override object EditValue
         {
-            get { return span; }
+            get { return TimeSpan; }
             set
             {
                 if (value is TimeSpan t) span = t;
