@@ -275,12 +275,15 @@ namespace Core.DataAggregation
         }
 
         /// <summary>
-        /// Every candle of the interval; the days not loaded yet are taken from the archive first.
+        /// Every candle of the interval; the days not loaded yet are taken from the archive first,
+        /// and so is today when no subscription keeps it current with the market trades.
         /// </summary>
         public SortedDictionary<long, DataPoint> GetAllInInterval(IControlForArchiveRequest initiator, int IdFI, int period, DataPointsEnum pointType, DateTime from, DateTime to)
         {
             var result = new SortedDictionary<long, DataPoint>();
             var points = GetAllPointsInInInterval(initiator, IdFI, period, pointType, from, to, out var missing);
+            if (from.Date <= DateTime.Today && to.Date >= DateTime.Today && !missing.Contains(DateTime.Today) && GetAggregatedItem(IdFI, period, pointType).Subscribers <= 0)
+                missing.Add(DateTime.Today);
             if (missing.Count > 0 && LoadDays(IdFI, period, pointType, missing))
                 points = GetAllPointsInInInterval(initiator, IdFI, period, pointType, from, to, out missing);
             foreach (var point in points)

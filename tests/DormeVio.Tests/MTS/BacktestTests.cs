@@ -76,15 +76,15 @@ namespace DormeVio.Tests.MTS
             }
         }
 
-        private static MTSWorkerTesting CreateWorker()
+        internal static MTSWorkerTesting CreateWorker(int idFi = IdFi, int timeframe = 1440)
         {
             var item = new MTSItem("UpDown", "", new UpDownScript { Name = "UpDown" }, ScriptCategory.scMyMTS, null, null, null);
-            item.AddInput(new AdsInput("Input1", (int)DataPointsEnum.DpOhlcv, 1440, IdFi) { IsForTrading = true });
+            item.AddInput(new AdsInput("Input1", (int)DataPointsEnum.DpOhlcv, timeframe, idFi) { IsForTrading = true });
             // Typed as a script's AddParameter types it.
             item.AddParameter(new AdsFuncParameter("Lots", enumAllowedTypes.Double, 1d));
             var worker = new MTSWorkerTesting(Guid.NewGuid(), item)
             {
-                TradingSecurity = new AdsSecurity { IdFI = IdFi, LotSize = 1, PriceStep = 0.01, PriceStepCost = 0.01, SymbolObject = "TST", WasInited = true },
+                TradingSecurity = new AdsSecurity { IdFI = idFi, LotSize = 1, PriceStep = 0.01, PriceStepCost = 0.01, SymbolObject = "TST", WasInited = true },
                 LimitType = LimitsControl.ByQuantity,
                 MaxLong = 2,
                 MinShort = 0,
@@ -220,6 +220,46 @@ namespace DormeVio.Tests.MTS
             {
                 saver.RemoveWorker(worker);
             }
+        }
+    }
+
+    /// <summary>
+    /// Tests on the front end stand-in's archive, whose market trades every second: nothing
+    /// subscribes to the tested instrument (a put on SBER that no window of the other tests shows).
+    /// </summary>
+    [Collection("ScriptsManager wiring")]
+    public class TodaysHistoryTests : IClassFixture<global::DormeVio.Tests.Core.SignedInTerminal>
+    {
+        private const int IdFi = 3240;
+
+        public TodaysHistoryTests()
+        {
+            ScriptsManager.Instance.Initialize(null, null, null, new AdDataStorageAccess());
+        }
+
+        // Бары 5 in minutes up to the start of the test.
+        private static OhlcvDataPointEntity LastBarOfATest()
+        {
+            var worker = BacktestTests.CreateWorker(IdFi, 1);
+            worker.HistoryType = HistoryTypes.Bars;
+            worker.CountedBars = 5;
+            worker.HistoryEnd = DateTime.Now;
+            worker.HistoryStart = worker.HistoryEnd.AddMinutes(-5);
+            MTSManager.Instance.GetHistoryForTest(worker, out var history, true, null);
+            return history["Input1"].Values.OrderBy(b => b.DateTime).Last();
+        }
+
+        // A later test of the session ends at the last bar before it, with the trades made since
+        // the first test (today stayed as the first test had loaded it).
+        [Fact]
+        public void Later_test_has_the_trades_made_since_the_first()
+        {
+            var first = LastBarOfATest();
+            System.Threading.Thread.Sleep(1500);
+
+            var later = LastBarOfATest();
+
+            Assert.True(later.DateTime > first.DateTime || later.Volume > first.Volume, $"{first.DateTime:T} {first.Volume} then {later.DateTime:T} {later.Volume}");
         }
     }
 }
