@@ -706,8 +706,14 @@ namespace MTS
                         KillActiveOrder(true);
                     }
                     // Tests use the signal's bar time. Live runs use the server time, so the 15 s
-                    // manual-poll timeout is measured on the same clock.
+                    // manual-poll timeout is measured on the same clock; until the server's first
+                    // heartbeat reply that time is unknown (default), and the local clock stands in,
+                    // as ConnectionManager's does with no front end.
                     DateTime signalTime = workerReport.IsTest ? time : worker.GetServerTime();
+                    if (signalTime == default(DateTime))
+                    {
+                        signalTime = DateTime.Now;
+                    }
                     activeOrderProcessor.ProcessWaitingOrder(action, SignalPriceType.Price, price, quantity, signalTime, null);
                     LastProcessed = time;
                 }

@@ -473,6 +473,36 @@ namespace DormeVio.Tests.MTS
             }
         }
 
+        // A restored real robot's signal just after the sign-in, before the server's first heartbeat
+        // reply sets the trading connection's clock, is listed in its report with its time (it was
+        // dated 0001-01-01, and the report left it out).
+        [Fact]
+        public void Restored_real_robot_signal_before_the_server_clock_is_set_is_listed_in_its_report()
+        {
+            var restored = new MTSWorkerReal(global::MTS.WorkerHelper.WorkerConstructorParams.Empty, new OrderMaker(), RunTest()) { MTSID = new Random().Next(1000, 1000000), IdSubAccount = 11 };
+            restored.InitFromDeserialize(0, 0, 0, 1, -1, 11);
+            // the trading zone's connection (made as a sign-in makes it), its clock unset as before that reply
+            var zone = global::Core.ConnectionManager.Instance.FrontEnds[global::SELRABEX.Common.Helpers.FrontEndType.Server]
+                ?? global::Core.ConnectionManager.Instance.InitNewConnection(global::SELRABEX.Common.Helpers.FrontEndType.Server);
+            var clock = global::DormeVio.Tests.GUI.SignedInTerminal.Field<System.Diagnostics.Stopwatch>(zone, "_elapsedServerTime");
+            var set = clock.IsRunning;
+            var before = DateTime.Now;
+            clock.Stop();
+            try
+            {
+                restored.ProcessSignal(before, 99, AvailableActions.EnterLongLimit, 1);
+            }
+            finally
+            {
+                if (set)
+                    clock.Start();
+            }
+
+            var listed = new List<SignalPoint>();
+            restored.GetSignals(listed, DateTime.MinValue);
+            Assert.InRange(Assert.Single(listed).DateTime, before, DateTime.Now);
+        }
+
         // A real robot's limit buy that its next signal kills and the server then cancels ends: only
         // the new order is saved and comes back after a restart (the cancelled one stayed pending and
         // came back at each restart).
