@@ -1005,7 +1005,10 @@ namespace DevExpress.XtraGrid.Views.Grid
             if (!Appearance.HorzLine.BackColor.IsEmpty) grid.GridColor = Appearance.HorzLine.BackColor;
             if (Appearance.Empty.Options.UseBackColor || !Appearance.Empty.BackColor.IsEmpty) grid.BackgroundColor = Appearance.Empty.BackColor;
             else if (!Appearance.Row.BackColor.IsEmpty) grid.BackgroundColor = Appearance.Row.BackColor;
-            grid.ScrollBars = VertScrollVisibility == ScrollVisibility.Never ? (HorzScrollVisibility == ScrollVisibility.Never ? ScrollBars.None : ScrollBars.Horizontal) : ScrollBars.Both;
+            // columns fitted to the width (Fill) have no horizontal bar: Mono's grid, its filled columns a pixel or two over its width,
+            // showed and hid both bars in turn from inside its paint where the rows fit only without the horizontal one
+            grid.ScrollBars = VertScrollVisibility == ScrollVisibility.Never ? (HorzScrollVisibility == ScrollVisibility.Never ? ScrollBars.None : ScrollBars.Horizontal)
+                : OptionsView.ColumnAutoWidth ? ScrollBars.Vertical : ScrollBars.Both;
             if (RowHeight > 0) grid.RowTemplate.Height = RowHeight;
             else if (Appearance.Row.Options.UseFont) grid.RowTemplate.Height = Appearance.Row.Font.Height + 6 + userCellPadding.Vertical;
             if (Appearance.HeaderPanel.Options.UseFont) grid.ColumnHeadersDefaultCellStyle.Font = Appearance.HeaderPanel.Font;

@@ -1,5 +1,10 @@
+using System;
 using System.Data;
+using System.Drawing;
 using System.Linq;
+using System.Threading;
+using System.Windows.Forms;
+using Core;
 using Core.Managers;
 using DormeVio.Tests.Core;
 using GUI;
@@ -47,6 +52,44 @@ namespace DormeVio.Tests.GUI
         {
             using (var control = new OperationsControl { GlobalFilter = kind })
                 Assert.Equal(listed, control.Accepts(new OperationEntityClient { IdOperationType = type }));
+        }
+
+        // Операции with six deals, its window at each height from 260 to 120 px: the grid paints and
+        // the window's thread goes on (at the heights where the rows fit only without a horizontal bar
+        // the grid showed and hid its scroll bars in turn from inside its paint and never returned).
+        [Fact]
+        public void Operations_window_answers_at_every_height()
+        {
+            var deals = Enumerable.Range(0, 6).Select(i => new OperationEntityClient { IdOperation = 900100 + i, IdOperationType = OperationType.REPO, TimeOperation = DateTime.Now }).ToList();
+            lock (OperationsManager.Instance.Operations.Locker)
+                deals.ForEach(OperationsManager.Instance.Operations.Add);
+            var window = new Thread(() =>
+            {
+                using (var host = new Form { ClientSize = new Size(900, 260) })
+                using (var control = new OperationsControl { GlobalFilter = OrderGlobalFilterType.Repo, Dock = DockStyle.Fill })
+                {
+                    host.Controls.Add(control);
+                    host.Show();
+                    for (var height = 260; height >= 120; height -= 2)
+                    {
+                        host.ClientSize = new Size(900, height);
+                        Application.DoEvents();
+                    }
+                }
+            });
+            try
+            {
+                window.Start();
+                var answered = window.Join(30000);
+                if (!answered)
+                    window.Abort();
+                Assert.True(answered, "the window's thread stays in the grid's paint");
+            }
+            finally
+            {
+                lock (OperationsManager.Instance.Operations.Locker)
+                    deals.ForEach(d => OperationsManager.Instance.Operations.Remove(d));
+            }
         }
 
         // Each operations command opens the operations window of its kind.
