@@ -54,9 +54,10 @@ namespace DormeVio.Tests.GUI
                 Assert.Equal(listed, control.Accepts(new OperationEntityClient { IdOperationType = type }));
         }
 
-        // Операции with six deals, its window at each height from 260 to 120 px: the grid paints and
-        // the window's thread goes on (at the heights where the rows fit only without a horizontal bar
-        // the grid showed and hid its scroll bars in turn from inside its paint and never returned).
+        // Операции (its repo kind, so that it lists these six deals only), its window at each height from
+        // 260 to 120 px: the grid paints and the window's thread goes on (at the heights where the rows
+        // fit only without a horizontal bar the grid showed and hid its scroll bars in turn from inside
+        // its paint and never returned).
         [Fact]
         public void Operations_window_answers_at_every_height()
         {
