@@ -97,6 +97,8 @@ namespace DormeVio.Tests.GUI
                     typeof(InstrumentsControl).GetMethod("Choose", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(picker, new object[] { new[] { Lkoh } });
                 };
                 timer.Start();
+                // the trades reach the window on its own thread, as on a shown window
+                var handle = form.control.Handle;
                 ((MarketTradesControl)form.control).bbiMultipleChoice.PerformClick();
                 Assert.Equal(Lkoh, form.Filter.SecurityID);
             }

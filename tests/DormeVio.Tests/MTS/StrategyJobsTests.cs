@@ -69,14 +69,14 @@ namespace DormeVio.Tests.MTS
             return worker;
         }
 
-        private MTSWorkerTesting NewWorker(string source, int maxLong, int timeframe = 1440)
+        private MTSWorkerTesting NewWorker(string source, int maxLong, int timeframe = 1440, int idFi = IdFi)
         {
             var item = Compile(source);
-            item.AddInput(new AdsInput("Input1", (int)DataPointsEnum.DpOhlcv, timeframe, IdFi) { IsForTrading = true });
+            item.AddInput(new AdsInput("Input1", (int)DataPointsEnum.DpOhlcv, timeframe, idFi) { IsForTrading = true });
             item.AddParameter(new AdsFuncParameter("Lots", enumAllowedTypes.Double, 1d));
             return new MTSWorkerTesting(Guid.NewGuid(), item)
             {
-                TradingSecurity = new AdsSecurity { IdFI = IdFi, LotSize = 1, PriceStep = 0.01, PriceStepCost = 0.01, SymbolObject = "TST", WasInited = true },
+                TradingSecurity = new AdsSecurity { IdFI = idFi, LotSize = 1, PriceStep = 0.01, PriceStepCost = 0.01, SymbolObject = "TST", WasInited = true },
                 LimitType = LimitsControl.ByQuantity,
                 MaxLong = maxLong,
                 StartCapital = 1000,
@@ -250,18 +250,20 @@ namespace DormeVio.Tests.MTS
         [Fact]
         public void Robot_made_during_a_session_signals_with_its_parameter_values()
         {
-            var tester = NewWorker(Source, 2, 1);
+            // each robot test that trades has its own instrument (the aggregator keeps the bars of the
+            // tests before) and stamps its trades from the clock: live bars for its robot at any hour
+            var tester = NewWorker(Source, 2, 1, IdFi + 1);
             var template = new Template(tester.Item) { WorkingMode = WorkingModes.Adviser, TradingSecurity = tester.TradingSecurity, LimitType = LimitsControl.ByQuantity, MaxLong = 2 };
             template.SetParameters(new List<double> { 2 });
 
             var robot = MTSManager.Instance.GetMTS(new global::GUI.MAT.TestRunner(null, null).ActivateMTS(template.Item, new global::GUI.MAT.Helper.TestRunnerActivateMtsParams(false, template, null)));
             for (int i = 0; i < 3; i++)
-                global::Core.DataAggregation.DataAggregator.Instance.AddTrade(new AllTradeEntity { IdFI = IdFi, TradeTime = DateTime.Today.AddHours(10).AddMinutes(i), Price = 100 + i, Qty = 1, TradeNo = i + 1, BuySell = OrderDirection.Buy });
+                global::Core.DataAggregation.DataAggregator.Instance.AddTrade(new AllTradeEntity { IdFI = IdFi + 1, TradeTime = DateTime.Now.AddMinutes(i), Price = 100 + i, Qty = 1, TradeNo = i + 1, BuySell = OrderDirection.Buy });
 
             try
             {
                 // the market's quotes run the adviser on its bars and fill its buy
-                var quote = new FinInfoEntity { IdFI = IdFi, Bid = 100.99, Ask = 101, Last = 101 };
+                var quote = new FinInfoEntity { IdFI = IdFi + 1, Bid = 100.99, Ask = 101, Last = 101 };
                 Assert.True(global::DormeVio.Tests.GUI.SignedInTerminal.WaitFor(() => robot.QuotesUpdated(quote) && robot.CurrentPosition != 0), "no signal");
                 Assert.Equal(2, robot.CurrentPosition);
             }
@@ -277,16 +279,16 @@ namespace DormeVio.Tests.MTS
         [Fact]
         public void Two_robots_of_one_strategy_are_back_with_their_own_signals()
         {
-            var tester = NewWorker(Source, 2, 1);
+            var tester = NewWorker(Source, 2, 1, IdFi + 2);
             var template = new Template(tester.Item) { WorkingMode = WorkingModes.Adviser, TradingSecurity = tester.TradingSecurity, LimitType = LimitsControl.ByQuantity, MaxLong = 2 };
             var runner = new global::GUI.MAT.TestRunner(null, null);
             var robots = Enumerable.Range(0, 2).Select(i => MTSManager.Instance.GetMTS(runner.ActivateMTS(template.Item, new global::GUI.MAT.Helper.TestRunnerActivateMtsParams(false, template, null)))).ToList();
             for (int i = 0; i < 3; i++)
-                global::Core.DataAggregation.DataAggregator.Instance.AddTrade(new AllTradeEntity { IdFI = IdFi, TradeTime = DateTime.Today.AddHours(11).AddMinutes(i), Price = 100 + i, Qty = 1, TradeNo = i + 11, BuySell = OrderDirection.Buy });
+                global::Core.DataAggregation.DataAggregator.Instance.AddTrade(new AllTradeEntity { IdFI = IdFi + 2, TradeTime = DateTime.Now.AddMinutes(i), Price = 100 + i, Qty = 1, TradeNo = i + 11, BuySell = OrderDirection.Buy });
 
             try
             {
-                var quote = new FinInfoEntity { IdFI = IdFi, Bid = 100.99, Ask = 101, Last = 101 };
+                var quote = new FinInfoEntity { IdFI = IdFi + 2, Bid = 100.99, Ask = 101, Last = 101 };
                 Assert.True(global::DormeVio.Tests.GUI.SignedInTerminal.WaitFor(() => robots.All(r => r.QuotesUpdated(quote) && r.CurrentPosition != 0)), "no signal");
                 var saver = MtsObjectsFactory.Instance.GetWorkerSaver();
                 Assert.True(global::DormeVio.Tests.GUI.SignedInTerminal.WaitFor(() => robots.All(r =>
@@ -433,7 +435,7 @@ namespace DormeVio.Tests.MTS
         public void Restored_real_robot_runs_after_the_sign_in_tells_it_of_its_fill()
         {
             var orders = new OrderMaker();
-            var tester = NewWorker(Source, 1, 1);
+            var tester = NewWorker(Source, 1, 1, IdFi + 3);
             var template = new Template(tester.Item) { TradingSecurity = tester.TradingSecurity, LimitType = LimitsControl.ByQuantity, MaxLong = 1 };
             var robot = new MTSWorkerReal(global::MTS.WorkerHelper.WorkerConstructorParams.Empty, orders, template) { MTSID = new Random().Next(1000, 1000000), IdSubAccount = 11 };
             robot.InitFromDeserialize(0, 0, 0, 1, -1, 11);
@@ -447,14 +449,14 @@ namespace DormeVio.Tests.MTS
                 restored.InitParameters();
                 return restored.GetActiveOrders(false).Any();
             }), "no order back");
-            var quote = new FinInfoEntity { IdFI = IdFi, Bid = 100.99, Ask = 101, Last = 101 };
+            var quote = new FinInfoEntity { IdFI = IdFi + 3, Bid = 100.99, Ask = 101, Last = 101 };
 
             // as the robots saved by the last session are taken in, before the sign-in
             MTSManager.Instance.AddWorker(restored, false);
             try
             {
                 for (int i = 0; i < 3; i++)
-                    global::Core.DataAggregation.DataAggregator.Instance.AddTrade(new AllTradeEntity { IdFI = IdFi, TradeTime = DateTime.Today.AddHours(12).AddMinutes(i), Price = 100 + i, Qty = 1, TradeNo = i + 21, BuySell = OrderDirection.Buy });
+                    global::Core.DataAggregation.DataAggregator.Instance.AddTrade(new AllTradeEntity { IdFI = IdFi + 3, TradeTime = DateTime.Now.AddMinutes(i), Price = 100 + i, Qty = 1, TradeNo = i + 21, BuySell = OrderDirection.Buy });
                 restored.StartWorkingThread();
                 for (int i = 0; i < 20; i++, System.Threading.Thread.Sleep(100))
                     restored.QuotesUpdated(quote);
