@@ -254,6 +254,8 @@ namespace DormeVio.Tests.MTS
         [Fact]
         public void Later_test_has_the_trades_made_since_the_first()
         {
+            // the archive zone is authorized a moment after the trading one that the sign-in waits for
+            Assert.True(global::DormeVio.Tests.Core.SignedInTerminal.WaitFor(() => ConnectionManager.Instance.GetAuthorizedFrontEnd(global::SELRABEX.Common.Helpers.FrontEndType.Arch) != null), "no archive zone");
             var first = LastBarOfATest();
             System.Threading.Thread.Sleep(1500);
 
