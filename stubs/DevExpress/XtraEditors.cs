@@ -325,8 +325,11 @@ namespace DevExpress.XtraEditors
         public BorderStyles BorderStyle { get; set; }
         public Image CaptionImage { get; set; }
         public Padding CaptionImagePadding { get; set; }
-        public bool ShowCaption { get { return showCaption; } set { showCaption = value; base.Text = value ? text : ""; } }
+        public bool ShowCaption { get { return showCaption; } set { showCaption = value; base.Text = value ? text : ""; PerformLayout(); } }
         public override string Text { get { return text; } set { text = value ?? ""; base.Text = showCaption ? text : ""; } }
+        // With no caption the group paints neither caption nor frame, and its children take its whole client area.
+        public override Rectangle DisplayRectangle { get { return showCaption ? base.DisplayRectangle : ClientRectangle; } }
+        protected override void OnPaint(PaintEventArgs e) { if (showCaption) base.OnPaint(e); }
     }
 
     public class SplitContainerControl : SplitContainer
