@@ -114,7 +114,10 @@ namespace Core.DataAggregation
         public bool SubscribeToAggregate(int id, int period, DataPointsEnum pointType, string where = "")
         {
             var item = GetAggregatedItem(id, period, pointType, true);
-            Interlocked.Increment(ref item.Subscribers);
+            // No trades were folded into a today loaded while nothing subscribed: the first
+            // subscriber's read asks the archive for it again.
+            if (Interlocked.Increment(ref item.Subscribers) == 1)
+                item.GetCachedDay(DateTime.Today, false, null)?.SetIsLoaded(false, "SubscribeToAggregate");
             // The candles are built from the instrument's market trades: asked for while subscribed.
             SubscriptionManager.Instance.SubscribeStream(SubscribeFilterType.MarketTrades, id);
             return true;

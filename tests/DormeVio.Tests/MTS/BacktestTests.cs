@@ -263,5 +263,29 @@ namespace DormeVio.Tests.MTS
 
             Assert.True(later.DateTime > first.DateTime || later.Volume > first.Volume, $"{first.DateTime:T} {first.Volume} then {later.DateTime:T} {later.Volume}");
         }
+
+        // A robot made a few trades after a test of its instrument subscribes to its input: its
+        // first read (OldSchoolDataGetter's) has the trades made since the test.
+        [Fact]
+        public void Subscriber_after_a_test_reads_the_trades_made_since()
+        {
+            Assert.True(global::DormeVio.Tests.Core.SignedInTerminal.WaitFor(() => ConnectionManager.Instance.GetAuthorizedFrontEnd(global::SELRABEX.Common.Helpers.FrontEndType.Arch) != null), "no archive zone");
+            var first = LastBarOfATest();
+            var (time, volume) = (first.DateTime, first.Volume);
+            System.Threading.Thread.Sleep(1500);
+
+            global::Core.DataAggregation.DataAggregator.Instance.SubscribeToAggregate(IdFi, 1, DataPointsEnum.DpOhlcv);
+            try
+            {
+                var robot = new global::MTS.WorkerHelper.UpdateDataGetters.OldSchoolDataGetter(null);
+                robot.GetNLastPointsAsync(IdFi, 1, DataPointsEnum.DpOhlcv, 5);
+                var later = (OhlcvDataPointEntity)robot.GetNLastPoints(IdFi, 1, DataPointsEnum.DpOhlcv, 5).Last.Value;
+                Assert.True(later.DateTime > time || later.Volume > volume, $"{time:T} {volume} then {later.DateTime:T} {later.Volume}");
+            }
+            finally
+            {
+                global::Core.DataAggregation.DataAggregator.Instance.UnsubscribeFromAggregate(IdFi, 1, DataPointsEnum.DpOhlcv);
+            }
+        }
     }
 }
