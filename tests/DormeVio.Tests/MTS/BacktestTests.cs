@@ -235,6 +235,8 @@ namespace DormeVio.Tests.MTS
         public TodaysHistoryTests()
         {
             ScriptsManager.Instance.Initialize(null, null, null, new AdDataStorageAccess());
+            // the archive zone is authorized a moment after the trading one that the sign-in waits for
+            Assert.True(global::DormeVio.Tests.Core.SignedInTerminal.WaitFor(() => ConnectionManager.Instance.GetAuthorizedFrontEnd(global::SELRABEX.Common.Helpers.FrontEndType.Arch) != null), "no archive zone");
         }
 
         // Бары 5 in minutes up to the start of the test.
@@ -254,8 +256,6 @@ namespace DormeVio.Tests.MTS
         [Fact]
         public void Later_test_has_the_trades_made_since_the_first()
         {
-            // the archive zone is authorized a moment after the trading one that the sign-in waits for
-            Assert.True(global::DormeVio.Tests.Core.SignedInTerminal.WaitFor(() => ConnectionManager.Instance.GetAuthorizedFrontEnd(global::SELRABEX.Common.Helpers.FrontEndType.Arch) != null), "no archive zone");
             var first = LastBarOfATest();
             System.Threading.Thread.Sleep(1500);
 
@@ -269,7 +269,6 @@ namespace DormeVio.Tests.MTS
         [Fact]
         public void Subscriber_after_a_test_reads_the_trades_made_since()
         {
-            Assert.True(global::DormeVio.Tests.Core.SignedInTerminal.WaitFor(() => ConnectionManager.Instance.GetAuthorizedFrontEnd(global::SELRABEX.Common.Helpers.FrontEndType.Arch) != null), "no archive zone");
             var first = LastBarOfATest();
             var (time, volume) = (first.DateTime, first.Volume);
             System.Threading.Thread.Sleep(1500);
