@@ -373,21 +373,26 @@ namespace GUI
 
         public void UpdateData(LocalQueue queue, int SecurityID)
         {
-            // the rows are filled anew: the book stays scrolled where it was (as Центрировать left it),
-            // or comes back to its centre with Автопрокрутка
-            int top = gridView.TopRowIndex;
-            Table.BeginLoadData();
-            Table.Rows.Clear();
-            if (queue != null && SecurityID == _securityId)
+            // before the window is made, the book's updates fill it on the network thread (MarketDataGrid.Post)
+            // beside the constructor's own fill: one at a time
+            lock (Table)
             {
-                foreach (var level in queue.QueueLines.Values.OrderByDescending(l => l.Price))
-                    Table.Rows.Add(level.BuyQty == 0 ? (object)DBNull.Value : level.BuyQty, level.Price,
-                        level.SellQty == 0 ? (object)DBNull.Value : level.SellQty);
+                // the rows are filled anew: the book stays scrolled where it was (as Центрировать left it),
+                // or comes back to its centre with Автопрокрутка
+                int top = gridView.TopRowIndex;
+                Table.BeginLoadData();
+                Table.Rows.Clear();
+                if (queue != null && SecurityID == _securityId)
+                {
+                    foreach (var level in queue.QueueLines.Values.OrderByDescending(l => l.Price))
+                        Table.Rows.Add(level.BuyQty == 0 ? (object)DBNull.Value : level.BuyQty, level.Price,
+                            level.SellQty == 0 ? (object)DBNull.Value : level.SellQty);
+                }
+                Table.EndLoadData();
+                gridView.TopRowIndex = top;
+                if (ADAutoScroll)
+                    CenterQueue();
             }
-            Table.EndLoadData();
-            gridView.TopRowIndex = top;
-            if (ADAutoScroll)
-                CenterQueue();
         }
 
         public void UpdateDataByFilter(LocalQueue queue)
