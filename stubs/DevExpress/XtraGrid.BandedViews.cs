@@ -221,7 +221,7 @@ namespace DevExpress.XtraGrid.Views.BandedGrid
             ms.Position = 0;
             var doc = System.Xml.Linq.XElement.Load(ms);
             foreach (var e in doc.Elements("Column"))
-                if (Columns.FirstOrDefault(c => c.Name == (string)e.Attribute("Name")) is BandedGridColumn col && col.OwnerBand != null)
+                if (SavedColumn(e) is BandedGridColumn col && col.OwnerBand != null)
                     e.Add(new System.Xml.Linq.XAttribute("Band", col.OwnerBand.Name), new System.Xml.Linq.XAttribute("BandPlace", col.OwnerBand.Columns.IndexOf(col)),
                         new System.Xml.Linq.XAttribute("RowIndex", col.RowIndex), new System.Xml.Linq.XAttribute("ColVIndex", col.ColVIndex));
             doc.Save(stream);
@@ -239,7 +239,7 @@ namespace DevExpress.XtraGrid.Views.BandedGrid
             {
                 foreach (var e in doc.Elements("Column").Where(x => x.Attribute("Band") != null).OrderBy(x => (int?)x.Attribute("BandPlace") ?? 0))
                 {
-                    var col = Columns.FirstOrDefault(c => c.Name == (string)e.Attribute("Name")) as BandedGridColumn;
+                    var col = SavedColumn(e) as BandedGridColumn;
                     var band = FindBand(Bands, (string)e.Attribute("Band"));
                     if (col == null || band == null) continue;
                     band.Columns.Add(col);

@@ -1240,8 +1240,7 @@ namespace DevExpress.XtraGrid.Views.Grid
             {
                 foreach (var e in doc.Elements("Column"))
                 {
-                    var name = (string)e.Attribute("Name");
-                    var col = Columns.FirstOrDefault(c => c.Name == name) ?? Columns.ColumnByFieldName((string)e.Attribute("FieldName"));
+                    var col = SavedColumn(e);
                     if (col == null) continue;
                     col.VisibleIndex = (int?)e.Attribute("VisibleIndex") ?? col.VisibleIndex;
                     col.Width = (int?)e.Attribute("Width") ?? col.Width;
@@ -1250,6 +1249,9 @@ namespace DevExpress.XtraGrid.Views.Grid
             }
             finally { EndUpdate(); }
         }
+
+        // A saved column by its name, or by its field name when it has none (columns added by field name have none).
+        internal GridColumn SavedColumn(System.Xml.Linq.XElement e) { return Columns.FirstOrDefault(c => c.Name != "" && c.Name == (string)e.Attribute("Name")) ?? Columns.ColumnByFieldName((string)e.Attribute("FieldName")); }
     }
 }
 

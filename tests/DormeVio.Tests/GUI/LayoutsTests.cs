@@ -70,14 +70,19 @@ namespace DormeVio.Tests.GUI
             AppConfig.Common.LastConfig = "";
         }
 
-        // A window's grid keeps its columns, in their order, through its saved settings.
-        [Fact]
-        public void A_windows_grid_shows_its_columns_again_from_its_saved_settings()
+        // A window's grid keeps its columns, in their order and widths, through its saved settings
+        // (also the ideas' and the robots' grids, whose columns have no names).
+        [Theory]
+        [InlineData(FormType.Operations)]
+        [InlineData(FormType.InvestIdeaForm)]
+        [InlineData(FormType.Strategies)]
+        public void A_windows_grid_shows_its_columns_again_from_its_saved_settings(FormType type)
         {
-            var form = BaseForm.BuildForm(FormType.Operations);
+            var form = BaseForm.BuildForm(type);
             var view = (ADGridView)form.GridControl.MainView;
-            view.Columns[view.VisibleColumns[0].Name].VisibleIndex = view.VisibleColumns.Count;
-            var shown = view.VisibleColumns.Select(c => c.Name).ToList();
+            view.VisibleColumns[0].VisibleIndex = view.VisibleColumns.Count;
+            view.VisibleColumns[1].Width += 40;
+            var shown = view.VisibleColumns.Select(c => c.FieldName + " " + c.Width).ToList();
             var document = new XmlConfig();
             var node = document.CreateElement("GridSettings");
 
@@ -85,7 +90,7 @@ namespace DormeVio.Tests.GUI
             Config.LoadGridConfig(node, form.GridControl, true);
 
             Assert.True(shown.Count > 1);
-            Assert.Equal(shown, view.VisibleColumns.Select(c => c.Name));
+            Assert.Equal(shown, view.VisibleColumns.Select(c => c.FieldName + " " + c.Width));
             form.Close();
         }
 
