@@ -372,8 +372,10 @@ namespace GUI.Charting
             var master = indicator.ParentSeries as AdSeries;
             if (master == null)
                 return;
-            List<DataPoint> points;
-            if (TryGetDrawPoints4Series(master.SystemId, out points, false))
+            // The master's own points: after a reload (Экран назад) none of them may have been drawn in the last frame.
+            var points = Enumerable.Range(0, _chartEngine.PointsCount).Select(i => _chartEngine.GetDrawOnePoint4Series(master.SystemId, _chartEngine.GetPointTimeByIndex(i)))
+                .Where(v => v != null).Select(v => v.Value as DataPoint).ToList();
+            if (points.Count > 0)
                 indicator.Calculate(points, PointsType);
             Changed = true;
             ChartInvalidate();
