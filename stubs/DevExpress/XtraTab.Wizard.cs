@@ -1,7 +1,8 @@
 // Stand-in for DevExpress (namespaces DevExpress.XtraTab*, DevExpress.XtraWizard).
 // Written from the project's callers in 016_GUI and 004_DormeVio, not from the maker's code or documentation: only the
 // types and members the project uses. Tab controls derive from the WinForms TabControl/TabPage; the wizard is a panel
-// that shows one page at a time with Back/Next/Finish/Cancel buttons.
+// that shows one page at a time with Back/Next/Finish/Cancel buttons, the page's title (and description) in a band
+// above it; a welcome or completion page draws its introduction or finish text at its top and its proceed text at its foot.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -303,7 +304,13 @@ namespace DevExpress.XtraWizard
     public class BaseWizardPage : Panel
     {
         bool allowNext = true, allowBack = true, allowFinish, allowCancel = true;
-        public BaseWizardPage() { Dock = DockStyle.Fill; Visible = false; }
+        public BaseWizardPage() { Dock = DockStyle.Fill; Visible = false; ResizeRedraw = true; }
+        // The program's controls on a welcome page start below its introduction (Новая стратегия's check box at y 94).
+        internal void DrawTexts(PaintEventArgs e, string top, string foot)
+        {
+            TextRenderer.DrawText(e.Graphics, top, Font, new Rectangle(16, 8, ClientSize.Width - 32, 80), ForeColor, TextFormatFlags.WordBreak);
+            TextRenderer.DrawText(e.Graphics, foot, Font, new Rectangle(16, ClientSize.Height - 28, ClientSize.Width - 32, 24), ForeColor, TextFormatFlags.WordBreak);
+        }
         public bool AllowNext { get { return allowNext; } set { allowNext = value; Wizard?.UpdateButtons(); } }
         public bool AllowBack { get { return allowBack; } set { allowBack = value; Wizard?.UpdateButtons(); } }
         public bool AllowFinish { get { return allowFinish; } set { allowFinish = value; Wizard?.UpdateButtons(); } }
@@ -320,6 +327,7 @@ namespace DevExpress.XtraWizard
     {
         public string IntroductionText { get; set; } = "";
         public string ProceedText { get; set; } = "";
+        protected override void OnPaint(PaintEventArgs e) { base.OnPaint(e); DrawTexts(e, IntroductionText, ProceedText); }
     }
 
     public class CompletionWizardPage : BaseWizardPage
@@ -327,6 +335,7 @@ namespace DevExpress.XtraWizard
         public CompletionWizardPage() { AllowFinish = true; }
         public string FinishText { get; set; } = "";
         public string ProceedText { get; set; } = "";
+        protected override void OnPaint(PaintEventArgs e) { base.OnPaint(e); DrawTexts(e, FinishText, ProceedText); }
     }
 
     public class WizardPageCollection : System.Collections.ObjectModel.Collection<BaseWizardPage>
@@ -392,6 +401,7 @@ namespace DevExpress.XtraWizard
             foreach (var b in new[] { back, next, cancel }) { b.Width = 80; Controls.Add(b); b.BringToFront(); }
             Controls.Add(buttons);
             Layout += (s, e) => PlaceButtons();
+            Padding = new Padding(0, 64, 0, 0); ResizeRedraw = true;
         }
 
         public WizardPageCollection Pages { get; }
@@ -399,7 +409,7 @@ namespace DevExpress.XtraWizard
         public string FinishText { get { return finishText; } set { finishText = value; UpdateButtons(); } }
         public BaseWizardPage SelectedPage { get { return selected >= 0 && selected < Pages.Count ? Pages[selected] : null; } set { int i = Pages.IndexOf(value); if (i >= 0) Go(i, i >= selected ? Direction.Forward : Direction.Backward); } }
         public int SelectedPageIndex { get { return selected; } set { if (value >= 0 && value < Pages.Count) Go(value, value >= selected ? Direction.Forward : Direction.Backward); } }
-        /// <summary>Whether the pages keep a margin inside the wizard (the stand-in's pages fill it either way).</summary>
+        /// <summary>Whether the pages keep a margin inside the wizard (the stand-in's pages fill the room under the title band either way).</summary>
         public bool AllowPagePadding { get; set; } = true;
         public event WizardPageChangedEventHandler SelectedPageChanged;
         public event WizardPageChangingEventHandler SelectedPageChanging;
@@ -433,6 +443,7 @@ namespace DevExpress.XtraWizard
             for (int i = 0; i < Pages.Count; i++) Pages[i].Visible = i == selected;
             SelectedPage?.BringToFront();
             UpdateButtons();
+            Invalidate();
         }
 
         internal void UpdateButtons()
@@ -443,13 +454,26 @@ namespace DevExpress.XtraWizard
             next.Text = last ? finishText : nextText;
             next.Enabled = p != null && (last ? p.AllowFinish || p is CompletionWizardPage : p.AllowNext);
             cancel.Enabled = p == null || p.AllowCancel;
+            PlaceButtons();
+        }
+
+        /// <summary>Draws the selected page's title, and an inner page's description, in the band above the page.</summary>
+        protected override void OnPaint(PaintEventArgs e)
+        {
+            base.OnPaint(e);
+            var p = SelectedPage;
+            if (p == null) return;
+            using (var title = new Font(Font.FontFamily, p is WizardPage ? 10 : 13, FontStyle.Bold))
+                TextRenderer.DrawText(e.Graphics, p.Text, title, new Point(16, 10), ForeColor);
+            if (p is WizardPage w) TextRenderer.DrawText(e.Graphics, w.DescriptionText, Font, new Rectangle(32, 32, ClientSize.Width - 48, 30), ForeColor, TextFormatFlags.WordBreak);
         }
 
         void PlaceButtons()
         {
             // The buttons keep their own size: a form's auto-scaling shrank them below the height Mono draws a text in.
+            // Each is at least 80 px and wide enough for its text ("Добавить в активные").
             int y = ClientSize.Height - 32, x = ClientSize.Width - 8;
-            foreach (var b in new[] { cancel, next, back }) { b.Size = new Size(80, 23); x -= b.Width + 6; b.Location = new Point(x, y); b.Anchor = AnchorStyles.Bottom | AnchorStyles.Right; }
+            foreach (var b in new[] { cancel, next, back }) { b.Size = new Size(Math.Max(80, TextRenderer.MeasureText(b.Text, b.Font).Width + 16), 23); x -= b.Width + 6; b.Location = new Point(x, y); b.Anchor = AnchorStyles.Bottom | AnchorStyles.Right; }
         }
     }
 }
