@@ -341,7 +341,9 @@ namespace DevExpress.XtraEditors
             get { return fixedPanel; }
             set { fixedPanel = value; base.FixedPanel = value == SplitFixedPanel.Panel1 ? System.Windows.Forms.FixedPanel.Panel1 : value == SplitFixedPanel.Panel2 ? System.Windows.Forms.FixedPanel.Panel2 : System.Windows.Forms.FixedPanel.None; }
         }
-        public int SplitterPosition { get { return SplitterDistance; } set { if (value > 0) try { SplitterDistance = value; } catch (InvalidOperationException) { } catch (ArgumentException) { } } }
+        // The position is the fixed panel's size: with Panel2 fixed (the strategy editor's message list under its source) it is Panel2's.
+        int Span { get { return Horizontal ? Width : Height; } }
+        public int SplitterPosition { get { return fixedPanel == SplitFixedPanel.Panel2 ? Span - SplitterDistance - SplitterWidth : SplitterDistance; } set { if (value > 0) try { SplitterDistance = fixedPanel == SplitFixedPanel.Panel2 ? Span - value - SplitterWidth : value; } catch (InvalidOperationException) { } catch (ArgumentException) { } } }
         public UserLookAndFeel LookAndFeel { get; } = new UserLookAndFeel(null);
     }
 
