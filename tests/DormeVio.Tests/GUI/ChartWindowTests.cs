@@ -172,50 +172,20 @@ namespace DormeVio.Tests.GUI
         }
 
         // Scrolled back a screen, the chart keeps its bars while new ones come; В конец then shows every bar up to the newest.
-        [Fact]
-        public void Scrolled_back_chart_keeps_its_bars_until_the_end()
+        // With an SMA on it, after the screen back the SMA follows the bars shown, not the ones drawn before, and reaches the newest bar.
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public void Scrolled_back_chart_keeps_its_bars_until_the_end(bool withIndicator)
         {
-            const int idFi = IdFi + 13;
-            var start = DateTime.Now.AddDays(-1);
-            start = start.AddTicks(-(start.Ticks % TimeSpan.TicksPerHour));
-            DataAggregator.Instance.SubscribeToAggregate(idFi, 5, DataPointsEnum.OHLCV);
-            for (int i = 0; i < 400; i++)
-                DataAggregator.Instance.AddTrade(new AllTradeEntity { IdFI = idFi, TradeTime = start.AddMinutes(i * 5), Price = 100 + i % 7, Qty = 1, TradeNo = i + 1 });
-            var chart = OpenChart(idFi, 0, false);
-            var handle = chart.Handle;
-            var drawn = new SortedList<long, DataPoint>();
-            Func<DateTime> lastDrawn = () =>
-            {
-                Paint(chart.ChartEngine).Dispose();
-                chart.GetDrawingPoints(chart.GetMaster().SystemId, drawn);
-                return drawn.Values.Last().DateTime;
-            };
-            chart.ToolBarItemChecked(new ToolBarActionAndData(ToolBarAction.NavigationDoubleBack, null, AdSubMenus.asmUnused), true, true);
-            var shown = lastDrawn();
-            Assert.True(shown < start.AddMinutes(399 * 5), "not scrolled back");
-
-            for (int i = 400; i < 402; i++)
-                DataAggregator.Instance.AddTrade(new AllTradeEntity { IdFI = idFi, TradeTime = start.AddMinutes(i * 5), Price = 90, Qty = 1, TradeNo = i + 1 });
-            Assert.Equal(shown, lastDrawn());
-
-            chart.ToolBarItemChecked(new ToolBarActionAndData(ToolBarAction.NavigationLast, null, AdSubMenus.asmUnused), true, true);
-            Assert.Equal(start.AddMinutes(401 * 5), lastDrawn());
-            Assert.All(drawn.Keys.Zip(drawn.Keys.Skip(1), (a, b) => b - a), d => Assert.Equal(300L, d));
-        }
-
-        // The same with an SMA on a chart of a day's bars (more than a screen): after a screen back the SMA follows the bars
-        // shown, not the ones drawn before, so the view stays while new bars come and В конец reaches the newest bar.
-        [Fact]
-        public void Scrolled_back_chart_with_an_indicator_keeps_its_bars_until_the_end()
-        {
-            const int idFi = IdFi + 14;
+            int idFi = IdFi + (withIndicator ? 14 : 13);
             var start = DateTime.Today.AddDays(-1);
             DataAggregator.Instance.SubscribeToAggregate(idFi, 5, DataPointsEnum.OHLCV);
             for (int i = 0; i < 280; i++)
                 DataAggregator.Instance.AddTrade(new AllTradeEntity { IdFI = idFi, TradeTime = start.AddMinutes(i * 5), Price = 100 + i % 7, Qty = 1, TradeNo = i + 1 });
             var chart = OpenChart(idFi, 0, false);
             var handle = chart.Handle;
-            var sma = (ComplexIndicator)chart.Action4Indicator(new ToolBarActionAndData(ToolBarAction.IndSMA, null, AdSubMenus.asmUnused), chart.GetMaster());
+            var sma = withIndicator ? (ComplexIndicator)chart.Action4Indicator(new ToolBarActionAndData(ToolBarAction.IndSMA, null, AdSubMenus.asmUnused), chart.GetMaster()) : null;
             var drawn = new SortedList<long, DataPoint>();
             Func<DateTime> lastDrawn = () =>
             {
@@ -224,11 +194,11 @@ namespace DormeVio.Tests.GUI
                 return drawn.Values.Last().DateTime;
             };
             ChartEngines.Interfaces.IAcValue first, last;
-            Func<DateTime> smaLast = () => chart.ChartEngine.TryGetFirstAndLastPoints4Series(sma.GetAllSeries().First.Value, out first, out last) ? last.Time : DateTime.MinValue;
+            Action<DateTime> smaEndsAt = time => { if (sma != null) Assert.Equal(time, chart.ChartEngine.TryGetFirstAndLastPoints4Series(sma.GetAllSeries().First.Value, out first, out last) ? last.Time : DateTime.MinValue); };
             chart.ToolBarItemChecked(new ToolBarActionAndData(ToolBarAction.NavigationDoubleBack, null, AdSubMenus.asmUnused), true, true);
             var shown = lastDrawn();
             Assert.True(shown < start.AddMinutes(279 * 5), "not scrolled back");
-            Assert.Equal(shown, smaLast());
+            smaEndsAt(shown);
 
             for (int i = 280; i < 282; i++)
                 DataAggregator.Instance.AddTrade(new AllTradeEntity { IdFI = idFi, TradeTime = start.AddMinutes(i * 5), Price = 90, Qty = 1, TradeNo = i + 1 });
@@ -237,7 +207,7 @@ namespace DormeVio.Tests.GUI
             chart.ToolBarItemChecked(new ToolBarActionAndData(ToolBarAction.NavigationLast, null, AdSubMenus.asmUnused), true, true);
             Assert.Equal(start.AddMinutes(281 * 5), lastDrawn());
             Assert.All(drawn.Keys.Zip(drawn.Keys.Skip(1), (a, b) => b - a), d => Assert.Equal(300L, d));
-            Assert.Equal(start.AddMinutes(281 * 5), smaLast());
+            smaEndsAt(start.AddMinutes(281 * 5));
         }
 
         // The toolbar's Stochastic and bid/ask volume are drawn on the bars; a saved ATR is built again with its period.
