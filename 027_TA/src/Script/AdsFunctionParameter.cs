@@ -864,8 +864,7 @@ namespace TA.Script
 
 		#region Обеспечение совместимости со старой версией
 		/// <summary>
-		/// When value is null and processWithNull is true, the value.ToString() call below throws.
-		/// Passing processWithNull false returns defaultValue instead.
+		/// A null value gives defaultValue.
 		/// </summary>
 		public static double ExtractDouble(object value, double defaultValue = double.NaN, bool processWithNull = true)
 		{
@@ -877,7 +876,7 @@ namespace TA.Script
 					res = ((AdsFuncParameter)value).Value;
 				else
 				{
-					var src = value.ToString();
+					var src = Convert.ToString(value);
 					src = src.Replace(",", ".");
 					// A text that cannot be parsed gives defaultValue, NaN by default, since
 					// TryParse would otherwise leave 0.
