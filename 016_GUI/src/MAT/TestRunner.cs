@@ -160,6 +160,7 @@ namespace GUI.MAT
                     {
                         var form = BaseForm.BuildForm(FormType.MTSOptimizationReport, null);
                         ((IOptimizationReport)form.control).SetupSources(tester, tester, result);
+                        form.FormClosed += (s, e) => MTSManager.Instance.KillWorker(tester);
                         form.Show();
                     });
                 }
