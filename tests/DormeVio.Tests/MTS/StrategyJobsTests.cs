@@ -118,6 +118,18 @@ namespace DormeVio.Tests.MTS
                 .Select(r => Math.Round(r.Report[OptimizationResult.Kind.YieldPercent], 6)));
         }
 
+        // The rule editor's "Открыть длинную позицию" and "Закрыть длинную позицию" print EnterLong()
+        // and CloseLong() with no quantity: the test trades (the null quantity threw at the signal).
+        [Fact]
+        public void Script_entry_and_exit_with_no_quantity_are_tested_with_their_trade()
+        {
+            var worker = NewWorker(Source.Replace("EnterLong((int)Lots)", "EnterLong()").Replace("CloseLong((int)Lots)", "CloseLong()"), 2);
+
+            new MTSTestOptimize(worker, BacktestTests.Bars(), null, null).RunTestTaskNotShowReport();
+
+            Assert.Equal(98, Assert.Single(worker.CurrentReportFullRebuilded.Trades.Values).ExitPrice, 6);
+        }
+
         // A tested strategy's report, saved to a file, loads back with its trade.
         [Fact]
         public void Saved_report_loads_back_with_its_trades()
