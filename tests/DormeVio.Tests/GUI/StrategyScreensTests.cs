@@ -239,6 +239,53 @@ namespace DormeVio.Tests.GUI
             Assert.Equal(Gazp, shown);
         }
 
+        // Оптимизировать, its wizard ended: once the optimization's report is closed its tester is gone
+        // from Диспетчер роботов (it stayed there "(тест) Работает" until a restart).
+        [Fact]
+        public void Optimization_tester_leaves_the_robots_once_its_report_is_closed()
+        {
+            var unused = global::GUI.Charting.ChartManager.Instance;
+            global::DormeVio.Tests.Core.CoreSetup.Prepare();
+            if (global::GUI.MainForm.Instance == null)
+                new global::GUI.MainForm(null).PreLoad();
+            var script = new global::GUI.TorlafenScriptStrategy("OptimaGone", Momentum.Replace("\"Momentum\"", "\"OptimaGone\""), null)
+            {
+                TemporaryPath = Path.Combine(Path.GetTempPath(), "optima-" + Guid.NewGuid().ToString("N") + ".tmp")
+            };
+            script.Assembly = ScriptCompiler.DoBuild(script, out IScriptedCode built, new System.Collections.Generic.List<System.CodeDom.Compiler.CompilerError>(), false);
+            var item = new MTSItem(script, null, null, ScriptsManager.Instance);
+            ScriptCompiler.RefreshMTS(item);
+            MTSWorker tester = null;
+            OnWorkerAddedDelegate added = w => tester = w;
+            MTSManager.Instance.OnWorkerAdded += added;
+            // the report comes to this thread, as it comes to the terminal's
+            global::GUI.MainForm.Instance.Show();
+            using (var timer = new Timer { Interval = 100 })
+            {
+                timer.Tick += (s, e) => Application.OpenForms.OfType<global::GUI.MAT.StrategyProperties>().ToList().ForEach(w => w.DialogResult = DialogResult.OK);
+                timer.Start();
+                try
+                {
+                    new global::GUI.MAT.TestRunner(null, null).RunStrategyOptimization(item);
+                    timer.Stop();
+                    Form report = null;
+                    Assert.True(global::DormeVio.Tests.GUI.SignedInTerminal.WaitFor(() => (report = Application.OpenForms.OfType<BaseForm>()
+                        .FirstOrDefault(f => f.Type == global::GUI.FormType.MTSOptimizationReport)) != null), "no report");
+                    report.Close();
+                }
+                finally
+                {
+                    MTSManager.Instance.OnWorkerAdded -= added;
+                    global::GUI.MainForm.Instance.Hide();
+                    // the start bar's window goes with this test's thread (UpdateCheckTests does the same)
+                    typeof(Control).GetMethod("DestroyHandle", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(global::GUI.MainForm.Instance, null);
+                    File.Delete(script.TemporaryPath);
+                }
+            }
+
+            Assert.Null(MTSManager.Instance.GetMTS(tester.MTSID));
+        }
+
         // Библиотека стратегий > Компилировать on a strategy saved and not compiled builds it as the editor does.
         [Fact]
         public void Library_compile_builds_a_strategy_that_is_not_compiled()
