@@ -480,15 +480,19 @@ namespace DevExpress.XtraEditors.Repository
         public bool ShowHeader { get; set; } = true;
         public int DropDownRows { get; set; } = 7;
 
+        /// <summary>ValueMember and DisplayMember; left empty on a dictionary, a pair's Key and Value.</summary>
+        internal string ValueField { get { return string.IsNullOrEmpty(ValueMember) && DataSource is IDictionary ? "Key" : ValueMember; } }
+        internal string DisplayField { get { return string.IsNullOrEmpty(DisplayMember) && DataSource is IDictionary ? "Value" : DisplayMember; } }
+
         /// <summary>The text of the DisplayMember of the row whose ValueMember equals the value.</summary>
         public override string GetDisplayText(object value)
         {
             var list = ListFromSource(DataSource);
-            if (list != null && value != null && !string.IsNullOrEmpty(ValueMember))
+            if (list != null && value != null && !string.IsNullOrEmpty(ValueField))
             {
                 var props = ListBindingHelper.GetListItemProperties(list);
-                var vp = props.Find(ValueMember, true);
-                var dp = string.IsNullOrEmpty(DisplayMember) ? null : props.Find(DisplayMember, true);
+                var vp = props.Find(ValueField, true);
+                var dp = string.IsNullOrEmpty(DisplayField) ? null : props.Find(DisplayField, true);
                 if (vp != null)
                     foreach (var row in list)
                         if (Equals(vp.GetValue(row), value)) return dp == null ? Convert.ToString(row) : Convert.ToString(dp.GetValue(row));
@@ -499,7 +503,7 @@ namespace DevExpress.XtraEditors.Repository
         internal static IList ListFromSource(object source)
         {
             var o = ListBindingHelper.GetList(source);
-            return o as IList;
+            return o as IList ?? (o is ICollection c ? new ArrayList(c) : null);
         }
     }
 

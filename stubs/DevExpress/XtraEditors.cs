@@ -856,8 +856,8 @@ namespace DevExpress.XtraEditors
             var list = RepositoryItemLookUpEditBase.ListFromSource(Properties.DataSource);
             if (list == null) return;
             var props = ListBindingHelper.GetListItemProperties(list);
-            var vp = string.IsNullOrEmpty(Properties.ValueMember) ? null : props.Find(Properties.ValueMember, true);
-            var dp = string.IsNullOrEmpty(Properties.DisplayMember) ? null : props.Find(Properties.DisplayMember, true);
+            var vp = string.IsNullOrEmpty(Properties.ValueField) ? null : props.Find(Properties.ValueField, true);
+            var dp = string.IsNullOrEmpty(Properties.DisplayField) ? null : props.Find(Properties.DisplayField, true);
             var menu = new ContextMenuStrip();
             foreach (var row in list)
             {

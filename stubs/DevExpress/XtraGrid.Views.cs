@@ -1123,6 +1123,14 @@ namespace DevExpress.XtraGrid.Views.Grid
                     edit.RaiseButtonClick(this, edit.Buttons.Count > 0 ? edit.Buttons[0] : null);
                 }
             }
+            // A click on an editable check-edit cell toggles it through an in-place CheckEdit, the sender of the item's EditValueChanged.
+            var check = column?.ColumnEdit as RepositoryItemCheckEdit;
+            if (check != null && OptionsBehavior.Editable && column.OptionsColumn.AllowEdit && !column.OptionsColumn.ReadOnly && RaiseShowingEditor())
+            {
+                var editor = new XtraEditors.CheckEdit { Checked = !Equals(GetRowCellValue(rowHandle, column), check.ValueChecked) };
+                check.RaiseEditValueChanged(editor);
+                SetRowCellValue(rowHandle, column, editor.Checked ? check.ValueChecked : check.ValueUnchecked);
+            }
         }
 
         internal override void OnGridHeaderClick(GridColumn column)

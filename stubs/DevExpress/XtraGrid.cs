@@ -542,7 +542,7 @@ namespace DevExpress.XtraGrid.Columns
             {
                 if (visible == value) return;
                 visible = value;
-                if (value && visibleIndex < 0) visibleIndex = view == null ? 0 : view.Columns.Count(c => c != this && c.visible);
+                if (value && visibleIndex < 0) visibleIndex = view == null ? 0 : view.Columns.Max(c => c != this && c.visible ? c.visibleIndex + 1 : 0);
                 if (!value) visibleIndex = -1;
                 Layout();
             }
