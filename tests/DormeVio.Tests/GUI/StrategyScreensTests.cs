@@ -267,5 +267,37 @@ namespace DormeVio.Tests.GUI
 
             Assert.True(item.IsCompiled);
         }
+
+        // The list a look-up box opens: the context menu its first message goes to.
+        private sealed class OpenedMenu : IMessageFilter
+        {
+            public ContextMenuStrip Menu;
+            public bool PreFilterMessage(ref Message m) { Menu = Menu ?? Control.FromHandle(m.HWnd) as ContextMenuStrip; return false; }
+        }
+
+        // A robot's Форма расчета учетной цены: its box reads По умолчанию, and FIFO picked from its list is the new type.
+        [Fact]
+        public void Report_type_picked_from_the_box_is_the_robots_new_report_type()
+        {
+            var unused = global::GUI.Charting.ChartManager.Instance;
+            var robot = new MTSWorkerTesting(Guid.NewGuid(), new MTSItem(new global::GUI.TorlafenScriptStrategy("Reported", global::GUI.ScriptLibrary.GenerateMTS(out _), null), null, null, ScriptsManager.Instance));
+            var opened = new OpenedMenu();
+            using (var form = new Form())
+            using (var edit = new global::GUI.MAT.StrategyReportTypeEdit())
+            {
+                form.Controls.Add(edit);
+                form.Show();
+                edit.InitPositions(robot, robot);
+                var box = (DevExpress.XtraEditors.LookUpEdit)typeof(global::GUI.MAT.StrategyReportTypeEdit).GetField("lueReportType", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(edit);
+                Application.AddMessageFilter(opened);
+                box.ShowPopup();
+                Application.DoEvents();
+                Application.RemoveMessageFilter(opened);
+
+                Assert.Equal("По умолчанию", box.Text);
+                opened.Menu.Items.Cast<ToolStripItem>().Single(i => i.Text == "FIFO").PerformClick();
+                Assert.Equal(ReportType.Fifo, edit.NewReportType);
+            }
+        }
     }
 }
