@@ -657,14 +657,32 @@ namespace ChartEngines
             SetMouseMode(mode, null);
         }
 
-        /// <summary>Deletes a primitive, asking first when confirm; false when nothing was deleted.</summary>
+        /// <summary>Deletes a primitive or, when its owner lets it go, an aggregated series (an indicator) with its
+        /// series and the panels it leaves empty, asking first when confirm; false when nothing was deleted.</summary>
         public bool DeleteObject(object obj, bool confirm)
         {
-            if (!(obj is IAcPrimitive))
+            var aggregate = obj as IAcAggregatedSeries;
+            if (!(obj is IAcPrimitive) && aggregate == null)
                 return false;
             if (confirm && MessageBox.Show("Удалить объект?", "", MessageBoxButtons.YesNo) != DialogResult.Yes)
                 return false;
-            DeleteObject(obj);
+            if (aggregate == null)
+            {
+                DeleteObject(obj);
+                return true;
+            }
+            bool done = false;
+            OnAggregateRemoving?.Invoke(aggregate, out done);
+            if (!done)
+                return false;
+            IAcSeries series;
+            foreach (int id in aggregate.GetAllSeries())
+                if (Series.TryGetValue(id, out series))
+                    series.Axis.RemoveSeries(series, true);
+            RemoveEmptyPanels();
+            if (SelectedObject == obj)
+                SelectedObject = null;
+            Invalidate();
             return true;
         }
 

@@ -100,5 +100,28 @@ namespace DormeVio.Tests.GUI
             Assert.Equal(new DateTime(2024, 3, 4, 11, 15, 0), last.Time);
             Assert.Equal(closes.Skip(2).Average(), last.ValueAsDouble, 9);
         }
+
+        // An indicator deleted through the chart's engine leaves the chart's indicators, its series the engine, and
+        // its own panel (RSI's) the chart.
+        [Fact]
+        public void Deleted_indicator_leaves_the_chart()
+        {
+            const int idFi = IdFi + 3;
+            var aggregator = DataAggregator.Instance;
+            aggregator.SubscribeToAggregate(idFi, 5, DataPointsEnum.OHLCV);
+            for (int i = 0; i < 16; i++)
+                aggregator.AddTrade(Trade(i * 5, 100 + i % 3, 300 + i, idFi));
+            var form = new BaseForm();
+            var chart = new ChartingControl(form, aggregator, null);
+            form.Filter = new Filter(idFi);
+            var panels = chart.ChartEngine.ChartPanels.Count;
+            var indicator = (global::GUI.Charting.ComplexIndicator)chart.Action4Indicator(new global::GUI.ToolBarActionAndData(global::GUI.ToolBarAction.IndRSI, null, global::GUI.AdSubMenus.asmUnused), chart.GetMaster());
+            var ids = indicator.GetAllSeries().ToList();
+
+            Assert.True(chart.ChartEngine.DeleteObject(indicator, false));
+            Assert.DoesNotContain(indicator, chart.AllIndicators);
+            Assert.DoesNotContain(ids, id => chart.ChartEngine.Series.ContainsKey(id));
+            Assert.Equal(panels, chart.ChartEngine.ChartPanels.Count);
+        }
     }
 }
