@@ -677,8 +677,11 @@ namespace ChartEngines
                 return false;
             IAcSeries series;
             foreach (int id in aggregate.GetAllSeries())
+            {
+                ClearOneSeries(id);
                 if (Series.TryGetValue(id, out series))
                     series.Axis.RemoveSeries(series, true);
+            }
             RemoveEmptyPanels();
             if (SelectedObject == obj)
                 SelectedObject = null;

@@ -101,8 +101,8 @@ namespace DormeVio.Tests.GUI
             Assert.Equal(closes.Skip(2).Average(), last.ValueAsDouble, 9);
         }
 
-        // An indicator deleted through the chart's engine leaves the chart's indicators, its series the engine, and
-        // its own panel (RSI's) the chart.
+        // An indicator deleted through the chart's engine leaves the chart's indicators, its series and their points
+        // the engine, and its own panel (RSI's) the chart.
         [Fact]
         public void Deleted_indicator_leaves_the_chart()
         {
@@ -120,7 +120,7 @@ namespace DormeVio.Tests.GUI
 
             Assert.True(chart.ChartEngine.DeleteObject(indicator, false));
             Assert.DoesNotContain(indicator, chart.AllIndicators);
-            Assert.DoesNotContain(ids, id => chart.ChartEngine.Series.ContainsKey(id));
+            Assert.DoesNotContain(ids, id => chart.ChartEngine.Series.ContainsKey(id) || chart.ChartEngine.TryGetFirstAndLastPoints4Series(id, out _, out _));
             Assert.Equal(panels, chart.ChartEngine.ChartPanels.Count);
         }
     }
