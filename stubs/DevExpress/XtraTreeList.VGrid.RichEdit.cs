@@ -1,7 +1,8 @@
 // Stand-in for DevExpress (namespaces DevExpress.XtraTreeList*, DevExpress.XtraVerticalGrid*, DevExpress.XtraRichEdit*).
 // Written from the project's callers in 016_GUI and 004_DormeVio, not from the maker's code or documentation: only the
 // types and members the project uses. The tree list derives from the WinForms TreeView (first visible column's text per
-// node; a tree with cell drawing or styling draws each visible column's cell), the vertical grids from the PropertyGrid /
+// node, a column edited by a check box as the nodes' check boxes; a tree with cell drawing or styling draws each visible
+// column's cell), the vertical grids from the PropertyGrid /
 // a table of rows, the rich edit control from the RichTextBox.
 using System;
 using System.Collections;
@@ -203,9 +204,11 @@ namespace DevExpress.XtraTreeList
             return new TreeListHitInfo { Node = (h.Node as TreeNodeView)?.Node, Column = Columns.FirstOrDefault(c => c.Visible), HitInfoType = h.Node == null ? HitInfoType.Empty : HitInfoType.Cell, MousePoint = pt };
         }
 
+        TreeListColumn CheckColumn { get { return Columns.FirstOrDefault(c => c.Visible && c.ColumnEdit is RepositoryItemCheckEdit); } }
+
         internal string TextOf(TreeListNode node)
         {
-            var col = Columns.Where(c => c.Visible).OrderBy(c => c.VisibleIndex).FirstOrDefault();
+            var col = Columns.Where(c => c.Visible && c != CheckColumn).OrderBy(c => c.VisibleIndex).FirstOrDefault();
             return Convert.ToString(col == null ? (node.Values.Length > 0 ? node.Values[0] : null) : node.GetValue(col));
         }
 
@@ -284,6 +287,14 @@ namespace DevExpress.XtraTreeList
         {
             base.OnHandleCreated(e);
             if (CustomDrawNodeCell != null || NodeCellStyle != null) DrawMode = TreeViewDrawMode.OwnerDrawText;
+            if (CheckColumn != null) CheckBoxes = true;
+        }
+
+        protected override void OnAfterCheck(TreeViewEventArgs e)
+        {
+            base.OnAfterCheck(e);
+            var node = (e.Node as TreeNodeView)?.Node;
+            if (node != null && CheckColumn != null) node.SetValue(CheckColumn, e.Node.Checked);
         }
 
         internal void Sync(Action a) { syncing = true; try { a(); } finally { syncing = false; } }

@@ -451,8 +451,8 @@ namespace GUI.Charting
         }
 
         /// <summary>
-        /// A caption button: the instrument picker, the timeframe, indicator and drawing menus
-        /// under the button, the order panel; the others as their toolbar action.
+        /// A caption button: the instrument picker, the timeframe, indicator and drawing menus and
+        /// the object list under the button, the order panel; the others as their toolbar action.
         /// </summary>
         private void parent_FormCaptionButtonPressed(ADCaptionButton button)
         {
@@ -484,6 +484,9 @@ namespace GUI.Charting
                     break;
                 case ToolBarAction.Drawing:
                     StandardPrimitivesStrip.Show(under);
+                    break;
+                case ToolBarAction.ListOfObjects:
+                    (objectsList ?? (objectsList = new ObjectPropertiesPopup())).ShowPopup(this, under);
                     break;
                 case ToolBarAction.EnableTrade:
                     TradingStateChanged();

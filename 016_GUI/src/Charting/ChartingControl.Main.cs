@@ -39,6 +39,7 @@ namespace GUI.Charting
         public AdContextMenuStrip PrimitivesStrip;
         public AdContextMenuStrip StandardPrimitivesStrip;
         public AdContextMenuStrip PeriodsStrip;
+        private ObjectPropertiesPopup objectsList;
         protected Control DrawingBar;
         protected PrintDocument printDocument;
         protected ComboBoxEdit Portfolio;

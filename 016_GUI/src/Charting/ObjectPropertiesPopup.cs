@@ -82,7 +82,7 @@ namespace GUI.Charting
 
         public static bool FillObjectsObjects(ChartingControl chart, SortedList<int, List<object>> listOfAll)
         {
-            foreach (ChartEngines.AcPrimitive primitive in chart._chartEngine.AllPrimitives)
+            foreach (ChartEngines.AcPrimitive primitive in chart.GetAllPrimitives(null))
             {
                 if (primitive is ChartEngines.AcVerticalLine)
                     continue;
