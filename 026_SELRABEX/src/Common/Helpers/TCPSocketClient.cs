@@ -113,9 +113,10 @@ namespace SELRABEX.Common.Helpers
         // Закрытие соединения по ошибке на стороне клиента
         private void CloseIfConnectWithMessage(string message)
         {
+            // Disconnect may clear the client between the check and the close.
             if (_tcpClient != null)
             {
-                _tcpClient.Close();
+                _tcpClient?.Close();
                 _tcpClient = null;
             }
 
