@@ -499,8 +499,7 @@ namespace GUI
 						    }
 
 						    string filter = XmlConfig.ReadValue(ch, "Filter", "");
-							// Chart forms never take the saved filter.
-							if ((filter != "") && (formType != FormType.Chart))
+							if (filter != "")
 								bf.Filter = new Filter(filter);
 						    
 						    var quotes = bf.control as QuotesControl;

@@ -5,8 +5,11 @@ using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
 using Core;
+using Core.DataAggregation;
 using GUI;
+using GUI.Charting;
 using GUI.Services;
+using SELRABEX.Common.DataStructures;
 using SELRABEX.Common.Helpers;
 using Xunit;
 using Config = GUI.Config;
@@ -66,6 +69,28 @@ namespace DormeVio.Tests.GUI
             Assert.All(forms, f => Assert.True(f.Visible));
             Assert.True(first.IsDisposed && second.IsDisposed);
             Assert.Equal("first", AppConfig.Common.LastConfig);
+            Config.Instance.NewConfig();
+            AppConfig.Common.LastConfig = "";
+        }
+
+        // A chart of an instrument saved in a layout opens back from it with the instrument's bars.
+        [Fact]
+        public void A_chart_saved_in_a_layout_opens_back_with_its_bars()
+        {
+            const int idFi = 991390;
+            Config.Instance.NewConfig();
+            DataAggregator.Instance.SubscribeToAggregate(idFi, 5, DataPointsEnum.OHLCV);
+            for (int i = 0; i < 3; i++)
+                DataAggregator.Instance.AddTrade(new AllTradeEntity { IdFI = idFi, TradeTime = new DateTime(2024, 3, 4, 10, 0, 0).AddMinutes(i * 5), Price = 100 + i, Qty = 1, TradeNo = idFi * 100L + i });
+            BaseForm.BuildForm(FormType.Chart).Filter = new Filter(idFi);
+            Assert.True(Config.Instance.SaveAs("chart", Path.Combine(folder, "chart.cfg")));
+
+            Assert.True(Config.Instance.LoadConfig("chart", Path.Combine(folder, "chart.cfg")));
+            PageControl.Instance.SelectedPageIndex = MainForm.Instance.PageIndexToShow;
+
+            var chart = (ChartingControl)PageControl.Instance.SelectedPage.Forms.Single().control;
+            Assert.Equal(idFi, chart.GetMainSecurity());
+            Assert.Equal(3, chart.ChartEngine.PointsCount);
             Config.Instance.NewConfig();
             AppConfig.Common.LastConfig = "";
         }
