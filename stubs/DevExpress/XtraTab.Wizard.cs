@@ -210,6 +210,9 @@ namespace DevExpress.XtraTab
             var args = new TabPageChangingEventArgs(lastSelected, e.TabPage as XtraTabPage);
             SelectedPageChanging?.Invoke(this, args);
             e.Cancel = args.Cancel;
+            // Mono puts its old index back after a cancel: a page the handler selected is selected again once this is done.
+            var chosen = SelectedTabPage;
+            if (e.Cancel && chosen != null && chosen != e.TabPage) BeginInvoke((Action)(() => SelectedTab = chosen));
         }
 
         protected override void OnSelectedIndexChanged(EventArgs e)

@@ -131,6 +131,7 @@ namespace DevExpress.XtraTreeList
         void ISupportInitialize.BeginInit() { }
         void ISupportInitialize.EndInit() { }
         bool syncing; int unboundLoad;
+        internal int nextNodeId;
         public TreeList()
         {
             Columns = new TreeListColumnCollection(this);
@@ -345,13 +346,12 @@ namespace DevExpress.XtraTreeList.Nodes
 
     public class TreeListNode
     {
-        static int nextId;
         object[] values; bool visible = true;
         internal TreeListNode(TreeList tree, object[] values)
         {
             TreeList = tree;
             this.values = values ?? new object[0];
-            Id = nextId++;
+            Id = tree.nextNodeId++;
             View = new TreeNodeView(this);
             Nodes = new TreeListNodes(tree, this);
             View.Text = tree.TextOf(this);

@@ -173,6 +173,30 @@ namespace DormeVio.Tests.GUI
             Assert.Contains(shown.ItemLinks.Cast<DevExpress.XtraBars.BarItemLink>(), l => l.Item.Caption == "Загрузить");
         }
 
+        // The blank tab right of ПРАВИЛО 1 adds ПРАВИЛО 2 and selects it (ПРАВИЛО 1 stayed selected, so the
+        // next condition and action went into rule 1).
+        [Fact]
+        public void Blank_rule_tab_adds_a_second_rule_and_selects_it()
+        {
+            var unused = global::GUI.Charting.ChartManager.Instance;
+            string selected = null;
+            using (var editor = new global::GUI.MAT.StrategyEditor())
+            {
+                editor.Shown += (s, e) =>
+                {
+                    var tabs = Field<DevExpress.XtraTab.XtraTabControl>(editor, "tcConditions");
+                    var handle = tabs.Handle;
+                    tabs.SelectedTabPage = Field<DevExpress.XtraTab.XtraTabPage>(editor, "tpNew");
+                    Application.DoEvents();
+                    selected = tabs.SelectedTabPage.Text;
+                    editor.Close();
+                };
+                editor.Run(null, null, true);
+            }
+
+            Assert.Equal("ПРАВИЛО 2", selected);
+        }
+
         // Оптимизировать's report: a right click on its chart asks for the window menu, whose Настройки shows the report's pages.
         [Fact]
         public void Optimization_report_opens_the_window_menu_on_its_chart()
@@ -313,6 +337,23 @@ namespace DormeVio.Tests.GUI
             }
 
             Assert.True(item.IsCompiled);
+        }
+
+        // Параметры of two robots in one session: each shows the report type under Метод расчета (the stand-in
+        // tree numbered its nodes across all trees, so a later one hung the designer's rows of node 2 at its root).
+        [Fact]
+        public void Second_robots_parameters_show_each_section_under_its_heading()
+        {
+            var unused = global::GUI.Charting.ChartManager.Instance;
+            var robot = new MTSWorkerTesting(Guid.NewGuid(), new MTSItem(new global::GUI.TorlafenScriptStrategy("Sections", global::GUI.ScriptLibrary.GenerateMTS(out _), null), null, null, ScriptsManager.Instance));
+            for (int i = 0; i < 2; i++)
+                using (var parameters = new global::GUI.MAT.MTSParameters())
+                {
+                    parameters.SetMTS(robot, robot, true);
+                    var tree = parameters.Controls.Find("tlParameters", true).Cast<DevExpress.XtraTreeList.TreeList>().Single();
+                    var section = tree.Nodes.Single(n => Equals(n.GetValue(0), "Метод расчета"));
+                    Assert.Equal("Метод расчета отчета и учетной цены", section.FirstNode?.GetValue(0));
+                }
         }
 
         // The list a look-up box opens: the context menu its first message goes to.
