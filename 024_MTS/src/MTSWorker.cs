@@ -712,6 +712,9 @@ namespace MTS
             {
                 this.newBars = newBars;
                 LastActivity = after;
+                // the strategy runs only while the robot works or closes (as the adviser's script)
+                if (StateOfWork != WorkingStates.RobotStarted && StateOfWork != WorkingStates.FinishOrdersForEndStoping)
+                    return;
                 Strategy.Execute(Points, newBars, GetLastClosePoints());
                 SaveGlobalVars();
             }
@@ -841,10 +844,13 @@ namespace MTS
 
         /// <summary>
         /// A fill moves the position: the saved robot keeps it (a restart restores what it holds).
+        /// A closing robot that is flat after it stops.
         /// </summary>
         private void SignalProcessor_CurrentStateChanged(enumOperationState operationState, SignalPoint signal, DateTime time, double price, int size)
         {
             stateProcessor.UpdateStateAndSignal(operationState, signal, time, price, size);
+            if (StateOfWork == WorkingStates.FinishOrdersForEndStoping && CurrentPosition == 0)
+                Stop(false);
             CurrentStateChangedPostAction(signal);
             if (!IsTest)
                 MtsObjectsFactory.Instance.GetWorkerSaver().UpdateWorker(this);

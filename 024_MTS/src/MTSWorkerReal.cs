@@ -61,13 +61,16 @@ namespace MTS
 
         /// <summary>
         /// Creates the exchange order for the signal, marked with the robot id; null when the
-        /// order can't be made (the signal then stays unsent).
+        /// order can't be made (the signal then stays unsent). The signal's shares go out as
+        /// whole lots (fewer than a lot make no order); the robot's own order keeps shares, as
+        /// the fills come.
         /// </summary>
         public override ISignalOrderPair GetSignalOrderPair(SignalPoint signalPoint, OrderDirection orderDirection, OrderType ordType, LifeTime lifeTime)
         {
             var prices = new[] { signalPoint.OrderPrice };
-            ClientOrderEntity clientOrder = orderManager.TryCreateOrder(ordType, orderDirection, TradingSecurity.IdFI, IdSubAccount,
-                signalPoint.OperationSize, prices, true, lifeTime);
+            int lots = signalPoint.OperationSize / Math.Max(1, TradingSecurity.LotSize);
+            ClientOrderEntity clientOrder = lots == 0 ? null : orderManager.TryCreateOrder(ordType, orderDirection, TradingSecurity.IdFI, IdSubAccount,
+                lots, prices, true, lifeTime);
             if (clientOrder == null)
             {
                 Log($"Не удалось создать заявку по сигналу {signalPoint.SignalID}", RobotMessageCategory.Error, RobotMessageInitiator.ServerComponent);
@@ -81,8 +84,8 @@ namespace MTS
                 IdOrderType = clientOrder.IdOrderType,
                 BuySell = clientOrder.BuySell,
                 Price = clientOrder.LimitPrice,
-                Quantity = (int)clientOrder.Quantity,
-                Rest = (int)clientOrder.Quantity,
+                Quantity = signalPoint.OperationSize,
+                Rest = signalPoint.OperationSize,
                 ClientNumStrategy = MTSID
             };
             return new SignalOrderPairWorking(signalPoint, order, clientOrder);

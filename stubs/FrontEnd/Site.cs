@@ -15,16 +15,18 @@ namespace FrontEnd
         private const string SiteStrategy = "Momentum";
         private const int SitePeriod = 10;
         private const int SiteCapital = 100000;
+        // a lot of SBER and GAZP (the robot's limits and orders are whole lots)
+        private const int SiteLimit = 10;
 
         /// <summary>
-        /// Long while the close is above the close Period bars before, flat below it.
+        /// Long (up to the limit) while the close is above the close Period bars before, flat below it.
         /// </summary>
         private static readonly string SiteScript =
             "/**\nОписание: Моментум: в лонге, пока цена выше цены Period баров назад\n**/\n" +
             "function Initialize()\n{\n\tStrategyName = \"" + SiteStrategy + "\";\n\tAddInput(\"Input1\", Inputs.Candle, 1);\n" +
-            "\tAddParameter(\"Period\", " + SitePeriod + ", 1);\n\tLongLimit = 1;\n\tShortLimit = 0;\n}\n" +
-            "function OnUpdate()\n{\n\tif (CurrentPosition() == 0 && Close(0) > Close((int)Period))\n\t\tEnterLong(1);\n" +
-            "\telse if (CurrentPosition() > 0 && Close(0) < Close((int)Period))\n\t\tCloseLong(1);\n}\n";
+            "\tAddParameter(\"Period\", " + SitePeriod + ", 1);\n\tLongLimit = " + SiteLimit + ";\n\tShortLimit = 0;\n}\n" +
+            "function OnUpdate()\n{\n\tif (CurrentPosition() == 0 && Close(0) > Close((int)Period))\n\t\tEnterLong();\n" +
+            "\telse if (CurrentPosition() > 0 && Close(0) < Close((int)Period))\n\t\tCloseLong();\n}\n";
 
         private static TorlafenScriptEntity SiteScriptEntity()
         {
@@ -72,7 +74,7 @@ namespace FrontEnd
                     AlgorithmName = SiteStrategy, AlgorithmHash = ScriptCompiler.GetHashString(SiteScript), Parameters = "Period=" + SitePeriod,
                     Inputs = new List<RobotInputDto> { new RobotInputDto { Name = "Input1", FinInstrument = new BaseDto(instrument.IdFi, instrument.Symbol), TimeFrame = new BaseDto(1, "1 мин") } },
                     DateStart = instrument.Bars.First().DateTime.Date, DateEnd = DateTime.Today, TestDateStart = instrument.Bars.First().DateTime.Date, TestDateEnd = DateTime.Today,
-                    LongLimit = 1, ShortLimit = 0, StartCapital = SiteCapital,
+                    LongLimit = SiteLimit, ShortLimit = 0, StartCapital = SiteCapital,
                 };
                 var last = equity.Count > 0 ? equity[equity.Count - 1] : SiteCapital;
                 yield return new ReadyRobotEntity

@@ -399,6 +399,80 @@ namespace DormeVio.Tests.MTS
             Assert.Equal(99, buy.LimitPrice, 6);
         }
 
+        // A real robot's entry of 10 shares on a lot of 10 goes to the server as 1 lot, and its fill
+        // of 10 shares brings 10 (it sent 10 lots, 100 shares).
+        [Fact]
+        public void Real_robot_order_for_a_signal_in_shares_goes_out_in_lots()
+        {
+            var orders = new OrderMaker();
+            var robot = new MTSWorkerReal(global::MTS.WorkerHelper.WorkerConstructorParams.Empty, orders, RunTest()) { MTSID = new Random().Next(1000, 1000000), IdSubAccount = 11, MaxLong = 10 };
+            robot.TradingSecurity.LotSize = 10;
+            robot.InitFromDeserialize(0, 0, 0, 1, -1, 11);
+
+            robot.ProcessSignal(DateTime.Now, 99, AvailableActions.EnterLongLimit, 10);
+
+            Assert.Equal(1, Assert.Single(orders.Sent).Quantity);
+            Fill(robot, orders.Sent[0], 10);
+            Assert.True(global::DormeVio.Tests.GUI.SignedInTerminal.WaitFor(() => robot.CurrentPosition == 10), "position " + robot.CurrentPosition);
+        }
+
+        // A stop rule with the close (Закрыть открытую) on a robot holding 1: its close, once filled,
+        // leaves it flat and Остановлено (it stayed Закрытие).
+        [Fact]
+        public void Stop_rule_with_the_close_stops_the_robot_after_the_fill()
+        {
+            var orders = new OrderMaker();
+            var robot = new MTSWorkerReal(global::MTS.WorkerHelper.WorkerConstructorParams.Empty, orders, RunTest()) { MTSID = new Random().Next(1000, 1000000), IdSubAccount = 11 };
+            robot.InitFromDeserialize(0, 0, 0, 1, -1, 11);
+            robot.ProcessSignal(DateTime.Now, 99, AvailableActions.EnterLongLimit, 1);
+            Fill(robot, orders.Sent[0], 1);
+            Assert.True(global::DormeVio.Tests.GUI.SignedInTerminal.WaitFor(() => robot.CurrentPosition == 1), "no entry");
+
+            robot.StopByRule(new StopRuleAction("По просадке", true, "просадка"));
+            Assert.True(global::DormeVio.Tests.GUI.SignedInTerminal.WaitFor(() => orders.Sent.Count == 2), "no close");
+            Fill(robot, orders.Sent[1], 1);
+
+            Assert.True(global::DormeVio.Tests.GUI.SignedInTerminal.WaitFor(() => robot.CurrentPosition == 0 && robot.StateOfWork == WorkingStates.Stopped), "state " + robot.StateOfWork);
+        }
+
+        // A stopped robot's strategy sends nothing on a new bar that closes up (it went on trading).
+        [Fact]
+        public void Stopped_robot_sends_nothing_on_a_new_bar()
+        {
+            var orders = new OrderMaker();
+            var tester = NewWorker(Source, 1, 1, IdFi + 4);
+            var template = new Template(tester.Item) { TradingSecurity = tester.TradingSecurity, LimitType = LimitsControl.ByQuantity, MaxLong = 1 };
+            var quote = new FinInfoEntity { IdFI = IdFi + 4, Bid = 100.99, Ask = 101, Last = 101 };
+            Action<int, double> trade = (minute, price) => global::Core.DataAggregation.DataAggregator.Instance.AddTrade(new AllTradeEntity { IdFI = IdFi + 4,
+                TradeTime = DateTime.Now.AddMinutes(minute), Price = price, Qty = 1, TradeNo = minute + 31, BuySell = OrderDirection.Buy });
+            var robot = new MTSWorkerReal(global::MTS.WorkerHelper.WorkerConstructorParams.Empty, orders, template) { MTSID = new Random().Next(1000, 1000000), IdSubAccount = 11 };
+            robot.InitFromDeserialize(0, 0, 0, 1, -1, 11);
+            robot.InitParameters();
+            MTSManager.Instance.AddWorker(robot, false);
+            try
+            {
+                // falling bars: no entry at the start
+                trade(0, 102);
+                trade(1, 101);
+                trade(2, 100);
+                robot.StartWorkingThread();
+                Assert.True(global::DormeVio.Tests.GUI.SignedInTerminal.WaitFor(() => robot.QuotesUpdated(quote) && robot.LastActivity != default(DateTime)), "no run");
+                robot.Stop();
+                var ran = robot.LastActivity;
+
+                trade(3, 110);
+                trade(4, 111);
+                Assert.True(global::DormeVio.Tests.GUI.SignedInTerminal.WaitFor(() => robot.QuotesUpdated(quote) && robot.LastActivity != ran), "no new bar");
+                // the bar's run is over
+                lock (robot.UpdateLocker) { }
+                Assert.Empty(orders.Sent);
+            }
+            finally
+            {
+                MTSManager.Instance.KillWorker(robot);
+            }
+        }
+
         // Two real robots of one strategy each send a limit buy; restored from their records as a
         // restart restores them, each has its own order back, and its fill while the terminal was
         // closed (the sign-in's order and trade) moves its position, though its strategy signalled
@@ -556,6 +630,18 @@ namespace DormeVio.Tests.MTS
             public void SetParamsAddToTemplates(MTSWorker mts, Dictionary<string, double> paramValues = null, List<AdsInput> input = null) { }
             public void RemoveTemplateByName(string templateName) { }
             public void CancelOptimization(IMTSDriver driver) { }
+        }
+
+        private static int fills = 2000000;
+
+        // The server's fill of a sent order: its update (in lots) and its trade (in shares).
+        private static void Fill(MTSWorker robot, ClientOrderEntity sent, int shares)
+        {
+            var number = System.Threading.Interlocked.Increment(ref fills);
+            robot.UpdateOrders(new[] { new OrderEntityEx { ClientNumEDocument = sent.ClientNumEDocument, NumEDocument = number, ClientNumStrategy = robot.MTSID, IdOrderType = sent.IdOrderType,
+                BuySell = sent.BuySell, Quantity = sent.Quantity, Rest = 0, IdOrderStatus = OrderStatus.Filled } });
+            robot.ProcessOperations(new List<OperationEntityClient> { new OperationEntityClient { NumEDocument = number, ExtOperNo = number, IdOperation = 1,
+                Quantity = shares, Price = 99, BuySell = sent.BuySell, TimeOperation = DateTime.Now } });
         }
 
         private sealed class OrderMaker : IOrderManager
