@@ -307,7 +307,7 @@ namespace MTS
         }
 
         /// <summary>
-        /// Values come in the order of Parameters.
+        /// Values come in the order of Parameters; a robot saves them.
         /// </summary>
         public void SetParameters(List<double> parameters)
         {
@@ -317,6 +317,8 @@ namespace MTS
             }
 
             ResetParameters();
+            if (!IsTest)
+                MtsObjectsFactory.Instance.GetWorkerSaver().UpdateWorkerParameters(this);
         }
 
         /// <summary>
@@ -455,6 +457,8 @@ namespace MTS
             MinShort = shortLimit;
             OrderSlippage = slippage;
             StrategyPseudonym = pseudonym;
+            if (!IsTest)
+                MtsObjectsFactory.Instance.GetWorkerSaver().UpdateWorkerLimitParameters(this);
         }
 
         public ReportType ReportType
@@ -464,12 +468,14 @@ namespace MTS
         }
 
         /// <summary>
-        /// Changes the pairing of trades and rebuilds the current report with it.
+        /// Changes the pairing of trades and rebuilds the current report with it; a robot saves it.
         /// </summary>
         public void ChangeReportTypeAndRecalc(ReportType reportType)
         {
             this.reportType = reportType;
             reportProcessor.RebuildCurrentReport();
+            if (!IsTest)
+                MtsObjectsFactory.Instance.GetWorkerSaver().UpdateWorkerReportType(this);
         }
 
         public virtual IParametersOfMTS GetParametersOfMTS()
@@ -494,6 +500,8 @@ namespace MTS
         public void SetStopRules(StopRulesList stopRules)
         {
             this.stopRules = stopRules ?? new StopRulesList(new List<IStopRule>());
+            if (!IsTest)
+                MtsObjectsFactory.Instance.GetWorkerSaver().UpdateWorkerStopRules(this);
         }
 
         public string GetStopRulesSerialized()
@@ -509,6 +517,8 @@ namespace MTS
         public void SetTimeManagementList(TimeManagementRulesList timeManagementList, bool init = false)
         {
             this.timeManagementList = timeManagementList ?? new TimeManagementRulesList(new List<ITimeManagementRule>());
+            if (!init && !IsTest)
+                MtsObjectsFactory.Instance.GetWorkerSaver().UpdateWorkerTimePeriods(this);
         }
 
         public string GetTimeManagementListSerialized()
@@ -601,6 +611,9 @@ namespace MTS
 
                 _stateOfWork = value;
                 StateChanged?.Invoke(this);
+                // a robot comes back from a restart in the state it was left in
+                if (!IsTest)
+                    MtsObjectsFactory.Instance.GetWorkerSaver().UpdateWorkerStateOfWork(this);
             }
         }
 

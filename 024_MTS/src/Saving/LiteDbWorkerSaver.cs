@@ -11,9 +11,10 @@ using LiteDB;
 namespace MTS.Saving
 {
     /// <summary>
-    /// Persists robots and their global variables in one LiteDB file; every database touch in an
-    /// instance is serialized through dbLocker, and each operation opens and disposes its own
-    /// connection.
+    /// Persists robots and their global variables in one LiteDB file; every database touch of all
+    /// instances (each GetWorkerSaver is one: a robot's fill and its state change save side by side,
+    /// each reading and writing back the whole record) is serialized through dbLocker, and each
+    /// operation opens and disposes its own connection.
     /// </summary>
     public class LiteDbWorkerSaver : IWorkerSaver, IBaseSaver<IWorkerSaver>
     {
@@ -90,7 +91,7 @@ namespace MTS.Saving
         #endregion
 
         // Блокировка при операциях с БД
-        private object dbLocker = new object();
+        private static object dbLocker = new object();
 
         private ILogger logger;
 
@@ -763,7 +764,7 @@ namespace MTS.Saving
                     }
                 }
                 #endregion
-            }, string.Format("Не удалось обновить предельную позицию советника/робота {0}", worker.StrategyName), worker.MTSID);
+            }, string.Format("Не удалось обновить состояние советника/робота {0}", worker.StrategyName), worker.MTSID);
         }
 
         /// <summary>

@@ -206,6 +206,35 @@ namespace DormeVio.Tests.MTS
                 () => saver.GetAllWorkers().Single(w => w.MTSID == robot.MTSID).CurrentPosition == 1));
         }
 
+        // A stopped robot comes back stopped from the saved robots (its state was not saved: it came
+        // back working and traded again).
+        [Fact]
+        public void Stopped_robot_is_back_stopped_after_a_restart()
+        {
+            var saver = MtsObjectsFactory.Instance.GetWorkerSaver();
+            var robot = new MTSWorkerReal(global::MTS.WorkerHelper.WorkerConstructorParams.Empty, new OrderMaker(), RunTest()) { MTSID = new Random().Next(1000, 1000000) };
+            saver.AddWorker(robot);
+
+            robot.Stop();
+
+            Assert.True(global::DormeVio.Tests.GUI.SignedInTerminal.WaitFor(
+                () => saver.GetAllWorkers().Single(w => w.MTSID == robot.MTSID).StateOfWork == WorkingStates.Stopped));
+        }
+
+        // Параметры > Редактировать of a robot's report type: the saved robot holds the type chosen.
+        [Fact]
+        public void Report_type_chosen_in_a_robots_parameters_is_saved()
+        {
+            var saver = MtsObjectsFactory.Instance.GetWorkerSaver();
+            var robot = new MTSWorkerReal(global::MTS.WorkerHelper.WorkerConstructorParams.Empty, new OrderMaker(), RunTest()) { MTSID = new Random().Next(1000, 1000000), ReportType = ReportType.NotSpecified };
+            saver.AddWorker(robot);
+
+            robot.ChangeReportTypeAndRecalc(ReportType.Fifo);
+
+            Assert.True(global::DormeVio.Tests.GUI.SignedInTerminal.WaitFor(
+                () => saver.GetAllWorkers().Single(w => w.MTSID == robot.MTSID).ReportType == ReportType.Fifo));
+        }
+
         // The report window opened before the test shows the summary figures its trades give
         // (a win of 3 and a loss of 1: profit factor 3, period from the first entry).
         [Fact]
