@@ -74,7 +74,10 @@ namespace GUI.MAT
                 if (properties.RunChange(BaseForm, worker) != DialogResult.OK)
                     return;
             }
-            MtsObjectsFactory.Instance.GetWorkerSaver().UpdateWorker(worker);
+            var saver = MtsObjectsFactory.Instance.GetWorkerSaver();
+            saver.UpdateWorker(worker);
+            saver.UpdateWorkerLimitParameters(worker);
+            saver.UpdateWorkerReportType(worker);
             UpdateCaption();
             UpdateData(true);
         }

@@ -198,7 +198,12 @@ namespace GUI.MAT
             using (var properties = new StrategyProperties(new StartPositionCounter(new PositionDataAccess())))
             {
                 if (properties.RunChange(BaseForm, worker) == DialogResult.OK)
-                    MtsObjectsFactory.Instance.GetWorkerSaver().UpdateWorker(worker);
+                {
+                    var saver = MtsObjectsFactory.Instance.GetWorkerSaver();
+                    saver.UpdateWorker(worker);
+                    saver.UpdateWorkerLimitParameters(worker);
+                    saver.UpdateWorkerReportType(worker);
+                }
             }
         }
 
