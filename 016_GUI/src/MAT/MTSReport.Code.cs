@@ -78,6 +78,7 @@ namespace GUI.MAT
             saver.UpdateWorker(worker);
             saver.UpdateWorkerLimitParameters(worker);
             saver.UpdateWorkerReportType(worker);
+            ParametersWindow.SetMTS(mtsParams, workerReport, true);
             UpdateCaption();
             UpdateData(true);
         }

@@ -450,8 +450,10 @@ namespace GUI.MAT
                 optimization = this.GetParametersForOptimization();
             }
 
-            // The instrument subscription is dropped whatever the dialog result.
-            MTSManager.Instance.UnsubscribeFi(mts, this.positionCounter.Idfi);
+            // The instrument subscription is dropped whatever the dialog result, except for the
+            // live robot being edited: it goes on getting its quotes.
+            if (mode != enumStrategyEditorMode.Change)
+                MTSManager.Instance.UnsubscribeFi(mts, this.positionCounter.Idfi);
             this._mts = null;
             return result;
         }

@@ -502,6 +502,50 @@ namespace DormeVio.Tests.MTS
             }
         }
 
+        // A working robot whose Редактировать робота wizard ends (Сохранить or Отмена) still gets its
+        // instrument's quotes and enters at its next up bar (the wizard's end took it off its quotes,
+        // and it never traded again).
+        [Theory]
+        [InlineData(System.Windows.Forms.DialogResult.OK, IdFi + 5)]
+        [InlineData(System.Windows.Forms.DialogResult.Cancel, IdFi + 6)]
+        public void Edited_robot_gets_its_quotes_and_enters_at_its_next_signal(System.Windows.Forms.DialogResult end, int idFi)
+        {
+            var orders = new OrderMaker();
+            var tester = NewWorker(Source, 1, 1, idFi);
+            var template = new Template(tester.Item) { TradingSecurity = tester.TradingSecurity, LimitType = LimitsControl.ByQuantity, MaxLong = 1 };
+            var onQuote = (Action<FinInfoEntity, DateTime>)typeof(global::Core.ConnectionManager).GetField("OnQuote", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(global::Core.ConnectionManager.Instance);
+            Func<bool> quote = () => { onQuote(new FinInfoEntity { IdFI = idFi, Bid = 100.99, Ask = 101, Last = 101 }, DateTime.Now); return true; };
+            Action<int, double> trade = (minute, price) => global::Core.DataAggregation.DataAggregator.Instance.AddTrade(new AllTradeEntity { IdFI = idFi,
+                TradeTime = DateTime.Now.AddMinutes(minute), Price = price, Qty = 1, TradeNo = minute + 41, BuySell = OrderDirection.Buy });
+            var robot = new MTSWorkerReal(global::MTS.WorkerHelper.WorkerConstructorParams.Empty, orders, template) { MTSID = new Random().Next(1000, 1000000), IdSubAccount = 11 };
+            robot.InitFromDeserialize(0, 0, 0, 1, -1, 11);
+            robot.InitParameters();
+            MTSManager.Instance.AddWorker(robot, false);
+            try
+            {
+                // falling bars: no entry at the start
+                trade(0, 102);
+                trade(1, 101);
+                trade(2, 100);
+                robot.StartWorkingThread();
+                Assert.True(global::DormeVio.Tests.GUI.SignedInTerminal.WaitFor(() => quote() && robot.LastActivity != default(DateTime)), "no run");
+                using (var properties = new global::GUI.MAT.StrategyProperties(new StartPositionCounter(new PositionDataAccess())))
+                {
+                    properties.Shown += (s, e) => properties.DialogResult = end;
+                    Assert.Equal(end, properties.RunChange(null, robot));
+                }
+
+                trade(3, 110);
+                trade(4, 111);
+                Assert.True(global::DormeVio.Tests.GUI.SignedInTerminal.WaitFor(() => quote() && orders.Sent.Count == 1), "no entry");
+                Assert.Equal(OrderDirection.Buy, orders.Sent[0].BuySell);
+            }
+            finally
+            {
+                MTSManager.Instance.KillWorker(robot);
+            }
+        }
+
         // Two real robots of one strategy each send a limit buy; restored from their records as a
         // restart restores them, each has its own order back, and its fill while the terminal was
         // closed (the sign-in's order and trade) moves its position, though its strategy signalled
