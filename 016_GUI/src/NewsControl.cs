@@ -177,7 +177,7 @@ namespace GUI
 				this.gridView.BeginUpdate();
 				try
 				{
-					foreach (NewsRecord record in this.newsList)
+					foreach (NewsRecord record in new List<NewsRecord>(this.newsList))
 					{
 						// Only rows still missing a source description are looked up, so a
 						// repeated table load leaves filled rows alone.

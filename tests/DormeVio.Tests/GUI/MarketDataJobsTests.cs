@@ -268,6 +268,29 @@ namespace DormeVio.Tests.GUI
             }
         }
 
+        // A news window holding rows before the news flows came (as one restored from a layout
+        // before sign-in) gets every row's source when the NewsFlow table loads.
+        [Fact]
+        public void News_rows_get_their_source_when_the_news_flows_load()
+        {
+            NewsFlowEntity flow;
+            Assert.True(DataStorageShared.NewsFlows.TryRemove(1, out flow), "no news flow");
+            System.Collections.IList rows;
+            try
+            {
+                rows = (System.Collections.IList)new global::GUI.NewsControl(new BaseForm()).GridControl.DataSource;
+                Assert.True(WaitFor(() => rows.Count >= 3), "no headlines in the window");
+            }
+            finally
+            {
+                DataStorageShared.NewsFlows[1] = flow;
+            }
+            Func<bool> allSourced = () => rows.Cast<object>().All(r => r.GetType().GetProperty("DescNewsFlow").GetValue(r) != null);
+            Assert.False(allSourced(), "the rows had their source already");
+            global::Core.ADCore.Instance.NotifyOnTableLoaded(EntityType.NewsFlow);
+            Assert.True(SignedInTerminal.WaitFor(allSourced), "a row without its source");
+        }
+
         // News that come after the first load pop up, each in its own window with its news id and
         // headline, the second stacked above the first at the bottom right.
         [Fact]
