@@ -464,34 +464,53 @@ namespace DormeVio.Tests.MTS
             Assert.True(global::DormeVio.Tests.GUI.SignedInTerminal.WaitFor(() => robot.CurrentPosition == 0 && robot.StateOfWork == WorkingStates.Stopped), "state " + robot.StateOfWork);
         }
 
-        // A stopped robot's strategy sends nothing on a new bar that closes up (it went on trading).
-        [Fact]
-        public void Stopped_robot_sends_nothing_on_a_new_bar()
+        // A working real robot of Source (one lot long at most) on its own instrument, run once on
+        // falling bars, so it holds nothing: trade(minute, price) is a market trade of it, quote()
+        // sends its quote through the connection, as the terminal gets it.
+        private MTSWorkerReal StartLiveRobot(OrderMaker orders, int idFi, out Action<int, double> trade, out Func<bool> quote)
         {
-            var orders = new OrderMaker();
-            var tester = NewWorker(Source, 1, 1, IdFi + 4);
+            var tester = NewWorker(Source, 1, 1, idFi);
             var template = new Template(tester.Item) { TradingSecurity = tester.TradingSecurity, LimitType = LimitsControl.ByQuantity, MaxLong = 1 };
-            var quote = new FinInfoEntity { IdFI = IdFi + 4, Bid = 100.99, Ask = 101, Last = 101 };
-            Action<int, double> trade = (minute, price) => global::Core.DataAggregation.DataAggregator.Instance.AddTrade(new AllTradeEntity { IdFI = IdFi + 4,
-                TradeTime = DateTime.Now.AddMinutes(minute), Price = price, Qty = 1, TradeNo = minute + 31, BuySell = OrderDirection.Buy });
+            var onQuote = (Action<FinInfoEntity, DateTime>)typeof(global::Core.ConnectionManager).GetField("OnQuote", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(global::Core.ConnectionManager.Instance);
+            Func<bool> sendQuote = () => { onQuote(new FinInfoEntity { IdFI = idFi, Bid = 100.99, Ask = 101, Last = 101 }, DateTime.Now); return true; };
+            Action<int, double> addTrade = (minute, price) => global::Core.DataAggregation.DataAggregator.Instance.AddTrade(new AllTradeEntity { IdFI = idFi,
+                TradeTime = DateTime.Now.AddMinutes(minute), Price = price, Qty = 1, TradeNo = idFi * 100L + minute, BuySell = OrderDirection.Buy });
+            trade = addTrade;
+            quote = sendQuote;
             var robot = new MTSWorkerReal(global::MTS.WorkerHelper.WorkerConstructorParams.Empty, orders, template) { MTSID = new Random().Next(1000, 1000000), IdSubAccount = 11 };
             robot.InitFromDeserialize(0, 0, 0, 1, -1, 11);
             robot.InitParameters();
             MTSManager.Instance.AddWorker(robot, false);
             try
             {
-                // falling bars: no entry at the start
-                trade(0, 102);
-                trade(1, 101);
-                trade(2, 100);
+                addTrade(0, 102);
+                addTrade(1, 101);
+                addTrade(2, 100);
                 robot.StartWorkingThread();
-                Assert.True(global::DormeVio.Tests.GUI.SignedInTerminal.WaitFor(() => robot.QuotesUpdated(quote) && robot.LastActivity != default(DateTime)), "no run");
+                Assert.True(global::DormeVio.Tests.GUI.SignedInTerminal.WaitFor(() => sendQuote() && robot.LastActivity != default(DateTime)), "no run");
+                return robot;
+            }
+            catch
+            {
+                MTSManager.Instance.KillWorker(robot);
+                throw;
+            }
+        }
+
+        // A stopped robot's strategy sends nothing on a new bar that closes up (it went on trading).
+        [Fact]
+        public void Stopped_robot_sends_nothing_on_a_new_bar()
+        {
+            var orders = new OrderMaker();
+            var robot = StartLiveRobot(orders, IdFi + 4, out Action<int, double> trade, out Func<bool> quote);
+            try
+            {
                 robot.Stop();
                 var ran = robot.LastActivity;
 
                 trade(3, 110);
                 trade(4, 111);
-                Assert.True(global::DormeVio.Tests.GUI.SignedInTerminal.WaitFor(() => robot.QuotesUpdated(quote) && robot.LastActivity != ran), "no new bar");
+                Assert.True(global::DormeVio.Tests.GUI.SignedInTerminal.WaitFor(() => quote() && robot.LastActivity != ran), "no new bar");
                 // the bar's run is over
                 lock (robot.UpdateLocker) { }
                 Assert.Empty(orders.Sent);
@@ -511,24 +530,9 @@ namespace DormeVio.Tests.MTS
         public void Edited_robot_gets_its_quotes_and_enters_at_its_next_signal(System.Windows.Forms.DialogResult end, int idFi)
         {
             var orders = new OrderMaker();
-            var tester = NewWorker(Source, 1, 1, idFi);
-            var template = new Template(tester.Item) { TradingSecurity = tester.TradingSecurity, LimitType = LimitsControl.ByQuantity, MaxLong = 1 };
-            var onQuote = (Action<FinInfoEntity, DateTime>)typeof(global::Core.ConnectionManager).GetField("OnQuote", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(global::Core.ConnectionManager.Instance);
-            Func<bool> quote = () => { onQuote(new FinInfoEntity { IdFI = idFi, Bid = 100.99, Ask = 101, Last = 101 }, DateTime.Now); return true; };
-            Action<int, double> trade = (minute, price) => global::Core.DataAggregation.DataAggregator.Instance.AddTrade(new AllTradeEntity { IdFI = idFi,
-                TradeTime = DateTime.Now.AddMinutes(minute), Price = price, Qty = 1, TradeNo = minute + 41, BuySell = OrderDirection.Buy });
-            var robot = new MTSWorkerReal(global::MTS.WorkerHelper.WorkerConstructorParams.Empty, orders, template) { MTSID = new Random().Next(1000, 1000000), IdSubAccount = 11 };
-            robot.InitFromDeserialize(0, 0, 0, 1, -1, 11);
-            robot.InitParameters();
-            MTSManager.Instance.AddWorker(robot, false);
+            var robot = StartLiveRobot(orders, idFi, out Action<int, double> trade, out Func<bool> quote);
             try
             {
-                // falling bars: no entry at the start
-                trade(0, 102);
-                trade(1, 101);
-                trade(2, 100);
-                robot.StartWorkingThread();
-                Assert.True(global::DormeVio.Tests.GUI.SignedInTerminal.WaitFor(() => quote() && robot.LastActivity != default(DateTime)), "no run");
                 using (var properties = new global::GUI.MAT.StrategyProperties(new StartPositionCounter(new PositionDataAccess())))
                 {
                     properties.Shown += (s, e) => properties.DialogResult = end;
