@@ -446,10 +446,13 @@ namespace DormeVio.Tests.MTS
         }
 
         // A stop rule with the close (Закрыть открытую) on a robot holding 1: its close, once filled,
-        // leaves it flat and Остановлено (it stayed Закрытие).
+        // leaves it flat and Остановлено (it stayed Закрытие). Signed in, with the server time known
+        // (its first heartbeat reply comes soon after), as the close is dated by it.
         [Fact]
         public void Stop_rule_with_the_close_stops_the_robot_after_the_fill()
         {
+            using var terminal = new global::DormeVio.Tests.GUI.SignedInTerminal();
+            Assert.True(global::DormeVio.Tests.GUI.SignedInTerminal.WaitFor(() => global::Core.ConnectionManager.Instance.GetServerTime() != default(DateTime)), "no server time");
             var orders = new OrderMaker();
             var robot = new MTSWorkerReal(global::MTS.WorkerHelper.WorkerConstructorParams.Empty, orders, RunTest()) { MTSID = new Random().Next(1000, 1000000), IdSubAccount = 11 };
             robot.InitFromDeserialize(0, 0, 0, 1, -1, 11);
