@@ -557,7 +557,7 @@ namespace DevExpress.XtraBars
         void ISupportInitialize.EndInit() { }
         void IDXDropDownControl.Show(IDXMenuManager manager, Control control, Point pos) { ShowPopup(control.PointToScreen(pos)); }
 
-        ToolStripDropDown dropDown; XtraEditors.Controls.BorderStyles borderStyle;
+        ToolStripDropDown dropDown; ToolStripControlHost host; XtraEditors.Controls.BorderStyles borderStyle;
         public PopupControlContainer()
         {
             Visible = false;
@@ -585,7 +585,7 @@ namespace DevExpress.XtraBars
             Visible = true;
             // the drop-down shows the container from its corner (Mono's host keeps the designer's place in the form)
             Location = Point.Empty;
-            var host = new ToolStripControlHost(this) { Margin = Padding.Empty, Padding = Padding.Empty, AutoSize = false, Size = Size };
+            host = new ToolStripControlHost(this) { Margin = Padding.Empty, Padding = Padding.Empty, AutoSize = false, Size = Size };
             dropDown = new ToolStripDropDown { Padding = Padding.Empty, AutoClose = CloseOnOuterMouseClick || CloseOnLostFocus };
             dropDown.Items.Add(host);
             var shown = dropDown;
@@ -600,6 +600,21 @@ namespace DevExpress.XtraBars
         }
 
         protected virtual void OnPopup() { Popup?.Invoke(this, EventArgs.Empty); }
+
+        // An AutoSize container grows to its contents while it is shown (shrinking too unless GrowOnly), and its drop-down
+        // takes the new size, moved back onto the screen.
+        protected override void OnLayout(LayoutEventArgs e)
+        {
+            Size size = GetPreferredSize(Size.Empty);
+            if (AutoSizeMode == AutoSizeMode.GrowOnly) size = new Size(Math.Max(size.Width, Width), Math.Max(size.Height, Height));
+            if (dropDown != null && AutoSize && size != Size)
+            {
+                Size = host.Size = size;
+                Rectangle screen = Screen.FromPoint(dropDown.Location).WorkingArea, bounds = dropDown.Bounds;
+                dropDown.Location = new Point(Math.Max(screen.Left, Math.Min(bounds.Left, screen.Right - bounds.Width)), Math.Max(screen.Top, Math.Min(bounds.Top, screen.Bottom - bounds.Height)));
+            }
+            base.OnLayout(e);
+        }
 
         public void HidePopup() { dropDown?.Close(); }
     }

@@ -301,6 +301,7 @@ namespace DevExpress.XtraEditors
         public PanelControl()
         {
             Appearance.Changed += (s, e) => Look.Apply(this, Appearance);
+            asked = Size;
         }
         public AppearanceObject Appearance { get; } = new AppearanceObject();
         public UserLookAndFeel LookAndFeel { get; } = new UserLookAndFeel(null);
@@ -309,6 +310,25 @@ namespace DevExpress.XtraEditors
         {
             get { return borderStyle; }
             set { borderStyle = value; base.BorderStyle = value == BorderStyles.NoBorder ? System.Windows.Forms.BorderStyle.None : System.Windows.Forms.BorderStyle.FixedSingle; }
+        }
+        // Mono's window can't be less than 1 px and later reports its old size back: a panel set to no width or height
+        // keeps it (its window's own reports are let go), and takes its place among its siblings again once it has a size.
+        Size asked; bool setting;
+        protected override void SetBoundsCore(int x, int y, int width, int height, BoundsSpecified specified)
+        {
+            bool none = asked.Width == 0 || asked.Height == 0;
+            asked = new Size(width, height); setting = true;
+            try { base.SetBoundsCore(x, y, width, height, specified); } finally { setting = false; }
+            if (none && width > 0 && height > 0 && IsHandleCreated) UpdateZOrder();
+        }
+        protected override void CreateHandle()
+        {
+            base.CreateHandle();
+            if (asked.Width == 0 || asked.Height == 0) Size = asked;
+        }
+        protected override void WndProc(ref Message m)
+        {
+            if (m.Msg != 0x47 || setting || (asked.Width > 0 && asked.Height > 0)) base.WndProc(ref m); // WM_WINDOWPOSCHANGED
         }
     }
 

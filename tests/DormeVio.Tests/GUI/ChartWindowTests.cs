@@ -150,6 +150,39 @@ namespace DormeVio.Tests.GUI
                 l => l.Item.Caption == "Настройки" && l.Item.Visibility == DevExpress.XtraBars.BarItemVisibility.Always);
         }
 
+        // Список… in the caption, an indicator's row selected and one press on Свойства: the list widens to show the
+        // indicator's settings beside it, all within the shown list on the screen.
+        [Fact]
+        public void Object_list_shows_the_selected_indicators_settings()
+        {
+            var chart = OpenChart(IdFi + 13, 20);
+            var sma = chart.Action4Indicator(new ToolBarActionAndData(ToolBarAction.IndSMA, null, AdSubMenus.asmUnused), chart.GetMaster());
+            var painter = (ADFormPainter)chart.BaseForm.ActualFormPainter;
+            painter.InitCustomButtons();
+            using (var bitmap = new Bitmap(2400, 30))
+            using (var g = Graphics.FromImage(bitmap))
+                painter.DrawButtons(new GraphicsCache(g), false);
+
+            Click(painter, ToolBarAction.ListOfObjects);
+            var popup = SignedInTerminal.Field<ObjectPropertiesPopup>(chart, "objectsList");
+            var list = SignedInTerminal.Field<DevExpress.XtraBars.PopupControlContainer>(popup, "pccObjectsList");
+            var tree = SignedInTerminal.Field<DevExpress.XtraTreeList.TreeList>(popup, "tlObjectsList");
+            var settings = SignedInTerminal.Field<Control>(popup, "pnlControls");
+            SignedInTerminal.WaitFor(() => false, 300);
+            // the row is picked with the pointer on it, as a click picks it
+            var row = tree.Nodes.ToList().FindIndex(n => n.GetValue(1) == sma);
+            Cursor.Position = tree.PointToScreen(new Point(40, tree.ItemHeight * row + tree.ItemHeight / 2));
+            tree.Selection.Add(tree.Nodes.ElementAt(row));
+            SignedInTerminal.Field<Button>(popup, "sbProperties").PerformClick();
+            SignedInTerminal.WaitFor(() => false, 300);
+
+            Rectangle shown = list.Parent.Bounds, panel = settings.RectangleToScreen(settings.ClientRectangle);
+            list.HidePopup();
+            Assert.True(popup.ShowProperties);
+            Assert.True(settings.Width > 0 && shown.Contains(panel), panel + " is not within the list " + shown);
+            Assert.True(Screen.FromRectangle(shown).WorkingArea.Contains(shown), shown + " is off the screen");
+        }
+
         // A trade after the chart opened updates its last bar, and one of a later period adds a bar by itself.
         [Fact]
         public void Trades_make_live_bars()
