@@ -605,9 +605,9 @@ namespace DevExpress.XtraBars
         // takes the new size, moved back onto the screen.
         protected override void OnLayout(LayoutEventArgs e)
         {
-            Size size = GetPreferredSize(Size.Empty);
+            Size size = dropDown != null && AutoSize ? GetPreferredSize(Size.Empty) : Size;
             if (AutoSizeMode == AutoSizeMode.GrowOnly) size = new Size(Math.Max(size.Width, Width), Math.Max(size.Height, Height));
-            if (dropDown != null && AutoSize && size != Size)
+            if (size != Size)
             {
                 Size = host.Size = size;
                 Rectangle screen = Screen.FromPoint(dropDown.Location).WorkingArea, bounds = dropDown.Bounds;
