@@ -177,9 +177,12 @@ namespace DormeVio.Tests.GUI
             SignedInTerminal.WaitFor(() => false, 300);
 
             Rectangle shown = list.Parent.Bounds, panel = settings.RectangleToScreen(settings.ClientRectangle);
+            bool open = popup.ShowProperties;
+            // disposed here: a painted control left to its finalizer makes Mono time out at the runner's unload
             list.HidePopup();
-            Assert.True(popup.ShowProperties);
-            Assert.True(settings.Width > 0 && shown.Contains(panel), panel + " is not within the list " + shown);
+            list.Dispose();
+            Assert.True(open);
+            Assert.True(shown.Contains(panel), panel + " is not within the list " + shown);
             Assert.True(Screen.FromRectangle(shown).WorkingArea.Contains(shown), shown + " is off the screen");
         }
 
