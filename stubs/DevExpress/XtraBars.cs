@@ -593,6 +593,8 @@ namespace DevExpress.XtraBars
             {
                 if (dropDown == shown) dropDown = null;
                 shown.Items.Remove(host);
+                // the host let go is not finalized: its finalizer would dispose the container, which is shown again later
+                GC.SuppressFinalize(host);
                 CloseUp?.Invoke(this, EventArgs.Empty);
             };
             OnPopup();

@@ -207,13 +207,45 @@ namespace GUI.Charting
             cancel = e.Button == MouseButtons.Left && MouseOnAnyToolbar(out button);
             if (cancel)
                 ToolBarItemChecked(button.Action, true, false);
+            else if (e.Button == MouseButtons.Left && ObjectToDrag == null && _chartEngine.ShowTradingObjects != ShowTradingModes.No)
+                cancel = PressOnTradingObject(e.Location);
+        }
+
+        /// <summary>
+        /// A press on a trading label: an order's × cancels it, a movable order's label starts its
+        /// drag, the position's × closes it.
+        /// </summary>
+        private bool PressOnTradingObject(Point pt)
+        {
+            bool done;
+            var order = ActiveOrders.Values.FirstOrDefault(o => o.DelArea.Contains(pt) || (o.DragArea.Contains(pt) && o.Movable));
+            if (order != null && order.DelArea.Contains(pt))
+                OrderDropped?.Invoke(order.Order, out done);
+            else if (order != null)
+                ObjectToDrag = new ChartTradingDragObject(this, order, pt);
+            else if (ActivePosition != null && ActivePosition.DelArea.Contains(pt))
+                PositionClosed?.Invoke(ActivePosition.ClientPosition, ActivePosition.IdFI, DataStorageShared.GetLotSize(ActivePosition.IdFI), out done);
+            else
+                return false;
+            return true;
         }
 
         private void ChartEngine_PreMouseUp(TorlafenChart chart, MouseEventArgs e, out bool cancel)
         {
-            // A dragged order label is dropped: the engine itself has nothing to do.
+            // A dragged order label is dropped: at another price its move is confirmed (the drag
+            // stays until the confirmation ends), at its own price the drag is over; the engine
+            // itself has nothing to do.
             cancel = ObjectToDrag != null;
-            ObjectToDrag = null;
+            var drag = ObjectToDrag;
+            var order = drag?.Object as ChartTradingOrder;
+            bool moved;
+            if (order != null && drag.MovementEnabled && (order.ShadowPrice == null || order.ShadowPrice == order.Price
+                || OrderMoved?.Invoke(drag, order.IdFI, order, order.ShadowPrice.Value, out moved) != true))
+            {
+                order.ShadowPrice = null;
+                ObjectToDrag = null;
+                chart.Invalidate();
+            }
             AdImageButton button;
             if (!cancel && e.Button == MouseButtons.Left && MouseOnAnyToolbar(out button))
             {
@@ -230,6 +262,8 @@ namespace GUI.Charting
         private void ChartEngine_PreMouseMove(TorlafenChart chart, MouseEventArgs e, out bool cancel)
         {
             cancel = ObjectToDrag != null;
+            if (cancel && ObjectToDrag.MovementEnabled)
+                ObjectToDrag.Object.MovePrice(e.Location);
             if (cancel)
                 chart.Invalidate();
         }
@@ -247,10 +281,12 @@ namespace GUI.Charting
                 ScrollChart(-1, 403);
         }
 
-        /// <summary>The labels of the chart's active orders, in the trading colours.</summary>
+        /// <summary>The labels of the chart's active orders and of its position, in the trading colours.</summary>
         private void ChartEngine_OnDrawingTrading(IGraphics canvas, Rectangle area, int tenthY)
         {
-            var orders = ActiveOrders.Values.Cast<ChartTradingOrder>().ToList();
+            var orders = ActiveOrders.Values.Cast<ChartTradingObject>().ToList();
+            if (ActivePosition != null && (_chartEngine.ShowTradingObjects & ShowTradingModes.Position) != 0)
+                orders.Add(ActivePosition);
             var font = MainChartFont;
             if (orders.Count == 0 || font == null || font.Font == null)
                 return;
@@ -373,8 +409,10 @@ namespace GUI.Charting
             }
             if (position.IdObject != DataStorageShared.GetIdObject(GetIdFI()) || (ActiveSubAccount != string.Empty && ActiveSubAccount != position.CodeSubAccount))
                 return;
-            OrderModule.SelectedSubAccount = position.CodeSubAccount;
+            OrderModule.SelectedSubAccount = BaseForm.SelectedAccountOrigin = position.CodeSubAccount;
             OrderModule.Position = position.TorgPos / DataStorageShared.GetLotSize(GetIdFI());
+            var master = GetMaster();
+            ActivePosition = master == null ? null : ChartTradingPosition.BuildPosition(GetIdFI(), position, _chartEngine.Series[master.SystemId], _chartEngine);
             ChartInvalidate();
         }
 
@@ -533,8 +571,8 @@ namespace GUI.Charting
         }
 
         /// <summary>
-        /// Trading on, the working orders of the chart's instruments are taken at once; later ones
-        /// come as they change.
+        /// Trading on, the working orders of the chart's instruments and its position are taken at
+        /// once; later ones come as they change.
         /// </summary>
         private void TakeWorkingOrders()
         {
@@ -545,6 +583,11 @@ namespace GUI.Charting
                 working = OrdersManager.Instance.AllOrders.Values.Where(o => o.IsActive()).ToList();
             foreach (var order in working)
                 OrdersManager_OrderUpdatedByIdFI(OrdersManager.GetIdFI(order), DataStorageShared.SubAccountRazdels.Primary[order.IdRazdel]?.CodeSubAccount, order);
+            List<ClientTradePosition> positions;
+            lock (Core.Managers.PositionManager.Instance.Positions.Locker)
+                positions = Core.Managers.PositionManager.Instance.Positions.Values.ToList();
+            foreach (var position in positions)
+                PositionManager_PositionChanged(position);
         }
         /// <summary>
         /// The chart's hotkeys: В конец графика, the Торговля button, the next cursor kind, the list

@@ -79,6 +79,9 @@ namespace GUI.Charting
         private readonly DataTable _infoTabel = new DataTable();
         private Dictionary<Type, string> LoadedPrimitives;
         public IndexedListManager<long, ChartTradingOrder> ActiveOrders { get; private set; }
+
+        /// <summary>The label of the chart's instrument's position (the order panel's).</summary>
+        public ChartTradingPosition ActivePosition { get; private set; }
         public ChartInformator ChartInformator { get; set; }
         public AcTimeLine TimeLine { get; private set; }
         public TradingArea TradingAreaColors { get; private set; }
@@ -484,6 +487,7 @@ namespace GUI.Charting
             // The chart's orders follow its instrument: the old one's leave, the new one's working ones come.
             foreach (var order in ActiveOrders.Values.Where(o => o.IdFI == oldIdFI).ToList())
                 ActiveOrders.Remove(order);
+            ActivePosition = null;
             TakeWorkingOrders();
         }
 

@@ -57,9 +57,9 @@ namespace GUI.Controls
         private void InitializeComponent()
         {
             lOldPrice = new LabelControl { Text = "Старая цена", Location = new Point(8, 10), Size = new Size(80, 13) };
-            lOldPriceValue = new LabelControl { Location = new Point(100, 10), Size = new Size(95, 13) };
+            lOldPriceValue = new LabelControl { Location = new Point(115, 10), Size = new Size(85, 13) };
             lNewPrice = new LabelControl { Text = "Новая цена", Location = new Point(8, 40), Size = new Size(80, 13) };
-            EPrice2 = new ADSpinEdit { Location = new Point(100, 37), Size = new Size(95, 20), NeedSelectAll = true };
+            EPrice2 = new ADSpinEdit { Location = new Point(115, 37), Size = new Size(85, 20), NeedSelectAll = true };
             EPrice2.Properties.IsFloatValue = true;
             buttonOk = new SimpleButton { Text = "OK", Location = new Point(24, 80), Size = new Size(75, 23) };
             buttonCancel = new SimpleButton { Text = "Отмена", Location = new Point(110, 80), Size = new Size(75, 23) };

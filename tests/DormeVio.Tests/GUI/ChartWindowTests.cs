@@ -314,7 +314,7 @@ namespace DormeVio.Tests.GUI
             Assert.True(((ChartEngines.AcTrendSimple)chart.GetAllPrimitives(null).Single()).RayRight);
         }
 
-        private static void Mouse(Control control, string what, int x, int y)
+        internal static void Mouse(Control control, string what, int x, int y)
         {
             typeof(Control).GetMethod("OnMouse" + what, BindingFlags.NonPublic | BindingFlags.Instance)
                 .Invoke(control, new object[] { new MouseEventArgs(MouseButtons.Left, what == "Move" ? 0 : 1, x, y, 0) });
@@ -646,6 +646,83 @@ namespace DormeVio.Tests.GUI
 
                 chart.OrderModule.DoClose();
                 Assert.True(SignedInTerminal.WaitFor(() => held() == 0 && chart.OrderModule.Position == 0), "the position is not closed from the chart: " + held());
+            }
+        }
+
+        // An SBER chart window with its bars and Торговля on.
+        private static ChartingControl TradingChart(BaseForm chartForm)
+        {
+            var chart = (ChartingControl)chartForm.control;
+            var handle = chart.Handle;
+            Assert.True(SignedInTerminal.WaitFor(() => chart.ChartEngine.PointsCount > 0), "no bars");
+            chart.OrderModule.TradingStateChanged();
+            return chart;
+        }
+
+        // The price axis set by hand (its Мин. / Макс. значение) to show the labels, and painted.
+        private static void ShowPrices(Control engine, ChartEngines.AcValueAxis axis, double low, double high)
+        {
+            axis.Mode = ChartEngines.ValueAxisModes.Manual;
+            axis.LowBound = new ChartEngines.Interfaces.AcValueWithCheck(low, true);
+            axis.UpperBound = new ChartEngines.Interfaces.AcValueWithCheck(high, true);
+            ChartWindowTests.Paint(engine).Dispose();
+        }
+
+        // Торговля on, a limit's label dragged down its price axis asks its new price (OK edits it at
+        // the market); its × cancels it there.
+        [Fact]
+        public void Order_label_is_dragged_to_a_new_price_and_cancelled_with_its_cross()
+        {
+            using (var chartForm = new BaseForm(FormType.Chart, new Filter(1001), false, false) { Size = new Size(900, 600) })
+            {
+                var chart = TradingChart(chartForm);
+                var engine = chart.ChartEngine;
+                var number = global::Core.OrderSendManager.SendOrder(global::Core.OrderSendManager.TryCreateOrder(OrderType.Limit, OrderDirection.Buy, 1001, SignedInTerminal.Login + "-000", 1, new[] { 200.0 }, true, LifeTime.Day));
+                Func<OrderEntityEx> order = () => global::Core.OrdersManager.Instance.GetOrderByClientNumEDocument(number);
+                Func<ChartTradingOrder> label = () => chart.ActiveOrders.Values.FirstOrDefault(o => o.Order.ClientNumEDocument == number);
+                Assert.True(SignedInTerminal.WaitFor(() => label() != null), "the order is not on the chart");
+                ShowPrices(engine, label().Axis, 100, 300);
+                int x = (int)label().DragArea.X + 5, y = (int)(label().DragArea.Y + label().DragArea.Height / 2);
+                ChartWindowTests.Mouse(engine, "Down", x, y);
+                ChartWindowTests.Mouse(engine, "Move", x, y + 40);
+                ChartWindowTests.Mouse(engine, "Up", x, y + 40);
+
+                var confirmation = SignedInTerminal.Field<global::GUI.Controls.OrderConfirmationControl>(ChartManager.Instance.OrderMoveConfirmation, "OrderConfirmation");
+                var price = (double)SignedInTerminal.Field<DevExpress.XtraEditors.SpinEdit>(confirmation, "EPrice2").Value;
+                Assert.InRange(price, 100, 199.99);
+                SignedInTerminal.Field<Button>(confirmation, "buttonOk").PerformClick();
+                Assert.True(SignedInTerminal.WaitFor(() => order().Price == price && label()?.Price == price), "the price is not edited: " + order().Price);
+                Assert.Null(chart.ObjectToDrag);
+
+                ChartWindowTests.Paint(engine).Dispose();
+                var cross = label().DelArea;
+                ChartWindowTests.Mouse(engine, "Down", cross.X + cross.Width / 2, cross.Y + cross.Height / 2);
+                Assert.True(SignedInTerminal.WaitFor(() => order().IdOrderStatus == OrderStatus.Cancelled), "the order is not cancelled");
+            }
+        }
+
+        // Торговля on, a long position is labelled at its price: its × asks to close it, and Yes
+        // sells it at the market.
+        [Fact]
+        public void Position_label_closes_the_position_with_its_cross()
+        {
+            using (var chartForm = new BaseForm(FormType.Chart, new Filter(1001), false, false) { Size = new Size(900, 600) })
+            {
+                var chart = TradingChart(chartForm);
+                var engine = chart.ChartEngine;
+                global::Core.OrderSendManager.SendOrder(global::Core.OrderSendManager.TryCreateOrder(OrderType.Market, OrderDirection.Buy, 1001, SignedInTerminal.Login + "-000", 1, null, true, LifeTime.Day));
+                Assert.True(SignedInTerminal.WaitFor(() => chart.ActivePosition?.ClientPosition.TorgPos > 0), "no long position on the chart");
+                ShowPrices(engine, chart.ActivePosition.Axis, 100, 400);
+                // drawn once its price has come
+                Assert.True(SignedInTerminal.WaitFor(() => { ChartWindowTests.Paint(engine).Dispose(); return !chart.ActivePosition.DelArea.IsEmpty; }), "the position is not labelled");
+
+                var timer = new System.Windows.Forms.Timer { Interval = 200 };
+                timer.Tick += (s, e) => Application.OpenForms.Cast<Form>().Where(f => f.Text == "Позиция").ToList().ForEach(f => f.DialogResult = DialogResult.Yes);
+                timer.Start();
+                var cross = chart.ActivePosition.DelArea;
+                ChartWindowTests.Mouse(engine, "Down", cross.X + cross.Width / 2, cross.Y + cross.Height / 2);
+                timer.Stop();
+                Assert.True(SignedInTerminal.WaitFor(() => chart.ActivePosition.ClientPosition.TorgPos == 0 && chart.OrderModule.Position == 0), "the position is not closed");
             }
         }
     }
