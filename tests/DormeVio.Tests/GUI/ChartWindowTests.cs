@@ -683,6 +683,10 @@ namespace DormeVio.Tests.GUI
                 Assert.True(SignedInTerminal.WaitFor(() => label() != null), "the order is not on the chart");
                 ShowPrices(engine, label().Axis, 100, 300);
                 int x = (int)label().DragArea.X + 5, y = (int)(label().DragArea.Y + label().DragArea.Height / 2);
+                // a press released where it began leaves the label and the chart's mouse free
+                ChartWindowTests.Mouse(engine, "Down", x, y);
+                ChartWindowTests.Mouse(engine, "Up", x, y);
+                Assert.Null(chart.ObjectToDrag);
                 ChartWindowTests.Mouse(engine, "Down", x, y);
                 ChartWindowTests.Mouse(engine, "Move", x, y + 40);
                 ChartWindowTests.Mouse(engine, "Up", x, y + 40);
