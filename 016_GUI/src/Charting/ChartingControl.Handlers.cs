@@ -284,21 +284,21 @@ namespace GUI.Charting
         /// <summary>The labels of the chart's active orders and of its position, in the trading colours.</summary>
         private void ChartEngine_OnDrawingTrading(IGraphics canvas, Rectangle area, int tenthY)
         {
-            var orders = ActiveOrders.Values.Cast<ChartTradingObject>().ToList();
+            var labels = ActiveOrders.Values.Cast<ChartTradingObject>().ToList();
             if (ActivePosition != null && (_chartEngine.ShowTradingObjects & ShowTradingModes.Position) != 0)
-                orders.Add(ActivePosition);
+                labels.Add(ActivePosition);
             var font = MainChartFont;
-            if (orders.Count == 0 || font == null || font.Font == null)
+            if (labels.Count == 0 || font == null || font.Font == null)
                 return;
-            int textWidth = (int)Math.Ceiling(orders.Max(o => canvas.MeasureString(o.Text ?? "", font.Font).Width));
+            int textWidth = (int)Math.Ceiling(labels.Max(o => canvas.MeasureString(o.Text ?? "", font.Font).Width));
             using (var buy = new SolidBrush(TradingAreaColors.BuyColor))
             using (var sell = new SolidBrush(TradingAreaColors.SellColor))
             using (var back = new SolidBrush(TradingAreaColors.BackColor))
             using (var text = new SolidBrush(TextFontColor))
             using (var line = new Pen(TextFontColor))
             {
-                foreach (var order in orders)
-                    order.Draw(canvas, area, buy, sell, back, line, text, font, textWidth, line, line);
+                foreach (var label in labels)
+                    label.Draw(canvas, area, buy, sell, back, line, text, font, textWidth, line, line);
             }
         }
 
