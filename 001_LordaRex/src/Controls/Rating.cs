@@ -33,11 +33,16 @@ namespace LordaRex.Controls
             IconHighlightBrushProperty = DependencyProperty.Register("IconHighlightBrush", typeof(Brush), typeof(Rating));
         }
 
-        public Rating()
+        /// <summary>
+        /// Each item's container passes its mouse to the handlers with the RatingItem as sender.
+        /// </summary>
+        protected override void PrepareContainerForItemOverride(DependencyObject element, object item)
         {
-            MouseEnter += MouseEnterHandler;
-            MouseLeave += MouseLeaveHandler;
-            MouseLeftButtonUp += MouseLeftButtonUpHandler;
+            base.PrepareContainerForItemOverride(element, item);
+            var container = (UIElement)element;
+            container.MouseEnter += (sender, e) => MouseEnterHandler(item, e);
+            container.MouseLeave += (sender, e) => MouseLeaveHandler(item, e);
+            container.MouseLeftButtonUp += (sender, e) => MouseLeftButtonUpHandler(item, e);
         }
 
         public int Value
@@ -121,9 +126,9 @@ namespace LordaRex.Controls
         {
             if (sender is RatingItem && !IsSet)
             {
-                // Value becomes the zero-based position of the clicked item. A position of -1 is
-                // coerced to 0.
-                Value = Items.IndexOf(sender);
+                // Value becomes the one-based position of the clicked item. An item that is not
+                // found gives 0.
+                Value = Items.IndexOf(sender) + 1;
                 IsSet = true;
             }
         }
