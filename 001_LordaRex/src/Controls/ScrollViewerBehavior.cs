@@ -53,7 +53,7 @@ namespace LordaRex.Controls
                     if (AssociatedObject.Content is ItemsPresenter presenter)
                     {
                         var child = presenter.FindChild<VirtualizingStackPanel>();
-                        itemContainerGenerator = child.ItemContainerGenerator as ItemContainerGenerator;
+                        itemContainerGenerator = child?.ItemContainerGenerator as ItemContainerGenerator;
                     }
                 }
 
@@ -78,13 +78,19 @@ namespace LordaRex.Controls
                 var item = generator.ContainerFromIndex(index) as FrameworkElement;
                 if (item == null)
                 {
-                    generator.StatusChanged += delegate
+                    EventHandler handler = null;
+                    handler = delegate
                     {
                         if (generator.Status == GeneratorStatus.ContainersGenerated)
                         {
-                            (generator.ContainerFromIndex(index) as FrameworkElement)?.BringIntoView();
+                            generator.StatusChanged -= handler;
+                            if (((ScrollViewerBehavior)d).IndexCurrentItem == index)
+                            {
+                                (generator.ContainerFromIndex(index) as FrameworkElement)?.BringIntoView();
+                            }
                         }
                     };
+                    generator.StatusChanged += handler;
 
                     return;
                 }
