@@ -27,11 +27,18 @@ namespace LordaRex.Controls
         {
             base.OnAttached();
 
-            // An AdornerLayer must exist above the text box at attach time.
+            // If no AdornerLayer exists above the text box yet, the adorner is added once it has loaded.
             adornerLayer = AdornerLayer.GetAdornerLayer(AssociatedObject);
             // Watermark is read once here. Later changes to the property do not reach the adorner.
             watermark = new WatermarkAdorner(AssociatedObject, Watermark);
-            adornerLayer.Add(watermark);
+            if (adornerLayer != null)
+            {
+                adornerLayer.Add(watermark);
+            }
+            else
+            {
+                AssociatedObject.Loaded += AssociatedObjectLoaded;
+            }
 
             AssociatedObject.GotKeyboardFocus += AssociatedObjectGotKeyboardFocus;
             AssociatedObject.LostKeyboardFocus += AssociatedObjectLostKeyboardFocus;
@@ -42,9 +49,17 @@ namespace LordaRex.Controls
             base.OnDetaching();
             AssociatedObject.GotKeyboardFocus -= AssociatedObjectGotKeyboardFocus;
             AssociatedObject.LostKeyboardFocus -= AssociatedObjectLostKeyboardFocus;
+            AssociatedObject.Loaded -= AssociatedObjectLoaded;
 
             watermark = null;
             adornerLayer = null;
+        }
+
+        private void AssociatedObjectLoaded(object sender, RoutedEventArgs e)
+        {
+            AssociatedObject.Loaded -= AssociatedObjectLoaded;
+            adornerLayer = AdornerLayer.GetAdornerLayer(AssociatedObject);
+            adornerLayer?.Add(watermark);
         }
 
         /// <summary>
