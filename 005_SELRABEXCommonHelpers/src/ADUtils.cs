@@ -248,7 +248,7 @@ namespace SELRABEX.Common.Helpers
 
                 // Snaps to the nearest multiple of the step, then rounds to the step's decimals to
                 // strip float noise: value 10.13 with step 0.05 gives 10.15.
-                return Math.Round(Math.Round(value / priceStep) * priceStep, decimals);
+                return Math.Round(Math.Round(value / priceStep) * priceStep, Math.Min(decimals, 15));
             }
 
             return value;

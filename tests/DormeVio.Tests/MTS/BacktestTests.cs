@@ -141,6 +141,19 @@ namespace DormeVio.Tests.MTS
             Assert.Equal(-3, report.ReportDraft.maxDD, 6);
         }
 
+        // A price step of 0.07, whose binary fraction counts more than 15 decimals: the entry at 101
+        // is rounded to the step, 1443 steps, 101.01.
+        [Fact]
+        public void Backtest_OnAPriceStepOf0_07_EntersAtThePriceRoundedToTheStep()
+        {
+            var worker = CreateWorker();
+            worker.TradingSecurity.PriceStep = 0.07;
+            new MTSTestOptimize(worker, Bars(), null, null).RunTestTaskNotShowReport();
+
+            var trade = Assert.Single(worker.CurrentReportFullRebuilded.Trades.Values);
+            Assert.Equal(101.01, trade.EnterPrice, 6);
+        }
+
         // Бары N: the last N bars of the trading input before the end, however long ago they
         // traded (days the archive gave), with as many bars before them for the indicators.
         [Fact]
