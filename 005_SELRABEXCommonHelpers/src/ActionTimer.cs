@@ -2,6 +2,7 @@ namespace SELRABEX.Common.Helpers
 {
     using System;
     using System.Threading;
+    using System.Threading.Tasks;
 
     /// <summary>
     /// Задержанный с контролем максимального времени запуска таймер обработки <see cref="RequestTrigger"/>.
@@ -78,9 +79,14 @@ namespace SELRABEX.Common.Helpers
 
                 // Once the cap has passed, next is zero or negative and the timer is not re-armed,
                 // so the pending due time stands and the event fires at the deadline already set.
+                // A zero Delay leaves no due time pending, so the timer is armed to fire at once.
                 if (next.Ticks > 0)
                 {
                     _Timer.Change(next, TimeSpan.FromMilliseconds(Timeout.Infinite));
+                }
+                else if (Delay.Ticks == 0)
+                {
+                    _Timer.Change(TimeSpan.Zero, TimeSpan.FromMilliseconds(Timeout.Infinite));
                 }
             }
             finally
@@ -108,7 +114,9 @@ namespace SELRABEX.Common.Helpers
             // The event is raised outside the lock and asynchronously, so handlers may call
             // RequestTrigger without deadlocking and a slow handler does not hold the timer
             // thread.
-            Triggered?.BeginInvoke(this, EventArgs.Empty, ar => { }, null);
+            var handler = Triggered;
+            if (handler != null)
+                Task.Run(() => handler(this, EventArgs.Empty));
         }
     }
 }
