@@ -44,9 +44,8 @@ namespace SELRABEX.Common.Helpers
         public XmlElement GetOrCreateRootNode( string Name)
         {
             XmlElement node = null;
-            // Casting every child to XmlElement throws if the document holds a top-level comment
-            // or declaration node.
-            foreach (XmlElement obj in this.ChildNodes)
+            // Only element nodes are considered; top-level comments and declarations are skipped.
+            foreach (XmlElement obj in this.ChildNodes.OfType<XmlElement>())
             {
                 if (obj.Name == Name)
                 {
@@ -553,15 +552,15 @@ namespace SELRABEX.Common.Helpers
 
 
         /// <summary>
-        /// Reads ConfigVersion from InitialSettings under the first top-level node; 0 when absent.
+        /// Reads ConfigVersion from InitialSettings under the root element; 0 when absent.
         /// A later InitialSettings overrides an earlier one.
         /// </summary>
         public int GetConfigVersion( )
         {
             int config = 0;
-            if (this.ChildNodes.Count > 0)
+            if (this.DocumentElement != null)
             {
-                foreach (XmlElement ele in this.ChildNodes[0].ChildNodes)
+                foreach (XmlElement ele in this.DocumentElement.ChildNodes)
                 {
                     switch (ele.Name)
                     {

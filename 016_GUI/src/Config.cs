@@ -249,9 +249,9 @@ namespace GUI
 			// follows the same new-config path as a missing one.
 			ClearConfig();
 
-			// The root element is the first child node of the document. Child elements are applied
-			// in file order.
-			XmlNode node = document.ChildNodes[0];
+			// The root element is the document element, after any declaration or comment. Child
+			// elements are applied in file order.
+			XmlNode node = document.DocumentElement;
 			BaseForm lastActivatedForm = null;
 			int ConfigVersion = 0;
 			// The file name is used as the config name unless InitialSettings supplies a

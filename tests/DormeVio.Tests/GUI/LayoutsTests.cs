@@ -73,6 +73,24 @@ namespace DormeVio.Tests.GUI
             AppConfig.Common.LastConfig = "";
         }
 
+        // A layout file that begins with an XML declaration opens back with its window.
+        [Fact]
+        public void A_layout_beginning_with_an_xml_declaration_opens_back_with_its_window()
+        {
+            Config.Instance.NewConfig();
+            BaseForm.BuildForm(FormType.Operations).Location = new Point(100, 120);
+            var file = Path.Combine(folder, "declared.cfg");
+            Assert.True(Config.Instance.SaveAs("declared", file));
+            File.WriteAllText(file, "<?xml version=\"1.0\" encoding=\"utf-8\"?>\n" + File.ReadAllText(file));
+
+            Assert.True(Config.Instance.LoadConfig("declared", file));
+            PageControl.Instance.SelectedPageIndex = MainForm.Instance.PageIndexToShow;
+
+            Assert.Equal(new Point(100, 120), PageControl.Instance.SelectedPage.Forms.Single().Location);
+            Config.Instance.NewConfig();
+            AppConfig.Common.LastConfig = "";
+        }
+
         // A chart of an instrument saved in a layout opens back from it with the instrument's bars.
         [Fact]
         public void A_chart_saved_in_a_layout_opens_back_with_its_bars()
