@@ -122,9 +122,9 @@ namespace SELRABEX.Common.DataStructures
                                                                                      // The struct and everything it references are added,
                                                                                      // so References holds the full set of nested types a
                                                                                      // message needs.
-                                                                                     map.References.Add(name, structMap);
+                                                                                     map.References[name] = structMap;
                                                                                      foreach (var element in structMap.References)
-                                                                                         map.References.Add(element.Key, element.Value);
+                                                                                         map.References[element.Key] = element.Value;
                                                                                      return true;
                                                                                  });
                 if (isValid)
