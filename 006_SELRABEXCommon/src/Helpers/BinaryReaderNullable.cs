@@ -41,8 +41,7 @@ namespace SELRABEX.Common.Helpers {
         }
 
         /// <summary>
-        /// The type tag is one byte. ByteArray, which the writer can send, is not handled here, so
-        /// it throws.
+        /// The type tag is one byte. ByteArray is read back as a nullable byte array.
         /// </summary>
         public virtual object ReadObject() {
             var parameterType = (ParameterType) ReadByte();
@@ -65,6 +64,8 @@ namespace SELRABEX.Common.Helpers {
                     return (EntityType) ReadUInt16();
                 case ParameterType.Boolean:
                     return ReadBoolean();
+                case ParameterType.ByteArray:
+                    return ReadBytesNullable();
                 default:
                     throw new NotImplementedException("Write unknown parameter type " + parameterType);
             }
