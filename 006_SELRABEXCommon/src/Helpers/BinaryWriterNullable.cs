@@ -34,9 +34,11 @@ namespace SELRABEX.Common.Helpers {
         }
 
         public virtual void WriteNullable(byte[] buffer) {
+            if (buffer != null && buffer.Length > ushort.MaxValue)
+                throw new ArgumentException("Length exceeds " + ushort.MaxValue + " bytes", "buffer");
             if (WriteNullableImpl(buffer)) {
-                // Lengths above 65,535 wrap on the ushort cast while the full buffer is still
-                // written, so the reader gets out of sync.
+                // Lengths above 65,535 do not fit the UInt16 length, so they are rejected above
+                // before anything is written.
                 Write((ushort) buffer.Length);
                 Write(buffer);
             }
