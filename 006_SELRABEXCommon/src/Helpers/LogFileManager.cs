@@ -69,10 +69,9 @@ namespace SELRABEX.Common.Helpers {
         public Func<BaseEvent, EventDestination, bool> EventHandler;
         private long _currentFreeDiscSpaceLeft;
         /// <summary>
-        /// MaxValue makes Now minus this a negative span, so the first low-space alert hangs on the
-        /// Milliseconds component of that span.
+        /// MinValue lets the first low-space alert be raised at once.
         /// </summary>
-        private DateTime _lastLowDiscSpaceAlert = DateTime.MaxValue;
+        private DateTime _lastLowDiscSpaceAlert = DateTime.MinValue;
         private DateTime _lastOverHeadQueueAlert = DateTime.MinValue;
         /// <summary>
         /// One token source per queue task; Stop drains this queue to cancel every task.
@@ -396,7 +395,7 @@ namespace SELRABEX.Common.Helpers {
                 str.Clear();
             } else {
                 // обработаем ошибку записи на диск
-                if ((DateTime.Now - _lastLowDiscSpaceAlert).Milliseconds > 5000) {
+                if ((DateTime.Now - _lastLowDiscSpaceAlert).TotalMilliseconds > 5000) {
                     _lastLowDiscSpaceAlert = DateTime.Now;
                     // уведомим один раз, что на диске не достаточно места
                     var event1 = BaseEvent.New("Error",
