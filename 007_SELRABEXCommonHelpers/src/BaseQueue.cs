@@ -13,6 +13,7 @@ namespace SELRABEX.Common.Helpers
         public ConcurrentQueue<TDataType> Queue { get; private set; }
 
         private volatile bool _doProcessIn;
+        private volatile bool _stopped;
         private int _dataInCount;
         private DataInput _dataInDelegate;
         private readonly AutoResetEvent _wakeUpEvent;
@@ -69,6 +70,8 @@ namespace SELRABEX.Common.Helpers
         public override void Stop()
         {
             base.Stop();
+            _doProcessIn = false;
+            _stopped = true;
             _wakeUpEvent.Set();
             _wakeUpEvent.Close();
         }
@@ -106,7 +109,7 @@ namespace SELRABEX.Common.Helpers
                 {
                     return data;
                 }
-            } while (_wakeUpEvent.WaitOne());
+            } while (!_stopped && _wakeUpEvent.WaitOne());
 
             throw new WaitBreakException();
         }
