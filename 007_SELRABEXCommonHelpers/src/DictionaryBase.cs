@@ -75,10 +75,10 @@ namespace SELRABEX.Common.Helpers
                         if (!ContainsKey(key1))
                         {
                             var type = typeof (TValue);
-                            var types = type.GetConstructors();
-                            // Only the first public constructor is used, invoked with no
-                            // arguments. A type with no public constructor creates nothing and
-                            // falls through to the lookup below.
+                            var types = Array.FindAll(type.GetConstructors(), c => c.GetParameters().Length == 0);
+                            // Only a public parameterless constructor is used, invoked with no
+                            // arguments. A type with no public parameterless constructor creates
+                            // nothing and falls through to the lookup below.
                             if (types.Length > 0)
                             {
                                 var result = (TValue) types[0].Invoke(null);
@@ -113,7 +113,7 @@ namespace SELRABEX.Common.Helpers
                         if (!ContainsKey(key1))
                         {
                             var type = typeof(TValue);
-                            var types = type.GetConstructors();
+                            var types = Array.FindAll(type.GetConstructors(), c => c.GetParameters().Length == 0);
                             if (types.Length > 0)
                             {
                                 value = (TValue)types[0].Invoke(null);
