@@ -182,12 +182,12 @@ namespace SELRABEX.Common.Helpers.DictionaryExtenders
         {
             TCompressedKey compressedKey = _compressionFunc(key1, key2);
             TValue result = default(TValue);
-            using (CacheLock.ReaderLock readerLock = new CacheLock.ReaderLock(_lock))
+            using (CacheLock.WriterLock writeLock = new CacheLock.WriterLock(_lock))
             {
                 if (_dictionary.TryGetValue(compressedKey, out result))
                 {
-                    // Writes to the dictionary while holding only the reader lock, so concurrent
-                    // updates to the same key may overwrite one another.
+                    // Writes to the dictionary while holding the writer lock, so concurrent
+                    // updates to the same key are serialized.
                     result = updateValueFactory(compressedKey, result);
                     _dictionary[compressedKey] = result;
                     return result;
@@ -230,7 +230,7 @@ namespace SELRABEX.Common.Helpers.DictionaryExtenders
         {
             TCompressedKey compressedKey = _compressionFunc(key1, key2);
             TValue result = default(TValue);
-            using (CacheLock.ReaderLock readerLock = new CacheLock.ReaderLock(_lock))
+            using (CacheLock.WriterLock writeLock = new CacheLock.WriterLock(_lock))
             {
                 if (_dictionary.TryGetValue(compressedKey, out result))
                 {
