@@ -37,7 +37,11 @@ namespace SELRABEX.Common.Helpers
 
         public bool ContainsKey(TKey1 key1, TKey2 key2)
         {
-            return ContainsKey(key1) && this[key1].ContainsKey(key2);
+            using (new Locks.ReaderLock(CacheLock))
+            {
+                var dictionary2 = GetValueWithOutLock(key1);
+                return dictionary2 != null && dictionary2.ContainsKey(key2);
+            }
         }
 
         /// <summary>
