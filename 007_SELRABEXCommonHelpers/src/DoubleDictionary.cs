@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Concurrent;
+using System.Collections.Generic;
 
 namespace SELRABEX.Common.Helpers
 {
@@ -16,9 +17,8 @@ namespace SELRABEX.Common.Helpers
         {
             // Under a race the factory may run more than once, but only one inner dictionary is
             // stored and returned.
-            var level2 = GetOrAdd(key1, key => new ConcurrentDictionary<TKey2, TValue>());
             // valueFactory may also run more than once under contention; only one result is kept.
-            return level2.GetOrAdd(key2, key => valueFactory());
+            return WithLevel2(key1, level2 => level2.GetOrAdd(key2, key => valueFactory()));
         }
 
         /// <summary>
@@ -30,9 +30,24 @@ namespace SELRABEX.Common.Helpers
         /// <returns></returns>
         public TValue AddOrUpdate(TKey1 key1, TKey2 key2, TValue value)
         {
-            var level2 = GetOrAdd(key1, key => new ConcurrentDictionary<TKey2, TValue>());
             // Returns the value now stored, which is always the given value.
-            return level2.AddOrUpdate(key2, value, (key, oldValue) => value);
+            return WithLevel2(key1, level2 => level2.AddOrUpdate(key2, value, (key, oldValue) => value));
+        }
+
+        private TResult WithLevel2<TResult>(TKey1 key1, Func<ConcurrentDictionary<TKey2, TValue>, TResult> action)
+        {
+            while (true)
+            {
+                var level2 = GetOrAdd(key1, key => new ConcurrentDictionary<TKey2, TValue>());
+                lock (level2)
+                {
+                    ConcurrentDictionary<TKey2, TValue> current;
+                    if (TryGetValue(key1, out current) && ReferenceEquals(current, level2))
+                    {
+                        return action(level2);
+                    }
+                }
+            }
         }
 
 
@@ -47,9 +62,8 @@ namespace SELRABEX.Common.Helpers
         public TValue AddOrUpdate(TKey1 key1, TKey2 key2, Func<TKey2, TValue> addFactory,
                                       Func<TKey2, TValue, TValue> updateFactory)
         {
-            var level2 = GetOrAdd(key1, key => new ConcurrentDictionary<TKey2, TValue>());
             // The factories receive key2 only and may run more than once under contention.
-            return level2.AddOrUpdate(key2, addFactory, updateFactory);
+            return WithLevel2(key1, level2 => level2.AddOrUpdate(key2, addFactory, updateFactory));
         }
 
         /// <summary>
@@ -90,9 +104,13 @@ namespace SELRABEX.Common.Helpers
             {
                 // The inner dictionary is dropped once it is empty, so key1 is only present while
                 // it has at least one key2.
-                if (level2.Count == 0)
+                lock (level2)
                 {
-                    TryRemove(key1, out level2);
+                    if (level2.Count == 0)
+                    {
+                        ((ICollection<KeyValuePair<TKey1, ConcurrentDictionary<TKey2, TValue>>>)this).Remove(
+                            new KeyValuePair<TKey1, ConcurrentDictionary<TKey2, TValue>>(key1, level2));
+                    }
                 }
 
                 return true;

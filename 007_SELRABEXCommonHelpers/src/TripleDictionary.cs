@@ -14,14 +14,12 @@ namespace SELRABEX.Common.Helpers
         /// </summary>
         public TValue GetOrAdd(TKey1 key1, TKey2 key2, TKey3 key3, System.Func<TValue> valueFactory)
         {
-            var subsubdictionary = GetOrAdd(key1, key => new ConcurrentDictionary<TKey2, ConcurrentDictionary<TKey3, TValue>>()).
-                                                 GetOrAdd(key2, key => new ConcurrentDictionary<TKey3, TValue>());
+            var subsubdictionary = GetOrAdd(key1, key2, () => new ConcurrentDictionary<TKey3, TValue>());
             return subsubdictionary.GetOrAdd(key3, key=> valueFactory());
         }
         public void AddOrUpdate(TKey1 key1, TKey2 key2, TKey3 key3, TValue value)
         {
-            var subsubdictionary = GetOrAdd(key1, key => new ConcurrentDictionary<TKey2, ConcurrentDictionary<TKey3, TValue>>()).
-                                                 GetOrAdd(key2, key => new ConcurrentDictionary<TKey3, TValue>());
+            var subsubdictionary = GetOrAdd(key1, key2, () => new ConcurrentDictionary<TKey3, TValue>());
             subsubdictionary.AddOrUpdate(key3, value, (key, oldValue) => value);
         }
         /// <summary>
@@ -41,10 +39,7 @@ namespace SELRABEX.Common.Helpers
 
             if (subsubdictionary.Count != 0) return;
 
-            if (!subdictionary.TryRemove(key2, out subsubdictionary)) return;
-
-            if (subdictionary.Count == 0)
-                TryRemove(key1, out subdictionary);
+            TryRemove(key1, key2);
         }
         public bool TryGetValue(TKey1 key1, TKey2 key2, TKey3 key3, out TValue value)
         {
