@@ -24,7 +24,8 @@ namespace SELRABEX.Common.Helpers
         }
 
         /// <summary>
-        /// Pulse wakes one waiter to rescan, since a queued item with this id may now be eligible.
+        /// PulseAll wakes every waiter to rescan, since a queued item with this id may now be
+        /// eligible and only a waiter whose condition accepts it takes it.
         /// </summary>
         public void Unlock(int idLock)
         {
@@ -33,7 +34,7 @@ namespace SELRABEX.Common.Helpers
             // ReSharper restore InconsistentlySynchronizedField
             {
                 _lockedIds.Remove(idLock);
-                Monitor.Pulse(Locker);
+                Monitor.PulseAll(Locker);
             }
         }
 
@@ -52,7 +53,7 @@ namespace SELRABEX.Common.Helpers
                     locked += " stilllocked";
                 locked = _lockedIds.Aggregate(locked, (current, item) => current + String.Format(" Acc={0}", item.Key));
 
-                Monitor.Pulse(Locker);
+                Monitor.PulseAll(Locker);
             }
         }
 
@@ -149,7 +150,7 @@ namespace SELRABEX.Common.Helpers
                 // through the pulse in Unlock.
                 if (!_lockedIds.ContainsKey(data.IdLock))
                 {
-                    Monitor.Pulse(Locker);
+                    Monitor.PulseAll(Locker);
                 }
             }
         }
@@ -164,7 +165,7 @@ namespace SELRABEX.Common.Helpers
                 DataContainer.AddFirst(data);
                 if (!_lockedIds.ContainsKey(data.IdLock))
                 {
-                    Monitor.Pulse(Locker);
+                    Monitor.PulseAll(Locker);
                 }
             }
         }
