@@ -20,15 +20,21 @@ namespace SELRABEX.Common.Helpers
                 {
 
                     var data = queue.Dequeue();
+                    try
+                    {
                     if (threadParams != null)
                     {
                         // Unlike the base loop, the delegate's result is ignored, so this loop
                         // ends only when DoProcessOut is cleared.
                         threadParams.DataOutDelegate(data);
                     }
-                    // Released only after the item is handled, so the next item with this id stays
-                    // held back until then.
-                    queue.Unlock(data.IdLock);
+                    }
+                    finally
+                    {
+                        // Released only after the item is handled, so the next item with this id stays
+                        // held back until then.
+                        queue.Unlock(data.IdLock);
+                    }
                 }
                 catch (Exception ex)
                 {
