@@ -20,7 +20,7 @@ namespace SELRABEX.Common.Helpers
         {
             _mInner = inner;
             _mLock = @lock;
-            _needFree = false;
+            _needFree = true;
         }
 
         #region http://msdn.microsoft.com/en-us/library/system.collections.ienumerator.aspx
