@@ -170,7 +170,8 @@ namespace SELRABEX.Common.Helpers
 
         public bool Contains(KeyValuePair<TPrimaryKeyType, TSecondaryKeyType> item)
         {
-            return ContainsKey1(item.Key) && ContainsKey2(item.Value);
+            TSecondaryKeyType value;
+            return _keys1.TryGetValue(item.Key, out value) && _keys2.Comparer.Equals(value, item.Value);
         }
 
         public void CopyTo(KeyValuePair<TPrimaryKeyType, TSecondaryKeyType>[] array, int arrayIndex)
@@ -247,10 +248,10 @@ namespace SELRABEX.Common.Helpers
 
         public void Add(TParent parent, TChild child)
         {
-            _childrenForParent.Add(parent, child);
             // The child key is unique in _parentForChild, so adding a child that is already
-            // present throws here.
+            // present throws here, before the multi-dictionary changes.
             _parentForChild.Add(child, parent);
+            _childrenForParent.Add(parent, child);
         }
 
         public bool ContainsChild(TChild child)
