@@ -63,7 +63,8 @@ namespace SELRABEX.Common.Helpers.QueueExtenders
                 _pool[i].Task = Task.Factory.StartNew(() =>
                 {
                     _threads[thread] = Thread.CurrentThread;
-                    _threads[thread].Name = threadName;
+                    if (_threads[thread].Name == null)
+                        _threads[thread].Name = threadName;
                     int itemsCount = 0;
                     int itemsDequeueMax = 0;
                     long processTimeMax = 0;
@@ -101,7 +102,14 @@ namespace SELRABEX.Common.Helpers.QueueExtenders
 
                         // Called every cycle, also when nothing was dequeued; the predicate lets
                         // it see whether items are waiting.
-                        time = tailProcess(time, thread, () => !queue.IsEmpty);
+                        try
+                        {
+                            time = tailProcess(time, thread, () => !queue.IsEmpty);
+                        }
+                        catch (Exception ex)
+                        {
+                            _addError($"Thread: {threadName}, tail.", ex, "error");
+                        }
                         long tailProcessStamp = Stopwatch.GetTimestamp() - stampItemsDequeue;
                         long itemsProcessStamp = stampItemsDequeue - stampStart;
                         processTime += itemsProcessStamp;
