@@ -56,10 +56,10 @@ namespace SELRABEX.Common.Helpers
         {
             try
             {
-                // The selector gets the item and DataOutCount and must return a valid index. A
+                // The selector gets the item and the queue count and must return a valid index. A
                 // selector exception or an out-of-range index is reported, and the item is not
                 // queued.
-                _queues[_threadSelector(data, DataOutCount)].Enqueue(data);
+                _queues[_threadSelector(data, _queues.Count)].Enqueue(data);
             }
             catch (Exception ex)
             {
