@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Reflection;
+using System.Runtime.Serialization;
 using System.Threading;
 
 namespace SELRABEX.Common.Helpers
@@ -16,11 +17,16 @@ namespace SELRABEX.Common.Helpers
     public sealed class SortedListSafe<TKey, TValue> : SortedList<TKey, TValue> where TKey : IComparable
     {
         /// <summary>
-        /// The lock is excluded from serialization, so a deserialized instance has a null lock
-        /// object.
+        /// The lock is excluded from serialization and recreated after deserialization.
         /// </summary>
         [NonSerialized]
         private object _lock = new object();
+
+        [OnDeserialized]
+        private void RestoreLock(StreamingContext context)
+        {
+            _lock = new object();
+        }
 
         /// <summary>
         /// Exposed so callers can hold the same lock across several operations.
@@ -142,6 +148,8 @@ namespace SELRABEX.Common.Helpers
             {
                 int indexBegin = GetAboveOrRealIndexOfKey(keyBegin);
                 int indexEnd = GetAboveOrRealIndexOfKey(keyEnd);
+                if (IndexOfKey(keyEnd) < 0)
+                    indexEnd--;
                 // Covers keys beyond the last entry as well as the interval bounds.
                 if (indexBegin <= -1 || indexEnd <= -1)
                     return tempVals;
@@ -200,7 +208,7 @@ namespace SELRABEX.Common.Helpers
 
                 // Skips the key itself when it is present, so only strictly greater keys are
                 // returned.
-                if (Keys[intFromIndex].CompareTo(key) <= 0)
+                if (Comparer.Compare(Keys[intFromIndex], key) <= 0)
                     intFromIndex++;
 
                 for (int i = intFromIndex; i < Count; i++)
@@ -221,7 +229,7 @@ namespace SELRABEX.Common.Helpers
                 if (intFromIndex >= Keys.Count)
                     return tempVals;
 
-                if (Keys[intFromIndex].CompareTo(key) <= 0)
+                if (Comparer.Compare(Keys[intFromIndex], key) <= 0)
                     intFromIndex++;
 
                 for (int i = intFromIndex; i < Count; i++)
@@ -272,13 +280,12 @@ namespace SELRABEX.Common.Helpers
             intindex = Count;
             int a = 0, b = Count;
 
-            // Binary search over [a, b). A CompareTo result other than exactly 1 or -1 matches
-            // neither case.
+            // Binary search over [a, b). The comparer result is reduced to its sign.
             while (b - a > 0)
             {
                 intindex = a + (b - a) / 2;
                 TKey comparekey = Keys[intindex];
-                int result = comparekey.CompareTo(key);
+                int result = Math.Sign(Comparer.Compare(comparekey, key));
 
                 switch (result)
                 {
@@ -295,7 +302,7 @@ namespace SELRABEX.Common.Helpers
                             if (a + 1 == b)
                             {
                                 comparekey = Keys[intindex];
-                                if (comparekey.CompareTo(key) < 0)
+                                if (Comparer.Compare(comparekey, key) < 0)
                                     return a + 1;
                                 else
                                     return intindex;
@@ -318,7 +325,7 @@ namespace SELRABEX.Common.Helpers
             {
                 if (!ContainsKey(key1))
                 {
-                    var cons = typeof(TValue).GetConstructors();
+                    var cons = Array.FindAll(typeof(TValue).GetConstructors(), c => c.GetParameters().Length == 0);
                     if (cons.Length > 0)
                     {
                         var innerRelation = (TValue)cons[0].Invoke(null);
@@ -330,7 +337,7 @@ namespace SELRABEX.Common.Helpers
                 }
             }
 
-            // Read outside the lock. If TValue has no public constructor, a missing key yields
+            // Read outside the lock. If TValue has no public parameterless constructor, a missing key yields
             // default(TValue).
             return this[key1];
         }
