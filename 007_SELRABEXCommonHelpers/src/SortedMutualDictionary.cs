@@ -198,7 +198,8 @@ namespace SELRABEX.Common.Helpers
 
         public bool Contains(KeyValuePair<TPrimaryKeyType, TSecondaryKeyType> item)
         {
-            return ContainsKey1(item.Key) && ContainsKey2(item.Value);
+            return ContainsKey1(item.Key) && ContainsKey2(item.Value)
+                && _keys2.Comparer.Compare(_keys1[item.Key], item.Value) == 0;
         }
 
         /// <summary>
