@@ -125,9 +125,13 @@ namespace SELRABEX.Common.Helpers
                         {
                             if (next.Index == -1)
                             {
-                                // Sleeps until Add sets the event. The event is manual-reset, so
-                                // it stays signalled until a Take resets it.
-                                _event.Wait(); //сон
+                                // Sleeps until Add sets the event. The event is manual-reset; it is
+                                // reset here and the queue is read again before sleeping.
+                                _event.Reset();
+                                head.SyncField = Interlocked.Read(ref _head.SyncField);
+                                next.SyncField = Interlocked.Read(ref _cache[head.Index].Next.SyncField);
+                                if (next.Index == -1 && head.SyncField == Interlocked.Read(ref _head.SyncField))
+                                    _event.Wait(); //сон
                             }
                             else
                             {
@@ -151,7 +155,6 @@ namespace SELRABEX.Common.Helpers
 
                 editItem(item);
                 _cache.Release(head.Index);
-                _event.Reset();
             }
             catch (Exception ex)
             {
