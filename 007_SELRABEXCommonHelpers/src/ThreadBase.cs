@@ -98,10 +98,10 @@ namespace SELRABEX.Common.Helpers
         {
             ThreadBase removedThread; //Необходим, так как по контракту использует out
             
-            // The thread is taken out of the registry before the join. If it is no longer
-            // registered, the method returns false without waiting.
-            return ThreadManagerBase.Threads.TryRemove(_innerThread.Name, out removedThread)
-                   && _innerThread.Join(millisecondsTimeout);
+            // The thread is taken out of the registry before the join. The join happens
+            // whether or not it was still registered.
+            ThreadManagerBase.Threads.TryRemove(Name, out removedThread);
+            return _innerThread.Join(millisecondsTimeout);
 
         }
 
@@ -112,7 +112,7 @@ namespace SELRABEX.Common.Helpers
         public void Abort(bool needRemove = true)
         {
             if (needRemove)
-                ThreadManagerBase.Threads.Remove(_innerThread.Name);
+                ThreadManagerBase.Threads.Remove(Name);
             // Aborts only a thread that has not already stopped or aborted.
             if (_innerThread.ThreadState != ThreadState.Stopped && _innerThread.ThreadState != ThreadState.Aborted)
                 _innerThread.Abort();
