@@ -143,7 +143,9 @@ namespace SELRABEX.Common.Helpers
                 {
                     if (i == index)
                     {
-                        _dictionary[k] = value;
+                        var key = _getKey(value);
+                        _dictionary.Remove(k);
+                        _dictionary[key] = value;
                         return;
                     }
 
