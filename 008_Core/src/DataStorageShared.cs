@@ -1565,7 +1565,7 @@ namespace Core
             var obj = GetObject(idFi);
             if (obj == null)
                 return false;
-            return obj.SymbolObject.Equals("RUB", StringComparison.Ordinal);
+            return string.Equals(obj.SymbolObject, "RUB", StringComparison.Ordinal);
         }
         public static ObjectEntity GetObjectsByIdObject(int idObject)
         {
