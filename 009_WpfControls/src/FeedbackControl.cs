@@ -127,7 +127,10 @@ namespace WpfControls
 		{
 			// The handler sits on the panel, so the star comes from OriginalSource; a click that
 			// lands on a non-Path element gives null here.
-			SelectedRating = int.Parse((e.OriginalSource as Path).Tag.ToString());
+			Path clickedStar = e.OriginalSource as Path;
+			if (clickedStar == null)
+				return;
+			SelectedRating = int.Parse(clickedStar.Tag.ToString());
 			// Highlighting runs after the rating is set, so it clears against the new value.
 			this.HighlightRating();
 		}
