@@ -360,15 +360,15 @@ namespace WpfControls.ViewModels
                         {
                             if (fi.IdGate == Gate.SPB)
                             {
-                                // Dictionary.Add throws on a duplicate id, so each object id must
-                                // appear once across the recently used symbols. SPB-gate
+                                // An object id is listed once; a later instrument of the
+                                // same object sets the same symbol again. SPB-gate
                                 // instruments go to the US list and all other gates to the RF
                                 // list.
-                                Issuers["Акции США"].Add(objects.IdObject, objects.SymbolObject);
+                                Issuers["Акции США"][objects.IdObject] = objects.SymbolObject;
                             }
                             else
                             {
-                                Issuers["Акции РФ"].Add(objects.IdObject, objects.SymbolObject);
+                                Issuers["Акции РФ"][objects.IdObject] = objects.SymbolObject;
                             }
                             break;
                         }
@@ -399,7 +399,7 @@ namespace WpfControls.ViewModels
             }
 
             XmlSerializer serializer = new(typeof(ShareDistribution));
-            using (FileStream fs = new(ApplicationPaths.StandardSharesConfig, FileMode.OpenOrCreate))
+            using (FileStream fs = new(ApplicationPaths.StandardSharesConfig, FileMode.Open))
             {
                 _shares = (ShareDistribution)serializer.Deserialize(fs);
             }
