@@ -13,13 +13,13 @@ namespace WpfControls.Wizards
 		{
 			var tag = ((Hyperlink)sender).Tag;
 
-			// A link without a Tag throws here, because tag is null before ToString is called.
-			if (string.IsNullOrWhiteSpace(tag.ToString())) {
+			// A link without a Tag, or with a blank one, does nothing.
+			if (tag == null || string.IsNullOrWhiteSpace(tag.ToString())) {
 				return;
 			}
 
 			// The Tag string is passed to the shell, which opens it with its default handler.
-			Process.Start(tag.ToString());
+			Process.Start(new ProcessStartInfo(tag.ToString()) { UseShellExecute = true });
 		}
 	}
 }

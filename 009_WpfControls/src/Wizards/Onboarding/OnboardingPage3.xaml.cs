@@ -18,11 +18,13 @@ public partial class OnboardingPage3
     }
 
     /// <summary>
-    /// Opens the clicked hyperlink's Tag through the shell, so the Tag must be set on every
-    /// hyperlink wired to this handler.
+    /// Opens the clicked hyperlink's Tag through the shell; a hyperlink without a Tag does
+    /// nothing.
     /// </summary>
     private void Hyperlink_Click(object sender, RoutedEventArgs e)
     {
+        if ((sender as Hyperlink)?.Tag == null)
+            return;
         Process.Start((sender as Hyperlink)!.Tag.ToString()!);
     }
 }
