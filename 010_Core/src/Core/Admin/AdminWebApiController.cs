@@ -233,9 +233,9 @@ namespace Core.Admin
 
             try
             {
-                // GetResponse rather than EndGetResponse is called on the request already begun;
-                // any exception here goes to the failure callback.
-                var response = requestBind.Request.GetResponse();
+                // EndGetResponse completes the request already begun; any exception here goes to
+                // the failure callback.
+                var response = requestBind.Request.EndGetResponse(ar);
                 LogFileManager.AddError(string.Format("FinishGetResponse.Response: {0}", response.ContentType), null, "admin");
 
             
