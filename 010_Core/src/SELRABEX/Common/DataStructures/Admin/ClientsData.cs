@@ -4,7 +4,7 @@ using Core.Admin;
 
 namespace SELRABEX.Common.DataStructures.Admin
 {
-    public class ClientsData : AdminApiResultData<PhoneSessionDynamic>
+    public class ClientsData : AdminApiResultData<ClientsDataDynamic>
     {
         public ClientsData(ICommand command, string json)
             : base(command, json)
