@@ -174,9 +174,11 @@ namespace SELRABEX.Common.DataStructures
 					case InitFlagType.Init:
 						Clear();
 						WaitingInit = false;
+						long snapshotRevision = 0;
 						for (int i = 0; i < orderBookEntity.Count; i++)
 						{
 							OrderBookLevelEntity updItem = orderBookEntity.Data[i];
+							snapshotRevision = Math.Max(snapshotRevision, updItem.Revision);
 							if (updItem.LineId == -1)
 							{
 								Merge(updItem);
@@ -192,7 +194,10 @@ namespace SELRABEX.Common.DataStructures
                         foreach (var updItem in _updates)
                         {
                             if (updItem.LineId == -1)
-                                Merge(updItem);
+                            {
+                                if (updItem.Revision > snapshotRevision || QueueLines.ContainsKey(updItem.Price))
+                                    Merge(updItem);
+                            }
                             else if (Data[updItem.LineId].Revision < updItem.Revision)
                                 Replace(updItem.LineId, updItem);
                         }

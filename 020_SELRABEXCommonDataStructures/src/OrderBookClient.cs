@@ -137,9 +137,11 @@ namespace SELRABEX.Common.DataStructures
                     // for the buffered updates that are replayed afterwards.
                     Clear();
                     WaitingInit = false;
+                    long snapshotRevision = 0;
                     for (int i = 0; i < orderBookEntity.Count; ++i)
                     {
                         OrderBookLevelEntity item = orderBookEntity.Data[i];
+                        snapshotRevision = Math.Max(snapshotRevision, item.Revision);
                         if (item.LineId == -1)
                         {
                             Merge(item);
@@ -154,7 +156,8 @@ namespace SELRABEX.Common.DataStructures
                     {
                         if (item.LineId == -1)
                         {
-                            Merge(item);
+                            if (item.Revision > snapshotRevision || QueueLines.ContainsKey(item.Price))
+                                Merge(item);
                         }
                         else if (Data[item.LineId].Revision < item.Revision) // только если ревизия больше
                         {

@@ -49,6 +49,27 @@ namespace DormeVio.Tests.GUI
             Assert.Empty(Rows(queue).Rows);
         }
 
+        // After a reset, a level updated before the new snapshot and missing from it stays out of
+        // the queue.
+        [Fact]
+        public void Queue_leaves_out_a_level_older_than_the_snapshot_that_dropped_it()
+        {
+            QueueManager.Instance.Update(new OrderBookEntity(0) { IdFI = 90503, Flags = InitFlagType.Clear });
+            var update = new OrderBookEntity(1) { IdFI = 90503, Flags = InitFlagType.Update };
+            update.Add(new OrderBookLevelEntity { LineId = -1, Price = 12.0, SellQty = 4, Revision = 3 });
+            QueueManager.Instance.Update(update);
+            var book = new OrderBookEntity(2) { IdFI = 90503, Flags = InitFlagType.Init };
+            book.Add(new OrderBookLevelEntity { LineId = -1, Price = 10.0, BuyQty = 5, Revision = 5 });
+            book.Add(new OrderBookLevelEntity { LineId = -1, Price = 11.0, SellQty = 7, Revision = 5 });
+            QueueManager.Instance.Update(book);
+
+            var form = new BaseForm();
+            var queue = new global::GUI.QueueControl(form, null);
+            form.Filter = new Filter(90503);
+
+            Assert.Equal(new[] { 11.0, 10.0 }, Rows(queue).Rows.Cast<DataRow>().Select(r => (double)r["Price"]));
+        }
+
         // The quotes table shows one row per instrument with its quote.
         [Fact]
         public void Quotes_show_the_quote_of_each_instrument()
