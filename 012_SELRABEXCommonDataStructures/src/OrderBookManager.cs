@@ -34,11 +34,9 @@ namespace SELRABEX.Common.DataStructures
 			switch (item.Operation)
 			{
 				case PacketOperation.Update:
-					var ob = Get(item.Entity);
-					// An update for a book clears WaitingInit before applying, so it is merged at
-					// once and not buffered.
-					ob.WaitingInit = false;
-					ob.Update(item.Entity as OrderBookEntity);
+					// An update goes through the manager Update, which handles group ids and
+					// rebuilds Lines.
+					Update(item.Entity as OrderBookEntity);
 					break;
 				case PacketOperation.Create:
 					throw new NotSupportedException();
