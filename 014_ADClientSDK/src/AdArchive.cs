@@ -92,7 +92,17 @@ namespace ADClientSDK
 
         public AdArchive()
         {
-            SharedConnection.Instance.OnDataListReceived += channelToTerminal_OnDataListReceived;
+            SubscribeWeakly(new WeakReference(this));
+        }
+
+        private static void SubscribeWeakly(WeakReference weak)
+        {
+            SharedConnection.Instance.OnDataListReceived += (listEntities, entityType, requestId) =>
+            {
+                var archive = weak.Target as AdArchive;
+                if (archive != null)
+                    archive.channelToTerminal_OnDataListReceived(listEntities, entityType, requestId);
+            };
         }
 
         private void channelToTerminal_OnDataListReceived(
