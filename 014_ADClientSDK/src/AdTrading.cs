@@ -198,9 +198,11 @@ namespace ADClientSDK
 			SharedConnection.Instance.ChannelToTerminal.Send(order);
 
 			ewh.WaitOne();
-			// The entries for orderNum are never removed, so both dictionaries grow by one entry
-			// per request.
+			// The entries for orderNum are removed and the handle released once the reply is read.
 			var result = _orderSendResult[orderNum];
+			_orderSendWaiters.Remove(orderNum);
+			_orderSendResult.Remove(orderNum);
+			ewh.Close();
 			// A null result is treated as a lost link, and the order's outcome is reported as
 			// unknown rather than as failed.
 			if (result == null)
@@ -304,6 +306,9 @@ namespace ADClientSDK
 
 			ewh.WaitOne();
 			var result = _orderSendResult[orderNum];
+			_orderSendWaiters.Remove(orderNum);
+			_orderSendResult.Remove(orderNum);
+			ewh.Close();
 			if (result == null)
 			{
 				errorMessage = "Ошибка связи с терминалом.";
