@@ -86,10 +86,8 @@ namespace ADClientSDK
                     inMmf, inBufferSize, inEventHandle);
                 ChannelToTerminal.OnDataReceived += channelToTerminal_OnDataReceived;
                 ChannelToTerminal.OnDataListReceived += channelToTerminal_OnDataListReceived;
-                if (OnDataReceived != null)
-                    ChannelToTerminal.OnDataReceived += OnDataReceived;
-                if (OnDataListReceived != null)
-                    ChannelToTerminal.OnDataListReceived += OnDataListReceived;
+                ChannelToTerminal.OnDataReceived += list => OnDataReceived?.Invoke(list);
+                ChannelToTerminal.OnDataListReceived += (list, type, id) => OnDataListReceived?.Invoke(list, type, id);
             }
             else //фронт перезезжает (перезапускаем)
             {
