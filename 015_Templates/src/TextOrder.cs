@@ -1268,6 +1268,11 @@ namespace Templates
                                 errorMessage = "Контрольный параметр не найден в матрице доступных параметров (1)";
                                 return false;
                             }
+                            if (lookupParams.marketBoardEntityForActivateIdFI == null)
+                            {
+                                errorMessage = "Не задан финансовый инструмент активации";
+                                return false;
+                            }
                             resultOrder.Append("\r\nна рынке ");
                             resultOrder.Append(lookupParams.marketBoardEntityForActivateIdFI.NameMarketBoard);
                             break;
@@ -1280,6 +1285,11 @@ namespace Templates
                             if (!dataStorage.IsContolParameterValid(lookupParams.marketBoardEntity.IdMarketBoard, orderEntity.IdPriceControlType))
                             {
                                 errorMessage = "Контрольный параметр не найден в матрице доступных параметров (1)";
+                                return false;
+                            }
+                            if (lookupParams.marketBoardEntityForActivateIdFI == null)
+                            {
+                                errorMessage = "Не задан финансовый инструмент активации";
                                 return false;
                             }
                             resultOrder.Append("\r\nв основной период торговой сессии на рынке ");

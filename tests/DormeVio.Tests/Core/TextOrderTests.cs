@@ -90,5 +90,18 @@ namespace DormeVio.Tests.Core
 			Assert.Null(text);
 			Assert.NotEmpty(error);
 		}
+
+		// A stop order with no activation instrument (IdFiActivate 0) is refused with a message.
+		[Fact]
+		public void StopOrderWithoutActivationInstrumentIsRefused()
+		{
+			var order = Order();
+			order.IdOrderType = OrderType.Stop;
+			order.IdPriceControlType = PriceControlType.Last;
+			string text, error;
+
+			Assert.False(TextOrder.CreateTextDocument(new Storage(), order, new TemplateAdditionalParams(), out text, out error));
+			Assert.NotEmpty(error);
+		}
 	}
 }
