@@ -95,6 +95,10 @@ namespace GUI
         {
             Font font = Core.AppConfig.Appearance.CaptionFont ?? SystemFonts.CaptionFont;
             Color color = Core.AppConfig.Appearance.CaptionForeColor;
+            if (_captionFont != null) _captionFont.Dispose();
+            if (_smallerCaptionFont != null) _smallerCaptionFont.Dispose();
+            if (_captionFontBrush != null) _captionFontBrush.Dispose();
+            if (_captionPen != null) _captionPen.Dispose();
             _captionFont = new Font(font.FontFamily, font.Size, FontStyle.Bold);
             _smallerCaptionFont = new Font(font.FontFamily, Math.Max(1f, font.Size - 1), FontStyle.Bold);
             _captionFontBrush = new SolidBrush(color);

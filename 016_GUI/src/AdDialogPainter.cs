@@ -142,7 +142,7 @@ namespace GUI
         public bool IsShowToolBar
         {
             get { return _isShowToolBar; }
-            set { _isShowToolBar = true; }
+            set { _isShowToolBar = value; }
         }
 
         public void InitCustomButtons(List<ToolBarActionAndData> actions)
@@ -449,6 +449,10 @@ namespace GUI
             DevExpress.Utils.AppearanceObject captionAppearance = new DevExpress.Utils.AppearanceObject(GetDefaultAppearance());
             // The caption font is the skin font 2 points larger and bold, so 8.25 gives 10.25. The
             // smaller font keeps the skin size.
+            if (_captionFont != null) _captionFont.Dispose();
+            if (_captionFontBrush != null) _captionFontBrush.Dispose();
+            if (_captionPen != null) _captionPen.Dispose();
+            if (_smallerCaptionFont != null) _smallerCaptionFont.Dispose();
             _captionFont = new System.Drawing.Font(captionAppearance.Font.FontFamily, captionAppearance.Font.Size + 2, System.Drawing.FontStyle.Bold);
             _captionFontBrush = new System.Drawing.SolidBrush(captionAppearance.ForeColor);
             _captionPen = new System.Drawing.Pen(captionAppearance.ForeColor);
