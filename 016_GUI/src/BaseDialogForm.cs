@@ -135,6 +135,7 @@ namespace GUI
                 // Other windows are raised first so this dialog ends up on top.
                 MainForm.BringAllToFront(null);
                 BringToFront();
+                base.OnActivated(e);
             }
         }
 
