@@ -10,6 +10,7 @@ using Core;
 using SELRABEX.Common.Helpers;
 using DevExpress.Utils.Drawing;
 using System.Collections.Concurrent;
+using System.Linq;
 
 namespace GUI {
     public class CaptionComboBox : ADCaptionButton, ICaptionCombo {
@@ -339,11 +340,15 @@ namespace GUI {
                         ComboBoxItem item = new ComboBoxItem("<Все>", -1);
                         Items[item.Key] = item;
                         this.DropDown.Items.Add(item);
+                        if (DropDown.SelectedItem == null && selectedValue == item.Key)
+                            DropDown.SelectedItem = item;
                     }
                     else if (AddElementEmpty) {
                         ComboBoxItem item = new ComboBoxItem("", -1);
                         Items[item.Key] = item;
                         this.DropDown.Items.Add(item);
+                        if (DropDown.SelectedItem == null && selectedValue == item.Key)
+                            DropDown.SelectedItem = item;
                     }
                     else if (DropDown.SelectedItem != null && (DropDown.SelectedItem as ComboBoxItem).Key == -1)
                         DropDown.SelectedItem = null;
@@ -362,7 +367,7 @@ namespace GUI {
 
         public void FillComboBox()
         {
-            FillComboBox(Items.Values, null);
+            FillComboBox(Items.Values.Where(i => i.Key != -1).ToList(), null);
         }
 
         public void UpdateElement(int Key, string Name)
@@ -375,9 +380,9 @@ namespace GUI {
             else
                 flag = true;
             Items[Key] = new ComboBoxItem(Name, Key);
-            FillComboBox(Items.Values, null);
+            FillComboBox();
             if (flag) {
-                FillComboBox(Items.Values, null);
+                FillComboBox();
             }
         }
 
@@ -385,6 +390,7 @@ namespace GUI {
         {
             this.Items.Clear();
             this.DropDown.Items.Clear();
+            this.SelectedValue = selected;
             // Each item must actually be a ComboBoxItem or the cast throws; keys already present
             // are skipped.
             foreach (ComboBoxItem item in items) {
