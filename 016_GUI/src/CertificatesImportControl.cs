@@ -89,7 +89,7 @@ namespace GUI
 
         /// <summary>
         /// Returns false when the limit is reached, the user cancels, the row is null, the index is
-        /// out of range or the context fails to load. Setting the parent form's DialogResult here
+        /// out of range, the context fails to load or the test signature fails. Setting the parent form's DialogResult here
         /// closes a modal dialog.
         /// </summary>
         private bool ImportCert(System.Data.DataRow dr)
@@ -119,7 +119,8 @@ namespace GUI
                     {
                         byte[] testSignature;
                         // Добавляем для сертификата тестовую подпись
-                        if (ADCrypto.SignMessage("Текст поручения.", ctx.SignerCertificate.Certificate, false, out testSignature))
+                        bool signed = ADCrypto.SignMessage("Текст поручения.", ctx.SignerCertificate.Certificate, false, out testSignature);
+                        if (signed)
                         {
                             EnrollCertificateEntity entity = new EnrollCertificateEntity
                             {
@@ -133,6 +134,8 @@ namespace GUI
                         // The context is unloaded after the signing attempt whether or not the
                         // signature was produced.
                         ADCrypto.UnloadContext(ctx);
+                        if (!signed)
+                            return false;
                         ParentForm.DialogResult = DialogResult.OK;
                         return true;
                     }                    
