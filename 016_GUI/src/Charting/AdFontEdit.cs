@@ -36,9 +36,10 @@ namespace GUI.Charting
             SymbolColor.Color = value.Color;
             // Truncated to whole points and stored as text, e.g. 10.5 becomes "10", because
             // GetFont parses the combo text.
-            SymbolFontSize.EditValue = ((int)value.Font.Size).ToString();
-            SymbolFontBold.Checked = value.Font.Bold;
-            SymbolFontItalic.Checked = value.Font.Italic;
+            Font font = value.Font;
+            SymbolFontSize.EditValue = ((int)font.Size).ToString();
+            SymbolFontBold.Checked = font.Bold;
+            SymbolFontItalic.Checked = font.Italic;
         }
 
         public AdFontEdit()
