@@ -42,7 +42,7 @@ namespace GUI.Charting
         case 0:
           Size = new System.Drawing.Size(334, 146);
           Text = "Сохранение алгоритма";
-          gcParameters.Visible = true;
+          gcParameters.Visible = false;
           break;
         case 1:
           Size = new System.Drawing.Size(334, 377);
