@@ -116,9 +116,10 @@ namespace GUI.Charting
 
 			if (MultiSelection)
 			{
+				System.Collections.Generic.List<ToolBarAction> values = new System.Collections.Generic.List<ToolBarAction>(ControlValues);
 				CheckAll(false);
 
-				foreach (ToolBarAction item in ControlValues)
+				foreach (ToolBarAction item in values)
 				{
 					CheckButton c = GetButton((int)item);
 					if (c != null)
@@ -564,7 +565,7 @@ namespace GUI.Charting
 
 		private void AdTimeFramePopup_Click(object sender, EventArgs e)
 		{
-			if ((sender as CheckButton).Checked)
+			if (!MultiSelection && (sender as CheckButton).Checked)
 			{
 				HidePopup();
 			}
@@ -596,7 +597,8 @@ namespace GUI.Charting
 						ControlValues.Add((ToolBarAction)((CheckButton)sender).Tag);
 				}
 
-				this.HidePopup();
+				if (!MultiSelection)
+					this.HidePopup();
 			}
 			else
 			{

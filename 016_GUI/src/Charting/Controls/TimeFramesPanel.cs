@@ -64,12 +64,12 @@ namespace GUI.Charting.Controls
             }
         }
         /// <summary>
-        /// Hides the panel once the clicked button ends up checked. A click that unchecks a button
-        /// leaves the panel open.
+        /// Hides the panel once the clicked button ends up checked in single mode. A click that
+        /// unchecks a button, or any click in multi mode, leaves the panel open.
         /// </summary>
         private void AdTimeFramePopup_Click(object sender, System.EventArgs e)
         {
-            if ((sender as DevExpress.XtraEditors.CheckButton).Checked)
+            if (!MultiSelection && (sender as DevExpress.XtraEditors.CheckButton).Checked)
             {
                 this.Hide();
             }
@@ -159,9 +159,10 @@ namespace GUI.Charting.Controls
                         ControlValues.Add((ToolBarAction)(sender as DevExpress.XtraEditors.CheckButton).Tag);
                     }
                 }
-                // Hides the panel after any check in either mode, so in multi mode the panel
-                // closes after each added period.
-                this.Hide();
+                // Hides the panel after a check in single mode; in multi mode it stays open so
+                // several periods can be added.
+                if (!MultiSelection)
+                    this.Hide();
             }
             else
             {
