@@ -77,14 +77,14 @@ namespace GUI.Charting
 			    int div = (int)Math.Pow(10, Series.Decimals);
 			    // Example with step 0.05 and 2 decimals: 101.23 leaves about 0.03, so an upward
 			    // drag gives 101.25 and a downward drag gives 101.20.
-			    double rem = newValue % Series.StepPrice;
+			    double rem = Math.Round(newValue % Series.StepPrice, Series.Decimals);
 			    // A price already on a step is kept as it is.
-			    if (rem != 0)
+			    if (rem != 0 && rem != Math.Round(Series.StepPrice, Series.Decimals))
 			    {
 				     if (sOldNew < 0)
-					     value = newValue - rem;
+					     value = Math.Round(newValue - rem, Series.Decimals);
 				     else
-					     value = newValue + (Series.StepPrice - rem);
+					     value = Math.Round(newValue + (Series.StepPrice - rem), Series.Decimals);
 			    }
 		    }
 		    // The order itself is not changed here. Draw renders ShadowPrice as a second,
@@ -169,6 +169,7 @@ namespace GUI.Charting
             canvas.FillRectangle(backColor, left, ylht - (int)(sz.Height / 2) + 1, (int)sz.Width, (int)sz.Height);
             canvas.DrawString(type, font.Font, font.Brush, left, ylht - (int)(sz.Height / 2) + 1);
 
+            int comboLeft = left;
             if (OrderSendManager.IsOrderKillable(Order.NumEDocument))
             {   
                 // The cancel cross is one label height square and sits left of the type tag with a
@@ -176,6 +177,7 @@ namespace GUI.Charting
                 DelArea = new Rectangle((int)left - wyc - 2, top, wyc, wyc);
                 canvas.DrawLine(closePen, DelArea.Left + 1, DelArea.Top + 1, DelArea.Right - 1, DelArea.Bottom - 1);
                 canvas.DrawLine(closePen, DelArea.Left + 1, DelArea.Bottom - 1, DelArea.Right - 1, DelArea.Top + 1);
+                comboLeft = DelArea.Left;
             }
 
             // VisibleArea starts from ComboArea as it stood before ComboArea is rebuilt below.
@@ -185,7 +187,7 @@ namespace GUI.Charting
 
             if (HiddenCount > 0)
             {
-                ComboArea = new Rectangle(DelArea.Left - 2 - wyc, DelArea.Top, wyc, wyc);
+                ComboArea = new Rectangle(comboLeft - 2 - wyc, top, wyc, wyc);
                 if (IsExpanded)
                     canvas.DrawRectangle(linePen, ComboArea);
 

@@ -705,6 +705,31 @@ namespace DormeVio.Tests.GUI
             }
         }
 
+        // Торговля on, a limit's label dragged down its price axis (SBER's step is 0.01, one unit of
+        // its two decimals, so every price under the pointer is on a step): the new price is the one
+        // under the pointer, not a step lower.
+        [Fact]
+        public void Order_label_dragged_down_takes_the_price_under_the_pointer()
+        {
+            using (var chartForm = new BaseForm(FormType.Chart, new Filter(1001), false, false) { Size = new Size(900, 600) })
+            {
+                var chart = TradingChart(chartForm);
+                var number = global::Core.OrderSendManager.SendOrder(global::Core.OrderSendManager.TryCreateOrder(OrderType.Limit, OrderDirection.Buy, 1001, SignedInTerminal.Login + "-000", 1, new[] { 200.0 }, true, LifeTime.Day));
+                Func<ChartTradingOrder> label = () => chart.ActiveOrders.Values.FirstOrDefault(o => o.Order.ClientNumEDocument == number);
+                Assert.True(SignedInTerminal.WaitFor(() => label() != null), "the order is not on the chart");
+                ShowPrices(chart.ChartEngine, label().Axis, 100, 300);
+                int x = (int)label().DragArea.X + 5, y = (int)label().DragArea.Bottom;
+                for (int i = 0; i < 60; i++)
+                {
+                    Assert.True(label().MovePrice(new Point(x, y + i)));
+                    Assert.Equal(Math.Round(label().Axis.GetValue(y + i).Value, 2), Math.Round(label().ShadowPrice.Value, 2));
+                }
+                label().ShadowPrice = null;
+                chart.OrderModule.DoCancel();
+                Assert.True(SignedInTerminal.WaitFor(() => global::Core.OrdersManager.Instance.GetOrderByClientNumEDocument(number).IdOrderStatus == OrderStatus.Cancelled), "not cancelled");
+            }
+        }
+
         // Торговля on, a long position is labelled at its price: its × asks to close it, and Yes
         // sells it at the market.
         [Fact]
