@@ -69,9 +69,11 @@ namespace GUI.Charting
 
         public override bool Equals(object obj)
         {
-            // obj must be a ChartTradingPosition. Equality means the same instrument and the same
-            // TorgPos.
-            ChartTradingPosition pos = (ChartTradingPosition)obj;
+            // Returns false unless obj is a ChartTradingPosition. Equality means the same instrument
+            // and the same TorgPos.
+            ChartTradingPosition pos = obj as ChartTradingPosition;
+            if (pos == null)
+                return false;
             return pos.IdFI == this.IdFI && pos.ClientPosition.TorgPos == this.ClientPosition.TorgPos;
         }
         public override bool Movable
