@@ -277,6 +277,8 @@ namespace GUI.Charting
                 // IsOnline is held false while points are rebuilt and applied.
                 online = IsOnline;
                 IsOnline = false;
+                try
+                {
                 // Base-period data is rebuilt to Period. Without adapt it is rebuilt at the same
                 // period.
                 RebuildPeriod(result, Period);
@@ -298,6 +300,11 @@ namespace GUI.Charting
                         }
                     }
                     ApplyPoints(result,from,to);
+                    IsOnline = online;
+                }
+                }
+                finally
+                {
                     IsOnline = online;
                 }
             }
