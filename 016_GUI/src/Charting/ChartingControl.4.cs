@@ -82,6 +82,8 @@ namespace GUI.Charting
                 case ToolBarAction.IndComposite:
                     // The composite indicator is built on the given master and also uses a second
                     // instrument picked by the user.
+                    if (master == null)
+                        break;
                     AdSeries subject = master;
                     var column = _chartEngine.Series[subject.SystemId];
                     Filter sSymbolFilter = GUI.InstrumentsControl.SelectSingleSymbol(null);
@@ -105,7 +107,7 @@ namespace GUI.Charting
                 default:
                     // A null defaults array means there is no default parameter set for this
                     // indicator on this data kind, and nothing is added.
-                    object[] defaults = IndicatorsDefaults.GetDefaults(master, (IndicatorsList)action.Action, master.dataKind);
+                    object[] defaults = master == null ? null : IndicatorsDefaults.GetDefaults(master, (IndicatorsList)action.Action, master.dataKind);
                     if (defaults != null && master != null)
                     {
                         ComplexIndicator compindicator = null;
@@ -421,6 +423,10 @@ namespace GUI.Charting
                         if (this.MasterSeries.Count > 0)
                         {
                             AdSeries master = GetMaster((PointTypes)SELRABEX.Common.DataStructures.DataPointsEnum.IntraDayAggregates);
+                            if (master == null)
+                            {
+                                break;
+                            }
                             // Pressing the button again turns the volume profile off, because the
                             // flag is toggled.
                             master.BuildProfile = !master.BuildProfile;
