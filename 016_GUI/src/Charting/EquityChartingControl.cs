@@ -270,7 +270,7 @@ namespace GUI.Charting
                             lst2Add = Aggregator.GetPoints4Period(this, idSec, Period,
                                 -1L,/* fromTime */ result2,
                                 0,  /* skip */
-                                PointsCount, /* count */
+                                PointsCount - delt, /* count */
                                 out nonstop, HistoryCount,
                                 ref stretching, DaysCount, (DataPointsEnum)(int)(sbyte)s.dataKind,
                                 false, out state);
