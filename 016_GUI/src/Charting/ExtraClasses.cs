@@ -165,8 +165,9 @@ namespace GUI.Charting
 
         internal void SetValue(Type t, object val, bool convert)
         {
-            // Script indicators are written through their wrapped Indicator, not the wrapper.
-            Object o = Owner is ciScriptIndicator ? (Owner as ciScriptIndicator).Indicator : Owner;
+            // For script indicators, only Artificial properties are written through the wrapped
+            // Indicator. Others are written on the wrapper itself.
+            Object o = Owner is ciScriptIndicator && CProperty.Artificial ? (Owner as ciScriptIndicator).Indicator : Owner;
             if (val is String && convert)
             {
                 // A script parameter takes precedence and gets the raw value. Convert is skipped
