@@ -67,6 +67,11 @@ namespace GUI.Charting
             axisIndex = int.Parse(arr[1]);
             levelValue = double.Parse(arr[2], System.Globalization.CultureInfo.InvariantCulture);
             var color = Color.FromName(arr[3]);
+            int argb;
+            if (!color.IsKnownColor && int.TryParse(arr[3], System.Globalization.NumberStyles.HexNumber, System.Globalization.CultureInfo.InvariantCulture, out argb))
+            {
+                color = Color.FromArgb(argb);
+            }
             // The width is parsed with the current culture, matching AsString, which formats the
             // width with the current culture; only the level uses the invariant culture.
             var width = float.Parse(arr[4]);
