@@ -248,7 +248,8 @@ namespace GUI.Charting
 
             sbCloseList.Image = imgs.Images[0];
 
-            tlObjectsList.Selection.Add(tlObjectsList.Nodes[0]);
+            if (tlObjectsList.Nodes.Count > 0)
+                tlObjectsList.Selection.Add(tlObjectsList.Nodes[0]);
         }
 
         private void sbCloseList_Click(object sender, EventArgs e)
