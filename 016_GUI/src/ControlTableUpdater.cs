@@ -27,6 +27,7 @@ namespace GUI
         protected Tables()
         {
             Objects = new DataTable();
+            Objects.Columns.Add(new DataColumn("IdObject", typeof(int)));
         }
 
         private void Dictionaries_OnTableLoaded(EntityType entityType)
@@ -69,7 +70,7 @@ namespace GUI
 
         public static DataTable AssignLookupsToObjects(DevExpress.XtraGrid.Columns.GridColumn[] ColumnNames)
         {
-            // The table is created lazily with only the IdObject key column; display columns are
+            // The table is created with only the IdObject key column; display columns are
             // added later by CheckColumns.
             if (instance.Objects == null)
             {
