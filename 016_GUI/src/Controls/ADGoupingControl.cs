@@ -224,9 +224,9 @@ namespace GUI.Controls
                             page.Tag = pair.Value;
                             page.PageVisible = true;
 
-                            // The Tag is compared with object ==, so by reference. An equal value
-                            // held in another instance does not match, and page 0 stays selected.
-                            if (value != null && TabbedControl.TabPages[j].Tag == value)
+                            // The Tag is compared with Equals, so an equal value held in another
+                            // instance also matches.
+                            if (value != null && value.Equals(TabbedControl.TabPages[j].Tag))
                                 {
                                 selectedPage = TabbedControl.TabPages[j];
                                 }
@@ -301,6 +301,7 @@ namespace GUI.Controls
                     {
                         g.DrawString(testLabelTabs.Text, testLabelTabs.Font, myBrush, rect, formatCounter);
                     }
+                g.Dispose();
                 // A new bitmap is made on every call, so the old image is disposed before it is
                 // replaced.
                 if (page.Image != null)
