@@ -186,7 +186,8 @@ namespace GUI.Controls.Browser
 		{
 			_webView?.Dispose();
 			_webView = null;
-			_init.Dispose();
+			if (_init.IsCompleted)
+				_init.Dispose();
 			_init = Task.CompletedTask;
 		}
 
@@ -261,7 +262,7 @@ namespace GUI.Controls.Browser
 					_webView.CoreWebView2.Settings.IsStatusBarEnabled = false;
 					_webView.CoreWebView2.Settings.IsZoomControlEnabled = false;
 					_webView.CoreWebView2.NavigationCompleted += (s, e) => AfterNavigationHandler?.Invoke(e.IsSuccess, _webView.Source);
-					_webView.CoreWebView2.NavigationStarting += (s, e) => BeforeNavigationHandler?.Invoke(_webView.Source);
+					_webView.CoreWebView2.NavigationStarting += (s, e) => BeforeNavigationHandler?.Invoke(new Uri(e.Uri));
 					_webView.KeyDown += (s, e) => KeyboardHandler?.Invoke(e.KeyValue);
 				});
 			}
@@ -282,7 +283,8 @@ namespace GUI.Controls.Browser
 		{
 			_webView?.Dispose();
 			_webView = null;
-			_init.Dispose();
+			if (_init.IsCompleted)
+				_init.Dispose();
 			_init = Task.CompletedTask;
 		}
 
