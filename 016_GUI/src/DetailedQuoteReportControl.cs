@@ -39,7 +39,7 @@ public sealed class DetailedQuoteGridHandler : ADGridHandler {
 	/// </summary>
 	protected override object CanStartDragObject(GridHitInfo hi, Point offs) {
 		if(Math.Abs(offs.X) > 0 || Math.Abs(offs.Y) > 0) {
-			if((object)DownPointHitInfo.Column != null && ((GridView)View).CanDragColumn((GridColumn)DownPointHitInfo.Column))
+			if(DownPointHitInfo.InColumn && (object)DownPointHitInfo.Column != null && ((GridView)View).CanDragColumn((GridColumn)DownPointHitInfo.Column))
 				return DownPointHitInfo.Column;
 		}	
 		return base.CanStartDragObject(hi, offs);
