@@ -285,13 +285,13 @@ namespace GUI
 
 		/// <summary>
 		/// Returns the time of the point at zero-based position Index, counted from From. Returns 0
-		/// when fewer than Index points exist.
+		/// when Index points or fewer exist.
 		/// </summary>
 		public long LocateDependentBarForward(int IdFi, long From, int Index, int Period, DataPointsEnum pointType)
 		{
 			long res = 0;
 			LinkedList<DataPoint> lst = GetSignalsLocal(IdFi, From, DataPoint.SecondsFromDateTime(DateTime.Now.AddDays(10)));
-			if (lst != null && lst.Count >= Index)
+			if (lst != null && lst.Count > Index)
 			{
 				res = DataPoint.SecondsFromDateTime(lst.Skip(Index).First().DateTime);
 			}
