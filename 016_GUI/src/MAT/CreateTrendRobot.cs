@@ -618,7 +618,7 @@ namespace GUI.MAT
 				// Centres a small swatch at the right edge. For example, with a height of 20 and
 				// pen width 2, inset is 20/2 - 2 + 1 = 9, so the rectangle is 25 by 2.
 				int inset = e.Bounds.Height / 2 - (int) pen.Width + 1;
-				e.Graphics.DrawRectangle(pen, new Rectangle(e.Bounds.Width - 26, e.Bounds.Y + inset, 25, e.Bounds.Height - 2 * inset));
+				e.Graphics.DrawRectangle(pen, new Rectangle(e.Bounds.Right - 26, e.Bounds.Y + inset, 25, e.Bounds.Height - 2 * inset));
 			}
 		}
 
