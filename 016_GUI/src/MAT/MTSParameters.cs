@@ -139,6 +139,10 @@ namespace GUI.MAT
 
         private void FillReportType()
         {
+            if (workerReport == null)
+            {
+                return;
+            }
             FillNode(NodeIdx.ReportType, new List<string[]>() { new[] { "Метод расчета отчета и учетной цены", workerReport.ReportType.GetDescription() } });
         }
 
