@@ -1614,7 +1614,7 @@ namespace GUI.MAT
             this.ExitTime.AppearanceCell.Options.UseTextOptions = true;
             this.ExitTime.AppearanceCell.TextOptions.HAlignment = DevExpress.Utils.HorzAlignment.Center;
             this.ExitTime.Caption = "Время выхода";
-            this.ExitTime.DisplayFormat.FormatString = "DD/MM/yyyy HH:mm:ss";
+            this.ExitTime.DisplayFormat.FormatString = "dd/MM/yyyy HH:mm:ss";
             this.ExitTime.DisplayFormat.FormatType = DevExpress.Utils.FormatType.DateTime;
             this.ExitTime.FieldName = "ExitTime";
             this.ExitTime.Name = "ExitTime";
@@ -1626,7 +1626,7 @@ namespace GUI.MAT
             this.EnterTime.AppearanceCell.Options.UseTextOptions = true;
             this.EnterTime.AppearanceCell.TextOptions.HAlignment = DevExpress.Utils.HorzAlignment.Center;
             this.EnterTime.Caption = "Дата входа";
-            this.EnterTime.DisplayFormat.FormatString = "DD/MM/yyyy HH:mm:ss";
+            this.EnterTime.DisplayFormat.FormatString = "dd/MM/yyyy HH:mm:ss";
             this.EnterTime.DisplayFormat.FormatType = DevExpress.Utils.FormatType.DateTime;
             this.EnterTime.FieldName = "EnterTime";
             this.EnterTime.Name = "EnterTime";
