@@ -27,7 +27,7 @@ namespace GUI.MAT.OptimizationChart
 			set
 			{
 				_maxValue = value;
-				Invalidate();
+				Invalidate(true);
 				FireColorSchemaChanged(_schema);
 			}
 		}
@@ -38,7 +38,7 @@ namespace GUI.MAT.OptimizationChart
 			set
 			{
 				_minValue = value;
-				Invalidate();
+				Invalidate(true);
 				FireColorSchemaChanged(_schema);
 			}
 		}
@@ -61,7 +61,7 @@ namespace GUI.MAT.OptimizationChart
 				if (_thresholdValue < _minValue)
 					_thresholdValue = _minValue;
 
-				Invalidate();
+				Invalidate(true);
 				FireColorSchemaChanged(_schema);
 			}
 		}
@@ -73,7 +73,7 @@ namespace GUI.MAT.OptimizationChart
 			{
 				_schema = value;
 				FireColorSchemaChanged(value);
-				Invalidate();
+				Invalidate(true);
 			}
 		}
 
