@@ -219,6 +219,27 @@ namespace DormeVio.Tests.GUI
             }
         }
 
+        // Оптимизировать's report, Настройки: a measure's section opened, then Тепловая карта again and
+        // its colour changed: the report takes the new colour.
+        [Fact]
+        public void Optimization_report_takes_the_heat_map_colour_edited_after_a_measure()
+        {
+            var unused = global::GUI.Charting.ChartManager.Instance;
+            using (var form = new BaseForm(global::GUI.FormType.MTSOptimizationReport, new global::GUI.Filter(), false, false))
+            using (var dialog = new global::GUI.GridFormPreferences(form.control))
+            {
+                var module = MarketDataJobsTests.All<global::GUI.MAT.OptimizationChart.OptimizationChartPreferencesModule>(dialog).Single();
+                var flags = BindingFlags.Instance | BindingFlags.NonPublic;
+                var items = ((global::GUI.TorlafenList)module.GetType().GetField("_itemsList", flags).GetValue(module)).Items;
+                items[1].Expanded = true;
+                items[0].Expanded = true;
+                ((global::GUI.ExtendedColorEdit)module.GetType().GetField("_colorUpperZero", flags).GetValue(module)).Color = System.Drawing.Color.Red;
+                module.StoreSettings(form);
+
+                Assert.Equal(System.Drawing.Color.Red.ToArgb(), ((global::GUI.MAT.MtsOptimizationReportControl)form.control).ColorUpperZero.ToArgb());
+            }
+        }
+
         // Рейтинг роботов > Тестировать on the GAZP row, after a test of the strategy on SBER: the wizard shows GAZP.
         [Fact]
         public void Ready_robots_test_wizard_keeps_the_robots_instrument()

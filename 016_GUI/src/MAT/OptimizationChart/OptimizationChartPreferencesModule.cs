@@ -60,7 +60,7 @@ namespace GUI.MAT.OptimizationChart
 					firstItem = false;
 				}
 			}
-			// The colour item has no expand callback, so _expandedItem is set here by hand.
+			// Expanding raises the callback, which records the item; _expandedItem is also set here.
 			_colorSchemeItem.Expanded = true;
 			_expandedItem = _colorSchemeItem;
 
@@ -71,12 +71,12 @@ namespace GUI.MAT.OptimizationChart
 		}
 
 		/// <summary>
-		/// Adds the colour-scheme section first, so it heads the list. It gets no expand callback,
-		/// which keeps its null Tag away from the Kind casts below.
+		/// Adds the colour-scheme section first, so it heads the list. Its expand callback stops
+		/// at its null Tag, before the Kind casts below.
 		/// </summary>
 		TorlafenListItem AddAllItem()
 		{
-			TorlafenListItem item = _itemsList.AddItem("<Тепловая карта>", 25 + _colorSchemaSettings.Height, null, null, null, false, true);
+			TorlafenListItem item = _itemsList.AddItem("<Тепловая карта>", 25 + _colorSchemaSettings.Height, TorlafenListItemExpand, null, null, false, true);
 			item.checkEdit.Visible = false;
 			item.ShowExpandButton = true;
 			item.ShowAddButton = false;
@@ -87,14 +87,16 @@ namespace GUI.MAT.OptimizationChart
 		}
 
 		/// <summary>
-		/// Runs only for measure items, so Tag always holds a Kind. Collapsing does nothing, and
-		/// the spins keep their values until another item expands.
+		/// For measure items Tag holds a Kind; the colour item has a null Tag. Collapsing does
+		/// nothing, and the spins keep their values until another item expands.
 		/// </summary>
 		void TorlafenListItemExpand(TorlafenListItem item, bool expand)
 		{
 			if (!expand)
 				return;
 			_expandedItem = item;
+			if (item.Tag == null)
+				return;
 			_rangeSettings.Parent = item.ContainerPanel;
 			// Parent must be a PreferencesBase. FillingParams stays true only while the spins are
 			// filled from the control.
