@@ -59,6 +59,8 @@ namespace GUI.MAT
 
 		private void SignalsControl_Disposed(object sender, EventArgs e)
 		{
+			MTSManager.Instance.OnWorkerAdded -= Instance_OnWorkerAdded;
+			MTSManager.Instance.OnWorkerKilled -= Instance_OnWorkerKilled;
 			Engine.Instance.UnsubscribeSignals(this);			
 		}
 		int _groupingIDFI = -1;
@@ -359,7 +361,7 @@ namespace GUI.MAT
 			GroupingValue = value;
 
 			gridView.ClearSelection();
-			gridControl.Refresh();
+			gridView.RefreshData();
 		}
 		
 		#endregion

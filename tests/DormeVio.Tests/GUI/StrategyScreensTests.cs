@@ -408,5 +408,25 @@ namespace DormeVio.Tests.GUI
                 Assert.Equal(ReportType.Fifo, edit.NewReportType);
             }
         }
+
+        // Сигналы grouped По стратегии: the strategy picked last in the grouping menu leaves only
+        // its own signals in the window.
+        [Fact]
+        public void Signals_of_the_strategy_picked_in_the_grouping_menu_are_the_only_rows()
+        {
+            var unused = global::GUI.Charting.ChartManager.Instance;
+            var item = new MTSItem(new global::GUI.TorlafenScriptStrategy("Signalled", global::GUI.ScriptLibrary.GenerateMTS(out _), null), null, null, ScriptsManager.Instance);
+            Func<int, SignalPoint> signal = id => new SignalPoint(1, new MTSWorkerTesting(Guid.NewGuid(), item) { MTSID = id, TradingSecurity = new AdsSecurity { SymbolObject = "TST" } },
+                enumOrderType.Buy, AvailableActions.EnterLong, 100, 1, 0, "test");
+            using (var signals = new global::GUI.MAT.SignalsControl(new BaseForm()))
+            {
+                signals.UpdateData(new[] { signal(1), signal(2) });
+                signals.Grouping = global::GUI.MAT.enumSignalsGrouping.ByStrategy;
+                signals.GroupingValueChanging(global::GUI.MAT.enumSignalsGrouping.ByStrategy, 2, true);
+
+                var view = (DevExpress.XtraGrid.Views.Base.ColumnView)signals.GridControl.MainView;
+                Assert.Equal(new[] { 2 }, Enumerable.Range(0, view.DataRowCount).Select(h => ((SignalPoint)view.GetRowCellValue(h, "Signal")).StrategyID));
+            }
+        }
     }
 }
