@@ -456,6 +456,7 @@ namespace GUI.MAT
             if ((column == ControlOptimize) && (strategy != null && strategy.IsCompiled))
                 caption = "O";
             if (caption != "") g.DrawString(caption, font, Brushes[pressed ? Color.Red : color], rectangle, formatButtons);
+            font.Dispose();
         }
 
         public override IEnumerable<ToolBarActionAndData> GetAllowedActions()
