@@ -140,7 +140,7 @@ namespace GUI.MAT.TimeManagementControls
         /// <summary>
         /// Имя.
         /// </summary>
-        private void teName_EditValueChanging(object sender, DevExpress.XtraEditors.Controls.ChangingEventArgs e)
+        private void teName_EditValueChanged(object sender, EventArgs e)
         {
             this.SendUpdateEnabled();
         }
@@ -350,7 +350,7 @@ namespace GUI.MAT.TimeManagementControls
             this.teName.Name = "teName";
             this.teName.Size = new System.Drawing.Size(234, 20);
             this.teName.TabIndex = 0;
-            this.teName.EditValueChanging += new DevExpress.XtraEditors.Controls.ChangingEventHandler(this.teName_EditValueChanging);
+            this.teName.EditValueChanged += new System.EventHandler(this.teName_EditValueChanged);
             //
             // TimeRuleEditor
             //
