@@ -57,7 +57,7 @@ namespace GUI.MAT
             Dictionary<string, IndicatorRow> localIndicators = new Dictionary<string, IndicatorRow>();
             foreach (TorlafenScript stItem in ScriptLibrary.GetIndicatorsList())
             {
-                if (stItem is TorlafenScriptIndicator st && !localIndicators.ContainsKey(st.ShortName))
+                if (stItem is TorlafenScriptIndicator st && !localIndicators.ContainsKey(st.Name))
                 {
                     // The placeholder entity has an empty hash, so UpdateActionField returns None
                     // unless a catalogue item later replaces SiteItem.
