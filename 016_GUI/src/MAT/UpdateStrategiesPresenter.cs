@@ -54,7 +54,7 @@ namespace GUI.MAT
             Dictionary<string, StrategyRow> localItems = new Dictionary<string, StrategyRow>();
             foreach (TorlafenScript item in ScriptLibrary.GetStrategiesList())
             {
-                if (item is TorlafenScriptStrategy st && !localItems.ContainsKey(st.ShortName))
+                if (item is TorlafenScriptStrategy st && !localItems.ContainsKey(st.Name))
                 {
                     // An empty hash makes local-only rows show no action. The empty IndicatorIds
                     // list gives the grid a non-null value for these rows.
