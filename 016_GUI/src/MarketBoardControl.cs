@@ -135,8 +135,8 @@ namespace GUI
             add
             {
                 // A new subscriber is called once, before it is added, with -1 and the current
-                // SymbolObject, so it starts from the current state.
-                value(this, new SybmolChangedEventArgs(-1, SymbolObject));
+                // board id, so it starts from the current state.
+                value(this, new SybmolChangedEventArgs(-1, (int)_market));
                 _changed += value;
             }
             remove { _changed -= value; }
