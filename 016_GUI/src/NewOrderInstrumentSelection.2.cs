@@ -592,7 +592,7 @@ namespace GUI
                 // Deviation of the new limit from the last trade price, in percent. With a last
                 // price of 100, a limit of 130 gives 30 and keeps the plain label. A limit of 131
                 // gives 31 and the label shows "31%" in red.
-                var percent = ((double)value / lastPrice - 1) * 100;
+                var percent = lastPrice == 0 || value == 0 ? 0 : ((double)value / lastPrice - 1) * 100;
 
                 // The warning appears once the deviation reaches 30.1 percent in either direction.
                 if (Math.Abs(percent) < 30.1)

@@ -365,6 +365,19 @@ namespace DormeVio.Tests.GUI
 				Assert.Equal((int)(bought * 0.5 / 10) * 10, ClickQuantity(selection, "setQuantityBuPosition", 0.5));
 		}
 
+		// Торговый приказ shown, its price cleared to 0 (as an instrument picked outside market mode
+		// clears it): Цена carries no red deviation from the last price.
+		[Fact]
+		public void Ticket_price_cleared_to_zero_shows_no_deviation()
+		{
+			using (var form = Ticket(out var selection))
+			{
+				form.Show();
+				selection.PriceLimit = 0;
+				Assert.DoesNotContain("%", SignedInTerminal.Field<Control>(selection, "lPrice").Text);
+			}
+		}
+
 		// Позиции: the money row offers no Закр., Рев. or ×2; a share's row does.
 		[Fact]
 		public void Money_row_of_positions_is_not_closed()
