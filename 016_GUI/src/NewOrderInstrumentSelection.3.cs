@@ -471,7 +471,7 @@ namespace GUI
 
             if (isInFullRightScreen)
             {
-                res.X = frmRect.Left - form.Left;
+                res.X = frmRect.Left - form.Width;
             }
             else
             {
