@@ -106,10 +106,9 @@ namespace GUI
 			var marketBoard = DataStorageShared.MarketBoards[marketEdit.MarketBoard];
 
 			int idSubAccount = GetIdSubAccount();
-			// Only razdels of this sub-account whose razdel group matches the board's RCode count,
-			// compared as strings.
+			// Only razdels of this sub-account whose RCode matches the board's RCode count.
 			var razdels = DataStorageShared.SubAccountRazdels.Values.
-				Where(sar => sar.IdSubAccount == idSubAccount && sar.IdRazdelGroup.ToString() == marketBoard.RCode)
+				Where(sar => sar.IdSubAccount == idSubAccount && sar.RCode == marketBoard.RCode)
 					.Select(sar => sar.IdRazdel).ToSet();
 
 			// Abs makes a short position size a positive quantity. FirstOrDefault gives 0 when no
@@ -507,7 +506,7 @@ namespace GUI
 			ePrice2.Properties.Increment = (decimal)priceStep;
 
 			if (ePrice2.EditValue != null)
-				ePrice2.Value = ADUtils.Round(PriceLimit, priceStep);
+				ePrice2.Value = ADUtils.Round(ePrice2.Value, priceStep);
 			else
 				ePrice2.Tag = ADUtils.Round((decimal)ePrice2.Tag, priceStep);
 		}
@@ -543,7 +542,7 @@ namespace GUI
 					// position instead of closing it.
 					if ((position.TorgPos > 0 && BuySell == OrderDirection.Buy) || (position.TorgPos < 0 && BuySell == OrderDirection.Sell)) return;
 
-					mXQuantity = (decimal)position.TorgPos;
+					mXQuantity = Math.Abs((decimal)position.TorgPos);
 				}
 				else
 				{

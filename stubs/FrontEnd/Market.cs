@@ -21,7 +21,7 @@ namespace FrontEnd
         public const int IdFiMoney = 1000;
         private const MarketBoardType Board = MarketBoardType.EQxx;
         // the RCode of the shares' board and razdel: their razdel group's name as the program writes it (the
-        // ticket's По позиции compares that name with the board's RCode, other lookups the two RCodes)
+        // lookups, the ticket's По позиции among them, compare the razdel's RCode with the board's)
         private static readonly string SharesRCode = RazdelGroupType.MICEX.ToString();
         private const int Depth = 5;
 

@@ -378,6 +378,21 @@ namespace DormeVio.Tests.GUI
 			}
 		}
 
+		// Торговый приказ with a second price typed: a new price step of the instrument rounds that
+		// price, and leaves it the user's.
+		[Fact]
+		public void Ticket_second_price_stays_when_the_price_step_changes()
+		{
+			using (var form = Ticket(out var selection))
+			{
+				var second = SignedInTerminal.Field<global::GUI.ADSpinEdit>(selection, "ePrice2");
+				second.Value = Math.Round(selection.PriceLimit) + 10;
+				var typed = second.Value;
+				selection.SetPriceStep(0.05);
+				Assert.Equal(typed, second.Value);
+			}
+		}
+
 		// Позиции: the money row offers no Закр., Рев. or ×2; a share's row does.
 		[Fact]
 		public void Money_row_of_positions_is_not_closed()
