@@ -564,7 +564,7 @@ namespace GUI
                             sb.Append("+");
                             break;
                     }
-                    sb.Append(ADUtils.Round(eSlip.Value * (decimal)finInfoExtById.PriceStep * (decimal)finInfoExtById.PriceStepCost, _priceStep));
+                    sb.Append(finInfoExtById != null ? ADUtils.Round(eSlip.Value * (decimal)finInfoExtById.PriceStep * (decimal)finInfoExtById.PriceStepCost, _priceStep).ToString() : "N/A");
                     sb.Append(")");
                     break;
             }
