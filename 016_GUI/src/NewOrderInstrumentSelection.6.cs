@@ -400,7 +400,7 @@ namespace GUI
             {
                 _parentControl.BaseForm.SubAccountSelected(id);
             }
-            if (_parentControl != null)
+            if (_parentControl != null && lookUpEditSubAccount.EditValue != null)
             {
                 _parentControl.SelectedSubAccount = lookUpEditSubAccount.EditValue.ToString();
             }
