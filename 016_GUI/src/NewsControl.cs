@@ -395,6 +395,7 @@ namespace GUI
 				}
 				else
 				{
+					LastRequestId = -1;
 					UpdateNewsBody(news);
 				}
 			}
