@@ -127,9 +127,13 @@ namespace GUI
                     }
                 }
 
-                // Restarts the opacity tick so the window fades back toward the configured
-                // opacity.
-                PopupCompletitionManager.Instance.Post(new PopupCompletitionManager.PopupInfo(100, new KeyValuePair<int, Action<PopupMessage>>(iHandle, ChangeOpacity)));
+                // Starts the opacity tick, if not yet running, so the window fades back toward
+                // the configured opacity.
+                if (!opacityTickStarted)
+                {
+                    opacityTickStarted = true;
+                    PopupCompletitionManager.Instance.Post(new PopupCompletitionManager.PopupInfo(100, new KeyValuePair<int, Action<PopupMessage>>(iHandle, ChangeOpacity)));
+                }
             }
         }
         /// <summary>
@@ -146,8 +150,9 @@ namespace GUI
                 _messages.Insert(0, new KeyValuePair<long, string>(0, ""));
                 // Resetting the counter restarts the hold before fading out.
                 enterTickCounter = 0;
-                if (AppConfig.Appearance.PopupMessageOpacity <= 1)
+                if (AppConfig.Appearance.PopupMessageOpacity <= 1 && !opacityTickStarted)
                 {
+                    opacityTickStarted = true;
                     PopupCompletitionManager.Instance.Post(new PopupCompletitionManager.PopupInfo(100, new KeyValuePair<int, Action<PopupMessage>>(iHandle, ChangeOpacity)));
                 }
             }
@@ -169,6 +174,10 @@ namespace GUI
         /// Кол-во меттов выделения сообщения
         /// </summary>
         int enterTickCounter = 0;
+        /// <summary>
+        /// Признак запущенной цепочки смены прозрачности
+        /// </summary>
+        bool opacityTickStarted;
         /// <summary>
         /// Оригинальный шрифт неокрашенного сообщения
         /// </summary>
