@@ -80,6 +80,7 @@ namespace GUI
             var ordersCreated = new List<ClientOrderEntity>();
             // Every case sets this from the same idType, so all sent orders share one source.
             var sendFrom = OrderSendFrom.Unknown;
+            var confirmations = new List<Func<bool>>();
             // Orders are only collected while the positions lock is held and are sent after it is
             // released. Any early return below drops the whole batch, so either every matching
             // position gets its order or none does.
@@ -147,15 +148,19 @@ namespace GUI
                     }
 
                     var code = DataStorageShared.GetSecurityCode(fiBalance.IdFI);
-                    // Confirmation is asked once per non-flat position, using the row's value
-                    // rather than this position's. Declining cancels the orders already collected
-                    // as well.
-                    if (!ConfirmPositionModification(this, idType, positionValue, fiBalance.Lot, code))
-                        return;
+                    // Confirmation is asked once per non-flat position after the lock is released,
+                    // using the row's value rather than this position's. Declining cancels the
+                    // orders already collected as well.
+                    var lotValue = fiBalance.Lot;
+                    confirmations.Add(() => ConfirmPositionModification(this, idType, positionValue, lotValue, code));
 
                     ordersCreated.Add(order);
                 }
             }
+
+            foreach (var confirm in confirmations)
+                if (!confirm())
+                    return;
 
             foreach (var order in ordersCreated)
                 if (ClientOrderHelper.CanCreateDoubleOrder(order, this))
