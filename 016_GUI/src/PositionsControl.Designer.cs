@@ -144,6 +144,7 @@ namespace GUI
             this.БэкОфис,
             this.gridBand17,
             this.gridBand10,
+            this.gridBand11,
             this.gridBand18,
             this.gridBand15,
             this.gridBand1,
@@ -1244,6 +1245,17 @@ namespace GUI
             this.gridBand10.RowCount = 2;
             this.gridBand10.VisibleIndex = 1;
             this.gridBand10.Width = 35;
+            // 
+            // gridBand11
+            // 
+            this.gridBand11.Caption = "Развернуть";
+            this.gridBand11.Columns.Add(this.btnRevers);
+            this.gridBand11.Name = "gridBand11";
+            this.gridBand11.OptionsBand.AllowSize = false;
+            this.gridBand11.OptionsBand.FixedWidth = true;
+            this.gridBand11.OptionsBand.ShowCaption = false;
+            this.gridBand11.VisibleIndex = 2;
+            this.gridBand11.Width = 75;
             // 
             // gridBand18
             // 

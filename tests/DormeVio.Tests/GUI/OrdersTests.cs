@@ -393,6 +393,18 @@ namespace DormeVio.Tests.GUI
 			}
 		}
 
+		// Позиции: Закр., Рев. and ×2 each show in a column of their own, in that order.
+		[Fact]
+		public void Positions_show_the_close_reverse_and_double_columns()
+		{
+			using (var positions = new BaseForm(global::GUI.FormType.Positions, new global::GUI.Filter(), false, false))
+			{
+				var view = SignedInTerminal.Field<DevExpress.XtraGrid.Views.BandedGrid.BandedGridView>(positions.control, "gridView");
+				var buttons = new[] { "btnKillPosition", "btnRevers", "btnDouble" }.Select(n => SignedInTerminal.Field<DevExpress.XtraGrid.Columns.GridColumn>(positions.control, n)).ToList();
+				Assert.Equal(buttons, view.VisibleColumns.Cast<DevExpress.XtraGrid.Columns.GridColumn>().Where(buttons.Contains));
+			}
+		}
+
 		// Позиции: the money row offers no Закр., Рев. or ×2; a share's row does.
 		[Fact]
 		public void Money_row_of_positions_is_not_closed()
