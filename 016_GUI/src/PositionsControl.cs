@@ -26,11 +26,10 @@ namespace GUI
     {
         private System.Threading.Timer _timer;
         /// <summary>
-        /// Used as a 0/1 gate through Interlocked.CompareExchange. It is static, so one pending
-        /// refresh in any instance of this control stops every instance from arming its own timer
-        /// until the flag is cleared.
+        /// Used as a 0/1 gate through Interlocked.CompareExchange. It is per instance, so a pending
+        /// refresh stops only this control from arming another timer until the flag is cleared.
         /// </summary>
-        private static double _isUpdating;
+        private double _isUpdating;
         private double _allPosRur = 0;
         private bool assignChecked;
         private DevExpress.XtraBars.BarButtonItem _bbiRefresh;
@@ -224,7 +223,7 @@ namespace GUI
                 _selectedGroup = value;
                 // For -2, the form is notified only when grouping is None. With grouping on,
                 // clearing the selection stays local.
-                if (value != -2 || (Grouping == GridGroupType.None && BaseForm != null))
+                if (BaseForm != null && (value != -2 || Grouping == GridGroupType.None))
                     BaseForm.GroupIndexChanged(Grouping, value);
             }
         }
@@ -497,9 +496,9 @@ namespace GUI
                                                                   ctp.IdAccount, true),
                                                               key.Value);
                                         // The page text comes from t, which carries the group's
-                                        // own count key.Value. th.Count is set from the row count
-                                        // of the whole table.
-                                        th.Count = dataTable.Rows.Count;
+                                        // own count key.Value. th.Count is set from the same
+                                        // group count.
+                                        th.Count = key.Value;
                                         th.Page.Text = t.ToString();
                                         th.Caption = t.Caption;
                                         break;
@@ -513,7 +512,7 @@ namespace GUI
                                                                   : DataStorageSharedHelper.GetCodeBySubAccountId(
                                                                       ctp.SubAccountRazdel.IdSubAccount, true),
                                                                       key.Value);
-                                        th.Count = dataTable.Rows.Count;
+                                        th.Count = key.Value;
                                         th.Page.Text = t.ToString();
                                         th.Caption = t.Caption;
                                         break;
