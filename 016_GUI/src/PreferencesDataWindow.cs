@@ -194,6 +194,8 @@ namespace GUI
             var column = (BandedGridColumn)obj.Tag;
             PopupQuotesInfo.Instance.RemoveColumn(column);
             _columns.Remove(column);
+            _columns = new HashSet<BandedGridColumn>(_columns.ToList());
+            PopupQuotesInfo.Instance.Columns = _columns;
 
             // Event names are from the picker's side: a column removed from the summary becomes
             // available to add again, as GetItems shows.
