@@ -52,7 +52,7 @@ namespace GUI
 				editHttp.Text = AppConfig.Connection.ProxyAddress;
 				editHttp.Location = new System.Drawing.Point(labelHttp.Left, labelHttp.Bottom + 5);
 				editHttp.Size = new System.Drawing.Size(220, 20);
-				editHttp.Properties.MaxLength = 20;
+				editHttp.Properties.MaxLength = 0;
 				editHttp.Enabled = AppConfig.Connection.ProxyType == ConnectionConfig.ProxyUsingType.ProgramProxySettingsUsing;
 
 				TextEdit editPort = new TextEdit();
