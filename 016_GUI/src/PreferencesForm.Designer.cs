@@ -2262,6 +2262,8 @@ public partial class PreferencesForm : BaseDialogForm
         ((System.ComponentModel.ISupportInitialize)(this.BrowseFontName.Properties)).EndInit();
         ((System.ComponentModel.ISupportInitialize)(this.BrowseFontSize.Properties)).EndInit();
         this.xtraTabPageRobots.ResumeLayout(false);
+        ((System.ComponentModel.ISupportInitialize)(this.seExtendedLogLimitMb.Properties)).EndInit();
+        ((System.ComponentModel.ISupportInitialize)(this.checkEditExtendedLog.Properties)).EndInit();
         ((System.ComponentModel.ISupportInitialize)(this.checkEditRobotDoNotShowRunWarning.Properties)).EndInit();
         this.xtraTabPageHotkeys.ResumeLayout(false);
         this.xtraTabPageHotkeys.PerformLayout();
