@@ -35,7 +35,7 @@ namespace GUI
                     OrderTicket.CreateOrder(new OrderTicket.Params()
                     {
                         IdFI = (int)r[IdFI.ColumnHandle],
-                        Price = (double)r[Last.ColumnHandle],
+                        Price = r[Last.ColumnHandle] is double ? (double)r[Last.ColumnHandle] : 0,
                         Rect = this.gridControl.RectangleToScreen(cellRect),
                         SendFrom = Core.Enums.MetricaEnums.OrderSendFrom.ContextMenu
                     });

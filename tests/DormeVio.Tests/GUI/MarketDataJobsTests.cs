@@ -143,6 +143,24 @@ namespace DormeVio.Tests.GUI
             }
         }
 
+        // Торговать on a row whose instrument has no last price yet opens the order ticket (with no price).
+        [Fact]
+        public void Quotes_trade_click_without_a_last_price_opens_the_ticket()
+        {
+            var form = new BaseForm();
+            using (var quotes = new global::GUI.QuotesControl(form))
+            {
+                var row = ((DataTable)quotes.GridControl.DataSource).NewRow();
+                row["IdFI"] = Sber;
+                var before = Application.OpenForms.OfType<BaseForm>().ToList();
+                typeof(global::GUI.QuotesControl).GetMethod("OnClickActionHandler", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                    .Invoke(quotes, new object[] { global::GUI.OnClickAction.Trade, new System.Drawing.Rectangle(0, 0, 10, 10), row, quotes.gridView });
+                var ticket = Application.OpenForms.OfType<BaseForm>().Except(before).SingleOrDefault();
+                Assert.IsType<global::GUI.NewOrderControl>(ticket?.control);
+                ticket.Close();
+            }
+        }
+
         // The order book of LKOH: sell levels over buy levels, and they move.
         [Fact]
         public void Queue_shows_the_book_levels_that_move()
