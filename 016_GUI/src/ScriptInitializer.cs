@@ -83,7 +83,7 @@ namespace GUI
         protected void AddSeries(string name)
         {
             // Shorthand for a visible red line on the price axes, not zero based.
-            AddSeries(name, DrawAs.Line, System.Drawing.Color.Red, false, AxesKindList.PriceAxes);
+            AddSeries(name, DrawAs.Line, System.Drawing.Color.Red, true, AxesKindList.PriceAxes);
         }
 
         protected void AddShadowSeries(string name, DrawAs drawAs, System.Drawing.Color color, int size=30)
@@ -100,7 +100,7 @@ namespace GUI
                 Color = color,
                 Name = name,
                 Style = drawAs,
-                Visible = true,
+                Visible = visible,
                 ZeroBased = zeroBased == AxisType.ZeroBased,
                 _PriceStudy = parent
             });
@@ -113,7 +113,7 @@ namespace GUI
                 Color = color,
                 Name = name,
                 Style = drawAs,
-                Visible = true,
+                Visible = visible,
                 ZeroBased = zeroBased == AxisType.ZeroBased,
                 _PriceStudy = parent,
                 NewArea = newArea,
