@@ -555,7 +555,8 @@ namespace GUI
                 // entry has the same source and binary times, when it loads with no error, or when
                 // it has failed. A failure counts once it has happened twice, or at once for
                 // VersionNotFoundException. Its binary is then deleted, so a later load does not
-                // meet the same broken assembly again.
+                // meet the same broken assembly again. A pair that cannot be loaded at all (null)
+                // leaves at once and keeps its binary.
                 while (reloadList.Count > 0)
                 {
                     foreach(var pair in graph)
@@ -589,6 +590,10 @@ namespace GUI
                                 UpdateIndicator(loadind);
                                 reloadList.Remove(pair);
                             }
+                        }
+                        else
+                        {
+                            reloadList.Remove(pair);
                         }
                     }
                 }
