@@ -402,10 +402,10 @@ namespace GUI
 
                     object value = field.GetValue(obj);
                     var attr = Attribute.GetCustomAttribute(field, typeof(SaveInConfig)) as SaveInConfig;
-                    // Values equal to DefaultValue are left out, and LoadTemplate restores them by
-                    // resetting to the default before reading. Members without a DefaultValue are
-                    // always written.
-                    if (attr.DefaultValue == null || !value.Equals(attr.DefaultValue))
+                    // Values equal to DefaultValue, and null values, are left out, and LoadTemplate
+                    // restores them by resetting to the default before reading. Members without a
+                    // DefaultValue are always written.
+                    if (attr.DefaultValue == null || (value != null && !value.Equals(attr.DefaultValue)))
                     {
                         // The key is the runtime class name plus the member name, e.g. a field Foo
                         // on OrdersControl is stored as "OrdersControl.Foo".
@@ -422,7 +422,7 @@ namespace GUI
 
                     object value = field.GetValue(obj, null);
                     var attr = Attribute.GetCustomAttribute(field, typeof(SaveInConfig)) as SaveInConfig;
-                    if (attr.DefaultValue == null || !value.Equals(attr.DefaultValue))
+                    if (attr.DefaultValue == null || (value != null && !value.Equals(attr.DefaultValue)))
                     {
                         SaveValue(config, templateNode, obj.GetType().Name + "." + field.Name, field.PropertyType, value);
                     }
