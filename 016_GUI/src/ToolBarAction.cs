@@ -462,10 +462,10 @@ namespace GUI
         [ToolbarAction(AdSubMenus.asmRight, ToolBarAction.MTSSave, "Сохранить", "Сохранить", "ScriptEditorSave", "ScriptEditorSave", "ScriptEditorSave", "ScriptEditorSave", "Сохранить", "ScriptEditorSave", ControlType.Button, "Сохранить", 30)]
         MTSSave = 2029,
         /// <summary>
-        /// MTSLoad's attribute names ToolBarAction.MTSSave as its action, so when the catalogue is
-        /// read by that action MTSLoad reports the id 2029 instead of 2030.
+        /// MTSLoad's attribute names ToolBarAction.MTSLoad as its action, so when the catalogue is
+        /// read by that action MTSLoad reports the id 2030.
         /// </summary>
-        [ToolbarAction(AdSubMenus.asmRight, ToolBarAction.MTSSave, "Открыть", "Открыть", "ScriptEditorLoad", "ScriptEditorLoad", "ScriptEditorLoad", "ScriptEditorLoad", "Открыть", "ScriptEditorLoad", ControlType.Button, "Открыть", 30)]
+        [ToolbarAction(AdSubMenus.asmRight, ToolBarAction.MTSLoad, "Открыть", "Открыть", "ScriptEditorLoad", "ScriptEditorLoad", "ScriptEditorLoad", "ScriptEditorLoad", "Открыть", "ScriptEditorLoad", ControlType.Button, "Открыть", 30)]
         MTSLoad = 2030,
         [ToolbarAction(AdSubMenus.asmRight, ToolBarAction.HideFormCaption, "Скрыть", "Скрыть", "ArrowDown20x20", "ArrowDown20x20", "ArrowDown20x20", "ArrowDown20x20", null, "ArrowDown20x20", ControlType.Button, "Скрыть", 20)]
         HideFormCaption = 2031,
