@@ -85,7 +85,7 @@ namespace GUI
                 foreach (ToolBarActionAndData d in kvp.Value)
                 {
                     i++;
-                    bool isChecked = false;
+                    bool isChecked = selectedActions.Contains(d);
                     string actionName = null;
                     if (d.Data == null)
                     {
@@ -94,8 +94,8 @@ namespace GUI
                         if (attr != null)
                         {
                             actionName = attr.FullName;
-                            // Only actions with no Data and a ToolbarActionAttribute get a name or
-                            // can start checked. All others are added unchecked with no name.
+                            // Only actions with no Data and a ToolbarActionAttribute get a name.
+                            // All others are added with no name.
                             isChecked = selectedActions.Contains(d);
                         }
                     }
