@@ -19,13 +19,19 @@ namespace GUI
             
             updateLabel.Text = String.Format("Доступна новая версия {0}.", AutomaticUpdater.Instance.OnlineVersion);
             AutomaticUpdater.Instance.StateChanged += _updater_StateChanged;
+            // A download under way keeps the handler, so that its end still starts the installation.
+            Closed += (o, args) =>
+            {
+                if (AutomaticUpdater.Instance.State != AutomaticUpdater.UpdateState.Downloading)
+                    AutomaticUpdater.Instance.StateChanged -= _updater_StateChanged;
+            };
         }
         #region ShowUpdate
 
         public static void ShowUpdate()
         {
             // An open connection-progress window is cancelled before the update window appears.
-            var connectionForm = MainForm.Instance.OwnedForms.OfType<ConnectionProcessForm>().FirstOrDefault();
+            var connectionForm = MainForm.Instance?.OwnedForms.OfType<ConnectionProcessForm>().FirstOrDefault();
             connectionForm?.CancelIt();
             if (_instance != null)
             {
