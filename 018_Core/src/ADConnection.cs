@@ -129,15 +129,13 @@ namespace Core
         {
             try
             {
-                // The disconnect worker closes this event in its finally block, so a second
-                // Disconnect needs a fresh one.
-                if (_disconnectEvent == null || _disconnectEvent.SafeWaitHandle.IsClosed)
-                    _disconnectEvent = new AutoResetEvent(false);
+                // Each Disconnect waits on a fresh event: one that timed out below is still
+                // signalled later by its own teardown.
+                _disconnectEvent = new AutoResetEvent(false);
+                var disconnectEvent = _disconnectEvent;
 
                 // Stops any login still running so it cannot reconnect after the teardown.
                 _connectionThread?.Abort();
-
-                _disconnectEvent.Set();
 
                 // ConnectionManager teardown runs on its own thread so the caller waits at most 5
                 // seconds below instead of blocking on the sockets.
@@ -151,11 +149,12 @@ namespace Core
                                              }
                                              finally
                                              {
-                                                 _disconnectEvent.Close();
+                                                 disconnectEvent.Set();
                                              }
                                          }, true, "Disconnect_" + Guid.NewGuid().ToString()).Start();
 
-                _disconnectEvent.WaitOne(5000);
+                if (disconnectEvent.WaitOne(5000))
+                    disconnectEvent.Close();
             }
             catch (Exception e)
             {
@@ -184,6 +183,7 @@ namespace Core
 
             // Credentials are kept so the parameterless ReconnectAllFrontEnds can sign in again.
             _loginStruct = new LoginStruct { Login = login, Password = password };
+            isToken = false;
             _connectionThread.Start(_loginStruct);
             
             _lastLoginTime = DateTime.Now;
@@ -200,7 +200,7 @@ namespace Core
             // hours later.
             DateTime nextReconnTZ = nextReconnBase.Date.AddHours(3).AddMinutes(5).AddMilliseconds(minMsInNextHour);
             // Converted back to local time so the delay below is measured against DateTime.Now.
-            DateTime nextReconn = TimeZoneInfo.ConvertTime(nextReconnTZ, TimeZoneInfo.Local);
+            DateTime nextReconn = TimeZoneInfo.ConvertTime(nextReconnTZ, TimeZoneInfo.FindSystemTimeZoneById("Russian Standard Time"), TimeZoneInfo.Local);
             LogFileManager.AddInfo($"Переподключение запланировано на {nextReconn}", AUTH_AND_OPER_INIT_SERVER);
             // Cancels the schedule from any earlier login, so only one nightly reconnect is
             // pending.
@@ -235,6 +235,13 @@ namespace Core
             _connectionThread.SetApartmentState(ApartmentState.STA);
 
             var tokenObject = new PassportToken(token, tokenType);
+            // Only a Wa sign-in is kept for the parameterless reconnect, which signs in again as Wa;
+            // the Ti and Ri logins continue the session they came from.
+            if (tokenType == PassportTokenType.Wa)
+            {
+                isToken = true;
+                _tokenCode = token;
+            }
             _connectionThread.Start(tokenObject);
 
             _lastLoginTime = DateTime.Now;
@@ -246,7 +253,7 @@ namespace Core
                 DateTime nextReconnBase = timeInitial.AddDays(1);
                 int minMsInNextHour = new Random().Next(0, 1200000);
                 DateTime nextReconnTZ = nextReconnBase.Date.AddHours(3).AddMinutes(5).AddMilliseconds(minMsInNextHour);
-                DateTime nextReconn = TimeZoneInfo.ConvertTime(nextReconnTZ, TimeZoneInfo.Local);
+                DateTime nextReconn = TimeZoneInfo.ConvertTime(nextReconnTZ, TimeZoneInfo.FindSystemTimeZoneById("Russian Standard Time"), TimeZoneInfo.Local);
                 LogFileManager.AddInfo($"Переподключение запланировано на {nextReconn}", AUTH_AND_OPER_INIT_SERVER);
                 _reconnectCancellationTokenSource?.Cancel();
                 _reconnectCancellationTokenSource = new CancellationTokenSource();

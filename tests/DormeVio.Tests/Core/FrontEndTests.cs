@@ -104,6 +104,17 @@ namespace DormeVio.Tests.Core
 			}
 		}
 
+		// Disconnect returns once the teardown has run (the settings' clearing of the dictionaries
+		// follows it at once).
+		[Fact]
+		public void DisconnectReturnsSignedOut()
+		{
+			SignIn(Password);
+			Assert.True(WaitFor(() => ZonesAuthorized() && ADConnection.Instance.Status != LogicConnectionStatus.LoggedOff), "status " + ADConnection.Instance.Status);
+			ADConnection.Instance.Disconnect();
+			Assert.Equal(LogicConnectionStatus.LoggedOff, ADConnection.Instance.Status);
+		}
+
 		[Fact]
 		public void TerminalSignsBackInAfterFrontEndRestart()
 		{
