@@ -203,9 +203,9 @@ namespace Core.Admin {
             LogFileManager.AddError(String.Format("FinishGetResponse: {0}", "start"), null, "admin");
             try {
                 var request = bind.Request;
-                // GetResponse is called on the request rather than EndGetResponse(ar) to collect
+                // EndGetResponse(ar) is called on the request to collect
                 // the result of the asynchronous call.
-                var response = request.GetResponse();
+                var response = request.EndGetResponse(ar);
                 LogFileManager.AddError(String.Format("FinishGetResponse.Response: {0}", response.ContentType), null, "admin");
                 using (Stream stream = response.GetResponseStream()) {
                     var sr = new StreamReader(stream, Encoding.UTF8);
