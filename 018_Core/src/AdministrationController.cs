@@ -60,14 +60,14 @@ namespace Core
                 }
 
                 // The margin-call user answer is read as a phone-session result and sets
-                // PhoneSession mode, not MarginCall, the same as the two branches above.
+                // MarginCall mode when it is not empty.
                 if (data.Is(AdminCommands.GetMarginCallUser))
                 {
                     var phone = (PhoneSessionResultDto)data.Data;
                     OrderSendManager.Instance.OrderingMode =
                         phone.IsEmpty
                             ? OrdersSpecialModes.None
-                            : OrdersSpecialModes.PhoneSession;
+                            : OrdersSpecialModes.MarginCall;
                 }
 
                 LogFileManager.AddInfo(OrderSendManager.Instance.OrderingMode.ToString(), "admin");
