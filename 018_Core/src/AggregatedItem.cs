@@ -512,8 +512,8 @@ namespace Core
 									if (!GetNextDay(ref itime, 1))
 									{
 										// Last is true only when no later day exists and the final
-										// day was not read beyond its last index.
-										Last = (idx == cached.Candles.Count - 1);
+										// day was read through its last index.
+										Last = (idx == cached.Candles.Count);
 										break;
 									}
 									cached = GetCachedDay(itime, true, times);
@@ -570,8 +570,7 @@ namespace Core
 		public LinkedList<DataPoint> GetLastCandlesWithoutDB(int Count)
 		{
 			LinkedList<DataPoint> retVal = new LinkedList<DataPoint>();
-			// time starts at DateTime.MinValue, so GetNextDay stops at once and only the newest
-			// day is read.
+			// time is moved to the newest cached day before the walk back starts.
 			DateTime time = DateTime.MinValue;
 			int Division = Math.Abs(Count);
 			if (CacheOfDays.Count == 0)
@@ -583,6 +582,7 @@ namespace Core
 			try
 			{
 				CachedDate cached = CacheOfDays.Values[CacheOfDays.Count - 1];
+				time = CacheOfDays.Keys[CacheOfDays.Count - 1];
 				if (cached != null)
 				{
 					int j = cached.Candles.Count - 1;
@@ -602,7 +602,7 @@ namespace Core
 								{
 									break;
 								}
-								j = cached.Candles.Count - 1;
+								j = cached.Candles.Count;
 							}
 						}
 
@@ -794,7 +794,7 @@ namespace Core
 						idx = Count - RealCount;
 						for (int i = cached.Candles.Count - 1; i >= 0; i--)
 						{
-							if (idx < i)
+							if (i < cached.Candles.Count - idx)
 								break;
 							long bartime = Aggregator.GetBarTime(cached.Candles.Keys[i], period);
 							if (bartime != ltime)
@@ -1530,6 +1530,7 @@ namespace Core
 					// Last is true when the walk passed the newest cached day.
 					Last = itime >= CacheOfDays.Keys[CacheOfDays.Count - 1];
 					month = -1;
+					pt = null;
 					if (firstDay != null)
 					{
 						itime = firstDay.Date;
@@ -1630,7 +1631,7 @@ namespace Core
 							}
 							if (cached.DayCandle.IsEmpty)
 								continue;
-							Pt.AddDataPoint(cached.DayCandle, TimeDirection.Next);
+							Pt.AddDataPoint(cached.DayCandle, count > 0 ? TimeDirection.Next : TimeDirection.Previous);
 							continue;
 						case 43200:
 							if (Pt == null || newTime.Date.Month != month)
@@ -1649,13 +1650,12 @@ namespace Core
 							}
 							if (cached.DayCandle.IsEmpty)
 								continue;
-							Pt.AddDataPoint(cached.DayCandle, TimeDirection.Next);
+							Pt.AddDataPoint(cached.DayCandle, count > 0 ? TimeDirection.Next : TimeDirection.Previous);
 							continue;
 					}
 				}
-				// Flushes the candle still being accumulated unless it is already at the end; with
-				// negative count, retVal.Count is never below count so this branch does not run.
-				if (Pt != null && retVal.Count < count)
+				// Flushes the candle still being accumulated unless it is already at the end.
+				if (Pt != null && retVal.Count < Math.Abs(count))
 				{
 					if (count > 0)
 					{
@@ -1719,10 +1719,9 @@ namespace Core
 							{
 								case 1440:
 									Pt = CloneDataPoint(cached.DayCandle);
-									// For daily frames the cached candle itself is added, not the
-									// clone.
-									retVal.AddFirst(cached.DayCandle);
+									// For daily frames the clone is added, not the cached candle.
 									Pt.Identity = DataPoint.SecondsFromDateTime(Pt.DateTime.Date);
+									retVal.AddFirst(Pt);
 									break;
 								case 10080:
 									if (Pt == null || DataPoint.GetEndOfTheWeek(cached.Date) != DataPoint.GetEndOfTheWeek(monday))
@@ -1759,8 +1758,8 @@ namespace Core
 					}
 					// Adds the last accumulated candle when its text differs from both ends of the
 					// list.
-					if (Pt != null && retVal.Count > 0 && Pt.ToString() != retVal.Last.Value.ToString()
-						&& Pt.ToString() != retVal.First.Value.ToString())
+					if (Pt != null && (retVal.Count == 0 || (Pt.ToString() != retVal.Last.Value.ToString()
+						&& Pt.ToString() != retVal.First.Value.ToString())))
 					{
 						retVal.AddFirst(Pt);
 					}

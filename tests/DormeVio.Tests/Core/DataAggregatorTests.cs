@@ -56,6 +56,20 @@ namespace DormeVio.Tests.Core
 			Assert.Empty(DataAggregator.Instance.GetNLastPoints(null, IdFi + 1, 1, DataPointsEnum.OHLCV, 10, 1, null, false));
 		}
 
+		// A chart asking for more bars than the newest day holds gets the day before's bars too.
+		[Fact]
+		public void LastBarsReachBackIntoTheDayBefore()
+		{
+			var aggregator = DataAggregator.Instance;
+			Assert.True(aggregator.SubscribeToAggregate(IdFi + 3, 1, DataPointsEnum.OHLCV));
+			aggregator.AddTrade(new AllTradeEntity { IdFI = IdFi + 3, TradeTime = new DateTime(2024, 3, 4, 18, 0, 0), Price = 100, Qty = 1, TradeNo = 1, BuySell = OrderDirection.Buy });
+			aggregator.AddTrade(new AllTradeEntity { IdFI = IdFi + 3, TradeTime = new DateTime(2024, 3, 5, 10, 0, 0), Price = 101, Qty = 1, TradeNo = 2, BuySell = OrderDirection.Buy });
+
+			var bars = aggregator.GetNLastPoints(null, IdFi + 3, 1, DataPointsEnum.OHLCV, 10, 2, null, false);
+
+			Assert.Equal(new[] { 100d, 101d }, bars.Cast<OhlcvDataPointEntity>().Select(b => b.Close));
+		}
+
 		// A backtest reads the days the archive answered with (MTSManager.GetHistoryForTest).
 		[Fact]
 		public void DaysFromTheArchiveAreReadForTheTestInterval()
