@@ -82,7 +82,7 @@ namespace Core.Archive
         if (_Cache.TryGetValue(key, out var existed))
         {
           // An expired entry or a completed failed response is dropped and fetched again.
-          if (existed.Expires < DateTime.UtcNow || (existed.Response.IsCompleted && !existed.Response.Result.IsOK))
+          if (existed.Expires < DateTime.UtcNow || (existed.Response.IsCompleted && (existed.Response.Status != TaskStatus.RanToCompletion || !existed.Response.Result.IsOK)))
             _Cache.TryRemove(key, out _);
           else
             return await existed.Response.ConfigureAwait(false);
@@ -96,7 +96,7 @@ namespace Core.Archive
       // The provider call starts before insertion, so a racing caller may start a duplicate fetch
       // whose task is then ignored.
       var added = new Request(Provider.GetDataAsync(request), expires);
-      if (_Cache.TryAdd(key, added))
+      if (request.Count > 1 || _Cache.TryAdd(key, added))
         return await added.Response.ConfigureAwait(false);
 
       // Another caller won the race; its task is awaited instead.
