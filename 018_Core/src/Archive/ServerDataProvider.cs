@@ -125,7 +125,7 @@ namespace Core.Archive
                     // fails; the current part is then not delivered, because the error result is
                     // already set.
                     if (context.Response.Task.IsCompleted)
-                        return;
+                        continue;
                 }
                 // Сними группировку и отдай клиенту
                 DataPoint[] points = groupEntities.SelectMany(g => g.Candles).Cast<DataPoint>().ToArray();
@@ -313,7 +313,7 @@ namespace Core.Archive
                 // count 100 and a 30-day limit, 70 days remain.
                 _daysLeft = count > _maxDays ? count - _maxDays : 0;
                 _startDate = (request.End ?? request.Begin).Value;
-                return CreatePacket(_startDate, count * _direction);
+                return CreatePacket(_startDate, Math.Min(count, _maxDays) * _direction);
             }
             public override ArchiveRequestEntity MakeRequest(ChartArchiveEntity[] response)
             {
@@ -337,7 +337,7 @@ namespace Core.Archive
                         }
                     }
                 }
-                if (response.All(r => r.Operation != Operation.Error))
+                if (response.Any(r => r.Operation == Operation.Error))
                     return null;
                 // Сейчас скаченно последний пак
                 if (_daysLeft == 0)
