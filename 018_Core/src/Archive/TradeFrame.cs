@@ -431,8 +431,12 @@ namespace Core.Archive
                 case TimeSpanTicksPerYear:
                     return (TimeFrame)BaseFrameTypes.ScaleFrameYear;
                 default:
-                    // Durations without a named code are narrowed to int. Values above int range
-                    // do not round-trip.
+                    // Durations without a named code are given as minutes, or as negative seconds.
+                    // Other values are narrowed to int and values above int range do not round-trip.
+                    if (tradeFrame._period > 0 && tradeFrame._period % TimeSpan.TicksPerMinute == 0)
+                        return (TimeFrame)(int)(tradeFrame._period / TimeSpan.TicksPerMinute);
+                    if (tradeFrame._period > 0 && tradeFrame._period % TimeSpan.TicksPerSecond == 0)
+                        return (TimeFrame)(int)(-(tradeFrame._period / TimeSpan.TicksPerSecond));
                     return (TimeFrame)(int)tradeFrame._period;
             }
         }
@@ -458,6 +462,11 @@ namespace Core.Archive
                 case TimeSpanTicksPerYear:
                     return BaseFrameTypes.ScaleFrameYear;
                 default:
+                    // As for TimeFrame: other durations are given as minutes, or as negative seconds.
+                    if (tradeFrame._period > 0 && tradeFrame._period % TimeSpan.TicksPerMinute == 0)
+                        return (BaseFrameTypes)(int)(tradeFrame._period / TimeSpan.TicksPerMinute);
+                    if (tradeFrame._period > 0 && tradeFrame._period % TimeSpan.TicksPerSecond == 0)
+                        return (BaseFrameTypes)(int)(-(tradeFrame._period / TimeSpan.TicksPerSecond));
                     return (BaseFrameTypes)tradeFrame._period;
             }
         }
