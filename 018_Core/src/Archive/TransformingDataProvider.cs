@@ -55,6 +55,7 @@ namespace Core.Archive
             // source per page and hands the caller's chain the next source before awaiting the
             // source's next page.
             var respCurrent = new TaskCompletionSource<ArchiveDataResponse>();
+            var firstResponse = respCurrent.Task;
             // ReSharper disable once InconsistentlySynchronizedField
             Task.Run(async () =>
                     {
@@ -98,7 +99,7 @@ namespace Core.Archive
                             respCurrent.SetResult(new ArchiveDataResponse(request, ArchiveError.RequestError, ""));
                         }
                     });
-            return await respCurrent.Task;
+            return await firstResponse;
         }
 
         public TransformingDataProvider(IArchiveDataProvider provider, ILogger logger)
