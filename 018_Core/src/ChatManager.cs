@@ -135,9 +135,11 @@ namespace Core
                        : new ChatMessageEntity {IdSender = m.IdSender, SenderNickname = m.SenderNickname};
         }
 
+        private IIndex<ChatMessageEntity> currentUserIndex;
+
         private IIndex<ChatMessageEntity> UserIndex
         {
-            get { return ChatMessages[(int) ChatMessagesIndexNumber.ByUser]; }
+            get { return currentUserIndex; }
         }
 
         private IIndex<ChatMessageEntity> GroupIndex
@@ -154,6 +156,7 @@ namespace Core
             IIndex<ChatMessageEntity> idx = new IndexedFilteredList<int, ChatMessageEntity>("UserIndex", GetUserIndexValue, mm => mm.IdChatGroup == 0);
             ChatMessages.AddIndex(idx);
             ChatMessages.SubscribeIndex(idx, GetHashCode());
+            currentUserIndex = idx;
             return idx;
         }
 
