@@ -49,11 +49,10 @@ namespace Core.Classes
                     }
                 }
 
-                // Reads only the processor with id CPU0; the value is divided by 1000000 and
-                // truncated.
+                // Reads only the processor with id CPU0; the value is kept in megahertz.
                 using (var mo = new ManagementObject("Win32_Processor.DeviceID='CPU0'"))
                 {
-                    Values["CpuFrequency"] = Convert.ToInt32((UInt32)mo["MaxClockSpeed"] / 1000000);
+                    Values["CpuFrequency"] = Convert.ToInt32((UInt32)mo["MaxClockSpeed"]);
                 }
             }
             catch (Exception ex)
