@@ -632,7 +632,7 @@ namespace Core
 		/// </summary>
 		public string PrevVersion
 		{
-			get { return _prevVersion.ToString(); }
+			get { return _prevVersion != null ? _prevVersion.ToString() : string.Empty; }
 			set { System.Version.TryParse(value, out _prevVersion); }
 		}
 
@@ -641,7 +641,7 @@ namespace Core
 		/// </summary>
 		public string CurrentVersion
 		{
-			get { return _currentVersion.ToString(); }
+			get { return _currentVersion != null ? _currentVersion.ToString() : string.Empty; }
 			set { System.Version.TryParse(value, out _currentVersion); }
 		}
 
@@ -652,7 +652,7 @@ namespace Core
         public string RestApiServer { get; set; }
 		public string LastVersionShownHistory
 		{
-			get { return _lastVersionShownHistory.ToString(); }
+			get { return _lastVersionShownHistory != null ? _lastVersionShownHistory.ToString() : string.Empty; }
 			set { System.Version.TryParse(value, out _lastVersionShownHistory); }
 		}
 
