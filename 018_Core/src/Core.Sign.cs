@@ -79,16 +79,26 @@ namespace Core
         
         /// <summary>
         /// Only a load with a test signature may run on a background thread, and only one such
-        /// thread is started at a time. Both paths throw if a context already exists.
+        /// thread is started at a time. Both paths throw if a context already exists; a background
+        /// load that finds one made while it waited for the lock ends without loading.
         /// </summary>
         public void LoadCerificate(bool singTestMessage, bool newThread)
         {
+            var background = singTestMessage && newThread;
             ThreadStart act = delegate
             {
                 lock (_contextLock)
                 {
                     if (_context != null)
                     {
+                        if (background)
+                        {
+                            if (_loadCertificateThread == Thread.CurrentThread)
+                            {
+                                _loadCertificateThread = null;
+                            }
+                            return;
+                        }
                         throw new InvalidOperationException("Контекст шифрования уже создан");
                     }
                     BeforeCerificateManipulation?.Invoke();
