@@ -165,7 +165,7 @@ namespace Core.DataAggregation
             if (list != null)
             {
                 list.Reverse();
-                ((List<DataPoint>)points).AddRange(list);
+                ((List<DataPoint>)points).InsertRange(0, list);
             }
             return true;
         }
