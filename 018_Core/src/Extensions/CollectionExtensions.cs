@@ -19,12 +19,11 @@ namespace Core.Extensions
 
         public static void AddOrUpdate<T>(this ObservableCollection<T> collection, T item, Func<T, bool> existingGetter)
         {
-            // Replaces only the first match. For value types default is never null, so the replace
-            // branch always runs and may overwrite index 0 when nothing matched.
-            var existing = collection.FirstOrDefault(existingGetter);
-            if (existing != null)
+            // Replaces only the first match; the item is added when nothing matched.
+            var index = collection.ToList().FindIndex(x => existingGetter(x));
+            if (index >= 0)
             {
-                collection[collection.IndexOf(existing)] = item;
+                collection[index] = item;
             }
             else
             {
@@ -34,10 +33,10 @@ namespace Core.Extensions
 
         public static void RemoveIfExist<T>(this ObservableCollection<T> collection, Func<T, bool> existingGetter)
         {
-            var existing = collection.FirstOrDefault(existingGetter);
-            if (existing != null)
+            var index = collection.ToList().FindIndex(x => existingGetter(x));
+            if (index >= 0)
             {
-                collection.Remove(existing);
+                collection.RemoveAt(index);
             }
         }
 
