@@ -6,7 +6,8 @@ namespace Core
 {
 	/// <summary>
 	/// Each known path gets its own reader-writer lock, and _lockFiles guards only the dictionary.
-	/// ReadFile and WriteFile release _lockFiles before they take the per-file lock.
+	/// WriteFile releases _lockFiles before it takes the per-file lock; ReadFile takes the per-file
+	/// read lock before it releases _lockFiles, and drops a missing entry only after its read lock is released.
 	/// </summary>
 	public class FileCache
     {
@@ -31,39 +32,41 @@ namespace Core
             {
                 if (!_Files.TryGetValue(path, out rwLock))
                     return null;
+                rwLock.EnterReadLock();
             }
             finally
             {
                 _lockFiles.ExitReadLock();
             }
             
-            rwLock.EnterReadLock();
             try
             {
                 return File.ReadAllBytes(path);
             }
             catch
             {
-				// The entry is dropped only when the file is gone, so a failed read of an existing
-				// file keeps its lock.
-				_lockFiles.EnterWriteLock();
-				try
-				{
-					if (!File.Exists(path))
-					{
-						_Files.Remove(path);
-					}
-				}
-				finally
-				{
-					_lockFiles.ExitWriteLock();
-				}
-                return null;
             }
             finally
             {
                 rwLock.ExitReadLock();
             }
+
+			// The entry is dropped only when the file is gone, so a failed read of an existing
+			// file keeps its lock.
+			_lockFiles.EnterWriteLock();
+			try
+			{
+				ReaderWriterLockSlim current;
+				if (!File.Exists(path) && _Files.TryGetValue(path, out current) && current == rwLock)
+				{
+					_Files.Remove(path);
+				}
+			}
+			finally
+			{
+				_lockFiles.ExitWriteLock();
+			}
+            return null;
 
         }
 
