@@ -494,7 +494,7 @@ namespace Core
         public void Disconnect(bool silence)
         {
             // A pending HTTP reconnect is aborted so it cannot reopen the link after this call.
-            if (this._reconnectThread != null && this._reconnectThread.ThreadState == System.Threading.ThreadState.Running)
+            if (this._reconnectThread != null && this._reconnectThread.IsAlive)
             {
                 this._reconnectThread.Abort();
                 this._reconnectThread = null;
@@ -740,7 +740,7 @@ namespace Core
                 this.Status = ConnectionStatus.Connecting;
             }
             // Only one HTTP reconnect is kept pending. A newer loss replaces the older one.
-            if (this._reconnectThread != null && this._reconnectThread.ThreadState == System.Threading.ThreadState.Running)
+            if (this._reconnectThread != null && this._reconnectThread.IsAlive)
             {
                 this._reconnectThread.Abort();
             }
