@@ -162,9 +162,9 @@ namespace Core.Helpers
              */
             if (finInfoEx == TradePeriodType.Opened)
             {
-                // This condition is always true, since quoteInfo can never equal both values at
-                // once, so an Opened instrument always returns Opened.
-                if ((quoteInfo != TradePeriodType.Opened) || (quoteInfo != TradePeriodType.FirstHalf))
+                // An Opened instrument returns Opened only while the exchange is Opened or in
+                // its first half.
+                if ((quoteInfo == TradePeriodType.Opened) || (quoteInfo == TradePeriodType.FirstHalf))
                 {
                     return finInfoEx;
                 }

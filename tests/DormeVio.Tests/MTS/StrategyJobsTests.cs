@@ -188,6 +188,15 @@ namespace DormeVio.Tests.MTS
             Assert.Equal(1, robot.CurrentPosition);
         }
 
+        // The trade status a robot reads: an open instrument takes its exchange's status while the
+        // exchange is closed, and stays open while the exchange is open.
+        [Fact]
+        public void Trade_status_of_an_open_instrument_is_its_exchanges_while_that_is_closed()
+        {
+            Assert.Equal(TradePeriodType.Closed, global::Core.Helpers.DataStorageSharedHelper.GetIdTradePeriodStatus(TradePeriodType.Closed, TradePeriodType.Opened));
+            Assert.Equal(TradePeriodType.Opened, global::Core.Helpers.DataStorageSharedHelper.GetIdTradePeriodStatus(TradePeriodType.FirstHalf, TradePeriodType.Opened));
+        }
+
         // A robot's fill moves its position: the robot restored from the saved robots holds it.
         [Fact]
         public void Robot_position_after_a_fill_is_back_after_a_restart()
