@@ -405,11 +405,13 @@ namespace Core.Managers.MultiMarketAssetsManager
 
 			// Subscribers are notified asynchronously with every id passed in, including ones
 			// skipped above.
-			if (assets.Any())
-				AssetsUpdated?.BeginInvoke(
-					assetArray.Select(a => a.IdObject).ToArray(),
-					_ => { },
-					null);
+			var handler = AssetsUpdated;
+			if (assets.Any() && handler != null)
+			{
+				var ids = assetArray.Select(a => a.IdObject).ToArray();
+				foreach (Action<IEnumerable<int>> h in handler.GetInvocationList())
+					h.BeginInvoke(ids, _ => { }, null);
+			}
 		}
 
 		private void Validate(Asset asset)
@@ -444,6 +446,7 @@ namespace Core.Managers.MultiMarketAssetsManager
 			// dictionaries.
 			_LegacyInitialized = false;
 			_Storage.Clear();
+			_Assets.Clear();
 			InitializeAssets();
 		}
 	}
