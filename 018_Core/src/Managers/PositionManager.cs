@@ -636,7 +636,7 @@ namespace Core.Managers
         {
             lock (Positions.Locker)
             {
-                return ((IIndexedEnumerable<int, ClientTradePosition>)Positions[indexName])[key].Where(pos => pos.SubAccountRazdel != null);
+                return ((IIndexedEnumerable<int, ClientTradePosition>)Positions[indexName])[key].Where(pos => pos.SubAccountRazdel != null).ToList();
             }
             
         }
@@ -663,7 +663,7 @@ namespace Core.Managers
                             }
                         }
                         return false;
-                    });
+                    }).ToList();
                 }
             }
         }
@@ -690,7 +690,7 @@ namespace Core.Managers
                             }
                         }
                         return false;
-                    });
+                    }).ToList();
                 }
             }
         }
@@ -735,7 +735,7 @@ namespace Core.Managers
                 var index = (IIndexedEnumerable<int, ClientSubAccPositionEntity>)
                     SubAccountPositions[(int)PositionsIndexNumber.IdObject];
 
-                return index[idObject];
+                return index[idObject].ToList();
             }
         }
 
@@ -1052,9 +1052,16 @@ namespace Core.Managers
             pos.TodayPosShort = 0;
 
             // The cached price is passed with fixPosition false, because FixPosition is called
-            // explicitly right after. This method only runs for a position once its IdFI is
-            // cached; an uncached IdFI makes the indexer miss.
-            UpdateTradePositionPrice(pos, _finInfoPrice[pos.IdFiBalance], false, sb);
+            // explicitly right after. An IdFI not yet cached is priced and cached here first.
+            double cachedPrice;
+            if (!_finInfoPrice.TryGetValue(pos.IdFiBalance, out cachedPrice))
+            {
+                cachedPrice = QuotesManager.Instance.GetSafeLast(pos.IdFiBalance);
+                if (cachedPrice == 0.0)
+                    cachedPrice = Core.Helpers.MathHelper.GetPositionPrice(pos, sb);
+                _finInfoPrice[pos.IdFiBalance] = cachedPrice;
+            }
+            UpdateTradePositionPrice(pos, cachedPrice, false, sb);
             FixPosition(pos, sb);
             AddToUpdates(pos);
             if (sb != null) LogFileManager.AddInfo(sb.ToString(), "PositionManager");

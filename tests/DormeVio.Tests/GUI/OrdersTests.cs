@@ -286,6 +286,26 @@ namespace DormeVio.Tests.GUI
 				"Цена " + sber().Price + " (first " + first + ", market " + QuotesManager.Instance.GetSafeLast(1001) + "), НПУ " + sber().NPLtoMarketCurPrice);
 		}
 
+		// Позиции: a position moved to a balance instrument the price cache does not hold yet (as a
+		// multi-market asset update does) gets that instrument's price and follows its market.
+		[Fact]
+		public void Position_on_a_balance_instrument_new_to_the_price_cache_follows_the_market()
+		{
+			WaitForStatus(SendFromTicket(1001, 10, (decimal)QuotesManager.Instance.GetPrice(1001, PriceControlType.Ask) + 1), OrderStatus.Filled);
+			var manager = global::Core.Managers.PositionManager.Instance;
+			Func<ClientTradePosition> sber = () => { lock (manager.Positions.Locker) return manager.GetPositions("IdSubAccount key", Market.IdSubAccount).FirstOrDefault(p => p.IdObject == 101); };
+			Assert.True(SignedInTerminal.WaitFor(() => sber()?.TorgPos == Held(101)), "no SBER position of " + Held(101));
+			var recalc = typeof(global::Core.Managers.PositionManager).GetMethod("RecalcTradePositionsOnClientPositions", BindingFlags.Instance | BindingFlags.NonPublic);
+			lock (manager.Positions.Locker)
+			{
+				SignedInTerminal.Field<ConcurrentDictionaryEx<int, double>>(manager, "_finInfoPrice").TryRemove(1001, out _);
+				recalc.Invoke(manager, new object[] { sber() });
+			}
+			var first = sber().Price;
+			Assert.True(SignedInTerminal.WaitFor(() => sber().Price != first && sber().Price == QuotesManager.Instance.GetSafeLast(1001), 30000),
+				"Цена " + sber().Price + " (first " + first + ", market " + QuotesManager.Instance.GetSafeLast(1001) + ")");
+		}
+
 		// Балансы after a purchase: П/У дня is the day's result, Баланс less Баланс на начало (the money
 		// spent is no loss: the rouble row's П/У дня is 0).
 		[Fact]
