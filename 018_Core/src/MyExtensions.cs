@@ -25,6 +25,7 @@ namespace Core
         {
             return name.Name
                 .Split(',')
+                .Select(item => item.Trim())
                 .Where(item => item.StartsWith("CN="))
                 .Select(item => item.Substring(3))
                 .First();
