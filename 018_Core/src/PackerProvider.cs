@@ -36,7 +36,7 @@ namespace Core {
 					try {
 						data = new Byte[fileSize];
 						fixed(byte* pbyte = data) {
-							if(!NativeMethods.ReadFile(hFile, pbyte, fileSize, out numRead, IntPtr.Zero)) {
+							if(!NativeMethods.ReadFile(hFile, pbyte, fileSize, out numRead, IntPtr.Zero) || numRead != fileSize) {
 								return false;
 							}
 						}
@@ -82,6 +82,9 @@ namespace Core {
 					byte[] data = Packer.CreatePacket<DataPoint>(points);
 					IntPtr hFile = NativeMethods.CreateFile(path, FileAccess.Write, FileShare.ReadWrite, IntPtr.Zero,
 					FileMode.Create, NativeMethods.EFileAttributes.Normal, IntPtr.Zero);
+					if(hFile == new IntPtr(-1)) {
+						throw new IOException("Cannot open file for writing: " + path);
+					}
 					try {
 						// FileMode.Create has already truncated the file. The lock covers only the
 						// new packet's length.
@@ -90,7 +93,9 @@ namespace Core {
 						}
 						int numWritten;
 						fixed(byte* pbyte = data) {
-							NativeMethods.WriteFile(hFile, pbyte, data.Length, out numWritten, IntPtr.Zero);
+							if(!NativeMethods.WriteFile(hFile, pbyte, data.Length, out numWritten, IntPtr.Zero) || numWritten != data.Length) {
+								throw new IOException("Incomplete write to file: " + path);
+							}
 						}
 					} finally {
 						NativeMethods.UnlockFile(hFile, 0, 0, data.Length, 0);
