@@ -253,9 +253,9 @@ namespace Core
                     else
                     {
                         // No boundary point inside the interval means it lies wholly inside one
-                        // covered range or wholly outside all of them; only Min and Max are
-                        // checked here to tell the two apart.
-                        if(!(Count > 0 && Min.Key <= interval.From && Max.Key >= interval.To))
+                        // covered range or wholly outside all of them; the nearest point before
+                        // From tells the two apart.
+                        if(!(Count > 0 && Min.Key <= interval.From && Max.Key >= interval.To && GetViewBetween(Min, interval.FromKey).Max.Value))
                         {
                             yield return interval;
                         }
@@ -277,9 +277,9 @@ namespace Core
                 var collapsePoints = subset.ToArray();
                 if (collapsePoints.Length == 0)
                 {
-                    // Returns false when the interval already lies between Min and Max with no
+                    // Returns false when the interval already lies inside one covered range with no
                     // boundary inside it, so nothing is changed.
-                    if (Count > 0 && Min.Key <= interval.From && Max.Key >= interval.To)
+                    if (Count > 0 && Min.Key <= interval.From && Max.Key >= interval.To && GetViewBetween(Min, interval.FromKey).Max.Value)
                     {
                         return false;
                     }
