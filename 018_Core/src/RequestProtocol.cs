@@ -46,7 +46,7 @@ namespace Core {
 		/// </summary>
 		public void Decrement() {
 			if(this.Backward != 0) {
-				this.Backward -= this.Step;
+				this.Backward -= Math.Sign(this.Backward) * this.Step;
 			}
 			if(this.Forward != 0) {
 				this.Forward -= this.Step;
