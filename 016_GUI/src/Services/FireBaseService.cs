@@ -60,7 +60,7 @@ namespace GUI.Services
                 Content = new StringContent(json),
             };
             
-            return client.SendAsync(request);
+            return client.SendAsync(request).ContinueWith(response => response.Result.EnsureSuccessStatusCode());
         }
     }
 }

@@ -74,10 +74,12 @@ namespace Core.Services
           Content = new StringContent(value)
         };
 
-        await client.SendAsync(request);
+        var response = await client.SendAsync(request);
+        response.EnsureSuccessStatusCode();
       }
       catch
       {
+        throw;
       }
     }
   }
