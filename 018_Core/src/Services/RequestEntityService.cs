@@ -296,19 +296,23 @@ namespace Core.Services
 		{
 			// The due time and the period are both the timeout; with the default that is 30000 ms.
 			// The callback disposes the timer after its first run, so it normally fires once.
-			_timer = new Timer(x =>
+			_timer?.Dispose();
+			var tcs = _tcs;
+			Timer timer = null;
+			timer = new Timer(x =>
 			{
 				// If a reply already completed the task, TrySetResult returns false and the
 				// timeout is dropped.
-				_tcs?.TrySetResult
+				tcs?.TrySetResult
 					(new RequestEntityResult<TResult>
 						{
 							Status = RequestEntityStatusType.FailedByTimeout
 						}
 					);
 
-				_timer?.Dispose();
+				timer?.Dispose();
 			}, null, timeout, timeout);
+			_timer = timer;
 		}
 
 		/// <summary>
