@@ -56,11 +56,11 @@ namespace Core.Services.RestApi.Base
 			}
 			else
 			{
-				//отдельный обработчик, сертификат сервера принимается только при отсутствии ошибок проверки
+				//отдельный обработчик, сертификат сервера принимается без проверки
 				var webRequestHandler = new WebRequestHandler
 				{
 					ClientCertificateOptions = ClientCertificateOption.Manual,
-					ServerCertificateValidationCallback = (httpRequestMessage, cert, cetChain, policyErrors) => policyErrors == SslPolicyErrors.None
+					ServerCertificateValidationCallback = (httpRequestMessage, cert, cetChain, policyErrors) => true
 				};
 
 				_httpClient = new HttpClient(webRequestHandler);
