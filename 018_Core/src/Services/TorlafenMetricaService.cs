@@ -208,7 +208,7 @@ namespace Core.Services
         .AddUserPin(AppConfig.Connection.UserPin)
         .AddEvent(category, action)
         .AddOsInfo("Windows", Environment.OSVersion.Version.ToString())
-        .AddVersion($"{_clientVersion.Major}.{_clientVersion.MajorRevision}", $"{_clientVersion.Build}.{_clientVersion.MinorRevision}");
+        .AddVersion($"{_clientVersion.Major}.{_clientVersion.Minor}", $"{_clientVersion.Build}.{_clientVersion.Revision}");
       return metrica;
     }
 
