@@ -24,13 +24,17 @@ namespace Core
     public void StoreTrustedInterval(CandleType candleType, BaseTimeFrame timeFrame, int idFI, DateTime date, TrustedInterval ti)
     {
       var key = new TrustedIntervalKey(candleType, timeFrame, idFI);
-      var lastStore = lastDayStore;
-      var store = lastStore.Value;
-      // The store of the last key written is kept so that repeated writes for one instrument skip
-      // the dictionary lookup. The pair is read once into a local so a concurrent replacement of
-      // the field cannot mix a key with another key's store.
-      if (!lastStore.Key.Equals(key))
-        lastDayStore = new KeyValuePair<TrustedIntervalKey, SpinDictionaryStorage<DateTime, TrustedInterval>>(key, store = TrustedIntervals.GetOrAdd(key, _ => new SpinDictionaryStorage<DateTime, TrustedInterval>(new SortedList<DateTime, TrustedInterval>())));
+      SpinDictionaryStorage<DateTime, TrustedInterval> store;
+      lock (lastDayStoreLock)
+      {
+        var lastStore = lastDayStore;
+        store = lastStore.Value;
+        // The store of the last key written is kept so that repeated writes for one instrument skip
+        // the dictionary lookup. The pair is read and replaced under a lock so a concurrent replacement of
+        // the field cannot mix a key with another key's store.
+        if (!lastStore.Key.Equals(key))
+          lastDayStore = new KeyValuePair<TrustedIntervalKey, SpinDictionaryStorage<DateTime, TrustedInterval>>(key, store = TrustedIntervals.GetOrAdd(key, _ => new SpinDictionaryStorage<DateTime, TrustedInterval>(new SortedList<DateTime, TrustedInterval>())));
+      }
       // Writing an existing date replaces the interval stored for that day.
       store[date] = ti;
     }
@@ -70,6 +74,7 @@ namespace Core
     /// and a null store.
     /// </summary>
     KeyValuePair<TrustedIntervalKey, SpinDictionaryStorage<DateTime, TrustedInterval>> lastDayStore;
+    private readonly object lastDayStoreLock = new object();
 
     /// <summary>
     /// Marks every calendar day from the first day of the data through the last one as either empty
