@@ -207,6 +207,7 @@ namespace SELRABEX.Common.DataStructures
 			IdPriceType = source.IdPriceType;
 			IdQuantityType = source.IdQuantityType;
 			IdRazdel = source.IdRazdel;
+			IdSettleCode = source.IdSettleCode;
 			IdSubAccount = source.IdSubAccount;
 			LimitLevelAlternative = source.LimitLevelAlternative;
 			LimitPrice = source.LimitPrice;

@@ -284,8 +284,8 @@ namespace SELRABEX.Common.DataStructures
 		}
 
 		/// <summary>
-		/// Copies order and inherited document fields into this instance. IdSettleCode, IdLogin,
-		/// DebugLog, SessionId and FromFrontEndNumber are not copied and keep the target's values.
+		/// Copies order and inherited document fields into this instance. IdLogin, DebugLog,
+		/// SessionId and FromFrontEndNumber are not copied and keep the target's values.
 		/// </summary>
 		public void CopyFrom( ClientOrderEntity source, bool eliminateStaleFields = false )
 		{
@@ -322,6 +322,7 @@ namespace SELRABEX.Common.DataStructures
 			this.IdPriceType = source.IdPriceType;
 			this.IdQuantityType = source.IdQuantityType;
 			this.IdRazdel = source.IdRazdel;
+			this.IdSettleCode = source.IdSettleCode;
 			this.IdSubAccount = source.IdSubAccount;
 			this.LimitLevelAlternative = source.LimitLevelAlternative;
 			this.LimitPrice = source.LimitPrice;
