@@ -335,7 +335,7 @@ namespace SELRABEX.Common.DataStructures
             {
                 if (timeframe < 0)
                 {
-                    result = 1;
+                    result = -timeframe;
                 }
                 else if (timeframe <= 60)
                 {
@@ -343,7 +343,7 @@ namespace SELRABEX.Common.DataStructures
                 }
                 else if (timeframe <= 1440)
                 {
-                    result = timeframe * 60 * 60;
+                    result = timeframe * 60;
                 }
                 else
                 {
