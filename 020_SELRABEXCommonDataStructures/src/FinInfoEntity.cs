@@ -256,32 +256,32 @@ namespace SELRABEX.Common.DataStructures
 				if (from.MinCurLast != MinCurLast)
 				{
 					from.MinCurLastMask = true;
-					MinCurLast = from.MinCurLast;
+					MinCurLastWithMask = from.MinCurLast;
 				}
 				if (from.QuoteTime != QuoteTime)
 				{
 					from.QuoteTimeMask = true;
-					QuoteTime = from.QuoteTime;
+					QuoteTimeWithMask = from.QuoteTime;
 				}
 				if (from.Open != Open)
 				{
 					from.OpenMask = true;
-					Open = from.Open;
+					OpenWithMask = from.Open;
 				}
 				if (from.PrevCloseYield != PrevCloseYield)
 				{
 					from.PrevCloseYieldMask = true;
-					PrevCloseYield = from.PrevCloseYield;
+					PrevCloseYieldWithMask = from.PrevCloseYield;
 				}
 				if (from.PrevPos != PrevPos)
 				{
 					from.PrevPosMask = true;
-					PrevPos = from.PrevPos;
+					PrevPosWithMask = from.PrevPos;
 				}
 				if (from.PrevWaPrice != PrevWaPrice)
 				{
 					from.PrevWaPriceMask = true;
-					PrevWaPrice = from.PrevWaPrice;
+					PrevWaPriceWithMask = from.PrevWaPrice;
 				}
 
 				from.IdGateMask = true;
@@ -1591,8 +1591,8 @@ namespace SELRABEX.Common.DataStructures
 
 
         /// <summary>
-        /// Unlike most fields, the masked Copy path marks MinCurLast on `from` but assigns the
-        /// value on this object directly, so this object's MinCurLast bit is left as it was.
+        /// Like the other fields, the masked Copy path marks MinCurLast on `from` and assigns the
+        /// value on this object through MinCurLastWithMask, so both bits are raised.
         /// </summary>
         private static readonly byte MinCurLastBitByte;
         private static readonly byte MinCurLastBitMask;
@@ -1631,7 +1631,7 @@ namespace SELRABEX.Common.DataStructures
 
         /// <summary>
         /// Open, QuoteTime, PrevCloseYield, PrevPos and PrevWaPrice follow the same
-        /// direct-assignment pattern as MinCurLast in the masked Copy path.
+        /// WithMask pattern as MinCurLast in the masked Copy path.
         /// </summary>
         private static readonly byte OpenBitByte;
         private static readonly byte OpenBitMask;
