@@ -332,11 +332,11 @@ namespace SELRABEX.Common.DataStructures
 			MpvDataPointEntity pointEntity = (MpvDataPointEntity)point;
 			foreach (var volume in pointEntity.AllVolumes)
 			{
-				// The price is scaled first and then grouped; the unscaled price is passed as the
+				// The price is scaled first and then grouped; the scaled price is passed as the
 				// real price for LowPrice and HighPrice.
 				var roundPrice = RoundPrice(volume.Key * factor, grouping, step);
 
-				Add(roundPrice, volume.Value, volume.Key, true);
+				Add(roundPrice, volume.Value, volume.Key * factor, false);
 			}
 			if (where > 0)
 			{
@@ -358,7 +358,7 @@ namespace SELRABEX.Common.DataStructures
 		public override void Deserialize(BinaryReaderNullable reader, EntityType typeId)
 		{
 			// FirstTime and LastTime are not on the wire, so both are reset to DateTime.
-			// MaxVolume, MinVolume, LowPrice and HighPrice are not restored.
+			// MaxVolume, MinVolume, LowPrice and HighPrice are rebuilt from the levels read.
 			DateTime = reader.ReadDateTime();
 			FirstTime = DateTime;
 			LastTime = DateTime;
@@ -378,6 +378,18 @@ namespace SELRABEX.Common.DataStructures
 				reader.ReadInt64();
 				VolumesAdd(price, volume);
 				TotalVolume += volume;
+				LowPrice = Math.Min(price, LowPrice);
+				HighPrice = Math.Max(price, HighPrice);
+				if (volume > MaxVolume)
+				{
+					MaxVolume = volume;
+					PriceWithMaxVolume = price;
+				}
+				if (volume < MinVolume)
+				{
+					MinVolume = volume;
+					PriceWithMinVolume = price;
+				}
 			}
 		}
 
@@ -663,10 +675,10 @@ namespace SELRABEX.Common.DataStructures
 			{
 				get
 				{
-					// The list is rebuilt from the dictionary whenever the index is below its
-					// current count, so reads usually see fresh data. An index at or past the
-					// cached count throws.
-					if (_internalList == null || index < _internalList.Count)
+					// The list is rebuilt from the dictionary whenever the index is below the
+					// owner's level count, so reads see fresh data. An index at or past that
+					// count throws.
+					if (_internalList == null || index < _owner._volumes.Count)
 					{
 						_internalList  = _owner._volumes.Select(v => new VolumeForPrice() { Price = v.Key, Volume =  v.Value}).ToList();
 					}
@@ -714,9 +726,8 @@ namespace SELRABEX.Common.DataStructures
 
 			public IEnumerator<VolumeForPrice> GetEnumerator()
 			{
-				// Enumerates only the list last built by the indexer; before any indexed read it
-				// yields nothing, even when levels exist.
-				return (_internalList ?? new List<VolumeForPrice>(0)).GetEnumerator(); 
+				// Enumerates a snapshot of the owner's levels taken when enumeration starts.
+				return _owner._volumes.Select(v => new VolumeForPrice() { Price = v.Key, Volume = v.Value }).ToList().GetEnumerator();
 			}
 
 			IEnumerator IEnumerable.GetEnumerator()
