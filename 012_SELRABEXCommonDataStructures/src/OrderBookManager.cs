@@ -86,6 +86,7 @@ namespace SELRABEX.Common.DataStructures
 
 	        int i = 0;
 	        // The sorted levels are copied into Lines in price order, stopping when Lines is full.
+	        lock (orderBook.CacheLock)
 	        foreach (var line in orderBook.QueueLines.Values)
 	        {
 	            if (orderBook.Lines != null && i < orderBook.Lines.Length)

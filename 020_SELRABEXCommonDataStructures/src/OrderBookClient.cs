@@ -556,10 +556,13 @@ namespace SELRABEX.Common.DataStructures
             // Copies levels into Lines until the array is full. Any levels beyond its length are
             // left out.
             int i = 0;
-            foreach (var bat in model.QueueLines.Values)
+            lock (model.CacheLock)
             {
-                if (model.Lines != null && i < model.Lines.Length)
-                    model.Lines[i++] = bat;
+                foreach (var bat in model.QueueLines.Values)
+                {
+                    if (model.Lines != null && i < model.Lines.Length)
+                        model.Lines[i++] = bat;
+                }
             }
 
             return model;
