@@ -62,13 +62,13 @@ namespace NetProtocol.Entities
 
 			if (memberExists == null)
 			{
-				if (byteNumber < Size)
+				if (byteNumber < Size - 1)
 				{
 					return 0xFF;
 				}
 
-				// When FieldsCount is a multiple of 8 this shifts by 8 and gives 0.
-				return byteNumber > Size ? 0 : (0xFF >> (8 - (FieldsCount % 8)));
+				// When FieldsCount is a multiple of 8 the shift is 0 and the last byte is full.
+				return byteNumber >= Size ? 0 : (0xFF >> ((8 - (FieldsCount % 8)) % 8));
 			}
 
 			int result = 0;

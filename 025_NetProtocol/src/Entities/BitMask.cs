@@ -52,7 +52,7 @@ namespace NetProtocol.Entities
 			if (memberExists == null)
 			{
 				// For all members
-				return byteNumber < Size ? byte.MaxValue : byteNumber > Size ? 0 : byte.MaxValue >> (8 - FieldsCount % 8);
+				return byteNumber < Size - 1 ? byte.MaxValue : byteNumber >= Size ? 0 : byte.MaxValue >> ((8 - FieldsCount % 8) % 8);
 			}
 			// For entity members
 			var mask = 0;
