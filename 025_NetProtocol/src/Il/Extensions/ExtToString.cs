@@ -27,9 +27,9 @@ namespace NetProtocol.Il.Extensions
 		}
 
 		/// <summary>
-		/// Copies ", Name: " from the string object into the buffer. The copy starts 8 bytes into
-		/// the object and takes 2 bytes per char plus 8. For a field "Id" that is 12 bytes, and the
-		/// address then moves 12.
+		/// Copies ", Name: " from the string object into the buffer. The copy starts past the
+		/// object header and length and takes 2 bytes per char plus 8. For a field "Id" that is 12
+		/// bytes, and the address then moves 12.
 		/// </summary>
 		public static void ToString(this ILGenerator il, FieldInfo field)
 		{
@@ -37,7 +37,7 @@ namespace NetProtocol.Il.Extensions
 			il.Emit(OpCodes.Dup);// [11]
 			// save ", Name: "
 			il.Emit(OpCodes.Ldstr, ", " + field.Name + ": ");// [11 ,Name:]
-			il.Emit(OpCodes.Ldc_I4_8);// [11 ,Name:, 8]
+			il.Emit(OpCodes.Ldc_I4, IntPtr.Size + 4);// [11 ,Name:, offset]
 			il.Emit(OpCodes.Add);
 			il.Emit(OpCodes.Ldc_I4, field.Name.Length * 2 + 8);
 			il.Emit(OpCodes.Cpblk);
