@@ -77,7 +77,7 @@ namespace NetProtocol.Il.Managers
 			code.AppendLine(stackDepth, "Pointer = &Bytes[Start];");
 			il.WriteLoadBytes();
 			il.WriteLoadStart();
-			il.Emit(OpCodes.Ldind_I);
+			il.Emit(OpCodes.Ldind_I4);
 			il.GetAdressAsByte();
 			il.WriteStorePointer();
 			code.AppendLine(stackDepth, "Last = &Bytes[Bytes.Length-1];");
@@ -96,7 +96,7 @@ namespace NetProtocol.Il.Managers
 			il.WriteCheckPointer(code, stackDepth, end);
 			il.WriteLoadStart();
 			il.Emit(OpCodes.Ldc_I4_7);
-			il.Emit(OpCodes.Stind_Ref);
+			il.Emit(OpCodes.Stind_I4);
 			code.AppendLine(stackDepth, "return true;");
 			// The success path pushes true; both paths meet at end with one int on the stack.
 			il.Emit(OpCodes.Ldc_I4_1);

@@ -59,7 +59,7 @@ namespace NetProtocol.Il.Managers
 			sb.AppendLine(shift, "Pointer = &Bytes[Start];");
 			il.WriteLoadBytes();
 			il.WriteLoadStart();
-			il.Emit(OpCodes.Ldind_I);
+			il.Emit(OpCodes.Ldind_I4);
 			il.GetAdressAsByte();
 			il.WriteStorePointer();
 			sb.AppendLine(shift, "Last = &Bytes[Bytes.Length-1];");
@@ -78,7 +78,7 @@ namespace NetProtocol.Il.Managers
 			il.WriteCheckPointer(sb, shift, exit);
 			il.WriteLoadStart();
 			il.Emit(OpCodes.Ldc_I4_7);
-			il.Emit(OpCodes.Stind_Ref);
+			il.Emit(OpCodes.Stind_I4);
 			sb.AppendLine(shift, "return true;");
 			il.Emit(OpCodes.Ldc_I4_1);
 			il.MarkLabel(exit);
