@@ -19,7 +19,7 @@ namespace NetProtocol.Managers
 			get
 			{
 				return _handle == 0 ?
-					_handle = typeof(T).TypeHandle.Value.ToInt32() :
+					_handle = unchecked((int)typeof(T).TypeHandle.Value.ToInt64()) :
 					_handle;
 			}
 		}
