@@ -619,7 +619,7 @@ namespace ChartEngines
             }
             if (index == 1)
             {
-                return GetScreenPoint(GetPoint(1), ref ptScreen);
+                return GetScreenPoint(GetPoint(PointsCount - 1), ref ptScreen);
             }
             return false;
         }
