@@ -230,8 +230,8 @@ namespace ChartEngines
             {
                 Point ptStart = new Point();
                 Point ptEnd = new Point();
-                // The result of this conversion is not checked. When it fails, ptStart and ptEnd
-                // stay at (0,0) and are still used in the slanted-line test below.
+                // When this conversion fails, ptStart and ptEnd stay at (0,0) and are skipped in
+                // the slanted-line test below.
                 bool inited = chart.IndexedPoint2ScreenPoint(Axis, (int)startPoint.X, startPoint.Y, out ptStart) &&
                         chart.IndexedPoint2ScreenPoint(Axis, (int)lastPoint.X, lastPoint.Y, out ptEnd);
        
@@ -258,12 +258,15 @@ namespace ChartEngines
                 if(chart.IndexedPoint2ScreenPoint(Axis, (int)baseLine[0].X, baseLine[0].Y, out ptLine0) &&
                    chart.IndexedPoint2ScreenPoint(Axis, (int)baseLine[1].X, baseLine[1].Y, out ptLine1))
                 {
-                    // For a horizontal or vertical line, any position counts as WholeLine unless
-                    // it lands on an end. The distance from the line itself is not measured in
-                    // these branches.
+                    // For a horizontal or vertical line, a position within LocationLapse of the
+                    // line counts as WholeLine unless it lands on an end.
                     if(ptLine0.Y == ptLine1.Y)
                     {
-                        if(isStart && Math.Abs(x - ptLine0.X) <= TorlafenChart.LocationLapse)
+                        if(Math.Abs(y - ptLine0.Y) > TorlafenChart.LocationLapse)
+                        {
+                            what = PartsOfPrimitive.Absent;
+                        }
+                        else if(isStart && Math.Abs(x - ptLine0.X) <= TorlafenChart.LocationLapse)
                         {
                             what = PartsOfPrimitive.Start;
                         }
@@ -278,7 +281,11 @@ namespace ChartEngines
                     }
                     else if(ptLine0.X == ptLine1.X)
                     {
-                        if(isStart && Math.Abs(y - ptLine0.Y) <= TorlafenChart.LocationLapse)
+                        if(Math.Abs(x - ptLine0.X) > TorlafenChart.LocationLapse)
+                        {
+                            what = PartsOfPrimitive.Absent;
+                        }
+                        else if(isStart && Math.Abs(y - ptLine0.Y) <= TorlafenChart.LocationLapse)
                         {
                             what = PartsOfPrimitive.Start;
                         }
@@ -304,13 +311,13 @@ namespace ChartEngines
                         // of it vertically, measured at the mouse X.
                         if(Math.Abs(y1 - y) <= TorlafenChart.LocationLapse)
                         {
-                            // An end is also matched when y lies on the line near the start
-                            // point's projected height, not only when it lies near ptLine0.
-                            if((isStart && Math.Abs(ptLine0.Y - y) <= TorlafenChart.LocationLapse) || (Math.Abs(y - (k * ptStart.X + b)) <= TorlafenChart.LocationLapse))
+                            // An end is also matched when the mouse lies near the start point's
+                            // projection on the line, not only when it lies near ptLine0.
+                            if((isStart && Math.Abs(ptLine0.X - x) <= TorlafenChart.LocationLapse && Math.Abs(ptLine0.Y - y) <= TorlafenChart.LocationLapse) || (inited && Math.Abs(x - ptStart.X) <= TorlafenChart.LocationLapse && Math.Abs(y - (k * ptStart.X + b)) <= TorlafenChart.LocationLapse))
                             {
                                 what = PartsOfPrimitive.Start;
                             }
-                            else if((isEnd && Math.Abs(ptLine1.Y - y) <= TorlafenChart.LocationLapse) || (Math.Abs(y - (k * ptEnd.X + b)) <= TorlafenChart.LocationLapse))
+                            else if((isEnd && Math.Abs(ptLine1.X - x) <= TorlafenChart.LocationLapse && Math.Abs(ptLine1.Y - y) <= TorlafenChart.LocationLapse) || (inited && Math.Abs(x - ptEnd.X) <= TorlafenChart.LocationLapse && Math.Abs(y - (k * ptEnd.X + b)) <= TorlafenChart.LocationLapse))
                             {
                                 what = PartsOfPrimitive.End;
                             }
@@ -329,7 +336,7 @@ namespace ChartEngines
         #region Поиск мышки на линии
         /// <summary>
         /// Same test as CheckIndexedPoint, but X values are times mapped with TimeToScreen. If that
-        /// mapping fails, startX and endX stay at -1 and are still used below.
+        /// mapping fails, startX and endX stay at -1 and are skipped in the slanted-line test below.
         /// </summary>
         public virtual PartsOfPrimitive CheckPoint(AcPoint[] baseLine, AcPoint startPoint, AcPoint lastPoint, IChartEngine chart, long chartLeft, long chartRight, long x, int y)
         {
@@ -347,8 +354,9 @@ namespace ChartEngines
                 int startY = -1;
                 int endY = -1;
 
-                if(chart.TimeToScreen(startPoint.X, ref startX) &&
-                   chart.TimeToScreen(lastPoint.X, ref endX))
+                bool inited = chart.TimeToScreen(startPoint.X, ref startX) &&
+                   chart.TimeToScreen(lastPoint.X, ref endX);
+                if(inited)
                 {
                     startY = Axis.GetY(startPoint.Y);
                     endY = Axis.GetY(lastPoint.Y);
@@ -380,7 +388,11 @@ namespace ChartEngines
                 {
                     if(line0Y == line1Y)
                     {
-                        if(isStart && Math.Abs(x - startLineX) <= TorlafenChart.LocationLapse)
+                        if(Math.Abs(y - line0Y) > TorlafenChart.LocationLapse)
+                        {
+                            what = PartsOfPrimitive.Absent;
+                        }
+                        else if(isStart && Math.Abs(x - startLineX) <= TorlafenChart.LocationLapse)
                         {
                             what = PartsOfPrimitive.Start; 
                         }
@@ -395,7 +407,11 @@ namespace ChartEngines
                     }
                     else if(startLineX == endLineX)
                     {
-                        if(isStart && Math.Abs(y - line0Y) <= TorlafenChart.LocationLapse)
+                        if(Math.Abs(x - startLineX) > TorlafenChart.LocationLapse)
+                        {
+                            what = PartsOfPrimitive.Absent;
+                        }
+                        else if(isStart && Math.Abs(y - line0Y) <= TorlafenChart.LocationLapse)
                         {
                             what = PartsOfPrimitive.Start; 
                         }
@@ -415,11 +431,11 @@ namespace ChartEngines
                         double y1 = k * x + b;
                         if(Math.Abs(y1 - y) <= TorlafenChart.LocationLapse)
                         {
-                            if((isStart && Math.Abs(line0Y - y) <= TorlafenChart.LocationLapse) || (Math.Abs(y - (k * startX + b)) <= TorlafenChart.LocationLapse))
+                            if((isStart && Math.Abs(startLineX - x) <= TorlafenChart.LocationLapse && Math.Abs(line0Y - y) <= TorlafenChart.LocationLapse) || (inited && Math.Abs(x - startX) <= TorlafenChart.LocationLapse && Math.Abs(y - (k * startX + b)) <= TorlafenChart.LocationLapse))
                             {
                                 what = PartsOfPrimitive.Start; 
                             }
-                            else if((isEnd && Math.Abs(line1Y - y) <= TorlafenChart.LocationLapse) || (Math.Abs(y - (k * endX + b)) <= TorlafenChart.LocationLapse))
+                            else if((isEnd && Math.Abs(endLineX - x) <= TorlafenChart.LocationLapse && Math.Abs(line1Y - y) <= TorlafenChart.LocationLapse) || (inited && Math.Abs(x - endX) <= TorlafenChart.LocationLapse && Math.Abs(y - (k * endX + b)) <= TorlafenChart.LocationLapse))
                             {
                                 what = PartsOfPrimitive.End; 
                             }
