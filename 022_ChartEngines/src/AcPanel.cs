@@ -405,6 +405,8 @@ namespace ChartEngines
                         SizeF size = canvas.MeasureString(addPrefix.text, addPrefix.font);
                         if (sum + size.Width < maxLength)
                         {
+                            sum += (int)size.Width;
+                            xPosition += (int)size.Width;
                             canvas.DrawString(addPrefix.text, addPrefix.font, addPrefix.brush, ptPrefix);
                             captions.Add(new Rectangle(ptPrefix.X, ptPrefix.Y, (int)size.Width, (int)size.Height), null);
                         }
@@ -824,9 +826,8 @@ namespace ChartEngines
             }
             if (FillBackground)
             {
-                // The third and fourth arguments are passed as absolute right and bottom
-                // coordinates, not as width and height.
-                canvas.FillRectangle(Brush, area.Left, area.Top + 1, area.Left + area.Width, area.Top + area.Height);
+                // The fill starts one pixel below the top edge and ends at the bottom of the area.
+                canvas.FillRectangle(Brush, area.Left, area.Top + 1, area.Width, area.Height - 1);
             }
 
             // No divider is drawn under the last panel, because that line is the chart's bottom
@@ -864,7 +865,7 @@ namespace ChartEngines
 
         /// <summary>
         /// Axes are written in Dictionary enumeration order, separated by ';'.
-        /// SetParametersFromString reads them back by key 0..n-1.
+        /// SetParametersFromString reads them back in the same order.
         /// </summary>
         public string ToConfigString()
         {
@@ -878,8 +879,8 @@ namespace ChartEngines
         }
 
         /// <summary>
-        /// Parts are matched to axes by position and looked up with Axes[i]. This works only while
-        /// the keys run 0..Count-1 without gaps. A count mismatch ignores the whole string without
+        /// Parts are matched to axes by position in Dictionary enumeration order, the same order
+        /// ToConfigString writes. A count mismatch ignores the whole string without
         /// reporting anything.
         /// </summary>
         public void SetParametersFromString(string parameters)
@@ -887,9 +888,10 @@ namespace ChartEngines
             string[] parts = parameters.Split(';');
             if (parts.Length == Axes.Count)
             {
-                for (int i = 0; i < Axes.Count; i++)
+                int i = 0;
+                foreach (IAcValueAxis axis in Axes.Values)
                 {
-                    Axes[i].SetParameresFromString(parts[i]);
+                    axis.SetParameresFromString(parts[i++]);
                 }
             }
         }
