@@ -171,17 +171,22 @@ namespace ChartEngines
             }
         }
 
+        int axisIndex = 1;
+
         /// <summary>
-        /// Only the field is changed here. The new axis does not register the series, and the old
-        /// axis keeps it.
+        /// Switches through SetAxis, so the old axis drops the series and the new axis registers
+        /// it. Before a panel is attached, only the index is stored.
         /// </summary>
         private void SetAxisIndex(int value)
         {
             if (Axis != null && Axis.AxisIndex == value)
                 return;
             if (Panel == null)
+            {
+                axisIndex = value;
                 return;
-            _Axis = Panel.GetAxis(value);
+            }
+            Axis = Panel.GetAxis(value);
         }
 
 
@@ -876,7 +881,7 @@ namespace ChartEngines
             ZeroBased = true;
             // SetAxis already calls AddSeries, so the series is added twice here. Whether the axis
             // removes duplicates cannot be seen from this code.
-            Axis = Panel.GetAxis(1);
+            Axis = Panel.GetAxis(axisIndex);
             Axis.AddSeries(this);
             Axis.DecimalsCount = Decimals;
             SelectedBrush = new SolidBrush(LineColor);
@@ -1452,8 +1457,8 @@ namespace ChartEngines
                 return;
             var p = value.Value as IdeaPoint;
             var y = Axis.GetY(p.Price);
-            // The registered area starts at x, but the image is drawn 14 px to its left.
-            var rect = new Rectangle(x, y, 14, 20);
+            // The registered area covers the image, which is drawn 14 px to the left of x.
+            var rect = new Rectangle(x - 14, y, 14, 20);
             canvas.DrawImage(imageIdea, x - 14, y);
             Chart.AddObjectWithArea(value, rect, rect.Left);
         }
@@ -1771,14 +1776,14 @@ namespace ChartEngines
                             // leave the Low..High range.
                             while ((squirl / p.TotalVolume < priceArea / 100.0) && ((CAV - StepPrice * MpvGroupSize * k >= p.LowPrice) || (CAV + StepPrice * MpvGroupSize * k <= p.HighPrice)))
                             {
-                                if (p.AllVolumes.ContainsKey(CAV - StepPrice * MpvGroupSize * k))
+                                if (p.AllVolumes.ContainsKey(Math.Round(CAV - StepPrice * MpvGroupSize * k, Decimals)))
                                 {
-                                    iDown = CAV - StepPrice * MpvGroupSize * k;
+                                    iDown = Math.Round(CAV - StepPrice * MpvGroupSize * k, Decimals);
                                     squirl += p.AllVolumes[iDown];
                                 }
-                                if (p.AllVolumes.ContainsKey(CAV + StepPrice * MpvGroupSize * k))
+                                if (p.AllVolumes.ContainsKey(Math.Round(CAV + StepPrice * MpvGroupSize * k, Decimals)))
                                 {
-                                    iUp = CAV + StepPrice * MpvGroupSize * k;
+                                    iUp = Math.Round(CAV + StepPrice * MpvGroupSize * k, Decimals);
                                     squirl += p.AllVolumes[iUp];
                                 }
                                 k++;
@@ -2527,6 +2532,8 @@ namespace ChartEngines
         {
             // Re-assigning each colour runs its setter, which rebuilds every pen and brush.
             LineColor = LineColor;
+            if (_virtualLineColorPen != null)
+                VirtualLineColorPen = _virtualLineColorPen;
             UpColor = UpColor;
             DownColor = DownColor;
         }
