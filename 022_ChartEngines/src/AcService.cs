@@ -388,6 +388,7 @@ namespace ChartEngines
                                      LValue);
                 // Only the first collected figure is labelled. For the bid/ask styles that is the
                 // bid, the bid sum or the bid count.
+                if (LValue.Count > 0)
                 AcValueHelper.DrawLabel(point,
                                  value.Series,
                                  canvas,

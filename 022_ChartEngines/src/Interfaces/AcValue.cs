@@ -165,9 +165,9 @@ namespace ChartEngines.Interfaces
 			if (pt != null)
 			{
 				AcValueHelper.GetLastPoints(pt, value.Series, LValue);
-				// LValue[0] is read straight after the fill, so GetLastPoints must add at least
-				// one value.
-				pt.DrawLabel(value.Series, canvas, area, brush, LValue[0], font, value.Series.Panel.Brush, format);
+				// Styles for which GetLastPoints adds no value get no label.
+				if (LValue.Count > 0)
+					pt.DrawLabel(value.Series, canvas, area, brush, LValue[0], font, value.Series.Panel.Brush, format);
 			}
 			else
 				value.Series.Axis.DrawLabel(canvas, area, brush, value.ValueAsDouble, font, value.Series.Panel.Brush, null);

@@ -90,6 +90,54 @@ namespace DormeVio.Tests.TA
 			}
 		}
 
+		/// <summary>
+		/// 40 one-minute bars at one flat price; the candle series is shown as a line.
+		/// </summary>
+		private static TorlafenChart FlatChart(double price, out int candles, out int line)
+		{
+			var chart = new TorlafenChart { Size = new Size(640, 400) };
+			chart.FontColor = TextColor;
+			chart.TimeLineFont = new AcFont(chart.Font, TextColor);
+			chart.AddPanel(-1, Color.Black, new Pen(Color.Gray), false);
+			line = chart.AddSeries(null, "Close", SeriesStyle.Line, PointTypes.Any, 0, 1, 2, null, LineColor, true);
+			candles = chart.AddSeries(null, "Bars", SeriesStyle.Line, PointTypes.OHLCV, 0, 1, 2, null, CandleColor, true);
+			var start = new DateTime(2024, 3, 1, 10, 0, 0);
+			for (int i = 0; i < 40; i++)
+			{
+				DateTime time = start.AddMinutes(i);
+				var bar = new OhlcvDataPointEntity(time, price, 100, 0, 0, i) { Open = price, High = price, Low = price, Close = price };
+				long key = DataPoint.SecondsFromDateTime(time);
+				chart.AddPoint(time, candles, bar, key, false, 0, null, 1.0);
+				chart.AddPoint(time, line, price, key, false, 0, null, 1.0);
+			}
+			return chart;
+		}
+
+		[Fact]
+		public void CandlesShownAsALineDoNotStopTheOtherLastValueLabels()
+		{
+			var start = new DateTime(2024, 3, 1, 10, 0, 0);
+			using (var bitmap = new Bitmap(640, 400))
+			using (var chart = DrawnChart(bitmap, start))
+			{
+				// Bars shown as a line, added last, so their label is drawn before the close line's.
+				int asLine = chart.AddSeries(null, "Bars", SeriesStyle.Line, PointTypes.OHLCV, 0, 1, 2, null, CandleColor, true);
+				for (int i = 0; i < 40; i++)
+				{
+					DateTime time = start.AddMinutes(i);
+					var bar = new OhlcvDataPointEntity(time, 100, 100, 0, 0, i) { Open = 100, High = 100, Low = 100, Close = 100 };
+					chart.AddPoint(time, asLine, bar, DataPoint.SecondsFromDateTime(time), false, 0, null, 1.0);
+				}
+				// The candles' close label would lie over the close line's.
+				foreach (IAcSeries series in chart.Series.Values)
+					series.ShowLastValue = series.Style != SeriesStyle.Bar_Candle;
+				using (var graphics = Graphics.FromImage(bitmap))
+					chart.DrawChart(graphics, new Rectangle(0, 0, bitmap.Width, bitmap.Height), true);
+				// The close line's label is filled in its (yellow) colour.
+				Assert.True(Count(bitmap, chart.ChartPanels[0].AreaRight, c => c.R > 200 && c.G > 200 && c.B < 60) > 20, "no last value label");
+			}
+		}
+
 		private static int Count(Bitmap bitmap, Rectangle area, Color color)
 		{
 			return Count(bitmap, area, c => c.ToArgb() == color.ToArgb());
