@@ -224,11 +224,10 @@ namespace ChartEngines
             {
                 return null;
             }
-            // Times are parsed as int and widened to long, so a stored time outside the int range
-            // makes the parse throw. Prices use the invariant culture so a decimal point reads the
-            // same on any system locale.
-            AcPoint start = chart.CreatePoint((long)int.Parse(array[0]), double.Parse(array[1], CultureInfo.InvariantCulture), false);
-            AcPoint last = chart.CreatePoint((long)int.Parse(array[2]), double.Parse(array[3], CultureInfo.InvariantCulture), false);
+            // Times are parsed as long, as AcPoint stores them. Prices use the invariant culture so
+            // a decimal point reads the same on any system locale.
+            AcPoint start = chart.CreatePoint(long.Parse(array[0]), double.Parse(array[1], CultureInfo.InvariantCulture), false);
+            AcPoint last = chart.CreatePoint(long.Parse(array[2]), double.Parse(array[3], CultureInfo.InvariantCulture), false);
             int panelIndex = int.Parse(array[4]);
             int axisIndex = int.Parse(array[5]);
             AcPen pen = AcPen.CreateFromString(chart, array[6]);

@@ -165,7 +165,7 @@ namespace ChartEngines
                     '|' + values[3] + '|' + values[4]);
                 // The point is always created in chart coordinates here; the screen flag from the
                 // string is passed on to AddText separately.
-                AcPoint point = (AcPoint)chart.CreatePoint(int.Parse(values[5]),
+                AcPoint point = (AcPoint)chart.CreatePoint(long.Parse(values[5]),
                     double.Parse(values[6], CultureInfo.InvariantCulture), false);
                 // An explicit axis wins over the panel and axis indexes stored in the string.
                 IAcValueAxis axs = axis ?? chart.ChartPanels[panel].GetAxis(axisNo);
