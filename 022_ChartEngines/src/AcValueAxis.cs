@@ -400,13 +400,13 @@ namespace ChartEngines
 				{
 					return -2;
 				}
-				// A flat range would make GetY divide by zero, so it is widened by 1% of FMin each
+				// A flat range would make GetY divide by zero, so it is widened by 1% of |FMin| each
 				// way, e.g. 200 becomes 198..202. When FMin is zero the range stays flat and GetY
 				// falls back to mid-height.
 				if (FMax.EqualsTo(FMin))
 				{
-					FMax = FMax + FMin*0.01;
-					FMin = FMin - FMin*0.01;
+					FMax = FMax + Math.Abs(FMin)*0.01;
+					FMin = FMin - Math.Abs(FMin)*0.01;
 				}
 				SizeF szText = canvas.MeasureString(FMax.ToString(Format), Panel.Font);
 				int commandState;
@@ -504,6 +504,7 @@ namespace ChartEngines
 					var ry = GetY(FMax);
 					AddLabel(ry, new[] {ry, FMax});
 				}
+				labelsBrush.Dispose();
 				DrawLastValues(canvas, subArea, last);
 			}
 			catch (Exception err)

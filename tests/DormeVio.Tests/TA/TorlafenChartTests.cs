@@ -91,26 +91,39 @@ namespace DormeVio.Tests.TA
 		}
 
 		/// <summary>
-		/// 40 one-minute bars at one flat price; the candle series is shown as a line.
+		/// A line of 40 one-minute points at one flat price.
 		/// </summary>
-		private static TorlafenChart FlatChart(double price, out int candles, out int line)
+		private static TorlafenChart FlatChart(double price)
 		{
 			var chart = new TorlafenChart { Size = new Size(640, 400) };
 			chart.FontColor = TextColor;
 			chart.TimeLineFont = new AcFont(chart.Font, TextColor);
 			chart.AddPanel(-1, Color.Black, new Pen(Color.Gray), false);
-			line = chart.AddSeries(null, "Close", SeriesStyle.Line, PointTypes.Any, 0, 1, 2, null, LineColor, true);
-			candles = chart.AddSeries(null, "Bars", SeriesStyle.Line, PointTypes.OHLCV, 0, 1, 2, null, CandleColor, true);
+			int line = chart.AddSeries(null, "Close", SeriesStyle.Line, PointTypes.Any, 0, 1, 2, null, LineColor, true);
 			var start = new DateTime(2024, 3, 1, 10, 0, 0);
 			for (int i = 0; i < 40; i++)
 			{
 				DateTime time = start.AddMinutes(i);
-				var bar = new OhlcvDataPointEntity(time, price, 100, 0, 0, i) { Open = price, High = price, Low = price, Close = price };
-				long key = DataPoint.SecondsFromDateTime(time);
-				chart.AddPoint(time, candles, bar, key, false, 0, null, 1.0);
-				chart.AddPoint(time, line, price, key, false, 0, null, 1.0);
+				chart.AddPoint(time, line, price, DataPoint.SecondsFromDateTime(time), false, 0, null, 1.0);
 			}
 			return chart;
+		}
+
+		[Fact]
+		public void FlatNegativePricesStillGetValueAxisLabels()
+		{
+			using (var bitmap = new Bitmap(640, 400))
+			using (var chart = FlatChart(-50))
+			{
+				using (var graphics = Graphics.FromImage(bitmap))
+					chart.DrawChart(graphics, new Rectangle(0, 0, bitmap.Width, bitmap.Height), true);
+				// Labels only: the axis border line at the area's left edge is left out.
+				Rectangle labels = chart.ChartPanels[0].AreaRight;
+				labels.Inflate(-3, 0);
+				Assert.True(Count(bitmap, labels, c => c.R > 160 && c.G > 160 && c.B > 160) > 20, "no value axis labels");
+				IAcValueAxis axis = chart.ChartPanels[0].RightAxis;
+				Assert.True(axis.FMax > axis.FMin, "range inverted");
+			}
 		}
 
 		[Fact]
