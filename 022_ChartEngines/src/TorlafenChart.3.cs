@@ -158,10 +158,12 @@ namespace ChartEngines
                                         h.Value = val.Value;
                                 }
                         }
-                        // When ShowInfo is on, the repaint is left to the info refresh at the end
-                        // of normal mode handling.
+                        // When ShowInfo is on, the info refresh repaints the chart instead of a
+                        // plain invalidate.
                         if (!ShowInfo)
                             Invalidate();
+                        else
+                            RefreshControl(CharingChanges.NewData);
                         break;
                     case MouseModes.mmLine:
                         {
@@ -376,6 +378,7 @@ namespace ChartEngines
                         else
                         {
                             Graphics g = this.CreateGraphics();
+                            g.Dispose();
                             var list = IsMouseOnSeries(e.X, e.Y);
                             if (list.Count > 0)
                             {
