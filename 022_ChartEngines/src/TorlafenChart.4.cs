@@ -185,6 +185,7 @@ namespace ChartEngines
                                     if (modes.Stage == DrawingModeStages.dmsNone)
                                     {
                                         SetDrawingMode(null, "mmTrending.201");
+                                        modes = null;
                                     }
                                     else
                                     {
@@ -239,6 +240,7 @@ namespace ChartEngines
                                     if (modes.Stage == DrawingModeStages.dmsNone)
                                     {
                                         SetDrawingMode(null, "mmFibonacci.201");
+                                        modes = null;
                                     }
                                     else
                                     {
