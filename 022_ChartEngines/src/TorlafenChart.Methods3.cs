@@ -641,9 +641,9 @@ namespace ChartEngines
 
         public int GetMaximumOfPoints(int mult = 1)
         {
-            // This is the plot width minus the scaled right padding and the left area, times mult,
-            // and at least 1. For example, (670 - 20 - 60) × 1 = 590.
-            return Math.Max(1, mult * (int)Math.Ceiling(1.0 * (ChartingPlotArea - (int)Math.Round(RightPadding * UseRightPadding) - LeftArea)));
+            // This is the plot width minus the scaled right padding, times mult,
+            // and at least 1. For example, (670 - 20) × 1 = 650.
+            return Math.Max(1, mult * (int)Math.Ceiling(1.0 * (ChartingPlotArea - (int)Math.Round(RightPadding * UseRightPadding))));
         }
 
         public void RecalculateChannels()
