@@ -638,10 +638,10 @@ namespace ChartEngines
         {
             get
             {
-                // Cursor.Position is in screen coordinates and is converted to Parent client
-                // coordinates, so Parent must be set. The result is compared with the panel areas
+                // Cursor.Position is in screen coordinates and is converted to this control's client
+                // coordinates. The result is compared with the panel areas
                 // in that space.
-                Point mouseWhere = Parent.PointToClient(Cursor.Position);
+                Point mouseWhere = PointToClient(Cursor.Position);
                 return ChartPanels.Values.Any(p => p.Area.Contains(mouseWhere));
             }
         }
