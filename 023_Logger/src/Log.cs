@@ -417,7 +417,7 @@ namespace Logger
             {
                 // Waiters are released even when the write failed, because the exception is
                 // swallowed.
-                entry.Event.SetResult(null);
+                entry.Event.TrySetResult(null);
             }
 
             try
