@@ -60,11 +60,11 @@ namespace MTS
              takenFromSignal[signalPoint.SignalID] = signalPoint.OperationExecuted;
 
             int sign = 0;
-            // On close, Buy adds and Sell subtracts; other order types add nothing.
+            // On close, Buy subtracts and Sell adds; other order types add nothing.
             if (signalPoint.OrderType == enumOrderType.Buy)
-                sign = 1;
-            if (signalPoint.OrderType == enumOrderType.Sell)
                 sign = -1;
+            if (signalPoint.OrderType == enumOrderType.Sell)
+                sign = 1;
 
             OperationsMoney += ((decimal)signalPoint.PriceOfTrade) * size * sign;
         }
@@ -78,7 +78,7 @@ namespace MTS
             decimal averPrice = AveragePriceByOpen;
             if (SignalPoint.EnterLongActions.Contains(signalPoint.ActionType))
             {
-                decimal currPrice = (decimal)signalPoint.PriceOfTrade*size/size;
+                decimal currPrice = (decimal)signalPoint.PriceOfTrade;
                 if (currentPosition <= 0)
                     averPrice = currPrice;
                 else
@@ -89,7 +89,7 @@ namespace MTS
             }
             if (SignalPoint.EnterShortActions.Contains(signalPoint.ActionType))
             {
-                decimal currPrice = (decimal)signalPoint.PriceOfTrade * size / size;
+                decimal currPrice = (decimal)signalPoint.PriceOfTrade;
                 if (currentPosition >= 0)
                     averPrice = currPrice;
                 else
