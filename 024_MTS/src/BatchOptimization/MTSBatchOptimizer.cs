@@ -85,7 +85,7 @@ namespace MTS.BatchOptimization
                 if (Path.GetFileNameWithoutExtension(f).Length > 14)
                 {
                     var file = Path.GetFileNameWithoutExtension(f).Substring(0, Path.GetFileNameWithoutExtension(f).Length - 14);
-                    if (file == Path.GetFileNameWithoutExtension(fullPath))
+                    if (file == Path.GetFileNameWithoutExtension(fullPath) && Path.GetFileName(f) != Path.GetFileName(savePath))
                     {
                         togglePaths.Add(f);
                     }
@@ -179,6 +179,7 @@ namespace MTS.BatchOptimization
             }
             catch (Exception ex1)
             {
+                LogFileManager.AddError("MTSBatchOptimizer.ProcessInstrument exception:", ex1, "error");
             }
             finally
             {
