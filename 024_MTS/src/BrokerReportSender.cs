@@ -44,8 +44,12 @@ namespace MTS
             }
 
             // CreateOrder returns null when size is zero, price is not positive or the security is
-            // not initialised, and the order fields below are then read from it.
+            // not initialised, and then no recommendation is sent.
             ClientOrderEntity order = this.CreateOrder(signalPoint, orderDirection, ordType, lifeTime, tradingSecurity, additionalPrice, idSubAccount);
+            if (order == null)
+            {
+                return;
+            }
 
             System.DateTime serverTime = Core.ConnectionManager.Instance.GetServerTime();
             var recommendation = new BrokerRecommendationEntity();
