@@ -1020,10 +1020,9 @@ namespace MTS
 					_table.BeginLoadData();
 					foreach (IPersonalMessage messageEntity in messageEntities)
 					{
-						if (!hashSet.Contains(messageEntity.IdPersonalMessage))
+						if (messageEntity is RobotMessageEntity && !hashSet.Contains(messageEntity.IdPersonalMessage))
 						{
-							// If the cast fails, the next lines throw. The exception is logged and
-							// the rest of the batch is dropped, and EndLoadData is not reached.
+							// A message that is not a robot message is skipped, as in DoAddRow.
 							RobotMessageEntity robotMessageEntity = messageEntity as RobotMessageEntity;
 							DataRow dataRow = _table.NewRow();
 							dataRow["IdPersonalMessage"] = robotMessageEntity.IdPersonalMessage;
