@@ -112,11 +112,13 @@ namespace GUI
                 List<PositionsControl> positionWindows;
                 lock (_locker)
                     positionWindows = _positions.ToList();
-                // a window not yet shown loads all its rows when it is (ReloadPositions)
+                // a window not yet shown loads all its rows when it is (ReloadPositions); a shown one is
+                // always queued onto, as this timer's thread is never its own (Mono's InvokeRequired may
+                // say no while the window's handle is being made)
                 foreach (var window in positionWindows.Where(w => w.IsHandleCreated))
                 {
                     var control = window;
-                    ScreenGrid.OnUi(control, () => control.UpdatePositions(changed));
+                    control.BeginInvoke(new Action(() => control.UpdatePositions(changed)));
                 }
                 var objects = new HashSet<int>(changed.Select(p => p.IdObject));
                 List<KeyValuePair<PositionsByMarketBoardControl, int>> subscribers;

@@ -441,6 +441,34 @@ namespace DormeVio.Tests.GUI
 			}
 		}
 
+		// Позиции opened while the data pump pushes a changed position: the row is written on the window's
+		// thread (Mono tells a handle's thread only once the handle is made).
+		[Fact]
+		public void Position_pushed_while_the_positions_window_is_made_is_written_on_its_thread()
+		{
+			WaitForStatus(SendFromTicket(1001, 10, (decimal)QuotesManager.Instance.GetPrice(1001, PriceControlType.Ask) + 1), OrderStatus.Filled);
+			var manager = global::Core.Managers.PositionManager.Instance;
+			Func<ClientTradePosition> sber = () => { lock (manager.Positions.Locker) return manager.GetPositions("IdSubAccount key", Market.IdSubAccount).FirstOrDefault(p => p.IdObject == 101); };
+			Assert.True(SignedInTerminal.WaitFor(() => sber()?.TorgPos == Held(101)), "no SBER position of " + Held(101));
+			var changed = typeof(global::Core.Managers.PositionManager).GetMethod("AddToUpdates", BindingFlags.Instance | BindingFlags.NonPublic);
+			var push = typeof(global::GUI.Engine).GetMethod("OnTimer", BindingFlags.Instance | BindingFlags.NonPublic);
+			var ui = Thread.CurrentThread;
+			var writers = new List<Thread>();
+			using (var positions = new BaseForm(global::GUI.FormType.Positions, new global::GUI.Filter(), false, false))
+			{
+				SignedInTerminal.Field<System.Data.DataTable>(positions.control, "dataTable").RowChanging += (s, e) => { lock (writers) writers.Add(Thread.CurrentThread); };
+				positions.control.HandleCreated += (s, e) =>
+				{
+					changed.Invoke(manager, new object[] { sber() });
+					System.Threading.Tasks.Task.Run(() => push.Invoke(global::GUI.Engine.Instance, new object[] { null })).Wait(5000);
+				};
+				positions.Show();
+				Assert.True(SignedInTerminal.WaitFor(() => Rows(positions).Rows.Cast<System.Data.DataRow>().Any(r => Equals(r["IdObject"], 101))), "no SBER row");
+			}
+			lock (writers)
+				Assert.DoesNotContain(writers, t => t != ui);
+		}
+
 		[Fact]
 		public void Order_ticket_sends_limit_and_market_orders()
 		{
