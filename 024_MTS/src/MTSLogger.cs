@@ -26,8 +26,8 @@ namespace MTS
     }
 
     /// <summary>
-    /// Keeps robot messages sorted by id. Every change to LogStorage happens on one queue thread,
-    /// which keeps the SortedList consistent without a lock.
+    /// Keeps robot messages sorted by id. Changes to LogStorage are made under saverLock, which
+    /// keeps the SortedList consistent.
     /// </summary>
     public class MTSLogger
     {
@@ -97,6 +97,7 @@ namespace MTS
             }
             try
             {
+                lock (saverLock)
                 switch (data.Category)
                 {
                     case RobotMessageCategory.Load:
@@ -243,7 +244,7 @@ namespace MTS
         #endregion
 
         /// <summary>
-        /// An empty log is not written, so the previous file stays on disk.
+        /// An empty log is not written; the previous file is deleted instead.
         /// </summary>
         private void SaveToFile()
         {
@@ -266,6 +267,10 @@ namespace MTS
                             fileStream.Write(serialized, 0, serialized.Length);
                             fileStream.Close();
                         }
+                    }
+                    else if (LogStorage.Count == 0)
+                    {
+                        File.Delete(Path.Combine(strModName, "log.db"));
                     }
                 }
             }
@@ -414,20 +419,23 @@ namespace MTS
         {
             bool needSave = false;
 
-            var remDate = DateTime.Now.AddDays(-21);
-            var clear = LogStorage.Values
-                .Where(mts => mts.DtPersonalMessage < remDate && !existRobotIds.Contains(mts.MTSID))
-                .Take(100)
-                .Select(msg => msg.IdPersonalMessage).ToList();
-            // This runs on the caller's thread, outside the log queue, while the queue thread may
-            // also change LogStorage.
-            ClearLog(clear);
-            if (doSave && clear.Count > 0)
+            lock (saverLock)
             {
-                SaveToFile();
-                needSave = true;
+                var remDate = DateTime.Now.AddDays(-21);
+                var clear = LogStorage.Values
+                    .Where(mts => mts.DtPersonalMessage < remDate && !existRobotIds.Contains(mts.MTSID))
+                    .Take(100)
+                    .Select(msg => msg.IdPersonalMessage).ToList();
+                // This runs on the caller's thread, outside the log queue, holding saverLock so the
+                // queue thread does not change LogStorage meanwhile.
+                ClearLog(clear);
+                if (doSave && clear.Count > 0)
+                {
+                    SaveToFile();
+                    needSave = true;
+                }
+                return needSave;
             }
-            return needSave;
         }
     }
 }
