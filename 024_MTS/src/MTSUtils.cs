@@ -48,7 +48,7 @@ namespace MTS
 			{
 				// Only a worker in the Normal state with recorded activity, idle past the
 				// threshold, is poked; it counts as active only once pokes exceed MaxPokeCount.
-				if (DateTime.Now.Subtract(worker.LastActivity).TotalSeconds > 60000)
+				if (DateTime.Now.Subtract(worker.LastActivity).TotalMilliseconds > 60000)
 				{
 					return worker.PokeIt() > MTSWorker.MaxPokeCount;
 				}
