@@ -130,21 +130,27 @@ namespace MTS.ManagerHelper
 
             foreach (int idSecurity in securitiesIds)
             {
-                FinInfoExtEntity fie;
-                if (DataStorageShared.FinInfoExt.TryGetValue(idSecurity, out fie))
+                try
                 {
-                    var entities = MTSManager.Instance.TradingSecurities[idSecurity];
-                    // Copying the list avoids enumerating the live collection while other threads
-                    // change it.
-                    var list = entities.ToList(); //пытаемся уменьшить число exception'ов;
-                    foreach (MTSWorker mts in list)
+                    FinInfoExtEntity fie;
+                    if (DataStorageShared.FinInfoExt.TryGetValue(idSecurity, out fie))
                     {
-                        if (mts.TradingSecurity != null)
+                        var entities = MTSManager.Instance.TradingSecurities[idSecurity];
+                        // Copying the list avoids enumerating the live collection while other threads
+                        // change it.
+                        var list = entities.ToList(); //пытаемся уменьшить число exception'ов;
+                        foreach (MTSWorker mts in list)
                         {
-                            mts.TradingSecurity.LotSize = fie.Lot;
-                            mts.TradingSecurity.PriceStep = fie.PriceStep;
+                            if (mts.TradingSecurity != null)
+                            {
+                                mts.TradingSecurity.LotSize = fie.Lot;
+                                mts.TradingSecurity.PriceStep = fie.PriceStep;
+                            }
                         }
                     }
+                }
+                catch
+                {
                 }
             }
         }
