@@ -53,10 +53,10 @@ namespace MTS.ManagerHelper
                     isUpdate.Add(name, false);
 
                     int timeframeInTicks = inputTimeframes[name];
-                    // A positive timeframe is in minutes; otherwise its negation is added as
+                    // A positive timeframe is in minutes; otherwise its negation is subtracted as
                     // seconds. Example: timeframe 5, t = 10:05 gives 10:00, so the bar starting at
                     // 10:00 counts as closed.
-                    DateTime dt = timeframeInTicks > 0 ? t.AddMinutes(-timeframeInTicks) : t.AddSeconds(-timeframeInTicks);
+                    DateTime dt = timeframeInTicks > 0 ? t.AddMinutes(-timeframeInTicks) : t.AddSeconds(timeframeInTicks);
 
                     while (linkedEnum[name].Next != null && linkedEnum[name].Next.Value.DateTime <= dt)
                     {
