@@ -45,10 +45,12 @@ namespace MTS.ManagerHelper
                 foreach (var dataItem in data)
                 {
                     AdsInput input = inputs[dataItem.Key];
+                    OhlcvDataPointEntity barData;
                     // A time missing from an instrument's history leaves its last price unchanged
                     // and keeps the previous currentData.
-                    if (input != null && dataItem.Value.TryGetValue(barTimeSec, out currentData))
+                    if (input != null && dataItem.Value.TryGetValue(barTimeSec, out barData))
                     {
+                        currentData = barData;
                         mts.LastPrices[input.IdFI] = currentData.Close;
                     }
                 }
