@@ -329,10 +329,9 @@ namespace MTS
             int decimalDigits = 1;
             if (PriceStep != 0.0)
             {
-                // The digit count is the string length of 1 / PriceStep. For example, a step of
-                // 0.01 gives "100", so the price is rounded to 3 places. Both the integer part and
-                // any fractional part of the quotient count toward the length.
-                decimalDigits = ((decimal)1 / (decimal)PriceStep).ToString().Length;
+                // The digit count is the number of decimal places of PriceStep. For example, a
+                // step of 0.01 gives 2, so the price is rounded to 2 places.
+                decimalDigits = (decimal.GetBits((decimal)PriceStep)[3] >> 16) & 0xFF;
             }
             currentPosition.UchPrice = Math.Round(currentPosition.UchPrice, decimalDigits);
             UchPrice = currentPosition.UchPrice;
