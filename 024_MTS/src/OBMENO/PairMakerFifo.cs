@@ -115,7 +115,7 @@ namespace OBMENO
             {
                 return Math.Abs(newCurrentPosition)>Math.Abs(currentPosition);
             }
-            return newCurrentPosition > currentPosition;
+            return false;
         }
     }
 
