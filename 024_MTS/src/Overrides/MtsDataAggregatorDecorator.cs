@@ -90,16 +90,8 @@ namespace MTS.Overrides
 
             var From = SELRABEX.Common.DataStructures.DataPoint.SecondsFromDateTime(from);
             var q = data[key].Where(kvp => kvp.Key >= From).Select(kvp => kvp.Value);
-            // Below 20, only the first count bars from the start time are returned. At 20 or more,
-            // every bar from that time onward is returned.
-            if (count < 20)
-            {
-                list = new LinkedList<DataPoint>(q.Take(count));
-            }
-            else
-            {
-                list = new LinkedList<DataPoint>(q);
-            }
+            // Only the first count bars from the start time are returned.
+            list = new LinkedList<DataPoint>(q.Take(count));
             return list.Count;
         }
 
@@ -402,8 +394,8 @@ namespace MTS.Overrides
                     {
                         var val = mts.Strategy.GetValue4Candles(adsInput.Name, i);
                         // Add throws if two candles fall on the same second. Candles that are not
-                        // OhlcvDataPointEntity are stored as null. Bars are inserted from newest
-                        // to oldest.
+                        // OhlcvDataPointEntity are stored as null. Bars are inserted from oldest
+                        // to newest.
                         input.Add(DataPoint.SecondsFromDateTime(val.DateTime), val as OhlcvDataPointEntity);
                     }
                     mts.Strategy.CurrentIndex = curIndex;
