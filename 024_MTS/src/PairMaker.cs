@@ -150,15 +150,15 @@ namespace MTS
 		}
 
         /// <summary>
-        /// Same sign or zero: opening when the absolute size grows. Across zero, only a move upward
-        /// counts, so -2 to 3 is an opening and 3 to -2 is not.
+        /// Same sign or zero: opening when the absolute size grows. Across zero, neither direction
+        /// counts, so -2 to 3 and 3 to -2 are both reversals.
         /// </summary>
         private bool IsOpen(long newCurrentPosition, long currentPosition)
         {
             if (newCurrentPosition * currentPosition >= 0)
                 return Math.Abs(newCurrentPosition) > Math.Abs(currentPosition);
 
-            return newCurrentPosition > currentPosition;
+            return false;
         }
 
     }
