@@ -124,8 +124,12 @@ namespace MTS
                 reportType = this.workerReport.ReportType;
             }
 
-            signalReportGenerator = new Signal4ReportGenerator(reportType.Value, this.workerReport.OpenTrades, this.workerReport.CloseTrades, commCalculator, this.workerReport.WorkingTimeframe);
-            var res = signalReportGenerator.GetTradesUnited(this.workerReport.IsReal);
+            var generator = new Signal4ReportGenerator(reportType.Value, this.workerReport.OpenTrades, this.workerReport.CloseTrades, commCalculator, this.workerReport.WorkingTimeframe);
+            if (reportType.Value.Equals(this.workerReport.ReportType))
+            {
+                signalReportGenerator = generator;
+            }
+            var res = generator.GetTradesUnited(this.workerReport.IsReal);
             var rd = new ReportDraft(this.workerReport.StartCapital);
             // Constraint checking is on only for an incremental rebuild in test mode; a full
             // rebuild skips it even in test mode.
