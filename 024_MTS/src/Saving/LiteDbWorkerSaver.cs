@@ -170,7 +170,7 @@ namespace MTS.Saving
                         var ordered = globalVars.OrderBy(s => s.Name).ToList();
 
                         // Both sides are sorted by Name so Zip pairs items one-to-one; equal count
-                        // and equal values in order means nothing changed and the write is
+                        // and equal names and values in order means nothing changed and the write is
                         // skipped. Example: 3 stored, 3 new, one ValueStr differs, so all 3 are
                         // deleted and reinserted.
                         bool isSlyChanges = gvsDb.Count == ordered.Count;
@@ -178,7 +178,7 @@ namespace MTS.Saving
                         {
                             foreach (var it in gvsDb.Zip(ordered, (first, second) => new { db = first, sav = second }))
                             {
-                                if (it.db.ValueStr != it.sav.ValueStr)
+                                if (it.db.Name != it.sav.Name || it.db.ValueStr != it.sav.ValueStr)
                                 {
                                     isSlyChanges = false;
                                     break;
@@ -271,6 +271,7 @@ namespace MTS.Saving
                 // ConcurrentBag because Parallel.ForEach adds from several threads; result order
                 // is therefore not the stored order.
                 ConcurrentBag<MTSWorker> res = new ConcurrentBag<MTSWorker>();
+                CreateDirectory();
                 using (var db = GetDbConnection())
                 {
                     // Получить коллекцию из данных
