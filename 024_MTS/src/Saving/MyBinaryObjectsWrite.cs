@@ -21,9 +21,8 @@ namespace MTS.Saving
         public MyBReader(string str)
             : base(new System.IO.MemoryStream())
         {
-            // Empty tokens are dropped, so an empty string value written by MyBWriter vanishes and
-            // shifts all following fields.
-            string[] strs = str.Split(new[] { ';' }, StringSplitOptions.RemoveEmptyEntries);
+            // Empty tokens are kept, so an empty string value written by MyBWriter keeps its place.
+            string[] strs = str.Length == 0 ? new string[0] : str.Split(new[] { ';' }, StringSplitOptions.None);
             objects = new Queue<string>(strs);
         }
 
@@ -80,14 +79,15 @@ namespace MTS.Saving
         public void EndOfObject()
         {
             // Удалить последний, и добавить разделитель между элементами
-            sb = new System.Text.StringBuilder(sb.ToString().TrimEnd(new[] { ';' }));
+            if (sb.Length > 0 && sb[sb.Length - 1] == ';') sb.Length--;
             sb.Append('#');
         }
 
         public string GetResult()
         {
-            // Strips trailing separators, so two objects give "a;1#b;2".
-            return sb.ToString().TrimEnd(new[] { ';', '#' });
+            // Strips the trailing separator, so two objects give "a;1#b;2".
+            string res = sb.ToString();
+            return res.Length > 0 && (res[res.Length - 1] == '#' || res[res.Length - 1] == ';') ? res.Substring(0, res.Length - 1) : res;
         }
     }
 }
