@@ -39,10 +39,8 @@ namespace MTS.Saving
 		{
 			reportSaveClass.Worker.WorkingMode = (int) mode;
 			Mts = LiteDbWorkerSaver.GetWorker(reportSaveClass.Worker).Worker;
-			// Start capital is rebuilt as cash plus position value, e.g. 10000 + 5 * 200 = 11000.
-			// SaveToFile writes StartCapital into SystemMoney, so on reload this adds the saved
-			// position value on top.
-			Mts.StartCapital = reportSaveClass.Worker.SystemMoney + reportSaveClass.Worker.CurrentPosition * reportSaveClass.Worker.AveragePrice;
+			// SaveToFile writes StartCapital into SystemMoney, so it is restored as StartCapital.
+			Mts.StartCapital = reportSaveClass.Worker.SystemMoney;
 			// Runs after StartCapital is set so the parameters are initialised from the restored
 			// capital.
 			Mts.InitParameters();
@@ -112,8 +110,7 @@ namespace MTS.Saving
 		public void SaveToFile(string fileName)
 		{
 			ReportSaveClass reportSaveClass = GetObjectToSave();
-			// Stores start capital in SystemMoney, which LoadSaveClass reads back as the cash part
-			// of start capital.
+			// Stores start capital in SystemMoney, which LoadSaveClass reads back as start capital.
 			reportSaveClass.Worker.SystemMoney = Mts.StartCapital;
 			if (File.Exists(fileName))
 			{
