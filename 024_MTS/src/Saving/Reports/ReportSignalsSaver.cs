@@ -86,6 +86,11 @@ namespace MTS.Saving.Reports
             {
                 globalVars.Add(p.GetGlobalVar());
             }
+
+            if (reportSaveClass.Messages != null)
+            {
+                messages.AddRange(reportSaveClass.Messages);
+            }
         }
 
         public event Action<Exception, string, int> OnSeriousError;
