@@ -640,9 +640,12 @@ namespace MTS
         {
             DateTime = point.DateTime;
             Identity = point.Identity;
-            // The source point must have a strategy attached, since its ID is read directly.
-            _strategyID = point.MTS.MTSID;
+            // The strategy ID is taken from the attached strategy, or from the stored value when none is attached.
+            _strategyID = point.StrategyID;
+            _strategyName = point._strategyName;
             SignalID = point.SignalID;
+            ParentSignalID = point.ParentSignalID;
+            OperationTime = point.OperationTime;
             SetMTS(point.MTS, where);
             OrderType = point.OrderType;
             ActionType = point.ActionType;
@@ -667,6 +670,7 @@ namespace MTS
             DrawingPrice = point.DrawingPrice;
             OrderPrice = point.OrderPrice;
             ReservePrice = point.ReservePrice;
+            SignalTextComment = point.SignalTextComment;
         }
 
         public override DataPoint Copy()
