@@ -930,10 +930,10 @@ namespace MTS
                                 }
                                 break;
                         }
-                        if (!continueProcessing)
-                        {
-                            return;
-                        }
+                    }
+                    if (!continueProcessing)
+                    {
+                        return;
                     }
                 }
             }
@@ -1645,7 +1645,7 @@ namespace MTS
                     // id, then by the same order instance. A pair that is not a
                     // SignalOrderPairWorking gives null in the last test. That test is reached
                     // only when the first two fail.
-                    var realPair = this.ActiveOrders.FirstOrDefault(x => (x.NumEDocument != 0 && x.NumEDocument == orderUpdate.NumEDocument) || x.ClientOrderID == orderUpdate.ClientNumEDocument || (x as SignalOrderPairWorking).Order == orderUpdate);
+                    var realPair = this.ActiveOrders.FirstOrDefault(x => (x.NumEDocument != 0 && x.NumEDocument == orderUpdate.NumEDocument) || x.ClientOrderID == orderUpdate.ClientNumEDocument || (x as SignalOrderPairWorking)?.Order == orderUpdate);
                     processor.worker.LogRobotFile($"UpdateOrder ClientNumEDoc={orderUpdate.ClientNumEDocument}, NumEDoc={orderUpdate.NumEDocument}, NumStrategy={orderUpdate.ClientNumStrategy}, has pair: {realPair != null}\t Status={orderUpdate.IdOrderStatus}\t\t aoStatus={(realPair != null && realPair.Point != null ? realPair.Point.OperationState.ToString() : "-")}",
                         "robotInfo");
 
