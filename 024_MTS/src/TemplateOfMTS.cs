@@ -194,6 +194,7 @@ namespace MTS
             mts.Commission = Commission;
             mts.RepoCommission = RepoCommission;
             mts.OrderSlippage = OrderSlippage;
+            mts.SlippageType = SlippageType;
 
             if (mts.IsTest)
             {
