@@ -148,7 +148,7 @@ namespace MTS
 				// One input with under two points skips the whole pass, since later steps read the
 				// last two points of each input.
 				if (inputsTwoLastPoints.Values.Any(v => v.Count < 2))
-					return QueueOperationResult.Finish;
+					return QueueOperationResult.Continue;
 
 				for (int i = 0; i < inputs.Count; i++)
 				{
@@ -218,7 +218,7 @@ namespace MTS
 			}
 			finally
 			{
-                // Checked because the early Finish returns can leave before the lock is taken.
+                // Checked because the early Finish return can leave before the lock is taken.
                 if (PointsLocker.IsWriteLockHeld)
                     PointsLocker.ExitWriteLock();
             }
