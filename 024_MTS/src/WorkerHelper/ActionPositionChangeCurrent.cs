@@ -50,8 +50,8 @@ namespace MTS.WorkerHelper
         {
             var sps = new List<SignalPoint>();
             // The close must come before the entry so the position passes through flat.
-            sps.Add(GenerateOneSignal(price, currentPosition, 0).First());
-            sps.Add(GenerateOneSignal(price, 0, newCurrentPosition).First());
+            sps.AddRange(GenerateOneSignal(price, currentPosition, 0));
+            sps.AddRange(GenerateOneSignal(price, 0, newCurrentPosition));
             return sps;
         }
 
@@ -101,6 +101,9 @@ namespace MTS.WorkerHelper
             }
 
             // When both endpoints are 0, no branch runs and sp is null here.
+            if (sp == null)
+                return new List<SignalPoint>();
+
             sp.ActionSuperType = TA.Script.AvailableActions.ChangeCurrentPosition;
 
             return new List<SignalPoint>() { sp };
