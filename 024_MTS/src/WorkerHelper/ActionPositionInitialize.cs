@@ -39,6 +39,8 @@ namespace MTS.WorkerHelper
                 sp = EnterShort(orderPriceWithCorrection, orderPriceWithCorrection, Math.Abs(currentPosition), ref operSizeInit, TA.Script.AvailableActions.Sell, DateTime.Now, 0, workerReport.TradingSecurity.PriceStep);
             }
             // When currentPosition is 0 no entry is built and sp is null here.
+            if (sp == null)
+                return new List<ObjectWithBoolAndOrderType<SignalPoint>>();
             sp.ActionSuperType = TA.Script.AvailableActions.Initialize;
 
             return new List<ObjectWithBoolAndOrderType<SignalPoint>>() { new ObjectWithBoolAndOrderType<SignalPoint>(true, sp, default(SELRABEX.Common.DataStructures.OrderType), SELRABEX.Common.DataStructures.LifeTime.GoodTillCancel) };
