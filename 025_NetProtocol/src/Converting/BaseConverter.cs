@@ -420,8 +420,15 @@ namespace NetProtocol.Converting
 			MapRow mapMember, Expression member)
 		{
 			// Strings count as a single value here even when flagged as an array.
-			if (!mapMember.IsArray || member.Type == typeof(string))
+			if (!mapMember.IsArray || member != null && member.Type == typeof(string))
 				return SizeOfSingle<T>(expressions, pm, mapMember, member);
+
+			// An array with no member takes only the two-byte zero count.
+			if (member == null)
+			{
+				pm.Position += 2;
+				return true;
+			}
 
 			var list = new List<Expression>();
 			var bytestart = pm.Position;
