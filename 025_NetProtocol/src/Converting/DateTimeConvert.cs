@@ -120,7 +120,7 @@ namespace NetProtocol.Converting {
             }
             if (pm.Unsafe) {
                 if (member.Type == typeof(DateTime) &&
-                   mapMember.Type.Equals("datetime", StringComparison.OrdinalIgnoreCase)
+                   (mapMember.Type.Equals("datetime", StringComparison.OrdinalIgnoreCase) || mapMember.Type.Equals("datetime2", StringComparison.OrdinalIgnoreCase))
                 ) {
                     expressions.Add(BaseOperators.Assign(member, BaseConstants.Call<DateTimeConvert>("ReadDateTime", pm.Bytes, pm.GetShift())));
                     pm.Position += mapMember.Width;
