@@ -155,32 +155,35 @@ namespace NetProtocol.Converting
                 expressions.Add(BaseOperators.Assign(member, pm.GetValue<Double>(mapMember.Width)));
                 return true;
             }
+            if (member.Type == typeof(Single) && mapMember.Type.Equals("Single", StringComparison.OrdinalIgnoreCase))
+            {
+                // A Single mapped as "Single" is read back from its raw four bytes at the current
+                // shift, and the position then moves by the column width.
+                expressions.Add(BaseOperators.Assign(member, BaseConstants.Call<DoubleConvert>("ReadSingleBytes", new Expression[] { pm.Bytes, pm.GetShift() })));
+                pm.Position += mapMember.Width;
+                return true;
+            }
             if (pm.Unsafe && member.Type == typeof(double) && mapMember.Type.Equals("double", StringComparison.OrdinalIgnoreCase))
             {
                 // The unsafe raw read must match the unsafe raw write, since both copy the
                 // double's bytes in machine order.
                 expressions.Add(BaseOperators.Assign(member, BaseConstants.Call<DoubleConvert>("ReadDouble", new Expression[] { pm.Bytes, pm.GetShift() })));
                 pm.Position += mapMember.Width;
-                // This also emits IL that stores the map index as a double into the member's
-                // field, loading the target from local 1; it runs only when the member is a field.
-                pm.Il.Emit(OpCodes.Ldloc, 1);
-                pm.Il.Emit(OpCodes.Ldc_R8, (double)mapMember.Index);
-                switch (member.NodeType)
-                {
-                    case ExpressionType.MemberAccess:
-                        {
-                            var field = ((MemberExpression)member).Member as FieldInfo;
-                            if (field != null)
-                                pm.Il.Emit(OpCodes.Stfld, field);
-                        }
-                        break;
-                }
                 return true;
             }
-            // The fallback always reads 8 bytes no matter the column width, to match the Int64
-            // bits written by the write path.
-            expressions.Add(BaseOperators.Assign(member, Expression.Call(typeof(BitConverter), "Int64BitsToDouble", null, pm.GetValue<Int64>(8))));
+            // The fallback reads the column width, to match the Int64 bits written by the write
+            // path.
+            expressions.Add(BaseOperators.Assign(member, Expression.Call(typeof(BitConverter), "Int64BitsToDouble", null, pm.GetValue<Int64>(mapMember.Width))));
             return true;
+        }
+
+        /// <summary>
+        /// Reads four bytes at the shift as a Single; the shift plus four must be inside the array.
+        /// </summary>
+        private unsafe static Single ReadSingleBytes(byte[] bytes, int shift)
+        {
+            fixed (byte* p = &bytes[shift])
+                return *(Single*)(p);
         }
 
         /// <summary>

@@ -72,6 +72,30 @@ namespace DormeVio.Tests.NetProtocol
 			Assert.Equal(quote.Levels, read.Levels);
 		}
 
+		public class Tick
+		{
+			public float Bid;
+			public int Size;
+		}
+
+		[Fact]
+		public void WriteThenReadKeepsAFloatAndTheFieldAfterIt()
+		{
+			var builder = NewBuilder();
+			var types = new[] { typeof(Tick) };
+			var tick = new Tick { Bid = 101.25f, Size = 300 };
+
+			var bytes = new byte[builder.GetSizeOf(null, types)(tick, typeof(Tick))];
+			var start = 0;
+			builder.GetWrite(null, types)(tick, bytes, ref start, typeof(Tick));
+			var position = 0;
+			var read = (Tick)builder.GetRead(null, types)(bytes, ref position);
+
+			Assert.Equal(start, position);
+			Assert.Equal(tick.Bid, read.Bid);
+			Assert.Equal(tick.Size, read.Size);
+		}
+
 		[Fact]
 		public void CopyMakesEqualAndEqualsSeesAChange()
 		{
