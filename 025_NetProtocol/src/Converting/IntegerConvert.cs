@@ -189,19 +189,6 @@ namespace NetProtocol.Converting
                     {
                         expressions.Add(BaseOperators.Assign(member, BaseConstants.Call<IntegerConvert>("ReadInt", pm.Bytes, pm.GetShift())));
                         pm.Position += mapMember.Width;
-
-                        // Besides the expression, IL is also emitted that loads local 1, pushes
-                        // the field index and stores it with Stfld when the member is a field.
-                        pm.Il.Emit(OpCodes.Ldloc, 1);
-                        pm.Il.Emit(OpCodes.Ldc_I4, mapMember.Index);
-                        if (member.NodeType == ExpressionType.MemberAccess)
-                        {
-                            var info = ((MemberExpression)member).Member as FieldInfo;
-                            if (info != null)
-                            {
-                                pm.Il.Emit(OpCodes.Stfld, info);
-                            }
-                        }
                         return true;
                     }
                 }
