@@ -50,7 +50,7 @@ namespace NetProtocol.Converting
 				var serializeMask = Expression.PropertyOrField(member, "SerializeMask");
 				// Each mask byte is set to 0xFF so that every member of a directly filled message
 				// counts as present.
-				exp = new List<Expression> { Expression.Assign(serializeMask, Expression.Constant(System.Linq.Enumerable.Repeat((byte)0xFF, pm.BitMask.Size).ToArray())) };
+				exp = new List<Expression> { Expression.Assign(serializeMask, Expression.NewArrayInit(typeof(byte), System.Linq.Enumerable.Repeat((Expression)Expression.Constant((byte)0xFF), pm.BitMask.Size))) };
 				pm.BitMask.GetInit(exp, serializeMask, null, 0);
 			}
 			foreach (var mm in mapping.MapMembers)
@@ -83,7 +83,7 @@ namespace NetProtocol.Converting
 			if (mapping.UseMask && props.Length != 0)
 			{
 				var serializeMask = Expression.PropertyOrField(member, "SerializeMask");
-				exp = new List<Expression> { Expression.Assign(serializeMask, Expression.Constant(System.Linq.Enumerable.Repeat((byte)0xFF, pm.BitMask.Size).ToArray())) };
+				exp = new List<Expression> { Expression.Assign(serializeMask, Expression.NewArrayInit(typeof(byte), System.Linq.Enumerable.Repeat((Expression)Expression.Constant((byte)0xFF), pm.BitMask.Size))) };
 				pm.BitMask.GetInit(exp, serializeMask, null, 0);
 			}
 			foreach (var mm in mapping.MapMembers)

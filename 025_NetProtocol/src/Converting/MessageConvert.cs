@@ -49,7 +49,7 @@ namespace NetProtocol.Converting
                 var mem = Expression.PropertyOrField(member, "SerializeMask");
                 // Every mask byte starts at 0xFF so all fields of the newly created message count
                 // as present.
-                details = new List<Expression>{Expression.Assign(mem,Expression.Constant(Enumerable.Repeat(((byte)0xFF), pm.BitMask.Size).ToArray()))};
+                details = new List<Expression>{Expression.Assign(mem,Expression.NewArrayInit(typeof(byte), Enumerable.Repeat((Expression)Expression.Constant((byte)0xFF), pm.BitMask.Size)))};
                 pm.BitMask.GetInit(details, mem, null, 0);
             }
             foreach (var info in map.MapMembers)
@@ -85,7 +85,7 @@ namespace NetProtocol.Converting
                 if (src.Length != 0)
                 {
                     var mem = Expression.PropertyOrField(member, "SerializeMask");
-                    details.Add(mem.Assign(Expression.Constant(Enumerable.Repeat(((byte)0xFF), pm.BitMask.Size).ToArray())));
+                    details.Add(mem.Assign(Expression.NewArrayInit(typeof(byte), Enumerable.Repeat((Expression)Expression.Constant((byte)0xFF), pm.BitMask.Size))));
                     pm.BitMask.GetInit(details, mem, null, 0);
                 }
                 else
