@@ -216,11 +216,18 @@ namespace NetProtocol.Converting
 
             pm.Position += 2;
             var lengthMember = Expression.Property(member, "Length");
+            var shift = pm.GetShift();
+            Expression getBytes = Expression.Call(BaseConstants.ConstantUtf8, "GetBytes", null,
+                                                     member, BaseConstants.ConstantZero,lengthMember, pm.Bytes, shift);
+            if (mapMember.MaxSize > 0 && mapMember.MaxSize < 65535)
+            {
+                getBytes = BaseConstants.Call<StringConvert>(nameof(GetBytesLimited),
+                                 member, pm.Bytes, shift, BaseConstants.Constant(mapMember.MaxSize));
+            }
             expressions.Add(Expression.Assign(pm.Length,
                 Expression.Condition(BaseOperators.Equal(lengthMember, BaseConstants.ConstantZero),
                                      BaseConstants.ConstantZero,
-                                     Expression.Call(BaseConstants.ConstantUtf8, "GetBytes", null,
-                                                     member, BaseConstants.ConstantZero,lengthMember, pm.Bytes, pm.GetShift()))));
+                                     getBytes)));
             pm.Position -= 2;
 
             if (mapMember.MaxSize > 0 && mapMember.MaxSize < 65535)
@@ -239,6 +246,15 @@ namespace NetProtocol.Converting
             return true;
         }
 
+        private static int GetBytesLimited(string value, byte[] bytes, int shift, int maxSize)
+        {
+            // Only the first maxSize bytes of the encoding are copied, as many as SizeOf reserved.
+            var encoded = Encoding.UTF8.GetBytes(value);
+            var length = Math.Min(encoded.Length, maxSize);
+            Buffer.BlockCopy(encoded, 0, bytes, shift, length);
+            return length;
+        }
+
         private static unsafe int WriteBytes(byte[] bytes, int shift, string value, int maxSize)
         {
             maxSize += 2;
@@ -249,6 +265,18 @@ namespace NetProtocol.Converting
                 var bytesShield = buffer + 2;
                 while (charShield < chars + value.Length && bytesShield - buffer < maxSize)
                 {
+                    var charSize = *charShield < 128 ? 1 : (*charShield < 2048 ? 2 : 3);
+                    if (bytesShield - buffer + charSize > maxSize)
+                    {
+                        // Only the leading bytes of the last character that fit are written, as
+                        // CountBytes counts them.
+                        var last = Encoding.UTF8.GetBytes(new[] { *charShield });
+                        for (var i = 0; bytesShield - buffer < maxSize; i++, bytesShield++)
+                        {
+                            *bytesShield = last[i];
+                        }
+                        break;
+                    }
                     if (*charShield < 128)
                     {
                         *bytesShield = (byte)*charShield;
@@ -323,17 +351,6 @@ namespace NetProtocol.Converting
                 {
                     expressions.Add(BaseOperators.Assign(member, BaseConstants.Call<StringConvert>(nameof(ReadString), pm.Bytes, pm.GetShift(), pm.Length)));
                     expressions.Add(BaseOperators.AddAssign(pm.Shift, pm.Length));
-                    pm.Il.Emit(OpCodes.Ldloc, 1);
-                    pm.Il.Emit(OpCodes.Ldstr, mapMember.Name);
-                    if (member.NodeType == ExpressionType.MemberAccess)
-                    {
-                        // ReSharper disable once PossibleNullReferenceException
-                        var fieldInfo = ((MemberExpression) member).Member as System.Reflection.FieldInfo;
-                        if (fieldInfo != null)
-                        {
-                            pm.Il.Emit(OpCodes.Stfld, fieldInfo);
-                        }
-                    }
                     return true;
                 }
 
