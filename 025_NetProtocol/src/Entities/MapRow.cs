@@ -59,7 +59,7 @@ namespace NetProtocol.Entities
             if (type == typeof(byte)) { return "uint8"; }
             if (type == typeof(sbyte)) { return "int8"; }
             if (type == typeof(ushort)) { return "uint16"; }
-            if (type == typeof(Int16)) { return "Int16"; }
+            if (type == typeof(Int16)) { return "int16"; }
             if (type == typeof(uint)) { return "uint32"; }
             if (type == typeof(Int32)) { return "int32"; }
             if (type == typeof(ulong)) { return "uint64"; }
