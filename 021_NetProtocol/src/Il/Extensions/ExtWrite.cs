@@ -76,6 +76,7 @@ namespace NetProtocol.Il.Extensions
 
 		public static void Write(this ILGenerator il, Byte value)
 		{
+			il.Emit(OpCodes.Dup);
 			il.Emit(value);
 			il.Assign(typeof(Byte));
 			il.Shift(typeof(Byte));
@@ -83,6 +84,7 @@ namespace NetProtocol.Il.Extensions
 
 		public static void Write(this ILGenerator il, UInt16 value)
 		{
+			il.Emit(OpCodes.Dup);
 			il.Emit(value);
 			il.Emit(OpCodes.Stind_I2);
 			il.Shift(typeof(UInt16));
@@ -90,6 +92,7 @@ namespace NetProtocol.Il.Extensions
 
 		public static void Write(this ILGenerator il, Int32 value)
 		{
+			il.Emit(OpCodes.Dup);
 			il.Emit(value);
 			il.Emit(OpCodes.Stind_I4);
 			il.Shift(typeof(Int32));
@@ -97,6 +100,7 @@ namespace NetProtocol.Il.Extensions
 
 		public static void Write(this ILGenerator il, Int64 value)
 		{
+			il.Emit(OpCodes.Dup);
 			il.Emit(value);
 			il.Emit(OpCodes.Stind_I8);
 			il.Shift(typeof(Int64));

@@ -43,25 +43,29 @@ namespace NetProtocol.Il.Extensions
 		}
 		public static void Write(this ILGenerator il, byte value)
 		{
-			il.Emit(value);// [10 ,value]
+			il.Emit(OpCodes.Dup);// [11]
+			il.Emit(value);// [11 ,value]
 			il.Assign(typeof(byte));
 			il.Shift(typeof(byte));
 		}
 		public static void Write(this ILGenerator il, ushort value)
 		{
-			il.Emit(value);// [10 ,value]
+			il.Emit(OpCodes.Dup);// [11]
+			il.Emit(value);// [11 ,value]
 			il.Emit(OpCodes.Stind_I2);
 			il.Shift(typeof(ushort));
 		}
 		public static void Write(this ILGenerator il, int value)
 		{
-			il.Emit(value);// [10 ,value]
+			il.Emit(OpCodes.Dup);// [11]
+			il.Emit(value);// [11 ,value]
 			il.Emit(OpCodes.Stind_I4);
 			il.Shift(typeof(int));
 		}
 		public static void Write(this ILGenerator il, long value)
 		{
-			il.Emit(value);// [10 ,value]
+			il.Emit(OpCodes.Dup);// [11]
+			il.Emit(value);// [11 ,value]
 			il.Emit(OpCodes.Stind_I8);
 			il.Shift(typeof(long));
 		}
