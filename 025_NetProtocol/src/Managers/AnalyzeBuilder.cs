@@ -70,7 +70,7 @@ namespace NetProtocol.Managers
                 // The mask is read at EntityTypeSize + 1 past shift, which is the byte right after
                 // the type code. The inserts that follow push this step back to fourth place, so
                 // it runs after the header and type lines are written.
-                populates.Insert(0, bitMask.GetInitDeserialization(Expression.PropertyOrField(entity, "SerializeMask"),
+                populates.Insert(0, bitMask.GetInitDeserialization(
                   bytes, shift, _baseBuilder.EntityTypeSize + 1 /*Index*/));
             }
             var stringBuilderCtor = typeof (StringBuilder).GetConstructor(new Type[0]);
@@ -361,8 +361,16 @@ namespace NetProtocol.Managers
                                 break;
                             case "string":
                             case "bytearray":
-                                // Only the presence byte of an unmapped variable field is counted
-                                // here.
+                                // The presence byte of an unmapped variable field is counted in
+                                // position; when present, shift moves past the prefix and data.
+                                populateBytes.Add(
+                                    Expression.IfThen(
+                                        _bindings.Boolean(bytes, shift, typeof(Boolean), position),
+                                        Expression.AddAssign(shift,
+                                            Expression.Add(
+                                                Expression.Convert(_bindings.BitConverter("ToUInt16", bytes, shift,
+                                                    position + 1), typeof(Int32)),
+                                                Expression.Constant(2)))));
                                 ++position;
                                 break;
                             default:
