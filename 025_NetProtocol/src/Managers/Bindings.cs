@@ -383,9 +383,9 @@ namespace NetProtocol.Managers
 
             var count = System.BitConverter.ToUInt16(bytes, shift + position + 1);
             var params_ = new List<object>();
+            shift = shift + 2;
             if (count == 0)
                 return params_;
-            shift = shift + 2;
             for (var i = 0; i < count; i++)
             {
                 shift = shift + 1;
@@ -498,7 +498,7 @@ namespace NetProtocol.Managers
             {
                 var nullOrSmallerArray = Expression.Equal(valeOfMember, Expression.Constant(null));
                 if (memberType.IsArray)
-                    nullOrSmallerArray = Expression.Or(nullOrSmallerArray, Expression.LessThan(Expression.Property(valeOfMember, "Length"), sizeOfArray));
+                    nullOrSmallerArray = Expression.OrElse(nullOrSmallerArray, Expression.LessThan(Expression.Property(valeOfMember, "Length"), sizeOfArray));
                 if (memberExpression == null)
                     reader.Add(Expression.Assign(valeOfMember, Expression.New(constructorArray, sizeOfArray)));
                 else
