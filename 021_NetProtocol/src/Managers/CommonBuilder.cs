@@ -79,7 +79,13 @@ namespace NetProtocol.Managers
 
 				// Generic types such as lists and arrays are not compared. Two entities that
 				// differ only in such members count as equal.
-				if (!entityProperty.Type.IsGenericType && !entityProperty.Type.IsArray)
+				if (equals != null && !entityProperty.Type.IsValueType && entityProperty.Type != typeof(string) && !entityProperty.Type.IsGenericType && !entityProperty.Type.IsArray)
+				{
+					var bothSet = Expression.AndAlso(Expression.NotEqual(entityProperty, Expression.Constant(null)), Expression.NotEqual(objectEntityProperty, Expression.Constant(null)));
+					var equal = Expression.Invoke(Expression.Constant(equals), Expression.Convert(entityProperty, typeof(object)), Expression.Convert(objectEntityProperty, typeof(object)));
+					notEquals = Expression.AndAlso(notEquals, Expression.OrElse(Expression.ReferenceEqual(entityProperty, objectEntityProperty), Expression.AndAlso(bothSet, equal)));
+				}
+				else if (!entityProperty.Type.IsGenericType && !entityProperty.Type.IsArray)
 					notEquals = Expression.AndAlso(notEquals, Expression.Equal(entityProperty, objectEntityProperty));
 			}
 			blockExpressions.Add(notEquals);

@@ -88,6 +88,13 @@ namespace NetProtocol.Managers
 					{
 					continue;
 					}
+				if (equals != null && !memberE.Type.IsValueType && memberE.Type != typeof(string))
+					{
+					var bothSet = Expression.AndAlso(Expression.NotEqual(memberE, Expression.Constant(null)), Expression.NotEqual(memberOE, Expression.Constant(null)));
+					var equal = Expression.Invoke(Expression.Constant(equals), Expression.Convert(memberE, typeof(object)), Expression.Convert(memberOE, typeof(object)));
+					condition = Expression.AndAlso(condition, Expression.OrElse(Expression.ReferenceEqual(memberE, memberOE), Expression.AndAlso(bothSet, equal)));
+					continue;
+					}
 				condition = Expression.AndAlso(condition, Expression.Equal(memberE, memberOE));
 				}
 			blockStatements.Add(condition);
