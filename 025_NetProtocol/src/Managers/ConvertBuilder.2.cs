@@ -178,7 +178,7 @@ namespace NetProtocol.Managers
                     var memberMask = Expression.PropertyOrField(pm.SubEntity, "SerializeMask");
                                 
                     // All mask bits are set so every member counts as present before filling.
-                    block.Add(Expression.Assign(memberMask, Expression.Constant(Enumerable.Repeat<byte>(0xff, pm.BitMask.Size).ToArray())));
+                    block.Add(Expression.Assign(memberMask, Expression.NewArrayInit(typeof(byte), Enumerable.Repeat<Expression>(Expression.Constant((byte)0xff), pm.BitMask.Size))));
                     pm.BitMask.GetInit(block, memberMask);
                 }
 
