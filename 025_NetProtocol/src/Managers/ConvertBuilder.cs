@@ -757,7 +757,7 @@ namespace NetProtocol.Managers
                 }
                 else if (mapping.Value.HasFakeMask)
                 {
-                    pm.Tap(pm.SetByte(BaseConstants.ConstantZero));
+                    caseExps.Add(pm.SetByte(BaseConstants.ConstantZero));
                     pm.SetBitMask(0);
                 }
                 else
