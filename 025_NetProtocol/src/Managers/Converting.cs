@@ -188,9 +188,9 @@ namespace NetProtocol.Managers
                             }
                             else if (memberType == typeof(byte) || memberType == typeof(short) || memberType == typeof(ushort) || memberType == typeof(int) || memberType == typeof(uint) || memberType == typeof(long) || memberType == typeof(ulong))
                             {
-                                // This checked conversion to byte accepts only 0..255 for these
-                                // types.
-                                return Expression.ConvertChecked(member, typeof(byte));
+                                // The value is checked against the sbyte range (-128..127) and
+                                // only then reinterpreted as a byte.
+                                return Expression.Convert(Expression.ConvertChecked(member, typeof(sbyte)), typeof(byte));
                             }
                             else if (memberType == typeof(bool))
                             {
@@ -562,7 +562,7 @@ namespace NetProtocol.Managers
         {
             if (memberType != typeof(double))
             {
-                member = Expression.Convert(member, memberType);
+                member = Expression.Convert(member, typeof(double));
             }
 
             return Expression.Call(typeof(BitConverter), "GetBytes", null, member);
@@ -689,9 +689,9 @@ namespace NetProtocol.Managers
 
                             if (type == typeof(sbyte) || type == typeof(byte))
                             {
-                                // A one-byte enum in a four-byte field returns a single byte
-                                // expression here, not four bytes.
-                                return Expression.ConvertChecked(member, typeof(byte));
+                                // A one-byte enum in a four-byte field is widened to int, so it
+                                // produces four bytes.
+                                value = Expression.Convert(member, typeof(int));
                             }
 
                             if (type == typeof(ushort))
@@ -806,7 +806,7 @@ namespace NetProtocol.Managers
             }
 
             // 'value' stays null for combinations not handled above, such as width 3.
-            return Expression.Call(typeof(BitConverter), "GetBytes", null, value);
+            return value != null ? Expression.Call(typeof(BitConverter), "GetBytes", null, value) : null;
         }
 
         /// <summary>
@@ -1360,7 +1360,7 @@ namespace NetProtocol.Managers
             if (elementSize == 1)
             {
                 checkBlock = Expression.Block(
-                    Expression.Assign(Expression.ArrayAccess(bytes, GetShift(shift, position + 1)), lepress),
+                    Expression.Assign(Expression.ArrayAccess(bytes, GetShift(shift, position + 1)), Expression.Convert(lepress, typeof(byte))),
                     Expression.PostIncrementAssign(shift));
             }
             else if (elementSize == 16)
