@@ -413,7 +413,7 @@ namespace NetProtocol.Managers
               case "bytearray":
                 // Masked variable-length data takes 1 byte when its presence byte is false and
                 // length + 3 when true; for example a length of 10 advances 13 bytes.
-                var ifThenElse_string = Expression.IfThenElse(_bindings.Boolean(bytes, shift, typeof(bool), position), Expression.AddAssign(shift, Expression.Add(_bindings.BitConverter("ToUInt16", bytes, shift, position + 1), Expression.Constant(3))), Expression.AddAssign(shift, Expression.Constant(1)));
+                var ifThenElse_string = Expression.IfThenElse(_bindings.Boolean(bytes, shift, typeof(bool), position), Expression.AddAssign(shift, Expression.Add(Expression.Convert(_bindings.BitConverter("ToUInt16", bytes, shift, position + 1), typeof(int)), Expression.Constant(3))), Expression.AddAssign(shift, Expression.Constant(1)));
                 list.Add(Expression.IfThen(bitMask.GetCondition(map.Index), ifThenElse_string));
                 break;
               default:
@@ -421,7 +421,7 @@ namespace NetProtocol.Managers
                   list.Add(Expression.IfThen(bitMask.GetCondition(map.Index), Expression.AddAssign(shift, Expression.Constant(map.SourceWidth))));
                 else if (map.IsMessage)
                 {
-                  var ifThenElse_message = Expression.IfThenElse(_bindings.Boolean(bytes, shift, typeof(bool), position), Expression.AddAssign(shift, Expression.Add(_bindings.BitConverter("ToUInt16", bytes, shift, position + 1), Expression.Constant(3))), Expression.AddAssign(shift, Expression.Constant(1)));
+                  var ifThenElse_message = Expression.IfThenElse(_bindings.Boolean(bytes, shift, typeof(bool), position), Expression.AddAssign(shift, Expression.Add(Expression.Convert(_bindings.BitConverter("ToUInt16", bytes, shift, position + 1), typeof(int)), Expression.Constant(3))), Expression.AddAssign(shift, Expression.Constant(1)));
                   list.Add(Expression.IfThen(bitMask.GetCondition(map.Index), ifThenElse_message));
                 }
                 break;
@@ -514,7 +514,7 @@ namespace NetProtocol.Managers
           Expression confault = memberType.IsValueType ? Expression.Constant(Activator.CreateInstance(memberType), memberType) : Expression.Constant(null, memberType);
           if (position != 0)
             confault = Expression.Block(Expression.AddAssign(shift, Expression.Constant(position)), confault);
-          Expression reassignment = Expression.Condition(condition, Expression.Block(new[] { value }, Expression.Assign(value, bind), Expression.AddAssign(shift, Expression.Constant(map.SourceWidth + position)), value), confault);
+          Expression reassignment = Expression.Condition(condition, Expression.Block(new[] { value }, Expression.Assign(value, bind), Expression.AddAssign(shift, Expression.Constant((map.Nullable ? 0 : map.SourceWidth) + position)), value), confault);
 
           if (list.Any())
           {
@@ -629,10 +629,10 @@ namespace NetProtocol.Managers
                 else if (map.IsMessage)
                 {
                   // A masked message that is set and present advances by position + 3 + length;
-                  // set but absent advances position + 1; when the mask bit is clear it advances
-                  // 1.
+                  // set but absent advances position + 1; when the mask bit is clear it does not
+                  // advance.
                   var inner = Expression.Condition(_bindings.Boolean(bytes, shift, typeof(bool), position), Expression.Add(Expression.Convert(_bindings.BitConverter("ToInt16", bytes, shift, position + 1), typeof(int)), Expression.Constant(position + 3)), Expression.Constant(position + 1));
-                  var ifThenElse_message = Expression.IfThenElse(bitMask.GetCondition(map.Index), Expression.AddAssign(shift, inner), Expression.AddAssign(shift, Expression.Constant(1)));
+                  var ifThenElse_message = Expression.IfThen(bitMask.GetCondition(map.Index), Expression.AddAssign(shift, inner));
                   result.Add(ifThenElse_message);
                 }
                 break;
