@@ -36,25 +36,28 @@ namespace NetProtocol.Managers
             // Copying the delegate to a local keeps the null check and the call on the same
             // handler if a subscriber detaches between them.
             var onSend = OnSend;
-            if(onSend != null)
-                onSend(_entityCount, _position, _buffer);
+            var entityCount = _entityCount;
+            var position = _position;
 
-            // The handler gets the live buffer, so it must use or copy the first _position bytes
-            // before returning.
+            // The counters are cleared before the handler runs, so an OnFinished called from the
+            // handler finds nothing pending. The handler gets the live buffer, so it must use or
+            // copy the first position bytes before returning.
             _entityCount = 0;
             _position = 0;
+            if(onSend != null)
+                onSend(entityCount, position, _buffer);
         }
 
         public void Write(Delegates.Write<object> write, Type type, object entity, int entitySize)
         {
             lock(_syncObject)
             {
-                _entityCount++;
-
                 // entitySize is the caller's upper bound; a write that exceeds it is not caught
                 // here.
                 if(_position + entitySize > BufferSize)
                     throw new Exception("Small buffer size");
+
+                _entityCount++;
 
                 write(entity, _buffer, ref _position, type);
 
@@ -73,12 +76,12 @@ namespace NetProtocol.Managers
         {
             lock(_syncObject)
             {
-                // When entities are pending, they are not sent here; they go out with the next
-                // Write, because _sending is now false.
-                if(_entityCount == 0)
+                // When entities are pending, they are sent here and the send stays in progress
+                // until the handler calls OnFinished again.
+                if(_entityCount != 0)
                     SendCurrentBuffer();
-
-                _sending = false;
+                else
+                    _sending = false;
             }
         }
 
