@@ -44,12 +44,32 @@ namespace NetProtocol.Managers
 			// afterwards.
 			var act=OnDequeue??(obj => {});
 			var item=default(T);
-			while(_queue.TryDequeue(out item))
+			do
 			{
-				act(item);
+				try
+				{
+					while(_queue.TryDequeue(out item))
+					{
+						act(item);
+					}
+				}
+				finally
+				{
+					// The slot is released after the queue was found empty or a handler failed.
+					Interlocked.Decrement(ref _countTasks);
+				}
 			}
-			// The slot is released only after the queue was found empty.
+			while(!_queue.IsEmpty&&TryReserve());
+		}
+
+		private bool TryReserve()
+		{
+			if(Interlocked.Increment(ref _countTasks)<=_maxTasks)
+			{
+				return true;
+			}
 			Interlocked.Decrement(ref _countTasks);
+			return false;
 		}
 	}
 }
