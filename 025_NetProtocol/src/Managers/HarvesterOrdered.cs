@@ -63,7 +63,13 @@ namespace NetProtocol.Managers
 					var act=OnDequeue;
 					if(act!=null)
 					{
-						act(item);
+						try
+						{
+							act(item);
+						}
+						catch(Exception)
+						{
+						}
 					}
 				}
 				else
