@@ -254,7 +254,7 @@ namespace NetProtocol.Managers
             if (member.Type.IsArray)
             {
                 setPointerBlock.Add(Expression.Assign(indexOfArray, IndexState));
-                setPointerBlock.Add(Expression.Assign(Expression.ArrayAccess(member, new List<Expression>(){Expression.PostIncrementAssign(indexOfArray)}), Expression.Convert(_mainEntity, currentEntity.Type)));
+                setPointerBlock.Add(Expression.Assign(Expression.ArrayAccess(member, new List<Expression>(){Expression.PostIncrementAssign(indexOfArray)}), Expression.Convert(_mainEntity, member.Type.GetElementType())));
                 expression = Expression.Block( Expression.Assign(member, Expression.New(_baseBuilder.GetConstructor(member.Type, typeof(int)), sizeOfArray)));
             }
             else if(member.Type.IsGenericType)
