@@ -175,7 +175,8 @@ namespace NetProtocol.Managers
                                                                             // file.
                                                                             stream.Write((int) stream.BaseStream.Length);
                                                                         });
-                                                               writer.Value.Dispose();
+                                                               if(writer.Value != null)
+                                                                   writer.Value.Dispose();
                                                            }
                                                            binaryWriters.Clear();
                                                            var fileName = GetFileName(DateTime.Now, "ExceptionPacket");
