@@ -183,6 +183,15 @@ namespace NetProtocol.Managers
             if (itemType.IsAssignableFrom(thisItemType))
             {
                 thisItemType = itemType;
+
+                // The cached delegate is built under the base type itself, so later copies between
+                // base-type instances can use it as well.
+                if (!typeof (T).IsAssignableFrom(itemType))
+                {
+                    typeof (PackManager).GetMethod("Copy").MakeGenericMethod(itemType)
+                                        .Invoke(this, new object[] {thisItem, item});
+                    return;
+                }
             }
 
             var cachCopy = _cacheCopyEntity.GetOrAdd(thisItemType, o =>
