@@ -347,11 +347,11 @@ namespace NetProtocol.Managers
             }
             else
             {
-                Mapping mapping;
+                Mapping mapping = Mappings.Values.FirstOrDefault(m => m.Code == (ushort)entityCode);
                 Type type;
-                // This lookup finds only mappings cached by GetMappingByReflection under keys that
-                // fit in a ushort. The cache is keyed by hash code, not by the entity code.
-                if (Mappings.TryGetValue((ushort)entityCode, out mapping) && TryGetType(mapping.Name, out type)) return type;
+                // This lookup finds only mappings already cached by GetMappingByReflection, matched
+                // by their entity code rather than by the hash code that keys the cache.
+                if (mapping != null && TryGetType(mapping.Name, out type)) return type;
                 return null;
             }
         }
