@@ -109,6 +109,8 @@ namespace NetProtocol.Managers
 
 		private readonly ConcurrentDictionary<string, Mapping> _cacheMapping = new ConcurrentDictionary<string, Mapping>(StringComparer.OrdinalIgnoreCase);
 		private readonly ConcurrentDictionary<ushort, Mapping> _cacheMappingByCode = new ConcurrentDictionary<ushort, Mapping>();
+		[ThreadStatic]
+		private static Dictionary<string, Mapping> _mappingsInProgress;
 
 		public Mapping ReadMapping(int protocolVersion, ushort code)
 		{
@@ -181,7 +183,7 @@ namespace NetProtocol.Managers
 				Code = GetCode(xmlDocument, entityName),
 			};
 			result.UseMask = UseMask(xmlDocument, result.Name);
-			result.ParentPostion = GetParentPosition(xmlDocument, result.Name, result.UseMask);
+			result.ParentPostion = CountKeptParentFields(xmlDocument, protocolVersion, result.Name, result.UseMask, GetParentPosition(xmlDocument, result.Name, result.UseMask));
 			result.HasFakeMask = HasFakeMask(xmlDocument, result.Name, result.UseMask, result.ParentPostion);
 			result.LogEvent = GetLogEvent(xmlDocument, result.Name, result.UseMask);
 			result.LogStat = GetLogStat(xmlDocument, result.Name, result.UseMask);
@@ -229,7 +231,19 @@ namespace NetProtocol.Managers
 			result.MapMembers.Sort((x, y) => x.Index - y.Index);
 			// Runs after sorting because IsFirst and IsLast are set by walking MapMembers in
 			// order.
-			ReferenceCalculation(xmlDocument, protocolVersion, result);
+			if (_mappingsInProgress == null)
+			{
+				_mappingsInProgress = new Dictionary<string, Mapping>(StringComparer.OrdinalIgnoreCase);
+			}
+			_mappingsInProgress[entityName] = result;
+			try
+			{
+				ReferenceCalculation(xmlDocument, protocolVersion, result);
+			}
+			finally
+			{
+				_mappingsInProgress.Remove(entityName);
+			}
 
 			return result;
 		}
@@ -332,6 +346,21 @@ namespace NetProtocol.Managers
 			// SelectNodes returns a list here, so the count is normally taken. Zero means the
 			// parent comes first.
 			return xmlNode?.Count ?? throw new Exception($"Ошибка определения позиции родителя для типа {entityName}.");
+		}
+
+		private static int CountKeptParentFields(XmlNode xmlDocument, Version protocolVersion, string entityName, bool hasMask, int parentPostion)
+		{
+			if (parentPostion == -1)
+			{
+				return -1;
+			}
+			var xpath = $"./specification/messages/message{(hasMask ? "WithMask" : string.Empty)}[{XpathConditionForEntityName(entityName)}]/parent/preceding-sibling::field";
+			return GetMapMemebers(xmlDocument.SelectNodes(xpath), protocolVersion, entityName).Count();
+		}
+
+		private static Mapping FindMappingInProgress(string name)
+		{
+			return _mappingsInProgress != null && _mappingsInProgress.TryGetValue(name, out var inProgress) ? inProgress : null;
 		}
 
 		private static int GetLogEvent(XmlNode xmlDocument, string entityName, bool hasMask = false)
@@ -569,7 +598,7 @@ namespace NetProtocol.Managers
 			}
 			var parent = xmlNodeParent.Value;
 			var parentUseMask = UseMask(xmlDocument, parent);
-			var parentParentPosition = GetParentPosition(xmlDocument, parent, parentUseMask);
+			var parentParentPosition = CountKeptParentFields(xmlDocument, protocolVersion, parent, parentUseMask, GetParentPosition(xmlDocument, parent, parentUseMask));
 
 			var result = new List<MapRow>();
 
@@ -663,8 +692,8 @@ namespace NetProtocol.Managers
 					if (!mapping.References.ContainsKey(mapRow.ShortTypeName))
 					{
 						// Nested messages are built recursively and bypass the cache. A message
-						// type that refers back to itself recurses without end.
-						mapping.References.Add(mapRow.ShortTypeName, CreateMaping(xmlDocument, protocolVersion, mapRow.ShortTypeName));
+						// already being built on this thread is referenced as that same instance.
+						mapping.References.Add(mapRow.ShortTypeName, FindMappingInProgress(mapRow.ShortTypeName) ?? CreateMaping(xmlDocument, protocolVersion, mapRow.ShortTypeName));
 					}
 					mapRow.SourceWidth = 1;
 				}
@@ -692,7 +721,7 @@ namespace NetProtocol.Managers
 			{
 				if(!mapping.References.ContainsKey(referenceName))
 				{
-					mapping.References.Add(referenceName, _cacheMapping.GetOrAdd(referenceName, s => CreateMaping(xmlDocument, protocolVersion, referenceName)));
+					mapping.References.Add(referenceName, FindMappingInProgress(referenceName) ?? _cacheMapping.GetOrAdd(referenceName, s => CreateMaping(xmlDocument, protocolVersion, referenceName)));
 				}
 			}
 

@@ -25,6 +25,9 @@ namespace NetProtocol.Managers
 
         private readonly ConcurrentDictionary<ushort, Mapping> _cacheMappingByCode = new ConcurrentDictionary<ushort, Mapping>();
 
+        [ThreadStatic]
+        private static Dictionary<string, Mapping> _mappingsInProgress;
+
         private Version _version;
 
         private Version _maxVersion;
@@ -209,7 +212,7 @@ namespace NetProtocol.Managers
             mapping.UseMask = UseMask(xmlDocument, mapping.Name);
             // Resolved before the fields because parent fields are spliced in at the position of
             // the <parent> element, counted in own fields before it.
-            mapping.ParentPostion = GetParentPosition(xmlDocument, mapping.Name, mapping.UseMask);
+            mapping.ParentPostion = CountKeptParentFields(xmlDocument, protocolVersion, mapping.Name, mapping.UseMask, GetParentPosition(xmlDocument, mapping.Name, mapping.UseMask));
             mapping.HasFakeMask = HasFakeMask(xmlDocument, mapping.Name, mapping.UseMask, mapping.ParentPostion);
             mapping.LogEvent = GetLogEvent(xmlDocument, mapping.Name, mapping.UseMask);
             mapping.LogStat = GetLogStat(xmlDocument, mapping.Name, mapping.UseMask);
@@ -245,7 +248,19 @@ namespace NetProtocol.Managers
             // subtraction cannot overflow for these small indexes.
             mapping.MapMembers.Sort((x, y) => x.Index - y.Index);
             // Must run after sorting, because IsFirst and IsLast are set in list order.
-            ReferenceCalculation(xmlDocument, protocolVersion, mapping);
+            if (_mappingsInProgress == null)
+            {
+                _mappingsInProgress = new Dictionary<string, Mapping>(StringComparer.OrdinalIgnoreCase);
+            }
+            _mappingsInProgress[entityName] = mapping;
+            try
+            {
+                ReferenceCalculation(xmlDocument, protocolVersion, mapping);
+            }
+            finally
+            {
+                _mappingsInProgress.Remove(entityName);
+            }
             return mapping;
         }
 
@@ -346,6 +361,22 @@ namespace NetProtocol.Managers
             // The position is the number of <field> siblings before <parent>, which is where
             // inherited fields start.
             return result.Count;
+        }
+
+        private static int CountKeptParentFields(XmlNode xmlDocument, Version protocolVersion, string entityName, bool hasMask, int parentPostion)
+        {
+            if (parentPostion == -1)
+            {
+                return -1;
+            }
+            var xpathQuery = string.Format("./specification/messages/message{1}[{0}]/parent/preceding-sibling::field", XpathConditionForEntityName(entityName), (hasMask ? "WithMask" : string.Empty));
+            return GetMapMemebers(xmlDocument.SelectNodes(xpathQuery), protocolVersion, entityName).Count();
+        }
+
+        private static Mapping FindMappingInProgress(string name)
+        {
+            Mapping inProgress;
+            return _mappingsInProgress != null && _mappingsInProgress.TryGetValue(name, out inProgress) ? inProgress : null;
         }
 
         private static int GetLogEvent(XmlNode xmlDocument, string entityName, bool hasMask = false)
@@ -600,7 +631,7 @@ namespace NetProtocol.Managers
             }
             var parrentName = result.Value;
             var useMask = UseMask(xmlDocument, parrentName);
-            var parentPostion = GetParentPosition(xmlDocument, parrentName, useMask);
+            var parentPostion = CountKeptParentFields(xmlDocument, protocolVersion, parrentName, useMask, GetParentPosition(xmlDocument, parrentName, useMask));
             var list = new List<MapRow>();
             if (parentPostion != -1)
             {
@@ -693,10 +724,10 @@ namespace NetProtocol.Managers
                     if (!mapping.References.ContainsKey(mapRow.ShortTypeName))
                     {
                         // Nested messages are built directly here, not through the cache, and each
-                        // nested build resolves its own references; a message that contains itself
-                        // would recurse without end.
+                        // nested build resolves its own references; a message already being built
+                        // on this thread is referenced as that same instance.
                         mapping.References.Add(mapRow.ShortTypeName,
-                                    CreateMaping(xmlDocument, protocolVersion,
+                                    FindMappingInProgress(mapRow.ShortTypeName) ?? CreateMaping(xmlDocument, protocolVersion,
                                         mapRow.ShortTypeName));
                     }
                     mapRow.SourceWidth = 1;
@@ -727,7 +758,7 @@ namespace NetProtocol.Managers
             {
                 if (!mapping.References.ContainsKey(referenceName))
                 {
-                    mapping.References.Add(referenceName, _cacheMapping.GetOrAdd(referenceName, s => CreateMaping(xmlDocument, protocolVersion, referenceName)));
+                    mapping.References.Add(referenceName, FindMappingInProgress(referenceName) ?? _cacheMapping.GetOrAdd(referenceName, s => CreateMaping(xmlDocument, protocolVersion, referenceName)));
                 }
             }
         }
