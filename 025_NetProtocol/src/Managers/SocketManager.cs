@@ -173,6 +173,7 @@ namespace NetProtocol.Managers
             _info(socket, "{0} SocketError:{1}.", error, args.SocketError);
             var onError = OnError;
             if (onError != null) onError(socket.Handle.ToInt32(), args.SocketError, s => _info(socket, s, null));
+            socket.Close();
             args.Dispose();
         }
 
@@ -307,12 +308,18 @@ namespace NetProtocol.Managers
                 if (_sockets.TryRemove(removeHandle, out removeSocket))
                 {
                     _info(removeSocket, "Получена команда закрытия сокета.", null);
-                    removeSocket.Shutdown(SocketShutdown.Receive);
-                    Thread.Sleep(5);
-                    removeSocket.Shutdown(SocketShutdown.Send);
+                    try
+                    {
+                        removeSocket.Shutdown(SocketShutdown.Receive);
+                        Thread.Sleep(5);
+                        removeSocket.Shutdown(SocketShutdown.Send);
+                    }
+                    catch (SocketException)
+                    {
+                    }
                     var senderArgs = new SocketAsyncEventArgs {AcceptSocket = removeSocket};
                     senderArgs.Completed += (sender, eventArgs) => { ProcessError(senderArgs, "Соединение закрыто."); };
-                    removeSocket.DisconnectAsync(senderArgs);
+                    if (!removeSocket.DisconnectAsync(senderArgs)) ProcessError(senderArgs, "Соединение закрыто.");
                 }
             }
         }
@@ -394,9 +401,15 @@ namespace NetProtocol.Managers
 
         private void ReceiveHeader(object sender, SocketAsyncEventArgs args)
         {
-            if (args.SocketError != SocketError.Success)
+            if (args.SocketError != SocketError.Success || args.BytesTransferred == 0)
             {
                 ProcessError(args, "Receive header");
+                return;
+            }
+            if (args.Count > args.BytesTransferred)
+            {
+                args.SetBuffer(args.BytesTransferred + args.Offset, args.Count - args.BytesTransferred);
+                if (!args.AcceptSocket.ReceiveAsync(args)) ReceiveHeader(sender, args);
                 return;
             }
             var size = BitConverter.ToInt32(args.Buffer, 0) & int.MaxValue;
@@ -416,7 +429,7 @@ namespace NetProtocol.Managers
 
         private void ReceiveData(object sender, SocketAsyncEventArgs args)
         {
-            if (args.SocketError != SocketError.Success)
+            if (args.SocketError != SocketError.Success || args.BytesTransferred == 0)
             {
                 ProcessError(args, "Receive data");
                 return;
@@ -643,6 +656,7 @@ namespace NetProtocol.Managers
             if (packetSize > 65535)
             {
                 _info(socket, "Сущность: '{0}' имеет размер: '{1}', это больше разрешенного '{2}'.", entity, packetSize, ushort.MaxValue);
+                return true;
             }
 
             SendEntities(socket, 1, packetSize + HeaderSize, buffer =>
@@ -838,7 +852,9 @@ namespace NetProtocol.Managers
                     buffer[start + 1] = (byte) (packetSize >> 8);
                     buffer[start + 2] = (byte) (packetSize >> 16);
                     buffer[start + 3] = (byte) (packetSize >> 24);
-                    if (SendEntity(entityCount, packetSize, buffer, -1, start)) sendCount++;
+                    var packet = new byte[packetSize];
+                    Buffer.BlockCopy(buffer, start, packet, 0, packetSize);
+                    if (SendEntity(entityCount, packetSize, packet)) sendCount++;
                     else errorCount++;
 
                     if (sendRest) break;
@@ -873,7 +889,7 @@ namespace NetProtocol.Managers
                         buffer = new byte[fileStream.Length];
                         fileStream.Read(buffer, 0, buffer.Length);
                     }
-                    SendBuffer(buffer);
+                    if (!SendBuffer(buffer)) return false;
                 }
                 result = true;
             }
@@ -1393,7 +1409,7 @@ namespace NetProtocol.Managers
 
         private void ReceiveRaw(object sender, SocketAsyncEventArgs args)
         {
-            if (args.SocketError != SocketError.Success)
+            if (args.SocketError != SocketError.Success || args.BytesTransferred == 0)
             {
                 ProcessError(args, "Receive header");
                 return;

@@ -72,5 +72,31 @@ namespace DormeVio.Tests.NetProtocol
 			Assert.True(atClient.TryTake(out received, 5000));
 			Assert.Equal(reply, received);
 		}
+
+		[Fact]
+		public void PacketWhoseHeaderArrivesInTwoPartsArrivesWhole()
+		{
+			var port = FreePort();
+			var server = new SocketManager();
+			var atServer = new BlockingCollection<byte[]>();
+			server.OnReceivePacket += (handle, packet, info, send) => atServer.Add(packet);
+			server.StartServer("127.0.0.1", port);
+
+			var request = Packet(300, 3);
+			using (var client = new TcpClient { NoDelay = true })
+			{
+				client.Connect(IPAddress.Loopback, port);
+				var stream = client.GetStream();
+				// The network may hand the size over in pieces: here the first two bytes come alone.
+				stream.Write(request, 0, 2);
+				stream.Flush();
+				Thread.Sleep(300);
+				stream.Write(request, 2, request.Length - 2);
+
+				byte[] received;
+				Assert.True(atServer.TryTake(out received, 5000));
+				Assert.Equal(request, received);
+			}
+		}
 	}
 }
