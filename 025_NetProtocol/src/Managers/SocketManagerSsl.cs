@@ -48,17 +48,14 @@ namespace NetProtocol.Managers
             {
                 if (Interlocked.CompareExchange(ref _writeSync, 1, 0) == 0)
                 {
-                    var asyncResult = base.BeginWrite(buffer, offset, count, asyncCallback, asyncState);
-                    if (asyncResult.CompletedSynchronously)
-                    {
-                        asyncCallback(asyncResult);
-                    }
+                    base.BeginWrite(buffer, offset, count, asyncCallback, asyncState);
                 }
                 else
                 {
                     var buff = new byte[count];
                     Buffer.BlockCopy(buffer, offset, buff, 0, count);
                     _writeQueue.Enqueue(new KeyValuePair<byte[], KeyValuePair<AsyncCallback, object>>(buff, new KeyValuePair<AsyncCallback, object>(asyncCallback, asyncState)));
+                    WriteNext();
                 }
             }
 
@@ -68,15 +65,27 @@ namespace NetProtocol.Managers
                 KeyValuePair<byte[], KeyValuePair<AsyncCallback, object>> args;
                 if (_writeQueue.TryDequeue(out args))
                 {
-                    var result = base.BeginWrite(args.Key, 0, args.Key.Length, args.Value.Key, args.Value.Value);
-                    if (result.CompletedSynchronously)
-                    {
-                        args.Value.Key(result);
-                    }
+                    base.BeginWrite(args.Key, 0, args.Key.Length, args.Value.Key, args.Value.Value);
+                    return;
                 }
                 if (Interlocked.CompareExchange(ref _writeSync, 0, 1) != 1)
                 {
                     throw new Exception("Ошибка закрытия асинхронного метода");
+                }
+                WriteNext();
+            }
+
+            private void WriteNext()
+            {
+                while (!_writeQueue.IsEmpty && Interlocked.CompareExchange(ref _writeSync, 1, 0) == 0)
+                {
+                    KeyValuePair<byte[], KeyValuePair<AsyncCallback, object>> args;
+                    if (_writeQueue.TryDequeue(out args))
+                    {
+                        base.BeginWrite(args.Key, 0, args.Key.Length, args.Value.Key, args.Value.Value);
+                        return;
+                    }
+                    Interlocked.Exchange(ref _writeSync, 0);
                 }
             }
         }
@@ -247,6 +256,7 @@ namespace NetProtocol.Managers
             if (error1 != null)
                 error1(socket.Handle.ToInt32(), args.SocketError, text => _info(socket, text));
 
+            socket.Close();
             args.Dispose();
         }
 
@@ -260,6 +270,9 @@ namespace NetProtocol.Managers
             var error1 = OnError;
             if (error1 != null)
                 error1(socket.Handle.ToInt32(), SocketError.Fault, text => _info(socket, text));
+
+            if (kv.Value != null)
+                kv.Value.Dispose();
         }
 
         public void ReadTotals(Action<long, INetStat, INetStat> action)
@@ -424,16 +437,25 @@ namespace NetProtocol.Managers
                 if (_sockets.TryRemove(key, out item))
                 {
                     _info(item.Key, "Получена команда закрытия сокета.");
-                    item.Key.Shutdown(SocketShutdown.Receive);
-                    Thread.Sleep(5);
-                    item.Key.Shutdown(SocketShutdown.Send);
+                    try
+                    {
+                        item.Key.Shutdown(SocketShutdown.Receive);
+                        Thread.Sleep(5);
+                        item.Key.Shutdown(SocketShutdown.Send);
+                    }
+                    catch (SocketException)
+                    {
+                    }
                     var eventArgs = new SocketAsyncEventArgs { AcceptSocket = item.Key };
                     eventArgs.Completed += (sender, socketAsyncEventArgs) =>
                     {
                         ProcessError(eventArgs, "Соединение закрыто.");
                     };
 
-                    item.Key.DisconnectAsync(eventArgs);
+                    if (!item.Key.DisconnectAsync(eventArgs))
+                    {
+                        ProcessError(eventArgs, "Соединение закрыто.");
+                    }
                 }
             }
         }
@@ -451,18 +473,14 @@ namespace NetProtocol.Managers
 
                     var connected = OnConnected;
                     if (connected != null)
-                        connected(socket.RemoteEndPoint.ToString(), socket.Handle.ToInt32(), text => _info(socket, text), packet => Send(socket, packet));
+                        connected(socket.RemoteEndPoint.ToString(), socket.Handle.ToInt32(), text => _info(socket, text), packet => SendEntity(1, packet.Length, packet, socket.Handle.ToInt32()));
 
                     var sslStream = new SslStreamSafe(new NetworkStream(socket, true));
                     var pair = new KeyValuePair<Socket, SslStreamSafe>(socket, sslStream);
 
                     _sockets.AddOrUpdate(socket.Handle.ToInt32(), pair,(i,  s) => pair);
 
-                    var authResult = sslStream.BeginAuthenticateAsClient("www.trading-server.example", ar => EndAuthenticateAsClient(socket, sslStream, ar), null);
-                    if (authResult.CompletedSynchronously)
-                    {
-                        EndAuthenticateAsClient(socket, sslStream, authResult);
-                    }
+                    sslStream.BeginAuthenticateAsClient("www.trading-server.example", ar => EndAuthenticateAsClient(socket, sslStream, ar), null);
                     break;
                 }
 
@@ -482,6 +500,7 @@ namespace NetProtocol.Managers
             catch (Exception ex)
             {
                 _info(null, "Connect SocketError: {0}", ex);
+                ProcessError(socket, "Authenticate: " + ex.Message);
                 return;
             }
 
@@ -513,7 +532,7 @@ namespace NetProtocol.Managers
             {
                 _info(socket, "BeginRead");
                 var token = new ReceiveEntityToken(socket, sslStream, new byte[ushort.MaxValue]);
-                var result = sslStream.BeginRead(token.Buffer, 0, token.Buffer.Length, ReceiveEntity, token);
+                var result = sslStream.BeginRead(token.Buffer, 0, token.Buffer.Length, ReceiveEntityCallback, token);
 
                 if (result.CompletedSynchronously)
                 {
@@ -523,7 +542,8 @@ namespace NetProtocol.Managers
             if (OnReceiveRaw != null)
             {
                 _info(socket, "BeginRead");
-                var result = sslStream.BeginRead(new byte[240], 0, ushort.MaxValue, ReceiveRaw, null);
+                var rawBuffer = new byte[240];
+                var result = sslStream.BeginRead(rawBuffer, 0, rawBuffer.Length, ReceiveRaw, null);
                 if (result.CompletedSynchronously)
                 {
                     ReceiveRaw(result);
@@ -819,7 +839,7 @@ namespace NetProtocol.Managers
             Action<byte[]> writeEntities)
         {
             SendEntityToken args;
-            if (!_queue.TryDequeue(out args))
+            if (!_queue.TryDequeue(out args) || args.SslStream != sslStream)
             {
                 args = new SendEntityToken(socket, sslStream);
             }
@@ -884,6 +904,7 @@ namespace NetProtocol.Managers
             if (packetSize > ushort.MaxValue)
             {
                 _info(socket,"Сущность: '{0}' имеет размер: '{1}', это больше разрешенного '{2}'.", entity, packetSize, ushort.MaxValue);
+                return true;
             }
             ProcessEntities(socket, sslStream, 1, packetSize + HeaderSize, buffer =>
                 {
@@ -968,7 +989,7 @@ namespace NetProtocol.Managers
             foreach (var client in clients)
             {
                 SendEntityToken args;
-                if (!_queue.TryDequeue(out args))
+                if (!_queue.TryDequeue(out args) || args.SslStream != client.Value)
                 {
                     args = new SendEntityToken(client.Key, client.Value);
                 }
@@ -997,7 +1018,6 @@ namespace NetProtocol.Managers
             }
             try
             {
-                if (!ar.CompletedSynchronously)
                 {
                     _info(args.Socket,"EndWrite");
                     
@@ -1026,6 +1046,15 @@ namespace NetProtocol.Managers
 
         public event Action<int, object, Action<string>, Send<object>> OnReceiveEntity;
 
+        private void ReceiveEntityCallback(IAsyncResult ar)
+        {
+            if (ar.CompletedSynchronously)
+            {
+                return;
+            }
+            ReceiveEntity(ar);
+        }
+
         private void ReceiveEntity(IAsyncResult ar)
         {
             var receiveEntity = OnReceiveEntity;
@@ -1053,6 +1082,12 @@ namespace NetProtocol.Managers
                 catch (Exception ex)
                 {
                     ProcessError(socket, ex.Message);
+                    return;
+                }
+
+                if (offset == 0)
+                {
+                    ProcessError(socket, "Соединение закрыто.");
                     return;
                 }
 
@@ -1148,7 +1183,7 @@ namespace NetProtocol.Managers
                 _info(socket,"BeginRead");
 
                 var temp = receiveEntityToken.SslStream.BeginRead(receiveEntityToken.Buffer, receiveEntityToken.Offset,
-                    receiveEntityToken.Buffer.Length - receiveEntityToken.Offset, ReceiveEntity, receiveEntityToken);
+                    receiveEntityToken.Buffer.Length - receiveEntityToken.Offset, ReceiveEntityCallback, receiveEntityToken);
 
                 if (!temp.CompletedSynchronously)
                 {
