@@ -64,7 +64,7 @@ namespace TA
             var listATR = new List<double>();
             series.CopyTo(ohlcv, 0);
 
-            // Only period1 is checked against the bar count; period2 only gates the inner block.
+            // Only period1 is checked against the bar count; period2 only gates its own window and the writes.
             if (aoValues.Count == 0 && period1 < ohlcv.Length)
             {
                 aoValues.Clear();
@@ -79,6 +79,11 @@ namespace TA
 
                     // Both running sums drop the value leaving the window, keeping each exactly
                     // one period long.
+                    if (period2 <= index)
+                    {
+                        chartPeriod2 -= listATR[index - (int) period2];
+                        chartPeriodp = chartPeriod2/period2;
+                    }
                     if (period1 <= index)
                     {
                         chartPeriod1 -= listATR[index - (int) period1];
@@ -88,8 +93,6 @@ namespace TA
                         // max(period1, period2).
                         if (period2 <= index)
                         {
-                            chartPeriod2 -= listATR[index - (int) period2];
-                            chartPeriodp = chartPeriod2/period2;
                             result = chartPeriod - chartPeriodp;
                             aoValues.Add(ohlcv[index].Identity, result);
                         }

@@ -89,6 +89,20 @@ namespace DormeVio.Tests.TA
 			Assert.Equal(12 + 2 * System.Math.Sqrt(2 / 3.0), values["Upper"].Values[1], 9);
 		}
 
+		[Fact]
+		public void AwesomeOscillatorWithTheSlowPeriodFirstKeepsBothWindowsOnePeriodLong()
+		{
+			// High and low one either side of the close, so each midpoint is the close.
+			var bars = Closes.Select((c, i) => (DataPoint)new OhlcvDataPointEntity(new System.DateTime(2024, 1, 1).AddMinutes(i), c, 100, 0, 0, 1000 + 60 * i) { High = c + 1, Low = c - 1 }).ToList();
+			var values = new SortedList<string, SortedList<long, double>>();
+			var ao = new IndAwesomeOscillator(3, 2);
+			ao.InitSeries(values, new SortedList<string, AdsSeriesDrawing>());
+			ao.Evaluate(values, bars, DataPointsEnum.Ohlcv, true, "test");
+
+			// From the fourth bar: (11+12+11)/3 - (12+11)/2, (12+11+13)/3 - (11+13)/2, ...
+			Assert.Equal(new[] { 34 / 3.0 - 11.5, 0, 38 / 3.0 - 13.5, 40 / 3.0 - 13.5, 14 - 14 }, values["AO"].Values.ToArray(), new Tolerance(1e-9));
+		}
+
 		private sealed class Tolerance : IEqualityComparer<double>
 		{
 			private readonly double _epsilon;
