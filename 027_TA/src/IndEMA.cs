@@ -68,8 +68,10 @@ namespace TA
             else
             {
                 // Recomputes the last point from the stored point before it without storing
-                // anything, so at least two stored values are needed.
-                result = KE*values.Values[values.Count - 2] + KC*series.Values[values.Count - 1];
+                // anything; a single stored point is the seed, taken from the input directly.
+                result = values.Count < 2
+                    ? series.Values[values.Count - 1]
+                    : KE*values.Values[values.Count - 2] + KC*series.Values[values.Count - 1];
             }
             return result;
         }
@@ -94,7 +96,9 @@ namespace TA
             }
             else
             {
-                result = KE*emaValues.Values[emaValues.Count - 2] + KC*series.Values[emaValues.Count - 1];
+                result = emaValues.Count < 2
+                    ? series.Values[emaValues.Count - 1]
+                    : KE*emaValues.Values[emaValues.Count - 2] + KC*series.Values[emaValues.Count - 1];
             }
             return result;
         }
