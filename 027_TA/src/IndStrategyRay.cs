@@ -158,13 +158,13 @@ namespace TA
             // infinity or NaN.
             var dY = (EndValue - StartValue) / (end - start);
 
-            // The ray runs past the end anchor to the last bar. Points already present make Add
-            // throw on a repeated key.
+            // The ray runs past the end anchor to the last bar. Points already present are
+            // overwritten.
             for (var i = start; i < series.Count; i++)
             {
                 var valY = (StartValue + dY * (i - start));
 
-                values.Add(series.Keys[i], valY);
+                values[series.Keys[i]] = valY;
             }
 
             // If the list is empty, Last throws.

@@ -103,6 +103,19 @@ namespace DormeVio.Tests.TA
 			Assert.Equal(new[] { 34 / 3.0 - 11.5, 0, 38 / 3.0 - 13.5, 40 / 3.0 - 13.5, 14 - 14 }, values["AO"].Values.ToArray(), new Tolerance(1e-9));
 		}
 
+		[Fact]
+		public void StrategyRayCanBeEvaluatedAgainOnTheSameSeries()
+		{
+			var values = new SortedList<string, SortedList<long, double>>();
+			var ray = new IndStrategyRay(1000.0, 10.0, 1060.0, 11.0);
+			ray.InitSeries(values, new SortedList<string, AdsSeriesDrawing>());
+			ray.Evaluate(values, Bars(), default(DataPointsEnum), true, 0, "test");
+
+			// A chart refresh evaluates the ray again over the points it already holds.
+			Assert.Equal(17, ray.Evaluate(values, Bars(), default(DataPointsEnum), true, 0, "test"));
+			Assert.Equal(new double[] { 10, 11, 12, 13, 14, 15, 16, 17 }, values[IndStrategyRay.AlgoName].Values.ToArray());
+		}
+
 		private sealed class Tolerance : IEqualityComparer<double>
 		{
 			private readonly double _epsilon;
