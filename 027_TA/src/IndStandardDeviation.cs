@@ -55,8 +55,8 @@ namespace TA
 			// when the series is shorter than Period plus one.
 			if (resultArray.Count == 0)
 			{
-				// The loop starts at Period because MathUtils.STD throws when the index is below
-				// the period, so the first Period points get no value.
+				// The loop starts at Period, like the Bollinger bands, so the first Period points
+				// get no value.
 				for (int i = (int)Period; i < series.Count; i++)
 				{
 					result = MathUtils.STD(series.Values, i, (int)Period, series.Keys);

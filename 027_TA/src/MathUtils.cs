@@ -15,9 +15,9 @@ namespace TA
 			{
 				throw new ArgumentNullException();
 			}
-			// Index must be at least period, so list[index-period] exists even though it is not
-			// used.
-			if (index >= list.Count || index < period || period < 1)
+			// Index must be at least period-1, so the window list[index-period+1..index] starts
+			// at or after element zero.
+			if (index >= list.Count || index < period - 1 || period < 1)
 			{
 				throw new ArgumentOutOfRangeException();
 			}
@@ -39,7 +39,7 @@ namespace TA
 				throw new ArgumentNullException();
 			}
 			// Unlike STD, a period below 1 is not rejected here; zero gives a division of 0 by 0.
-			if (index >= list.Count || index < period)
+			if (index >= list.Count || index < period - 1)
 			{
 				throw new ArgumentOutOfRangeException();
 			}
