@@ -52,9 +52,10 @@ namespace TA
 
 			// Value only moves while the next step stays within Maximum; otherwise it stays put
 			// and InProcess turns false.
-			if (Value + Step <= Maximum)
+			var next = Math.Round(Value + Step, Math.Max(Decimals(Step), Decimals(Value)));
+			if (next <= Maximum)
 			{
-				Value += Step;
+				Value = next;
 				result = true;
 			}
 			else
@@ -63,6 +64,12 @@ namespace TA
 			}
 
 			return result;
+		}
+
+		private static int Decimals(double number)
+		{
+			var parts = number.ToString("#.###############", CultureInfo.InvariantCulture).Split('.');
+			return parts.Length > 1 ? parts[1].Length : 0;
 		}
 
 		/// <summary>
