@@ -93,9 +93,8 @@ namespace TA.Script
             {
                 InputsCandles[inputName].Add(ohlcv.Identity, ohlcv);
 
-                // Fills the OhlcStreams fields, while the series were created from OhlcvStreams,
-                // so every OhlcStreams name needs a matching series.
-                var names = Enum.GetNames(typeof(OhlcStreams));
+                // Fills the OhlcvStreams fields, matching the series created from OhlcvStreams.
+                var names = Enum.GetNames(typeof(OhlcvStreams));
                 foreach (var n in names)
                 {
                     InputsDoubles[inputName + "." + n].Add(ohlcv.Identity, ohlcv[n]);
@@ -117,9 +116,13 @@ namespace TA.Script
             IEnumerable<DataPoint> inputSource = null;
             if (Candles.Count > 0)
             {
-                // Once candles are loaded, the first input in Inputs is read whatever name was
-                // passed; ConcurrentDictionary order is not insertion order.
-                inputSource = InputsCandles[Inputs.First().Key].Values;
+                // Once candles are loaded, the named input is read, or the default input when the
+                // name has no candle series.
+                SortedList<long, DataPoint> loaded = null;
+                if (InputsCandles.TryGetValue(inputName, out loaded) || InputsCandles.TryGetValue(DefaultInput, out loaded))
+                {
+                    inputSource = loaded.Values;
+                }
             }
             else
             {
@@ -161,9 +164,12 @@ namespace TA.Script
             }
             else if (Doubles.Count > 0)
             {
-                // Looks up the input name itself as a series key, which exists only for "Input"
-                // set by InitDoubles; any other name throws.
-                ret = InputsDoubles[Inputs.First().Key];
+                // Looks up the requested name as a series key, else the "Input" series set by
+                // InitDoubles.
+                if (!InputsDoubles.TryGetValue(inputName, out ret))
+                {
+                    InputsDoubles.TryGetValue("Input", out ret);
+                }
             }
             else
             {
