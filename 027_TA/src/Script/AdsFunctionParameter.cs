@@ -268,9 +268,9 @@ namespace TA.Script
 
 		public static double operator /(AdsFuncParameter param, double value)
 		{
-			// The parameter is truncated to int before dividing, unlike the other overloads. For
-			// example, 7.9 / 2.0 gives 3.5, not 3.95.
-			return (int)param.Value / value;
+			// The parameter is not truncated, like the other double overloads. For example,
+			// 7.9 / 2.0 gives 3.95.
+			return param.Value / value;
 		}
 
 		public static double operator /(double value, AdsFuncParameter param)
@@ -497,8 +497,8 @@ namespace TA.Script
 			}
 			else
 			{
-				// Boolean has no case, so a non-parameter value leaves a Boolean parameter
-				// untouched apart from the notifications.
+				// A Boolean text that cannot be parsed leaves the parameter untouched apart from
+				// the notifications.
 				switch (parType)
 				{
 					case enumAllowedTypes.String:
@@ -524,6 +524,14 @@ namespace TA.Script
 						if (Double.TryParse(pString.Replace(',', '.'), NumberStyles.Any, CultureInfo.InvariantCulture, out outDoube))
 						{
 							parValue = outDoube;
+							Link = null;
+						}
+						break;
+					case enumAllowedTypes.Boolean:
+						bool outBool;
+						if (Boolean.TryParse(pString, out outBool))
+						{
+							boolValue = outBool;
 							Link = null;
 						}
 						break;
@@ -796,11 +804,11 @@ namespace TA.Script
 				switch(_parType)
 				{
 					case enumAllowedTypes.String:
-						// RealValue is placed inside quotes without escaping, so a quote or
-						// backslash in the value changes the generated source. When the parameter
-						// has a link, the value comes from the end of the link chain.
+						// RealValue is placed inside quotes with quotes and backslashes escaped.
+						// When the parameter has a link, the value comes from the end of the link
+						// chain.
 						sb.AppendLine(String.Format("AdsFuncParameter __{0} = new AdsFuncParameter(\"{0}\", \"{1}\");",
-							parName, RealValue));
+							parName, Convert.ToString(RealValue).Replace("\\", "\\\\").Replace("\"", "\\\"")));
 						sb.AppendLine("[ParameterProperty()]");
 						sb.AppendLine(String.Format("public AdsFuncParameter {0}", parName));
 						sb.AppendLine(String.Format("{{ get {{ return __{0}; }} set {{ SetParameter(__{0}, value);}}}}", parName));
@@ -984,6 +992,10 @@ namespace TA.Script
 		{
 			if(_value.HasLink)
 				return _value.Link._Name;
+			if(_value.parType == enumAllowedTypes.String)
+				return _value.stringValue;
+			if(_value.parType == enumAllowedTypes.Boolean)
+				return _value.boolValue.ToString();
 			return _value.parValue;
 		}
 
@@ -1079,12 +1091,15 @@ namespace TA.Script
 
 		private void SetItemByName(string name, AdsFuncParameter value)
 		{
-			// Only parValue is copied, so text, link and type of value are not carried over. An
-			// unknown name is silently ignored.
+			// Only the text for a String item, otherwise parValue, is copied, so link and type of
+			// value are not carried over. An unknown name is silently ignored.
 			var item = this.List.Cast<AdsFuncParameter>().FirstOrDefault(i=>i.parName == name);
 			if (item != default(AdsFuncParameter))
 			{
-				item.SetValue(value.parValue);
+				if (item.parType == enumAllowedTypes.String)
+					item.SetValue(value.stringValue ?? string.Empty);
+				else
+					item.SetValue(value.parValue);
 			}
 		}
 
@@ -1179,7 +1194,7 @@ namespace TA.Script
 				if(param.HasLink)
 					result += param.Link._Name;
 				else if(param.parType == enumAllowedTypes.String)
-					result += "\'" + param.parValue.ToString() + "\'";
+					result += "\'" + param.stringValue + "\'";
 				else if (param.parType == enumAllowedTypes.Double)
 					result += param.parValue.ToString().Replace(',', '.');
 				else result += param.parValue.ToString();
@@ -1202,7 +1217,9 @@ namespace TA.Script
 				if (param.HasLink)
 					result += param.Link._Name;
 				else if (param.parType == enumAllowedTypes.String)
-					result += "\'" + param.parValue.ToString() + "\'";
+					result += "\'" + param.stringValue + "\'";
+				else if (param.parType == enumAllowedTypes.Double)
+					result += param.parValue.ToString(CultureInfo.InvariantCulture);
 				else result += param.parValue.ToString();
 			}
 
