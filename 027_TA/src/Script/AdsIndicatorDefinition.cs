@@ -726,7 +726,8 @@ namespace TA.Script
                 foreach (KeyValuePair<string, AdsSeriesDrawing> pair in WhatSeries2Draw)
                 {
                     if (s != "")
-                        s += $";{pair.Key}={pair.Value}";
+                        s += ";";
+                    s += $"{pair.Key}={pair.Value}";
                 }
             }
 
