@@ -69,7 +69,7 @@ namespace TA.Script
                 string ptype = "";
                 var a = par.parType.GetEnumDescriptionAttribute();
                 ptype = a.Text;
-                sb.AppendFormat("\tAddParameter(\"{0}\", {1}, {2}, {3});\\\\{4}\n", new object[] { par.parName, ptype, par.parValue, par.multiplier, par.Description });
+                sb.AppendFormat("\tAddParameter(\"{0}\", {1}, {2}, {3});//{4}\n", new object[] { par.parName, ptype, par.parValue, par.multiplier, par.Description });
             }
 
 
