@@ -367,12 +367,15 @@ namespace TA.Script
 
 		/// <summary>
 		/// Fields are read in the same order Serialize writes them. Name and type go straight to
-		/// the fields, so Changing is not raised and the stream map is not rebuilt.
+		/// the fields, so Changing is not raised; the stream map is built from the read type.
 		/// </summary>
 		public void Deserialize(BinaryReaderNullable reader)
 		{
 			_name = reader.ReadString();
 			_type = (DataPointsEnum) (sbyte) reader.ReadInt32();
+			Streams = _type == DataPointsEnum.Ohlcv
+				? Enum.GetNames(typeof (OhlcvStreams)).Select(s => s.ToString()).ToDictionary(key => key, key => new AdsInputStream(this, key, DataPointsEnum.Price))
+				: new Dictionary<string, AdsInputStream>();
 			IdFI = reader.ReadInt32();
 			Timeframe = reader.ReadInt32();
 			// The trading flag is optional, so data without it still loads and IsForTrading keeps
