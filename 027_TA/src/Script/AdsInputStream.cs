@@ -29,6 +29,7 @@ namespace TA.Script
         private void SetBaseInput(AdsInput value)
         {
             _baseInput = value;
+            NameWithTheStream = "";
         }
 
         public DataPointsEnum StreamType;
@@ -182,15 +183,16 @@ namespace TA.Script
             // "Close[2]".
             string srcBase = src.Replace("\"", "").Trim();  // убрать двойные кавычки и пробелы
             string[] parts = srcBase.Split('.');
+            string baseName = parts[0].Split('[')[0];
 
             foreach (AdsInput inp in inputs)
             {
-                if (inp.Name == parts[0])
+                if (inp.Name == baseName)
                 {
                     AdsInput baseInp = inp;
                     // далее - ищем имя базового входящего ряда, после нее бывает точка, 
                     // поэтому отрезаем ее
-                    string variable = (parts.Length == 1 ? "" : parts[1]).Trim();
+                    string variable = (parts.Length == 1 ? parts[0].Substring(baseName.Length) : parts[1]).Trim();
                     // выделить из имени входящего ряда колчество баров назад
                     string[] tmp = variable.Split('[', ']');
 
@@ -204,7 +206,7 @@ namespace TA.Script
                     if (variable == "" || baseInp.StreamExists(variable))
                     {
                         result = new AdsInputStream(baseInp,
-                                variable != "" ? variable : parts[0],
+                                variable != "" ? variable : baseName,
                                 (parts.Length > 1) ? DataPointsEnum.userSeries : baseInp.Type);
 
                         int barsBackward = 0;
