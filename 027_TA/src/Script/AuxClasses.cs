@@ -211,8 +211,9 @@ namespace TA.Script
             if (Owner.TryGetTime(index, out var time))
             {
                 var t = DataPoint.SecondsFromDateTime(time);
-                // When the bar time is missing, TryGetValue leaves value at 0, not NaN.
-                Points.TryGetValue(t, out value);
+                // When the bar time is missing, TryGetValue leaves value at 0, so it is set back to NaN.
+                if (!Points.TryGetValue(t, out value))
+                    value = double.NaN;
             }
 
             return value;
