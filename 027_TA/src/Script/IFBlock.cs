@@ -49,8 +49,8 @@ namespace TA.Script
             return Comment;
         }
         /// <summary>
-        /// The if and then strings are expected to include their outer brackets, because the first
-        /// and last characters are cut off by offset arithmetic.
+        /// The if string and a braced then string are expected to include their outer brackets,
+        /// because the first and last characters are cut off by offset arithmetic.
         /// </summary>
         public IFBlock(string full, int full1, int full2, string ifp, int if1, int if2, string thenp, int then1, int then2)
             : this()
@@ -75,7 +75,7 @@ namespace TA.Script
                 ThenEnd = then2;
                 // A brace body is split on ';' and blank pieces are dropped, so "{ x(); ; y(); }"
                 // gives two actions. A bare action ends at its own ';', which is then cut off.
-                var thens = thenp.Substring(1, then2 - then1 - 1).Split(new char[] { ';' });
+                var thens = (thenp[0] == '{' ? thenp.Substring(1, then2 - then1 - 1) : thenp.Substring(0, then2 - then1)).Split(new char[] { ';' });
 
                 foreach (var t in thens)
                 {
@@ -124,7 +124,7 @@ namespace TA.Script
                         if (src.Length > then1)
                         {
                             // Skips whitespace between the closing ')' and the action.
-                            for (; IsServiceChar(src[then1]); then1++)
+                            for (; src.Length > then1 && IsServiceChar(src[then1]); then1++)
                             {
                                 if (src.Length <= then1)
                                     break;
@@ -195,7 +195,9 @@ namespace TA.Script
         /// </summary>
         static public string[] GetLeftOperatorRight(string src)
         {
-            string str = RemoveBrackets(src, '(', ')');
+            string str = src.Trim();
+            int cb = (str.Length > 0 && str[0] == '(') ? CloseBracket(str, '(', ')', 0) : -1;
+            str = (cb > -1 && cb < str.Length - 1) ? str : RemoveBrackets(src, '(', ')');
             string[] res = null;
 
             Array enumvals = Enum.GetValues(typeof(AdsCondictions));
@@ -278,9 +280,9 @@ namespace TA.Script
 
                 int last;
                 var f = ExtractFunctionAndParameters(ppsrc, out last, false);
-                // last is int.MaxValue when no '(' follows, which ends the loop by overflowing cur
-                // to a negative value.
-                cur += last;
+                // last is int.MaxValue when no '(' follows and -1 when the bracket is not closed;
+                // in both cases the search moves on by one character.
+                cur += (last > 0 && last != int.MaxValue) ? last : 1;
                 if (f != null)
                 {
                     res.Add(f);
@@ -308,7 +310,7 @@ namespace TA.Script
 
                     int last;
                     var f = ExtractFunctionAndParameters(ppsrc, out last, true);
-                    cur += last;
+                    cur += (last > 0 && last != int.MaxValue) ? last : 1;
                     if (f != null)
                     {
                         res.Add(f);
@@ -397,8 +399,7 @@ namespace TA.Script
 
         /// <summary>
         /// Splits on top-level commas only. A comma inside brackets or quotes stays in its
-        /// parameter. A quote sets the bracket depth to its own open state, so mixing quotes and
-        /// brackets is not tracked separately.
+        /// parameter. Brackets inside quotes are not counted.
         /// </summary>
         static public List<String> ParseParametrs(string src)
         {
@@ -430,26 +431,25 @@ namespace TA.Script
                             }
                             break;
                         case '(':
-                            instr++;
+                            if (inqot == 0 && indqot == 0) instr++;
                             break;
                         case ')':
-                            instr--;
+                            if (inqot == 0 && indqot == 0) instr--;
                             break;
                         case '\'':
                             inqot = (inqot > 0) ? inqot - 1 : inqot + 1;
-                            instr = inqot;
+                            instr += (inqot > 0) ? 1 : -1;
                             break;
                         case '"':
                             indqot = (indqot > 0) ? indqot - 1 : indqot + 1;
-                            instr = indqot;
+                            instr += (indqot > 0) ? 1 : -1;
                             break;
                     }
                     cur++;
                 }
 
-                // A trailing piece of one character is dropped unless the whole input is one
-                // character, so "a,b" yields only "a".
-                if (st < cur - 1 || src.Length==1)
+                // A trailing piece is added when it is not empty, so "a,b" yields "a" and "b".
+                if (st < cur || src.Length==1)
                 {
                     res.Add(src.Substring(st, cur - st).Trim());
                 }

@@ -146,6 +146,28 @@ namespace DormeVio.Tests.GUI
             Assert.False(item.UseClosedBar);
         }
 
+        // A rule whose action has no braces ("if (...) EnterLong(1);") opens with that action.
+        [Fact]
+        public void Rule_with_an_action_without_braces_opens_with_its_action()
+        {
+            var unused = global::GUI.Charting.ChartManager.Instance;
+            var strategy = new MTSItem(new global::GUI.TorlafenScriptStrategy("Momentum", Momentum, null), null, null, ScriptsManager.Instance);
+            strategy.ParseFromString(Momentum);
+            AdsAction action = null;
+            using (var editor = new global::GUI.MAT.StrategyEditor())
+            {
+                editor.Shown += (s, e) =>
+                {
+                    action = Field<System.Collections.Generic.List<AdsIfThenAction>>(editor, "rules")[0].GetAction(0);
+                    editor.Close();
+                };
+                editor.Run(null, strategy, false);
+            }
+
+            Assert.NotNull(action);
+            Assert.Equal(AvailableActions.EnterLong, action.Action);
+        }
+
         // A right click on a rule's conditions offers the rule menu with Сохранить and Загрузить.
         [Fact]
         public void Rule_grids_menu_offers_saving_and_loading_the_rule()
