@@ -19,6 +19,11 @@ namespace TA.Script
         /// </summary>
         private HashSet<int> resultsCacheKeys = new HashSet<int>();
         /// <summary>
+        /// Definition behind each cached result, used to confirm that a key belongs to the
+        /// requested algorithm, parameters and input.
+        /// </summary>
+        private Dictionary<int, AdsIndicatorDefinition> resultsCacheDefs = new Dictionary<int, AdsIndicatorDefinition>();
+        /// <summary>
         /// Maps an input object's hash code to the hash of its ToString(). The first name seen for
         /// an object hash is kept.
         /// </summary>
@@ -34,6 +39,7 @@ namespace TA.Script
         {
             resultsCache = new Dictionary<int, IndicatorResultTest>();
             resultsCacheKeys = new HashSet<int>();
+            resultsCacheDefs = new Dictionary<int, AdsIndicatorDefinition>();
             if (code == null || code.Indicators == null)
             {
                 return;
@@ -64,7 +70,9 @@ namespace TA.Script
         {
             // A cache hit only refreshes CurrentIndex. The calculated points are reused without
             // recalculation.
-            if (resultsCacheKeys.Contains(key))
+            if (resultsCacheKeys.Contains(key) &&
+                resultsCacheDefs[key].Indicator.IsIdentical(algorithm, parameters) == IndicatorLocated.Equal &&
+                resultsCacheDefs[key].InputStream.Name == input.ToString())
             {
                 var resCacheRes = resultsCache[key];
                 resCacheRes.CurrentIndex = code.GetCurrentIndex(input.Name);
@@ -114,8 +122,9 @@ namespace TA.Script
                 code.GetCurrentIndex(input.Name),
                 def);
 
-            // Cannot hit a duplicate key, because cache hits return early above.
-            resultsCache.Add(key, result);
+            // A key that belongs to another definition is overwritten with this result.
+            resultsCache[key] = result;
+            resultsCacheDefs[key] = def;
             resultsCacheKeys.Add(key);
             return result;
         }
