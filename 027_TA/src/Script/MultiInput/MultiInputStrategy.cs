@@ -53,9 +53,13 @@ namespace TA.Script.MultiInput
 			var name0 = GetInputName(name);
 			var lastClosedPoint = lastClosedPoints.GetLastClosedPoint(name0);
 			var dic = GetTimesDic(name0);
-			// The last closed time must be a key in the input's time map, otherwise the lookup
-			// throws. This includes MinValue for inputs with no closed point yet.
-			var currentIndex = dic[lastClosedPoint];
+			// If the last closed time is not a key in the input's time map, -1 is returned.
+			// This includes MinValue for inputs with no closed point yet.
+			int currentIndex;
+			if (!dic.TryGetValue(lastClosedPoint, out currentIndex))
+			{
+				return -1;
+			}
             return currentIndex;
 		}
 
