@@ -56,7 +56,7 @@ namespace TA.Script
                     inLongComment = true;
                 else if ((c1 == '/') && (c2 == '/'))
                     inOneStrComment = true;
-                else if ((c1 == '\r') && (c2 == '\n'))
+                else if (c2 == '\n')
                     inOneStrComment = false;
                 else if ((c1 == '*') && (c2 == '/'))
                 {
@@ -113,7 +113,7 @@ namespace TA.Script
             {
                 // When proc is not found, p1 and bracket2 are both -1 and an empty body is
                 // returned without throwing.
-                if (bracket2 == -1)
+                if ((p1 > -1) && (bracket2 == -1))
                 {
                     string msg = string.Format("Не найдена закрывающая скобка в методе {0}", proc);
                     throw new Exception(msg);
