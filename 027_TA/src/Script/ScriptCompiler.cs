@@ -879,14 +879,26 @@ namespace TA.Script
 			}
 			catch (Exception)
 			{
-				BuildAndSave(script, ind =>
+				if (isRebuilding)
 				{
-					result = ind;
-				},
-				errors =>
+					throw;
+				}
+				isRebuilding = true;
+				try
 				{
-					SELRABEX.Common.Helpers.LogFileManager.AddError("FileNotFoundException BuildAndSave failed",null, "error");
-				});
+					BuildAndSave(script, ind =>
+					{
+						result = ind;
+					},
+					errors =>
+					{
+						SELRABEX.Common.Helpers.LogFileManager.AddError("FileNotFoundException BuildAndSave failed",null, "error");
+					});
+				}
+				finally
+				{
+					isRebuilding = false;
+				}
 			}
 			if (result == null)
 			{
@@ -975,5 +987,7 @@ namespace TA.Script
 			GetIndicatorByName = getIndicatorByName;
 		}
 		private static Regex rex = new Regex(@"MY\.[a-zA-Z]*\(");
+		[ThreadStatic]
+		private static bool isRebuilding;
 	}
 }

@@ -111,5 +111,17 @@ namespace DormeVio.Tests.TA
 			Assert.Null(assembly);
 			Assert.Contains(errors, e => e.ErrorNumber == "301");
 		}
+
+		[Fact]
+		public void ScriptThatThrowsWhenCreatedIsRefusedWithAnError()
+		{
+			var errors = new List<CompilerError>();
+			IScriptedCode code;
+			// The field initializer throws each time the compiled class is instantiated.
+			var assembly = Build("int[] Bars = new int[int.Parse(\"-1\")];\n" + Doubled, out code, errors);
+
+			Assert.Null(assembly);
+			Assert.NotEmpty(errors);
+		}
 	}
 }
