@@ -579,7 +579,7 @@ namespace TA.Script
         /// internal input kind by a plain cast.
         /// </summary>
         [Description("OHLC")]
-        OHLC = Inputs.Candle
+        OHLC = (int)Inputs.Candle
     }
 
     /// <summary>
