@@ -284,8 +284,8 @@ namespace TA.Script
             if(i >= 0)
             {
                 var key = DataPoint.SecondsFromDateTime(Times[i]);
-                if(DoublePoints.TryGetValue(name, out var points))
-                    points.TryGetValue(key, out value);
+                if(DoublePoints.TryGetValue(name, out var points) && !points.TryGetValue(key, out value))
+                    value = double.NaN;
             }
             return value;
         }

@@ -757,15 +757,15 @@ namespace TA.Script
         public bool IsUp(string stream, double count, double barsBackward = 0)
         {
             var values = GetInputByStream(stream);
-            // The as-cast gives null when the source is not a List<double>, such as the Values of
-            // a SortedList; that null is passed on to IsUpDown.
-            return values == null ? false : IsUpDown(values as List<double>, (int)count, 1, (int)barsBackward);
+            // When the source is not a List<double>, such as the Values of a SortedList, the
+            // values are copied into a new list before IsUpDown is called.
+            return values == null ? false : IsUpDown(values as List<double> ?? values.ToList(), (int)count, 1, (int)barsBackward);
         }
 
         public bool IsDown(string stream, double count, double barsBackward = 0)
         {
             var values = GetInputByStream(stream);
-            return values == null ? false : IsUpDown(values as List<double>, (int)count, -1, (int)barsBackward);
+            return values == null ? false : IsUpDown(values as List<double> ?? values.ToList(), (int)count, -1, (int)barsBackward);
         }
 
 
@@ -878,10 +878,10 @@ namespace TA.Script
             var time = currentInputStrategy.GetLongTime(name, index);
             SortedList<long, double> values;
             // A time of 0 or less, or an unknown stream, gives NaN; so does a time with no stored
-            // value, because TryGetValue then sets ret to 0 only when found and leaves it as it is
-            // otherwise.
+            // value, because ret is set back to NaN when TryGetValue finds nothing.
             if (time > 0 && DoublePoints.TryGetValue(name, out values))
-                values.TryGetValue(time, out ret);
+                if (!values.TryGetValue(time, out ret))
+                    ret = double.NaN;
             return ret;
         }
 
