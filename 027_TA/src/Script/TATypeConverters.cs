@@ -201,8 +201,8 @@ namespace TA.Script
         public bool LookForIndicator(List<AdsIndicatorDefinition> indicators)
         {
            
-            // Short-circuits: X2 is not consulted once X1 reports a match.
-            return X1.LookForIndicator(indicators) || X2.LookForIndicator(indicators);
+            // Both arguments are visited, with no short-circuit, so both see the list.
+            return X1.LookForIndicator(indicators) | X2.LookForIndicator(indicators);
         }
         #region IConditionable Members
         [Browsable(false)]
