@@ -127,7 +127,7 @@ namespace NetProtocol.Il.Managers
 			{
 				il.ToString(map.Items[i].Member, map.Items[i].Type);
 			}
-			il.Emit(OpCodes.Stind_Ref);
+			il.Emit(OpCodes.Stind_I);
 			il.Emit(OpCodes.Ldc_I4_1);
 			il.Emit(OpCodes.Ret);
 

@@ -94,14 +94,14 @@ namespace NetProtocol.Il.Managers
 			var method = GetDynamicMethod(typeof(ToString<T>));
 			var il = method.GetILGenerator();
 			method.InitLocals = false;
-			// Each field step below works on the address left on the stack. The final Stind_Ref
+			// Each field step below works on the address left on the stack. The final Stind_I
 			// stores it back through argument 2.
 			il.Emit(OpCodes.Ldarg_2);// [9]
 			il.Emit(OpCodes.Dup);// [10]
 			il.Emit(OpCodes.Ldind_I);
 			for (var i = 0; i < map.Items.Count; i++)
 				il.ToString(map.Items[i].Member, map.Items[i].Type);
-			il.Emit(OpCodes.Stind_Ref);
+			il.Emit(OpCodes.Stind_I);
 			il.Emit(OpCodes.Ldc_I4_1);
 			il.Emit(OpCodes.Ret);
 			return (ToString<T>)method.CreateDelegate(typeof(ToString<T>), Environment.OSVersion);
