@@ -269,10 +269,14 @@ namespace MTS
             InitPointsLastPrices(template.Points, template.LastPrices);
         }
 
+        /// <summary>
+        /// Both maps are copied: robots made from one template each fill their own from their
+        /// own bar thread.
+        /// </summary>
         protected virtual void InitPointsLastPrices(IDictionary<string, List<DataPoint>> points, IDictionary<int, double> lastPrices)
         {
-            Points = points ?? new Dictionary<string, List<DataPoint>>();
-            LastPrices = lastPrices ?? new Dictionary<int, double>();
+            Points = points == null ? new Dictionary<string, List<DataPoint>>() : new Dictionary<string, List<DataPoint>>(points);
+            LastPrices = lastPrices == null ? new Dictionary<int, double>() : new Dictionary<int, double>(lastPrices);
         }
 
         public void AddInput(AdsInput input)

@@ -333,6 +333,9 @@ namespace DormeVio.Tests.MTS
             var template = new Template(tester.Item) { WorkingMode = WorkingModes.Adviser, TradingSecurity = tester.TradingSecurity, LimitType = LimitsControl.ByQuantity, MaxLong = 2 };
             var runner = new global::GUI.MAT.TestRunner(null, null);
             var robots = Enumerable.Range(0, 2).Select(i => MTSManager.Instance.GetMTS(runner.ActivateMTS(template.Item, new global::GUI.MAT.Helper.TestRunnerActivateMtsParams(false, template, null)))).ToList();
+            // each keeps its own bars: with the template's, the two robots' bar threads changed one
+            // dictionary while a strategy read it, and that strategy stopped
+            Assert.NotSame(robots[0].Points, robots[1].Points);
             for (int i = 0; i < 3; i++)
                 global::Core.DataAggregation.DataAggregator.Instance.AddTrade(new AllTradeEntity { IdFI = IdFi + 2, TradeTime = DateTime.Now.AddMinutes(i), Price = 100 + i, Qty = 1, TradeNo = i + 11, BuySell = OrderDirection.Buy });
 
