@@ -100,42 +100,42 @@ namespace LordaRex
             // Client messages from the service are passed to UpdateMessages rather than added,
             // because sent messages are already shown locally under the same id. Messages from
             // other senders are appended.
-            var m = args.Content.Where(x => x.Sender.Type == "CLIENT");
-            var ma = messageConverter.Convert(m).ToArray();
-            MessageViewModel.UpdateMessages(ma);
+            var messages = args.Content.Where(x => x.Sender.Type == "CLIENT");
+            var items = messageConverter.Convert(messages).ToArray();
+            MessageViewModel.UpdateMessages(items);
 
-            m = args.Content.Where(x => x.Sender.Type != "CLIENT");
-            ma = messageConverter.Convert(m).ToArray();
-            MessageViewModel.AddMessages(ma);
+            messages = args.Content.Where(x => x.Sender.Type != "CLIENT");
+            items = messageConverter.Convert(messages).ToArray();
+            MessageViewModel.AddMessages(items);
         }
 
         private void MessageHistoryReceived(
             object sender,
             EventArgs<Message[]> args)
         {
-            // Drops messages already on screen and sorts the rest oldest first, so ma[0] is the
-            // earliest new message.
-            var ma =
+            // Drops messages already on screen and sorts the rest oldest first, so messages[0] is
+            // the earliest new message.
+            var messages =
                 (from x in args.Content
                  where !MessageViewModel.MessageExists(x.MessageId)
                  orderby x.Created
                  select x).ToArray();
-            if (ma.Length == 0)
+            if (messages.Length == 0)
             {
                 return;
             }
 
             // Read before adding, so this is the top message from before the batch arrived.
-            var lastMessage = MessageViewModel.GetFirstMessage();
-            var mam = messageConverter.Convert(ma).ToArray();
-            MessageViewModel.AddMessages(mam);
+            var firstMessage = MessageViewModel.GetFirstMessage();
+            var items = messageConverter.Convert(messages).ToArray();
+            MessageViewModel.AddMessages(items);
             // If the batch reaches back to or before that message, it was older history loaded
             // above it, and the view stays on the message the user was reading. Otherwise the view
             // moves to the first unread message.
-            if (lastMessage != null
-                && ma[0].Created <= lastMessage.Date)
+            if (firstMessage != null
+                && messages[0].Created <= firstMessage.Date)
             {
-                MessageViewModel.NavigateToMessage(lastMessage);
+                MessageViewModel.NavigateToMessage(firstMessage);
             }
             else
             {
@@ -147,8 +147,8 @@ namespace LordaRex
             object sender,
             EventArgs<Message[]> args)
         {
-            var ma = messageConverter.Convert(args.Content).ToArray();
-            MessageViewModel.AddMessages(ma);
+            var items = messageConverter.Convert(args.Content).ToArray();
+            MessageViewModel.AddMessages(items);
             MessageViewModel.NavigateToUnreadMessage();
 
         }
