@@ -574,7 +574,7 @@ namespace WpfControls.ViewModels
                     Quantity = quantity,
                     IdFi = idFi,
                     IdQuantityType = QuantityType.Qty,
-                    Flags = (BrokerRecommendationFlags)(sbyte)(_recommendationFlag + 1),
+                    Flags = (BrokerRecommendationFlags)(_recommendationFlag + 1),
                     IdLifeTime = LifeTime.OneDay,
                     IdOrderType = SelectedOrderType,
                 };

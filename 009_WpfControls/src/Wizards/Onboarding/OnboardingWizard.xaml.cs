@@ -63,7 +63,7 @@ public partial class OnboardingWizard : UserControl
         {
             _currentPageNumber = value;
             SetupButtons();
-            (PageContent as ContentControl).Content = _pages[_currentPageNumber];
+            PageContent.Content = _pages[_currentPageNumber];
             _progressControl.CurrentIndex = value;
             // The last page has no Next button, so the progress row sits lower, with a 24 bottom
             // margin instead of 28 top and 32 bottom.
