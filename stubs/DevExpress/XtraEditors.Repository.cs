@@ -140,7 +140,7 @@ namespace DevExpress.XtraEditors.Controls
         public ImageComboBoxItem() { }
         public ImageComboBoxItem(object value) { Value = value; Description = Convert.ToString(value); }
         public ImageComboBoxItem(string description, object value, int imageIndex) { Description = description; Value = value; ImageIndex = imageIndex; }
-        public ImageComboBoxItem(string description, int imageIndex) : this(description, (object)description, imageIndex) { }
+        public ImageComboBoxItem(string description, int imageIndex) : this(description, description, imageIndex) { }
         public string Description { get; set; }
         public int ImageIndex { get; set; } = -1;
         public override string ToString() { return Description ?? Convert.ToString(Value); }

@@ -716,7 +716,7 @@ namespace DevExpress.XtraEditors
         protected Control PopupForm { get { return null; } }
         public virtual object EditValue
         {
-            get { return SelectedItem ?? (object)Text; }
+            get { return SelectedItem ?? Text; }
             set
             {
                 int i = value == null ? -1 : Items.IndexOf(value);

@@ -409,7 +409,7 @@ namespace FrontEnd
                 position.Operation = money.Operation = Operation.Updated;
                 Emit(EntityType.PositionTablePart, 0, position, money);
                 Emit(EntityType.RemotePortfolioTablePart, 0, Operate(OperationType.TRD, instrument.IdObject, order.BuySell, qty, touch, order.NumEDocument));
-                Emit(EntityType.AllTradeEntity, instrument.IdFi, Trade(instrument, touch, (long)lots, order.BuySell));
+                Emit(EntityType.AllTradeEntity, instrument.IdFi, Trade(instrument, touch, lots, order.BuySell));
                 filled = true;
             }
             if (filled)
