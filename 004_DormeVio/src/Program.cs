@@ -35,8 +35,7 @@ namespace DormeVio
         [STAThread]
         private static void Main()
         {
-            var currentThread = Thread.CurrentThread;
-            currentThread.Name = "Main Thread";
+            Thread.CurrentThread.Name = "Main Thread";
 
             Application.EnableVisualStyles();
             Application.SetCompatibleTextRenderingDefault(false);
@@ -86,10 +85,9 @@ namespace DormeVio
                     "Failed to set CurrentThread.CurrentCulture to " + AppConfig.Appearance.CurentCulture, ex);
             }
 
-            var currentDomain = AppDomain.CurrentDomain;
             // Handlers are attached before services are built, so errors during container setup
             // are logged too.
-            currentDomain.UnhandledException += UnhandledException;
+            AppDomain.CurrentDomain.UnhandledException += UnhandledException;
 
             Application.ThreadException += ThreadException;
 
