@@ -109,12 +109,12 @@ namespace DormeVio
         private static bool IsApplicationAlreadyRunning()
         {
             // check for an already instance of trading terminal that is being run
-            bool isApplicationAlreadyRunning;
+            bool createdNew;
             // Kept in a static field so the mutex is held for the whole process; a collected local
             // could release it and let a second copy start. The out value is true only when this
             // call created the mutex, so the result is inverted.
-            ApplicationMutex = new Mutex(true, "ElteRex 4.0", out isApplicationAlreadyRunning);
-            return !isApplicationAlreadyRunning;
+            ApplicationMutex = new Mutex(true, "ElteRex 4.0", out createdNew);
+            return !createdNew;
         }
 
         private static void SendDefaultMetrica()
