@@ -44,13 +44,13 @@ namespace WpfControls.Wizards
 			progress.HorizontalAlignment = HorizontalAlignment.Left;
 			progress.VerticalAlignment = VerticalAlignment.Center;
 			progress.Margin = new Thickness(32, 0, 0, 0);
-			var currentIndextBinding = new Binding("CurrentPageNumber");
-			currentIndextBinding.Source = model;
+			var currentIndexBinding = new Binding("CurrentPageNumber");
+			currentIndexBinding.Source = model;
 			// The binding is two-way, so a change to CurrentIndex on the progress control also
 			// moves the model's page.
-			currentIndextBinding.Mode = BindingMode.TwoWay;
-			currentIndextBinding.UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged;
-			progress.SetBinding(WizardProgressControl.CurrentIndexProperty, currentIndextBinding);
+			currentIndexBinding.Mode = BindingMode.TwoWay;
+			currentIndexBinding.UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged;
+			progress.SetBinding(WizardProgressControl.CurrentIndexProperty, currentIndexBinding);
 
 			// The control goes in the same grid row as the close button, aligned left with a
 			// margin so the two do not overlap.
