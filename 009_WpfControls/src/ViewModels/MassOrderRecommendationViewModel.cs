@@ -561,7 +561,7 @@ namespace WpfControls.ViewModels
                 }
 
                 var idFi = DataStorageShared.GetIdFI(SelectedIssuer, SelectedMarket);
-                var point = new BrokerRecommendationEntity
+                var recommendation = new BrokerRecommendationEntity
                 {
                     IdChatGroup = groupId,
                     IdClientStrategy = chatGroup?.IdClientStrategy ?? 0,
@@ -581,7 +581,7 @@ namespace WpfControls.ViewModels
 
                 // Recommendations go out one group at a time. If a send fails, the exception
                 // leaves the groups already sent in place and the window stays open.
-                if (!ConnectionManager.Instance.SendPacket(point))
+                if (!ConnectionManager.Instance.SendPacket(recommendation))
                 {
                     throw new Exception($"Невозможно отправить запрос на сервер, так как нет связи с сервером.");
                 }
