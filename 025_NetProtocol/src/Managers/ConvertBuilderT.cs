@@ -129,21 +129,21 @@ namespace NetProtocol.Managers
             var exceptions = new List<KeyValuePair<Type, Exception>>();
             var mappings = _pm.GetMappings(types, (t, e) => { exceptions.Add(new KeyValuePair<Type, Exception>(t, e)); });
 
-            var num = 0;
+            var caseIndex = 0;
             var cases = new SwitchCase[mappings.Count + exceptions.Count];
 
             // Types whose mapping failed get a case that throws the stored exception, so the
             // failure surfaces when such a type is used and not while the routine is built.
             foreach (var pair in exceptions)
             {
-                cases[num++] = Expression.SwitchCase(
+                cases[caseIndex++] = Expression.SwitchCase(
                         Expression.Throw(Expression.Constant(pair.Value)),
                         BaseConstants.Constant(pair.Key.GetHashCode()));
             }
 
             var max = mappings.Select(o => o.Value.MapMembers.Count).DefaultIfEmpty().Max();
 
-            var num3 = -1;
+            var logScripts = -1;
             var caseExps = new List<Expression>(max);
             foreach (var mapping in mappings)
             {
@@ -226,11 +226,11 @@ namespace NetProtocol.Managers
                     caseBody = Expression.Return(exit);
                 }
 
-                cases[num++] = Expression.SwitchCase(caseBody, BaseConstants.Constant(mapping.Key.GetHashCode()));
+                cases[caseIndex++] = Expression.SwitchCase(caseBody, BaseConstants.Constant(mapping.Key.GetHashCode()));
 
-                if (mapping.Value.LogScripts > num3)
+                if (mapping.Value.LogScripts > logScripts)
                 {
-                    num3 = mapping.Value.LogScripts;
+                    logScripts = mapping.Value.LogScripts;
                 }
             }
 
@@ -243,7 +243,7 @@ namespace NetProtocol.Managers
             pm.Tap(Expression.Label(exit));
             var lambda = Expression.Lambda<Fill<T>>(pm.GetBlock(), true, pm.Entity, pm.Type);
 
-            BaseBuilder.Instance.LogScript(num3, _section + @"Scripts\FillRandom", lambda);
+            BaseBuilder.Instance.LogScript(logScripts, _section + @"Scripts\FillRandom", lambda);
 
             return SetFunc(setFunc, lambda);
         }
@@ -264,17 +264,17 @@ namespace NetProtocol.Managers
             var exceptions = new List<KeyValuePair<Type, Exception>>();
             var mappings = _pm.GetMappings(types, (t, e) => { exceptions.Add(new KeyValuePair<Type, Exception>(t, e)); });
 
-            var num = 0;
+            var caseIndex = 0;
             var cases = new SwitchCase[mappings.Count + exceptions.Count];
 
             foreach (var pair in exceptions)
             {
-                cases[num++] = Expression.SwitchCase(
+                cases[caseIndex++] = Expression.SwitchCase(
                         Expression.Throw(Expression.Constant(pair.Value)),
                         BaseConstants.Constant(pair.Key.GetHashCode()));
             }
 
-            var num3 = -1;
+            var logScripts = -1;
             var max = mappings.Select(o => o.Value.MapMembers.Count).DefaultIfEmpty().Max();
             var caseExps = new List<Expression>(max);
             foreach (var mapping in mappings)
@@ -342,12 +342,12 @@ namespace NetProtocol.Managers
                 }
                 _pm.ProcessMap(mapping.Value, mapping.Value.MapMembers, caseExps, pm, pm.GetMember, o => o.Copy<T>);
                 caseExps.Add(Expression.Return(exit));
-                cases[num++] = Expression.SwitchCase(Expression.Block(variables, caseExps), BaseConstants.Constant(mapping.Key.GetHashCode()));
+                cases[caseIndex++] = Expression.SwitchCase(Expression.Block(variables, caseExps), BaseConstants.Constant(mapping.Key.GetHashCode()));
                 caseExps.Clear();
 
-                if (mapping.Value.LogScripts > num3)
+                if (mapping.Value.LogScripts > logScripts)
                 {
-                    num3 = mapping.Value.LogScripts;
+                    logScripts = mapping.Value.LogScripts;
                 }
             }
 
@@ -363,7 +363,7 @@ namespace NetProtocol.Managers
 
             var lambda = Expression.Lambda<Copy<T>>(pm.GetBlock(), true, entityLeft, entityRight, pm.Type);
 
-            BaseBuilder.Instance.LogScript(num3, _section + @"Scripts\Copy", lambda);
+            BaseBuilder.Instance.LogScript(logScripts, _section + @"Scripts\Copy", lambda);
             return SetFunc(setFunc, lambda);
         }
 
@@ -382,17 +382,17 @@ namespace NetProtocol.Managers
             var exceptions = new List<KeyValuePair<Type, Exception>>();
             var mappings = _pm.GetMappings(types, (t, e) => { exceptions.Add(new KeyValuePair<Type, Exception>(t, e)); });
 
-            var num = 0;
+            var caseIndex = 0;
             var cases = new SwitchCase[mappings.Count + exceptions.Count];
 
             foreach (var pair in exceptions)
             {
-                cases[num++] = Expression.SwitchCase(
+                cases[caseIndex++] = Expression.SwitchCase(
                         Expression.Throw(Expression.Constant(pair.Value)),
                         BaseConstants.Constant(pair.Key.GetHashCode()));
             }
 
-            var num3 = -1;
+            var logScripts = -1;
             var max = mappings.Select(o => o.Value.MapMembers.Count).DefaultIfEmpty().Max();
             var caseExps = new List<Expression>(max);
             foreach (var mapping in mappings)
@@ -421,11 +421,11 @@ namespace NetProtocol.Managers
                 {
                     caseBody = Expression.Return(exit, BaseConstants.ConstantTrue);
                 }
-                cases[num++] = Expression.SwitchCase(caseBody, BaseConstants.Constant(mapping.Key.GetHashCode()));
+                cases[caseIndex++] = Expression.SwitchCase(caseBody, BaseConstants.Constant(mapping.Key.GetHashCode()));
 
-                if (mapping.Value.LogScripts > num3)
+                if (mapping.Value.LogScripts > logScripts)
                 {
-                    num3 = mapping.Value.LogScripts;
+                    logScripts = mapping.Value.LogScripts;
                 }
             }
 
@@ -442,7 +442,7 @@ namespace NetProtocol.Managers
 
             var lambda = Expression.Lambda<Equals<T>>(pm.GetBlock(), true, entityLeft, entityRight, pm.Type);
 
-            BaseBuilder.Instance.LogScript(num3, _section + @"Scripts\Equals", lambda);
+            BaseBuilder.Instance.LogScript(logScripts, _section + @"Scripts\Equals", lambda);
             return SetFunc(setFunc, lambda);
         }
 
@@ -519,19 +519,19 @@ namespace NetProtocol.Managers
                 pm.Tap(pm.LabelTop);
             }
 
-            var num = 0;
+            var caseIndex = 0;
             var cases = new SwitchCase[mappings.Count + exceptions.Count];
 
             foreach (var pair in exceptions)
             {
-                cases[num++] = Expression.SwitchCase(
+                cases[caseIndex++] = Expression.SwitchCase(
                         Expression.Return(exit, BaseConstants.ConstantZero),
                         BaseConstants.Constant(pair.Key.GetHashCode()));
             }
 
-            var num3 = -1;
-            var max2 = mappings.Select(o => o.Value.MapMembers.Count).DefaultIfEmpty().Max();
-            var caseExps = new List<Expression>(max2);
+            var logScripts = -1;
+            var maxMembers = mappings.Select(o => o.Value.MapMembers.Count).DefaultIfEmpty().Max();
+            var caseExps = new List<Expression>(maxMembers);
             foreach (var mapping in mappings)
             {
                 pm.Position = 4;
@@ -611,11 +611,11 @@ namespace NetProtocol.Managers
                         );
                     }
                 }
-                cases[num++] = Expression.SwitchCase(caseBody, BaseConstants.Constant(mapping.Key.GetHashCode()));
+                cases[caseIndex++] = Expression.SwitchCase(caseBody, BaseConstants.Constant(mapping.Key.GetHashCode()));
 
-                if (mapping.Value.LogScripts > num3)
+                if (mapping.Value.LogScripts > logScripts)
                 {
-                    num3 = mapping.Value.LogScripts;
+                    logScripts = mapping.Value.LogScripts;
                 }
             }
 
@@ -634,7 +634,7 @@ namespace NetProtocol.Managers
 
             var lambda = Expression.Lambda<SizeOf<T>>(pm.GetBlock(), true, pm.Entity, pm.Type);
 
-            BaseBuilder.Instance.LogScript(num3, _section + @"Scripts\SizeOf", lambda);
+            BaseBuilder.Instance.LogScript(logScripts, _section + @"Scripts\SizeOf", lambda);
 
             return SetFunc(setFunc, lambda);
         }
@@ -666,19 +666,19 @@ namespace NetProtocol.Managers
             // so Shift - Start is the number of bytes beyond the static Position count.
             pm.Tap(Assign(pm.Shift, pm.Start));
 
-            var num = 0;
+            var caseIndex = 0;
             var cases = new SwitchCase[mappings.Count + exceptions.Count];
 
             foreach (var pair in exceptions)
             {
-                cases[num++] = Expression.SwitchCase(
+                cases[caseIndex++] = Expression.SwitchCase(
                         Expression.Return(exit),
                         BaseConstants.Constant(pair.Key.GetHashCode()));
             }
 
-            var num3 = -1;
-            var max2 = mappings.Select(o => o.Value.MapMembers.Count).DefaultIfEmpty().Max();
-            var caseExps = new List<Expression>(max2);
+            var logScripts = -1;
+            var maxMembers = mappings.Select(o => o.Value.MapMembers.Count).DefaultIfEmpty().Max();
+            var caseExps = new List<Expression>(maxMembers);
             foreach (var mapping in mappings)
             {
                 var logData = mapping.Value.LogData;
@@ -807,12 +807,12 @@ namespace NetProtocol.Managers
                     Expression.Goto(pm.LabelBottom.Target)) : Expression.Return(exit));
 
                 var caseBody = Expression.Block(variables, caseExps);
-                cases[num++] = Expression.SwitchCase(caseBody, BaseConstants.Constant(mapping.Key.GetHashCode()));
+                cases[caseIndex++] = Expression.SwitchCase(caseBody, BaseConstants.Constant(mapping.Key.GetHashCode()));
                 caseExps.Clear();
 
-                if (mapping.Value.LogScripts > num3)
+                if (mapping.Value.LogScripts > logScripts)
                 {
-                    num3 = mapping.Value.LogScripts;
+                    logScripts = mapping.Value.LogScripts;
                 }
             }
 
@@ -830,7 +830,7 @@ namespace NetProtocol.Managers
             pm.Tap(Expression.Label(exit));
             var lambda = Expression.Lambda<Write<T>>(pm.GetBlock(), true, pm.Entity, pm.Bytes, pm.Start, pm.Type);
 
-            BaseBuilder.Instance.LogScript(num3, _section + @"Scripts\Write", lambda);
+            BaseBuilder.Instance.LogScript(logScripts, _section + @"Scripts\Write", lambda);
 
             return SetFunc(setFunc, lambda);
         }
@@ -949,22 +949,22 @@ namespace NetProtocol.Managers
             }
 
             pm.Position = 2;
-            var num = 0;
+            var caseIndex = 0;
             var cases = new SwitchCase[mappings.Count + exceptions.Count];
 
             foreach (var pair in exceptions)
             {
-                cases[num++] = Expression.SwitchCase(
+                cases[caseIndex++] = Expression.SwitchCase(
                         Expression.Throw(Expression.Constant(pair.Value)),
                         BaseConstants.Constant(pair.Key.GetHashCode()));
             }
 
             // The message code is read from offset 2, directly after the two length bytes.
             var varCode = pm.GetValue<int>(2);
-            var max2 = mappings.Select(o => o.Value.MapMembers.Count).DefaultIfEmpty().Max();
-            var caseExps = new List<Expression>(max2);
+            var maxMembers = mappings.Select(o => o.Value.MapMembers.Count).DefaultIfEmpty().Max();
+            var caseExps = new List<Expression>(maxMembers);
             var caseExps2 = new List<Expression>();
-            var num3 = -1;
+            var logScripts = -1;
             foreach (var mapping in mappings)
             {
                 var logPackets = mapping.Value.LogPackets;
@@ -1213,15 +1213,15 @@ namespace NetProtocol.Managers
                     caseExps.Add(ret);
                 }
                 // The case value is the message code, matching varCode.
-                cases[num++] = Expression.SwitchCase(Expression.Block(variables, caseExps), Expression.Constant((int)mapping.Value.Code));
+                cases[caseIndex++] = Expression.SwitchCase(Expression.Block(variables, caseExps), Expression.Constant((int)mapping.Value.Code));
 
                 pm.Il.Emit(OpCodes.Ldloc, 1);
                 pm.Il.Emit(OpCodes.Ret);
                 caseExps.Clear();
 
-                if (mapping.Value.LogScripts > num3)
+                if (mapping.Value.LogScripts > logScripts)
                 {
-                    num3 = mapping.Value.LogScripts;
+                    logScripts = mapping.Value.LogScripts;
                 }
             }
 
@@ -1252,7 +1252,7 @@ namespace NetProtocol.Managers
 
             var lambda = Expression.Lambda<Read<T>>(pm.GetBlock(pm.CurrentEntity(), pm.CurrentType()), true, pm.Bytes, pm.Start);
 
-            BaseBuilder.Instance.LogScript(num3, _section + @"Scripts\Read", lambda);
+            BaseBuilder.Instance.LogScript(logScripts, _section + @"Scripts\Read", lambda);
 
             return SetFunc(setFunc, lambda);
         }
@@ -1281,7 +1281,7 @@ namespace NetProtocol.Managers
             pm.Tap(IfNull(pm.Entity, Block(caseExps)));
             pm.Tap(IfNull(pm.Type, Assign(pm.Type, GetType(pm.Entity))));
 
-            var num = 0;
+            var caseIndex = 0;
             var cases = new SwitchCase[mappings.Count];
             foreach (var mapping in mappings)
             {
@@ -1341,7 +1341,7 @@ namespace NetProtocol.Managers
                     Expression.LessThan(pm.TextWriterStreamPosition, Convert<long>(BaseConstants.Constant(20)))),
                     Block(moveExps)));
 
-                cases[num++] = Expression.SwitchCase(Expression.Block(variables, caseExps), BaseConstants.Constant(mapping.Key.GetHashCode()));
+                cases[caseIndex++] = Expression.SwitchCase(Expression.Block(variables, caseExps), BaseConstants.Constant(mapping.Key.GetHashCode()));
 
                 if (mapping.Value.LogScripts > logScripts)
                 {
@@ -1423,7 +1423,7 @@ namespace NetProtocol.Managers
             pm.Tap(IfNull(pm.Entity, Block(caseExps)));
             pm.Tap(IfNull(pm.Type, Assign(pm.Type, GetType(pm.Entity))));
 
-            var num = 0;
+            var caseIndex = 0;
             var cases = new SwitchCase[mappings.Count];
 
             var logScripts = -1;
@@ -1474,7 +1474,7 @@ namespace NetProtocol.Managers
                     caseExps.Add(Expression.Return(exit));
                 }
 
-                cases[num++] = Expression.SwitchCase(Expression.Block(variables, caseExps), BaseConstants.Constant(mapping.Key.GetHashCode()));
+                cases[caseIndex++] = Expression.SwitchCase(Expression.Block(variables, caseExps), BaseConstants.Constant(mapping.Key.GetHashCode()));
                 if (mapping.Value.LogScripts > logScripts)
                 {
                     logScripts = mapping.Value.LogScripts;
