@@ -252,9 +252,9 @@ namespace NetProtocol.Managers
             }
             _info(socket, "{0} SocketError:{1}.", error, args.SocketError);
 
-            var error1 = OnError;
-            if (error1 != null)
-                error1(socket.Handle.ToInt32(), args.SocketError, text => _info(socket, text));
+            var onError = OnError;
+            if (onError != null)
+                onError(socket.Handle.ToInt32(), args.SocketError, text => _info(socket, text));
 
             socket.Close();
             args.Dispose();
@@ -267,9 +267,9 @@ namespace NetProtocol.Managers
             _sockets.TryRemove(socket.Handle.ToInt32(), out kv);
             _info(socket, "{0}.", error);
 
-            var error1 = OnError;
-            if (error1 != null)
-                error1(socket.Handle.ToInt32(), SocketError.Fault, text => _info(socket, text));
+            var onError = OnError;
+            if (onError != null)
+                onError(socket.Handle.ToInt32(), SocketError.Fault, text => _info(socket, text));
 
             if (kv.Value != null)
                 kv.Value.Dispose();
@@ -370,9 +370,9 @@ namespace NetProtocol.Managers
 
                 _info(socket, "Accept: Completed {0}[{1}:{2}].", clientSocket.Handle, ((IPEndPoint)clientSocket.RemoteEndPoint).Address, ((IPEndPoint) clientSocket.RemoteEndPoint).Port);
 
-                var accept1 = OnAccept;
-                if (accept1 != null)
-                    accept1(clientSocket.LocalEndPoint.ToString(), clientSocket.RemoteEndPoint.ToString(), clientSocket.Handle.ToInt32(), 
+                var onAccept = OnAccept;
+                if (onAccept != null)
+                    onAccept(clientSocket.LocalEndPoint.ToString(), clientSocket.RemoteEndPoint.ToString(), clientSocket.Handle.ToInt32(), 
                         text => _info(clientSocket, text),
                         packet => Send(clientSocket, packet));
                 args.AcceptSocket = null;
@@ -625,7 +625,7 @@ namespace NetProtocol.Managers
                 {
                         try
                         {
-                            var stopwatch1 = Stopwatch.StartNew();
+                            var parseStopwatch = Stopwatch.StartNew();
                             receive(args.AcceptSocket.Handle.ToInt32(), buffer, text => _info(args.AcceptSocket, text),
                                 packet => Send(args.AcceptSocket, packet));
                             var entity = -1;
@@ -635,7 +635,7 @@ namespace NetProtocol.Managers
                             }
 
                             _info(args.AcceptSocket,"Data parsed: '{0}' SocketTime: '{1}'  ParseTime: '{2}' FirstEntity: '{3}'.", buffer.Length,
-                                socketTime, stopwatch1.Elapsed.TotalMilliseconds, entity);
+                                socketTime, parseStopwatch.Elapsed.TotalMilliseconds, entity);
                         }
                         catch (Exception ex)
                         {
@@ -922,23 +922,23 @@ namespace NetProtocol.Managers
                 type = null;
             }
 
-            const int mb30 = 65535;
+            const int maxPacketSize = 65535;
             var size = HeaderSize;
             var list = new List<KeyValuePair<T, int>>();
 
             foreach (var entity in entities)
             {
                 var packetSize = _sizeOf(entity, type);
-                if (size + packetSize > mb30)
+                if (size + packetSize > maxPacketSize)
                 {
                     foreach (var client in GetActiveSockets(handle))
                     {
                         ProcessEntities(client.Key, client.Value, list.Count, size, buffer =>
                         {
                             var offset = HeaderSize;
-                            foreach (var entity1 in list)
+                            foreach (var pair in list)
                             {
-                                _write(entity1.Key, buffer, ref offset, type);
+                                _write(pair.Key, buffer, ref offset, type);
                             }
                         });
                     }
@@ -946,7 +946,7 @@ namespace NetProtocol.Managers
                     size = HeaderSize;
                 }
 
-                if (packetSize > mb30)
+                if (packetSize > maxPacketSize)
                 {
                     foreach (var client in GetActiveSockets(handle))
                     {
@@ -968,9 +968,9 @@ namespace NetProtocol.Managers
                 ProcessEntities(client.Key, client.Value, list.Count, size, buffer =>
                 {
                     var offset = HeaderSize;
-                    foreach (var entity1 in list)
+                    foreach (var pair in list)
                     {
-                        _write(entity1.Key, buffer, ref offset, type);
+                        _write(pair.Key, buffer, ref offset, type);
                     }
                 });
             }
