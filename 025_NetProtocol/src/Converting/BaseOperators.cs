@@ -92,15 +92,15 @@ namespace NetProtocol.Converting
             var expression = ConfigurationManager.AppSettings["NetProtocol.Assemblies"];
             if (string.IsNullOrEmpty(expression))
                 return;
-            var splitr1 = expression.Trim().Split(new[] { '{', '}', '(', ')', '[', ']', '<', '>' }, StringSplitOptions.RemoveEmptyEntries);
+            var tokens = expression.Trim().Split(new[] { '{', '}', '(', ')', '[', ']', '<', '>' }, StringSplitOptions.RemoveEmptyEntries);
             // Tokens are taken two at a time as name and namespace list, so an odd last token is
             // ignored. An empty bracket pair is dropped by RemoveEmptyEntries and shifts every
             // later pair.
-            for (int index1 = 0; index1 < splitr1.Length/2; index1++)
+            for (int i = 0; i < tokens.Length/2; i++)
             {
-                var name = splitr1[index1 * 2].Trim();
-                var splitr2 = splitr1[index1 * 2 + 1].Trim().Split(new[] { ',', ':', ';', '|', '/', '\\', '*', '\'', '?', '!' }, StringSplitOptions.RemoveEmptyEntries);
-                foreach (var namespaceName in splitr2)
+                var name = tokens[i * 2].Trim();
+                var namespaceNames = tokens[i * 2 + 1].Trim().Split(new[] { ',', ':', ';', '|', '/', '\\', '*', '\'', '?', '!' }, StringSplitOptions.RemoveEmptyEntries);
+                foreach (var namespaceName in namespaceNames)
                 {
                     List<string> namespaces;
                     // A name already in the table gets the new namespaces appended. A duplicate

@@ -154,8 +154,8 @@ namespace NetProtocol.Entities
 					Expression index = Expression.Constant(maskNumber * 4 + maskByteNumber + position);
 					if (shift != null)
 						index = Expression.Add(shift, index);
-					Expression exp2 = Expression.Convert(Expression.ArrayAccess(mask, index), typeof(int));
-					exp = exp == null ? exp2 : Expression.Add(exp2, Expression.Multiply(exp, me));
+					Expression byteValue = Expression.Convert(Expression.ArrayAccess(mask, index), typeof(int));
+					exp = exp == null ? byteValue : Expression.Add(byteValue, Expression.Multiply(exp, me));
 				}
 				if (exp != null)
 					expressions.Add(Expression.Assign(Masks[maskNumber], exp));
@@ -216,35 +216,35 @@ namespace NetProtocol.Entities
 		/// </summary>
 		public Expression GetCondition(int bitNumber, int value = 0, string name = null)
 		{
-			int v1;
-			Expression mask1;
+			int bitValue;
+			Expression bitConstant;
 			Expression mask;
 			if (Members.Count == 0 || name == null)
 			{
-				// name as index bit number
-				v1 = 1 << bitNumber; // 1
-				mask1 = Expression.Constant((1 << bitNumber));
-				mask = Expression.And(mask1, Masks[bitNumber/32]);
+				// name as index bitValue number
+				bitValue = 1 << bitNumber; // 1
+				bitConstant = Expression.Constant((1 << bitNumber));
+				mask = Expression.And(bitConstant, Masks[bitNumber/32]);
 			}
 			else
 			{
 				if (!Members.ContainsKey(name) || Entity == null)
 					return ConstantFalse;
 				bitNumber = Members[name];
-				v1 = 1 << bitNumber; // 1
-				mask1 = Expression.Constant((1 << bitNumber));
+				bitValue = 1 << bitNumber; // 1
+				bitConstant = Expression.Constant((1 << bitNumber));
 				var maskParameter = Masks[bitNumber / 32];
-				mask = Expression.And(mask1, maskParameter);
+				mask = Expression.And(bitConstant, maskParameter);
 			}
 			if (value == 0)
-				return Expression.Equal(mask, mask1);
-			if (v1 == value)
+				return Expression.Equal(mask, bitConstant);
+			if (bitValue == value)
 				return mask;
-			// For bit 31, v1 is int.MinValue, so it always divides. That keeps the sign from
+			// For bit 31, bitValue is int.MinValue, so it always divides. That keeps the sign from
 			// breaking the comparison.
-			if (value < v1 || v1 == int.MinValue)
-				return Expression.Divide(mask, Expression.Constant(v1 / value));
-			return Expression.Multiply(mask, Expression.Constant(value / v1));
+			if (value < bitValue || bitValue == int.MinValue)
+				return Expression.Divide(mask, Expression.Constant(bitValue / value));
+			return Expression.Multiply(mask, Expression.Constant(value / bitValue));
 		}
 	}
 }

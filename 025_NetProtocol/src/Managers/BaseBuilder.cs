@@ -74,14 +74,14 @@ namespace NetProtocol.Managers
 			// For "{A}(X;Y){B}" three tokens give one pair, so B is dropped.
 			for (var i = 0; i < ss.Length / 2; i++)
 				{
-				var as1 = ss[i * 2].Trim();
+				var assemblyName = ss[i * 2].Trim();
 				var nss = ss[i * 2 + 1].Trim().Split(spliter, StringSplitOptions.RemoveEmptyEntries);
 				foreach (var ns in nss)
 					{
 					List<string> strings;
-					if (!AssembliesAndNamespaces.TryGetValue(as1, out strings))
+					if (!AssembliesAndNamespaces.TryGetValue(assemblyName, out strings))
 						{
-						AssembliesAndNamespaces.Add(as1, new List<string> {ns});
+						AssembliesAndNamespaces.Add(assemblyName, new List<string> {ns});
 						continue;
 						}
 					// Duplicate namespaces for the same assembly are skipped, so each is searched

@@ -97,13 +97,13 @@ namespace NetProtocol.Managers
                 return _version;
             }
             var xmlDocument = GetXmlDocument(fileName);
-            var tmp = xmlDocument.SelectSingleNode("./specification/@version");
-            if (tmp == null || string.IsNullOrEmpty(tmp.Value))
+            var versionAttribute = xmlDocument.SelectSingleNode("./specification/@version");
+            if (versionAttribute == null || string.IsNullOrEmpty(versionAttribute.Value))
             {
                 return null;
             }
             Version result;
-            if (!Version.TryParse(tmp.Value, out result))
+            if (!Version.TryParse(versionAttribute.Value, out result))
             {
                 return null;
             }
@@ -118,13 +118,13 @@ namespace NetProtocol.Managers
                 return _maxVersion;
             }
             var xmlDocument = GetXmlDocument(fileName);
-            var tmp = xmlDocument.SelectSingleNode("./specification/@maxversion");
-            if (tmp == null || string.IsNullOrEmpty(tmp.Value))
+            var maxVersionAttribute = xmlDocument.SelectSingleNode("./specification/@maxversion");
+            if (maxVersionAttribute == null || string.IsNullOrEmpty(maxVersionAttribute.Value))
             {
                 return null;
             }
             Version result;
-            if (!Version.TryParse(tmp.Value, out result))
+            if (!Version.TryParse(maxVersionAttribute.Value, out result))
             {
                 return null;
             }
