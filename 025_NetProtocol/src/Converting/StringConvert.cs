@@ -421,11 +421,11 @@ namespace NetProtocol.Converting
                         }
                         else
                         {
-                            var value3 = ((*bufferShield - 226) << 6);
+                            var leadBits = ((*bufferShield - 226) << 6);
                             bufferShield++;
-                            var value2 = ((*bufferShield + value3) << 6) - 128;
+                            var highBits = ((*bufferShield + leadBits) << 6) - 128;
                             bufferShield++;
-                            *charsShield = (char)(*bufferShield + value2);
+                            *charsShield = (char)(*bufferShield + highBits);
                         }
 
                         bufferShield++;
