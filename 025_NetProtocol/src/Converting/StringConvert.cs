@@ -326,7 +326,7 @@ namespace NetProtocol.Converting
                     charShield++;
                 }
 
-                var length = (long) (bytesShield - buffer);
+                var length = bytesShield - buffer;
                 if (length > maxSize)
                 {
                     length = maxSize;

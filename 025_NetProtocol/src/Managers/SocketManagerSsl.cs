@@ -513,8 +513,8 @@ namespace NetProtocol.Managers
             byte[] inOptionValues = new byte[sizeof(uint) * 3];
 
             BitConverter.GetBytes((uint)1).CopyTo(inOptionValues, 0 * sizeof(uint));
-            BitConverter.GetBytes((uint)keepaliveTime).CopyTo(inOptionValues, 1 * sizeof(uint));
-            BitConverter.GetBytes((uint)keepaliveInterval).CopyTo(inOptionValues, 2 * sizeof(uint));
+            BitConverter.GetBytes(keepaliveTime).CopyTo(inOptionValues, 1 * sizeof(uint));
+            BitConverter.GetBytes(keepaliveInterval).CopyTo(inOptionValues, 2 * sizeof(uint));
 
             socket.IOControl(IOControlCode.KeepAliveValues, inOptionValues, null);
         }
@@ -1193,7 +1193,7 @@ namespace NetProtocol.Managers
             }
             while (true);
 
-            _receiveStat.Add(crq, countPacket, countSize, (int)receiveTime, (int)parseTime, (int)countEntity);
+            _receiveStat.Add(crq, countPacket, countSize, (int)receiveTime, (int)parseTime, countEntity);
         }
 
         private class StateObject
