@@ -382,7 +382,7 @@ namespace NetProtocol.Managers
             }
             if (OnReceiveEntity != null)
             {
-                senderArgs.SetBuffer(new byte[65535], 0, 65535);
+                senderArgs.SetBuffer(new byte[ushort.MaxValue], 0, ushort.MaxValue);
                 senderArgs.Completed += ReceiveEntity;
                 senderArgs.UserToken = new ReceiveEntityToken(socket.Handle.ToInt32());
             }
@@ -605,7 +605,7 @@ namespace NetProtocol.Managers
 
             foreach (var socket in GetActiveSockets(handle))
             {
-                if (packetSize > 65535)
+                if (packetSize > ushort.MaxValue)
                 {
                     _info(socket, "Сущность: '{0}' имеет размер: '{1}', это больше разрешенного '{2}'.", entity, packetSize, ushort.MaxValue);
                     result = true;
@@ -631,7 +631,7 @@ namespace NetProtocol.Managers
 
             foreach (var socket in GetActiveSockets(handle))
             {
-                if (packetSize > 65535)
+                if (packetSize > ushort.MaxValue)
                 {
                     _info(socket, "Сущность: '{0}' имеет размер: '{1}', это больше разрешенного '{2}'.", entity, packetSize, ushort.MaxValue);
                     result = true;
@@ -653,7 +653,7 @@ namespace NetProtocol.Managers
         public bool SendEntity<T>(T entity, Type type, Socket socket)
         {
             int packetSize = _sizeOf(entity, type);
-            if (packetSize > 65535)
+            if (packetSize > ushort.MaxValue)
             {
                 _info(socket, "Сущность: '{0}' имеет размер: '{1}', это больше разрешенного '{2}'.", entity, packetSize, ushort.MaxValue);
                 return true;
@@ -1177,7 +1177,7 @@ namespace NetProtocol.Managers
             if (onReceiveEntity == null) throw new Exception("OnReceiveEntity is null.");
 
             var token = new ReceiveEntityToken(socket.Handle.ToInt32());
-            var buffer = new byte[65535];
+            var buffer = new byte[ushort.MaxValue];
             int receiveOffset = 0;
             int read;
             int count = 0;
@@ -1298,7 +1298,7 @@ namespace NetProtocol.Managers
         class StateObject
         {
             private readonly Action<int, SocketError, Action<string>> _onError;
-            public readonly byte[] Buffer = new byte[65535];
+            public readonly byte[] Buffer = new byte[ushort.MaxValue];
             public readonly Socket Socket;
             public readonly int Handle;
             public readonly ReceiveEntityToken Token;

@@ -922,7 +922,7 @@ namespace NetProtocol.Managers
                 type = null;
             }
 
-            const int maxPacketSize = 65535;
+            const int maxPacketSize = ushort.MaxValue;
             var size = HeaderSize;
             var list = new List<KeyValuePair<T, int>>();
 
