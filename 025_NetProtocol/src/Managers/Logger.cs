@@ -165,10 +165,9 @@ namespace NetProtocol.Managers
                                                            // closed; the next write reopens it.
                                                            foreach(var writer in binaryWriters)
                                                            {
-                                                               var writer1 = writer;
                                                                SafeCall(() =>
                                                                         {
-                                                                            var stream = writer1.Value;
+                                                                            var stream = writer.Value;
                                                                             stream.Seek(0, SeekOrigin.Begin);
                                                                             // The length header replaces the int.MaxValue
                                                                             // placeholder that LogPackets writes into a new
@@ -243,8 +242,7 @@ namespace NetProtocol.Managers
                              // on its next event.
                              foreach(var writer in streamWriters)
                              {
-                                 var writer1 = writer;
-                                 SafeCall(() => writer1.Value.Dispose());
+                                 SafeCall(() => writer.Value.Dispose());
                              }
                              streamWriters.Clear();
                              File.AppendAllText(GetFileName(DateTime.Now, "ExceptionLogEvents"),
