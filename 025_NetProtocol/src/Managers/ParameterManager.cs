@@ -780,31 +780,31 @@ namespace NetProtocol.Managers
 
 			if (setFunc is Action<Fill<T>>)
 			{
-				var call2 = Expression.Invoke(this.Function, this.Entity, this.Type);
-				this.Tap(Expression.Return(exit, call2));
+				var invoker = Expression.Invoke(this.Function, this.Entity, this.Type);
+				this.Tap(Expression.Return(exit, invoker));
 			}
 			else
 				if (setFunc is Action<Copy<T>>)
 				{
-					var call2 = Expression.Invoke(this.Function,
+					var invoker = Expression.Invoke(this.Function,
 						this.Entity, this.SubEntity, this.Type); 
-					this.Tap(Expression.Return(exit, call2));
+					this.Tap(Expression.Return(exit, invoker));
 				}
 				else
 			if (setFunc is Action<NetProtocol.Delegates.Equals<T>>)
 			{
-				var call2 = Expression.Invoke(this.Function,
+				var invoker = Expression.Invoke(this.Function,
 					this.Entity, this.SubEntity, this.Type);
-				this.Tap(Expression.Return(exit, call2));
+				this.Tap(Expression.Return(exit, invoker));
 			}
 			else
 			if (setFunc is Action<NetProtocol.Delegates.SizeOf<T>>)
 			{
-				var call2 = Expression.Invoke(this.Function,
+				var invoker = Expression.Invoke(this.Function,
 					this.Entity, this.Type);
 				// With labels the sub-size is added to Size and execution continues. Without
 				// labels its value is returned at once.
-				this.Tap(this.HasLabel ? AddAssign(this.Size, call2) : Expression.Return(exit, call2));
+				this.Tap(this.HasLabel ? AddAssign(this.Size, invoker) : Expression.Return(exit, invoker));
 			}
 			else
 			if (setFunc is Action<Write<T>>)
@@ -822,12 +822,12 @@ namespace NetProtocol.Managers
 			else
 			if (setFunc is Action<Read<T>>)
 			{
-				var call2 = Expression.Invoke(this.Function,
+				var invoker = Expression.Invoke(this.Function,
 					this.Bytes, this.Start);
 				// With labels the parsed object replaces Entity instead of being returned.
 				this.Tap(this.HasLabel ? 
-					Assign(this.Entity, call2) :
-					Expression.Return(exit, call2));
+					Assign(this.Entity, invoker) :
+					Expression.Return(exit, invoker));
 			}
 		}
 		#endregion
