@@ -269,8 +269,7 @@ namespace NetProtocol.Managers
 			// Even levels pass true as the first argument; levels below 5 add a per-mapping
 			// subfolder. For level 2, section "Data\" and catalog "In" the path is
 			// "Data\In\Name(Code)".
-			var returns = Expression.Call(Expression.Constant(Logger.Instace), "AddObject", new[] {type}, Expression.Constant(logData%2 == 0), entity, Expression.Constant(section + catalogName + (logData < 5 ? "\\" + mapping.Name + "(" + mapping.Code + ")" : "")));
-			return returns;
+			return Expression.Call(Expression.Constant(Logger.Instace), "AddObject", new[] {type}, Expression.Constant(logData%2 == 0), entity, Expression.Constant(section + catalogName + (logData < 5 ? "\\" + mapping.Name + "(" + mapping.Code + ")" : "")));
 			}
 
 		/// <summary>
