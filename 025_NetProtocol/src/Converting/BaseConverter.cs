@@ -878,7 +878,7 @@ namespace NetProtocol.Converting
 
 			var list = new List<Expression>();
 			if (member == null) return true;
-			var expr2 = Expression.Call(pm.StringBuilder, GetMethod<StringBuilder>("Append", new[] {typeof(string)}),
+			var appendNull = Expression.Call(pm.StringBuilder, GetMethod<StringBuilder>("Append", new[] {typeof(string)}),
 				ConstantStringTextNull);
 			// For Nullable<T> the inner Value is formatted only when HasValue is set; otherwise
 			// the null text is appended.
@@ -887,13 +887,13 @@ namespace NetProtocol.Converting
 				ToStringCollection<T>(list, pm, mapMember, Expression.Property(member, "Value"));
 				if (list.Count > 0)
 					expressions.Add(IfThen(Expression.Property(member, "HasValue"), Block(list),
-						expr2));
+						appendNull));
 			}
 			else
 			{
 				ToStringCollection<T>(list, pm, mapMember, member);
 				if (list.Count > 0)
-					expressions.Add(IfThen(IsNull(member), expr2, Block(list)));
+					expressions.Add(IfThen(IsNull(member), appendNull, Block(list)));
 			}
 
 			return true;

@@ -191,9 +191,9 @@ namespace NetProtocol.Converting {
                 expressions.Add(exp);
                 return true;
             }
-            Expression exp1 = Expression.Call(BaseConstants.DateTimeFormatFormatCustomized, member, ConstantFormat, ConstantDateTimeFormatInfo, ConstantTimeSpanMinValue);
-            exp1 = Expression.Condition(BaseOperators.Equal(member, Expression.Constant(DateTime.MinValue)), Expression.Constant("00010101 00:00:00.000"), exp1);
-            pm.TextWriterWrite(expressions, BaseConstants.Constant(valuesLength), exp1);
+            Expression text = Expression.Call(BaseConstants.DateTimeFormatFormatCustomized, member, ConstantFormat, ConstantDateTimeFormatInfo, ConstantTimeSpanMinValue);
+            text = Expression.Condition(BaseOperators.Equal(member, Expression.Constant(DateTime.MinValue)), Expression.Constant("00010101 00:00:00.000"), text);
+            pm.TextWriterWrite(expressions, BaseConstants.Constant(valuesLength), text);
             return true;
         }
 
