@@ -3,30 +3,44 @@ using System.Threading;
 
 namespace NetProtocol.Managers
 {
-    public sealed class ActiveState<T> where T : class
+    public sealed class ActiveState
     {
-        private T _value;
+        /// <summary>
+        /// Minus one marks "nothing active", so -1 itself can never be claimed as an id.
+        /// </summary>
+        private int _value = -1;
 
-        public void SetActive(T value)
+        public bool SetActive(int value)
         {
-            // Claims the slot only while it is empty, compared by reference; a claim while another
-            // item is held is ignored silently.
-            if (Interlocked.CompareExchange(ref _value, value, default(T)) == null)
+            if (Interlocked.CompareExchange(ref _value, value, -1) == -1)
+            {
                 CallOnChanged(value);
+
+                return true;
+            }
+
+            return false;
         }
 
-        public void Remove(T value)
+        public bool Remove(int value)
         {
-            if (Interlocked.CompareExchange(ref _value, default(T), value) == value)
-                CallOnChanged(default(T));
+            // Only the current holder can clear the slot; releasing any other id changes nothing
+            // and returns false.
+            if (Interlocked.CompareExchange(ref _value, -1, value) == value)
+            {
+                CallOnChanged(-1);
+
+                return true;
+            }
+
+            return false;
         }
 
-        public event Action<T> OnChanged;
+        public event Action<int> OnChanged;
 
-        private void CallOnChanged(T value)
+        private void CallOnChanged(int value)
         {
-            // Copying the delegate first keeps a concurrent unsubscribe from nulling it between
-            // the check and the call.
+            // The local copy keeps a racing unsubscribe from causing a null call.
             var action = OnChanged;
             if (action == null) return;
             action(value);

@@ -1,1532 +1,1526 @@
-using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
-using NetProtocol.Delegates;
-using NetProtocol.Interfaces;
 using System.Linq.Expressions;
 using System.Reflection;
 using System.Reflection.Emit;
-using System.IO;
+using System.Xml;
 using NetProtocol.Converting;
+using NetProtocol.Delegates;
 using NetProtocol.Entities;
+using NetProtocol.Interfaces;
+using System;
+using System.Configuration;
 
 namespace NetProtocol.Managers
 {
-    public class ConvertBuilder<T> : BaseOperators, IConvertBuilder<T>
+    public class ConvertBuilder : BaseOperators, IConvertBuilder
     {
-        public static IConvertBuilder<T> Instance => _instance;
-        static ConvertBuilder()
-        {
-            _instance = new ConvertBuilder<T>("2.0 Instance");
-        }
+        private readonly string _protocolPath;
+        private Version _protocolVersion;
+        private readonly ILogger _logger;
+        private readonly Func<ushort, string, int, string, bool> _needMapRow;
+        private readonly Func<ushort, string, int, int> _logData;
+        private readonly Func<Type, bool> _writeFullMask;
+        private readonly Func<Type, MethodInfo> _useReadDelegate;
+        private readonly IBaseBuilder _baseBuilder = BaseBuilder.Instance;
+        private readonly IReaderAdFile _readerAdFile = new ReaderAdFile();
+        private readonly ISelectConvert _selectConvert = new SelectConvert();
+        private readonly string _section;
 
-        public ConvertBuilder(string section = "", bool useProtocolFile = true, bool logProtocol = false, string protocolPath = null, Version protocolVersion = null, Func<ushort, string, int, string, bool> needMapRow = null, Func<Type, bool> writeFullMask = null, Func<Type, MethodInfo> useReadDelegate = null, Func<ushort, string, int, int> logData = null, Func<ushort, string, int, int> logPackets = null)
+        public static readonly IConvertBuilder Instance = new ConvertBuilder();
+
+        public ConvertBuilder(
+            string section = "",
+            string protocolPath = null,
+            Version protocolVersion = null,
+            Func<ushort, string, int, string, bool> needMapRow = null,
+            Func<Type, bool> writeFullMask = null,
+            Func<Type, MethodInfo> useReadDelegate = null,
+            Func<ushort, string, int, int> logData = null)
         {
-            // A non-empty section is normalised to end in exactly one backslash, so the log paths
-            // built below as _section + @"Scripts\..." always get a separator. An empty or null
-            // section is kept as it is, and those paths then start at "Scripts\".
+            // A non-empty section always ends with exactly one backslash; null or empty passes
+            // through.
             _section = string.IsNullOrEmpty(section) ? section : section.TrimEnd('\\') + "\\";
+            _protocolPath = protocolPath;
+            // Path order: the argument, then the NetProtocol.AdPath setting, then ad.xml beside
+            // the assembly. Each is used only when the file exists.
+            if (string.IsNullOrEmpty(_protocolPath) || !File.Exists(_protocolPath))
+            {
+                _protocolPath = ConfigurationManager.AppSettings["NetProtocol.AdPath"];
+                if (string.IsNullOrEmpty(_protocolPath) || !File.Exists(_protocolPath))
+                {
+                    _protocolPath = $@"{Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location)}\ad.xml";
+                }
+            }
+
+            _protocolVersion = protocolVersion ?? _readerAdFile.GetVersion<Version>(_protocolPath);
+            _needMapRow = needMapRow;
             _logData = logData;
-            _logPackets = logPackets;
+            // By default no type writes a full mask.
             _writeFullMask = writeFullMask ?? (t => false);
             _useReadDelegate = useReadDelegate;
-            _pm = new ProtocolManager(useProtocolFile, logProtocol, protocolPath, protocolVersion, needMapRow);
-            _logger = Logger.Instace;
+            _logger = _logger ?? Logger.Instace;
         }
-        public Version ProtocolVersion => _pm.ProtocolVersion;
-        public Version MaxProtocolVersion => _pm.MaxProtocolVersion;
-        public bool TryChangeProtocolVersion(Version protocolVersion, out Version instaledVersion) => _pm.TryChangeProtocolVersion(protocolVersion, out instaledVersion);
-        public bool TryChangeProtocolVersion(string protocolVersion, out string instaledVersion) => _pm.TryChangeProtocolVersion(protocolVersion, out instaledVersion);
 
         /// <summary>
-        /// Compiles the expression and passes the delegate to setFunc, if one is given, before
-        /// returning it. Recall paths use setFunc to store the rebuilt delegate.
+        /// Returns false for null or an unchanged version. A real change clears the reader cache so
+        /// mappings reload for the new version.
         /// </summary>
-        private static T0 SetFunc<T0>(Action<T0> setFunc, Expression<T0> expression)
+        public bool TryChangeProtocolVersion(Version protocolVersion)
+        {
+            if(protocolVersion == null) return false;
+            if (_protocolVersion == protocolVersion) return false;
+            _readerAdFile.ClearCache();
+            _protocolVersion = protocolVersion;
+            return true;
+        }
+
+        public bool TryChangeProtocolVersion(string protocolVersion)
+        {
+            Version v;
+            return Version.TryParse(protocolVersion, out v) && TryChangeProtocolVersion(v);
+        }
+
+        public Type CreateType(string typeName)
+        {
+            return CreateType(s => _readerAdFile.ReadMapping(_protocolPath, _protocolVersion, s), typeName);
+        }
+
+        /// <summary>
+        /// Compiles the lambda and hands it to setFunc, if given, before returning it.
+        /// </summary>
+        private static T SetFunc<T>(Action<T> setFunc, Expression<T> expression)
         {
             var func = expression.Compile();
-            if (setFunc != null)
-            {
-                setFunc(func);
-            }
+            if (setFunc != null) setFunc(func);
             return func;
         }
 
-        public void PushMapping(List<Mapping> mappings) => _pm.PushMapping(mappings);
-        public Type CreateType(string typeName) => _pm.CreateType(typeName);
-
-        private readonly ILogger _logger;
-        private readonly IProtocolManager _pm;
-        private static ConvertBuilder<T> _instance;
-        private readonly Func<ushort, string, int, int> _logData;
-        private readonly Func<ushort, string, int, int> _logPackets;
-        private readonly Func<Type, bool> _writeFullMask;
-        private readonly Func<Type, MethodInfo> _useReadDelegate;
-        private readonly string _section;
-
         /// <summary>
-        /// Builds a routine that sets every mask bit to 255, so all members are marked present, and
-        /// fills members with fixed values.
+        /// Strings and byte arrays are always nullable, and a byte array is treated as an array;
+        /// any array is nullable.
         /// </summary>
-        public Fill<T> GetFillDirect(Action<Fill<T>> setFunc = null, ICollection<Type> types = null)
+        private static void FixMapMember(MapRow o)
         {
-            var pm = new ParameterManager<T>();
-            var exps = new List<Expression>();
-            exps.Add(IfThen(Equal(pm.Type, BaseConstants.ConstantNull), Assign(pm.Type, Expression.Call(pm.Entity, "GetType", null))));
-
-            var logScripts = -1;
-            var exit = Expression.Label("Exit");
-            foreach (var kv in _pm.GetMappings(types))
+            if (o.Type == "string")
             {
-                pm.Position = 4;
-                var caseExps = new List<Expression>(kv.Value.MapMembers.Count);
-                pm.SubEntity = Expression.Parameter(kv.Key, kv.Key.Name);
-                caseExps.Add(Expression.Assign(pm.SubEntity, Expression.Convert(pm.Entity, kv.Key)));
-                pm.SetBitMask(kv.Value.UseMask ? kv.Value.MapMembers.Count : 0);
-                if (kv.Value.UseMask)
-                {
-                    var mask = Expression.PropertyOrField(pm.SubEntity, nameof(BitMask.SerializeMask));
-                    caseExps.Add(Expression.Assign(mask, Expression.Constant(Enumerable.Repeat((byte)255, pm.BitMask.Size).ToArray())));
-                    pm.BitMask.GetInit(caseExps, mask, null);
-                }
-                _pm.ProcessMap(kv.Value, kv.Value.MapMembers, caseExps, pm, pm.GetMember, o => o.FillDirect<T>);
-                var variables = new List<ParameterExpression> { pm.SubEntity };
-                if (kv.Value.UseMask)
-                {
-                    variables.AddRange(pm.BitMask.Masks);
-                }
-                var caseBlock = Expression.Block(variables, caseExps);
-                exps.Add(IfThen(Equal(pm.Type, Expression.Constant(kv.Key)), caseBlock));
-
-                if (kv.Value.LogScripts > logScripts)
-                {
-                    logScripts = kv.Value.LogScripts;
-                }
+                o.Nullable = true;
+                return;
             }
-
-            exps.Add(Expression.Label(exit));
-            var lambda = Expression.Lambda<Fill<T>>(Expression.Block(pm.GetVariables(), exps), true, pm.Entity, pm.Type);
-
-            BaseBuilder.Instance.LogScript(logScripts, _section + @"Scripts\FillDirect", lambda);
-
-            return SetFunc(setFunc, lambda);
+            if (o.Type == "bytearray")
+            {
+                o.Nullable = true;
+                o.IsArray = true;
+                return;
+            }
+            if (o.IsArray) o.Nullable = true;
         }
 
-        /// <summary>
-        /// Builds a routine that fills an entity with random test data. The generator is seeded
-        /// from Environment.TickCount, so two calls made within the same tick produce the same
-        /// values.
-        /// </summary>
-        public Fill<T> GetFillRandom(Action<Fill<T>> setFunc = null, ICollection<Type> types = null)
+        public void PushMapping(List<Mapping> mappings)
         {
-            var pm = new ParameterManager<T>();
-            pm.Tap(IfNull(pm.Type, Assign(pm.Type, GetType(pm.Entity))));
-
-            var tickCountProperty = typeof(Environment).GetProperty(nameof(Environment.TickCount));
-            pm.Tap(Assign(pm.Random, New<Random>(Expression.Property(null, tickCountProperty))));
-
-            var exit = Expression.Label("Exit");
-            var exceptions = new List<KeyValuePair<Type, Exception>>();
-            var mappings = _pm.GetMappings(types, (t, e) => { exceptions.Add(new KeyValuePair<Type, Exception>(t, e)); });
-
-            var num = 0;
-            var cases = new SwitchCase[mappings.Count + exceptions.Count];
-
-            // Types whose mapping failed get a case that throws the stored exception, so the
-            // failure surfaces when such a type is used and not while the routine is built.
-            foreach (var pair in exceptions)
-            {
-                cases[num++] = Expression.SwitchCase(
-                        Expression.Throw(Expression.Constant(pair.Value)),
-                        BaseConstants.Constant(pair.Key.GetHashCode()));
-            }
-
-            var max = mappings.Select(o => o.Value.MapMembers.Count).DefaultIfEmpty().Max();
-
-            var num3 = -1;
-            var caseExps = new List<Expression>(max);
-            foreach (var mapping in mappings)
-            {
-                pm.Position = 4;
-                pm.SubEntity = Expression.Parameter(mapping.Key, mapping.Key.Name);
-                Expression caseBody;
-
-                if (mapping.Value.UseMask && mapping.Value.MapMembers.Count > 0)
-                {
-                    var info = mapping.Key.GetMember(nameof(BitMask.SerializeMask), INSTANCE_PUBLIC_FIELDS).FirstOrDefault();
-
-                    pm.SetBitMask(mapping.Value.MapMembers.Count, _writeFullMask(mapping.Key), info == null ? pm.SubEntity : null);
-                    if (info != null)
-                    {
-                        var maskMember = Expression.PropertyOrField(pm.SubEntity, nameof(BitMask.SerializeMask));
-                        // A missing mask array, or one shorter than the mask size, is replaced by
-                        // a zeroed array of the right length.
-                        caseExps.Add(IfThen(Expression.OrElse(IsNull(maskMember), Expression.LessThan(GetCount(maskMember), BaseConstants.Constant(pm.BitMask.Size))),
-                            Assign(maskMember, New<byte[]>(BaseConstants.Constant(pm.BitMask.Size)))
-                            ));
-                        for (var i = 0; i < pm.BitMask.Size; i++)
-                        {
-                            var fullMask = pm.BitMask.GetFullMask(i, n => pm.GetMember(mapping.Value.MapMembers[n].Name) != null);
-                            // Random.Next(0x100) yields a full byte from 0 to 255. It is then
-                            // ANDed with the bits of members that exist, so only real members are
-                            // flagged.
-                            Expression value = Expression.Call(pm.Random, nameof(Random.Next), null, BaseConstants.Constant(0x100));
-                            switch (fullMask)
-                            {
-                                case 0:
-                                    value = BaseConstants.ConstantZero;
-                                    break;
-                                case 0xff:
-                                    break;
-                                default:
-                                    value = Expression.And(value, Expression.Constant(fullMask));
-                                    break;
-                            }
-
-                            caseExps.Add(Assign(Expression.ArrayAccess(maskMember, BaseConstants.Constant(i)), value));
-                        }
-                    }
-                    else
-                    {
-                        // Int mask members hold 4 mask bytes each, so Size / 4 + 1 members are
-                        // tried. For example, a size of 3 tries Mask0 only. Indices that have no
-                        // such member are skipped.
-                        for (var i = 0; i < (pm.BitMask.Size / 4) + 1; i++)
-                        {
-                            if (BitMask.TryGetMaskMember(pm.SubEntity, i, out var maskMember))
-                            {
-                                Expression value = Expression.Call(pm.Random, nameof(Random.Next), null, BaseConstants.Constant(int.MaxValue));
-                                caseExps.Add(Assign(maskMember, Assign(pm.BitMask.Masks[i], value)));
-                            }
-                        }
-                    }
-                }
-                else
-                {
-                    pm.SetBitMask(0);
-                }
-                _pm.ProcessMap(mapping.Value, mapping.Value.MapMembers, caseExps, pm, pm.GetMember, o => o.FillRandom<T>);
-                if (caseExps.Count > 0)
-                {
-                    // The downcast is inserted first because every expression collected above uses
-                    // SubEntity.
-                    caseExps.Insert(0, Assign(pm.SubEntity, pm.Entity));
-                    caseExps.Add(Expression.Return(exit));
-
-                    var variables = new List<ParameterExpression> { pm.SubEntity };
-                    if (mapping.Value.UseMask && pm.BitMask.Masks != null)
-                    {
-                        variables.AddRange(pm.BitMask.Masks);
-                    }
-                    caseBody = Expression.Block(variables, caseExps);
-                    caseExps.Clear();
-                }
-                else
-                {
-                    caseBody = Expression.Return(exit);
-                }
-
-                cases[num++] = Expression.SwitchCase(caseBody, BaseConstants.Constant(mapping.Key.GetHashCode()));
-
-                if (mapping.Value.LogScripts > num3)
-                {
-                    num3 = mapping.Value.LogScripts;
-                }
-            }
-
-            if (cases.Length > 0)
-            {
-                // The cases are selected by the hash code of the runtime type.
-                pm.Tap(Expression.Switch(Expression.Call(pm.Type, nameof(Type.GetHashCode), null), cases));
-            }
-            pm.AddReCall(this, setFunc, types, "FillRandom", 0, null, exit);
-            pm.Tap(Expression.Label(exit));
-            var lambda = Expression.Lambda<Fill<T>>(pm.GetBlock(), true, pm.Entity, pm.Type);
-
-            BaseBuilder.Instance.LogScript(num3, _section + @"Scripts\FillRandom", lambda);
-
-            return SetFunc(setFunc, lambda);
+            _readerAdFile.PushMapping(mappings);
         }
 
-        /// <summary>
-        /// Builds a routine that copies the mapped members of the right entity into the left. It
-        /// does nothing when either entity is null.
-        /// </summary>
-        public Copy<T> GetCopy(Action<Copy<T>> setFunc = null, ICollection<Type> types = null)
+        private void ProcessMap(Mapping mapping, IEnumerable<MapRow> mapMembers, IList<Expression> expressions, IParameterManager pm, Func<string, Expression> getMember, Func<ITypeConvert, Func<IList<Expression>, IParameterManager, MapRow, Expression, bool>> process)
         {
-            var entityLeft = Expression.Parameter(typeof(T), "LeftIn");
-            var entityRight = Expression.Parameter(typeof(T), "RightIn");
-            var exit = Expression.Label(typeof(void), "Exit");
-            var pm = new ParameterManager<T>();
-            pm.Tap(IfThen(Expression.OrElse(IsNull(entityLeft), IsNull(entityRight)), Expression.Return(exit)));
-            pm.Tap(IfNull(pm.Type, Assign(pm.Type, GetType(entityLeft))));
 
-            var exceptions = new List<KeyValuePair<Type, Exception>>();
-            var mappings = _pm.GetMappings(types, (t, e) => { exceptions.Add(new KeyValuePair<Type, Exception>(t, e)); });
-
-            var num = 0;
-            var cases = new SwitchCase[mappings.Count + exceptions.Count];
-
-            foreach (var pair in exceptions)
+            pm.Mapping = mapping;
+            foreach (var reference in mapping.References)
             {
-                cases[num++] = Expression.SwitchCase(
-                        Expression.Throw(Expression.Constant(pair.Value)),
-                        BaseConstants.Constant(pair.Key.GetHashCode()));
+                // Referenced mappings get the same normalization before members are processed.
+                foreach (var m in reference.Value.MapMembers) FixMapMember(m);
             }
-
-            var num3 = -1;
-            var max = mappings.Select(o => o.Value.MapMembers.Count).DefaultIfEmpty().Max();
-            var caseExps = new List<Expression>(max);
-            foreach (var mapping in mappings)
+            Expression exp;
+            foreach (var m in mapMembers)
             {
-                pm.Entity = Expression.Parameter(mapping.Key, "Left");
-                pm.SubEntity = Expression.Parameter(mapping.Key, "Right");
-                pm.Left = pm.Entity;
-
-                caseExps.Add(Assign(pm.SubEntity, entityRight));
-                caseExps.Add(Assign(pm.Entity, entityLeft));
-
-                var variables = new List<ParameterExpression> { pm.Entity, pm.SubEntity };
-                if (mapping.Value.UseMask && mapping.Value.MapMembers.Count > 0)
-                {
-                    var info = mapping.Key.GetMember(nameof(BitMask.SerializeMask), INSTANCE_PUBLIC_FIELDS).FirstOrDefault();
-
-                    pm.SetBitMask(mapping.Value.MapMembers.Count, false, info == null ? pm.SubEntity : null);
-                    variables.AddRange(pm.BitMask.Masks);
-                    if (info != null)
-                    {
-                        var maskMemberLeft = Expression.PropertyOrField(pm.Entity, nameof(BitMask.SerializeMask));
-                        var maskMemberRight = Expression.PropertyOrField(pm.SubEntity, nameof(BitMask.SerializeMask));
-                        // The left mask is ORed with the right mask. Bits already set on the left
-                        // stay set, so the left mask ends up as the union of the two.
-                        pm.BitMask.GetInit(caseExps, maskMemberRight, null);
-                        for (var i = 0; i < pm.BitMask.Size; i++)
-                        {
-                            var left = Expression.ArrayAccess(maskMemberLeft, BaseConstants.Constant(i));
-                            var right = Expression.ArrayAccess(maskMemberRight, BaseConstants.Constant(i));
-                            caseExps.Add(Expression.OrAssign(left, right));
-                        }
-                    }
-                    else
-                    {
-                        // When there is no SerializeMask array, the int fields named Mask{i} are
-                        // used, or _mask{i} when those are absent. An index with neither is
-                        // skipped.
-                        for (var i = 0; i < (pm.BitMask.Size / 4) + 1; i++)
-                        {
-                            var maskName = $"Mask{i}";
-                            var maskType = mapping.Key;
-                            var maskInfo = BitMask.GetMember(ref maskType, maskName, INSTANCE_PUBLIC_FIELDS);
-                            if (maskInfo.Length == 0)
-                            {
-                                maskName = $"_mask{i}";
-                                maskType = mapping.Key;
-                                maskInfo = BitMask.GetMember(ref maskType, maskName, INSTANCE_PUBLIC_FIELDS);
-                                if (maskInfo.Length == 0)
-                                {
-                                    continue;
-                                }
-                            }
-
-                            var left = Expression.PropertyOrField(Convert(pm.Entity, maskType), maskName);
-                            var right = Expression.PropertyOrField(Convert(pm.SubEntity, maskType), maskName);
-                            // The right mask value is also stored in Masks[i] for the member
-                            // copiers that follow.
-                            caseExps.Add(Expression.OrAssign(left, Assign(pm.BitMask.Masks[i], right)));
-                        }
-                    }
-                }
-                else
-                {
-                    pm.SetBitMask(0);
-                }
-                _pm.ProcessMap(mapping.Value, mapping.Value.MapMembers, caseExps, pm, pm.GetMember, o => o.Copy<T>);
-                caseExps.Add(Expression.Return(exit));
-                cases[num++] = Expression.SwitchCase(Expression.Block(variables, caseExps), BaseConstants.Constant(mapping.Key.GetHashCode()));
-                caseExps.Clear();
-
-                if (mapping.Value.LogScripts > num3)
-                {
-                    num3 = mapping.Value.LogScripts;
-                }
+                exp = getMember(m.Name);
+                // A member rejected by needMapRow is processed with a null member expression.
+                if (_needMapRow != null && !_needMapRow(mapping.Code, mapping.Name, m.Index, m.Name)) exp = null;
+                FixMapMember(m);
+                process(_selectConvert.GetTypeConvert(m, exp))(expressions, pm, m, exp);
             }
-
-            if (cases.Length > 0)
-            {
-                pm.Tap(Expression.Switch(Expression.Call(pm.Type, nameof(Type.GetHashCode), null), cases));
-            }
-
-            pm.Entity = entityLeft;
-            pm.SubEntity = entityRight;
-            pm.AddReCall(this, setFunc, types, "Copy", 0, null, exit);
-            pm.Tap(Expression.Label(exit));
-
-            var lambda = Expression.Lambda<Copy<T>>(pm.GetBlock(), true, entityLeft, entityRight, pm.Type);
-
-            BaseBuilder.Instance.LogScript(num3, _section + @"Scripts\Copy", lambda);
-            return SetFunc(setFunc, lambda);
         }
 
-        /// <summary>
-        /// Builds a routine that ANDs the equality tests of all mapped members. A type with no
-        /// members compares equal. Types outside the switch reach the exit label's default, false.
-        /// </summary>
-        public Equals<T> GetEquals(Action<Equals<T>> setFunc = null, ICollection<Type> types = null)
-        {
-            var entityLeft = Expression.Parameter(typeof(T), "LeftIn");
-            var entityRight = Expression.Parameter(typeof(T), "RightIn");
-            var exit = Expression.Label(typeof(bool), "Exit");
-            var pm = new ParameterManager<T>();
-            pm.Tap(IfNull(pm.Type, Assign(pm.Type, GetType(entityLeft))));
-
-            var exceptions = new List<KeyValuePair<Type, Exception>>();
-            var mappings = _pm.GetMappings(types, (t, e) => { exceptions.Add(new KeyValuePair<Type, Exception>(t, e)); });
-
-            var num = 0;
-            var cases = new SwitchCase[mappings.Count + exceptions.Count];
-
-            foreach (var pair in exceptions)
-            {
-                cases[num++] = Expression.SwitchCase(
-                        Expression.Throw(Expression.Constant(pair.Value)),
-                        BaseConstants.Constant(pair.Key.GetHashCode()));
-            }
-
-            var num3 = -1;
-            var max = mappings.Select(o => o.Value.MapMembers.Count).DefaultIfEmpty().Max();
-            var caseExps = new List<Expression>(max);
-            foreach (var mapping in mappings)
-            {
-                pm.Entity = Expression.Parameter(mapping.Key, "Left");
-                pm.SubEntity = Expression.Parameter(mapping.Key, "Right");
-                pm.Left = pm.Entity;
-                _pm.ProcessMap(mapping.Value, mapping.Value.MapMembers, caseExps, pm, pm.GetMember, o => o.Equals<T>);
-                Expression caseBody;
-                if (caseExps.Count > 0)
-                {
-                    var expEquals = caseExps.First();
-                    foreach (var exp in caseExps.Skip(1))
-                    {
-                        expEquals = Expression.AndAlso(expEquals, exp);
-                    }
-                    caseExps.Clear();
-
-                    caseBody = Expression.Block(
-                        new[] { pm.Entity, pm.SubEntity },
-                        Assign(pm.Entity, entityLeft),
-                        Assign(pm.SubEntity, entityRight),
-                        Expression.Return(exit, expEquals));
-                }
-                else
-                {
-                    caseBody = Expression.Return(exit, BaseConstants.ConstantTrue);
-                }
-                cases[num++] = Expression.SwitchCase(caseBody, BaseConstants.Constant(mapping.Key.GetHashCode()));
-
-                if (mapping.Value.LogScripts > num3)
-                {
-                    num3 = mapping.Value.LogScripts;
-                }
-            }
-
-            if (cases.Length > 0)
-            {
-                pm.Tap(Expression.Switch(Expression.Call(pm.Type, nameof(Type.GetHashCode), null), cases));
-            }
-
-            pm.Entity = entityLeft;
-            pm.SubEntity = entityRight;
-            pm.AddReCall(this, setFunc, types, "Equals", 0, null, exit);
-            // false is the result for types that no case handled.
-            pm.Tap(Expression.Label(exit, BaseConstants.ConstantFalse));
-
-            var lambda = Expression.Lambda<Equals<T>>(pm.GetBlock(), true, entityLeft, entityRight, pm.Type);
-
-            BaseBuilder.Instance.LogScript(num3, _section + @"Scripts\Equals", lambda);
-            return SetFunc(setFunc, lambda);
-        }
-
-        /// <summary>
-        /// Builds a routine that returns the static size of a mapped type: 4 header bytes plus the
-        /// fixed member sizes. Unmapped types return 0.
-        /// </summary>
-        public SizeOf<T> GetMaxSize(Action<SizeOf<T>> setFunc = null, ICollection<Type> types = null)
+        public Fill<T> GetFillDirect<T>(Action<Fill<T>> setFunc = null, ICollection<Type> types = null)
         {
             var pm = new ParameterManager<T>();
-            var exps = new List<Expression> {
-                IfNull(pm.Type, Assign(pm.Type, GetType(pm.Entity))),
+
+            var expressions = new List<Expression>
+            {
+                IfThen(Equal(pm.Type, ConstantNull),
+                    Assign(pm.Type, Expression.Call(pm.Entity, "GetType", null))
+                )
             };
-            var exit = Expression.Label(typeof(int), "Exit");
-            var logScripts = -1;
-            foreach (var kv in _pm.GetMappings(types))
+
+            var exit = Expression.Label("Exit");
+
+            var mappings = GetMappings(types);
+
+            foreach (var mapping in mappings)
             {
+                // Offset 4 skips the length and code bytes.
                 pm.Position = 4;
 
-                var caseExps = new List<Expression>(kv.Value.MapMembers.Count);
-                pm.SubEntity = Expression.Parameter(kv.Key, kv.Key.Name);
-                _pm.ProcessMap(kv.Value, kv.Value.MapMembers, caseExps, pm, pm.GetMember, o => o.SizeOf<T>);
-                Expression caseBody;
-                if (caseExps.Count > 0)
+                var block = new List<Expression>(mapping.Value.MapMembers.Count);
+
+
+                pm.SubEntity = Expression.Parameter(mapping.Key, mapping.Key.Name);
+                
+                block.Add(
+                    Expression.Assign(pm.SubEntity,
+                        Expression.Convert(pm.Entity, mapping.Key)));
+
+                pm.SetBitMask(mapping.Value.UseMask ? mapping.Value.MapMembers.Count : 0);
+
+                if (mapping.Value.UseMask)
                 {
-                    var aggregateSize = AggregateSize(caseExps, pm.Position);
-                    caseExps.Clear();
-                    caseExps.Add(pm.InitSubEntity());
-                    caseExps.Add(Expression.Return(exit, aggregateSize));
-                    caseBody = Expression.Block(new[] { pm.SubEntity }, caseExps);
+                    var memberMask = Expression.PropertyOrField(pm.SubEntity, "SerializeMask");
+                                
+                    // All mask bits are set so every member counts as present before filling.
+                    block.Add(Expression.Assign(memberMask, Expression.NewArrayInit(typeof(byte), Enumerable.Repeat<Expression>(Expression.Constant((byte)0xff), pm.BitMask.Size))));
+                    pm.BitMask.GetInit(block, memberMask);
+                }
+
+                ProcessMap(mapping.Value, mapping.Value.MapMembers, block, pm, pm.GetMember,
+                    o => o.FillDirect);
+
+                var subVariables = new List<ParameterExpression> { pm.SubEntity };
+                if (mapping.Value.UseMask) subVariables.AddRange(pm.BitMask.IntMasks);
+                var subBlock = Expression.Block(subVariables, block);
+
+
+                expressions.Add(
+                    IfThen(
+                        Equal(pm.Type, Expression.Constant(mapping.Key)),
+                        subBlock
+                        ));
+
+            }
+
+            expressions.Add(Expression.Label(exit));
+            var block1 = Expression.Block(pm.GetVariables(), expressions);
+            var lambda = Expression.Lambda<Fill<T>>(block1, true, pm.Entity, pm.Type);
+
+            _baseBuilder.LogScript(1, "FillDirect", lambda);
+
+            return SetFunc(setFunc, lambda);
+        }
+
+        public Fill<T> GetFillRandom<T>(Action<Fill<T>> setFunc = null, ICollection<Type> types = null)
+        {
+            var pm = new ParameterManager<T>();
+
+            var expressions = new List<Expression>()
+             {
+                 IfNull(pm.Type, 
+                    Assign(pm.Type, BaseOperators.GetType(pm.Entity))
+                )
+            };
+            
+            var exit = Expression.Label("Exit");
+
+            var mappings = GetMappings(types);
+
+            foreach (var mapping in mappings)
+            {
+                pm.Position = 4;
+                var block = new List<Expression>(mapping.Value.MapMembers.Count);
+
+                pm.SubEntity = Expression.Parameter(mapping.Key, mapping.Key.Name); 
+                
+                ProcessMap(mapping.Value, mapping.Value.MapMembers, block, pm, pm.GetMember,
+                    o => o.FillRandom);
+
+                Expression subBlock;
+                // A mapping with no fillable members ends the routine at once.
+                if(block.Any())
+                {
+                    block.Insert(0, Assign(pm.SubEntity, pm.Entity));
+                    subBlock = Expression.Block(new[] { pm.SubEntity }, block);
                 }
                 else
                 {
-                    caseBody = Expression.Return(exit, BaseConstants.Constant(pm.Position));
+                    subBlock = Expression.Return(exit);
                 }
 
-                exps.Add(IfThen(Equal(pm.Type, Expression.Constant(kv.Key)), caseBody));
+                expressions.Add(
+                     IfThen(
+                         Equal(pm.Type, Expression.Constant(mapping.Key)),
+                         subBlock
+                    ));
 
-                if (kv.Value.LogScripts > logScripts)
-                {
-                    logScripts = kv.Value.LogScripts;
-                }
             }
 
-            exps.Add(Expression.Label(exit, BaseConstants.ConstantZero));
-            var lambda = Expression.Lambda<SizeOf<T>>(Block(exps), true, pm.Entity, pm.Type);
+            expressions.Add(Expression.Label(exit));
 
-            BaseBuilder.Instance.LogScript(logScripts, _section + @"Scripts\MaxSize", lambda);
+            var innerBlock = Expression.Block(expressions);
+
+            var lambda = Expression.Lambda<Fill<T>>(innerBlock, true, pm.Entity, pm.Type);
+            _baseBuilder.LogScript(1, "FillRandom", lambda);
+
+            return lambda.Compile();
+
+        }
+
+        public Equals<T> GetEquals<T>(Action<Equals<T>> setFunc = null, ICollection<Type> types = null)
+        {
+            var left = Expression.Parameter(typeof(T), "LeftIn");
+            var right = Expression.Parameter(typeof(T), "RightIn");
+            var exit = Expression.Label(typeof(bool), "Exit");
+
+            var pm = new ParameterManager<T>();
+
+            var func = new List<Expression>()
+             {
+                 IfNull(pm.Type, 
+                    Assign(pm.Type, BaseOperators.GetType(left))
+                ),
+             };
+
+            var mappings = GetMappings(types);
+
+            foreach (var mapping in mappings)
+            {
+                var initBlock = new List<Expression>(mapping.Value.MapMembers.Count);
+
+                pm.Entity = Expression.Parameter(mapping.Key, "Left");
+                pm.SubEntity = Expression.Parameter(mapping.Key, "Right");
+                pm.Left = pm.Entity;
+                
+                ProcessMap(mapping.Value, mapping.Value.MapMembers, initBlock, pm, pm.GetMember,
+                    o => o.Equals);
+
+                // Member comparisons are joined with AndAlso and require at least one; Aggregate
+                // throws on an empty list.
+                var subCheck = Expression.Return(exit, initBlock.Aggregate(Expression.AndAlso));
+
+                var subBlock = Expression.Block(new[] { pm.Entity, pm.SubEntity }, 
+                    Assign(pm.Entity, left), Assign(pm.SubEntity, right), subCheck);
+
+                func.Add(
+                    IfThen(
+                        Equal(pm.Type, Expression.Constant(mapping.Key)),
+                        subBlock
+                    ));
+            }
+
+            // An unknown type compares as not equal.
+            func.Add(Expression.Label(exit, ConstantFalse));
+
+            var block = Expression.Block(pm.GetVariables(), func);
+
+            var lambda = Expression.Lambda<Equals<T>>(block, true, left, right, pm.Type);
+
+            _baseBuilder.LogScript(1, "Equals", lambda);
+
+            return SetFunc(setFunc, lambda);
+        }
+
+        public SizeOf<T> GetMaxSize<T>(Action<SizeOf<T>> setFunc = null, ICollection<Type> types = null)
+        {
+            var pm = new ParameterManager<T>();
+
+            var expressions = new List<Expression>()
+             {
+                 IfNull(pm.Type, 
+                    Assign(pm.Type, BaseOperators.GetType(pm.Entity))
+                ),
+             };
+
+            var exit = Expression.Label(typeof(int), "Exit");
+
+            var mappings = GetMappings(types);
+
+            foreach (var mapping in mappings)
+            {
+                pm.Position = 4;
+
+                var block = new List<Expression>(mapping.Value.MapMembers.Count);
+                
+                pm.SubEntity = Expression.Parameter(mapping.Key, mapping.Key.Name);
+                
+                ProcessMap(mapping.Value, mapping.Value.MapMembers, block, pm, pm.GetMember,
+                    o => o.SizeOf);
+
+                Expression subBlock;
+                if (block.Any())
+                {
+                    var len = BaseOperators.AggregateSize(block, pm.Position);
+                    block.Clear();
+                    block.Add(pm.InitSubEntity());
+                    block.Add(Expression.Return(exit, len));
+
+                    subBlock = Expression.Block(new[] { pm.SubEntity }, block);
+                }
+                else
+                {
+                    // A mapping without members reports only its header size.
+                    subBlock = Expression.Return(exit, Constant(pm.Position));
+                }
+
+                expressions.Add(
+                     IfThen(Equal(pm.Type, Expression.Constant(mapping.Key)), subBlock));
+
+            }
+
+            // An unknown type measures as 0.
+            expressions.Add(Expression.Label(exit, ConstantZero));
+
+            var outerBlock = Block(expressions);
+
+            var lambda = Expression.Lambda<SizeOf<T>>(outerBlock, true, pm.Entity, pm.Type);
+            _baseBuilder.LogScript(1, "MaxSize", lambda);
 
             return lambda.Compile();
         }
 
         /// <summary>
-        /// Builds a routine that returns the exact serialised size of an entity. It returns 0 for
-        /// null and for types whose mapping failed.
+        /// Maps runtime class names to the protocol names they share a mapping with; any other name
+        /// passes unchanged.
         /// </summary>
-        public SizeOf<T> GetSizeOf(Action<SizeOf<T>> setFunc = null, ICollection<Type> types = null)
+        private static string FixTypeName(string typeName)
+        {
+            switch (typeName)
+            {
+                case "ArchiveRequestEx":
+                    return "ArchiveRequestEntity";
+                case "ExchangeQuoteClient":
+                    return "FinInfoEntity";
+                case "OrderEntityEx":
+                    return "OrderEntity";
+                case "OrderBook":
+                case "OrderBookClient":
+                    return "OrderBookEntity";
+                case "OperationEntityClient":
+                    return "ClientOperationEntity";
+                case "ServerTradeLimitRequestEntity":
+                    return "TradeLimitRequestEntity";
+                default:
+                    return typeName;
+            }
+        }
+
+        /// <summary>
+        /// Null types give an empty list. Duplicates and nulls are dropped. The XML is loaded at
+        /// most once and only when needed. A type whose mapping fails is reported through
+        /// processException and left out.
+        /// </summary>
+        private List<KeyValuePair<Type, Mapping>> GetMappings(ICollection<Type> types = null, Action<Type, Exception> processException = null)
+        {
+            var mappings = new List<KeyValuePair<Type, Mapping>>(types?.Count ?? 0);
+
+            if (types == null) return mappings;
+
+            XmlDocument xmlDocument = null;
+            Func<XmlDocument> reading = () => xmlDocument ?? (xmlDocument = _readerAdFile.GetXmlDocument(_protocolPath));
+
+            foreach (var type in types.Distinct().Where(o => o != null))
+            {
+                try
+                {
+                    mappings.Add(new KeyValuePair<Type, Mapping>(type, _readerAdFile.ReadMapping(reading, _protocolVersion, FixTypeName(type.Name))));
+                }
+                catch (Exception exception)
+                {
+                    if (processException != null) processException(type, exception);
+
+                }
+
+            }
+            return mappings;
+        }
+        
+        public SizeOf<T> GetSizeOf<T>(Action<SizeOf<T>> setFunc = null, ICollection<Type> types = null)
         {
             var pm = new ParameterManager<T>();
+
             var exit = Expression.Label(typeof(int), "Exit");
-            pm.Tap(IfNull(pm.Entity, Expression.Return(exit, BaseConstants.ConstantZero)));
-            pm.Tap(IfNull(pm.Type, Assign(pm.Type, GetType(pm.Entity))));
+
+#region Prelude
+            pm.Tap(IfNull(pm.Entity, Expression.Return(exit, ConstantZero)));
+
+            pm.Tap(IfNull(pm.Type,
+                     Assign(pm.Type, BaseOperators.GetType(pm.Entity))
+                 ));
 
             var exceptions = new List<KeyValuePair<Type, Exception>>();
-            var mappings = _pm.GetMappings(types, (t, e) => { exceptions.Add(new KeyValuePair<Type, Exception>(t, e)); });
+            var mappings = GetMappings(types, (t, e) => exceptions.Add(new KeyValuePair<Type, Exception>(t, e)));
 
-            // The label depth needed for nested serialisation is 2 when any member is an array of
-            // entities, 1 when any member is an entity, and 0 otherwise.
-            var max = mappings.SelectMany(o => o.Value.MapMembers).Select(o => {
-                return o.IsEntity ? o.IsArray ? 2 : 1 : 0;
-            }).DefaultIfEmpty().Max();
-            if (pm.InitLabels(max))
+
+            // Nesting depth across all members: 0 means no nested entities, 1 nested entities, and
+            // 2 nested entity arrays. Any nesting turns on the label dispatcher.
+            var max = mappings
+                .SelectMany(o => o.Value.MapMembers)
+                .Select(o => o.IsEntity ? (o.IsArray ? 2 : 1) : 0)
+                .DefaultIfEmpty()
+                .Max();
+
+            if (pm.InitLabels(max)) pm.Tap(pm.LabelTop);
+
+            var pos = 0;
+            var switchs = new SwitchCase[mappings.Count + exceptions.Count];
+
+            foreach (var o in exceptions)
             {
-                pm.Tap(pm.LabelTop);
+                // A type whose mapping failed to load throws the stored exception each time it is
+                // met at run time.
+                switchs[pos++] = Expression.SwitchCase(
+                    Expression.Throw(Expression.Constant(o.Value)),
+                    Constant(o.Key.GetHashCode()));
             }
 
-            var num = 0;
-            var cases = new SwitchCase[mappings.Count + exceptions.Count];
+            var expressions = new List<Expression>(mappings.Select(o => o.Value.MapMembers.Count).DefaultIfEmpty().Max());
+#endregion
 
-            foreach (var pair in exceptions)
-            {
-                cases[num++] = Expression.SwitchCase(
-                        Expression.Return(exit, BaseConstants.ConstantZero),
-                        BaseConstants.Constant(pair.Key.GetHashCode()));
-            }
-
-            var num3 = -1;
-            var max2 = mappings.Select(o => o.Value.MapMembers.Count).DefaultIfEmpty().Max();
-            var caseExps = new List<Expression>(max2);
             foreach (var mapping in mappings)
             {
                 pm.Position = 4;
 
                 pm.SubEntity = Expression.Parameter(mapping.Key, mapping.Key.Name);
-                if (mapping.Value.UseMask && mapping.Value.MapMembers.Count > 0)
-                {
-                    var info = mapping.Key.GetMember(nameof(BitMask.SerializeMask), INSTANCE_PUBLIC_FIELDS).FirstOrDefault();
 
-                    pm.SetBitMask(mapping.Value.MapMembers.Count, _writeFullMask(mapping.Key), info == null ? pm.SubEntity : null);
-                    // The mask takes one count byte plus its own bytes. For example, a mask of 2
-                    // bytes adds 3.
+                if (mapping.Value.UseMask)
+                {
+                    pm.SetBitMask(mapping.Value.MapMembers.Count, _writeFullMask(mapping.Key));
+                    // Mask bytes plus one byte for the member count.
                     pm.Position += pm.BitMask.Size + 1;
                 }
-                else if(mapping.Value.HasFakeMask)
+                else if (mapping.Value.HasFakeMask)
                 {
-                    // A fake mask still takes one byte, written as zero.
-                    pm.Position++;
+                    // A fake mask occupies one byte.
+                    pm.Position += 1;
                     pm.SetBitMask(0);
                 }
                 else
                 {
                     pm.SetBitMask(0);
                 }
-                _pm.ProcessMap(mapping.Value, mapping.Value.MapMembers, caseExps, pm, pm.GetMember, o => o.SizeOf<T>);
-                Expression caseBody;
-                if (caseExps.Count > 0)
-                {
-                    var mainBodyExp = AggregateSize(caseExps, pm.Position);
-                    // Integer size terms are folded into mainBodyExp already, so only statements
-                    // are kept.
-                    caseExps.RemoveAll(o => o.Type == typeof(int));
+                
+                ProcessMap(mapping.Value, mapping.Value.MapMembers, expressions, pm, pm.GetMember, o => o.SizeOf);
 
-                    caseExps.Insert(0, pm.InitSubEntity());
+                Expression sw;
+
+                if (expressions.Any())
+                {
+                    var len = BaseOperators.AggregateSize(expressions, pm.Position); 
+
+                    // The size terms already folded into len are dropped, leaving only statements
+                    // with side effects.
+                    expressions.RemoveAll(o => o.Type == typeof(int));
+
+                    expressions.Insert(0, pm.InitSubEntity());
 
                     var variables = new List<ParameterExpression> { pm.SubEntity };
                     if (mapping.Value.UseMask && !pm.BitMask.WriteFullMask)
                     {
-                        variables.AddRange(pm.BitMask.Masks);
-                        if (pm.BitMask.Entity == null)
-                        {
-                            pm.BitMask.GetInit(caseExps, Expression.PropertyOrField(pm.SubEntity, nameof(BitMask.SerializeMask)), null);
-                        }
-                        else
-                        {
-                            pm.BitMask.GetInit(caseExps);
-                        }
+                        variables.AddRange(pm.BitMask.GetIntVariables());
+                        pm.BitMask.GetInit(expressions, Expression.PropertyOrField(pm.SubEntity, "SerializeMask"));
                     }
+
                     if (pm.HasLabel)
                     {
-                        // In a nested call the size is accumulated into Size, not returned.
-                        caseExps.Add(IfThen(Equal(pm.LabelState, BaseConstants.ConstantZero),
-                            Expression.Return(exit, Add(pm.Size, mainBodyExp)),
-                            AddAssign(pm.Size, mainBodyExp)));
-                        caseExps.Add(Expression.Goto(pm.LabelBottom.Target));
+                        // Nested sizes accumulate into Size and return through the bottom
+                        // dispatcher; the top level returns the total.
+                        expressions.Add(IfThen(Equal(pm.LabelState, ConstantZero), Expression.Return(exit, Add(pm.Size, len)), AddAssign(pm.Size, len)));
+                        expressions.Add(Expression.Goto(pm.LabelBottom.Target));
                     }
                     else
                     {
-                        caseExps.Add(Expression.Return(exit, mainBodyExp));
+                        expressions.Add(Expression.Return(exit, len));
                     }
-                    caseBody = Expression.Block(variables, caseExps);
-                    caseExps.Clear();
+
+                    sw = Expression.Block(variables, expressions);
+
+                    expressions.Clear();
                 }
                 else
                 {
-                    var mainBodyExp = BaseConstants.Constant(pm.Position);
-                    caseBody = Expression.Return(exit, mainBodyExp);
+                    var constant = Constant(pm.Position);
 
-                    if (pm.HasLabel)
-                    {
-                        caseBody = IfThen(Equal(pm.LabelState, BaseConstants.ConstantZero),
-                            caseBody,
-                            Expression.Block(
-                                AddAssign(pm.Size, mainBodyExp),
-                                Expression.Goto(pm.LabelBottom.Target)
-                            )
-                        );
-                    }
+                    sw = Expression.Return(exit, constant);
+                    
+                    if (pm.HasLabel) sw = IfThen(Equal(pm.LabelState, ConstantZero), sw, Expression.Block(AddAssign(pm.Size, constant), Expression.Goto(pm.LabelBottom.Target)));
                 }
-                cases[num++] = Expression.SwitchCase(caseBody, BaseConstants.Constant(mapping.Key.GetHashCode()));
 
-                if (mapping.Value.LogScripts > num3)
+                switchs[pos++] = Expression.SwitchCase(sw, Constant(mapping.Key.GetHashCode()));
+                    
+            }
+
+            if (switchs.Any())
+            {
+                pm.Tap(Expression.Switch(Expression.Call(pm.Type, "GetHashCode", null), switchs));
+            }
+
+#region Postlude
+            {
+                if (setFunc != null)
                 {
-                    num3 = mapping.Value.LogScripts;
+                    // With nested arrays, the type set is built only when Types is still null;
+                    // otherwise it is built on every call.
+                    var exps = max == 2 ? expressions : pm.Expressions;
+                    exps.Add(BaseOperators.Ctor(pm.Types));
+                    pm.FillTypes(exps, types);
+                    var add = Expression.Call(pm.Types, "Add", null, pm.Type);
+                    pm.Function = Expression.Parameter(typeof(SizeOf<T>), "sizeOfT");
+
+                    // An unseen runtime type triggers a rebuild over the grown type set, and
+                    // setFunc receives the new delegate.
+                    Expression e = BaseOperators.Assign(pm.Function, Expression.Call(Expression.Constant(this), "GetSizeOf", 
+                        new[] { typeof(T) }, Expression.Constant(setFunc, typeof(Action<SizeOf<T>>)), pm.Types));
+
+                    if (max == 2)
+                    {
+                        pm.Tap(IfThen(Equal(pm.Types, ConstantNull), BaseOperators.Block(exps)));
+
+                        pm.Tap(IfThen(Expression.Not(Expression.Call(pm.Types, "Contains", null, pm.Type)), Expression.Block(add, e)));
+                    }
+                    else
+                    {
+                        pm.Tap(add);
+                        pm.Tap(e);
+                    }
+                    
+                    // Nested calls add the rebuilt delegate's size to Size instead of returning
+                    // it.
+                    var inv = Expression.Invoke(pm.Function, pm.Entity, pm.Type);
+                    pm.Tap(pm.HasLabel ? AddAssign(pm.Size, inv) : Expression.Return(exit, inv));
                 }
+
+                if (pm.HasLabel)
+                {
+                    pm.Tap(pm.LabelBottom);
+                    pm.Tap(pm.GetSwitch(Expression.Return(exit, pm.Size)));
+                }
+
+                pm.Tap(Expression.Label(exit, ConstantZero));
+
+                var lambda = Expression.Lambda<SizeOf<T>>(
+                    pm.GetBlock(),
+                    true, pm.Entity, pm.Type);
+
+                _baseBuilder.LogScript(1, "SizeOf", lambda);
+
+                return SetFunc(setFunc, lambda);
             }
-
-            if (cases.Length > 0)
-            {
-                pm.Tap(Expression.Switch(Expression.Call(pm.Type, nameof(Type.GetHashCode), null), cases));
-            }
-            pm.AddReCall(this, setFunc, types, "SizeOf", max, caseExps, exit);
-            if (pm.HasLabel)
-            {
-                pm.Tap(pm.LabelBottom);
-                pm.Tap(pm.GetSwitch(Expression.Return(exit, pm.Size)));
-            }
-
-            pm.Tap(Expression.Label(exit, BaseConstants.ConstantZero));
-
-            var lambda = Expression.Lambda<SizeOf<T>>(pm.GetBlock(), true, pm.Entity, pm.Type);
-
-            BaseBuilder.Instance.LogScript(num3, _section + @"Scripts\SizeOf", lambda);
-
-            return SetFunc(setFunc, lambda);
+#endregion
         }
 
-        /// <summary>
-        /// Builds a routine that serialises an entity at bytes[start]. A packet is laid out as a
-        /// two-byte length, a two-byte message code, an optional mask and then the members. start
-        /// is advanced past the packet that was written.
-        /// </summary>
-        public Write<T> GetWrite(Action<Write<T>> setFunc = null, ICollection<Type> types = null)
+        public Write<T> GetWrite<T>(Action<Write<T>> setFunc = null, ICollection<Type> types = null)
         {
-            var pm = new ParameterManager<T>();
             var exit = Expression.Label(typeof(void), "exit");
+
+            var pm = new ParameterManager<T>();
+
             pm.Tap(IfNull(pm.Entity, Expression.Return(exit)));
-            pm.Tap(IfNull(pm.Type, Assign(pm.Type, GetType(pm.Entity))));
 
+            pm.Tap(IfNull(pm.Type,
+                Assign(pm.Type, BaseOperators.GetType(pm.Entity))
+            ));
+            
             var exceptions = new List<KeyValuePair<Type, Exception>>();
-            var mappings = _pm.GetMappings(types, (t, e) => { exceptions.Add(new KeyValuePair<Type, Exception>(t, e)); });
+            var mappings = GetMappings(types, (t, e) => exceptions.Add(new KeyValuePair<Type, Exception>(t, e)));
+            
+            var max = mappings
+                .SelectMany(o => o.Value.MapMembers)
+                .Select(o => o.IsEntity ? (o.IsArray ? 2 : 1) : 0)
+                .DefaultIfEmpty()
+                .Max();
 
-            var max = mappings.SelectMany(o => o.Value.MapMembers).Select(o => {
-                return o.IsEntity ? o.IsArray ? 2 : 1 : 0;
-            }).DefaultIfEmpty().Max();
-            if (pm.InitLabels(max))
-            {
-                pm.Tap(pm.LabelTop);
-            }
+            if (pm.InitLabels(max)) pm.Tap(pm.LabelTop);
 
-            // Shift starts equal to Start. Member writers move Shift only for dynamic-size data,
-            // so Shift - Start is the number of bytes beyond the static Position count.
             pm.Tap(Assign(pm.Shift, pm.Start));
 
-            var num = 0;
-            var cases = new SwitchCase[mappings.Count + exceptions.Count];
+            var pos = 0;
+            var switchs = new SwitchCase[mappings.Count + exceptions.Count];
 
-            foreach (var pair in exceptions)
+            foreach (var o in exceptions)
             {
-                cases[num++] = Expression.SwitchCase(
-                        Expression.Return(exit),
-                        BaseConstants.Constant(pair.Key.GetHashCode()));
+                switchs[pos++] = Expression.SwitchCase(
+                    Expression.Throw(Expression.Constant(o.Value)),
+                    Constant(o.Key.GetHashCode()));
             }
 
-            var num3 = -1;
-            var max2 = mappings.Select(o => o.Value.MapMembers.Count).DefaultIfEmpty().Max();
-            var caseExps = new List<Expression>(max2);
+            var expressions = new List<Expression>(mappings.Select(o => o.Value.MapMembers.Count).DefaultIfEmpty().Max());
+
             foreach (var mapping in mappings)
             {
-                var logData = mapping.Value.LogData;
-                if (_logData != null)
-                {
-                    logData = _logData(mapping.Value.Code, mapping.Value.Name, logData);
-                }
-                if (logData > 0)
-                {
-                    caseExps.Add(BaseBuilder.Instance.LoggingMembers(logData, mapping.Value, mapping.Key, pm.Entity, _section, nameof(Write)));
-                }
+                if (mapping.Value.LogData > 0) expressions.Add(_baseBuilder.LoggingMembers(mapping.Value.LogData, mapping.Value, pm.Entity, _section, "Write"));
 
-                // The first two bytes are reserved for the packet length, which is known only
-                // after the members are written. Offset 2 is where the code goes.
+                // Counting begins at 2 for the length prefix that is filled in last.
                 pm.Position = 2;
+
                 pm.SubEntity = Expression.Parameter(mapping.Key, mapping.Key.Name);
-                caseExps.Add(Assign(pm.SubEntity, pm.Entity));
 
-                // The message code is written low byte first, then high byte. For example, code
-                // 0x0123 is stored as 23 01.
-                caseExps.Add(pm.SetByte(BaseConstants.Constant(mapping.Value.Code)));
-                caseExps.Add(pm.SetByte(BaseConstants.Constant(mapping.Value.Code >> 8)));
+                expressions.Add(Assign(pm.SubEntity, pm.Entity));
+
+                // The mapping code follows the length prefix: Code, then Code >> 8.
+                expressions.Add(pm.SetByte(Constant(mapping.Value.Code)));
+                expressions.Add(pm.SetByte(Constant(mapping.Value.Code >> 8)));
+
                 var variables = new List<ParameterExpression> { pm.SubEntity };
-                if (mapping.Value.UseMask && mapping.Value.MapMembers.Count > 0)
+
+
+                if (mapping.Value.UseMask)
                 {
-                    var info = mapping.Key.GetMember(nameof(BitMask.SerializeMask), INSTANCE_PUBLIC_FIELDS).FirstOrDefault();
+                    pm.SetBitMask(mapping.Value.MapMembers.Count, _writeFullMask(mapping.Key));
+                    variables.AddRange(pm.BitMask.GetIntVariables());
+                    // The member count is written before the mask bytes so a reader can tell how
+                    // many mask bytes follow.
+                    expressions.Add(pm.SetByte(Constant(mapping.Value.MapMembers.Count)));
+                    var memberMask = Expression.PropertyOrField(pm.SubEntity, "SerializeMask");
 
-                    pm.SetBitMask(mapping.Value.MapMembers.Count, _writeFullMask(mapping.Key), info == null ? pm.SubEntity : null);
-
-                    // A mask is preceded by one byte holding the member count. The reader turns
-                    // this count back into a mask length.
-                    caseExps.Add(pm.SetByte(BaseConstants.Constant(mapping.Value.MapMembers.Count)));
-                    variables.AddRange(pm.BitMask.Masks);
-                    if (pm.BitMask.Entity == null)
+                    if (!pm.BitMask.WriteFullMask)
                     {
-                        if (!pm.BitMask.WriteFullMask)
-                        {
-                            pm.BitMask.GetInit(caseExps, Expression.PropertyOrField(pm.SubEntity, nameof(BitMask.SerializeMask)), null);
-                        }
-                    } else if (!pm.BitMask.WriteFullMask)
-                    {
-                        pm.BitMask.GetInit(caseExps);
+                        pm.BitMask.GetInit(expressions, memberMask);
                     }
-                    // Each mask byte is ANDed with the bits of the members that actually exist on
-                    // the type. A byte whose members are all absent is written as 0, and a byte
-                    // with every member present is written unmasked.
+
+                    
                     for (var i = 0; i < pm.BitMask.Size; i++)
                     {
-                        var fullMask = pm.BitMask.GetFullMask(i, n => pm.GetMember(mapping.Value.MapMembers[n].Name) != null);
+                        // Mask bits for members with no matching entity member are cleared. An
+                        // all-clear byte becomes constant zero, and an all-set byte is copied
+                        // unmasked.
+                        var msk = pm.BitMask.GetFullMask(i, n => pm.GetMember(mapping.Value.MapMembers[n].Name) != null);
+                        Expression exp = Expression.ArrayAccess(memberMask, Constant(i));
 
-                        Expression value;
-                        if (pm.BitMask.Entity == null)
-                        {
-                            value = Expression.ArrayAccess(Expression.PropertyOrField(pm.SubEntity, nameof(BitMask.SerializeMask)), BaseConstants.Constant(i));
-                        } else
-                        {
-                            value = pm.BitMask.GetEntityMask(i, n => n >= mapping.Value.MapMembers.Count ? null : mapping.Value.MapMembers[n].Name);
-                        }
+                        if (msk == 0) exp = ConstantZero;
+                        else if (msk != 0xff)
+                            exp = Expression.And(exp, Expression.Constant((byte)msk));
 
-                        switch(fullMask)
-                        {
-                            case 0:
-                                value = BaseConstants.ConstantZero;
-                                break;
-                            case 0xff:
-                                break;
-                            default:
-                                value = Expression.And(value, Expression.Constant((byte)fullMask));
-                                break;
-                        }
-
-                        // With a full mask, the constant full-mask byte is written, so every
-                        // present member is flagged regardless of the entity's own mask.
-                        caseExps.Add(pm.SetByte(pm.BitMask.WriteFullMask ? BaseConstants.Constant(fullMask) : value));
+                        // With a full mask, the computed constant is written instead of the
+                        // entity's SerializeMask.
+                        expressions.Add(pm.SetByte(pm.BitMask.WriteFullMask ? Constant(msk) : exp));
                     }
                 }
                 else if (mapping.Value.HasFakeMask)
                 {
-                    caseExps.Add(pm.SetByte(BaseConstants.ConstantZero));
+                    // A fake mask is a single zero byte so the layout matches masked packets.
+                    pm.Tap(pm.SetByte(ConstantZero));
                     pm.SetBitMask(0);
                 }
                 else
                 {
                     pm.SetBitMask(0);
                 }
-                _pm.ProcessMap(mapping.Value, mapping.Value.MapMembers, caseExps, pm, pm.GetMember, o => o.Write<T>);
-                Expression sizeExp = BaseConstants.Constant(pm.Position);
-                Expression sizeExp2 = BaseConstants.Constant(pm.Position >> 8);
-                var diffExp = Subtract(pm.Shift, pm.Start);
-                // The length is a compile-time constant only when no member can vary in size.
-                // Otherwise the bytes written past the static part (Shift - Start) are added at
-                // run time.
+
+                ProcessMap(mapping.Value, mapping.Value.MapMembers, expressions, pm, pm.GetMember, o => o.Write);
+
+                Expression sizeConstant = Constant(pm.Position);
+                Expression packetSizeConstant = Constant(pm.Position >> 8);
+                var body = Subtract(pm.Shift, pm.Start);
+
+                // A fixed-layout packet's length is known at build time. With dynamic members, a
+                // mask or nested entities, the bytes the runtime shift advanced past the start are
+                // added.
                 if (mapping.Value.HasMemberWithDynamicSize || mapping.Value.UseMask || pm.HasLabel)
                 {
-                    sizeExp = Add(sizeExp, diffExp);
-                    sizeExp2 = RightShift(sizeExp, BaseConstants.ConstantEight);
-                }
-                // The total length is stored back into the two reserved bytes, low byte first. For
-                // example, a length of 300 is stored as 2C 01.
-                caseExps.Add(pm.SetByte(pm.Start, sizeExp));
-                caseExps.Add(pm.SetByte(Add(pm.Start, BaseConstants.ConstantOne), sizeExp2));
-
-                var logPackets = mapping.Value.LogPackets;
-                if (_logPackets != null)
-                {
-                    logPackets = _logPackets(mapping.Value.Code, mapping.Value.Name, logPackets);
+                    sizeConstant = Add(sizeConstant, body);
+                    packetSizeConstant = Expression.RightShift(sizeConstant, ConstantEight);
                 }
 
-                if (logPackets > 0)
+                // Patches the 2-byte length prefix at the packet start once the body is written,
+                // low byte first. For example, a 300-byte packet stores 44, then 1.
+                expressions.Add(pm.SetByte(pm.Start, sizeConstant));
+                expressions.Add(pm.SetByte(Add(pm.Start, ConstantOne), packetSizeConstant));
+
+                if (mapping.Value.LogPackets > 0)
                 {
-                    caseExps.Add(Expression.Call(Expression.Constant(_logger),
-                    nameof(Logger.AddPacket), null,
+                    expressions.Add(Expression.Call(Expression.Constant(_logger), "AddPacket", null,
                         pm.Bytes, pm.Start, Subtract(pm.GetShift(), pm.Start),
-                        Expression.Constant(_section + @"Packets\" + nameof(Write) + (logPackets == 1 ? "" : $@"\{mapping.Value.Name}({mapping.Value.Code})"))));
+                        Expression.Constant("Packets\\Write" + (mapping.Value.LogPackets == 1 ? "" : $@"\{mapping.Value.Name}({mapping.Value.Code})"))));
                 }
 
-                // Start is moved past the packet, so a caller writing several packets in sequence
-                // gets the next free offset.
-                caseExps.Add(Assign(pm.Start, pm.GetShift()));
-                // LabelState zero means this is the outermost call, which returns. A non-zero
-                // state means a nested entity is being written, and control resumes at the bottom
-                // switch instead.
-                caseExps.Add(pm.HasLabel ? IfThen(
-                    Equal(pm.LabelState, BaseConstants.ConstantZero),
-                    Expression.Return(exit),
-                    Expression.Goto(pm.LabelBottom.Target)) : Expression.Return(exit));
+                // Start moves past this packet so a caller or enclosing entity continues after it.
+                expressions.Add(Assign(pm.Start, pm.GetShift()));
+                // With labels, a nested call (LabelState not zero) jumps to the bottom dispatcher
+                // instead of returning.
+                expressions.Add(pm.HasLabel ? IfThen(Equal(pm.LabelState, ConstantZero), Expression.Return(exit), Expression.Goto(pm.LabelBottom.Target)) : Expression.Return(exit));
 
-                var caseBody = Expression.Block(variables, caseExps);
-                cases[num++] = Expression.SwitchCase(caseBody, BaseConstants.Constant(mapping.Key.GetHashCode()));
-                caseExps.Clear();
+                switchs[pos++] = Expression.SwitchCase(Expression.Block(variables, expressions), Constant(mapping.Key.GetHashCode()));
 
-                if (mapping.Value.LogScripts > num3)
+                expressions.Clear();
+            }
+
+            if (switchs.Any())
+            {
+                pm.Tap(Expression.Switch(Expression.Call(pm.Type, "GetHashCode", null), switchs));
+            }
+
+#region Postlude
+            {
+                if (setFunc != null)
                 {
-                    num3 = mapping.Value.LogScripts;
+                    var exps = max == 2 ? expressions : pm.Expressions;
+                    exps.Add(BaseOperators.Ctor(pm.Types));
+                    pm.FillTypes(exps, types);
+                    var add = Expression.Call(pm.Types, "Add", null, pm.Type);
+
+                    pm.Function = Expression.Parameter(typeof(Write<T>), "writeT");
+
+                    Expression e = BaseOperators.Assign(pm.Function, Expression.Call(Expression.Constant(this), "GetWrite",
+                        new[] { typeof(T) }, Expression.Constant(setFunc, typeof(Action<Write<T>>)), pm.Types));
+
+                    if (max == 2)
+                    {
+                        pm.Tap(IfNull(pm.Types, BaseOperators.Block(exps)));
+                        pm.Tap(IfThen(Expression.Not(Expression.Call(pm.Types, "Contains", null, pm.Type)), Expression.Block(add, e)));
+                    }
+                    else
+                    {
+                        pm.Tap(add);
+                        pm.Tap(e);
+                    }
+                    pm.Tap(Expression.Invoke(pm.Function, pm.Entity, pm.Bytes, pm.Start, pm.Type));
+                    pm.Tap(pm.HasLabel ? IfThen(Equal(pm.LabelState, ConstantZero), Expression.Return(exit), Assign(pm.Shift, pm.Start)) : Expression.Return(exit));
                 }
+
+
+                if (pm.HasLabel)
+                {
+                    pm.Tap(pm.LabelBottom);
+                    pm.Tap(pm.GetSwitch());
+                }
+
+                pm.Tap(Expression.Label(exit));
+
+                var lambda = Expression.Lambda<Write<T>>(pm.GetBlock(), true, pm.Entity, pm.Bytes, pm.Start, pm.Type);
+
+                _baseBuilder.LogScript(1, "Write", lambda);
+
+                return SetFunc(setFunc, lambda);
             }
-
-            if (cases.Length > 0)
-            {
-                pm.Tap(Expression.Switch(Expression.Call(pm.Type, nameof(Type.GetHashCode), null), cases));
-            }
-
-            pm.AddReCall(this, setFunc, types, nameof(Write), max, caseExps, exit);
-            if (pm.HasLabel)
-            {
-                pm.Tap(pm.LabelBottom);
-                pm.Tap(pm.GetSwitch());
-            }
-            pm.Tap(Expression.Label(exit));
-            var lambda = Expression.Lambda<Write<T>>(pm.GetBlock(), true, pm.Entity, pm.Bytes, pm.Start, pm.Type);
-
-            BaseBuilder.Instance.LogScript(num3, _section + @"Scripts\Write", lambda);
-
-            return SetFunc(setFunc, lambda);
+#endregion
         }
 
         /// <summary>
-        /// Appends one packet to a multi-packet buffer. Byte 0 marks the buffer as started, bytes
-        /// 1-2 hold the packet count as a little-endian ushort, and packets begin at index 3. Each
-        /// packet starts with its own two-byte length. Returns false, leaving the buffer unchanged,
-        /// when the buffer is shorter than 7 bytes or the packet does not fit.
+        /// Appends one packet to a shared buffer. Byte 0 flags that the buffer is in use, bytes 1–2
+        /// hold the packet count low byte first, and packets start at offset 3. Each packet begins
+        /// with its own 2-byte length, so the next free offset is found by hopping over lengths.
+        /// For example, a count of 2 with lengths 10 and 25 gives start = 3 + 10 + 25 = 38. Returns
+        /// false, writing nothing, when the buffer is under 7 bytes or the packet would not fit.
         /// </summary>
-        public bool Write<T1>(SizeOf<T> sizeOf, Write<T> write, T entity, byte[] buffer)
+        public bool Write<T>(SizeOf<T> sizeOf, Write<T> write, T entity, byte[] buffer)
         {
-            if (buffer.Length < 7)
-            {
-                return false;
-            }
+            if (buffer.Length < 7) return false;
 
-            var type = typeof(T1);
-            // When T1 is object, the static type carries no information, so the runtime type of
-            // the entity selects the mapping.
-            if (type == typeof(object))
-            {
-                type = entity.GetType();
-            }
+            var type = typeof(T);
+            if (type == typeof(object)) type = entity.GetType();
 
-            var index = 3;
-            // A zero first byte means an unused buffer. It is marked as started and the count is
-            // reset, so the first packet goes at index 3.
+            var start = 3;
+            // A zero first byte marks a fresh buffer, so the header is reset to count 0 and the
+            // first packet goes at offset 3.
             if (buffer[0] == 0)
             {
                 buffer[0] = 1;
-                buffer[1] = 0;
+                buffer[1] = 0; 
                 buffer[2] = 0;
             }
             else
             {
-                // Walks past the packets already stored by adding each packet's length prefix. For
-                // example, two packets of 10 and 6 bytes move index from 3 to 13 and then to 19.
-                for (var i = 0; i < BitConverter.ToUInt16(buffer, 1); i++)
+                var pointer = BitConverter.ToUInt16(buffer, 1);   
+                for (var i = 0; i < pointer; i++)
                 {
-                    if (index > buffer.Length)
-                    {
-                        return false;
-                    }
-
-                    index += BitConverter.ToUInt16(buffer, index);
+                    // Stops the hop when a length runs past the buffer end.
+                    if (start > buffer.Length) return false;
+                    start += BitConverter.ToUInt16(buffer, start);
                 }
             }
+            // Measures before writing so a packet that does not fit never leaves a partial write.
+            if (start + sizeOf(entity, type) > buffer.Length) return false;
+            write(entity, buffer, ref start, type);
 
-            // The size is checked before writing, because the write routine stores bytes without
-            // checking them against the buffer length.
-            if (index + sizeOf(entity, type) > buffer.Length)
-            {
-                return false;
-            }
-
-            write(entity, buffer, ref index, type);
-
-            // Increments the ushort count stored in bytes 1-2 and carries into the high byte when
-            // the low byte wraps. For example, a count of 255 (FF 00) becomes 256 (00 01).
-            if (++buffer[1] == 0)
-            {
-                buffer[2]++;
-            }
+            // Bumps the 16-bit packet count, carrying into the high byte when the low byte wraps
+            // from 255 to 0.
+            if (++buffer[1] == 0) buffer[2]++;
 
             return true;
         }
 
-        /// <summary>
-        /// Builds a routine that reads one packet at bytes[start] and returns the entity. Here the
-        /// switch is keyed on the message code from the packet, not on a type hash. start is
-        /// advanced past the packet.
-        /// </summary>
-        public Read<T> GetRead(Action<Read<T>> setFunc = null, ICollection<Type> types = null)
+        public unsafe Read<T> GetRead<T>(Action<Read<T>> setFunc = null, ICollection<Type> types = null)
         {
-            var pm = new ParameterManager<T>(false, (_section is null ? "Data" : _section.Trim('\\')) + "-Read.dll");
             var exit = Expression.Label(typeof(T), "exit");
 
-            var exceptions = new List<KeyValuePair<Type, Exception>>();
-            var mappings = _pm.GetMappings(types, (t, e) => { exceptions.Add(new KeyValuePair<Type, Exception>(t, e)); });
+            // The emitted reader module name comes from the section with its backslashes trimmed,
+            // or "Data" when the section is null.
+            var pm = new ParameterManager<T>(false, (_section == null ? "Data" : _section.Trim('\\')) + "-Read.dll");
 
-            var max = mappings.SelectMany(o => o.Value.MapMembers).Select(o => o.IsEntity ? o.IsArray ? 2 : 1 : 0).DefaultIfEmpty().Max();
-            if (pm.InitLabels(max))
-            {
-                pm.Tap(pm.LabelTop);
-            }
+            var exceptions = new List<KeyValuePair<Type, Exception>>();
+            var mappings = GetMappings(types, (t, e) => exceptions.Add(new KeyValuePair<Type, Exception>(t, e)));
+
+            var max = mappings
+                .SelectMany(o => o.Value.MapMembers)
+                .Select(o => o.IsEntity ? (o.IsArray ? 2 : 1) : 0)
+                .DefaultIfEmpty()
+                .Max();
+
+            if (pm.InitLabels(max)) pm.Tap(pm.LabelTop);
 
             pm.TapAssign(pm.Shift, pm.Start);
-            // This is a pinned byte pointer to bytes[start], held in local 0. The Stloc 1 / Ldloc
-            // 1 sequences below use local 1 for each mapped type's new instance.
-            pm.Il.DeclareLocal(typeof(byte).MakePointerType(), true);
+            // Pinned byte pointer local set to the element of argument 0 at the index in argument
+            // 1.
+            pm.Il.DeclareLocal(typeof(byte*), true);
             pm.Il.Emit(OpCodes.Ldarg_0);
             pm.Il.Emit(OpCodes.Ldarg_1);
             pm.Il.Emit(OpCodes.Ldelema, typeof(byte));
             pm.Il.Emit(OpCodes.Stloc_0);
+            
             if (pm.HasLabel)
             {
-                // The packet length is read from offset 2 relative to Start.
+                // With labels, a declared size under 4 cannot hold a header. At the top level it
+                // skips one byte and returns null. Nested, it skips the declared size, or 1 byte
+                // when the size is 0, so the loop always advances.
                 pm.TapAssign(pm.Size, pm.GetValue<int>(2));
-                // A length under 4 cannot hold a length and a code. At the top level the routine
-                // skips one byte and returns null. In a nested read it skips the stated length, or
-                // 1 byte when the length is 0, so the loop always makes progress.
                 pm.Tap(IfThen(
-                    Expression.LessThan(pm.Size, BaseConstants.ConstantFour),
-                    IfZero(pm.LabelState,
-                        Expression.Block(
-                            Expression.PostIncrementAssign(pm.Start),
-                            Expression.Return(exit, BaseConstants.ConstantNull)),
-                        Expression.Block(
-                            AddAssign(pm.Shift, Expression.Condition(
-                                Equal(pm.Size, BaseConstants.ConstantZero),
-                                BaseConstants.ConstantOne,
-                                pm.Size)),
+                    Expression.LessThan(pm.Size, ConstantFour), IfZero(pm.LabelState,
+                        Expression.Block(Expression.PostIncrementAssign(pm.Start), Expression.Return(exit, ConstantNull)),
+                        Expression.Block(AddAssign(pm.Shift,
+                            Expression.Condition(Equal(pm.Size, ConstantZero), ConstantOne, pm.Size)),
                             Expression.Goto(pm.LabelBottom.Target))
-                        )));
+                        )
+                    ));
             }
 
             pm.Position = 2;
-            var num = 0;
-            var cases = new SwitchCase[mappings.Count + exceptions.Count];
 
-            foreach (var pair in exceptions)
+            var pos = 0;
+            var switchs = new SwitchCase[mappings.Count + exceptions.Count];
+
+            foreach (var o in exceptions)
             {
-                cases[num++] = Expression.SwitchCase(
-                        Expression.Throw(Expression.Constant(pair.Value)),
-                        BaseConstants.Constant(pair.Key.GetHashCode()));
+                switchs[pos++] = Expression.SwitchCase(
+                    Expression.Throw(Expression.Constant(o.Value)),
+                    Constant(o.Key.GetHashCode())
+                );
             }
 
-            // The message code is read from offset 2, directly after the two length bytes.
-            var varCode = pm.GetValue<int>(2);
-            var max2 = mappings.Select(o => o.Value.MapMembers.Count).DefaultIfEmpty().Max();
-            var caseExps = new List<Expression>(max2);
-            var caseExps2 = new List<Expression>();
-            var num3 = -1;
+            var typeResolve = pm.GetValue<int>(2);
+
+            var expressions = new List<Expression>(mappings.Select(o => o.Value.MapMembers.Count).DefaultIfEmpty().Max());
+
+
+            var checkAAAlign = new List<Expression>();
+
             foreach (var mapping in mappings)
             {
-                var logPackets = mapping.Value.LogPackets;
-                if (_logPackets != null)
+                if (mapping.Value.LogPackets > 0)
                 {
-                    logPackets = _logPackets(mapping.Value.Code, mapping.Value.Name, logPackets);
-                }
-
-                if (logPackets > 0)
-                {
-                    // Position is set to 0 here so that GetValue reads the packet's own length
-                    // prefix as the number of bytes to log. Position is then set to 4 for the
-                    // member data.
                     pm.Position = 0;
-                    caseExps.Add(Expression.Call(Expression.Constant(_logger),
-                        nameof(Logger.AddPacket), null,
+                    expressions.Add(Expression.Call(Expression.Constant(_logger), "AddPacket", null,
                         pm.Bytes, pm.Start, pm.GetValue<int>(2),
-                        Expression.Constant(_section + @"Packets\" + "Read" + (logPackets == 1 ? "" : $@"\{mapping.Value.Name}({mapping.Value.Code})"))));
+                        Expression.Constant("Packets\\Read" + (mapping.Value.LogPackets == 1 ? "" : $@"\{mapping.Value.Name}({mapping.Value.Code})"))));
                 }
 
                 pm.Position = 4;
 
-                pm.SubEntity = Expression.Parameter(mapping.Key, mapping.Key.Name);
+                pm.SubEntity  = Expression.Parameter(mapping.Key, mapping.Key.Name);
                 pm.Il.DeclareLocal(mapping.Key);
-
-                pm.Il.Emit(OpCodes.Newobj, ((NewExpression)New(mapping.Key)).Constructor);
+                pm.Il.Emit(OpCodes.Newobj, ((NewExpression)BaseOperators.New(mapping.Key)).Constructor);
                 pm.Il.Emit(OpCodes.Stloc, 1);
-
-                MethodInfo readMethod;
+                
                 Dictionary<string, KeyValuePair<int, Type>> readArguments = null;
                 Expression[] readVariables = null;
-                // When a read method is supplied for the type, members are read into local
-                // variables that become that method's arguments instead of being assigned to an
-                // entity. Missing arguments get their declared default value or default(T).
-                if ((readMethod = _useReadDelegate == null ? null : _useReadDelegate(mapping.Key)) != null)
+
+                // With a read delegate, members are read into locals and passed to that method
+                // instead of being set on a new entity.
+                var readDelegate = _useReadDelegate?.Invoke(mapping.Key);
+
+                if (readDelegate != null)
                 {
-                    var readParams = readMethod.GetParameters();
-                    // Arguments are matched to member names without regard to case.
-                    readArguments = readParams.Select((value, i) => new { value, i }).ToDictionary(o => o.value.Name, o => new KeyValuePair<int, Type>(o.i, o.value.ParameterType), StringComparer.OrdinalIgnoreCase);
-                    readVariables = new Expression[readParams.Length];
-                    for (var i = 0; i < readParams.Length; i++)
+                    var arguments = readDelegate.GetParameters();
+
+                    readArguments = arguments
+                        .Select((value, i) => new { value, i })
+                        .ToDictionary(o => o.value.Name, o => new KeyValuePair<int, Type>(o.i, o.value.ParameterType), StringComparer.OrdinalIgnoreCase);
+
+                    readVariables = new Expression[arguments.Length];
+
+                    for (var i = 0; i < arguments.Length; i++)
                     {
-                        var type = readParams[i].ParameterType;
-                        var defaultValue = readParams[i].DefaultValue;
-                        if (defaultValue == DBNull.Value)
+                        var type = arguments[i].ParameterType;
+                        var v = arguments[i].DefaultValue;
+                        // DBNull as DefaultValue means the parameter has no default, so the type's
+                        // default is used.
+                        if (v == DBNull.Value)
                         {
                             readVariables[i] = Expression.Default(type);
+                            continue;
                         }
-                        else
-                        {
-                            readVariables[i] = Expression.Constant(defaultValue);
-                        }
+                        readVariables[i] = Expression.Constant(v);
                     }
                 }
 
-                if (!mapping.Key.IsValueType && readMethod == null)
+
+                if (!mapping.Key.IsValueType && readDelegate == null)
                 {
-                    // Mapped classes not assignable to T are created as a T. Otherwise a public
-                    // static New method is preferred, with the constructor as the fallback.
-                    caseExps.Add(Assign(pm.SubEntity, mapping.Key.IsClass && !typeof(T).IsAssignableFrom(mapping.Key) ? 
-                        New(typeof(T)) :
-                        (Expression)(mapping.Key.GetMethod("New", INSTANCE_PUBLIC_FIELDS) is MethodInfo mi ?
-                            Expression.Call(mi) :
-                            New(mapping.Key))));
-                }
+                    Expression _ctorValue;
 
-                var variables = new List<ParameterExpression>();
-                if (readMethod == null)
-                {
-                    variables.Add(pm.SubEntity);
-                }
 
-                if (mapping.Value.UseMask && mapping.Value.MapMembers.Count > 0)
-                {
-                    caseExps2.Clear();
-                    var info = mapping.Key.GetMember(nameof(BitMask.SerializeMask), INSTANCE_PUBLIC_FIELDS).FirstOrDefault();
-
-                    pm.SetBitMask(mapping.Value.MapMembers.Count, false, info == null ? pm.SubEntity : null);
-                    // The byte before the mask holds the member count, which is turned into a mask
-                    // length in bytes: (count - 1) / 8 + 1. For example, 17 members give 3 bytes
-                    // and 8 members give 1 byte. Note that a count of 0 also yields 1 with integer
-                    // division.
-                    caseExps.Add(Assign(pm.MaskSize, Add(
-                        Expression.Divide(Subtract(pm.GetByte(), BaseConstants.ConstantOne), BaseConstants.ConstantEight),
-                        BaseConstants.ConstantOne)));
-
-                    // Mask bytes are counted through Shift at run time, since their number depends
-                    // on the packet. Position is therefore restored after the mask expressions
-                    // consume offsets.
-                    var bkpPosition = pm.Position;
-                    variables.AddRange(pm.BitMask.Masks);
-                    var usedMasks = new Dictionary<int, Expression>();
-                    if (info != null)
+                    // A class not assignable to T gets a new T instead.
+                    if (mapping.Key.IsClass && !typeof(T).IsAssignableFrom(mapping.Key))
                     {
-                        var maskMember = Expression.PropertyOrField(pm.SubEntity, nameof(BitMask.SerializeMask));
-                        if (!IsReadOnly(maskMember))
-                        {
-                            // The mask array is created only when it is missing, and only when the
-                            // member can be assigned.
-                            caseExps.Add(IfNull(maskMember, Assign(maskMember, New<byte[]>(BaseConstants.Constant(pm.BitMask.Size)))));
-                        }
-                        for (var i = 0; i < pm.BitMask.Size; i++)
-                        {
-                            Expression left = pm.GetByte();
-                            var part1 = Assign(Expression.ArrayAccess(maskMember, BaseConstants.Constant(i)), left);
-                            Expression part2;
-                            // Four mask bytes are packed into one int, low byte first. Byte i goes
-                            // into Masks[i / 4] shifted by (i % 4) * 8. For example, byte 5 goes
-                            // into Masks[1] shifted left by 8.
-                            if (i % 4 > 0)
-                            {
-                                left = Expression.LeftShift(Convert<int>(left), (Expression)BaseConstants.Constant(i % 4 * 8));
-                                part2 = AddAssign(pm.BitMask.Masks[i / 4], left);
-                            } else
-                            {
-                                part2 = Assign(pm.BitMask.Masks[i / 4], left);
-                            }
-
-                            if (i == 0)
-                            {
-                                caseExps2.Add(part1);
-                                caseExps2.Add(part2);
-                            }
-                            else
-                            {
-                                // Bytes after the first are read only when the packet's mask is
-                                // long enough. A shorter mask from the sender leaves the higher
-                                // bits at their previous values.
-                                caseExps2.Add(IfThen(Expression.GreaterThan(pm.MaskSize, BaseConstants.Constant(i)), Expression.Block(part1, part2)));
-                            }
-                        }
+                        _ctorValue = BaseOperators.New(typeof(T));
                     }
                     else
                     {
-                        for (var i = 0; i < pm.BitMask.Size; i++)
-                        {
-                            var mask = pm.BitMask.SetEntityMask(Convert<int>(pm.GetByte()), i, n => n >= mapping.Value.MapMembers.Count ? null : mapping.Value.MapMembers[n].Name, (m, p) => {
-                                // Each mask member is recorded once, so later bytes that map to
-                                // the same member do not add a second assignment.
-                                if (usedMasks.ContainsKey(m))
-                                {
-                                    return true;
-                                }
-                                else
-                                {
-                                    usedMasks.Add(m, p);
-                                    return false;
-                                }
-                            });
+                        // A static or instance method named New, matched case-insensitively, is
+                        // preferred over the constructor.
+                        var newMethod = mapping.Key.GetMethod("New", BindingFlags.IgnoreCase|BindingFlags.Public|BindingFlags.Static|BindingFlags.NonPublic|BindingFlags.Instance);
 
-                            if (i == 0)
-                            {
-                                caseExps2.Add(mask);
-                            }
-                            else
-                            {
-                                caseExps2.Add(IfThen(Expression.GreaterThan(pm.MaskSize, BaseConstants.Constant(i)), mask));
-                            }
+                        if (newMethod != null)
+                        {
+                            _ctorValue = Expression.Call(newMethod);
+                        }
+                        else
+                        {
+                            _ctorValue = BaseOperators.New(mapping.Key);
+                        }
+
+                    }
+
+
+                    expressions.Add(Assign(pm.SubEntity, _ctorValue));
+                }
+
+                var variables = new List<ParameterExpression>();
+
+                if (readDelegate == null)
+                {
+                    variables.Add(pm.SubEntity);
+                }
+                if (mapping.Value.UseMask)
+                {
+                    checkAAAlign.Clear();
+                    pm.SetBitMask(mapping.Value.MapMembers.Count);
+                    variables.AddRange(pm.BitMask.GetIntVariables());
+                    expressions.Add(Assign(pm.MaskSize, pm.GetByte()));
+
+                    var r1 = pm.Position;
+                    // readSize = (index - 1) / 8 + 1
+                    checkAAAlign.Add(Assign(pm.MaskSize, Add(Expression.Divide(Subtract(pm.MaskSize, ConstantOne), ConstantEight), ConstantOne)));
+
+                    var memberMask = Expression.PropertyOrField(pm.SubEntity, "SerializeMask");
+
+                    // A missing SerializeMask is created only when the member can be assigned.
+                    if (!BaseOperators.IsReadOnly(memberMask))
+                        expressions.Add(BaseOperators.IfNull(memberMask, Assign(memberMask, BaseOperators.New<byte[]>(Constant(pm.BitMask.Size)))));
+
+                    for (var i = 0; i < pm.BitMask.Size; i++)
+                    {
+                        var v = pm.GetByte();
+                        Expression exp = Assign(Expression.ArrayAccess(memberMask, Constant(i)), v);
+
+                        // Every four mask bytes are packed into one int, low byte first. Byte i
+                        // goes to int i / 4, shifted by (i % 4) * 8. For example, byte 5 lands in
+                        // int 1 at shift 8.
+                        if (i % 4 > 0)
+                        {
+                            v = Expression.LeftShift(BaseOperators.Convert<int>(v), Constant(i % 4 * 8));
+                            v = AddAssign(pm.BitMask.IntMasks[i / 4], v);
+                        }
+                        else
+                        {
+                            v = Assign(pm.BitMask.IntMasks[i / 4], v);
+                        }
+
+                        // Mask bytes beyond the count the sender wrote are skipped, so a packet
+                        // with fewer members still reads.
+                        if (i > 0)
+                        {
+                            exp = IfThen(Expression.GreaterThan(pm.MaskSize, Constant(i)), Expression.Block(exp, v));
+                            checkAAAlign.Add(exp);
+                        }
+                        else
+                        {
+                            checkAAAlign.Add(exp);
+                            checkAAAlign.Add(v);
                         }
                     }
+                    // The runtime shift advances by the mask bytes actually read, not by the built
+                    // layout size.
+                    checkAAAlign.Add(AddAssign(pm.Shift, pm.MaskSize));
+                    // When the count byte is zero, no mask is read at all.
+                    expressions.Add(IfThen(Expression.GreaterThan(pm.MaskSize, ConstantZero), BaseOperators.Block(checkAAAlign)));
 
-                    // Shift is advanced by the mask length actually read, so members that follow
-                    // are read after the mask.
-                    caseExps2.Add(AddAssign(pm.Shift, pm.MaskSize));
-                    // When the packet's mask length is zero, the mask bytes are neither read nor
-                    // skipped.
-                    caseExps.Add(IfThen(Expression.GreaterThan(pm.MaskSize, BaseConstants.ConstantZero), Block(caseExps2)));
-
-                    var mi = 0;
-                    foreach (var m in usedMasks)
-                    {
-                        caseExps.Add(Assign(m.Value, pm.BitMask.Masks[mi++]));
-                    }
-
-                    pm.Position = bkpPosition;
+                    // Position is restored because the mask bytes are counted through Shift at run
+                    // time, not in the fixed offset.
+                    pm.Position = r1;
                 }
                 else if (mapping.Value.HasFakeMask)
                 {
-                    pm.Position++;
+                    pm.Position += 1;
                     pm.SetBitMask(0);
                 }
                 else
                 {
                     pm.SetBitMask(0);
                 }
-                _pm.ProcessMap(mapping.Value, mapping.Value.MapMembers, caseExps, pm, name =>
-                {
-                    if (readArguments != null && readVariables != null)                    
+
+                ProcessMap(mapping.Value, mapping.Value.MapMembers, expressions, pm, 
+                    name =>
                     {
-                        ParameterExpression parameter = null;
-                        if (readArguments.TryGetValue(name, out var kv))
+                        // Members map to delegate parameters by case-insensitive name; a name with
+                        // no matching parameter yields null.
+                        if (readArguments != null && readVariables != null)
                         {
-                            parameter = Expression.Variable(kv.Value, name);
-                            variables.Add(parameter);
-                            readVariables[kv.Key] = parameter;
+                            ParameterExpression targetVariable = null;
+                            KeyValuePair<int, Type> t;
+                            if (readArguments.TryGetValue(name, out t))
+                            {
+                                targetVariable = Expression.Variable(t.Value, name);
+                                variables.Add(targetVariable);
+                                readVariables[t.Key] = targetVariable;
+                            }
+
+                            return targetVariable;
                         }
-                        return parameter;
-                    }
-                    return pm.GetMember(name);
-                }, o => o.Read<T>);
 
-                if (readMethod != null)
+                        return pm.GetMember(name);
+                        },
+                    o => o.Read);
+                
+                if (readDelegate != null)
                 {
-                    var call = Expression.Call(readMethod, readVariables);
-                    caseExps.Add(call);
+                    var rm = Expression.Call(readDelegate, readVariables);
+                    expressions.Add(rm);
                 }
 
-                // The packet's length is read from its first two bytes, low byte first.
-                var mainBodyExp = Add(Convert<int>(Expression.ArrayAccess(pm.Bytes, pm.Start)), Multiply(Expression.ArrayAccess(pm.Bytes, Add(pm.Start, 1)), 256));
+                // Packet length from the header, low byte plus high byte * 256.
+                var sizeConstant = BaseOperators.Convert<int>(Expression.ArrayAccess(pm.Bytes, pm.Start));
+                var packetSizeConstant = Multiply(Expression.ArrayAccess(pm.Bytes, Add(pm.Start, 1)), 256);
+                var size = Add(sizeConstant, packetSizeConstant);
 
-                // Members that are nested entities or arrays can read past the declared length.
-                // Start takes whichever end is further: the declared length or the bytes actually
-                // consumed.
-                if (mapping.Value.MapMembers.Any(o => o.IsEntity || o.IsArray))
-                {
-                    caseExps.Add(Assign(pm.Start, Expression.Call(typeof(Math), nameof(Math.Max), null, Add(pm.Start, mainBodyExp), Add(pm.Shift, BaseConstants.Constant(pm.Position)))));
-                }
-                else
-                {
-                    caseExps.Add(AddAssign(pm.Start, mainBodyExp));
-                }
-
-                var logData = mapping.Value.LogData;
+                var log = mapping.Value.LogData;
                 if (_logData != null)
                 {
-                    logData = _logData(mapping.Value.Code, mapping.Value.Name, logData);
-                }
-                if (logData > 0 && readMethod == null)
-                {
-                    caseExps.Add(BaseBuilder.Instance.LoggingMembers(logData, mapping.Value, mapping.Key, pm.SubEntity, _section, "Read"));
+                    log = _logData(mapping.Value.Code, mapping.Value.Name, log);
                 }
 
-                // When a read method was used, the routine returns null, because the method
-                // received the values instead of an entity.
-                var ret = Expression.Return(exit, 
-                    readMethod == null ? Convert<T>(pm.SubEntity) : (Expression)BaseConstants.ConstantNull);
-
-                if (pm.HasLabel)
+                // Nested entities may have read past the declared length, so Start takes the
+                // larger of the declared end and the actual read end.
+                if (mapping.Value.MapMembers.Any(o=>o.IsEntity))
                 {
-                    caseExps.Add(IfThen(Equal(pm.LabelState, BaseConstants.ConstantZero), ret,
-                        Assign(pm.Entity, readMethod == null ? (Expression)pm.SubEntity : BaseConstants.ConstantNull)));
-                    caseExps.Add(Expression.Goto(pm.LabelBottom.Target));
+                    expressions.Add(Assign(pm.Start, Expression.Call(typeof(Math), "Max", null, Add(pm.Start, size), Add(pm.Shift, Constant(pm.Position)))));
                 }
                 else
                 {
-                    caseExps.Add(ret);
+                    expressions.Add(AddAssign(pm.Start, size));
                 }
-                // The case value is the message code, matching varCode.
-                cases[num++] = Expression.SwitchCase(Expression.Block(variables, caseExps), Expression.Constant((int)mapping.Value.Code));
+
+                if (log > 0 && readDelegate == null)
+                {
+                    expressions.Add(_baseBuilder.LoggingMembers(log, mapping.Value, pm.SubEntity, _section, "Read"));
+                }
+
+                // A read delegate path returns null, because the method consumes the values.
+                var returnExpression = Expression.Return(exit, readDelegate == null ? BaseOperators.Convert<T>(pm.SubEntity) : ConstantNull);
+                if (pm.HasLabel)
+                {
+                    expressions.Add(IfThen(Equal(pm.LabelState, ConstantZero), returnExpression, Assign(pm.Entity, readDelegate == null ? (Expression)pm.SubEntity : ConstantNull)));
+                    expressions.Add(Expression.Goto(pm.LabelBottom.Target));
+                }
+                else
+                {
+                    expressions.Add(returnExpression);
+                }
+
+
+                // Unlike the other routines, Read dispatches on the mapping code read from offset
+                // 2 of the packet, not on a type hash code.
+                switchs[pos++] = Expression.SwitchCase(
+                    Expression.Block(variables, expressions),
+                    Expression.Constant((int)mapping.Value.Code));
 
                 pm.Il.Emit(OpCodes.Ldloc, 1);
                 pm.Il.Emit(OpCodes.Ret);
-                caseExps.Clear();
 
-                if (mapping.Value.LogScripts > num3)
+                expressions.Clear();
+            }
+
+            if (switchs.Any())
+            {
+                pm.Tap(Expression.Switch(typeResolve, switchs));
+            }
+
+            
+#region Postlude
+            {
+                if (setFunc != null)
                 {
-                    num3 = mapping.Value.LogScripts;
+                    var exps = max == 2 ? expressions : pm.Expressions;
+                    exps.Add(BaseOperators.Ctor(pm.Types));
+                    pm.FillTypes(exps, types);
+
+                    // For a code with no known type, a type is built from its mapping on the fly
+                    // and then read through a rebuilt delegate.
+                    Func<int, Type> entityTypeResolver = (entityCode) =>
+                    {
+                        var mapping = _readerAdFile.ReadMapping(_protocolPath, _protocolVersion, (ushort) entityCode);
+
+                        Type t = null;
+                        if (mapping != null && !pm.TryGetType(mapping.Name, out t))
+                        {
+                            return BaseOperators.CreateType(s => mapping.Name == s ? mapping : _readerAdFile.ReadMapping(_protocolPath, _protocolVersion, s), mapping.Name);
+                        }
+                        return t;
+                    };
+
+                    var createType = Expression.Invoke(Expression.Constant(entityTypeResolver), typeResolve);
+                    pm.Tap(BaseOperators.Assign(pm.Type, createType));
+
+                    // When no type can be resolved, Start jumps to the buffer end so the rest is
+                    // consumed, and null is returned.
+                    pm.Tap(IfThen(BaseOperators.IsNull(pm.Type), Expression.Block(BaseOperators.Assign(pm.Start, Expression.Property(pm.Bytes, "Length")), Expression.Return(exit, Expression.Constant(null, typeof(T))))));
+                    
+                    
+                    var add = Expression.Call(pm.Types, "Add", null, pm.Type);
+                    pm.Function = Expression.Parameter(typeof(Read<T>), "readT");
+
+                    Expression e = BaseOperators.Assign(pm.Function, Expression.Call(Expression.Constant(this), "GetRead",
+                        new[] { typeof(T) }, Expression.Constant(setFunc, typeof(Action<Read<T>>)), pm.Types));
+
+                    if (max == 2)
+                    {
+                        pm.Tap(IfThen(Equal(pm.Types, ConstantNull), BaseOperators.Block(exps)));
+                        pm.Tap(IfThen(Expression.Not(Expression.Call(pm.Types, "Contains", null, pm.Type)), Expression.Block(add, e)));
+                    }
+                    else
+                    {
+                        pm.Tap(add);
+                        pm.Tap(e);
+                    }
+
+                    var inv = Expression.Invoke(pm.Function, pm.Bytes, pm.Start);
+                    pm.Tap(pm.HasLabel ? Assign(pm.Entity, inv) : Expression.Return(exit, inv));
                 }
+                
+                if (pm.HasLabel)
+                    pm.Tap(pm.LabelBottom)
+                        .Add(pm.GetSwitch(Expression.Return(exit, pm.Entity)));
+                pm.Tap(Expression.Label(exit, Expression.Constant(null, typeof(T))));
+
+                var lambda = Expression.Lambda<Read<T>>(
+                    pm.GetBlock(pm.CurrentEntity(), pm.CurrentType()), 
+                    true, pm.Bytes, pm.Start);
+
+                _baseBuilder.LogScript(1, "Read", lambda);
+
+                return SetFunc(setFunc, lambda);
             }
-
-            if (cases.Length > 0)
-            {
-                pm.Tap(Expression.Switch(varCode, cases));
-            }
-
-            if (setFunc != null)
-            {
-                // With setFunc supplied, a code that has no compiled case is resolved to a type
-                // through the protocol manager for the recall below. An unknown code moves Start
-                // to the end of the buffer and returns null, which stops further reads.
-                var getType = Expression.Invoke(Expression.Constant(new Func<int, Type>(_pm.GetTypeByCode)), varCode);
-                pm.Tap(Assign(pm.Type, getType));
-                pm.Tap(IfNull(pm.Type, Expression.Block(Assign(pm.Start, Expression.Property(pm.Bytes, nameof(Array.Length))),
-                    Expression.Return(exit, Expression.Constant(null, typeof(T))))));
-            }
-
-            pm.AddReCall(this, setFunc, types, "Read", max, caseExps, exit);
-
-            if (pm.HasLabel)
-            {
-                pm.Tap(pm.LabelBottom).Add(pm.GetSwitch(Expression.Return(exit, pm.Entity)));
-            }
-
-            pm.Tap(Expression.Label(exit, Expression.Constant(null, typeof(T))));
-
-            var lambda = Expression.Lambda<Read<T>>(pm.GetBlock(pm.CurrentEntity(), pm.CurrentType()), true, pm.Bytes, pm.Start);
-
-            BaseBuilder.Instance.LogScript(num3, _section + @"Scripts\Read", lambda);
-
-            return SetFunc(setFunc, lambda);
+#endregion
         }
 
-        /// <summary>
-        /// Builds a routine that writes an entity as one text line to a writer. Null entities are
-        /// written as a null marker.
-        /// </summary>
-        public Text<T> GetText(Action<Text<T>> setFunc = null, ICollection<Type> types = null)
+        public Text<T> GetText<T>(Action<Text<T>> setFunc = null, ICollection<Type> types = null)
         {
-            var pm = new ParameterManager<T>();
             var exit = Expression.Label(typeof(void), "exit");
 
-            var mappings = _pm.GetMappings(types);
-            if (pm.InitLabels(mappings.SelectMany(o => o.Value.MapMembers).Select(o => {
-                return o.IsEntity ? o.IsArray ? 2 : 1 : 0;
-            }).DefaultIfEmpty().Max()))
+            var pm = new ParameterManager<T>();
+
+            var exceptions = new List<KeyValuePair<Type, Exception>>();
+            var mappings = GetMappings(types, (t, e) => exceptions.Add(new KeyValuePair<Type, Exception>(t, e)));
+
+
+            var max = mappings
+                .SelectMany(o => o.Value.MapMembers)
+                .Select(o => o.IsEntity ? (o.IsArray ? 2 : 1) : 0)
+                .DefaultIfEmpty()
+                .Max();
+
+            if (pm.InitLabels(max)) pm.Tap(pm.LabelTop);
+
+            var expressions = new List<Expression>(mappings.Select(o => o.Value.MapMembers.Count).DefaultIfEmpty().Max());
+
+            pm.TextWriterWrite(expressions, Constant(4), ConstantStringTextNull);
+            
+            expressions.Add(Expression.Return(exit));
+            pm.Tap(IfNull(pm.Entity, BaseOperators.Block(expressions)));
+
+            pm.Tap(IfNull(pm.Type,
+                Assign(pm.Type, BaseOperators.GetType(pm.Entity))
+            ));
+
+            var pos = 0;
+            var switchs = new SwitchCase[mappings.Count + exceptions.Count];
+
+            foreach (var o in exceptions)
             {
-                pm.Tap(pm.LabelTop);
+                switchs[pos++] = Expression.SwitchCase(
+                    Expression.Throw(Expression.Constant(o.Value)),
+                    Constant(o.Key.GetHashCode()));
             }
 
-            var logScripts = -1;
-            var caseExps = new List<Expression>(mappings.Select(o => o.Value.MapMembers.Count).DefaultIfEmpty().Max());
-            pm.TextWriterWrite(caseExps, BaseConstants.Constant(4), BaseConstants.ConstantStringTextNull);
-            caseExps.Add(Expression.Return(exit));
-            pm.Tap(IfNull(pm.Entity, Block(caseExps)));
-            pm.Tap(IfNull(pm.Type, Assign(pm.Type, GetType(pm.Entity))));
-
-            var num = 0;
-            var cases = new SwitchCase[mappings.Count];
             foreach (var mapping in mappings)
             {
                 pm.Position = 2;
-                caseExps.Clear();
+
+                expressions.Clear();
+
                 pm.Headers.Clear();
                 pm.Parse.Clear();
                 pm.Parse.AppendFormat("{0}\r\n", mapping);
-                pm.SubEntity = Expression.Parameter(mapping.Key, mapping.Key.Name);
 
-                caseExps.Add(Assign(pm.SubEntity, pm.Entity));
-                pm.TextWriterInitBufer(caseExps);
+                pm.SubEntity = Expression.Parameter(mapping.Key, mapping.Key.Name);
+                expressions.Add(Assign(pm.SubEntity, pm.Entity));
+                pm.TextWriterInitBufer(expressions, true);
 
                 var variables = new List<ParameterExpression> { pm.SubEntity };
-                if (mapping.Value.UseMask && mapping.Value.MapMembers.Count > 0)
+
+
+                if (mapping.Value.UseMask)
                 {
-                    if (mapping.Key.GetMember(nameof(BitMask.SerializeMask), INSTANCE_PUBLIC_FIELDS).Length != 0)
-                    {
-                        pm.TextWriterWrite(caseExps, BaseConstants.Constant(20), BaseConstants.GetBase64(Expression.PropertyOrField(pm.SubEntity, nameof(BitMask.SerializeMask))));
-                    }
+                    var memberMask = Expression.PropertyOrField(pm.SubEntity, "SerializeMask");
+                    // The mask is shown as Base64 over its whole length.
+                    var methodInfo = (typeof(Convert)).GetMethod("ToBase64String", new [] { typeof(byte[]), typeof(int), typeof(int), typeof(Base64FormattingOptions) });
+                    var expMask = Expression.Call(methodInfo, memberMask, ConstantZero, Expression.Property(memberMask, "Length"), Expression.Constant(Base64FormattingOptions.None));
+                    pm.TextWriterWrite(expressions, Constant(20), expMask);
                     pm.Parse.AppendFormat("\r\nMask = o.str.Substring({0},{1}),", 16, 20);
                     pm.Headers.Append("Mask".PadRight(20).Substring(0, 20));
                 }
 
-                // Arrays and byte arrays are sorted after all scalar members by adding the member
-                // count to their index. For example, with 5 members, an array at index 1 sorts as
-                // 6.
-                Func<MapRow, int> func = (m) =>
-                    m.IsArray || m.Type == "bytearray" ? m.Index + mapping.Value.MapMembers.Count : m.Index;
+                Func<MapRow, int> mapOrderingExpression = (m) =>
+                {
 
-                _pm.ProcessMap(mapping.Value, mapping.Value.MapMembers.OrderBy(func), caseExps, pm, pm.GetMember, o => o.Text<T>);
+                    // Arrays and byte arrays are ordered after scalar members, offset by the
+                    // member count.
+                    if (m.IsArray || m.Type == "bytearray") return m.Index + mapping.Value.MapMembers.Count;
+                    return m.Index;
+                };
 
-                _logger.AddInfo(pm.Parse.ToString(), _section + @"Scripts\Parse");
+                ProcessMap(mapping.Value,
+                    mapping.Value.MapMembers.OrderBy(mapOrderingExpression),
+                    expressions, pm, pm.GetMember, o => o.Text);
 
-                pm.TextWriterFlush(caseExps);
+                _logger.AddInfo(pm.Parse.ToString(), "Scripts\\Parse");
 
+                pm.TextWriterFlush(expressions, true);
                 if (pm.HasLabel)
                 {
-                    caseExps.Add(IfThen(Equal(pm.LabelState, BaseConstants.ConstantZero),
-                        Expression.Return(exit),
+                    expressions.Add(IfThen(Equal(pm.LabelState, ConstantZero), Expression.Return(exit),
                         Expression.Goto(pm.LabelBottom.Target)));
                 }
                 else
                 {
-                    caseExps.Add(Expression.Return(exit));
-                }
-
-                var text = $"{pm.Headers}{Environment.NewLine}{DateTime.Now:HH:mm:ss.ffff}\t";
-
-                var moveExps = new List<Expression>();
-                pm.TextWriterWrite(moveExps, BaseConstants.Constant(text.Length), Expression.Constant(text));
-                // The insert goes at index 2, after the downcast and the buffer initialisation.
-                // The header line and a time stamp are written only when the writer is still near
-                // its start.
-                caseExps.Insert(2, IfThen(Expression.AndAlso(
-                    Expression.LessThan(pm.TextWriterPos, BaseConstants.Constant(20)),
-                    Expression.LessThan(pm.TextWriterStreamPosition, Convert<long>(BaseConstants.Constant(20)))),
-                    Block(moveExps)));
-
-                cases[num++] = Expression.SwitchCase(Expression.Block(variables, caseExps), BaseConstants.Constant(mapping.Key.GetHashCode()));
-
-                if (mapping.Value.LogScripts > logScripts)
-                {
-                    logScripts = mapping.Value.LogScripts;
-                }
-            }
-
-            if (cases.Length > 0)
-            {
-                pm.Tap(Expression.Switch(Expression.Call(pm.Type, nameof(Type.GetHashCode), null), cases));
-            }
-
-            if (setFunc != null)
-            {
-                // In debug mode the recall is built separately so it can be wrapped in a
-                // try/catch.
-                var expressions = pm.Debug ? new List<Expression>() : pm.Expressions;
-                expressions.Add(Ctor(pm.Types));
-                pm.FillTypes(expressions, types);
-                expressions.Add(Expression.Call(pm.Types, "Add", null, pm.Type));
-
-                pm.Function = Expression.Parameter(typeof(Text<T>), "textT");
-                // Types not compiled in are handled by rebuilding the routine with the current
-                // type added to the type list, and the rebuilt routine is then invoked.
-                expressions.Add(Assign(pm.Function, Expression.Call(
-                                Expression.Constant(this), "GetText", null, Expression.Constant(setFunc, typeof(Action<Text<T>>)), pm.Types)));
-
-                var invoker = Expression.Invoke(pm.Function, pm.TextWriter, pm.Entity, pm.Type);
-                expressions.Add(invoker);
-
-                if (pm.HasLabel)
-                {
-                    expressions.Add(IfThen(Equal(pm.LabelState, BaseConstants.ConstantZero),
-                        Expression.Return(exit)));
-                }
-                else
-                {
                     expressions.Add(Expression.Return(exit));
                 }
-                if (pm.Debug)
+
+
+                // The header text and timestamp are fixed when the delegate is built, not on each
+                // call.
+                var msg = $"{pm.Headers}{Environment.NewLine}{DateTime.Now:HH:mm:ss.ffff}\t";
+                var tempExpressions = new List<Expression>();
+                pm.TextWriterWrite(tempExpressions, Constant(msg.Length), Expression.Constant(msg));
+
+                // Inserted after the entity assignment and buffer init. The header is written only
+                // while the writer is within its first 20 characters.
+                expressions.Insert(2, IfThen(
+                    Expression.AndAlso(
+                        Expression.LessThan(pm.TextWriterPos, Constant(20)),
+                        Expression.LessThan(
+                            pm.TextWriterStreamPosition,
+                            BaseOperators.Convert<long>(Constant(20)))),
+                    BaseOperators.Block(tempExpressions)));
+                
+
+                switchs[pos++] = Expression.SwitchCase(
+                    Expression.Block(variables, expressions),
+                    Constant(mapping.Key.GetHashCode()));
+
+            }
+
+            if (switchs.Any())
+            {
+                pm.Tap(Expression.Switch(Expression.Call(pm.Type, "GetHashCode", null), switchs));
+            }
+
+            {
+                if (setFunc != null)
                 {
-                    pm.Tap(TryCatch(expressions, Expression.Constant("Exception")));
-                }
-            }
 
-            if (pm.HasLabel)
-            {
-                pm.Tap(pm.LabelBottom);
-                pm.Tap(pm.GetSwitch());
-            }
+                    // In debug mode, the rebuild steps are collected apart and wrapped in a
+                    // try/catch; otherwise they go straight into the main body.
+                    var exps = pm.Debug ? new List<Expression>() : pm.Expressions;
+                    exps.Add(BaseOperators.Ctor(pm.Types));
+                    pm.FillTypes(exps, types);
 
-            pm.Tap(Expression.Label(exit));
-            var lambda = Expression.Lambda<Text<T>>(pm.GetBlock(), true, pm.TextWriter, pm.Entity, pm.Type);
+                    exps.Add(Expression.Call(pm.Types, "Add", null, pm.Type));
+                    pm.Function = Expression.Parameter(typeof(Text<T>), "textT");
 
-            BaseBuilder.Instance.LogScript(logScripts, _section + @"Scripts\Text", lambda);
+                    exps.Add(BaseOperators.Assign(pm.Function, Expression.Call(Expression.Constant(this), "GetText",
+                        new[] { typeof(T) }, Expression.Constant(setFunc, typeof(Action<Text<T>>)), pm.Types)));
 
-            return SetFunc(setFunc, lambda);
-        }
-
-        /// <summary>
-        /// Builds a routine that appends "Name(code): {Mask: ..., members}" to a StringBuilder, or
-        /// a null marker for null entities.
-        /// </summary>
-        public ToString<T> GetToString(Action<ToString<T>> setFunc = null, ICollection<Type> types = null)
-        {
-            var pm = new ParameterManager<T>();
-            var exit = Expression.Label(typeof(void), "exit");
-            
-            var mappings = _pm.GetMappings(types);
-            if (pm.InitLabels(mappings.SelectMany(o => o.Value.MapMembers).Select(o => {
-                return o.IsEntity ? o.IsArray ? 2 : 1 : 0;
-            }).DefaultIfEmpty().Max()))
-            {
-                pm.Tap(pm.LabelTop);
-            }
-            var caseExps = new List<Expression>(mappings.Select(o => o.Value.MapMembers.Count).DefaultIfEmpty().Max());
-            pm.StringBuilderAppend(caseExps, BaseConstants.ConstantStringTextNull);
-            caseExps.Add(Expression.Return(exit));
-            pm.Tap(IfNull(pm.Entity, Block(caseExps)));
-            pm.Tap(IfNull(pm.Type, Assign(pm.Type, GetType(pm.Entity))));
-
-            var num = 0;
-            var cases = new SwitchCase[mappings.Count];
-
-            var logScripts = -1;
-            foreach (var mapping in mappings)
-            {
-                pm.Position = 2;
-                caseExps.Clear();
-
-                pm.SubEntity = Expression.Parameter(mapping.Key, mapping.Key.Name);
-                caseExps.Add(Assign(pm.SubEntity, pm.Entity));
-
-                pm.StringBuilderAppend(caseExps, Expression.Constant($"{mapping.Value.Name}({mapping.Value.Code}): {{"));
-
-                var variables = new List<ParameterExpression> { pm.SubEntity };
-                if (mapping.Value.UseMask && mapping.Value.MapMembers.Count > 0)
-                {
-                    pm.StringBuilderAppend(caseExps, Expression.Constant("Mask: "));
-                    var memInfoMask = mapping.Key.GetMember(nameof(BitMask.SerializeMask), INSTANCE_PUBLIC_FIELDS).FirstOrDefault();
-                    pm.SetBitMask(mapping.Value.MapMembers.Count, false, memInfoMask == null ? pm.SubEntity : null);
-                    if (pm.BitMask.Entity == null)
+                    var inv = Expression.Invoke(pm.Function, pm.TextWriter, pm.Entity, pm.Type);
+                    exps.Add(inv);
+                    if (pm.HasLabel)
                     {
-                        var maskMember = Expression.PropertyOrField(pm.SubEntity, nameof(BitMask.SerializeMask));
-                        pm.StringBuilderAppend(caseExps, BaseConstants.GetBase64(maskMember));
-                        pm.BitMask.GetInit(caseExps, maskMember, null);
+                        exps.Add(IfThen(Equal(pm.LabelState, ConstantZero), Expression.Return(exit)));
                     }
                     else
                     {
-                        pm.BitMask.GetInit(caseExps);
+                        exps.Add(Expression.Return(exit));
                     }
 
-                    variables.AddRange(pm.BitMask.Masks);
+                    if (pm.Debug)
+                    {
+                        pm.Tap(TryCatch(exps, Expression.Constant("Exception")));
+                    }
+                    
+                }
+                if (pm.HasLabel)
+                {
+                    pm.Tap(pm.LabelBottom);
+                    pm.Tap(pm.GetSwitch());
+                }
 
-                    pm.StringBuilderAppend(caseExps, Expression.Constant(", "));
+                pm.Tap(Expression.Label(exit));
+
+                var lambda = Expression.Lambda<Text<T>>(pm.GetBlock(), true, pm.TextWriter, pm.Entity, pm.Type);
+
+                _baseBuilder.LogScript(1, "Text", lambda);
+
+                return SetFunc(setFunc, lambda);
+            }
+        }
+
+        public ToString<T> GetToString<T>(Action<ToString<T>> setFunc = null, ICollection<Type> types = null)
+        {
+            var exit = Expression.Label(typeof(void), "exit");
+
+            var pm = new ParameterManager<T>();
+
+            var exceptions = new List<KeyValuePair<Type, Exception>>();
+            var mappings = GetMappings(types, (t, e) => exceptions.Add(new KeyValuePair<Type, Exception>(t, e)));
+
+
+            var max = mappings
+                .SelectMany(o => o.Value.MapMembers)
+                .Select(o => o.IsEntity ? (o.IsArray ? 2 : 1) : 0)
+                .DefaultIfEmpty()
+                .Max();
+
+            if (pm.InitLabels(max)) pm.Tap(pm.LabelTop);
+
+            var exps = new List<Expression>(mappings.Select(o => o.Value.MapMembers.Count).DefaultIfEmpty().Max());
+
+            pm.StringBuilderAppend(exps, ConstantStringTextNull);
+            exps.Add(Expression.Return(exit));
+            pm.Tap(IfNull(pm.Entity, BaseOperators.Block(exps)));
+
+            pm.Tap(IfNull(pm.Type,
+                Assign(pm.Type, BaseOperators.GetType(pm.Entity))
+            ));
+
+            var pos = 0;
+            var switchs = new SwitchCase[mappings.Count + exceptions.Count];
+
+            foreach (var o in exceptions)
+            {
+                switchs[pos++] = Expression.SwitchCase(
+                    Expression.Throw(Expression.Constant(o.Value)),
+                    Constant(o.Key.GetHashCode()));
+            }
+
+            foreach (var mapping in mappings)
+            {
+                pm.Position = 2;
+                exps.Clear();
+
+                pm.SubEntity = Expression.Parameter(mapping.Key, mapping.Key.Name);
+
+                exps.Add(Assign(pm.SubEntity, pm.Entity));
+
+                pm.StringBuilderAppend(exps, Expression.Constant(mapping.Value.Name + $"({mapping.Value.Code}): {{"));
+
+                var variables = new List<ParameterExpression> { pm.SubEntity };
+
+
+                if (mapping.Value.UseMask)
+                {
+                    var memberMask = Expression.PropertyOrField(pm.SubEntity, "SerializeMask");
+                    var methodInfo = (typeof(Convert)).GetMethod("ToBase64String", new[] { typeof(byte[]), typeof(int), typeof(int), typeof(Base64FormattingOptions) });
+                    var expMask = Expression.Call(methodInfo, memberMask, ConstantZero, Expression.Property(memberMask, "Length"), Expression.Constant(Base64FormattingOptions.None));
+                    pm.StringBuilderAppend(exps, Expression.Constant("Mask: "));
+                    pm.StringBuilderAppend(exps, expMask);
+                    pm.StringBuilderAppend(exps, Expression.Constant(", "));
+                    pm.SetBitMask(mapping.Value.MapMembers.Count);
+                    pm.BitMask.GetInit(exps, memberMask);
+                    variables.AddRange(pm.BitMask.GetIntVariables());
                 }
                 else
                 {
                     pm.SetBitMask(0);
-
-                }
-                _pm.ProcessMap(mapping.Value, mapping.Value.MapMembers, caseExps, pm, pm.GetMember, o => o.ToString<T>);
-                pm.StringBuilderAppend(caseExps, Expression.Constant("}"));
-                if (pm.HasLabel)
-                {
-                    caseExps.Add(IfThen(Equal(pm.LabelState, BaseConstants.ConstantZero), Expression.Return(exit), Expression.Goto(pm.LabelBottom.Target)));
-                }
-                else
-                {
-                    caseExps.Add(Expression.Return(exit));
                 }
 
-                cases[num++] = Expression.SwitchCase(Expression.Block(variables, caseExps), BaseConstants.Constant(mapping.Key.GetHashCode()));
-                if (mapping.Value.LogScripts > logScripts)
-                {
-                    logScripts = mapping.Value.LogScripts;
-                }
-            }
+                ProcessMap(mapping.Value, mapping.Value.MapMembers, exps, pm, pm.GetMember, o => o.ToString);
 
-            if (cases.Length > 0)
-            {
-                pm.Tap(Expression.Switch(Expression.Call(pm.Type, nameof(Type.GetHashCode), null), cases));
-            }
-
-            if (setFunc != null)
-            {
-                var expressions = pm.Debug ? new List<Expression>() : pm.Expressions;
-                expressions.Add(Ctor(pm.Types));
-                pm.FillTypes(expressions, types);
-                expressions.Add(Expression.Call(pm.Types, "Add", null, pm.Type));
-
-                pm.Function = Expression.Parameter(typeof(ToString<T>), "toStringT");
-                expressions.Add(Assign(pm.Function, Expression.Call(
-                                Expression.Constant(this), "GetToString", null, Expression.Constant(setFunc, typeof(Action<ToString<T>>)), pm.Types)));
-
-                var invoker = Expression.Invoke(pm.Function, pm.StringBuilder, pm.Entity, pm.Type);
-                expressions.Add(invoker);
+                pm.StringBuilderAppend(exps, Expression.Constant("}"));
 
                 if (pm.HasLabel)
                 {
-                    expressions.Add(IfThen(Equal(pm.LabelState, BaseConstants.ConstantZero),
-                        Expression.Return(exit)));
+                    exps.Add(IfThen(Equal(pm.LabelState, ConstantZero), Expression.Return(exit),
+                        Expression.Goto(pm.LabelBottom.Target)));
                 }
                 else
                 {
-                    expressions.Add(Expression.Return(exit));
+                    exps.Add(Expression.Return(exit));
                 }
-                if (pm.Debug)
-                {
-                    pm.Tap(TryCatch(expressions, Expression.Constant("Exception")));
-                }
-            }
 
-            if (pm.HasLabel)
+                switchs[pos++] = Expression.SwitchCase(
+                    Expression.Block(variables, exps),
+                    Constant(mapping.Key.GetHashCode()));
+                
+                
+            }
+            
+
+            if (switchs.Any())
             {
-                pm.Tap(pm.LabelBottom);
-                pm.Tap(pm.GetSwitch());
+                pm.Tap(Expression.Switch(Expression.Call(pm.Type, "GetHashCode", null), switchs));
             }
 
-            pm.Tap(Expression.Label(exit));
-            var lambda = Expression.Lambda<ToString<T>>(pm.GetBlock(), true, pm.StringBuilder, pm.Entity, pm.Type);
+            {
+                if (setFunc != null)
+                {
+                    var exp = pm.Debug ? new List<Expression>() : pm.Expressions;
+                    exp.Add(BaseOperators.Ctor(pm.Types));
+                    pm.FillTypes(exp, types);
+                    exp.Add(Expression.Call(pm.Types, "Add", null, pm.Type));
+                    pm.Function = Expression.Parameter(typeof(ToString<T>), "toStringT");
 
-            BaseBuilder.Instance.LogScript(logScripts, _section + @"Scripts\ToString", lambda);
+                    exp.Add(BaseOperators.Assign(pm.Function, Expression.Call(Expression.Constant(this), "GetToString",
+                        new[] { typeof(T) }, Expression.Constant(setFunc, typeof(Action<ToString<T>>)), pm.Types)));
 
-            return SetFunc(setFunc, lambda);
+                    var inv = Expression.Invoke(pm.Function, pm.StringBuilder, pm.Entity, pm.Type);
+                    exp.Add(inv);
+                    if (pm.HasLabel)
+                    {
+                        exp.Add(IfThen(Equal(pm.LabelState, ConstantZero), Expression.Return(exit)));
+                    }
+                    else
+                    {
+                        exp.Add(Expression.Return(exit));
+                    }
+
+                    if (pm.Debug)
+                    {
+                        pm.Tap(TryCatch(exp, Expression.Constant("Exception")));
+                    }
+                    
+                }
+                
+
+                if (pm.HasLabel)
+                {
+                    pm.Tap(pm.LabelBottom);
+                    pm.Tap(pm.GetSwitch());
+                }
+
+                pm.Tap(Expression.Label(exit));
+
+                var lambda = Expression.Lambda<ToString<T>>(pm.GetBlock(), true, pm.StringBuilder, pm.Entity, pm.Type);
+
+                _baseBuilder.LogScript(1, "ToString", lambda);
+
+                return SetFunc(setFunc, lambda);
+            }
         }
     }
 }
