@@ -159,78 +159,78 @@ namespace MTS
 
 		public Dictionary<OptimizationResult.Kind, double> Prepare(IDictionary<long, Signal4Report> report, bool ignoreExtraCalc = false)
 		{
-			Dictionary<OptimizationResult.Kind, double> dictionary = new Dictionary<OptimizationResult.Kind, double>();
-			Signal4Report signal4Report = null;
-			ReportTradesDirections reportTradesDirections = ReportTradesDirections.All;
-			int num = 0;
-			List<Signal4Report> list = new List<Signal4Report>(report.Values);
-			for (int i = 0; i < list.Count; i++)
+			Dictionary<OptimizationResult.Kind, double> results = new Dictionary<OptimizationResult.Kind, double>();
+			Signal4Report lastPeakReport = null;
+			ReportTradesDirections previousDirection = ReportTradesDirections.All;
+			int streakLength = 0;
+			List<Signal4Report> reportValues = new List<Signal4Report>(report.Values);
+			for (int i = 0; i < reportValues.Count; i++)
 			{
-				Signal4Report signal4Report2 = list[i];
+				Signal4Report tradeReport = reportValues[i];
 				// Entries are taken in the order report.Values gives them. The peak, drawdown and
 				// streak figures assume this is trade order.
-				double num2 = signal4Report2.EquityAfterCommission + this.StartCapital;
+				double tradeEquity = tradeReport.EquityAfterCommission + this.StartCapital;
 				// Each trade's equity is its cumulative after-commission equity plus the start
 				// capital. maxEquityDays is the longest gap, in whole days, between the entry
 				// times of two trades that each set a new high.
-				if (this.maxEquity < num2)
+				if (this.maxEquity < tradeEquity)
 				{
-					this.maxEquity = Math.Max(this.maxEquity, num2);
-					if (signal4Report != null)
+					this.maxEquity = Math.Max(this.maxEquity, tradeEquity);
+					if (lastPeakReport != null)
 					{
-						this.maxEquityDays = Math.Max(this.maxEquityDays, (int)signal4Report2.enterTime.Subtract(signal4Report.enterTime).TotalDays);
+						this.maxEquityDays = Math.Max(this.maxEquityDays, (int)tradeReport.enterTime.Subtract(lastPeakReport.enterTime).TotalDays);
 					}
-					signal4Report = signal4Report2;
+					lastPeakReport = tradeReport;
 				}
-				this.minEquity = Math.Min(this.minEquity, num2);
+				this.minEquity = Math.Min(this.minEquity, tradeEquity);
 				// The sign of the after-commission P/L picks the bucket: -1 is Loss, 1 is Profit,
 				// and an exactly zero result goes to All. Trades in All are left out of
 				// getTradesCount(All), getSPL(All) and the average-deal figures, which only add
 				// Profit and Loss.
-				ReportTradesDirections reportTradesDirections2 = (ReportTradesDirections)Math.Sign(signal4Report2.ProfitLossAfterCommission);
+				ReportTradesDirections direction = (ReportTradesDirections)Math.Sign(tradeReport.ProfitLossAfterCommission);
 				// A change of sign closes the streak of the previous sign and stores its length
 				// before the counter restarts. On the first trade this flushes a zero-length
 				// streak into All.
-				if (reportTradesDirections != reportTradesDirections2)
+				if (previousDirection != direction)
 				{
-					this.maxes[reportTradesDirections].SetMaxConsequence(num);
-					num = 0;
+					this.maxes[previousDirection].SetMaxConsequence(streakLength);
+					streakLength = 0;
 				}
-				reportTradesDirections = reportTradesDirections2;
-				this.maxes[reportTradesDirections2].SetMaxProfit(signal4Report2.ProfitLossAfterCommission, signal4Report2.ProfitLossPercentAfterCommission);
-				this.maxes[reportTradesDirections2].ProfitLoss += signal4Report2.ProfitLossAfterCommission;
-				this.maxes[reportTradesDirections2].ProfitLossPercent += signal4Report2.ProfitLossPercentAfterCommission;
-				MTSTradesStat mTSTradesStat = this.maxes[reportTradesDirections2];
+				previousDirection = direction;
+				this.maxes[direction].SetMaxProfit(tradeReport.ProfitLossAfterCommission, tradeReport.ProfitLossPercentAfterCommission);
+				this.maxes[direction].ProfitLoss += tradeReport.ProfitLossAfterCommission;
+				this.maxes[direction].ProfitLossPercent += tradeReport.ProfitLossPercentAfterCommission;
+				MTSTradesStat mTSTradesStat = this.maxes[direction];
 				mTSTradesStat.Count++;
-				num++;
-				this.sumPL += signal4Report2.ProfitLoss;
-				this.sumPLAfterCommission += signal4Report2.ProfitLossAfterCommission;
+				streakLength++;
+				this.sumPL += tradeReport.ProfitLoss;
+				this.sumPLAfterCommission += tradeReport.ProfitLossAfterCommission;
 				// Drawdown is kept as a value of zero or below, equity minus peak. So maxDD is the
 				// most negative value seen, and "maxDD > currentDrawDown" means a deeper drawdown.
 				// Example: a peak of 1200 and equity of 1050 give -150.
-				this.currentDrawDown = num2 - this.maxEquity;
+				this.currentDrawDown = tradeEquity - this.maxEquity;
 				if (this.maxDD > this.currentDrawDown)
 				{
 					this.maxDD = this.currentDrawDown;
-					this.dtMaxDD = signal4Report2.exitTime;
+					this.dtMaxDD = tradeReport.exitTime;
 					// The peak at the time of the deepest drawdown is kept so that maxDDpercent is
 					// taken from that peak. Example: -150 against 1200 gives -12.5.
 					this.maxEquity4maxDD = this.maxEquity;
 				}
-				this.equity = num2;
+				this.equity = tradeEquity;
 			}
 			// The last streak has no following sign change to close it, so it is stored here after
 			// the loop.
-			this.maxes[reportTradesDirections].SetMaxConsequence(num);
+			this.maxes[previousDirection].SetMaxConsequence(streakLength);
 			this.EquityDic = new Dictionary<DateTime, double>();
 			// Skipping the regression leaves EquityDic empty, and C and D report zero.
 			if (ignoreExtraCalc)
 			{
-				this.FillEmptyRegression(dictionary);
+				this.FillEmptyRegression(results);
 			}
 			else
 			{
-				this.FillRegression(dictionary, list);
+				this.FillRegression(results, reportValues);
 			}
 			// profitFactor is gross profit over gross loss. Example: 900 / |-300| = 3. It is zero
 			// when there are no losses, not infinite.
@@ -239,23 +239,23 @@ namespace MTS
 			// Example: 600 / |-150| = 4. It is zero when there was no drawdown.
 			this.recoveryFactor = ((this.maxDD != 0.0) ? Math.Abs(this.sumPLAfterCommission / this.maxDD) : 0.0);
 			this.yieldPercent = ((!(this.StartCapital > 0.0)) ? 0.0 : (this.sumPLAfterCommission / this.StartCapital * 100.0));
-			int num3 = this.maxes[ReportTradesDirections.Profit].Count + this.maxes[ReportTradesDirections.Loss].Count;
-			this.averageDeal = ((num3 > 0) ? ((this.maxes[ReportTradesDirections.Profit].ProfitLoss + this.maxes[ReportTradesDirections.Loss].ProfitLoss) / (double)num3) : 0.0);
-			this.averageDealPercent = ((num3 > 0) ? ((this.maxes[ReportTradesDirections.Profit].ProfitLossPercent + this.maxes[ReportTradesDirections.Loss].ProfitLossPercent) / (double)num3) : 0.0);
+			int countedTrades = this.maxes[ReportTradesDirections.Profit].Count + this.maxes[ReportTradesDirections.Loss].Count;
+			this.averageDeal = ((countedTrades > 0) ? ((this.maxes[ReportTradesDirections.Profit].ProfitLoss + this.maxes[ReportTradesDirections.Loss].ProfitLoss) / (double)countedTrades) : 0.0);
+			this.averageDealPercent = ((countedTrades > 0) ? ((this.maxes[ReportTradesDirections.Profit].ProfitLossPercent + this.maxes[ReportTradesDirections.Loss].ProfitLossPercent) / (double)countedTrades) : 0.0);
 			this.profitAveragePercent = ((this.getTradesCount(ReportTradesDirections.Profit) == 0) ? 0.0 : (this.getPercentSPL(ReportTradesDirections.Profit) / (double)this.getTradesCount(ReportTradesDirections.Profit)));
 			if (this.maxes[ReportTradesDirections.Profit].Count > 0 && this.maxes[ReportTradesDirections.Loss].Count > 0)
 			{
-				double num4 = this.maxes[ReportTradesDirections.Profit].ProfitLoss / (double)this.maxes[ReportTradesDirections.Profit].Count;
-				double num5 = this.maxes[ReportTradesDirections.Loss].ProfitLoss / (double)this.maxes[ReportTradesDirections.Loss].Count;
-				if (num5 != 0.0)
+				double averageProfit = this.maxes[ReportTradesDirections.Profit].ProfitLoss / (double)this.maxes[ReportTradesDirections.Profit].Count;
+				double averageLoss = this.maxes[ReportTradesDirections.Loss].ProfitLoss / (double)this.maxes[ReportTradesDirections.Loss].Count;
+				if (averageLoss != 0.0)
 				{
 					// profitness is the average win over the size of the average loss. Example:
 					// 300 / 100 = 3. It is only set when both kinds of trade exist, and otherwise
 					// keeps its earlier value.
-					this.profitness = num4 / Math.Abs(num5);
+					this.profitness = averageProfit / Math.Abs(averageLoss);
 				}
 			}
-			double num6 = 0.0;
+			double profitablePercent = 0.0;
 			// With no counted trades, the ratios are forced to zero. Trades that came out exactly
 			// zero still count in TotalTrades, because that figure is report.Count.
 			if (this.getTradesCount(ReportTradesDirections.All) < 1)
@@ -264,24 +264,24 @@ namespace MTS
 				this.profitFactor = 0.0;
 				this.recoveryFactor = 0.0;
 				this.maxDD = 0.0;
-				num6 = 0.0;
+				profitablePercent = 0.0;
 				this.averageDeal = 0.0;
 				this.profitAveragePercent = 0.0;
 			}
 			else
 			{
 				// Example: 6 winning trades out of 10 counted gives 60.
-				num6 = 100.0 * (double)this.getTradesCount(ReportTradesDirections.Profit) / (double)this.getTradesCount(ReportTradesDirections.All);
+				profitablePercent = 100.0 * (double)this.getTradesCount(ReportTradesDirections.Profit) / (double)this.getTradesCount(ReportTradesDirections.All);
 			}
-			dictionary.Add(OptimizationResult.Kind.YieldPercent, this.yieldPercent);
-			dictionary.Add(OptimizationResult.Kind.ProfitFactor, this.profitFactor);
-			dictionary.Add(OptimizationResult.Kind.RecoveryFactor, this.recoveryFactor);
-			dictionary.Add(OptimizationResult.Kind.MaxDDPercent, this.maxDDpercent);
-			dictionary.Add(OptimizationResult.Kind.PofitablePercent, num6);
-			dictionary.Add(OptimizationResult.Kind.AverageTradePercent, this.averageDealPercent);
-			dictionary.Add(OptimizationResult.Kind.TotalTrades, (double)report.Count);
-			dictionary.Add(OptimizationResult.Kind.ProfitAveragePercent, this.profitAveragePercent);
-			return dictionary;
+			results.Add(OptimizationResult.Kind.YieldPercent, this.yieldPercent);
+			results.Add(OptimizationResult.Kind.ProfitFactor, this.profitFactor);
+			results.Add(OptimizationResult.Kind.RecoveryFactor, this.recoveryFactor);
+			results.Add(OptimizationResult.Kind.MaxDDPercent, this.maxDDpercent);
+			results.Add(OptimizationResult.Kind.PofitablePercent, profitablePercent);
+			results.Add(OptimizationResult.Kind.AverageTradePercent, this.averageDealPercent);
+			results.Add(OptimizationResult.Kind.TotalTrades, (double)report.Count);
+			results.Add(OptimizationResult.Kind.ProfitAveragePercent, this.profitAveragePercent);
+			return results;
 		}
 
 		private void FillEmptyRegression(Dictionary<OptimizationResult.Kind, double> resultset)
@@ -295,21 +295,21 @@ namespace MTS
 		private void FillRegression(Dictionary<OptimizationResult.Kind, double> resultset, List<Signal4Report> reportValues)
 		{
 			LinReg linReg = new LinReg();
-			int num = 1;
-			List<KeyValuePair<double, double>> list = new List<KeyValuePair<double, double>>();
+			int tradeIndex = 1;
+			List<KeyValuePair<double, double>> indexEquities = new List<KeyValuePair<double, double>>();
 			// Entries that share an ExitTradeID are merged into one point. The point takes the
 			// last entry's equity and exit time, so one closing trade gives one point on the
 			// curve.
-			var list2 = (from g in reportValues.GroupBy((Signal4Report rv) => rv.ExitTradeID)
+			var closedTrades = (from g in reportValues.GroupBy((Signal4Report rv) => rv.ExitTradeID)
 			select new { Id = g.Key, SumEquity = g.Last().Equity, SumEquityAfterCommission = g.Last().EquityAfterCommission, Date = g.Last().exitTime }).ToList();
-			Dictionary<DateTime, int> dictionary = new Dictionary<DateTime, int>();
-			foreach (var item in list2)
+			Dictionary<DateTime, int> shiftsByDate = new Dictionary<DateTime, int>();
+			foreach (var item in closedTrades)
 			{
 				// The x value is the 1-based index of the closing trade, not time, so the slope K
 				// is equity change per trade.
-				linReg.AddItem(num, item.SumEquityAfterCommission);
-				list.Add(new KeyValuePair<double, double>(num, item.SumEquityAfterCommission));
-				num++;
+				linReg.AddItem(tradeIndex, item.SumEquityAfterCommission);
+				indexEquities.Add(new KeyValuePair<double, double>(tradeIndex, item.SumEquityAfterCommission));
+				tradeIndex++;
 				// EquityDic needs unique keys. Each further point at the same exit time is shifted
 				// by 1, 2, … milliseconds so that it is still kept.
 				if (!this.EquityDic.ContainsKey(item.Date))
@@ -317,24 +317,24 @@ namespace MTS
 					this.EquityDic.Add(item.Date, item.SumEquityAfterCommission);
 					continue;
 				}
-				if (!dictionary.ContainsKey(item.Date))
+				if (!shiftsByDate.ContainsKey(item.Date))
 				{
-					dictionary.Add(item.Date, 1);
+					shiftsByDate.Add(item.Date, 1);
 				}
 				else
 				{
-					dictionary[item.Date] = dictionary[item.Date] + 1;
+					shiftsByDate[item.Date] = shiftsByDate[item.Date] + 1;
 				}
-				this.EquityDic.Add(item.Date.AddMilliseconds(dictionary[item.Date]), item.SumEquityAfterCommission);
+				this.EquityDic.Add(item.Date.AddMilliseconds(shiftsByDate[item.Date]), item.SumEquityAfterCommission);
 			}
 			resultset.Add(OptimizationResult.Kind.KRegression, linReg.K);
 			resultset.Add(OptimizationResult.Kind.BRegression, linReg.B);
 			// C holds the RMS residual of the points about the fitted line.
-			double sigma = linReg.GetSigma(list);
+			double sigma = linReg.GetSigma(indexEquities);
 			resultset.Add(OptimizationResult.Kind.C, sigma);
-			double val = linReg.SharpCoeff(sigma);
+			double sharpCoeff = linReg.SharpCoeff(sigma);
 			// D is taken from K, n and C. It is NaN when C is NaN, and NaN is reported as zero.
-			resultset.Add(OptimizationResult.Kind.D, double.IsNaN(val) ? 0.0 : val);
+			resultset.Add(OptimizationResult.Kind.D, double.IsNaN(sharpCoeff) ? 0.0 : sharpCoeff);
 		}
 	}
 	/// <summary>
@@ -405,13 +405,13 @@ namespace MTS
 		{
 			double k = this.K;
 			double b = this.B;
-			double num = 0.0;
+			double sumOfSquares = 0.0;
 			foreach (KeyValuePair<double, double> indexEquity in indexEquities)
 			{
-				num += Math.Pow(indexEquity.Value - (k * indexEquity.Key + b), 2.0);
+				sumOfSquares += Math.Pow(indexEquity.Value - (k * indexEquity.Key + b), 2.0);
 			}
 			// This is the population form, dividing by the count and not by count-1.
-			return Math.Sqrt(num / (double)indexEquities.Count);
+			return Math.Sqrt(sumOfSquares / (double)indexEquities.Count);
 		}
 	}
 	public class Signal4Report
@@ -703,17 +703,17 @@ namespace MTS
 			repoComm = 0.0;
 			// A negative position at entry means a short. Its P/L sign is flipped, and it alone
 			// pays repo, costed on the open and close signals' prices and times.
-			int num = 1;
+			int positionSign = 1;
 			if (Signal.CurrentPosition < 0)
 			{
-				num = -1;
+				positionSign = -1;
 				repoComm = commCalculator.CalcRepo(Signal.OperationPrice, closeSignal.OperationPrice, OperationSize, Signal.DateTime, closeSignal.DateTime);
 			}
-			double num2 = (double)num * (ExitPrice - EnterPrice) * (double)OperationSize;
-			ProfitLoss = num2;
+			double profitLoss = (double)positionSign * (ExitPrice - EnterPrice) * (double)OperationSize;
+			ProfitLoss = profitLoss;
 			// The net result takes off entry, exit and repo costs.
-			double num3 = num2 - enterComm - exitComm - repoComm;
-			ProfitLossAfterCommission = num3;
+			double profitLossAfterCommission = profitLoss - enterComm - exitComm - repoComm;
+			ProfitLossAfterCommission = profitLossAfterCommission;
 			// Equity keeps running. The caller passes the totals before this trade, and this
 			// trade's result is added to them.
 			Equity = currentEquity + ProfitLoss;
@@ -780,21 +780,21 @@ namespace MTS
 			try
 			{
 				List<int> list = openTrades.Keys.ToList();
-				foreach (int item in list)
+				foreach (int signalKey in list)
 				{
-					if (openTrades[item].Count > 0)
+					if (openTrades[signalKey].Count > 0)
 					{
 						// Dictionary.Add throws if the same key appears in both the open and close
 						// maps. This clears every collected ID and marks the generator Invalid.
-						firstOperationIds.Add(item, openTrades[item].First().OperationID);
+						firstOperationIds.Add(signalKey, openTrades[signalKey].First().OperationID);
 					}
 				}
 				List<int> list2 = closeTrades.Keys.ToList();
-				foreach (int item2 in list2)
+				foreach (int signalKey in list2)
 				{
-					if (closeTrades[item2].Count > 0)
+					if (closeTrades[signalKey].Count > 0)
 					{
-						firstOperationIds.Add(item2, closeTrades[item2].First().OperationID);
+						firstOperationIds.Add(signalKey, closeTrades[signalKey].First().OperationID);
 					}
 				}
 			}
@@ -828,47 +828,47 @@ namespace MTS
 			{
 				return;
 			}
-			List<SignalPoint> list = new List<SignalPoint>();
+			List<SignalPoint> signals = new List<SignalPoint>();
 			List<int> list2 = openTrades.Keys.ToList();
-			foreach (int item in list2)
+			foreach (int signalKey in list2)
 			{
-				if (openTrades[item].Count > 0)
+				if (openTrades[signalKey].Count > 0)
 				{
-					list.Add(openTrades[item].First().Signal);
+					signals.Add(openTrades[signalKey].First().Signal);
 				}
 			}
 			List<int> list3 = closeTrades.Keys.ToList();
-			foreach (int item2 in list3)
+			foreach (int signalKey in list3)
 			{
-				if (closeTrades[item2].Count > 0)
+				if (closeTrades[signalKey].Count > 0)
 				{
-					list.Add(closeTrades[item2].First().Signal);
+					signals.Add(closeTrades[signalKey].First().Signal);
 				}
 			}
-			if (list.Count == 0)
+			if (signals.Count == 0)
 			{
 				return;
 			}
 			// Signals are sorted by SignalID, and each run of signals with the same order type is
 			// then regrouped by ProcessBuffer.
-			list = list.OrderBy((SignalPoint s) => s.SignalID).ToList();
-			enumOrderType orderType = list[0].OrderType;
-			List<SignalPoint> list4 = new List<SignalPoint>();
-			list4.Add(list[0]);
-			for (int i = 1; i < list.Count; i++)
+			signals = signals.OrderBy((SignalPoint s) => s.SignalID).ToList();
+			enumOrderType orderType = signals[0].OrderType;
+			List<SignalPoint> buffer = new List<SignalPoint>();
+			buffer.Add(signals[0]);
+			for (int i = 1; i < signals.Count; i++)
 			{
-				SignalPoint signalPoint = list[i];
+				SignalPoint signalPoint = signals[i];
 				if (signalPoint.OrderType == orderType)
 				{
-					list4.Add(signalPoint);
+					buffer.Add(signalPoint);
 					continue;
 				}
-				ProcessBuffer(list4, orderType);
-				list4.Clear();
-				list4.Add(signalPoint);
+				ProcessBuffer(buffer, orderType);
+				buffer.Clear();
+				buffer.Add(signalPoint);
 				orderType = signalPoint.OrderType;
 			}
-			ProcessBuffer(list4, orderType);
+			ProcessBuffer(buffer, orderType);
 		}
 
 		private void ProcessBuffer(List<SignalPoint> buffer, enumOrderType orderType)
@@ -1012,15 +1012,15 @@ namespace MTS
 					// The existing IDs are read once into a set, so one check per message replaces
 					// a row lookup. IDs that repeat inside the incoming list are not caught by
 					// this check.
-					HashSet<int> hashSet = new HashSet<int>();
+					HashSet<int> existingIds = new HashSet<int>();
 					foreach (DataRow row in _table.Rows)
 					{
-						hashSet.Add((int)row["IdPersonalMessage"]);
+						existingIds.Add((int)row["IdPersonalMessage"]);
 					}
 					_table.BeginLoadData();
 					foreach (IPersonalMessage messageEntity in messageEntities)
 					{
-						if (messageEntity is RobotMessageEntity && !hashSet.Contains(messageEntity.IdPersonalMessage))
+						if (messageEntity is RobotMessageEntity && !existingIds.Contains(messageEntity.IdPersonalMessage))
 						{
 							// A message that is not a robot message is skipped, as in DoAddRow.
 							RobotMessageEntity robotMessageEntity = messageEntity as RobotMessageEntity;
