@@ -240,13 +240,13 @@ namespace MTS
 			this.recoveryFactor = ((this.maxDD != 0.0) ? Math.Abs(this.sumPLAfterCommission / this.maxDD) : 0.0);
 			this.yieldPercent = ((!(this.StartCapital > 0.0)) ? 0.0 : (this.sumPLAfterCommission / this.StartCapital * 100.0));
 			int countedTrades = this.maxes[ReportTradesDirections.Profit].Count + this.maxes[ReportTradesDirections.Loss].Count;
-			this.averageDeal = ((countedTrades > 0) ? ((this.maxes[ReportTradesDirections.Profit].ProfitLoss + this.maxes[ReportTradesDirections.Loss].ProfitLoss) / (double)countedTrades) : 0.0);
-			this.averageDealPercent = ((countedTrades > 0) ? ((this.maxes[ReportTradesDirections.Profit].ProfitLossPercent + this.maxes[ReportTradesDirections.Loss].ProfitLossPercent) / (double)countedTrades) : 0.0);
-			this.profitAveragePercent = ((this.getTradesCount(ReportTradesDirections.Profit) == 0) ? 0.0 : (this.getPercentSPL(ReportTradesDirections.Profit) / (double)this.getTradesCount(ReportTradesDirections.Profit)));
+			this.averageDeal = ((countedTrades > 0) ? ((this.maxes[ReportTradesDirections.Profit].ProfitLoss + this.maxes[ReportTradesDirections.Loss].ProfitLoss) / countedTrades) : 0.0);
+			this.averageDealPercent = ((countedTrades > 0) ? ((this.maxes[ReportTradesDirections.Profit].ProfitLossPercent + this.maxes[ReportTradesDirections.Loss].ProfitLossPercent) / countedTrades) : 0.0);
+			this.profitAveragePercent = ((this.getTradesCount(ReportTradesDirections.Profit) == 0) ? 0.0 : (this.getPercentSPL(ReportTradesDirections.Profit) / this.getTradesCount(ReportTradesDirections.Profit)));
 			if (this.maxes[ReportTradesDirections.Profit].Count > 0 && this.maxes[ReportTradesDirections.Loss].Count > 0)
 			{
-				double averageProfit = this.maxes[ReportTradesDirections.Profit].ProfitLoss / (double)this.maxes[ReportTradesDirections.Profit].Count;
-				double averageLoss = this.maxes[ReportTradesDirections.Loss].ProfitLoss / (double)this.maxes[ReportTradesDirections.Loss].Count;
+				double averageProfit = this.maxes[ReportTradesDirections.Profit].ProfitLoss / this.maxes[ReportTradesDirections.Profit].Count;
+				double averageLoss = this.maxes[ReportTradesDirections.Loss].ProfitLoss / this.maxes[ReportTradesDirections.Loss].Count;
 				if (averageLoss != 0.0)
 				{
 					// profitness is the average win over the size of the average loss. Example:
@@ -271,7 +271,7 @@ namespace MTS
 			else
 			{
 				// Example: 6 winning trades out of 10 counted gives 60.
-				profitablePercent = 100.0 * (double)this.getTradesCount(ReportTradesDirections.Profit) / (double)this.getTradesCount(ReportTradesDirections.All);
+				profitablePercent = 100.0 * this.getTradesCount(ReportTradesDirections.Profit) / this.getTradesCount(ReportTradesDirections.All);
 			}
 			results.Add(OptimizationResult.Kind.YieldPercent, this.yieldPercent);
 			results.Add(OptimizationResult.Kind.ProfitFactor, this.profitFactor);
@@ -279,7 +279,7 @@ namespace MTS
 			results.Add(OptimizationResult.Kind.MaxDDPercent, this.maxDDpercent);
 			results.Add(OptimizationResult.Kind.PofitablePercent, profitablePercent);
 			results.Add(OptimizationResult.Kind.AverageTradePercent, this.averageDealPercent);
-			results.Add(OptimizationResult.Kind.TotalTrades, (double)report.Count);
+			results.Add(OptimizationResult.Kind.TotalTrades, report.Count);
 			results.Add(OptimizationResult.Kind.ProfitAveragePercent, this.profitAveragePercent);
 			return results;
 		}
@@ -367,7 +367,7 @@ namespace MTS
 			{
 				// This divides by zero, giving NaN or infinity, when there are fewer than two
 				// distinct x values, for example a single point.
-				return ((double)this.n * this.sumXY - this.sumX * this.sumY) / ((double)this.n * this.sumX2 - this.sumX * this.sumX);
+				return (this.n * this.sumXY - this.sumX * this.sumY) / (this.n * this.sumX2 - this.sumX * this.sumX);
 			}
 		}
 
@@ -375,14 +375,14 @@ namespace MTS
 		{
 			get
 			{
-				return (this.sumY - this.K * this.sumX) / (double)this.n;
+				return (this.sumY - this.K * this.sumX) / this.n;
 			}
 		}
 
 		public double SharpCoeff(ICollection<KeyValuePair<double, double>> indexEquities)
 		{
 			double sigma = this.GetSigma(indexEquities);
-			return this.K * (double)this.n / sigma;
+			return this.K * this.n / sigma;
 		}
 
 		public double SharpCoeff(double sigma)
@@ -398,7 +398,7 @@ namespace MTS
 			{
 				return 0.0;
 			}
-			return this.K * (double)this.n / sigma;
+			return this.K * this.n / sigma;
 		}
 
 		public double GetSigma(ICollection<KeyValuePair<double, double>> indexEquities)
@@ -411,7 +411,7 @@ namespace MTS
 				sumOfSquares += Math.Pow(indexEquity.Value - (k * indexEquity.Key + b), 2.0);
 			}
 			// This is the population form, dividing by the count and not by count-1.
-			return Math.Sqrt(sumOfSquares / (double)indexEquities.Count);
+			return Math.Sqrt(sumOfSquares / indexEquities.Count);
 		}
 	}
 	public class Signal4Report
@@ -555,7 +555,7 @@ namespace MTS
 			{
 				// The percentage is taken against the entry notional, price times size, and
 				// rounded to 0.01. It is infinite or NaN when the price or the size is zero.
-				return SELRABEX.Common.Helpers.ADUtils.Round(ProfitLoss / (EnterPrice * (double)OperationSize) * 100.0, 0.01);
+				return SELRABEX.Common.Helpers.ADUtils.Round(ProfitLoss / (EnterPrice * OperationSize) * 100.0, 0.01);
 			}
 		}
 
@@ -569,7 +569,7 @@ namespace MTS
 		{
 			get
 			{
-				return SELRABEX.Common.Helpers.ADUtils.Round(ProfitLossAfterCommission / (EnterPrice * (double)OperationSize) * 100.0, 0.01);
+				return SELRABEX.Common.Helpers.ADUtils.Round(ProfitLossAfterCommission / (EnterPrice * OperationSize) * 100.0, 0.01);
 			}
 		}
 
@@ -709,7 +709,7 @@ namespace MTS
 				positionSign = -1;
 				repoComm = commCalculator.CalcRepo(Signal.OperationPrice, closeSignal.OperationPrice, OperationSize, Signal.DateTime, closeSignal.DateTime);
 			}
-			double profitLoss = (double)positionSign * (ExitPrice - EnterPrice) * (double)OperationSize;
+			double profitLoss = positionSign * (ExitPrice - EnterPrice) * OperationSize;
 			ProfitLoss = profitLoss;
 			// The net result takes off entry, exit and repo costs.
 			double profitLossAfterCommission = profitLoss - enterComm - exitComm - repoComm;
