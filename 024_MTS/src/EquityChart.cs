@@ -200,8 +200,7 @@ namespace MTS
 				this.maxes[direction].SetMaxProfit(tradeReport.ProfitLossAfterCommission, tradeReport.ProfitLossPercentAfterCommission);
 				this.maxes[direction].ProfitLoss += tradeReport.ProfitLossAfterCommission;
 				this.maxes[direction].ProfitLossPercent += tradeReport.ProfitLossPercentAfterCommission;
-				MTSTradesStat mTSTradesStat = this.maxes[direction];
-				mTSTradesStat.Count++;
+				this.maxes[direction].Count++;
 				streakLength++;
 				this.sumPL += tradeReport.ProfitLoss;
 				this.sumPLAfterCommission += tradeReport.ProfitLossAfterCommission;
@@ -712,8 +711,7 @@ namespace MTS
 			double profitLoss = positionSign * (ExitPrice - EnterPrice) * OperationSize;
 			ProfitLoss = profitLoss;
 			// The net result takes off entry, exit and repo costs.
-			double profitLossAfterCommission = profitLoss - enterComm - exitComm - repoComm;
-			ProfitLossAfterCommission = profitLossAfterCommission;
+			ProfitLossAfterCommission = profitLoss - enterComm - exitComm - repoComm;
 			// Equity keeps running. The caller passes the totals before this trade, and this
 			// trade's result is added to them.
 			Equity = currentEquity + ProfitLoss;
@@ -779,8 +777,7 @@ namespace MTS
 			Invalid = false;
 			try
 			{
-				List<int> list = openTrades.Keys.ToList();
-				foreach (int signalKey in list)
+				foreach (int signalKey in openTrades.Keys.ToList())
 				{
 					if (openTrades[signalKey].Count > 0)
 					{
@@ -789,8 +786,7 @@ namespace MTS
 						firstOperationIds.Add(signalKey, openTrades[signalKey].First().OperationID);
 					}
 				}
-				List<int> list2 = closeTrades.Keys.ToList();
-				foreach (int signalKey in list2)
+				foreach (int signalKey in closeTrades.Keys.ToList())
 				{
 					if (closeTrades[signalKey].Count > 0)
 					{
@@ -829,16 +825,14 @@ namespace MTS
 				return;
 			}
 			List<SignalPoint> signals = new List<SignalPoint>();
-			List<int> list2 = openTrades.Keys.ToList();
-			foreach (int signalKey in list2)
+			foreach (int signalKey in openTrades.Keys.ToList())
 			{
 				if (openTrades[signalKey].Count > 0)
 				{
 					signals.Add(openTrades[signalKey].First().Signal);
 				}
 			}
-			List<int> list3 = closeTrades.Keys.ToList();
-			foreach (int signalKey in list3)
+			foreach (int signalKey in closeTrades.Keys.ToList())
 			{
 				if (closeTrades[signalKey].Count > 0)
 				{
