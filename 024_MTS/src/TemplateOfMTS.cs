@@ -176,10 +176,10 @@ namespace MTS
             }
             foreach (var item in mts.GetParameters())
             {
-                var item2 = Parameters.FirstOrDefault(x => x._Name == item._Name);
-                if (item2 != null)
+                var savedParameter = Parameters.FirstOrDefault(x => x._Name == item._Name);
+                if (savedParameter != null)
                 {
-                    item.Value = item2.Value;
+                    item.Value = savedParameter.Value;
                 }
             }
 

@@ -107,25 +107,25 @@ namespace MTS
 			{
 				// Keyed by the Test flag; two saved templates with the same name and flag would
 				// make ToDictionary throw.
-				var nonTestParams = Templates.Where(x => x.TemplateByName(mts)).ToDictionary(key => key.Test, val => new { slip = val.OrderSlippage, max = val.MaxLong, min = val.MinShort, startCap = val.StartCapital });
+				var earlierParams = Templates.Where(x => x.TemplateByName(mts)).ToDictionary(key => key.Test, val => new { slip = val.OrderSlippage, max = val.MaxLong, min = val.MinShort, startCap = val.StartCapital });
 				Templates.RemoveAll(x => x.TemplateByName(mts));
-				var test2 = mts.GetParametersOfMTS() as TemplateOfMTS;
-				Templates.Add(test2);
+				var sameKindTemplate = mts.GetParametersOfMTS() as TemplateOfMTS;
+				Templates.Add(sameKindTemplate);
 
 				// A second call, so the opposite-kind template does not share state with the one
 				// just added.
-				var nonTest2 = mts.GetParametersOfMTS() as TemplateOfMTS;
-				nonTest2.Test = !nonTest2.Test;
+				var oppositeKindTemplate = mts.GetParametersOfMTS() as TemplateOfMTS;
+				oppositeKindTemplate.Test = !oppositeKindTemplate.Test;
 
-				if (nonTestParams.ContainsKey(nonTest2.Test))
+				if (earlierParams.ContainsKey(oppositeKindTemplate.Test))
 				{
-					nonTest2.OrderSlippage = nonTestParams[nonTest2.Test].slip;
-					nonTest2.MaxLong = nonTestParams[nonTest2.Test].max;
-					nonTest2.MinShort = nonTestParams[nonTest2.Test].min;
-					nonTest2.StartCapital = nonTestParams[nonTest2.Test].startCap;
+					oppositeKindTemplate.OrderSlippage = earlierParams[oppositeKindTemplate.Test].slip;
+					oppositeKindTemplate.MaxLong = earlierParams[oppositeKindTemplate.Test].max;
+					oppositeKindTemplate.MinShort = earlierParams[oppositeKindTemplate.Test].min;
+					oppositeKindTemplate.StartCapital = earlierParams[oppositeKindTemplate.Test].startCap;
 				}
 
-				Templates.Add(nonTest2);
+				Templates.Add(oppositeKindTemplate);
 			}
 
 			Save();
