@@ -76,7 +76,7 @@ namespace MTS.WorkerHelper.UpdateDataGetters
         public static long BuildKey(int idFI, int timeFrame, DataPointsEnum dataPointsEnum)
         {
             int right = timeFrame << 8 | (int)dataPointsEnum;
-            long result = (long)idFI;
+            long result = idFI;
 
             result |= (long)right << 32;
 
