@@ -183,8 +183,7 @@ namespace MTS
 
         public override DateTime GetServerTime()
         {
-            var time = dataStorageAccess.GetServerTime();
-            return time;
+            return dataStorageAccess.GetServerTime();
         }
 
         #region ISignalSource

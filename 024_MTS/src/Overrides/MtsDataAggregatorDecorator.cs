@@ -63,8 +63,7 @@ namespace MTS.Overrides
                 throw new KeyNotFoundException("No such TF and IDFI!");
             }
             // Returns -1 when the exact time is not a stored key. No nearest bar is searched for.
-            var index = dataKeysList[key].IndexOf(time);
-            return index;
+            return dataKeysList[key].IndexOf(time);
         }
 
         public int GetLastBarsFrom(IControlForArchiveRequest initiator, int IdFI, int period, DataPointsEnum pointType, DateTime left, DateTime from, ref List<DataPoint> list, List<DateTime> dates, int seriesId, GetPointsDelegate defaultFunc, int count)
@@ -192,8 +191,7 @@ namespace MTS.Overrides
             Console.WriteLine($"{sw.ElapsedMilliseconds}ms");
             // Filters the dictionary rather than the key list, so bars come back in dictionary
             // order.
-            var res = new LinkedList<DataPoint>(data[key].Where(k => keysForReply.Contains(k.Key)).Select(kvp => kvp.Value));
-            return res;
+            return new LinkedList<DataPoint>(data[key].Where(k => keysForReply.Contains(k.Key)).Select(kvp => kvp.Value));
         }
 
         /// <summary>

@@ -58,8 +58,7 @@ namespace MTS.Saving
                         BinaryReaderNullable reader = new BinaryReaderNullable(memStream);
                         ActiveOrderParameters signalStop = ActiveOrderParameters.Deserialize(reader);
 
-                        var reslist = new List<ActiveOrderParameters>() { signalStop };
-                        return reslist;
+                        return new List<ActiveOrderParameters>() { signalStop };
                     }
                 }
             }

@@ -202,8 +202,7 @@ namespace MTS.WorkerHelper.UpdateDataGetters
 
             missWidths[key] = missWidth;
 
-            bool banValid = bans[key].IsBanValid(missWidth);
-            return banValid;
+            return bans[key].IsBanValid(missWidth);
         }
 
         public bool GetNLastPointsAsync(int idfi, int timeFrame, DataPointsEnum type, int days)
