@@ -76,7 +76,7 @@ namespace MTS.WorkerHelper.UpdateDataGetters
         public static long BuildKey(int idFI, int timeFrame, DataPointsEnum dataPointsEnum)
         {
             int right = timeFrame << 8 | (int)dataPointsEnum;
-            long result = (long)idFI;
+            long result = idFI;
 
             result |= (long)right << 32;
 
@@ -202,8 +202,7 @@ namespace MTS.WorkerHelper.UpdateDataGetters
 
             missWidths[key] = missWidth;
 
-            bool banValid = bans[key].IsBanValid(missWidth);
-            return banValid;
+            return bans[key].IsBanValid(missWidth);
         }
 
         public bool GetNLastPointsAsync(int idfi, int timeFrame, DataPointsEnum type, int days)
