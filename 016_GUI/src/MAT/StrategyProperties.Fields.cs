@@ -1,7 +1,7 @@
 namespace GUI.MAT
 {
     /// <summary>
-    /// The controls InitializeComponent (StrategyProperties.2.cs) builds.
+    /// The controls InitializeComponent (StrategyProperties.Designer.cs) builds.
     /// </summary>
     public partial class StrategyProperties
     {
