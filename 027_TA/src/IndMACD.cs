@@ -55,17 +55,17 @@ namespace TA
             {
                 this.FastEMA.Evaluate(ref this.pointsFast, series, pointsType, all);
                 this.SlowEMA.Evaluate(ref this.pointsSlow, series, pointsType, all);
-                SortedList<long, double> list = values["Line"];
-                SortedList<long, double> list2 = values["SignalLine"];
-                SortedList<long, double> list3 = values["Histogram"];
+                SortedList<long, double> line = values["Line"];
+                SortedList<long, double> signalLine = values["SignalLine"];
+                SortedList<long, double> histogram = values["Histogram"];
                 // The first point is seeded with 0 in all three series; series must be non-empty
                 // or Keys[0] throws.
                 long key = series.Keys[0];
-                double num2 = 0.0;
-                double num3 = 0.0;
-                list.Add(key, num2);
-                list2.Add(key, num3);
-                list3.Add(key, num2 - num3);
+                double macd = 0.0;
+                double signal = 0.0;
+                line.Add(key, macd);
+                signalLine.Add(key, signal);
+                histogram.Add(key, macd - signal);
                 try
                 {
                     for (int i = 1; i < series.Count; i++)
@@ -73,17 +73,17 @@ namespace TA
                         // This assumes each EMA produced one value per input point with matching
                         // positions; a short list throws, is caught, and leaves the series partly
                         // filled.
-                        double num5 = this.pointsFast.Values[i];
-                        double num6 = this.pointsSlow.Values[i];
+                        double fast = this.pointsFast.Values[i];
+                        double slow = this.pointsSlow.Values[i];
                         key = series.Keys[i];
-                        num2 = num5 - num6;
+                        macd = fast - slow;
                         // The signal line is an EMA of the MACD line, seeded at 0. For example,
                         // with a period of 9, KCSignal is 0.2 and KESignal is 0.8, so the new
                         // value is 0.8·previous + 0.2·line.
-                        num3 = (this.KESignal * num3) + (this.KCSignal * num2);
-                        list.Add(key, num2);
-                        list2.Add(key, num3);
-                        list3.Add(key, num2 - num3);
+                        signal = (this.KESignal * signal) + (this.KCSignal * macd);
+                        line.Add(key, macd);
+                        signalLine.Add(key, signal);
+                        histogram.Add(key, macd - signal);
                     }
                 }
                 catch (Exception exception)

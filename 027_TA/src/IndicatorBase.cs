@@ -199,9 +199,9 @@ namespace TA
             // Format is "Algorithm;p1;p2;...;" with a trailing separator. For example, SMA with
             // period 10 gives "SMA;10;". A null parameter throws here.
             string str = this.Algorithm + ";";
-            foreach (object obj2 in this.Parameters)
+            foreach (object parameter in this.Parameters)
             {
-                str = str + obj2.ToString() + ";";
+                str = str + parameter.ToString() + ";";
             }
             return str;
         }

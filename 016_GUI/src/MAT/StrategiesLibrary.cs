@@ -420,9 +420,9 @@ namespace GUI.MAT
             }
             if (column == Description)
             {
-                string text0 = gridView.GetRowCellValue(rowHandle, this.Description) as string;
-                if (text0 != null)
-                    text = text0.Replace("\r\n", " ");
+                string description = gridView.GetRowCellValue(rowHandle, this.Description) as string;
+                if (description != null)
+                    text = description.Replace("\r\n", " ");
                 return true;
             }
             return base.GetText(column, rowHandle, out text);
