@@ -34,13 +34,12 @@ namespace TA.Script
         /// </summary>
         static public bool GetColorName(int rgb, out string colorName)
         {
-            Array ar = Enum.GetValues(typeof(KnownColor));
-            foreach (KnownColor kc in ar)
+            foreach (KnownColor kc in Enum.GetValues(typeof(KnownColor)))
             {
-                Color c2 = Color.FromKnownColor(kc);
-                if (rgb == c2.ToArgb() && !c2.IsSystemColor)
+                Color color = Color.FromKnownColor(kc);
+                if (rgb == color.ToArgb() && !color.IsSystemColor)
                 {
-                    colorName = c2.Name;
+                    colorName = color.Name;
                     return true;
                 }
             }
