@@ -201,7 +201,7 @@ namespace TA.Script
                     if (current.Key == "")
                         sortedList.Add("Не определено", current.Key);
                     else
-                        sortedList.Add(current.Key, (object)current.Key);
+                        sortedList.Add(current.Key, current.Key);
                 }
             }
             return sortedList;
@@ -217,7 +217,7 @@ namespace TA.Script
                     if (current.Key == "")
                         sortedList.Add("Не определено", current.Key);
                     else
-                        sortedList.Add(current.Key, (object)current.Key);
+                        sortedList.Add(current.Key, current.Key);
                 }
             }
             return sortedList;
