@@ -136,8 +136,7 @@ namespace TA
         {
             // Stored as the algorithm name and the stream's numeric value, e.g. "Volume;" followed
             // by that number.
-            var serialized = Algorithm + ";" + ((int) Stream);
-            return serialized;
+            return Algorithm + ";" + ((int) Stream);
         }
 
         public override void InitSeries(SortedList<string, SortedList<long, double>> points,

@@ -56,8 +56,7 @@ namespace TA
         public override string SerializeToString()
         {
             // Only the algorithm name is written, so parameters are not restored from this string.
-            string str = this.Algorithm;
-            return str;
+            return this.Algorithm;
         }
 
         public override void SetParameters(params object[] parameters)

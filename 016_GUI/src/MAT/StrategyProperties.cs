@@ -348,8 +348,7 @@ namespace GUI.MAT
             EventActionEnum action = EventActionEnum.EmulateRobot;
             // Optimization logs the same EmulateRobot action as testing.
             EventsLoggerManager.Instance.AddEvent(new Event(action, string.Empty, EventTypeEnum.Window, ConnectionManager.Instance.GetServerTime()), 0);
-            DialogResult result = this.Run(owner, mts, enumStrategyEditorMode.Optimize, out optimization);
-            return result;
+            return this.Run(owner, mts, enumStrategyEditorMode.Optimize, out optimization);
         }
 
         /// <summary>

@@ -523,8 +523,7 @@ namespace TA.Script
 
         public new static AdsAction Parse(AvailableActions action, List<IConditionable> list)
         {
-            AdsAction act = new AdsDrawVertical(System.Guid.NewGuid().ToString(), action, null);
-            return act;
+            return new AdsDrawVertical(System.Guid.NewGuid().ToString(), action, null);
         }
     }
 
@@ -537,8 +536,7 @@ namespace TA.Script
 
         public new static AdsAction Parse(AvailableActions action, List<IConditionable> list)
         {
-            AdsAction act = new AdsDrawHorizontal(System.Guid.NewGuid().ToString(), action, null);
-            return act;
+            return new AdsDrawHorizontal(System.Guid.NewGuid().ToString(), action, null);
         }
     }
     #endregion

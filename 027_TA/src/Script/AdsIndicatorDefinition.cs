@@ -626,8 +626,7 @@ namespace TA.Script
             var funcName = Name;
             if (Indicator is IndFromScript && !funcName.Contains(ScriptedCode.UsersNamespace + "."))
                 funcName = ScriptedCode.UsersNamespace + "." + funcName;
-            string s = $"{funcName}({Stream}{((IndicatorParameters.Count > 0) ? ", " + IndicatorParameters : "")})";
-            return s;
+            return $"{funcName}({Stream}{((IndicatorParameters.Count > 0) ? ", " + IndicatorParameters : "")})";
         }
 
         /// <summary>

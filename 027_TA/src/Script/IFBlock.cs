@@ -260,8 +260,7 @@ namespace TA.Script
         /// </summary>
         static public String[] GetSubIfParts(string ifp)
         {
-            var res = Regex.Split(ifp, "&&");
-            return res;
+            return Regex.Split(ifp, "&&");
         }
 
         /// <summary>

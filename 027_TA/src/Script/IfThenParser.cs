@@ -554,8 +554,7 @@ namespace TA.Script
         /// </returns>
         private static IConditionable ExtractParameter(string src, List<AdsFuncParameter> parameters)
         {
-            IConditionable res = AdsFuncParameter.Parse(src, parameters);
-            return res;
+            return AdsFuncParameter.Parse(src, parameters);
         }
 
         /// <summary>
@@ -575,8 +574,7 @@ namespace TA.Script
         /// </returns>
         private static IConditionable ExtractIndicator(string src, List<AdsFuncParameter> parameters, List<AdsInput> inputs)
         {
-            IConditionable res = null;
-            return res;
+            return null;
         }
 
         /// <summary>
@@ -593,8 +591,7 @@ namespace TA.Script
         /// </returns>
         private static IConditionable ExtractSeries(string src, List<AdsInput> inputs)
         {
-            IConditionable res = AdsInputStream.Parse(src, inputs);
-            return res;
+            return AdsInputStream.Parse(src, inputs);
         }
     }
 }

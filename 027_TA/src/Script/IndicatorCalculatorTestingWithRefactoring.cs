@@ -174,8 +174,7 @@ namespace TA.Script
             }
 
 
-            IndicatorResult res = STD_Indicator3(name, input, key, parameters);
-            return res;
+            return STD_Indicator3(name, input, key, parameters);
         }
 
         public IndicatorResult ADX(IInputSeries input, AdsFuncParameter period, int index = 0)

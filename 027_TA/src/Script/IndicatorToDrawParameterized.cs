@@ -47,8 +47,7 @@ namespace TA.Script
             {
                 return null;
             }
-            var res = new IndicatorToDraw(Name, newParams);
-            return res;
+            return new IndicatorToDraw(Name, newParams);
         }
 
         /// <summary>
