@@ -489,7 +489,7 @@ namespace TA.Script
 			// The generated method compares against the constant that CreateInstance checks with
 			// CheckCompilerVersion.
 			sb.AppendFormat("\npublic override bool CheckCompilerVersion(string version)" +
-				"{{return String.Equals(\"{0}\", version);}}", "{AC74EA46-E630-4E75-9B75-873E3ABF6D4B}");
+				"{{return String.Equals(\"{0}\", version);}}", ScriptedCode.CompilerVersion);
 			// With a null hash, no CheckScriptHash override is emitted.
 			if (hash != null)
 			{
@@ -907,7 +907,7 @@ namespace TA.Script
 			// An instance built by an older compiler version is rebuilt when its script is known.
 			// Without the script, a version error is thrown, and the stale instance is still
 			// returned after a rebuild.
-			if (!result.CheckCompilerVersion("{AC74EA46-E630-4E75-9B75-873E3ABF6D4B}"))
+			if (!result.CheckCompilerVersion(ScriptedCode.CompilerVersion))
 			{
 				if (script != null)
 				{
