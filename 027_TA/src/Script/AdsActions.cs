@@ -275,9 +275,9 @@ namespace TA.Script
             if (priceType != null && priceType is AdsFuncParameter)
             {
                 AdsFuncParameter type = (AdsFuncParameter)priceType;
-                SignalPriceType tmp;
-                if (System.Enum.TryParse(type.stringValue, out tmp))
-                    SPriceType = tmp;
+                SignalPriceType parsedPriceType;
+                if (System.Enum.TryParse(type.stringValue, out parsedPriceType))
+                    SPriceType = parsedPriceType;
             }
             Price = price as AdsFuncParameter;
         }
@@ -344,9 +344,9 @@ namespace TA.Script
             if (priceType != null && priceType is AdsFuncParameter)
             {
                 AdsFuncParameter type = (AdsFuncParameter)priceType;
-                SignalPriceType tmp;
-                if (System.Enum.TryParse(type.stringValue, out tmp))
-                    SPriceType = tmp;
+                SignalPriceType parsedPriceType;
+                if (System.Enum.TryParse(type.stringValue, out parsedPriceType))
+                    SPriceType = parsedPriceType;
             }
             StopMarketPrice = stopMarketPrice as AdsFuncParameter;
             TakeProfitPrice = takeProfitPrice as AdsFuncParameter;

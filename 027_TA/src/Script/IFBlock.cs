@@ -338,12 +338,12 @@ namespace TA.Script
             var src1 = RemoveBrackets(src, '(', ')');
 
             int scobe = src1.IndexOf('(');
-            int tmp = 0;
+            int originalEnd = 0;
             if (scobe > -1)
             {
                 var name = src1.Substring(0, scobe);
                 int eb = CloseBracket(src1, '(', ')', scobe);
-                tmp = eb;
+                originalEnd = eb;
                 if (eb > -1)
                 {
                     var params_str = src1.Substring(scobe + 1, eb - scobe - 1).Trim();
@@ -357,7 +357,7 @@ namespace TA.Script
                         {
                             int ebind = CloseBracket(src1, '[', ']', cpos);
                             res.Index = src1.Substring(cpos + 1, ebind - cpos - 1);
-                            tmp = ebind;
+                            originalEnd = ebind;
                             cpos = ebind + 1;
                         }
                         if (src1.Length > cpos && src1[cpos] == '.')
@@ -370,13 +370,13 @@ namespace TA.Script
                             {
                                 res.Field = SelectTillServiceChar(src1, cpos + 1);
                             }
-                            // tmp ends at the last character of the consumed text, and Original is
+                            // originalEnd ends at the last character of the consumed text, and Original is
                             // taken up to and including it.
-                            tmp += res.Field.Length+1;
+                            originalEnd += res.Field.Length+1;
                         }
-                        if (tmp + 1 <= src1.Length)
+                        if (originalEnd + 1 <= src1.Length)
                         {
-                            res.Original = src1.Substring(0, tmp + 1);
+                            res.Original = src1.Substring(0, originalEnd + 1);
                         }
                     }
                 }

@@ -48,9 +48,9 @@ namespace TA.Script
             // request with this key.
             if (resultsCacheKeys.Contains(key))
             {
-                IndicatorResultTest temp = resultsCache[key];
-                temp.CurrentIndex = code.CurrentIndex;
-                return temp;
+                IndicatorResultTest cached = resultsCache[key];
+                cached.CurrentIndex = code.CurrentIndex;
+                return cached;
             }
 
             // Only an input that is itself an indicator result supplies a default series name;
