@@ -80,7 +80,7 @@ namespace GUI.MAT
         /// <summary>
         /// Псевдоим параметра.
         /// </summary>
-        private const string _equalSign__ = "=";
+        private const string _equalSign = "=";
 
         /// <summary>
         /// Список контролов для правил остановки.
