@@ -22,13 +22,13 @@ namespace GUI.MAT {
         public void InitPositions(IWorkerReport workerReport, IParametersOfMTS mts) {
             this.workerReport = workerReport;
 
-            var d = new Dictionary<ReportType, string>();
+            var descriptions = new Dictionary<ReportType, string>();
             // Enum members sharing one value would be added twice, and Dictionary.Add throws on
             // the duplicate key.
             foreach (ReportType v in Enum.GetValues(typeof(ReportType)))
-                d.Add(v, v.GetDescriptionAttribute().Description);
+                descriptions.Add(v, v.GetDescriptionAttribute().Description);
 
-            lueReportType.Properties.DataSource = d;
+            lueReportType.Properties.DataSource = descriptions;
             lueReportType.Properties.ShowHeader = false;
 
             lueReportType.EditValue = workerReport.ReportType;

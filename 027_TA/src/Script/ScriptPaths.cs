@@ -20,13 +20,13 @@ namespace TA.Script
             path2Src = new ConcurrentDictionary<ScriptedCodeType, string>();
             path2Bin = new ConcurrentDictionary<ScriptedCodeType, string>();
 
-            var d = new Dictionary<ScriptedCodeType, string>();
-            d[ScriptedCodeType.Indicator] = ApplicationPaths.Scripts + @"Indicators\";
-            d[ScriptedCodeType.Strategy] = ApplicationPaths.Scripts + @"Strategies\";
+            var categoryFolders = new Dictionary<ScriptedCodeType, string>();
+            categoryFolders[ScriptedCodeType.Indicator] = ApplicationPaths.Scripts + @"Indicators\";
+            categoryFolders[ScriptedCodeType.Strategy] = ApplicationPaths.Scripts + @"Strategies\";
 
             // Each category maps to root + category folder + Src\ or Bin\. All paths end in a
             // backslash, so file names can be appended directly.
-            foreach (var p in d)
+            foreach (var p in categoryFolders)
             {
                 if (!path2Src.ContainsKey(p.Key))
                     path2Src.TryAdd(p.Key, p.Value + @"Src\");

@@ -17,9 +17,9 @@ namespace GUI.MAT.CheckForm.InitFromReport
         {   
             foreach (var si  in strategy)
             {
-                CompareItem d = new CompareItem(itemType);
-                d.SetStrategyNameValue(name(si), value(si));
-                compareItems.Add(d);
+                CompareItem item = new CompareItem(itemType);
+                item.SetStrategyNameValue(name(si), value(si));
+                compareItems.Add(item);
             }
 
             foreach (var rInput in report)
@@ -57,9 +57,9 @@ namespace GUI.MAT.CheckForm.InitFromReport
                 // For example, Name "Fast" with IsForTrading gives "Fast (T)", and VirtualSecurity
                 // "S1" with VirtualTimeframe "M5" gives the value "S1 (M5)".
                 var displayName = string.Format("{0}{1}", si.Name, si.IsForTrading ? " (T)" : "");
-                CompareItem d = new CompareItem(ItemType.Input);
-                d.SetStrategyNameValue(si.Name, si.VirtualSecurity + " (" + si.VirtualTimeframe + ")", displayName);
-                compareItems.Add(d);
+                CompareItem item = new CompareItem(ItemType.Input);
+                item.SetStrategyNameValue(si.Name, si.VirtualSecurity + " (" + si.VirtualTimeframe + ")", displayName);
+                compareItems.Add(item);
             }
 
             foreach (var rInput in reportInputs)
