@@ -116,13 +116,13 @@ namespace TA
             // The first parameter must be a ScriptedIndicator; any other value leaves Indicator
             // null and the next line throws.
             this.Indicator = parameters[0] as ScriptedIndicator;
-            List<AdsFuncParameter> parameters2 = this.Indicator.GetParameters();
-            if (parameters2.Count > 0)
+            List<AdsFuncParameter> scriptParameters = this.Indicator.GetParameters();
+            if (scriptParameters.Count > 0)
             {
-                this.Parameters = new object[parameters2.Count];
-                for (int i = 0; i < parameters2.Count; i++)
+                this.Parameters = new object[scriptParameters.Count];
+                for (int i = 0; i < scriptParameters.Count; i++)
                 {
-                    this.Parameters[i] = parameters2[i].Value;
+                    this.Parameters[i] = scriptParameters[i].Value;
                 }
             }
         }

@@ -208,9 +208,9 @@ namespace TA
 
         public static IndicatorBase DeserializeFromString(string parameters)
         {
-            IndicatorBase base2 = null;
+            IndicatorBase indicator = null;
             Type type;
-            FuncParametersCollection parameters2 = new FuncParametersCollection();
+            FuncParametersCollection defaultParameters = new FuncParametersCollection();
             // The split keeps the trailing empty field after the last ';', and fields are read by
             // position.
             string[] strArray = parameters.Split(new char[] { ';' });
@@ -227,7 +227,7 @@ namespace TA
                     IScriptedCode code = scr.Build();
                     if (code != null)
                     {
-                        base2 = new IndFromScript(code);
+                        indicator = new IndFromScript(code);
                     }
                 }
                 else
@@ -235,7 +235,7 @@ namespace TA
                     throw new NotImplementedException(string.Format("Индикатор {0} не найден.", algorithm));
                 }
             }
-            else if (GetDefaults(algorithm, out fi, parameters2))
+            else if (GetDefaults(algorithm, out fi, defaultParameters))
             {
                 int index = 1;
                 // For IndAsIs the stream number comes first, so parameter values start one field
@@ -245,21 +245,21 @@ namespace TA
                     fi = (OhlcStreams) int.Parse(strArray[index]);
                     index = 2;
                 }
-                object[] objArray = new object[parameters2.Count];
-                for (int i = 0; i < parameters2.Count; i++)
+                object[] objArray = new object[defaultParameters.Count];
+                for (int i = 0; i < defaultParameters.Count; i++)
                 {
                     // Each stored field is parsed through the default parameter's type; with fewer
                     // fields than defaults, the index runs past the array and throws.
-                    parameters2[i].SetValue(strArray[i + index], false);
-                    objArray[i] = parameters2[i].parValue;
+                    defaultParameters[i].SetValue(strArray[i + index], false);
+                    objArray[i] = defaultParameters[i].parValue;
                 }
-                base2 = Activator.CreateInstance(type, objArray) as IndicatorBase;
-                if (base2 is IndAsIs)
+                indicator = Activator.CreateInstance(type, objArray) as IndicatorBase;
+                if (indicator is IndAsIs)
                 {
-                    (base2 as IndAsIs).Stream = fi;
+                    (indicator as IndAsIs).Stream = fi;
                 }
             }
-            return base2;
+            return indicator;
         }
 
         public static bool GetTypeByName(string name, out Type type)
@@ -532,14 +532,14 @@ namespace TA
 
         public virtual int CompareTo(object obj)
         {
-            IndicatorBase base2 = obj as IndicatorBase;
+            IndicatorBase other = obj as IndicatorBase;
             // Any other type, including null, sorts as -1, and a differing serialization gives 1.
             // This is an equality test and not an ordering, so sorting by it is not consistent.
-            if ((base2 == null) || (base2.GetType() != this.GetType()))
+            if ((other == null) || (other.GetType() != this.GetType()))
             {
                 return -1;
             }
-            if (base2.SerializeToString() == this.SerializeToString())
+            if (other.SerializeToString() == this.SerializeToString())
             {
                 return 0;
             }

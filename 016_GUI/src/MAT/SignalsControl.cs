@@ -126,10 +126,10 @@ namespace GUI.MAT
 					}
 					else
 					{
-						DataRow dataRow1 = dataTable.NewRow();
-						ControlTableUpdater.ApplyUpdates<SignalPoint>(typeof(SignalsControl), dataRow1, new SignalPoint[] { signalPoint });
+						DataRow newRow = dataTable.NewRow();
+						ControlTableUpdater.ApplyUpdates<SignalPoint>(typeof(SignalsControl), newRow, new SignalPoint[] { signalPoint });
 						// New signals go to the top, so the newest stays first.
-						dataTable.Rows.InsertAt(dataRow1, 0);
+						dataTable.Rows.InsertAt(newRow, 0);
 						needRefreshGroupingControl = true;
 					}
 				}

@@ -21,7 +21,7 @@ namespace TA.Portfolio
         {
             double MaximalDrawDown = 0;
             double DrawDownStr = 0;
-            double max3 = 0;
+            double peakAtMaxDrawDown = 0;
             double mdd = 0;
             double start = points.First();
             for (int i = 0; i < points.Count(); i++)
@@ -38,7 +38,7 @@ namespace TA.Portfolio
                 if (DrawDownStr > MaximalDrawDown)
                 {
                     MaximalDrawDown = DrawDownStr;
-                    max3 = mdd;
+                    peakAtMaxDrawDown = mdd;
                 }
 
             }
@@ -47,7 +47,7 @@ namespace TA.Portfolio
             // The percentage is divided by the absolute peak level. For a start of 1000, a peak of
             // +200 and a drop of 300, it is 300 / 1200 = 0.25. It is 0 while the curve never rises
             // above its start, so a fall from the start alone gives 0.
-            DrawDownPerc = (max3 == 0 ? 0 : MaximalDrawDown / (max3 + start));
+            DrawDownPerc = (peakAtMaxDrawDown == 0 ? 0 : MaximalDrawDown / (peakAtMaxDrawDown + start));
 
         }
 

@@ -81,10 +81,10 @@ namespace TA.Script
             string defaultValue = string.Empty;
             // Default is taken only when the input is itself an indicator result; otherwise it
             // stays empty.
-            IndicatorResult input3 = input as IndicatorResult;
-            if (input3 != null)
+            IndicatorResult indicatorInput = input as IndicatorResult;
+            if (indicatorInput != null)
             {
-                defaultValue = input3.Default;
+                defaultValue = indicatorInput.Default;
             }
             // A definition matches when the algorithm and parameters compare Equal and its input
             // stream name equals input.ToString().

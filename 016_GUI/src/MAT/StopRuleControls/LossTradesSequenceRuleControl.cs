@@ -51,16 +51,16 @@ namespace GUI.MAT.StopRuleControls
 
         public void SetRule(IStopRule rule)
         {
-            var rule2 = rule as LossTradesSequenceRule;
-            if (rule2 == null)
+            var sequenceRule = rule as LossTradesSequenceRule;
+            if (sequenceRule == null)
             {
                 // Rules of other types are ignored, leaving the editors and current rule
                 // unchanged.
                 return;
             }
 
-            seMaxSequence.Value = rule2.MaxLossSequence;
-            ceClosePosition.Checked = rule2.ClosePosition;
+            seMaxSequence.Value = sequenceRule.MaxLossSequence;
+            ceClosePosition.Checked = sequenceRule.ClosePosition;
             // Rebuilds explicitly, since editors that already hold these values raise no change
             // event.
             UpdateRule();

@@ -65,15 +65,15 @@ namespace GUI.MAT.StopRuleControls
 
         public void SetRule(IStopRule rule)
         {
-            var rule2 = rule as MaxDrawDownRule;
-            if (rule2 == null)
+            var drawDownRule = rule as MaxDrawDownRule;
+            if (drawDownRule == null)
                 return;
 
-            seMaxDrawDown.Value = (decimal)rule2.MaxDrawDown;
-            ceClosePosition.Checked = rule2.ClosePosition;
-            ceUseTime.Checked = rule2.UseTime;
-            teFrom.Time = DateTime.Today + rule2.TimeFrom;
-            teTo.Time = DateTime.Today + rule2.TimeTo;
+            seMaxDrawDown.Value = (decimal)drawDownRule.MaxDrawDown;
+            ceClosePosition.Checked = drawDownRule.ClosePosition;
+            ceUseTime.Checked = drawDownRule.UseTime;
+            teFrom.Time = DateTime.Today + drawDownRule.TimeFrom;
+            teTo.Time = DateTime.Today + drawDownRule.TimeTo;
             UpdateRule();
         }
 

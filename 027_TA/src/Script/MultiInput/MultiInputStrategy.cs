@@ -39,20 +39,20 @@ namespace TA.Script.MultiInput
 		/// </summary>
 		private string GetInputName(string name)
 		{
-			string name0;
-			if (!inputNames.TryGetValue(name, out name0))
+			string inputName;
+			if (!inputNames.TryGetValue(name, out inputName))
 			{
-				name0 = name.Split('.')[0];
-				inputNames.Add(name, name0);
+				inputName = name.Split('.')[0];
+				inputNames.Add(name, inputName);
 			}
-			return name0;
+			return inputName;
 		}
 
 		public int GetCurrentIndex(string name)
 		{
-			var name0 = GetInputName(name);
-			var lastClosedPoint = lastClosedPoints.GetLastClosedPoint(name0);
-			var dic = GetTimesDic(name0);
+			var inputName = GetInputName(name);
+			var lastClosedPoint = lastClosedPoints.GetLastClosedPoint(inputName);
+			var dic = GetTimesDic(inputName);
 			// If the last closed time is not a key in the input's time map, -1 is returned.
 			// This includes MinValue for inputs with no closed point yet.
 			int currentIndex;
@@ -65,8 +65,8 @@ namespace TA.Script.MultiInput
 
 		public long GetLongTime(string name, int index)
 		{
-			var name0 = GetInputName(name);
-			var currentIndex = GetCurrentIndex(name0);
+			var inputName = GetInputName(name);
+			var currentIndex = GetCurrentIndex(inputName);
             // The sign of index is ignored, so 3 and -3 both mean three bars back. For example,
             // current 10 and index -3 give 7. Anything below zero returns 0.
             var shiftedIndex = currentIndex - Math.Abs(index);
@@ -75,7 +75,7 @@ namespace TA.Script.MultiInput
 				return 0;
 			}
 
-			var arr = code.GetOhlcvKeys(name0);
+			var arr = code.GetOhlcvKeys(inputName);
 			return arr[shiftedIndex];
 		}
 
@@ -83,14 +83,14 @@ namespace TA.Script.MultiInput
 
 		public Dictionary<DateTime, int> GetTimesDic(string name)
 		{
-			var name0 = GetInputName(name);
-			return timesByNames.GetTimesDic(name0, code.GetOhlcTimeIndex(name0)).Dic;
+			var inputName = GetInputName(name);
+			return timesByNames.GetTimesDic(inputName, code.GetOhlcTimeIndex(inputName)).Dic;
 		}
 
 		public IList<DateTime> GetTimes(string name)
 		{
-			var name0 = GetInputName(name);
-			return timesByNames.GetTimesDic(name0, code.GetOhlcTimeIndex(name0)).List;
+			var inputName = GetInputName(name);
+			return timesByNames.GetTimesDic(inputName, code.GetOhlcTimeIndex(inputName)).List;
 		}
 
 		public void SetLastClosedPoints(LastClosePoints lastClosedPoints)
