@@ -449,19 +449,19 @@ namespace TA.Script
 				// Only the Initialize method is compiled here. The same variable receives both out
 				// values, which are not used.
 				var method = ScriptAnalyzer.ExtractMethod(src, "Initialize", out count, out count);
-				var m2 = Regex.Replace(method, @"\bfunction\b", "public void");
+				var convertedMethod = Regex.Replace(method, @"\bfunction\b", "public void");
 				string file;
 				if (type == ScriptedCodeType.Indicator)
 				{
 					// Evaluate and OnUpdate get empty bodies only so that the class satisfies its
 					// interface. Only Initialize runs, through ProcessInitialization.
 					file = Header + "public class " + temp_class + " : ScriptInitializerForIndicator, IScriptedIndicator" +
-						"\n{" + m2 + "\npublic void Evaluate(){}" + Bottom;
+						"\n{" + convertedMethod + "\npublic void Evaluate(){}" + Bottom;
 				}
 				else
 				{
 					file = Header + "public class " + temp_class + " : ScriptInitializerForStrategy, IScriptedStrategy" +
-						"\n{" + m2 + "\npublic void OnUpdate(){}" + Bottom;
+						"\n{" + convertedMethod + "\npublic void OnUpdate(){}" + Bottom;
 				}
 				var path = ScriptPaths.Instance.GetBinaryPath(type) + temp_class + ".tmp";
 				Assembly assembly;

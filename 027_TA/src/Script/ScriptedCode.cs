@@ -1255,13 +1255,13 @@ namespace TA.Script
                         }
                         else if(prop.PropertyType.IsArray)
                         {
-                            System.Collections.IList val2 = (System.Collections.IList)val.GetObject();
+                            System.Collections.IList elements = (System.Collections.IList)val.GetObject();
                             Type elementType =
                                 prop.PropertyType.
                                     GetElementType();
-                            var array = Array.CreateInstance(elementType, val2.Count);
-                            for(int i = 0; i < val2.Count; i++)
-                                array.SetValue(val2[i], i);
+                            var array = Array.CreateInstance(elementType, elements.Count);
+                            for(int i = 0; i < elements.Count; i++)
+                                array.SetValue(elements[i], i);
                             prop.SetValue(this, array, null);
                         }
                     }
