@@ -449,19 +449,19 @@ namespace TA.Script
 				// Only the Initialize method is compiled here. The same variable receives both out
 				// values, which are not used.
 				var method = ScriptAnalyzer.ExtractMethod(src, "Initialize", out count, out count);
-				var m2 = Regex.Replace(method, @"\bfunction\b", "public void");
+				var convertedMethod = Regex.Replace(method, @"\bfunction\b", "public void");
 				string file;
 				if (type == ScriptedCodeType.Indicator)
 				{
 					// Evaluate and OnUpdate get empty bodies only so that the class satisfies its
 					// interface. Only Initialize runs, through ProcessInitialization.
 					file = Header + "public class " + temp_class + " : ScriptInitializerForIndicator, IScriptedIndicator" +
-						"\n{" + m2 + "\npublic void Evaluate(){}" + Bottom;
+						"\n{" + convertedMethod + "\npublic void Evaluate(){}" + Bottom;
 				}
 				else
 				{
 					file = Header + "public class " + temp_class + " : ScriptInitializerForStrategy, IScriptedStrategy" +
-						"\n{" + m2 + "\npublic void OnUpdate(){}" + Bottom;
+						"\n{" + convertedMethod + "\npublic void OnUpdate(){}" + Bottom;
 				}
 				var path = ScriptPaths.Instance.GetBinaryPath(type) + temp_class + ".tmp";
 				Assembly assembly;
@@ -489,7 +489,7 @@ namespace TA.Script
 			// The generated method compares against the constant that CreateInstance checks with
 			// CheckCompilerVersion.
 			sb.AppendFormat("\npublic override bool CheckCompilerVersion(string version)" +
-				"{{return String.Equals(\"{0}\", version);}}", "{AC74EA46-E630-4E75-9B75-873E3ABF6D4B}");
+				"{{return String.Equals(\"{0}\", version);}}", ScriptedCode.CompilerVersion);
 			// With a null hash, no CheckScriptHash override is emitted.
 			if (hash != null)
 			{
@@ -907,7 +907,7 @@ namespace TA.Script
 			// An instance built by an older compiler version is rebuilt when its script is known.
 			// Without the script, a version error is thrown, and the stale instance is still
 			// returned after a rebuild.
-			if (!result.CheckCompilerVersion("{AC74EA46-E630-4E75-9B75-873E3ABF6D4B}"))
+			if (!result.CheckCompilerVersion(ScriptedCode.CompilerVersion))
 			{
 				if (script != null)
 				{
