@@ -178,7 +178,7 @@ namespace GUI
             lock (OrdersManager.Instance.AllOrders.Locker)
             {
                 // ToList takes a snapshot under the lock, so cancelling happens outside it.
-                orders = OrdersManager.Instance.GetPositionActiveOrders(positionKey).Where(order => ((ClientOrderEntity)order).BuySell == direction).ToList();
+                orders = OrdersManager.Instance.GetPositionActiveOrders(positionKey).Where(order => order.BuySell == direction).ToList();
             }
             if (orders.Count > 0)
             {
@@ -186,10 +186,10 @@ namespace GUI
                 // labelled with its own status and revision.
                 if (orders.Count == 1)
                 {
-                    OrderSendManager.CancelOrder(orders[0], true, "PositionsControl.KillOrders " + ((OrderEntity)orders[0]).IdOrderStatus + " " + ((OrderEntity)orders[0]).OrderStatusRevision);
+                    OrderSendManager.CancelOrder(orders[0], true, "PositionsControl.KillOrders " + orders[0].IdOrderStatus + " " + orders[0].OrderStatusRevision);
                     return;
                 }
-                OrderSendManager.CancelOrders(orders, true, (o) => "PositionsControl.KillOrders " + ((OrderEntity)o).IdOrderStatus + " " + ((OrderEntity)o).OrderStatusRevision);
+                OrderSendManager.CancelOrders(orders, true, (o) => "PositionsControl.KillOrders " + o.IdOrderStatus + " " + o.OrderStatusRevision);
             }
         }
 

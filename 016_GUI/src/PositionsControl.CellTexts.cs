@@ -25,7 +25,7 @@ namespace GUI
             string text;
             if (eqc != null)
             {
-                text = ((FinInfoEntity)eqc).Yield.ToString();
+                text = eqc.Yield.ToString();
             }
             else
             {
