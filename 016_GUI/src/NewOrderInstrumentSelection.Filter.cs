@@ -249,7 +249,7 @@ namespace GUI
                 {
                     _priceType = (PriceType)e.Item.Tag;
                     isMarket = false;
-                    AllpyMarketControls();
+                    ApplyMarketControls();
                     FilterAllowedOrderParamsByMarket();
                 };
                 popupMenuPriceType.ItemLinks.Add(item);

@@ -409,7 +409,7 @@ namespace GUI
                 return;
             }
 
-            FilterAllowedOrderParamsByFilalQuantityType();
+            FilterAllowedOrderParamsByFinalQuantityType();
         }
 
         private void ChooseDefaultQuantityType()
@@ -425,7 +425,7 @@ namespace GUI
             FinalQuantityType = finalQuantityType;
         }
 
-        private void FilterAllowedOrderParamsByFilalQuantityType()
+        private void FilterAllowedOrderParamsByFinalQuantityType()
         {
             // The flag is raised only while the buttons are synced from finalQuantityType. At most
             // one of them ends up checked.
@@ -637,7 +637,7 @@ namespace GUI
             }
             FillPriceTypes();
             FilterAllowedOrderParamsByPriceType();
-            AllpyMarketControls();
+            ApplyMarketControls();
         }
 
         private int GetIdSubAccount()

@@ -330,7 +330,7 @@ namespace GUI
                 if (isMarket != value)
                 {
                     isMarket = value;
-                    AllpyMarketControls();
+                    ApplyMarketControls();
                     FilterAllowedOrderParamsByMarket();
                 }
             }
@@ -431,7 +431,7 @@ namespace GUI
                 if (finalQuantityType != value)
                 {
                     finalQuantityType = value;
-                    FilterAllowedOrderParamsByFilalQuantityType();
+                    FilterAllowedOrderParamsByFinalQuantityType();
                 }
             }
         }
@@ -488,7 +488,7 @@ namespace GUI
             }
         }
 
-        private void AllpyMarketControls()
+        private void ApplyMarketControls()
         {
             // In market mode the limit price is disabled. Under the StandardPlus filter it is
             // disabled only when the plus type is Plus.
