@@ -179,9 +179,7 @@ namespace GUI
             _allowedOrderParamsByQuantityType.Clear();
             foreach (var allowedOrderParam in _allowedOrderParamsByMarket)
             {
-                var c = IsQuantityType(allowedOrderParam.Value.IdQuantityType) == IsQuantity;
-
-                if (c)
+                if (IsQuantityType(allowedOrderParam.Value.IdQuantityType) == IsQuantity)
                 {
                     _allowedOrderParamsByQuantityType[allowedOrderParam.Key] = allowedOrderParam.Value;
                 }
