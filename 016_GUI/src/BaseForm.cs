@@ -1223,7 +1223,7 @@ namespace GUI
                     // The quotes template is applied to the option desk only when the form is
                     // shown immediately.
                     if (showImmediately)
-                        Config.Instance.Templates.ApllyTemplate(optionDesk.quotesControl, FormType.FinInfo, false, true);
+                        Config.Instance.Templates.ApplyTemplate(optionDesk.quotesControl, FormType.FinInfo, false, true);
                     break;
                 case FormType.Strategies:
                     StrategiesControl strategies = new StrategiesControl(this);
@@ -1361,7 +1361,7 @@ namespace GUI
             // template for this form type is applied and the control refreshed.
             if (!Config.IsLoading && control != null)
             {
-                Config.Instance.Templates.ApllyTemplate(this, false);
+                Config.Instance.Templates.ApplyTemplate(this, false);
                 control.RefreshControl();
             }
 
@@ -1694,7 +1694,7 @@ namespace GUI
                 // applying it to the new form, so nothing touches the main config.
                 GUI.Templates ct = new GUI.Templates(new XmlConfig());
                 ct.SaveTemplate(this);
-                ct.ApllyTemplate(newForm, false);
+                ct.ApplyTemplate(newForm, false);
                 // The quotes' rows are no template setting: copied as the layout keeps them.
                 if (control is QuotesControl)
                     ((QuotesControl)newForm.control).FilterEx = ((QuotesControl)control).FilterEx;

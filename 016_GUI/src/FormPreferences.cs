@@ -131,7 +131,7 @@ namespace GUI
                     _configTemplate.CopyTo(Config.Instance.Templates.Config);
                 if (_formTemplate != null && parentForm != null && !parentForm.IsDisposed)
                 {
-                    _formTemplate.ApllyTemplate(parentForm, false);
+                    _formTemplate.ApplyTemplate(parentForm, false);
                     parentForm.control.RefreshControl();
                 }
             }

@@ -55,7 +55,7 @@ namespace GUI
                     var t = _storage[form];
                     if (t != null)
                     {
-                        t.ApllyTemplate(form, false);
+                        t.ApplyTemplate(form, false);
 
                     }
                     // An option desk's embedded quotes control was stored under its own key. It is
@@ -65,7 +65,7 @@ namespace GUI
                         t = _storage[(form.control as OptionDeskControl).quotesControl];
                         if (t != null)
                         {
-                            t.ApllyTemplate((form.control as OptionDeskControl).quotesControl, FormType.FinInfo, false, true);
+                            t.ApplyTemplate((form.control as OptionDeskControl).quotesControl, FormType.FinInfo, false, true);
                             (form.control as OptionDeskControl).quotesControl.RefreshControl();
                         }
                     }

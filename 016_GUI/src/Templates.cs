@@ -534,7 +534,7 @@ namespace GUI
             XmlElement rootNode = Config.GetOrCreateRootNode("UserConfig");
             XmlElement templates = Config.GetOrCreateNode(rootNode, "Templates");
             // Keyed by the full type name with namespace, unlike the ADControl and BaseForm
-            // overloads, which use the FormType name that ApllyTemplate reads.
+            // overloads, which use the FormType name that ApplyTemplate reads.
             string typeName = obj.GetType().ToString();
             XmlElement TemplateNode = Config.GetOrCreateNode(templates, typeName);
             // Clears the old content so that a value now equal to its default, and therefore not
@@ -651,16 +651,16 @@ namespace GUI
         }
 
 
-        public void ApllyTemplate(BaseForm form, bool fromConfig)
+        public void ApplyTemplate(BaseForm form, bool fromConfig)
         {
             // Uses the form's own type, so each control reads its own template.
-            ApllyTemplate(form, form.Type, fromConfig);
+            ApplyTemplate(form, form.Type, fromConfig);
         }
 
 
 
         /// <summary>
-        /// Every FormType passed to ApllyTemplate needs a case here. An unmapped one throws
+        /// Every FormType passed to ApplyTemplate needs a case here. An unmapped one throws
         /// ArgumentOutOfRangeException before LoadTemplate's own catch is reached. TimeAndSales and
         /// MarketTrades share one control class.
         /// </summary>
@@ -832,7 +832,7 @@ namespace GUI
             }
         }
 
-        public void ApllyTemplate(ADControl control, FormType type, bool fromConfig, bool loadGridColumns=true)
+        public void ApplyTemplate(ADControl control, FormType type, bool fromConfig, bool loadGridColumns=true)
         {
             string typeName = type.ToString();
 
@@ -857,7 +857,7 @@ namespace GUI
         }
 
 
-        public void ApllyTemplate(BaseForm form, FormType type, bool fromConfig)
+        public void ApplyTemplate(BaseForm form, FormType type, bool fromConfig)
         {
             string typeName = type.ToString();
             XmlElement rootNode = Config.GetOrCreateRootNode("UserConfig");
