@@ -52,20 +52,20 @@ namespace GUI
 
                 foreach (var form in PageControl.Instance.SelectedPage.Forms)
                 {
-                    var t = _storage[form];
-                    if (t != null)
+                    var templates = _storage[form];
+                    if (templates != null)
                     {
-                        t.ApplyTemplate(form, false);
+                        templates.ApplyTemplate(form, false);
 
                     }
                     // An option desk's embedded quotes control was stored under its own key. It is
                     // restored and refreshed separately, before the outer control is refreshed.
                     if (form.control is OptionDeskControl)
                     {
-                        t = _storage[(form.control as OptionDeskControl).quotesControl];
-                        if (t != null)
+                        templates = _storage[(form.control as OptionDeskControl).quotesControl];
+                        if (templates != null)
                         {
-                            t.ApplyTemplate((form.control as OptionDeskControl).quotesControl, FormType.FinInfo, false, true);
+                            templates.ApplyTemplate((form.control as OptionDeskControl).quotesControl, FormType.FinInfo, false, true);
                             (form.control as OptionDeskControl).quotesControl.RefreshControl();
                         }
                     }
@@ -112,15 +112,15 @@ namespace GUI
             foreach (var form in PageControl.Instance.SelectedPage.Forms)
             {
                 XmlConfig tmplConfig = new XmlConfig();
-                var t = new Templates(tmplConfig);
-                t.SaveTemplate(form);
-                _storage[form] = t;
+                var templates = new Templates(tmplConfig);
+                templates.SaveTemplate(form);
+                _storage[form] = templates;
                 if (form.control is OptionDeskControl)
                 {
                     tmplConfig = new XmlConfig();
-                    t = new Templates(tmplConfig);
-                    t.SaveTemplate((form.control as OptionDeskControl).quotesControl);
-                    _storage[(form.control as OptionDeskControl).quotesControl] = t;
+                    templates = new Templates(tmplConfig);
+                    templates.SaveTemplate((form.control as OptionDeskControl).quotesControl);
+                    _storage[(form.control as OptionDeskControl).quotesControl] = templates;
                 }
             }
             _tempTemplate = new Templates(new XmlConfig());
