@@ -372,16 +372,16 @@ namespace GUI {
 
         public void UpdateElement(int Key, string Name)
         {
-            var flag = false;
+            var changed = false;
             if (Items.TryGetValue(Key, out var item)) {
                 if (!item.Name.Equals(Name))
-                    flag = true;
+                    changed = true;
             }
             else
-                flag = true;
+                changed = true;
             Items[Key] = new ComboBoxItem(Name, Key);
             FillComboBox();
-            if (flag) {
+            if (changed) {
                 FillComboBox();
             }
         }

@@ -340,15 +340,15 @@ namespace GUI
         /// <param name="position">Позиция</param>
         protected static int GetLine(string text, int position)
         {
-            var num = 0;
+            var lineBreaks = 0;
             for (var i = 0; i < position; i++)
             {
                 if (text[i] == '\n')
                 {
-                    num++;
+                    lineBreaks++;
                 }
             }
-            return num + 1;
+            return lineBreaks + 1;
         }
 
         /// <summary>
