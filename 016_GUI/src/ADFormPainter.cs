@@ -216,8 +216,7 @@ namespace GUI
 
         public bool AddCustomButton(ToolBarActionAndData action)
         {
-            bool added = AddCustomButton(action, true);
-            return added;
+            return AddCustomButton(action, true);
         }
 
         private bool AddCustomButton(ToolBarActionAndData action, bool redraw)

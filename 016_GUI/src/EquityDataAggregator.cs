@@ -149,8 +149,7 @@ namespace GUI
 		/// </summary>
 		public LinkedList<DataPoint> GetNLastPoints(IControlForArchiveRequest initiator, int IdFI, int period, DataPointsEnum pointType, int Count, int DaysLimit, HashSet<DateTime> times, bool round2day)
 		{
-			LinkedList<DataPoint> signals = GetSignalsLocal(IdFI, -1, DataPoint.SecondsFromDateTime(DateTime.Now.AddDays(10)));
-			return signals;
+			return GetSignalsLocal(IdFI, -1, DataPoint.SecondsFromDateTime(DateTime.Now.AddDays(10)));
 		}
 
 		/// <summary>
@@ -406,8 +405,7 @@ namespace GUI
 
 		public IInstrumentDescription GetInstrumentDescription(int id, bool check = false)
 		{
-			var result = new MTSDescription(id, DataPointsEnum.RealFake, this, this);
-			return result;
+			return new MTSDescription(id, DataPointsEnum.RealFake, this, this);
 		}
 
 		public IInstrumentDescription GetInstrumentDescription(IInstrumentDescription desc)

@@ -54,8 +54,7 @@ namespace GUI
 			param.IsResizable = true;
 			param.AutoSize = false;
 
-			XtraForm form = new WebviewHostForm(provider, param);
-			return form;
+			return new WebviewHostForm(provider, param);
 		}
 	}
 }

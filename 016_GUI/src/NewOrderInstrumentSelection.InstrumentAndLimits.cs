@@ -711,7 +711,7 @@ namespace GUI
                 return null;
             }
 
-            var limitRequestParameters = new LimitRequestParameters
+            return new LimitRequestParameters
             {
                 BuySell = BuySell,
                 IdAccount = razdel.IdAccount,
@@ -723,7 +723,6 @@ namespace GUI
                 IdRazdelType = razdel.IdRazdelType,
                 IdSubAccount = idSubAccount
             };
-            return limitRequestParameters;
         }
 
 

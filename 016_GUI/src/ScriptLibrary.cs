@@ -919,8 +919,7 @@ namespace GUI
 
             // script.Assembly must be set. GetType returns null when the qualified name is not
             // found.
-            Type scriptType = script.Assembly.GetType(userTypeQualifiedName);
-            return scriptType;
+            return script.Assembly.GetType(userTypeQualifiedName);
         }
 
         /// <summary>

@@ -160,8 +160,7 @@ namespace GUI.Controls.Browser
 		public string InvokeScript(string script, params string[] arguments)
 		{
 			Func<object> func = () => _webView.Document?.InvokeScript(script, arguments.Cast<object>().ToArray());
-			string value = _container.Invoke(func) as string;
-			return value;
+			return _container.Invoke(func) as string;
 		}
 
 		public Task<string> InvokeScriptAsync(string script, params string[] arguments)
@@ -235,8 +234,7 @@ namespace GUI.Controls.Browser
 			// Each argument is wrapped in double quotes and passed to eval, so arguments {"1+2"}
 			// give eval("1+2"), whose result comes back JSON-encoded, here "3".
 			var args = string.Join(", ", arguments.Select(s => $"\"{s}\""));
-			string value = await _webView.ExecuteScriptAsync($"eval({args})");
-			return value;
+			return await _webView.ExecuteScriptAsync($"eval({args})");
 		}
 
 		public void Initialize(ContainerControl container)
