@@ -736,15 +736,15 @@ namespace GUI
 
                     case 1: // Mid
                         Core.Services.TorlafenMetricaService.Instance.TrackOrderOption(Core.Enums.MetricaEnums.OrderOptionEvent.GotValueMidOfMarket);
-                        var d1 = GetPrice(ObservedIdFi, PriceControlType.BestBuy);
-                        var d2 = GetPrice(ObservedIdFi, PriceControlType.BestSell);
+                        var bid = GetPrice(ObservedIdFi, PriceControlType.BestBuy);
+                        var ask = GetPrice(ObservedIdFi, PriceControlType.BestSell);
                         // The mid price needs both sides of the book. If either side is missing,
                         // the field is left unchanged.
-                        if (d1 == 0 || d2 == 0)
+                        if (bid == 0 || ask == 0)
                         {
                             return;
                         }
-                        price = (d1 + d2) / 2;
+                        price = (bid + ask) / 2;
                         break;
 
                     case 2: // AK

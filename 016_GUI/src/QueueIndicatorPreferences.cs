@@ -178,19 +178,19 @@ namespace GUI
                var par_type = param._Type;
                if (par_type == enumAllowedTypes.atInt32)
                {
-                  var se1 = new SpinEdit();
-                  se1.Bounds = new Rectangle(80, pos, 60, 20);
+                  var spinEdit = new SpinEdit();
+                  spinEdit.Bounds = new Rectangle(80, pos, 60, 20);
                   // parCounter counts only parameters given an editor. The stored value must be a
                   // boxed int or the unboxing throws.
-                  se1.Value = (int)queueIndicator.Indicator.Parameters[parCounter];
-                  se1.Properties.DisplayFormat.FormatString = "n0";
-                  se1.Properties.DisplayFormat.FormatType = DevExpress.Utils.FormatType.Custom;
-                  se1.Properties.EditFormat.FormatString = "d";
-                  se1.Properties.EditFormat.FormatType = DevExpress.Utils.FormatType.Custom;
-                  se1.Properties.EditMask = "d";
-                  se1.Tag = param._Type;
-                  pc.Controls.Add(se1);
-                  parLst.Add(se1);
+                  spinEdit.Value = (int)queueIndicator.Indicator.Parameters[parCounter];
+                  spinEdit.Properties.DisplayFormat.FormatString = "n0";
+                  spinEdit.Properties.DisplayFormat.FormatType = DevExpress.Utils.FormatType.Custom;
+                  spinEdit.Properties.EditFormat.FormatString = "d";
+                  spinEdit.Properties.EditFormat.FormatType = DevExpress.Utils.FormatType.Custom;
+                  spinEdit.Properties.EditMask = "d";
+                  spinEdit.Tag = param._Type;
+                  pc.Controls.Add(spinEdit);
+                  parLst.Add(spinEdit);
                   pos += 25;
                }
                else
