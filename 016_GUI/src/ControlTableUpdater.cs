@@ -1,150 +1,73 @@
-using SELRABEX.Common.Helpers;
-using Core;
-using System;
-using System.Collections.Concurrent;
-using System.Data;
-using System.Reflection;
-using System.Windows.Forms;
-
 namespace GUI
 {
-    
-    public class DataTableCreator<Tkey, TValue> where TValue : EntityBase
+    using System;
+    using System.Collections.Concurrent;
+    using System.Collections.Generic;
+    using System.Data;
+    using System.Reflection;
+
+    /// <summary>
+    /// Copies entities into grid table rows: each column of the row's table takes the public
+    /// property (or field) of the same name, converted to the column's type; columns the entity
+    /// has no member for keep their value.
+    /// </summary>
+    public static class ControlTableUpdater
     {
-        public static void CreateDataTable(DataTable dataTable, ADGridView grid, ConcurrentDictionaryEx<Tkey, TValue> dict)
-        {
-        }
-    }
-    public class Tables
-    {
-        /// <summary>
-        /// One shared instance holds the table, so every grid that asks for object lookups binds to
-        /// the same rows.
-        /// </summary>
-        private static Tables instance = new Tables();
-        private DataTable Objects;
+        private static readonly ConcurrentDictionary<Tuple<Type, string>, Func<object, object>> Getters =
+            new ConcurrentDictionary<Tuple<Type, string>, Func<object, object>>();
 
-        protected Tables()
+        public static void ApplyUpdates<T>(Type controlType, DataRow row, IEnumerable<T> items)
         {
-            Objects = new DataTable();
-            Objects.Columns.Add(new DataColumn("IdObject", typeof(int)));
+            foreach (var item in items)
+                ApplyUpdates(controlType, row, (object)item);
         }
 
-        private void Dictionaries_OnTableLoaded(EntityType entityType)
+        public static void ApplyUpdates(Type controlType, DataRow row, object entity)
         {
-            switch (entityType)
-            {
-                case EntityType.DomainUser:
-                {
-                    FillObjects();
-                    break;
-                }
-                case EntityType.DataSourceDescription:
-                {
-                    break;
-                }
-            }
-        }
-
-        private static void FillObjects()
-        {
-            if (instance.Objects == null)
+            if (entity == null || row == null)
                 return;
-            // The refill runs later on the main form's UI thread, so callers get the table back
-            // before it is refilled.
-            MainForm.Instance.BeginInvoke(new MethodInvoker(() =>
+            Type type = entity.GetType();
+            foreach (DataColumn column in row.Table.Columns)
             {
-                // BeginLoadData suspends notifications and constraints until EndLoadData, so bound
-                // editors are not refreshed row by row during the clear and reload.
-                instance.Objects.BeginLoadData();
-                instance.Objects.Clear();
-                foreach (IADSerializable ent in DataStorageShared.GetObjects<IADSerializable>())
-                {
-                    DataRow row = instance.Objects.NewRow();
-                    ControlTableUpdater.ApplyUpdates(typeof(Table), row, ent);
-                    instance.Objects.Rows.Add(row);
-                }
-                instance.Objects.EndLoadData();
-            }));
+                var getter = Getters.GetOrAdd(Tuple.Create(type, column.ColumnName), key => MakeGetter(key.Item1, key.Item2));
+                if (getter == null)
+                    continue;
+                object value = getter(entity);
+                row[column] = ToColumnType(value, column.DataType);
+            }
         }
 
-        public static DataTable AssignLookupsToObjects(DevExpress.XtraGrid.Columns.GridColumn[] ColumnNames)
+        private static Func<object, object> MakeGetter(Type type, string name)
         {
-            // The table is created with only the IdObject key column; display columns are
-            // added later by CheckColumns.
-            if (instance.Objects == null)
-            {
-                instance.Objects = new DataTable();
-                instance.Objects.Columns.Add(new DataColumn("IdObject", typeof(int)));
-            }
-            // A false result means a column was just added and existing rows have no value in it,
-            // so the whole table is refilled.
-            if (!CheckColumns(instance.Objects, ColumnNames, typeof(SELRABEX.Common.DataStructures.ObjectEntity), "IdObject"))
-            {
-                FillObjects();
-            }
-            return instance.Objects;
+            PropertyInfo property = type.GetProperty(name, BindingFlags.Public | BindingFlags.Instance);
+            if (property != null && property.CanRead && property.GetIndexParameters().Length == 0)
+                return o => property.GetValue(o, null);
+            FieldInfo field = type.GetField(name, BindingFlags.Public | BindingFlags.Instance);
+            if (field != null)
+                return o => field.GetValue(o);
+            return null;
         }
 
-        private static bool CheckColumns(DataTable dataTable, DevExpress.XtraGrid.Columns.GridColumn[] Columns, Type entityType, string ValueMember)
+        private static object ToColumnType(object value, Type columnType)
         {
-            bool lookupUpToDate = true;
-            PropertyInfo[] pis = entityType.GetProperties();
-            foreach (PropertyInfo pi in pis)
+            if (value == null)
+                return DBNull.Value;
+            if (columnType == typeof(object) || columnType.IsInstanceOfType(value))
+                return value;
+            if (columnType == typeof(string))
+                return value.ToString();
+            if (value is IConvertible)
             {
-                foreach (DevExpress.XtraGrid.Columns.GridColumn Column in Columns)
+                try
                 {
-                    // Every grid column's Tag must be non-null and hold a property name; the
-                    // comparison is case-sensitive.
-                    if (Column.Tag.Equals(pi.Name))
-                    {
-                        if (!dataTable.Columns.Contains(pi.Name))
-                        {
-                            dataTable.Columns.Add(new DataColumn(pi.Name, pi.PropertyType));
-                            lookupUpToDate = false;
-                        }
-
-                        // A new editor is attached on every call, even when no column was added.
-                        // It stores IdObject and shows this property.
-                        DevExpress.XtraEditors.Repository.RepositoryItemGridLookUpEdit lkp = new DevExpress.XtraEditors.Repository.RepositoryItemGridLookUpEdit();
-                        lkp.ValueMember = ValueMember;
-                        lkp.DisplayMember = pi.Name;
-                        lkp.DataSource = dataTable;
-                        Column.ColumnEdit = lkp;
-                        // Only the first grid column tagged with this property gets the editor.
-                        break;
-                    }
+                    return columnType.IsEnum ? Enum.ToObject(columnType, value) : Convert.ChangeType(value, columnType);
+                }
+                catch (Exception)
+                {
+                    return DBNull.Value;
                 }
             }
-            return lookupUpToDate;
-        }
-
-        private static bool CheckColumns(DataTable dataTable, ADGridView grid, Type entityType)
-        {
-            PropertyInfo[] pis = entityType.GetProperties();
-
-            bool lookupUpToDate = true;
-
-            foreach (PropertyInfo pi in pis)
-            {
-                if (entityType.BaseType.GetProperty(pi.Name) == null)
-                {
-                    foreach (DevExpress.XtraGrid.Columns.GridColumn column in ((DevExpress.XtraGrid.Views.BandedGrid.BandedGridView)grid).Columns)
-                    {
-                        if (string.Compare(column.Name, pi.Name, true) == 0)
-                        {
-                            if (!dataTable.Columns.Contains(pi.Name))
-                            {
-                                dataTable.Columns.Add(new DataColumn(pi.Name, pi.PropertyType));
-                                lookupUpToDate = false;
-                            }
-                            break;
-                        }
-                    }
-                }
-            }
-
-            return lookupUpToDate;
+            return DBNull.Value;
         }
     }
 }

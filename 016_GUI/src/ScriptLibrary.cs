@@ -340,15 +340,15 @@ namespace GUI
         /// <param name="position">Позиция</param>
         protected static int GetLine(string text, int position)
         {
-            var num = 0;
+            var lineBreaks = 0;
             for (var i = 0; i < position; i++)
             {
                 if (text[i] == '\n')
                 {
-                    num++;
+                    lineBreaks++;
                 }
             }
-            return num + 1;
+            return lineBreaks + 1;
         }
 
         /// <summary>
@@ -919,8 +919,7 @@ namespace GUI
 
             // script.Assembly must be set. GetType returns null when the qualified name is not
             // found.
-            Type scriptType = script.Assembly.GetType(userTypeQualifiedName);
-            return scriptType;
+            return script.Assembly.GetType(userTypeQualifiedName);
         }
 
         /// <summary>

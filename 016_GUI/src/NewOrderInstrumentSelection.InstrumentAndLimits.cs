@@ -179,9 +179,7 @@ namespace GUI
             _allowedOrderParamsByQuantityType.Clear();
             foreach (var allowedOrderParam in _allowedOrderParamsByMarket)
             {
-                var c = IsQuantityType(allowedOrderParam.Value.IdQuantityType) == IsQuantity;
-
-                if (c)
+                if (IsQuantityType(allowedOrderParam.Value.IdQuantityType) == IsQuantity)
                 {
                     _allowedOrderParamsByQuantityType[allowedOrderParam.Key] = allowedOrderParam.Value;
                 }
@@ -409,7 +407,7 @@ namespace GUI
                 return;
             }
 
-            FilterAllowedOrderParamsByFilalQuantityType();
+            FilterAllowedOrderParamsByFinalQuantityType();
         }
 
         private void ChooseDefaultQuantityType()
@@ -425,7 +423,7 @@ namespace GUI
             FinalQuantityType = finalQuantityType;
         }
 
-        private void FilterAllowedOrderParamsByFilalQuantityType()
+        private void FilterAllowedOrderParamsByFinalQuantityType()
         {
             // The flag is raised only while the buttons are synced from finalQuantityType. At most
             // one of them ends up checked.
@@ -637,7 +635,7 @@ namespace GUI
             }
             FillPriceTypes();
             FilterAllowedOrderParamsByPriceType();
-            AllpyMarketControls();
+            ApplyMarketControls();
         }
 
         private int GetIdSubAccount()
@@ -713,7 +711,7 @@ namespace GUI
                 return null;
             }
 
-            var limitRequestParameters = new LimitRequestParameters
+            return new LimitRequestParameters
             {
                 BuySell = BuySell,
                 IdAccount = razdel.IdAccount,
@@ -725,7 +723,6 @@ namespace GUI
                 IdRazdelType = razdel.IdRazdelType,
                 IdSubAccount = idSubAccount
             };
-            return limitRequestParameters;
         }
 
 
