@@ -70,7 +70,7 @@ namespace ADClientSDK
 							// The reply is matched to its waiter by the send number in element 0.
 							// The cast fails if Objects is not a list whose first item is a boxed
 							// uint.
-							var key = (uint)((List<object>)message.Objects)[0];
+							var key = (uint)message.Objects[0];
 							// The result is stored before the handle is set, so a woken waiter
 							// always finds its payload.
 							_orderSendResult[key] = message.Objects;

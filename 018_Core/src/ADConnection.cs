@@ -699,7 +699,7 @@ namespace Core
                 case Messages.SubsBusinessRestriction:
                     // Objects must be a List<object> whose item 0 is the data name and item 1 an
                     // IList<int> of the affected instruments.
-                    var message = string.Format("Нарушено бизнес-ограничение по получению {0}. Затронуто инструментов: {1}.", ((List<object>)mess.Objects)[0], ((IList<int>)((List<object>)mess.Objects)[1]).Count);
+                    var message = string.Format("Нарушено бизнес-ограничение по получению {0}. Затронуто инструментов: {1}.", mess.Objects[0], ((IList<int>)mess.Objects[1]).Count);
                     LogFileManager.AddInfo(message, "Subscriptions");
                     Notifications.Instance.ShowMessage(DateTime.Now, message, true, ClientMessageFlags.Warning);
                     break;

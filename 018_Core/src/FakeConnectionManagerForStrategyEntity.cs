@@ -127,7 +127,7 @@ namespace Core
                     previousHandler = entitysHandler;
                     var newEntitysHandler =
                         (Action<System.Collections.Generic.IEnumerable<SELRABEX.Common.Helpers.IADSerializable>>)
-                        System.Delegate.Combine(previousHandler, (System.Delegate) value);
+                        System.Delegate.Combine(previousHandler, value);
                     entitysHandler =
                         System.Threading.Interlocked
                               .CompareExchange(ref this.go, newEntitysHandler, previousHandler);
@@ -142,7 +142,7 @@ namespace Core
                     previousHandler = entitysHandler;
                     var newEntitysHandler =
                         (Action<System.Collections.Generic.IEnumerable<SELRABEX.Common.Helpers.IADSerializable>>)
-                        System.Delegate.Remove(previousHandler, (System.Delegate) value);
+                        System.Delegate.Remove(previousHandler, value);
                     entitysHandler =
                         System.Threading.Interlocked
                               .CompareExchange(ref this.go, newEntitysHandler, previousHandler);

@@ -1132,7 +1132,7 @@ namespace Core
                     {
                         // SetRestrictions may have swapped the mode and flushed the queue after
                         // this call read _sendingProc: the packet then goes the new way.
-                        if (_sendingProc != (Func<IADSerializable, bool>)IdleSending)
+                        if (_sendingProc != IdleSending)
                             return _sendingProc(entity);
                         _entitiesWaiting.Add(entity);
                     }
@@ -1549,7 +1549,7 @@ namespace Core
                 // product is computed in long so that 2 × msDt cannot overflow int.
                 SendResponseDelay = (int)(2L * restrictions.msDt / restrictions.CountMaxDt);
             }
-            LogFileManager.AddInfo(FrontEndType + Environment.NewLine + ((object) restrictions).ToString(), "Restriction");
+            LogFileManager.AddInfo(FrontEndType + Environment.NewLine + restrictions.ToString(), "Restriction");
             CommandDelay command;
             var @new = false;
             // The first restriction for a command type creates its CommandDelay. Later ones

@@ -149,7 +149,7 @@ namespace Core
             if (queue.IdFI == 0 || queue.Count == 0)
                 queue.Flags = InitFlagType.UpdateQuotes;
 
-            var queueClient = Update(queue) as OrderBookClient;
+            var queueClient = Update(queue);
             if (null != queueClient)
             {
                 queueClient.PacketTime = packetTime;

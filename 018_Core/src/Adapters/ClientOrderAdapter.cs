@@ -136,7 +136,7 @@ namespace Core.Adapters
 			req.ClientNumStrategy = order.ClientNumStrategy;
 			// This sets the channel from the same digits the callers decode again; the callers
 			// then overwrite it and apply the SPECTRA fallback.
-			req.OrderChannel = (OrderChannels) (long)(order.OCOGroup / 100 % 100);
+			req.OrderChannel = (OrderChannels) (order.OCOGroup / 100 % 100);
 		}
 	}
 }

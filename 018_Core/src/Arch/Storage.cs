@@ -68,7 +68,7 @@ namespace Core.Arch
     {
       if (n < 0)
       {
-        n = (int)m_write((int)n, s_nullBytes);
+        n = m_write(n, s_nullBytes);
         if (keep)
           KeepBlock(n);
         return n;
@@ -89,7 +89,7 @@ namespace Core.Arch
       {
         m_blocks[n] = new Block() { Data = data };
       }
-      return m_write((int)n, data);
+      return m_write(n, data);
     }
 
     public Block KeepBlock(int n)

@@ -46,7 +46,7 @@ namespace Core.Archive
             while (!await _connected.Task);
             // NotNull guards against a null request here; the PointType and TimeFrame checks above
             // it run first.
-            ContextBase context = request.NotNull("request").Count != null ? (ContextBase) new ContextBeam(this) : new ContextRange(this);
+            ContextBase context = request.NotNull("request").Count != null ? new ContextBeam(this) : new ContextRange(this);
             ArchiveRequestEntity packet = context.MakeRequest(request);
             if (packet == null)
             {

@@ -231,9 +231,9 @@ namespace Core.Archive
             // that the month-based alignment and index code below can divide it exactly. For
             // example, 60 days is allowed (2 months) but 45 days is rejected.
             var mod = period.Ticks % TimeSpanTicksPerMonth;
-            if (period.Ticks > TimeSpanTicksPerMonth && period.Ticks < TimeSpanTicksPerYear && mod != ((long)0))
+            if (period.Ticks > TimeSpanTicksPerMonth && period.Ticks < TimeSpanTicksPerYear && mod != 0)
                 throw new ArgumentOutOfRangeException("period", "Period greater than a month must be multiple of months");
-            if (period.Ticks > TimeSpanTicksPerYear && period.Ticks % TimeSpanTicksPerYear != ((long)0))
+            if (period.Ticks > TimeSpanTicksPerYear && period.Ticks % TimeSpanTicksPerYear != 0)
                 throw new ArgumentOutOfRangeException("period", "Period greater than a year must be multiple of years");
 
             _period = period.Ticks;

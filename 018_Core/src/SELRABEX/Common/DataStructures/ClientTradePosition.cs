@@ -823,10 +823,10 @@ namespace SELRABEX.Common.DataStructures
 
 		public ClientTradePosition(OrderEntity order, SubAccountRazdelEntity subAccountRazdel)
 		{
-			this.IdSubAccount = ((ClientOrderEntity)order).IdSubAccount;
+			this.IdSubAccount = order.IdSubAccount;
 			this.IdAccount = order.IdAccount;
-			this.IdObject = ((ClientOrderEntity)order).IdObject;
-			this.IdRazdel = ((ClientOrderEntity)order).IdRazdel;
+			this.IdObject = order.IdObject;
+			this.IdRazdel = order.IdRazdel;
 			this.SubAccountRazdel = subAccountRazdel;
 		}
 

@@ -67,7 +67,7 @@ namespace SELRABEX.Common.DataStructures
             get
             {
                 List<TValue> list;
-                return key != null && _items.TryGetValue(key, out list) ? (IEnumerable<TValue>)list : Empty;
+                return key != null && _items.TryGetValue(key, out list) ? list : Empty;
             }
         }
 
