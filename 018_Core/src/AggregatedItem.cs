@@ -1000,8 +1000,7 @@ namespace Core
 		{
 			lock (CacheOfDays)
 			{
-				var cnt = CacheOfDays.Where(p => { return dir > 0 ? p.Key >= day : p.Key <= day; }).Count(p => p.Value.Candles.Count > 0);
-				return cnt;
+				return CacheOfDays.Where(p => { return dir > 0 ? p.Key >= day : p.Key <= day; }).Count(p => p.Value.Candles.Count > 0);
 			}
 		}
 

@@ -96,8 +96,7 @@ namespace Core
         {
             lock (updatesLocker)
             {
-                var copy = new List<DisplayMessage>(Messages);
-                return copy;
+                return new List<DisplayMessage>(Messages);
             }
         }
 
@@ -180,8 +179,7 @@ namespace Core
         {
             lock (changesLocker)
             {
-                var copy = new List<RobotMessageEntity>(Messages.Values);
-                return copy;
+                return new List<RobotMessageEntity>(Messages.Values);
             }
         }
 

@@ -96,8 +96,7 @@ namespace Core
             if (orderBook == null)
             {
                 // Unknown ids get an empty queue, so callers never receive null.
-                var queue = new LocalQueue(securityId);
-                return queue;
+                return new LocalQueue(securityId);
             }
             return orderBook.GetClientQueue();
         }

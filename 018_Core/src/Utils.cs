@@ -28,8 +28,7 @@ namespace Core
       // Counts milliseconds since 1970-01-01 without converting the time zone or checking the
       // DateTime kind, so the caller must pass the intended kind.
       var unixTimestamp = (long)(dateTime.Subtract(new DateTime(1970, 1, 1))).TotalMilliseconds;
-      var unixDate = unixTimestamp.ToString();
-      return unixDate;
+      return unixTimestamp.ToString();
     }
 
     /// <summary>Возвращает уникальный идентификатор девайса</summary>

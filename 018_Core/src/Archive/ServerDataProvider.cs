@@ -62,8 +62,7 @@ namespace Core.Archive
                 if (request.Cancel != CancellationToken.None)
                     request.Cancel.Register(Cancel, context);
             }
-            var response = await context.Response.Task.ConfigureAwait(false);
-            return response;
+            return await context.Response.Task.ConfigureAwait(false);
         }
         private void Cancel(object state)
         {

@@ -264,8 +264,7 @@ namespace Core.Classes
         public RobotParametersDto Clone()
         {
             var json = SerializeJson();
-            var clone = Deserialize(json);
-            return clone;
+            return Deserialize(json);
         }
     }
 }

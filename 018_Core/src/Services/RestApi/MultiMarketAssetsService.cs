@@ -30,22 +30,19 @@ namespace Core.Services.RestApi
 
 		public async Task<RequestResult<FinInstrument[]>> GetAssetsInfoByIsin(string[] isins)
 		{
-			var res = await GetByParameters("isins", isins).ConfigureAwait(false);
-			return res;
+			return await GetByParameters("isins", isins).ConfigureAwait(false);
 		}
 		
 		public async Task<RequestResult<FinInstrument[]>> GetAssetsInfoBySymbolObject(string[] symbolObjects)
 		{
-			var res = await GetByParameters("symbolObjects", symbolObjects).ConfigureAwait(false);
-			return res;
+			return await GetByParameters("symbolObjects", symbolObjects).ConfigureAwait(false);
 		}
 
 		public async Task<RequestResult<FinInstrument[]>> GetAssetsInfo()
 		{
 			// With no parameter name, no query string is added and the whole asset list is
 			// requested.
-			var res = await GetByParameters(null, null).ConfigureAwait(false);
-			return res;
+			return await GetByParameters(null, null).ConfigureAwait(false);
 		}
 
 		private async Task<RequestResult<FinInstrument[]>> GetByParameters(string parameterName, string[] parameterValues)
@@ -68,8 +65,7 @@ namespace Core.Services.RestApi
 
 			// The query is already in the URL, so the parameter list is null; because of this,
 			// BaseApiService does not lower-case these values.
-			var res = await Get<FinInstrument[]>(url, null, null, null, RequestSetup).ConfigureAwait(false);
-			return res;
+			return await Get<FinInstrument[]>(url, null, null, null, RequestSetup).ConfigureAwait(false);
 		}
 		
 		private void RequestSetup(System.Net.Http.HttpRequestMessage request)
