@@ -953,21 +953,21 @@ namespace Core
                                 _microinvestAccounts.Add(entAccount.IdAccount);
 
                                 // Перед удалением отбираем массив ключей, чтоб не было мультитрединга при удалении. ToArray упаковывает данные в новый массив.
-                                var acc = ClientSubAccount.Where(sa => sa.Value.IdAccount == entAccount.IdAccount).Select(sa => sa.Key).ToArray();
-                                foreach (int sa in acc)
+                                var subAccountIds = ClientSubAccount.Where(sa => sa.Value.IdAccount == entAccount.IdAccount).Select(sa => sa.Key).ToArray();
+                                foreach (int sa in subAccountIds)
                                 {
                                     ClientSubAccount.Remove(sa);
                                 }
-                                var acc2 = ClientGTSubAccount.Where(sa => sa.Value.IdAccount == entAccount.IdAccount).Select(sa => sa.Key).ToArray();
-                                foreach (var sai in acc2)
+                                var gtSubAccountIds = ClientGTSubAccount.Where(sa => sa.Value.IdAccount == entAccount.IdAccount).Select(sa => sa.Key).ToArray();
+                                foreach (var sai in gtSubAccountIds)
                                 {
                                     ClientGTSubAccount.Remove(sai);
                                 }
 
                                 // Razdels are removed through the manager so that all four of its
                                 // indexes stay consistent.
-                                var acc3 = SubAccountRazdels.Values.Where(sar => sar.IdAccount == entAccount.IdAccount).ToArray();
-                                foreach (var sar in acc3)
+                                var razdels = SubAccountRazdels.Values.Where(sar => sar.IdAccount == entAccount.IdAccount).ToArray();
+                                foreach (var sar in razdels)
                                 {
                                     SubAccountRazdels.Remove(sar);
                                 }

@@ -2060,14 +2060,14 @@ namespace Core
 						{
 							idx = 0;
 						}
-						BaseFrameTypes aaa = (BaseFrameTypes)timeframe;
-						bool bIsGroupedDay = (int)aaa > 1440;
+						BaseFrameTypes frameType = (BaseFrameTypes)timeframe;
+						bool bIsGroupedDay = (int)frameType > 1440;
 						while (!done)
 						{
 							int flWork = idx;
 							CachedDate fldWorkCached = cached;
 							bool bGroupSkip = bIsGroupedDay &&
-								ArchiveDataHelper.GetBarTimeBegin(aaa, fldWorkCached.Date) != fldWorkCached.Date;
+								ArchiveDataHelper.GetBarTimeBegin(frameType, fldWorkCached.Date) != fldWorkCached.Date;
 							if (!bGroupSkip)
 							{
 

@@ -15,7 +15,7 @@ namespace Core
     /// </summary>
     public class FakeConnectionManagerForStrategyEntity : IConnectionManagerForEntity
     {
-        private Action<System.Collections.Generic.IEnumerable<SELRABEX.Common.Helpers.IADSerializable>> go;
+        private Action<System.Collections.Generic.IEnumerable<SELRABEX.Common.Helpers.IADSerializable>> updatedEvent;
 
         /// <summary>
         /// Loads every visible strategy without script text and passes them all to the subscribers.
@@ -24,9 +24,9 @@ namespace Core
         {
             var strats = GetSiteStrategiesFromDb(false);
 
-            if (go != null)
+            if (updatedEvent != null)
             {
-                go(strats);
+                updatedEvent(strats);
             }
         }
 
@@ -120,7 +120,7 @@ namespace Core
         {
             add
             {
-                Action<System.Collections.Generic.IEnumerable<SELRABEX.Common.Helpers.IADSerializable>> entitysHandler = this.go;
+                Action<System.Collections.Generic.IEnumerable<SELRABEX.Common.Helpers.IADSerializable>> entitysHandler = this.updatedEvent;
                 Action<System.Collections.Generic.IEnumerable<SELRABEX.Common.Helpers.IADSerializable>> previousHandler;
                 do
                 {
@@ -130,12 +130,12 @@ namespace Core
                         System.Delegate.Combine(previousHandler, value);
                     entitysHandler =
                         System.Threading.Interlocked
-                              .CompareExchange(ref this.go, newEntitysHandler, previousHandler);
+                              .CompareExchange(ref this.updatedEvent, newEntitysHandler, previousHandler);
                 } while ((object) entitysHandler != (object) previousHandler);
             }
             remove
             {
-                Action<System.Collections.Generic.IEnumerable<SELRABEX.Common.Helpers.IADSerializable>> entitysHandler = this.go;
+                Action<System.Collections.Generic.IEnumerable<SELRABEX.Common.Helpers.IADSerializable>> entitysHandler = this.updatedEvent;
                 Action<System.Collections.Generic.IEnumerable<SELRABEX.Common.Helpers.IADSerializable>> previousHandler;
                 do
                 {
@@ -145,7 +145,7 @@ namespace Core
                         System.Delegate.Remove(previousHandler, value);
                     entitysHandler =
                         System.Threading.Interlocked
-                              .CompareExchange(ref this.go, newEntitysHandler, previousHandler);
+                              .CompareExchange(ref this.updatedEvent, newEntitysHandler, previousHandler);
                 } while ((object) entitysHandler != (object) previousHandler);
             }
         }
@@ -162,9 +162,9 @@ namespace Core
 		        return false;
 	        }
 	        var strats = GetSiteStrategiesFromDb(true, dataFlowSubscribeEntity.FlowKeys[0]);
-			if (go != null && strats != null && strats.Count > 0)
+			if (updatedEvent != null && strats != null && strats.Count > 0)
 			{
-				go(strats);
+				updatedEvent(strats);
 			}
 	        return true;
         }
