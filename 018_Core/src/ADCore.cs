@@ -83,15 +83,15 @@ namespace Core
                 case (EntityType)56:
                 case (EntityType)60:
                 case (EntityType)69:
-                    newDataEvent1.Set();
+                    saveDataEvent.Set();
                     break;
             }
 
             NotifyOnTableLoaded(entityType);
         }
 
-        private readonly EventWaitHandle newDataEvent1 = new EventWaitHandle(false, EventResetMode.AutoReset);
-        private readonly EventWaitHandle newDataEvent2 = new EventWaitHandle(false, EventResetMode.AutoReset);
+        private readonly EventWaitHandle saveDataEvent = new EventWaitHandle(false, EventResetMode.AutoReset);
+        private readonly EventWaitHandle tableLoadedEvent = new EventWaitHandle(false, EventResetMode.AutoReset);
         private readonly EventWaitHandle disconnected = new EventWaitHandle(false, EventResetMode.AutoReset);
         private readonly HashSet<EntityType> UpdatedTables = new HashSet<EntityType>();
 
@@ -103,7 +103,7 @@ namespace Core
             {
                 UpdatedTables.Add(entityType);
             }
-            newDataEvent2.Set();
+            tableLoadedEvent.Set();
         }
 
         private void RaiseDelaiedEventThread()
@@ -115,10 +115,10 @@ namespace Core
                     // Blocks until a table notice arrives. The 100 ms sleep gives the server time
                     // to answer. The Reset then drops any Set from that window, so a burst of
                     // notices raises only one round of delayed events.
-                    newDataEvent2.WaitOne();
+                    tableLoadedEvent.WaitOne();
                     // задержка на принятие ответа от сервера
                     Thread.Sleep(100);
-                    newDataEvent2.Reset();
+                    tableLoadedEvent.Reset();
 
                     if (OnTableLoadedDelayed != null)
                     {
@@ -201,7 +201,7 @@ namespace Core
 
         public void SaveDataAsync()
         {
-            newDataEvent1.Set();
+            saveDataEvent.Set();
         }
 
         private void SaveDataThread()
@@ -212,10 +212,10 @@ namespace Core
                 {
                     // Wakes on a save request or a table notice. Sleeping before the Reset merges
                     // all requests made during DataBaseWriteDelay into one SaveDBData call.
-                    newDataEvent1.WaitOne();
+                    saveDataEvent.WaitOne();
                     // задержка накопления обновлений
                     Thread.Sleep(AppConfig.Common.DataBaseWriteDelay);
-                    newDataEvent1.Reset();
+                    saveDataEvent.Reset();
                     DataStorageShared.SaveDBData();
                 }
             }

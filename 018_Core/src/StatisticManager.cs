@@ -161,7 +161,7 @@ namespace Core
                 if (StatPerMinute.Count == 0 || StatPerMinute[StatPerMinute.Count - 1].time.Minute != rest.Minute)
                 {
                     // The new row records the previous second's byte total as its peak so far.
-                    StatPerMinute.Add(new LastSecondStatClass(LastSecondBytes1, rest, bytes, entitiesInPacket));
+                    StatPerMinute.Add(new LastSecondStatClass(LastSecondBytes, rest, bytes, entitiesInPacket));
                     TotalBytesPerMinute = bytes;
                 }
                 else
@@ -176,8 +176,8 @@ namespace Core
                     if (stat.PacketsPerSecond < CountPerSecond)
                         stat.PacketsPerSecond = CountPerSecond;
 
-                    if (stat.bytes < LastSecondBytes1)
-                        stat.bytes = LastSecondBytes1;
+                    if (stat.bytes < LastSecondBytes)
+                        stat.bytes = LastSecondBytes;
                 }
 
                 // Per-second counters reset when the wall-clock second changes, before the current
@@ -186,11 +186,11 @@ namespace Core
                 {
                     begin = second;
 
-                    this.LastSecondBytes1 = 0;
+                    this.LastSecondBytes = 0;
                     this.CountPerSecond = 0;
                 }
 
-                this.LastSecondBytes1 += bytes;
+                this.LastSecondBytes += bytes;
                 CountPerSecond++;
             }
         }
@@ -208,7 +208,7 @@ namespace Core
         public List<LastSecondStatClass> StatPerMinute = new List<LastSecondStatClass>();
 
         private int CountPerSecond;
-        private int LastSecondBytes1;
+        private int LastSecondBytes;
         private DateTime begin;
 
         public void AddStat(double deltaT, StatName packetType)
