@@ -79,10 +79,10 @@ namespace Core
                 case EntityType.OrderBook:
                 case EntityType.ClosedPositions:
                 case EntityType.OpenPositions:
-                case (EntityType)49:
-                case (EntityType)56:
-                case (EntityType)60:
-                case (EntityType)69:
+                case EntityType.SettleCodeEntity:
+                case EntityType.TradePeriodStatusEntity:
+                case EntityType.AllowOrderStatusEntity:
+                case EntityType.ContragentEntity:
                     saveDataEvent.Set();
                     break;
             }

@@ -55,7 +55,7 @@ namespace Core
           case DataPointsEnum.TICK: return CandleType.TICK;
           case DataPointsEnum.QUOTE: return CandleType.MQUOTE;
         }
-        return (CandleType)100;
+        return CandleType.Unknown;
       }
     }
 

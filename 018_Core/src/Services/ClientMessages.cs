@@ -10,6 +10,6 @@ namespace Core.Services
     {
         public const Messages WrongCredential = Messages.AuthenticationLoginFailed;
         public const Messages Order_Min = Messages.OrderRejected_TimedOut;
-        public const Messages Order_Max = (Messages)49999;
+        public const Messages Order_Max = Messages.OrderRejected_RegionEnd;
     }
 }
