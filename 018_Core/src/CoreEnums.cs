@@ -75,7 +75,7 @@ namespace Core
         Production,
         Development,
         Preproduction,
-        // Names the Core parts use (008/010/013/014/015/018/019); codes past the ones above are not known here.
+        // Names the core uses; codes past the ones above are not known here.
         NORMAL = 4,
     }
 }

@@ -9,7 +9,7 @@ namespace Core.Services
         Success,
         Failed,
         FailedByTimeout,
-        // Name the order ticket (016) uses.
+        // Name the order ticket uses.
         OK = Success
     }
 }

@@ -65,13 +65,13 @@ namespace Core.Enums.MetricaEnums
         [Description("Order. Create. Idea")]
         InvestIdea,
         /// <summary>
-        /// Orders the chart moves after its own confirmation popup (016 OrderMoveConfirm); before
+        /// Orders the chart moves after its own confirmation popup (OrderMoveConfirm); before
         /// the aliases, so its code is a new one.
         /// </summary>
         [Description("Order. Edit. Graph. Move")]
         Auto,
         /// <summary>
-        /// Orders a robot's signal sends (MTS, 024).
+        /// Orders a robot's signal sends (MTS).
         /// </summary>
         [Description("Order. Create. Robot ")]
         TradingSignal = Robot,
@@ -133,7 +133,7 @@ namespace Core.Enums.MetricaEnums
         QuantityPos,
         [Description("Quantity. Cash")]
         QuantityCash,
-        // Names the order ticket's price and quantity menus (016) use for the same events.
+        // Names the order ticket's price and quantity menus use for the same events.
         [Description("Price. Last")]
         GotValueLast = PriceLast,
         [Description("Price. Mid")]
