@@ -96,8 +96,7 @@ namespace Core
             if (orderBook == null)
             {
                 // Unknown ids get an empty queue, so callers never receive null.
-                var queue = new LocalQueue(securityId);
-                return queue;
+                return new LocalQueue(securityId);
             }
             return orderBook.GetClientQueue();
         }
@@ -149,7 +148,7 @@ namespace Core
             if (queue.IdFI == 0 || queue.Count == 0)
                 queue.Flags = InitFlagType.UpdateQuotes;
 
-            var queueClient = Update(queue) as OrderBookClient;
+            var queueClient = Update(queue);
             if (null != queueClient)
             {
                 queueClient.PacketTime = packetTime;

@@ -46,7 +46,7 @@ namespace Core.Archive
             while (!await _connected.Task);
             // NotNull guards against a null request here; the PointType and TimeFrame checks above
             // it run first.
-            ContextBase context = request.NotNull("request").Count != null ? (ContextBase) new ContextBeam(this) : new ContextRange(this);
+            ContextBase context = request.NotNull("request").Count != null ? new ContextBeam(this) : new ContextRange(this);
             ArchiveRequestEntity packet = context.MakeRequest(request);
             if (packet == null)
             {
@@ -62,8 +62,7 @@ namespace Core.Archive
                 if (request.Cancel != CancellationToken.None)
                     request.Cancel.Register(Cancel, context);
             }
-            var response = await context.Response.Task.ConfigureAwait(false);
-            return response;
+            return await context.Response.Task.ConfigureAwait(false);
         }
         private void Cancel(object state)
         {
