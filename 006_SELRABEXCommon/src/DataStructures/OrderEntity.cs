@@ -242,7 +242,7 @@ namespace SELRABEX.Common.DataStructures
         /// </summary>
         public static bool IsReadyToSend(OrderStatus status)
         {
-            //new - excluded,  //#12507#p20
+            //new - excluded
             return OrderStatus.Accepted == status || OrderStatus.Kill == status || OrderStatus.Edit == status;
         }
         public bool IsReadyToSendStatus => IsReadyToSend(IdOrderStatus);
