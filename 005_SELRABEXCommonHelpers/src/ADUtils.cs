@@ -32,7 +32,7 @@ namespace SELRABEX.Common.Helpers
                     var oldColor = bitmap.GetPixel(x, y);
                     // Keeps each pixel's alpha and replaces its color, recoloring a shape while
                     // preserving its antialiased edges.
-                    bitmap.SetPixel(x, y, Color.FromArgb((int)oldColor.A, newColor));
+                    bitmap.SetPixel(x, y, Color.FromArgb(oldColor.A, newColor));
                 }
             }
         }
@@ -55,7 +55,7 @@ namespace SELRABEX.Common.Helpers
                 for (int y = 0; y < bitmap.Height; y++)
                 {
                     var oldColor = bitmap.GetPixel(x, y);
-                    res.SetPixel(x, y, Color.FromArgb((int)oldColor.A, newColor));
+                    res.SetPixel(x, y, Color.FromArgb(oldColor.A, newColor));
                 }
             }
             return res;

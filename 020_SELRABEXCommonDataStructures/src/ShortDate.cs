@@ -73,7 +73,7 @@ namespace SELRABEX.Common.DataStructures
 
         public override int GetHashCode()
         {
-            return (int)m_value;
+            return m_value;
         }
 
         public override bool Equals(object obj)

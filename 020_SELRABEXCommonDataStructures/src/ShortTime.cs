@@ -22,7 +22,7 @@ namespace SELRABEX.Common.DataStructures
 
         public static implicit operator long(ShortTime t)
         {
-            return (long)t.m_value;
+            return t.m_value;
         }
 
         public static implicit operator ShortTime(long t)
@@ -84,7 +84,7 @@ namespace SELRABEX.Common.DataStructures
 
         public override int GetHashCode()
         {
-            return (int)m_value;
+            return m_value;
         }
 
         public override bool Equals(object obj)

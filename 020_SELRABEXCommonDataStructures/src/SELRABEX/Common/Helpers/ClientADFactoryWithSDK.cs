@@ -27,7 +27,7 @@ namespace SELRABEX.Common.Helpers
             {
                 // The SDK codes live in a separate enum sharing the same integer space, so the
                 // code is reinterpreted by its numeric value.
-                var clientType = (ClientEntityType)(int)type;
+                var clientType = (ClientEntityType)type;
                 switch (clientType)
                 {
                     case ClientEntityType.ClientSdkRequestEntity:
