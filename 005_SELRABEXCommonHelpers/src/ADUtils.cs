@@ -467,8 +467,7 @@ namespace SELRABEX.Common.Helpers
             if (G > RGBMAX) G = RGBMAX;
             if (B > RGBMAX) B = RGBMAX;
 
-            var res = Color.FromArgb(R, G, B);
-            return res;
+            return Color.FromArgb(R, G, B);
         }
 
         public static Color GetGradientColor(Color color)
@@ -486,14 +485,12 @@ namespace SELRABEX.Common.Helpers
             // halfway to white: lightness 100 becomes 170.
             if (lum >= 180f)
             {
-                var rightRes = HLStoColor(hue, lum - 60, sat);
-                return rightRes;
+                return HLStoColor(hue, lum - 60, sat);
             }
             else
             {
                 var middle = lum + (240f - lum) / delta;
-                var rightRes = HLStoColor(hue, middle, sat);
-                return rightRes;
+                return HLStoColor(hue, middle, sat);
             }
         }
 
@@ -507,13 +504,11 @@ namespace SELRABEX.Common.Helpers
             HLSFromColor(color, out hue, out lum, out sat);
             if (lum >= 180f)
             {
-                var rightRes = HLStoColor(hue, lum - delta, sat);
-                return rightRes;
+                return HLStoColor(hue, lum - delta, sat);
             }
             else
             {
-                var rightRes = HLStoColor(hue, lum + delta, sat);
-                return rightRes;
+                return HLStoColor(hue, lum + delta, sat);
             }
         }
 
