@@ -489,7 +489,7 @@ namespace SELRABEX.Common.Helpers
             }
             else
             {
-                var middle = lum + (240f - lum) / delta;
+                var middle = lum + (HLSMAX - lum) / delta;
                 return HLStoColor(hue, middle, sat);
             }
         }
