@@ -263,8 +263,7 @@ namespace SELRABEX.Common.DataStructures
 				var newSorted = new SortedList<double, OrderBookLevelEntity>(Size);
                 foreach (var item in orderBookEntity.Data.Where(item => item.BuyQty + item.SellQty > 0))
 				{
-					var tmp = item;
-					tmp.Revision = ++revision;
+					item.Revision = ++revision;
 					newSorted.Add(item.Price, item);
 				}
 
