@@ -19,11 +19,11 @@ namespace ComponentAce.Compression.Libs.zlib
         private bool _closed;
 
         /// <summary>
-        /// Compresses into out; level 0-9 as zlib (1 = fastest).
+        /// Compresses into output; level 0-9 as zlib (1 = fastest).
         /// </summary>
-        public ZOutputStream(Stream out_Renamed, int level)
+        public ZOutputStream(Stream output, int level)
         {
-            _out = out_Renamed;
+            _out = output;
             _compress = true;
             _out.WriteByte(0x78);
             _out.WriteByte(level <= 1 ? (byte)0x01 : level >= 7 ? (byte)0xDA : (byte)0x9C);
@@ -31,11 +31,11 @@ namespace ComponentAce.Compression.Libs.zlib
         }
 
         /// <summary>
-        /// Decompresses the zlib data written to it into out, as far as it has arrived.
+        /// Decompresses the zlib data written to it into output, as far as it has arrived.
         /// </summary>
-        public ZOutputStream(Stream out_Renamed)
+        public ZOutputStream(Stream output)
         {
-            _out = out_Renamed;
+            _out = output;
             _input = new MemoryStream();
         }
 
