@@ -26,7 +26,7 @@ namespace SELRABEX.Common.Helpers
 
                 byte[] result = memoryStream.ToArray();
                 BitConverter.GetBytes(result.Length).CopyTo(result, 0);
-                result[3] |= 0x80;	// Set archived flag
+                result[3] |= (byte)PacketFlags.Compressed;	// Set archived flag
 
                 return result;
             }
