@@ -78,10 +78,10 @@ namespace SELRABEX.Common.Helpers
 
                 using (new Locks.WriterLock(CacheLock))
                 {
-                    var tDictionaryBase = new DictionaryBase<TKey2, TValue>();
-                    tDictionaryBase.AddOrUpdateValue(key2, value);
+                    var innerDictionary = new DictionaryBase<TKey2, TValue>();
+                    innerDictionary.AddOrUpdateValue(key2, value);
                     // Re-enters the write lock recursively on the same thread.
-                    AddOrUpdateValue(key1, tDictionaryBase);
+                    AddOrUpdateValue(key1, innerDictionary);
                     return;
                 }
             }
