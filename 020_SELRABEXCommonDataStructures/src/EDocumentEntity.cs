@@ -71,10 +71,10 @@ namespace SELRABEX.Common.DataStructures
 			// Equality here is by both document numbers only; two entities with different content
 			// but the same numbers count as equal, and any non-EDocumentEntity argument gives
 			// false.
-			var tEDockEntity = obj as EDocumentEntity;
-			return tEDockEntity != null &&
-					 tEDockEntity.NumEDocument == NumEDocument &&
-					 tEDockEntity.ClientNumEDocument == ClientNumEDocument;
+			var eDocumentEntity = obj as EDocumentEntity;
+			return eDocumentEntity != null &&
+					 eDocumentEntity.NumEDocument == NumEDocument &&
+					 eDocumentEntity.ClientNumEDocument == ClientNumEDocument;
 		}
 		#endregion
 

@@ -360,10 +360,10 @@ namespace SELRABEX.Common.DataStructures
                 int count = 0;
                 foreach (var item in target)
                 {
-                    OrderBookLevelEntity item2 = item.Value;
+                    OrderBookLevelEntity levelEntity = item.Value;
                     LocalOrderBookLevel level;
                     {
-                        level = item2.GetCopy();
+                        level = levelEntity.GetCopy();
                         level.ExchangeTime = flushTime;
                         level.BaTime = orderBook.BaTime;
                         if (packetTime.Ticks != 0 && level.BaTime.Ticks != 0)
@@ -375,7 +375,7 @@ namespace SELRABEX.Common.DataStructures
                     }
                     // Keys are narrowed to float. Two prices that round to the same float make Add
                     // throw.
-                    orderBook.QueueLines.Add((float) item2.Price, level);
+                    orderBook.QueueLines.Add((float) levelEntity.Price, level);
 
                     orderBook.SumBuy += level.BuyQty;
                     orderBook.SumSell += level.SellQty;

@@ -172,12 +172,12 @@ namespace SELRABEX.Common.Helpers {
                         // формируем сообщение и сразу пишем его в отдельный файл
                         var logWriter = LogWriter("ErrorQueue");
                         // The oldest queued event's time shows how far behind the writer is.
-                        var baseEvent1 = queue.FirstOrDefault();
+                        var oldestEvent = queue.FirstOrDefault();
                         var alert = BaseEvent.New("info",
                                                   "Количество сообщений в очереди {0} привысило лимит {1}({2:yyyy.MM.dd HH:mm:ss.fff}).",
                                                   args: new object[] {
                                                                          baseEvent.Name, queue.Count,
-                                                                         baseEvent1 != null ? baseEvent1.Moment : DateTime.MinValue
+                                                                         oldestEvent != null ? oldestEvent.Moment : DateTime.MinValue
                                                                      });
                         // The alert is written directly, bypassing the full queue, into the
                         // ErrorQueue file series.
@@ -324,22 +324,22 @@ namespace SELRABEX.Common.Helpers {
                         var key = write.Key;
                         // Every item in the list already has this key, so the filter passes them
                         // all.
-                        foreach (var baseEvent1 in write.Value.Where(o => o.Name == key)) {
+                        foreach (var logEvent in write.Value.Where(o => o.Name == key)) {
                             // Пишего единичное лог событие
-                            sb.AppendFormat("\r\n{0:yyyy.MM.dd HH:mm:ss.fff}\t", baseEvent1.Moment);
-                            if (baseEvent1.Args != null && baseEvent1.Args.Length != 0)
-                                sb.AppendFormat(baseEvent1.Text, baseEvent1.Args);
+                            sb.AppendFormat("\r\n{0:yyyy.MM.dd HH:mm:ss.fff}\t", logEvent.Moment);
+                            if (logEvent.Args != null && logEvent.Args.Length != 0)
+                                sb.AppendFormat(logEvent.Text, logEvent.Args);
                             else
-                                sb.Append(baseEvent1.Text);
-                            if (baseEvent1.Exception != null)
-                                for (var exception = baseEvent1.Exception;
+                                sb.Append(logEvent.Text);
+                            if (logEvent.Exception != null)
+                                for (var exception = logEvent.Exception;
                                      exception != null;
                                      exception = exception.InnerException) {
                                     sb.AppendFormat(" {0}", exception);
                                 }
                             // The event is released after formatting, so it must not be used again
                             // once this loop moves on.
-                            baseEvent1.Free();
+                            logEvent.Free();
                             // Flushing every 64 KB or so keeps the builder bounded for very large
                             // batches.
                             if (sb.Length > 65536) // Пишем по мере наполнения, что б не переполнялся Stringbuilder
@@ -385,10 +385,10 @@ namespace SELRABEX.Common.Helpers {
                     // Clearing the flag first makes the recovery notice appear only once per
                     // writer.
                     logWriter.IsDiskSpaceError = false;
-                    var event1 = BaseEvent.New("info",
+                    var notice = BaseEvent.New("info",
                                                "На диске освободилось место для записи логов!!! CurrentFreeDiscSpaceLeft={0}",
                                                null, _currentFreeDiscSpaceLeft);
-                    logWriter.Write(logWriter.EventToStringDelegate(event1));
+                    logWriter.Write(logWriter.EventToStringDelegate(notice));
                 }
                 // Если есть место на диске, пишем
                 logWriter.Write(str.ToString());
@@ -398,20 +398,20 @@ namespace SELRABEX.Common.Helpers {
                 if ((DateTime.Now - _lastLowDiscSpaceAlert).TotalMilliseconds > 5000) {
                     _lastLowDiscSpaceAlert = DateTime.Now;
                     // уведомим один раз, что на диске не достаточно места
-                    var event1 = BaseEvent.New("Error",
+                    var notice = BaseEvent.New("Error",
                                                "На диске закончилось место для записи логов!!! CurrentFreeDiscSpaceLeft={0}",
                                                null, _currentFreeDiscSpaceLeft);
                     // Each writer is marked and closed once, so it gets a single out-of-space
                     // notice until space frees up again.
                     foreach (var writer in _logWriters.Where(o => !o.Value.IsDiskSpaceError)) {
                         writer.Value.IsDiskSpaceError = true;
-                        writer.Value.Write(writer.Value.EventToStringDelegate(event1));
+                        writer.Value.Write(writer.Value.EventToStringDelegate(notice));
                         writer.Value.CloseAndRefresh();
                     }
 
                     if (EventHandler != null)
                         EventHandler(
-                            event1
+                            notice
                             , EventDestination.Console | EventDestination.Log);
                 }
             }
