@@ -47,7 +47,7 @@ namespace SELRABEX.Common.Helpers
             return new Bitmap(width, height);
         }
 
-        public static Bitmap OverrideColor1(Bitmap bitmap, Color newColor)
+        public static Bitmap CopyWithOverriddenColor(Bitmap bitmap, Color newColor)
         {
             Bitmap res = CreateBitmap(bitmap.Width, bitmap.Height);
             for (int x = 0; x < bitmap.Width; x++)
