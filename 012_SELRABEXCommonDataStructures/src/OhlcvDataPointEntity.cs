@@ -235,7 +235,7 @@ namespace SELRABEX.Common.DataStructures
         /// <summary>
         /// Returns Volume as the base class's value for this member.
         /// </summary>
-        protected override long GetGash()
+        protected override long GetHash()
         {
             return Volume;
         }

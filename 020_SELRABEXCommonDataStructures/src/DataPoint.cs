@@ -59,10 +59,10 @@ namespace SELRABEX.Common.DataStructures
 
         public long Hash
         {
-            get { return GetGash(); }
+            get { return GetHash(); }
         }
 
-        protected virtual long GetGash()
+        protected virtual long GetHash()
         {
             return 0;
         }

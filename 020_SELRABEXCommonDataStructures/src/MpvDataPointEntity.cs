@@ -417,7 +417,7 @@ namespace SELRABEX.Common.DataStructures
 		}
 		#endregion
 
-		protected override long GetGash()
+		protected override long GetHash()
 		{
 			return _volumes.Sum(x => x.Value);
 		}

@@ -243,7 +243,7 @@ namespace SELRABEX.Common.DataStructures
 		/// <summary>
 		/// The hash-like value here is just Volume.
 		/// </summary>
-		protected override long GetGash()
+		protected override long GetHash()
 		{
 			return Volume;
 		}
