@@ -33,7 +33,7 @@ namespace SELRABEX.Common.Helpers
 
         public Stopwatch ProcessTimer = new Stopwatch();
 
-        public bool IsActiv(DataRow dr)
+        public bool Matches(DataRow dr)
         {
             DataColumn col = dr.Table.Columns[FieldName];
             if (col == null)
@@ -73,10 +73,10 @@ namespace SELRABEX.Common.Helpers
                 }
             }
 
-            return IsActiv(firstValue, secondValue);
+            return Matches(firstValue, secondValue);
         }
 
-        public bool IsActiv(double FirstValue, double SecondValue)
+        public bool Matches(double FirstValue, double SecondValue)
         {
             switch (FirstValue.CompareTo(SecondValue))
             {

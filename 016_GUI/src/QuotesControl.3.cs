@@ -232,7 +232,7 @@ namespace GUI
                     e.Appearance.ForeColor = change > 0 ? BuyColor : SellColor;
             }
             double moved = row.IsNull(PriceChangeLocalName) ? 0 : (double)row[PriceChangeLocalName];
-            if (HighlightRow && (moved != 0 || _indicators.Values.Any(i => i.IsActive && i.IsActiv(row))))
+            if (HighlightRow && (moved != 0 || _indicators.Values.Any(i => i.IsActive && i.Matches(row))))
             {
                 Color back = e.Appearance.BackColor.IsEmpty ? RowColor : e.Appearance.BackColor;
                 Color color = moved < 0 ? SellColor : BuyColor;
