@@ -40,7 +40,7 @@ namespace SELRABEX.Common.DataStructures
         {
             // Fields must be read in the same order Serialize writes them: time first, then price.
             DateTime = reader.ReadDateTime();
-            Price = ((BinaryReader)reader).ReadDouble();
+            Price = reader.ReadDouble();
         }
 
         /// <summary>
@@ -52,7 +52,7 @@ namespace SELRABEX.Common.DataStructures
         {
             // Only time and price are written, so identity is not saved by this method.
             writer.Write(DateTime);
-            ((BinaryWriter)writer).Write(Price);
+            writer.Write(Price);
         }
     }
 }
