@@ -248,12 +248,12 @@ namespace SELRABEX.Common.DataStructures
             {//менее секунды, считаем кол-во мс
                 // Truncates to whole milliseconds, since 10000 ticks make 1 ms. The else branch
                 // truncates to whole seconds.
-                Result = new DateTime(time.Ticks - (time.Ticks % 10000));
+                Result = new DateTime(time.Ticks - (time.Ticks % TimeSpan.TicksPerMillisecond));
             }
             else
             {
                 //секунды и все остальное, отбрасываем мс
-                Result = new DateTime(time.Ticks - (time.Ticks % 10000000));
+                Result = new DateTime(time.Ticks - (time.Ticks % TimeSpan.TicksPerSecond));
             }
 
             if (Timeframe < -40000)
