@@ -32,7 +32,7 @@ namespace SELRABEX.Common.Helpers
                     var oldColor = bitmap.GetPixel(x, y);
                     // Keeps each pixel's alpha and replaces its color, recoloring a shape while
                     // preserving its antialiased edges.
-                    bitmap.SetPixel(x, y, Color.FromArgb((int)oldColor.A, newColor));
+                    bitmap.SetPixel(x, y, Color.FromArgb(oldColor.A, newColor));
                 }
             }
         }
@@ -47,7 +47,7 @@ namespace SELRABEX.Common.Helpers
             return new Bitmap(width, height);
         }
 
-        public static Bitmap OverrideColor1(Bitmap bitmap, Color newColor)
+        public static Bitmap CopyWithOverriddenColor(Bitmap bitmap, Color newColor)
         {
             Bitmap res = CreateBitmap(bitmap.Width, bitmap.Height);
             for (int x = 0; x < bitmap.Width; x++)
@@ -55,7 +55,7 @@ namespace SELRABEX.Common.Helpers
                 for (int y = 0; y < bitmap.Height; y++)
                 {
                     var oldColor = bitmap.GetPixel(x, y);
-                    res.SetPixel(x, y, Color.FromArgb((int)oldColor.A, newColor));
+                    res.SetPixel(x, y, Color.FromArgb(oldColor.A, newColor));
                 }
             }
             return res;
@@ -467,8 +467,7 @@ namespace SELRABEX.Common.Helpers
             if (G > RGBMAX) G = RGBMAX;
             if (B > RGBMAX) B = RGBMAX;
 
-            var res = Color.FromArgb(R, G, B);
-            return res;
+            return Color.FromArgb(R, G, B);
         }
 
         public static Color GetGradientColor(Color color)
@@ -486,14 +485,12 @@ namespace SELRABEX.Common.Helpers
             // halfway to white: lightness 100 becomes 170.
             if (lum >= 180f)
             {
-                var rightRes = HLStoColor(hue, lum - 60, sat);
-                return rightRes;
+                return HLStoColor(hue, lum - 60, sat);
             }
             else
             {
-                var middle = lum + (240f - lum) / delta;
-                var rightRes = HLStoColor(hue, middle, sat);
-                return rightRes;
+                var middle = lum + (HLSMAX - lum) / delta;
+                return HLStoColor(hue, middle, sat);
             }
         }
 
@@ -507,13 +504,11 @@ namespace SELRABEX.Common.Helpers
             HLSFromColor(color, out hue, out lum, out sat);
             if (lum >= 180f)
             {
-                var rightRes = HLStoColor(hue, lum - delta, sat);
-                return rightRes;
+                return HLStoColor(hue, lum - delta, sat);
             }
             else
             {
-                var rightRes = HLStoColor(hue, lum + delta, sat);
-                return rightRes;
+                return HLStoColor(hue, lum + delta, sat);
             }
         }
 
