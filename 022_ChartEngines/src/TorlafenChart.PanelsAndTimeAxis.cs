@@ -365,7 +365,6 @@ namespace ChartEngines
             }
             catch (Exception ex)
             {
-                //36109 
                 LogFileManager.AddError("GetRealTime exception - ", ex, "charting");
             }
             return result;
@@ -403,7 +402,6 @@ namespace ChartEngines
             }
             catch (Exception ex)
             {
-                //36109 
                 LogFileManager.AddError("GetRealTime exception - ", ex, "charting");
             }
             return result;
@@ -454,7 +452,7 @@ namespace ChartEngines
         #endregion
 
         #region ось X
-        //12552 получение метода рисования меток оси времени
+        //получение метода рисования меток оси времени
         public void GetLabelDrawers(bool daily, IGraphics canvas, int leftBound, int rightBound, int labelWidth,
                                     int firstY, int secondY, 
                                     int tenthX,                                    
@@ -510,36 +508,30 @@ namespace ChartEngines
                         extrapolation = 0;
                 }
 
-                // ATP-737
                 labelDrawOperation = 1;
 
                 // The daily layout is used when one step is a day or more, that is 86400 seconds.
                 var daily = TimeStep >= 24 * 60 * 60;
 
-                // ATP-737
                 labelDrawOperation = 2;
                 var currentTimeLabelSize = canvas.MeasureString(TimeLineFormat.Format(DateTime.Now, daily, !daily), TimeLineFont.Font);
                 var dayLabelSize = daily ? currentTimeLabelSize : canvas.MeasureString(TimeLineFormat.Format(DateTime.Now, true, false), TimeLineFont.Font);
                 
-                // ATP-737
                 labelDrawOperation = 3;
                 // There is at least one notch per tenth of the visible points. 95 visible points
                 // give 9, and fewer than 20 give 1.
-                var granularity = Math.Max((int)(_countOfVisiblePoints / 10.0), 1);//#11.#2307 добавим максимальный интервал между отметками
+                var granularity = Math.Max((int)(_countOfVisiblePoints / 10.0), 1);//добавим максимальный интервал между отметками
                 var lastVisibleIndex = -1;
                 
-                // ATP-737
                 labelDrawOperation = 4;
                 var timeNotchTop = area.Bottom - tenthY - (deltaY) + 2;
                 var dayNotchTop = timeNotchTop + (int)(currentTimeLabelSize.Height) + 2;
                 var lastIndex = icnt - 1;
                 
-                // ATP-737
                 labelDrawOperation = 5;
                 var lastPanel = ChartPanels.First().Value.Area;
                 var firstVisibleIndex = -1;
                 
-                // ATP-737
                 labelDrawOperation = 6;
                 var lastPoint = DataPoint.DateTimeFromSeconds(GetPointTimeByIndex(lastIndex));
                 var lastPointTimeOffset = (int)lastPoint.TimeOfDay.TotalSeconds;
@@ -549,38 +541,31 @@ namespace ChartEngines
                     lastVisibleIndex = lastIndex;
                 }
 
-                // ATP-737
                 labelDrawOperation = 7;
                 var notchIndices = GetTimeAxisTicksDelegate(this, imin, lastVisibleIndex, tenthX, granularity, LeftBound);
                 var labelWidth = (int)Math.Ceiling(currentTimeLabelSize.Width);
                 
-                // ATP-737
                 labelDrawOperation = 8;
                 var planeR = lastVisibleIndex - imin + 1;
                 // When no point reaches LeftBound, FirstOrDefault yields 0 rather than imin.
                 firstVisibleIndex = LeftBound > 0 ? Enumerable.Range(imin, planeR).FirstOrDefault(i => GetPointTimeByIndex(i) >= LeftBound) : imin;
 
-                // ATP-737
                 labelDrawOperation = 9;
                 var leftBoundX = Index2Screen(tenthX, firstVisibleIndex - imin);
                 var leftTime = DataPoint.DateTimeFromSeconds(GetPointTimeByIndex(firstVisibleIndex));
 
-                // ATP-737
                 labelDrawOperation = 10;
                 var rightTime = DataPoint.DateTimeFromSeconds(GetPointTimeByIndex(lastVisibleIndex));
 
-                // ATP-737
                 labelDrawOperation = 11;
                 var rightBoundScreenX = Index2Screen(tenthX, lastVisibleIndex - imin);
                 
-                // ATP-737
                 labelDrawOperation = 12;
                 // The label row is the time row in daily mode and the date row otherwise.
                 PrepareLabel4TimeAxis(leftBoundX, rightBoundScreenX,  
                                       daily ? timeNotchTop : dayNotchTop, 
                                       dayLabelSize);
                 
-                // ATP-737
                 labelDrawOperation = 13;
                 TimeLabelDrawer timeDrawer, dateDrawer;
                 GetLabelDrawers(daily, canvas,
@@ -592,7 +577,6 @@ namespace ChartEngines
                                 rightTime,
                                 out timeDrawer, out dateDrawer);
                 
-                // ATP-737
                 labelDrawOperation = 14;
                 List<int> dateSplittersIndices;
 
@@ -603,7 +587,6 @@ namespace ChartEngines
                     {
                         dateDrawer.NotchTop = timeDrawer.NotchTop + timeDrawer.LabelSize.Height + 1;
                     }
-                    // ATP-737
                     labelDrawOperation = 15;
                     foreach (var index in notchIndices)
                     {
@@ -611,30 +594,28 @@ namespace ChartEngines
                         // Notches closer than 5 px to the first panel's edges, or left of the left
                         // bound, are not drawn.
                         if ((panelBoundX - lastPanel.Left > 5) && (lastPanel.Right - panelBoundX > 5) 
-                            // ATP-730 - the most clumsy way to restrict drawing apart from x-axis. 
+                            // the most clumsy way to restrict drawing apart from x-axis. 
                             && panelBoundX >= leftBoundX) 
                         {
                             var instant = DataPoint.DateTimeFromSeconds(GetPointTimeByIndex(index));
                             canvas.DrawLine(penTimeGrid, panelBoundX, ChartPanels[0].Area.Top, panelBoundX, timeNotchTop - 2);
-                            timeDrawer.DrawLabel(panelBoundX, instant, null, true); // 17035
+                            timeDrawer.DrawLabel(panelBoundX, instant, null, true);
 
                             if (dateDrawer != null)
                             {
-                                dateDrawer.DrawLabel(panelBoundX, instant, DateChanged, true); // 12552
+                                dateDrawer.DrawLabel(panelBoundX, instant, DateChanged, true);
                             }
                         }
                     }
                 }
-                // ATP-737
                 labelDrawOperation = 16;
 
                 // A day splitter is an index whose date is later than the previous point's. imin
                 // itself is never a splitter because it has no visible predecessor.
-                dateSplittersIndices = Enumerable.Range(imin, planeR).Where(i => GetPointTimeByIndex(i) >= LeftBound && i > imin // ATP-730
+                dateSplittersIndices = Enumerable.Range(imin, planeR).Where(i => GetPointTimeByIndex(i) >= LeftBound && i > imin
                                                                                  && DataPoint.DateTimeFromSeconds(GetPointTimeByIndex(i -1)).Date 
                                                                                         < DataPoint.DateTimeFromSeconds(GetPointTimeByIndex(i)).Date).ToList();
                 
-                // ATP-743 
                 if (DateLine.Visible && !daily && dateSplittersIndices.Count > 0)
                 {
                     foreach (var j in dateSplittersIndices)
@@ -651,25 +632,23 @@ namespace ChartEngines
                     var index = dateSplittersIndices.Last();
                     var x = Index2Screen(tenthX, index - imin);
                     var instant = DataPoint.DateTimeFromSeconds(GetPointTimeByIndex(index));
-                    dateDrawer.DrawLabel(x, instant, DateChanged, false); // 17035
+                    dateDrawer.DrawLabel(x, instant, DateChanged, false);
                 }
 
                 // The left bound label is drawn only when its shape ends before the right one
                 // begins, so the two do not overlap.
-                if((_leftPathEnding.PathPoints.Max(x => x.X) < _rightPath.PathPoints.Min(x => x.X))) //#11.
+                if((_leftPathEnding.PathPoints.Max(x => x.X) < _rightPath.PathPoints.Min(x => x.X)))
                     DrawLabledBound(canvas, _leftPath, _leftPathEnding, leftTime, 
                                     timeDrawer, dateDrawer, leftBoundX, TimeLineFont.Brush, TimeLineFont.Brush, daily);
 
-                // ATP-737
                 labelDrawOperation = 17;
                 DrawLabledBound(canvas, _rightPath, _rightPathEnding, rightTime, timeDrawer, dateDrawer, rightBoundScreenX, TimeLineFont.Brush, OfflineBrush, daily);
 
-                // ATP-737
                 labelDrawOperation = 18;
             }
             catch (Exception ex)
             {
-                //36109 - логируем ошибку
+                //логируем ошибку
                 LogFileManager.AddError("DrawTimeAxis at " + labelDrawOperation, ex, "charting");
             }
             // Always returns imin.
@@ -679,7 +658,7 @@ namespace ChartEngines
 
         #region Элементы окна
         /// <summary>
-        /// #48727 Выделение области двойным кликом
+        /// Выделение области двойным кликом
         /// </summary>
         public void DrawSelectionArea(IGraphics canvas, int xFrom, int xTo)
         {
@@ -696,8 +675,7 @@ namespace ChartEngines
         }
 
         /// <summary>
-        /// 34639 - использование part
-        /// 34824 отладка
+        /// использование part
         /// </summary>
         public void DrawProfileInBackground(IGraphics canvas, IAcSeries series, double part, bool label)
         {
@@ -739,7 +717,7 @@ namespace ChartEngines
                     if (halfStep % 2 == 0)
                         halfStep--;
 
-                    if (halfStep > 3)//#48544 упрощение
+                    if (halfStep > 3)//упрощение
                         halfStep -= 2;
 
                     SortedList<int, Point> volumes = new SortedList<int, Point>();
@@ -824,7 +802,6 @@ namespace ChartEngines
                                 rgn = canvas.Clip;
                                 canvas.Clip = new Region(axis.Panel.Area);
                             }
-                            // 48544 
                             int stepPrice = (int)(series.StepPrice * series.ProfileGrouping / (axis.FMax - axis.FMin) * panel.Area.Height);
                             int oldStepPrice = stepPrice;
                             if (stepPrice < 1)
@@ -866,7 +843,6 @@ namespace ChartEngines
                                 for (int i = 0; i < points.Count; i++)
                                 {
                                     //если вдруг у нас не получилось нарисовать, двигаем на один пиксель!!
-                                    // 48544 
 
                                     if (stepPrice < 2) // особый случай, когда линии рисуются в 1 пиксель
                                     {
@@ -914,7 +890,7 @@ namespace ChartEngines
             }
             catch (Exception ex)
             {
-                //36109 - поймаем ошибку
+                //поймаем ошибку
                 LogFileManager.AddError("DrawProfileInBackground exception - ", ex, "charting");
             }
             sw.Stop();
