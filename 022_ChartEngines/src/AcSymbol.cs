@@ -165,8 +165,7 @@ namespace ChartEngines
                     });
                     // Each entry is (sign X, step index X, sign Y, step index Y). Up arrows extend
                     // downward from the tip (positive screen Y), so the anchor is the tip.
-                    bool flag = symbol == ChartingSymbols.Up;
-                    if (flag)
+                    if (symbol == ChartingSymbols.Up)
                     {
                         this.Paths = new PartOfPath[]
                         {
@@ -213,8 +212,7 @@ namespace ChartEngines
                         6,
                         24
                     });
-                    bool flag = symbol == ChartingSymbols.Right;
-                    if (flag)
+                    if (symbol == ChartingSymbols.Right)
                     {
                         this.Paths = new PartOfPath[]
                         {
