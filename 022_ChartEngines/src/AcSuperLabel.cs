@@ -262,26 +262,26 @@ namespace ChartEngines
                 this.Chart.TryGetIndexOfTime(this.Axis, this.Chart.GetVisibleStart(), ref left);
                 this.Chart.TryGetIndexOfTime(this.Axis, this.Chart.GetVisibleEnd(), ref right);
                 AcRect area = new AcRect(left, (double)this.Axis.FMin, right, (double)this.Axis.FMax);
-                Point point3 = new Point(0, 0);
-                Point point4 = new Point(0, 0);
-                bool flag = this.Chart.TryConvertAcPoint2ScreenPoint(this.Axis, point, ref point3);
-                bool flag2 = this.Chart.TryConvertAcPoint2ScreenPoint(this.Axis, point2, ref point4);
+                Point startScreen = new Point(0, 0);
+                Point lastScreen = new Point(0, 0);
+                bool startOnScreen = this.Chart.TryConvertAcPoint2ScreenPoint(this.Axis, point, ref startScreen);
+                bool lastOnScreen = this.Chart.TryConvertAcPoint2ScreenPoint(this.Axis, point2, ref lastScreen);
                 Point[] line = null;
-                int num = 0;
-                int num2 = 0;
-                if (this.Chart.TryGetIndexOfTime(this.Axis, point.X, ref num) && this.Chart.TryGetIndexOfTime(this.Axis, point2.X, ref num2))
+                int startIndex = 0;
+                int lastIndex = 0;
+                if (this.Chart.TryGetIndexOfTime(this.Axis, point.X, ref startIndex) && this.Chart.TryGetIndexOfTime(this.Axis, point2.X, ref lastIndex))
                 {
                     // From here on X holds a bar index rather than a time, because GetLine works
                     // in index space.
-                    point.X = (long)num;
-                    point2.X = (long)num2;
-                    AcPoint[] array;
+                    point.X = (long)startIndex;
+                    point2.X = (long)lastIndex;
+                    AcPoint[] linePoints;
                     LineEquasion lineEquasion;
-                    line = GetLine(this.Chart, area, ref point, ref point2, false, false, right, out array, out lineEquasion);
+                    line = GetLine(this.Chart, area, ref point, ref point2, false, false, right, out linePoints, out lineEquasion);
                 }
                 if (line != null)
                 {
-                    result = this.CheckPoint(line, (!flag) ? null : new Point?(point3), (!flag2) ? null : new Point?(point4), (long)x, y);
+                    result = this.CheckPoint(line, (!startOnScreen) ? null : new Point?(startScreen), (!lastOnScreen) ? null : new Point?(lastScreen), (long)x, y);
                     // A miss on the line is still counted as a hit on the label's last drawn
                     // rectangle, so the text can be grabbed too.
                     if (result == PartsOfPrimitive.None && this.LabelArea.Contains((float)x, (float)y))
@@ -340,8 +340,8 @@ namespace ChartEngines
             IChartEngine parent = this.Axis.Panel.Parent;
             long visibleStart = parent.GetVisibleStart();
             long visibleEnd = parent.GetVisibleEnd();
-            int num = -1;
-            int num2 = -1;
+            int leftIndex = -1;
+            int rightIndex = -1;
             if (this.Axis.MinMaxInited() && visibleStart > 0L && visibleEnd > 0L)
             {
                 AcPoint acPoint = this.StartPoint;
@@ -355,10 +355,10 @@ namespace ChartEngines
                 // the axis price range; if either leaves the view, nothing is drawn.
                 if (acPoint.X <= visibleEnd && acPoint2.X <= visibleEnd && acPoint.X >= visibleStart && acPoint2.X >= visibleStart && acPoint.Y >= (double)this.Axis.FMin && acPoint.Y <= (double)this.Axis.FMax && acPoint2.Y >= (double)this.Axis.FMin && acPoint2.Y <= (double)this.Axis.FMax)
                 {
-                    parent.GetIndexOfTime(this.Axis, visibleStart, visibleStart, ref num);
-                    parent.GetIndexOfTime(this.Axis, visibleStart, visibleEnd, ref num2);
-                    AcRect area = new AcRect((double)num, (double)this.Axis.FMin, (double)num2, (double)this.Axis.FMax);
-                    Point[] array = null;
+                    parent.GetIndexOfTime(this.Axis, visibleStart, visibleStart, ref leftIndex);
+                    parent.GetIndexOfTime(this.Axis, visibleStart, visibleEnd, ref rightIndex);
+                    AcRect area = new AcRect((double)leftIndex, (double)this.Axis.FMin, (double)rightIndex, (double)this.Axis.FMax);
+                    Point[] line = null;
                     // With both points equal there is no direction for a line, so a zero-length
                     // segment at that point is used, and only if its price is in range.
                     if (acPoint == acPoint2)
@@ -368,7 +368,7 @@ namespace ChartEngines
                             Point point = new Point(0, 0);
                             if (TorlafenChart.AcPoint2ScreenPoint(parent, this.Axis, acPoint, ref point))
                             {
-                                array = new Point[]
+                                line = new Point[]
                                 {
                                     point,
                                     point
@@ -378,24 +378,24 @@ namespace ChartEngines
                     }
                     else
                     {
-                        array = null;
-                        int num3 = 0;
-                        int num4 = 0;
-                        if (parent.GetIndexOfTime(this.Axis, visibleStart, acPoint.X, ref num3) && parent.GetIndexOfTime(this.Axis, visibleStart, acPoint2.X, ref num4))
+                        line = null;
+                        int startIndex = 0;
+                        int lastIndex = 0;
+                        if (parent.GetIndexOfTime(this.Axis, visibleStart, acPoint.X, ref startIndex) && parent.GetIndexOfTime(this.Axis, visibleStart, acPoint2.X, ref lastIndex))
                         {
                             // Times are turned into bar indexes because the clipping area is also
                             // expressed in indexes.
-                            acPoint.X = (long)num3;
-                            acPoint2.X = (long)num4;
+                            acPoint.X = (long)startIndex;
+                            acPoint2.X = (long)lastIndex;
                             LineEquasion lineEquasion;
-                            AcPoint[] array2;
-                            array = GetLine(parent, area, ref acPoint, ref acPoint2, false, false, num2, out array2, out lineEquasion);
+                            AcPoint[] linePoints;
+                            line = GetLine(parent, area, ref acPoint, ref acPoint2, false, false, rightIndex, out linePoints, out lineEquasion);
                         }
                     }
                     Point point2 = new Point(0, 0);
-                    if (array != null)
+                    if (line != null)
                     {
-                        canvas.DrawLine(this.LinePen, array[0], array[1]);
+                        canvas.DrawLine(this.LinePen, line[0], line[1]);
                         // The diamond is drawn at the unrounded start point, 4 pixels out on each
                         // side.
                         if (this.GetScreenPoint(this.StartPoint, ref point2))
@@ -410,11 +410,11 @@ namespace ChartEngines
                         }
                         this.DrawLabel(canvas);
                     }
-                    if (base.IsSelected && array != null)
+                    if (base.IsSelected && line != null)
                     {
                         this.DrawSelection(canvas, parent, visibleStart, visibleEnd, new Point[][]
                         {
-                            array
+                            line
                         });
                     }
                 }
@@ -427,12 +427,12 @@ namespace ChartEngines
         private bool CheckIfVisible(ref Point start)
         {
             bool result = false;
-            int num = 0;
+            int x = 0;
             IChartEngine parent = this.Axis.Panel.Parent;
-            if (parent.TimeToScreen(this.LastPoint.X, ref num) && this.Axis.MinMaxInited() && this.LastPoint.Y <= (double)this.Axis.FMax && this.LastPoint.Y >= (double)this.Axis.FMin)
+            if (parent.TimeToScreen(this.LastPoint.X, ref x) && this.Axis.MinMaxInited() && this.LastPoint.Y <= (double)this.Axis.FMax && this.LastPoint.Y >= (double)this.Axis.FMin)
             {
                 int y = this.Axis.GetY(this.LastPoint.Y);
-                start.X = num;
+                start.X = x;
                 start.Y = y;
                 result = true;
             }

@@ -240,8 +240,8 @@ namespace ChartEngines
         }
         public static void DrawLabel(IGraphics canvas, IAcValueAxis axis, ChartingSymbols symbol, SymbolsSize ssize, Dictionary<SymbolsSize, int[]> steps, int x, int y, AcFont font, Brush brush, string text, StringFormat formatOfLabels)
         {
-            int num = x;
-            int num2 = y;
+            int labelX = x;
+            int labelY = y;
             if (text.Length > 0)
             {
                 SizeF sizeF = canvas.MeasureString(text, font.Font);
@@ -250,30 +250,30 @@ namespace ChartEngines
                     case ChartingSymbols.Up:
                         // Text is centred under an Up arrow and starts one arrow length below the
                         // tip; a Down arrow puts it the same distance above, less the text height.
-                        num = x - (int)sizeF.Width / 2;
-                        num2 = y + steps[ssize][2];
+                        labelX = x - (int)sizeF.Width / 2;
+                        labelY = y + steps[ssize][2];
                         break;
                     case ChartingSymbols.Down:
-                        num = x - (int)sizeF.Width / 2;
-                        num2 = y - steps[ssize][2] - (int)sizeF.Height;
+                        labelX = x - (int)sizeF.Width / 2;
+                        labelY = y - steps[ssize][2] - (int)sizeF.Height;
                         break;
                     case ChartingSymbols.Right:
                         // Right and Left place the text past the arrow's end and centre it
                         // vertically on the anchor.
-                        num = x + steps[ssize][2];
-                        num2 = y - (int)sizeF.Height / 2;
+                        labelX = x + steps[ssize][2];
+                        labelY = y - (int)sizeF.Height / 2;
                         break;
                     case ChartingSymbols.Left:
-                        num = x - steps[ssize][2] - (int)sizeF.Width;
-                        num2 = y - (int)sizeF.Height / 2;
+                        labelX = x - steps[ssize][2] - (int)sizeF.Width;
+                        labelY = y - (int)sizeF.Height / 2;
                         break;
                 }
-                if (num >= axis.Panel.Area.Left && num2 >= axis.Panel.Area.Top)
+                if (labelX >= axis.Panel.Area.Left && labelY >= axis.Panel.Area.Top)
                 {
                     // The text is measured again with the real format so that clipping at the
                     // panel edges uses the drawn size.
-                    sizeF = canvas.MeasureString(text, font.Font, new PointF((float)num, (float)num2), formatOfLabels);
-                    RectangleF rect = new RectangleF((float)num, (float)num2, ((float)num + sizeF.Width <= (float)(axis.Panel.Area.X + axis.Panel.Area.Width)) ? sizeF.Width : ((float)(axis.Panel.Area.X + axis.Panel.Area.Width - num)), ((float)num2 + sizeF.Height <= (float)(axis.Panel.Area.Y + axis.Panel.Area.Height)) ? sizeF.Height : ((float)(axis.Panel.Area.Y + axis.Panel.Area.Height - num2)));
+                    sizeF = canvas.MeasureString(text, font.Font, new PointF((float)labelX, (float)labelY), formatOfLabels);
+                    RectangleF rect = new RectangleF((float)labelX, (float)labelY, ((float)labelX + sizeF.Width <= (float)(axis.Panel.Area.X + axis.Panel.Area.Width)) ? sizeF.Width : ((float)(axis.Panel.Area.X + axis.Panel.Area.Width - labelX)), ((float)labelY + sizeF.Height <= (float)(axis.Panel.Area.Y + axis.Panel.Area.Height)) ? sizeF.Height : ((float)(axis.Panel.Area.Y + axis.Panel.Area.Height - labelY)));
                     canvas.DrawString(text, font.Font, brush, rect, formatOfLabels);
                 }
             }
@@ -310,26 +310,26 @@ namespace ChartEngines
         }
         public Point[] GetArrowPoints(Point start, out Rectangle area)
         {
-            int[] array = this.Steps[this.SymbolSize];
-            Point[] array2 = new Point[8];
-            int num = start.X;
-            int num2 = start.Y;
-            int num3 = start.X;
-            int num4 = start.Y;
+            int[] steps = this.Steps[this.SymbolSize];
+            Point[] points = new Point[8];
+            int left = start.X;
+            int bottom = start.Y;
+            int right = start.X;
+            int top = start.Y;
             // The polygon opens and closes on the anchor, with six path points in between, 8
             // points in total.
-            array2[0] = (array2[array2.Length - 1] = start);
-            for (int i = 1; i < array2.Length - 1; i++)
+            points[0] = (points[points.Length - 1] = start);
+            for (int i = 1; i < points.Length - 1; i++)
             {
-                array2[i] = this.Paths[i - 1].GetPoint(start, array);
-                num = Math.Min(num, array2[i].X);
-                num3 = Math.Max(num3, array2[i].X);
-                num4 = Math.Min(num4, array2[i].Y);
-                num2 = Math.Max(num2, array2[i].Y);
+                points[i] = this.Paths[i - 1].GetPoint(start, steps);
+                left = Math.Min(left, points[i].X);
+                right = Math.Max(right, points[i].X);
+                top = Math.Min(top, points[i].Y);
+                bottom = Math.Max(bottom, points[i].Y);
             }
             // Width and height are inclusive of both edges; e.g. X from 95 to 105 gives width 11.
-            area = new Rectangle(num, num4, num3 - num + 1, num2 - num4 + 1);
-            return array2;
+            area = new Rectangle(left, top, right - left + 1, bottom - top + 1);
+            return points;
         }
         public static bool CheckIfVisible(IAcValueAxis axis, AcPoint point, ref Point start, bool simpleDrawing)
         {
