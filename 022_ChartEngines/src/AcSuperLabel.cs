@@ -58,7 +58,7 @@ namespace ChartEngines
             // The middle is taken in bar indexes, not in raw time, so gaps in the time series do
             // not pull it off-centre; integer division rounds down, e.g. indexes 10 and 15 give
             // bar 12.
-            long x = (long)((firstIndex + lastIndex) / 2);
+            long x = (firstIndex + lastIndex) / 2;
             x = parent.GetTimeByIndex(this.Axis, this.FirstPoint.X, (int)x);
             // The price is a plain average of the two prices, e.g. 100 and 110 give 105.
             double y = (this.FirstPoint.Y + this.SecondPoint.Y) / 2.0;
@@ -261,7 +261,7 @@ namespace ChartEngines
                 }
                 this.Chart.TryGetIndexOfTime(this.Axis, this.Chart.GetVisibleStart(), ref left);
                 this.Chart.TryGetIndexOfTime(this.Axis, this.Chart.GetVisibleEnd(), ref right);
-                AcRect area = new AcRect(left, (double)this.Axis.FMin, right, (double)this.Axis.FMax);
+                AcRect area = new AcRect(left, this.Axis.FMin, right, this.Axis.FMax);
                 Point startScreen = new Point(0, 0);
                 Point lastScreen = new Point(0, 0);
                 bool startOnScreen = this.Chart.TryConvertAcPoint2ScreenPoint(this.Axis, point, ref startScreen);
@@ -273,23 +273,23 @@ namespace ChartEngines
                 {
                     // From here on X holds a bar index rather than a time, because GetLine works
                     // in index space.
-                    point.X = (long)startIndex;
-                    point2.X = (long)lastIndex;
+                    point.X = startIndex;
+                    point2.X = lastIndex;
                     AcPoint[] linePoints;
                     LineEquasion lineEquasion;
                     line = GetLine(this.Chart, area, ref point, ref point2, false, false, right, out linePoints, out lineEquasion);
                 }
                 if (line != null)
                 {
-                    result = this.CheckPoint(line, (!startOnScreen) ? null : new Point?(startScreen), (!lastOnScreen) ? null : new Point?(lastScreen), (long)x, y);
+                    result = this.CheckPoint(line, (!startOnScreen) ? null : new Point?(startScreen), (!lastOnScreen) ? null : new Point?(lastScreen), x, y);
                     // A miss on the line is still counted as a hit on the label's last drawn
                     // rectangle, so the text can be grabbed too.
-                    if (result == PartsOfPrimitive.None && this.LabelArea.Contains((float)x, (float)y))
+                    if (result == PartsOfPrimitive.None && this.LabelArea.Contains(x, y))
                     {
                         result = PartsOfPrimitive.Base;
                     }
                 }
-                else if (this.LabelArea.Contains((float)x, (float)y))
+                else if (this.LabelArea.Contains(x, y))
                 {
                     result = PartsOfPrimitive.Base;
                 }
@@ -306,16 +306,16 @@ namespace ChartEngines
             }
             // The middle marker is drawn only when the middle point falls inside both the visible
             // time range and the axis price range.
-            if (acPoint.X >= leftBound && acPoint.X <= rightBound && acPoint.Y >= (double)this.Axis.FMin && acPoint.Y <= (double)this.Axis.FMax)
+            if (acPoint.X >= leftBound && acPoint.X <= rightBound && acPoint.Y >= this.Axis.FMin && acPoint.Y <= this.Axis.FMax)
             {
                 Point point = new Point(0, 0);
                 if (TorlafenChart.AcPoint2ScreenPoint(chart, this.Axis, acPoint, ref point))
                 {
-                    double xi = (double)point.X;
-                    double yi = (double)point.Y;
+                    double xi = point.X;
+                    double yi = point.Y;
                     // The marker is projected onto the drawn segment so it sits on the line even
                     // after rounding to screen pixels.
-                    if (AcLinePrimitive.FindXY((double)lines[0][0].X, (double)lines[0][0].Y, (double)lines[0][1].X, (double)lines[0][1].Y, ref xi, ref yi, false))
+                    if (AcLinePrimitive.FindXY(lines[0][0].X, lines[0][0].Y, lines[0][1].X, lines[0][1].Y, ref xi, ref yi, false))
                     {
                         canvas.DrawRectangle(this.Pen, (int)xi - 2, (int)yi - 2, 4, 4);
                     }
@@ -353,11 +353,11 @@ namespace ChartEngines
                 }
                 // The label is drawn only while both points lie inside the visible time range and
                 // the axis price range; if either leaves the view, nothing is drawn.
-                if (acPoint.X <= visibleEnd && acPoint2.X <= visibleEnd && acPoint.X >= visibleStart && acPoint2.X >= visibleStart && acPoint.Y >= (double)this.Axis.FMin && acPoint.Y <= (double)this.Axis.FMax && acPoint2.Y >= (double)this.Axis.FMin && acPoint2.Y <= (double)this.Axis.FMax)
+                if (acPoint.X <= visibleEnd && acPoint2.X <= visibleEnd && acPoint.X >= visibleStart && acPoint2.X >= visibleStart && acPoint.Y >= this.Axis.FMin && acPoint.Y <= this.Axis.FMax && acPoint2.Y >= this.Axis.FMin && acPoint2.Y <= this.Axis.FMax)
                 {
                     parent.GetIndexOfTime(this.Axis, visibleStart, visibleStart, ref leftIndex);
                     parent.GetIndexOfTime(this.Axis, visibleStart, visibleEnd, ref rightIndex);
-                    AcRect area = new AcRect((double)leftIndex, (double)this.Axis.FMin, (double)rightIndex, (double)this.Axis.FMax);
+                    AcRect area = new AcRect(leftIndex, this.Axis.FMin, rightIndex, this.Axis.FMax);
                     Point[] line = null;
                     // With both points equal there is no direction for a line, so a zero-length
                     // segment at that point is used, and only if its price is in range.
@@ -385,8 +385,8 @@ namespace ChartEngines
                         {
                             // Times are turned into bar indexes because the clipping area is also
                             // expressed in indexes.
-                            acPoint.X = (long)startIndex;
-                            acPoint2.X = (long)lastIndex;
+                            acPoint.X = startIndex;
+                            acPoint2.X = lastIndex;
                             LineEquasion lineEquasion;
                             AcPoint[] linePoints;
                             line = GetLine(parent, area, ref acPoint, ref acPoint2, false, false, rightIndex, out linePoints, out lineEquasion);
@@ -429,7 +429,7 @@ namespace ChartEngines
             bool result = false;
             int x = 0;
             IChartEngine parent = this.Axis.Panel.Parent;
-            if (parent.TimeToScreen(this.LastPoint.X, ref x) && this.Axis.MinMaxInited() && this.LastPoint.Y <= (double)this.Axis.FMax && this.LastPoint.Y >= (double)this.Axis.FMin)
+            if (parent.TimeToScreen(this.LastPoint.X, ref x) && this.Axis.MinMaxInited() && this.LastPoint.Y <= this.Axis.FMax && this.LastPoint.Y >= this.Axis.FMin)
             {
                 int y = this.Axis.GetY(this.LastPoint.Y);
                 start.X = x;
@@ -451,13 +451,13 @@ namespace ChartEngines
                 // top-left corner.
                 if (point.X >= this.Axis.Panel.Area.Left && point.Y >= this.Axis.Panel.Area.Top)
                 {
-                    sizeF = canvas.MeasureString(this.Text, this.Font.Font, new PointF((float)point.X, (float)point.Y), this.FormatOfLabels);
-                    this.LabelArea.X = (float)point.X;
-                    this.LabelArea.Y = (float)point.Y;
+                    sizeF = canvas.MeasureString(this.Text, this.Font.Font, new PointF(point.X, point.Y), this.FormatOfLabels);
+                    this.LabelArea.X = point.X;
+                    this.LabelArea.Y = point.Y;
                     // Width and height are clipped at the panel's right and bottom edges; e.g. an
                     // anchor 30 px from the right edge with 80 px of text gets width 30.
-                    this.LabelArea.Width = (((float)point.X + sizeF.Width <= (float)(this.Axis.Panel.Area.X + this.Axis.Panel.Area.Width)) ? sizeF.Width : ((float)(this.Axis.Panel.Area.X + this.Axis.Panel.Area.Width - point.X)));
-                    this.LabelArea.Height = (((float)point.Y + sizeF.Height <= (float)(this.Axis.Panel.Area.Y + this.Axis.Panel.Area.Height)) ? sizeF.Height : ((float)(this.Axis.Panel.Area.Y + this.Axis.Panel.Area.Height - point.Y)));
+                    this.LabelArea.Width = ((point.X + sizeF.Width <= this.Axis.Panel.Area.X + this.Axis.Panel.Area.Width) ? sizeF.Width : (this.Axis.Panel.Area.X + this.Axis.Panel.Area.Width - point.X));
+                    this.LabelArea.Height = ((point.Y + sizeF.Height <= this.Axis.Panel.Area.Y + this.Axis.Panel.Area.Height) ? sizeF.Height : (this.Axis.Panel.Area.Y + this.Axis.Panel.Area.Height - point.Y));
                     canvas.DrawString(this.Text, this.Font.Font, this.Font.Brush, this.LabelArea, this.FormatOfLabels);
                 }
             }

@@ -272,8 +272,8 @@ namespace ChartEngines
                 {
                     // The text is measured again with the real format so that clipping at the
                     // panel edges uses the drawn size.
-                    sizeF = canvas.MeasureString(text, font.Font, new PointF((float)labelX, (float)labelY), formatOfLabels);
-                    RectangleF rect = new RectangleF((float)labelX, (float)labelY, ((float)labelX + sizeF.Width <= (float)(axis.Panel.Area.X + axis.Panel.Area.Width)) ? sizeF.Width : ((float)(axis.Panel.Area.X + axis.Panel.Area.Width - labelX)), ((float)labelY + sizeF.Height <= (float)(axis.Panel.Area.Y + axis.Panel.Area.Height)) ? sizeF.Height : ((float)(axis.Panel.Area.Y + axis.Panel.Area.Height - labelY)));
+                    sizeF = canvas.MeasureString(text, font.Font, new PointF(labelX, labelY), formatOfLabels);
+                    RectangleF rect = new RectangleF(labelX, labelY, (labelX + sizeF.Width <= axis.Panel.Area.X + axis.Panel.Area.Width) ? sizeF.Width : (axis.Panel.Area.X + axis.Panel.Area.Width - labelX), (labelY + sizeF.Height <= axis.Panel.Area.Y + axis.Panel.Area.Height) ? sizeF.Height : (axis.Panel.Area.Y + axis.Panel.Area.Height - labelY));
                     canvas.DrawString(text, font.Font, brush, rect, formatOfLabels);
                 }
             }
@@ -399,7 +399,7 @@ namespace ChartEngines
                 int axisIndex = int.Parse(array[5]);
                 ChartingSymbols symbol = (ChartingSymbols)int.Parse(array[0]);
                 SymbolsSize size = (SymbolsSize)int.Parse(array[1]);
-                AcPoint acPoint = chart.CreatePoint((long)int.Parse(array[2]), double.Parse(array[3], System.Globalization.CultureInfo.InvariantCulture), false);
+                AcPoint acPoint = chart.CreatePoint(int.Parse(array[2]), double.Parse(array[3], System.Globalization.CultureInfo.InvariantCulture), false);
                 // The colour is stored as an ARGB int and then rebuilt with Color.FromArgb.
                 int color = int.Parse(array[6]);
                 Color color2 = chart.ExtGetColor(color);
