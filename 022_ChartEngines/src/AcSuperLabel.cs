@@ -392,20 +392,20 @@ namespace ChartEngines
                             line = GetLine(parent, area, ref acPoint, ref acPoint2, false, false, rightIndex, out linePoints, out lineEquasion);
                         }
                     }
-                    Point point2 = new Point(0, 0);
+                    Point startScreen = new Point(0, 0);
                     if (line != null)
                     {
                         canvas.DrawLine(this.LinePen, line[0], line[1]);
                         // The diamond is drawn at the unrounded start point, 4 pixels out on each
                         // side.
-                        if (this.GetScreenPoint(this.StartPoint, ref point2))
+                        if (this.GetScreenPoint(this.StartPoint, ref startScreen))
                         {
                             canvas.FillPolygon(this.Brush, new Point[]
                             {
-                                new Point(point2.X, point2.Y - 4),
-                                new Point(point2.X + 4, point2.Y),
-                                new Point(point2.X, point2.Y + 4),
-                                new Point(point2.X - 4, point2.Y)
+                                new Point(startScreen.X, startScreen.Y - 4),
+                                new Point(startScreen.X + 4, startScreen.Y),
+                                new Point(startScreen.X, startScreen.Y + 4),
+                                new Point(startScreen.X - 4, startScreen.Y)
                             });
                         }
                         this.DrawLabel(canvas);
