@@ -700,8 +700,8 @@ namespace ChartEngines
             foreach (var p in ttype.GetProperties().Where(p => Attribute.IsDefined(p, typeof(EditableProperty))))
             {
                 var attrs = p.GetCustomAttributes(typeof(EditableProperty), false);
-                var a = attrs.Length > 0 ? attrs[0] as EditableProperty : null;
-                if (a != null)
+                var editable = attrs.Length > 0 ? attrs[0] as EditableProperty : null;
+                if (editable != null)
                 {
                     object v = p.GetValue(this, null);
                     if (v != null)

@@ -131,11 +131,11 @@ namespace ChartEngines
                                 {
                                     var index = -1;
                                     long realTime = -1;
-                                    var x3 = GetRealTimeExt(point.X, Accuracy, ref realTime, ref index);
+                                    var barX = GetRealTimeExt(point.X, Accuracy, ref realTime, ref index);
                                     // If no bar lies within Accuracy of the pointer, the lookup is
                                     // retried with a wide tolerance of 10000. The text then still
                                     // snaps to the nearest time.
-                                    if (realTime < 0) x3 = GetRealTimeExt(point.X, 10000, ref realTime, ref index);
+                                    if (realTime < 0) barX = GetRealTimeExt(point.X, 10000, ref realTime, ref index);
                                     if (realTime >= 0) text.UpperLeft = CreatePoint(realTime, val.Value, false);
                                 }
                             }
@@ -171,10 +171,10 @@ namespace ChartEngines
                             {
                                 long rt = -1;
                                 var indx = -1;
-                                var x3 = GetRealTimeExt(point.X, Accuracy, ref rt, ref indx);
+                                var barX = GetRealTimeExt(point.X, Accuracy, ref rt, ref indx);
                                 // The time is left unchanged when the pointer is not near any bar
-                                // (x3 is -1).
-                                if (x3 > -1)
+                                // (barX is -1).
+                                if (barX > -1)
                                 {
                                     var line = (AcVerticalLine)SelectedObject;
                                     line.Time = DataPoint.DateTimeFromSeconds(rt);

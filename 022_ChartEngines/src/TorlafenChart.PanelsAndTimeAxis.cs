@@ -307,17 +307,17 @@ namespace ChartEngines
         {
             if (first != null && second != null)
             {
-                var fe = first.PanelIndex;
-                var se = second.PanelIndex;//>0- for point panel
+                var firstIndex = first.PanelIndex;
+                var secondIndex = second.PanelIndex;//>0- for point panel
                 // Panels with index 0 are never swapped. The indices are exchanged and the
                 // ChartPanels entries are re-keyed so each panel stays stored under its own
                 // PanelIndex.
-                if (fe != 0 && se != 0)//>0 - for point panel
+                if (firstIndex != 0 && secondIndex != 0)//>0 - for point panel
                 {
-                    first.PanelIndex = se;
-                    second.PanelIndex = fe;
-                    ChartPanels[fe] = second;
-                    ChartPanels[se] = first;
+                    first.PanelIndex = secondIndex;
+                    second.PanelIndex = firstIndex;
+                    ChartPanels[firstIndex] = second;
+                    ChartPanels[secondIndex] = first;
                     if (OnPanelResized != null)
                         OnPanelResized(this, false);
                 }
