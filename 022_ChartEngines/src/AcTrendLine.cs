@@ -317,7 +317,7 @@ namespace ChartEngines
         public bool CalculateLine(out Point[] line, out AcPoint[] lnx, out LineEquasion equasion,
             out int chX1, out int chX2, int extrapolation, out double lastValue)
         {
-            bool b = false;
+            bool result = false;
             IChartEngine chart = Axis.Panel.Parent;
             long rightDate = chart.GetVisibleEnd();
             long leftDate = chart.GetVisibleStart();
@@ -364,9 +364,9 @@ namespace ChartEngines
                         chart.GetTimeByIndex(Axis, leftDate, (int)end.X));
                 }
 
-                b = true;
+                result = true;
             }
-            return b;
+            return result;
         }
 
         /// <summary>
@@ -439,17 +439,17 @@ namespace ChartEngines
 
         public override bool IsCorrect()
         {
-            bool b = false;
+            bool result = false;
             try
             {
                 // A line whose two points are equal is not a valid object.
-                b = StartPoint != LastPoint;
+                result = StartPoint != LastPoint;
             }
             catch(Exception e)
             {
                 LogFileManager.AddError("Incorrect object was detected.", e, "error");
             }
-            return b;
+            return result;
         }
 
         public override AcPoint[] GetLimits()
