@@ -137,9 +137,7 @@ namespace ChartEngines
 
         public override bool GetLastValue(ref double value)
         {
-            bool b = false;
-
-            return b;
+            return false;
         }
 
         /// <summary>
