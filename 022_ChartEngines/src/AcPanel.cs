@@ -623,9 +623,7 @@ namespace ChartEngines
 
         private int GetMinHeight()
         {
-            int res = CaptionBounds.Height;
-
-            return res;
+            return CaptionBounds.Height;
         }
 
         public int MaxWidth

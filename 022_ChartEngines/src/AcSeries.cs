@@ -834,8 +834,7 @@ namespace ChartEngines
 
         public IAcValue GetPointByTime(long time)
         {
-            IAcValue DrawPoint = Chart.GetDrawOnePoint4Series(this.SeriesId, time);
-            return DrawPoint;
+            return Chart.GetDrawOnePoint4Series(this.SeriesId, time);
         }
 
 
@@ -2296,8 +2295,7 @@ namespace ChartEngines
             double size = rectIntersectionStart.Height*rectIntersectionStart.Width;
             // Overlap is measured against rect1's area only, so the test is not symmetric. Empty
             // rectangles never join.
-            bool res = size > rect1.Height*rect1.Width*part;
-            return res;
+            return size > rect1.Height*rect1.Width*part;
         }
 
         static void DrawPoint(IGraphics canvas, int x, int y, int w, Brush brush, int ymin, int ymax)

@@ -439,8 +439,7 @@ namespace GUI.Charting
             var pnts = Aggregator.BuildDerivativeTimeframe(list, frame);
             // The +1 is added on top of the rebuilt candle count, so 40 candles report 41. With
             // from = DateTime.MinValue every candle is counted.
-            int count = pnts.Count(x => x.DateTime >= from) + 1;
-            return count;
+            return pnts.Count(x => x.DateTime >= from) + 1;
         }
         /// <summary>
         /// Метод, выполняющий предварительные проверки для точек, построенных по новому таймфрейму

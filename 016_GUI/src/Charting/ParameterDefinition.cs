@@ -106,8 +106,7 @@ namespace GUI.Charting
         public object GetValue()
         {
             TypeConverter converter = TypeDescriptor.GetConverter(_Type);
-            object val = converter.ConvertFromString(null, CultureInfo.InvariantCulture, Value);
-            return val;
+            return converter.ConvertFromString(null, CultureInfo.InvariantCulture, Value);
         }
         /// <summary>
         /// Пробегает по всем сборкам, на которые ссылаемся, и ищет в них тип по имени.

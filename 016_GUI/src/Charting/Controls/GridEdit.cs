@@ -38,8 +38,7 @@ namespace GUI.Charting.Controls
             get
             {
                 // Each read builds a new AcGridPen from the current pen and check state.
-                var data = new ChartEngines.AcGridPen(PenEdit.VirtualPen, ShowIt.Checked);
-                return data;
+                return new ChartEngines.AcGridPen(PenEdit.VirtualPen, ShowIt.Checked);
             }
             set
             {
