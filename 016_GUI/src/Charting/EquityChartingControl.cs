@@ -447,7 +447,7 @@ namespace GUI.Charting
             }
             _waterMarkBrush.Color = color;
 
-            var WaterMarkFont2 = GetAdjustedFont((int)this.Width, (int)mainPanel.Height, "График капитала");
+            var WaterMarkFont2 = GetAdjustedFont(this.Width, mainPanel.Height, "График капитала");
 
             // The cached font is replaced only when the name or size differs.
             if (WaterMarkFont == null || WaterMarkFont.Name != WaterMarkFont2.Name || WaterMarkFont.Size != WaterMarkFont2.Size)
