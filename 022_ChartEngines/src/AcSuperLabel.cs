@@ -58,7 +58,7 @@ namespace ChartEngines
             // The middle is taken in bar indexes, not in raw time, so gaps in the time series do
             // not pull it off-centre; integer division rounds down, e.g. indexes 10 and 15 give
             // bar 12.
-            long x = (long)((firstIndex + lastIndex) / 2);
+            long x = (firstIndex + lastIndex) / 2;
             x = parent.GetTimeByIndex(this.Axis, this.FirstPoint.X, (int)x);
             // The price is a plain average of the two prices, e.g. 100 and 110 give 105.
             double y = (this.FirstPoint.Y + this.SecondPoint.Y) / 2.0;
@@ -261,35 +261,35 @@ namespace ChartEngines
                 }
                 this.Chart.TryGetIndexOfTime(this.Axis, this.Chart.GetVisibleStart(), ref left);
                 this.Chart.TryGetIndexOfTime(this.Axis, this.Chart.GetVisibleEnd(), ref right);
-                AcRect area = new AcRect(left, (double)this.Axis.FMin, right, (double)this.Axis.FMax);
-                Point point3 = new Point(0, 0);
-                Point point4 = new Point(0, 0);
-                bool flag = this.Chart.TryConvertAcPoint2ScreenPoint(this.Axis, point, ref point3);
-                bool flag2 = this.Chart.TryConvertAcPoint2ScreenPoint(this.Axis, point2, ref point4);
+                AcRect area = new AcRect(left, this.Axis.FMin, right, this.Axis.FMax);
+                Point startScreen = new Point(0, 0);
+                Point lastScreen = new Point(0, 0);
+                bool startOnScreen = this.Chart.TryConvertAcPoint2ScreenPoint(this.Axis, point, ref startScreen);
+                bool lastOnScreen = this.Chart.TryConvertAcPoint2ScreenPoint(this.Axis, point2, ref lastScreen);
                 Point[] line = null;
-                int num = 0;
-                int num2 = 0;
-                if (this.Chart.TryGetIndexOfTime(this.Axis, point.X, ref num) && this.Chart.TryGetIndexOfTime(this.Axis, point2.X, ref num2))
+                int startIndex = 0;
+                int lastIndex = 0;
+                if (this.Chart.TryGetIndexOfTime(this.Axis, point.X, ref startIndex) && this.Chart.TryGetIndexOfTime(this.Axis, point2.X, ref lastIndex))
                 {
                     // From here on X holds a bar index rather than a time, because GetLine works
                     // in index space.
-                    point.X = (long)num;
-                    point2.X = (long)num2;
-                    AcPoint[] array;
+                    point.X = startIndex;
+                    point2.X = lastIndex;
+                    AcPoint[] linePoints;
                     LineEquasion lineEquasion;
-                    line = GetLine(this.Chart, area, ref point, ref point2, false, false, right, out array, out lineEquasion);
+                    line = GetLine(this.Chart, area, ref point, ref point2, false, false, right, out linePoints, out lineEquasion);
                 }
                 if (line != null)
                 {
-                    result = this.CheckPoint(line, (!flag) ? null : new Point?(point3), (!flag2) ? null : new Point?(point4), (long)x, y);
+                    result = this.CheckPoint(line, (!startOnScreen) ? null : new Point?(startScreen), (!lastOnScreen) ? null : new Point?(lastScreen), x, y);
                     // A miss on the line is still counted as a hit on the label's last drawn
                     // rectangle, so the text can be grabbed too.
-                    if (result == PartsOfPrimitive.None && this.LabelArea.Contains((float)x, (float)y))
+                    if (result == PartsOfPrimitive.None && this.LabelArea.Contains(x, y))
                     {
                         result = PartsOfPrimitive.Base;
                     }
                 }
-                else if (this.LabelArea.Contains((float)x, (float)y))
+                else if (this.LabelArea.Contains(x, y))
                 {
                     result = PartsOfPrimitive.Base;
                 }
@@ -306,16 +306,16 @@ namespace ChartEngines
             }
             // The middle marker is drawn only when the middle point falls inside both the visible
             // time range and the axis price range.
-            if (acPoint.X >= leftBound && acPoint.X <= rightBound && acPoint.Y >= (double)this.Axis.FMin && acPoint.Y <= (double)this.Axis.FMax)
+            if (acPoint.X >= leftBound && acPoint.X <= rightBound && acPoint.Y >= this.Axis.FMin && acPoint.Y <= this.Axis.FMax)
             {
                 Point point = new Point(0, 0);
                 if (TorlafenChart.AcPoint2ScreenPoint(chart, this.Axis, acPoint, ref point))
                 {
-                    double xi = (double)point.X;
-                    double yi = (double)point.Y;
+                    double xi = point.X;
+                    double yi = point.Y;
                     // The marker is projected onto the drawn segment so it sits on the line even
                     // after rounding to screen pixels.
-                    if (AcLinePrimitive.FindXY((double)lines[0][0].X, (double)lines[0][0].Y, (double)lines[0][1].X, (double)lines[0][1].Y, ref xi, ref yi, false))
+                    if (AcLinePrimitive.FindXY(lines[0][0].X, lines[0][0].Y, lines[0][1].X, lines[0][1].Y, ref xi, ref yi, false))
                     {
                         canvas.DrawRectangle(this.Pen, (int)xi - 2, (int)yi - 2, 4, 4);
                     }
@@ -340,8 +340,8 @@ namespace ChartEngines
             IChartEngine parent = this.Axis.Panel.Parent;
             long visibleStart = parent.GetVisibleStart();
             long visibleEnd = parent.GetVisibleEnd();
-            int num = -1;
-            int num2 = -1;
+            int leftIndex = -1;
+            int rightIndex = -1;
             if (this.Axis.MinMaxInited() && visibleStart > 0L && visibleEnd > 0L)
             {
                 AcPoint acPoint = this.StartPoint;
@@ -353,12 +353,12 @@ namespace ChartEngines
                 }
                 // The label is drawn only while both points lie inside the visible time range and
                 // the axis price range; if either leaves the view, nothing is drawn.
-                if (acPoint.X <= visibleEnd && acPoint2.X <= visibleEnd && acPoint.X >= visibleStart && acPoint2.X >= visibleStart && acPoint.Y >= (double)this.Axis.FMin && acPoint.Y <= (double)this.Axis.FMax && acPoint2.Y >= (double)this.Axis.FMin && acPoint2.Y <= (double)this.Axis.FMax)
+                if (acPoint.X <= visibleEnd && acPoint2.X <= visibleEnd && acPoint.X >= visibleStart && acPoint2.X >= visibleStart && acPoint.Y >= this.Axis.FMin && acPoint.Y <= this.Axis.FMax && acPoint2.Y >= this.Axis.FMin && acPoint2.Y <= this.Axis.FMax)
                 {
-                    parent.GetIndexOfTime(this.Axis, visibleStart, visibleStart, ref num);
-                    parent.GetIndexOfTime(this.Axis, visibleStart, visibleEnd, ref num2);
-                    AcRect area = new AcRect((double)num, (double)this.Axis.FMin, (double)num2, (double)this.Axis.FMax);
-                    Point[] array = null;
+                    parent.GetIndexOfTime(this.Axis, visibleStart, visibleStart, ref leftIndex);
+                    parent.GetIndexOfTime(this.Axis, visibleStart, visibleEnd, ref rightIndex);
+                    AcRect area = new AcRect(leftIndex, this.Axis.FMin, rightIndex, this.Axis.FMax);
+                    Point[] line = null;
                     // With both points equal there is no direction for a line, so a zero-length
                     // segment at that point is used, and only if its price is in range.
                     if (acPoint == acPoint2)
@@ -368,7 +368,7 @@ namespace ChartEngines
                             Point point = new Point(0, 0);
                             if (TorlafenChart.AcPoint2ScreenPoint(parent, this.Axis, acPoint, ref point))
                             {
-                                array = new Point[]
+                                line = new Point[]
                                 {
                                     point,
                                     point
@@ -378,43 +378,43 @@ namespace ChartEngines
                     }
                     else
                     {
-                        array = null;
-                        int num3 = 0;
-                        int num4 = 0;
-                        if (parent.GetIndexOfTime(this.Axis, visibleStart, acPoint.X, ref num3) && parent.GetIndexOfTime(this.Axis, visibleStart, acPoint2.X, ref num4))
+                        line = null;
+                        int startIndex = 0;
+                        int lastIndex = 0;
+                        if (parent.GetIndexOfTime(this.Axis, visibleStart, acPoint.X, ref startIndex) && parent.GetIndexOfTime(this.Axis, visibleStart, acPoint2.X, ref lastIndex))
                         {
                             // Times are turned into bar indexes because the clipping area is also
                             // expressed in indexes.
-                            acPoint.X = (long)num3;
-                            acPoint2.X = (long)num4;
+                            acPoint.X = startIndex;
+                            acPoint2.X = lastIndex;
                             LineEquasion lineEquasion;
-                            AcPoint[] array2;
-                            array = GetLine(parent, area, ref acPoint, ref acPoint2, false, false, num2, out array2, out lineEquasion);
+                            AcPoint[] linePoints;
+                            line = GetLine(parent, area, ref acPoint, ref acPoint2, false, false, rightIndex, out linePoints, out lineEquasion);
                         }
                     }
-                    Point point2 = new Point(0, 0);
-                    if (array != null)
+                    Point startScreen = new Point(0, 0);
+                    if (line != null)
                     {
-                        canvas.DrawLine(this.LinePen, array[0], array[1]);
+                        canvas.DrawLine(this.LinePen, line[0], line[1]);
                         // The diamond is drawn at the unrounded start point, 4 pixels out on each
                         // side.
-                        if (this.GetScreenPoint(this.StartPoint, ref point2))
+                        if (this.GetScreenPoint(this.StartPoint, ref startScreen))
                         {
                             canvas.FillPolygon(this.Brush, new Point[]
                             {
-                                new Point(point2.X, point2.Y - 4),
-                                new Point(point2.X + 4, point2.Y),
-                                new Point(point2.X, point2.Y + 4),
-                                new Point(point2.X - 4, point2.Y)
+                                new Point(startScreen.X, startScreen.Y - 4),
+                                new Point(startScreen.X + 4, startScreen.Y),
+                                new Point(startScreen.X, startScreen.Y + 4),
+                                new Point(startScreen.X - 4, startScreen.Y)
                             });
                         }
                         this.DrawLabel(canvas);
                     }
-                    if (base.IsSelected && array != null)
+                    if (base.IsSelected && line != null)
                     {
                         this.DrawSelection(canvas, parent, visibleStart, visibleEnd, new Point[][]
                         {
-                            array
+                            line
                         });
                     }
                 }
@@ -427,12 +427,12 @@ namespace ChartEngines
         private bool CheckIfVisible(ref Point start)
         {
             bool result = false;
-            int num = 0;
+            int x = 0;
             IChartEngine parent = this.Axis.Panel.Parent;
-            if (parent.TimeToScreen(this.LastPoint.X, ref num) && this.Axis.MinMaxInited() && this.LastPoint.Y <= (double)this.Axis.FMax && this.LastPoint.Y >= (double)this.Axis.FMin)
+            if (parent.TimeToScreen(this.LastPoint.X, ref x) && this.Axis.MinMaxInited() && this.LastPoint.Y <= this.Axis.FMax && this.LastPoint.Y >= this.Axis.FMin)
             {
                 int y = this.Axis.GetY(this.LastPoint.Y);
-                start.X = num;
+                start.X = x;
                 start.Y = y;
                 result = true;
             }
@@ -451,13 +451,13 @@ namespace ChartEngines
                 // top-left corner.
                 if (point.X >= this.Axis.Panel.Area.Left && point.Y >= this.Axis.Panel.Area.Top)
                 {
-                    sizeF = canvas.MeasureString(this.Text, this.Font.Font, new PointF((float)point.X, (float)point.Y), this.FormatOfLabels);
-                    this.LabelArea.X = (float)point.X;
-                    this.LabelArea.Y = (float)point.Y;
+                    sizeF = canvas.MeasureString(this.Text, this.Font.Font, new PointF(point.X, point.Y), this.FormatOfLabels);
+                    this.LabelArea.X = point.X;
+                    this.LabelArea.Y = point.Y;
                     // Width and height are clipped at the panel's right and bottom edges; e.g. an
                     // anchor 30 px from the right edge with 80 px of text gets width 30.
-                    this.LabelArea.Width = (((float)point.X + sizeF.Width <= (float)(this.Axis.Panel.Area.X + this.Axis.Panel.Area.Width)) ? sizeF.Width : ((float)(this.Axis.Panel.Area.X + this.Axis.Panel.Area.Width - point.X)));
-                    this.LabelArea.Height = (((float)point.Y + sizeF.Height <= (float)(this.Axis.Panel.Area.Y + this.Axis.Panel.Area.Height)) ? sizeF.Height : ((float)(this.Axis.Panel.Area.Y + this.Axis.Panel.Area.Height - point.Y)));
+                    this.LabelArea.Width = ((point.X + sizeF.Width <= this.Axis.Panel.Area.X + this.Axis.Panel.Area.Width) ? sizeF.Width : (this.Axis.Panel.Area.X + this.Axis.Panel.Area.Width - point.X));
+                    this.LabelArea.Height = ((point.Y + sizeF.Height <= this.Axis.Panel.Area.Y + this.Axis.Panel.Area.Height) ? sizeF.Height : (this.Axis.Panel.Area.Y + this.Axis.Panel.Area.Height - point.Y));
                     canvas.DrawString(this.Text, this.Font.Font, this.Font.Brush, this.LabelArea, this.FormatOfLabels);
                 }
             }
