@@ -715,7 +715,7 @@ namespace GUI
                 Config.Instance.Templates.SaveTemplate(parentForm);
             }
             if (ActiveControl is ChartingControl)
-                (ActiveControl as ChartingControl)._chartEngine.ClearAllNonsence();
+                (ActiveControl as ChartingControl)._chartEngine.ClearSelectedObject();
         }
         #endregion
 

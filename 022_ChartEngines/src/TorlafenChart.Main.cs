@@ -1161,7 +1161,7 @@ namespace ChartEngines
         /// Drops what the chart's settings left on it once applied (the object they selected to show
         /// what was edited); the figures drawn stay.
         /// </summary>
-        public void ClearAllNonsence()
+        public void ClearSelectedObject()
         {
             SelectedObject = null;
             Invalidate();
