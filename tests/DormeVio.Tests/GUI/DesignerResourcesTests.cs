@@ -22,14 +22,14 @@ namespace DormeVio.Tests.GUI
         private static string FindRoot()
         {
             var dir = Path.GetDirectoryName(typeof(DesignerResourcesTests).Assembly.Location);
-            while (dir != null && !Directory.Exists(Path.Combine(dir, "016_GUI")))
+            while (dir != null && !Directory.Exists(Path.Combine(dir, "src", "GUI")))
                 dir = Path.GetDirectoryName(dir);
             return dir;
         }
 
         public static IEnumerable<object[]> DesignerFiles()
         {
-            return new[] { Path.Combine("016_GUI", "src"), Path.Combine("004_DormeVio", "src") }
+            return new[] { Path.Combine("src", "GUI"), Path.Combine("src", "DormeVio") }
                 .SelectMany(folder => Directory.GetFiles(Path.Combine(Root, folder), "*.cs", SearchOption.AllDirectories))
                 .Where(file => File.ReadAllText(file).Contains("ComponentResourceManager(typeof("))
                 .Select(file => new object[] { file.Substring(Root.Length + 1) });
