@@ -7,7 +7,7 @@ namespace ChartEngines
 		lmReadLock = 0,
 		lmWriteLock = 1,
 		lmUpdatableReadLock = 2,
-		// Names the chart window (016 Charting) uses: modes of its own that take no engine lock.
+		// Names the chart window (GUI.Charting) uses: modes of its own that take no engine lock.
 		smNoWait = 3,
 		Custom = 4
 	}

@@ -9,7 +9,7 @@ namespace Core
     /// <summary>
     /// Member order fixes the values 0 and 1; keep it if stored or compared.
     /// </summary>
-    public enum CandleAppearance { baBegin, baEnd, Line /* points at their own times, drawn as a line (016 EquityDataAggregator) */ };
+    public enum CandleAppearance { baBegin, baEnd, Line /* points at their own times, drawn as a line (GUI.EquityDataAggregator) */ };
 
     public interface IDataAggregator
     {

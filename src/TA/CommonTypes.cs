@@ -107,7 +107,7 @@ namespace TA
         [Indicator("Idea", "Idea", null)]
         ilIdea = 10103,
 
-        // Names the chart window (016) uses: the same numbers where TA has the indicator, since
+        // Names the chart window (GUI) uses: the same numbers where TA has the indicator, since
         // ToolBarAction values are cast to IndicatorsList; the others follow from 10200.
         MACD = ilMACD,
         Bollinger = ilBollinger,
@@ -325,7 +325,7 @@ namespace TA.Script
         [Description("ChangePositionDone")]
         ChangePosition,
 
-        // Names the signal processor (MTS, 024) uses for the same actions, with the same texts.
+        // Names the signal processor (MTS) uses for the same actions, with the same texts.
         [EnumDescriptionAttribute("Открыть длинную позицию", enumActionGroups.Orders)] [Description("EnterLong")] Buy = EnterLong,
         [EnumDescriptionAttribute("Открыть длинную позицию", enumActionGroups.Orders)] [Description("EnterLong")] BuyLong = EnterLong,
         [EnumDescriptionAttribute("Открыть длинную позицию", enumActionGroups.Orders)] [Description("EnterLong")] BuyShort = EnterLong,

@@ -43,7 +43,7 @@ namespace TA
 			Sigma = 10,
 			[Description("Доходность/Риск")]
 			TorlafenSigma = 11,
-			// Names the equity report (MTS, 024) fills the same figures under.
+			// Names the equity report (MTS) fills the same figures under.
 			[Description("Максимальная просадка")] MaxDDPercent = MaxDrawDownPercent,
 			[Description("Доля прибыльных сделок")] PofitablePercent = ProfitablePartPercent,
 			[Description("Средняя сделка, %")] AverageTradePercent = AverageDealPercent,

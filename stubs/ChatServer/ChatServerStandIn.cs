@@ -1,5 +1,5 @@
 // Stand-in for the support chat server (the real one can't be had): listens on 127.0.0.1 only and
-// answers what the chat client (002 MessageService, StompClient, MessageCheckService) calls:
+// answers what the chat client (LordaRex.Infrastructure.MessageService, StompClient, MessageCheckService) calls:
 // STOMP 1.2 over WebSocket at /ws (CONNECT, SUBSCRIBE, SEND; a sent chat message comes back on
 // the subscription), GET /history[?messageId=], GET /unread, POST /upload (multipart) and
 // GET /images/<name>. Every call needs "Authorization: Bearer <Token>"; the token itself is bought

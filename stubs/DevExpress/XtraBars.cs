@@ -1,5 +1,5 @@
 // Stand-in for DevExpress (namespaces DevExpress.XtraBars, .ViewInfo, .Styles).
-// Written from the project's callers in 016_GUI and 004_DormeVio, not from the maker's code or documentation: only the
+// Written from the project's callers in GUI and DormeVio, not from the maker's code or documentation: only the
 // types and members the project uses. Bars are shown as WinForms tool strips in the manager's dock controls, popup menus
 // as context menu strips; clicking an item runs its ItemClick handlers.
 using System;

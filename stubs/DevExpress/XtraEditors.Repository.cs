@@ -1,5 +1,5 @@
 // Stand-in for DevExpress (namespaces DevExpress.XtraEditors.Controls, .Mask, .Repository).
-// Written from the project's callers in 016_GUI and 004_DormeVio, not from the maker's code or documentation: only the
+// Written from the project's callers in GUI and DormeVio, not from the maker's code or documentation: only the
 // types and members the project uses. Editor settings ("Properties") are plain values that the editors apply to the
 // WinForms control each one derives from.
 using System;

@@ -1,5 +1,5 @@
 // Stand-in for DevExpress (namespace DevExpress.XtraEditors: forms, containers and editors).
-// Written from the project's callers in 016_GUI and 004_DormeVio, not from the maker's code or documentation: only the
+// Written from the project's callers in GUI and DormeVio, not from the maker's code or documentation: only the
 // types and members the project uses. Each control derives from the WinForms control that does the same job.
 using System;
 using System.Collections;

@@ -1,5 +1,5 @@
 // Stand-in for DevExpress (namespaces DevExpress.XtraGrid.Views.BandedGrid*, DevExpress.XtraGrid.Views.Card*).
-// Written from the project's callers in 016_GUI and 004_DormeVio, not from the maker's code or documentation: only the
+// Written from the project's callers in GUI and DormeVio, not from the maker's code or documentation: only the
 // types and members the project uses. Banded views show their columns band by band (bands in VisibleIndex order,
 // columns in band order, row by row); view-info, handler and width-calculator classes carry the members the project
 // overrides or calls and do no drawing of their own.

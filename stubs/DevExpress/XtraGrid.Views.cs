@@ -1,6 +1,6 @@
 // Stand-in for DevExpress (namespaces DevExpress.XtraGrid.Views.*: base, grid, banded grid, card views, their
 // options, events, view infos, hit infos and handlers).
-// Written from the project's callers in 016_GUI and 004_DormeVio, not from the maker's code or documentation: only the
+// Written from the project's callers in GUI and DormeVio, not from the maker's code or documentation: only the
 // types and members the project uses. A view holds the rows of its data source (filtered and sorted), the columns and
 // the settings; the GridControl's DataGridView shows them and the view raises its events. View-info, handler and
 // painter classes carry the members the project overrides or calls and do no drawing of their own.

@@ -1,5 +1,5 @@
 // Stand-in for DevExpress (namespaces DevExpress.XtraGrid, .Columns, .Localization, .Dragging, .Drawing).
-// Written from the project's callers in 016_GUI and 004_DormeVio, not from the maker's code or documentation: only the
+// Written from the project's callers in GUI and DormeVio, not from the maker's code or documentation: only the
 // types and members the project uses. A GridControl hosts a DataGridView that shows the rows of the main view's
 // data source in the view's visible columns; see XtraGrid.Views.cs for the views.
 using System;

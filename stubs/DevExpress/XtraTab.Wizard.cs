@@ -1,5 +1,5 @@
 // Stand-in for DevExpress (namespaces DevExpress.XtraTab*, DevExpress.XtraWizard).
-// Written from the project's callers in 016_GUI and 004_DormeVio, not from the maker's code or documentation: only the
+// Written from the project's callers in GUI and DormeVio, not from the maker's code or documentation: only the
 // types and members the project uses. Tab controls derive from the WinForms TabControl/TabPage; the wizard is a panel
 // that shows one page at a time with Back/Next/Finish/Cancel buttons, the page's title (and description) in a band
 // above it; a welcome or completion page draws its introduction or finish text at its top and its proceed text at its foot.

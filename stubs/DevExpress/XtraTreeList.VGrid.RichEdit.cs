@@ -1,5 +1,5 @@
 // Stand-in for DevExpress (namespaces DevExpress.XtraTreeList*, DevExpress.XtraVerticalGrid*, DevExpress.XtraRichEdit*).
-// Written from the project's callers in 016_GUI and 004_DormeVio, not from the maker's code or documentation: only the
+// Written from the project's callers in GUI and DormeVio, not from the maker's code or documentation: only the
 // types and members the project uses. The tree list derives from the WinForms TreeView (first visible column's text per
 // node, a column edited by a check box as the nodes' check boxes; a tree with cell drawing or styling draws each visible
 // column's cell), the vertical grids from the PropertyGrid /

@@ -1,4 +1,4 @@
-// Stand-in for the Microsoft.Xaml.Behaviors.Wpf package (not served here): only what 001_LordaRex's
+// Stand-in for the Microsoft.Xaml.Behaviors.Wpf package (not served here): only what LordaRex's
 // behaviors and the chat views use. Written from those callers.
 using System;
 using System.Windows;

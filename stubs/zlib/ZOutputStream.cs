@@ -1,5 +1,5 @@
 // Stand-in for ComponentAce's zlib ZOutputStream (not served on NuGet), written from its callers
-// (006 Archivator): ZOutputStream(out, level) compresses what is written into zlib format (2-byte
+// (SELRABEX.Common.Helpers.Archivator): ZOutputStream(out, level) compresses what is written into zlib format (2-byte
 // header, deflate data, Adler-32), ZOutputStream(out) decompresses zlib data written to it. Built
 // on System.IO.Compression.DeflateStream.
 using System;

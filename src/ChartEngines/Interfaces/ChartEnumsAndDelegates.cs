@@ -153,7 +153,7 @@ namespace ChartEngines.Interfaces
         News = 204,
         OHLC = 205,
         Profile = 206,
-        // Names the chart window (016 Charting) uses; the kinds it shares with DataPointsEnum keep its codes.
+        // Names the chart window (GUI.Charting) uses; the kinds it shares with DataPointsEnum keep its codes.
         // SimpleDots: an indicator's plain values, which the series draws as Any (boxed doubles).
         SimpleDots = Any,
         Copy = 207,
@@ -162,7 +162,7 @@ namespace ChartEngines.Interfaces
         sdEalier = 117,
         IntraDayAggregates = 118,
         IntraDayAggregatesByCrossRate = 119,
-        // Name the script library (016 ScriptLibrary) uses for volume points.
+        // Name the script library (GUI.ScriptLibrary) uses for volume points.
         Volume = 209,
     }
     public delegate void PointsHadler(IChartEngine chart);

@@ -50,7 +50,7 @@ namespace ChartEngines.Interfaces
         STP,
         Undefined,
         OnPriceConfirmed,
-        // Names the chart window (016 Charting) uses.
+        // Names the chart window (GUI.Charting) uses.
         hcmNo = None,
         hcmShowNearTheClosingPrice = 8,
     }

@@ -402,7 +402,7 @@ namespace TA.Script
         Closing,
         [Description("Архив")]
         Archive,
-        // Names the workers (MTS, 024) use: a test or a live robot that runs is Running (the replay
+        // Names the workers (MTS) use: a test or a live robot that runs is Running (the replay
         // loops and the stop-rule check go on while the state is None or Started).
         [Description("Работает")] None = Running,
         [Description("Работает")] Idle = Running,
@@ -449,9 +449,9 @@ namespace TA.Script
         [Description("color")]
         [EnumDescription("Parameters.Color", "color")]
         Color,
-        // Names the chart window (016 Charting) uses.
+        // Names the chart window (GUI.Charting) uses.
         FPT_INT = Integer, FPT_DOUBLE = Double, et_int = Integer, et_double = Double, et_string = String, et_bool = Boolean,
-        // Name the queue indicator settings (016 QueueIndicatorPreferences) use.
+        // Name the queue indicator settings (GUI.QueueIndicatorPreferences) use.
         atInt32 = Integer,
     }
 
@@ -507,7 +507,7 @@ namespace TA.Script
         [EnumDescription("LimitsControl.ByPersentOfBalance", "PercentOfBalance")]
         ByPercentOfBalance,
 
-        // Names the workers and the position counter (MTS, 024) use.
+        // Names the workers and the position counter (MTS) use.
         [Description("Фиксированное количество")] [EnumDescription("LimitsControl.ByQuantity", "Quantity")] Quantity = ByQuantity,
         [Description("Фиксированное количество")] [EnumDescription("LimitsControl.ByQuantity", "Quantity")] ABSOLUTE = ByQuantity,
         [Description("Фиксированное количество")] [EnumDescription("LimitsControl.ByQuantity", "Quantity")] Default = ByQuantity,
@@ -563,7 +563,7 @@ namespace TA.Script
         OnPrice = 0,
         [Description("Закрытие бара")]
         OnBar = 1,
-        // The data processor's (MTS, 024) names: live-only recalculates on every update, mixed on a closed bar.
+        // The data processor's (MTS) names: live-only recalculates on every update, mixed on a closed bar.
         [Description("Каждая сделка")] LiveOnly = OnPrice,
         [Description("Закрытие бара")] Mixed = OnBar
     }
@@ -763,7 +763,7 @@ namespace TA.Script
         [Description("Игнорируем")]
         OrderIgnored,
 
-        // Names the signal processor (MTS, 024) uses for the same states.
+        // Names the signal processor (MTS) uses for the same states.
         [Description("Ждем")] ChekNotifiedPlaceOrder = Check4Orders,
         [Description("Ждем")] CheckKillOrders = KillOrders,
         [Description("Отвергнут")] Rejected = OrderRejected,
@@ -803,7 +803,7 @@ namespace TA.Script
         [Description("Sell")]
         Sell,
 
-        // Names the signal processor (MTS, 024) reads as the order's side: the fill checks take a
+        // Names the signal processor (MTS) reads as the order's side: the fill checks take a
         // Stop or Limit point as a buy and a Market or Reverse point as a sell.
         [Description("Buy")] otBuy = Buy,
         [Description("Buy")] Up = Buy,
@@ -887,13 +887,13 @@ namespace TA.Script
         [EnumDescription("WorkingModes.Undefined", 4)]
         Undefined,
 
-        // Modes the MTS workers and the robot manager use (024, 016).
+        // Modes the MTS workers and the robot manager use (MTS, GUI).
         [Description("Робот")]
         Real,
         FromFile,
         OnlySgl,
         Report,
-        // The saved robots' loader (024) names the modes the workers save (Test, Visualization, Real) so.
+        // The saved robots' loader (MTS) names the modes the workers save (Test, Visualization, Real) so.
         [Description("Советник")] [EnumDescription("WorkingModes.Adviser", 0)] Visualization = Adviser,
         [Description("Советник")] [EnumDescription("WorkingModes.Adviser", 0)] Auto = Adviser,
         [Description("Тестирование")] [EnumDescription("WorkingModes.Test", 3)] Testing = Test,

@@ -117,7 +117,7 @@ namespace SELRABEX.Common.DataStructures
         /// LogMessage || HiddenMessage - у всех
         /// </summary>
         HiddenMessage = 16,
-        // Names the Core parts use (008/010/013/014/015/018/019); codes past the ones above are not known here.
+        // Names Core uses; codes past the ones above are not known here.
         Attention = 32,
         DisableLog = 64,
         DisableMail = 128,
@@ -128,11 +128,11 @@ namespace SELRABEX.Common.DataStructures
         None = 4096,
         SpectraToExchParseSucess = 8192,
         SpectraToSessionAddresseeSucess = 16384,
-        // Names the order ticket (016) uses.
+        // Names the order ticket (GUI) uses.
         Wpf = 32768,
         Modal = 65536,
         ShowIfFormIsOpened = 131072,
-        // 016 PhoneSessionControl: a session command that succeeded (a code clear of the ones other parts add).
+        // GUI.PhoneSessionControl: a session command that succeeded (a code clear of the ones other parts add).
         Success = 1048576,
     }
 }

@@ -65,7 +65,7 @@ namespace SELRABEX.Common.DataStructures
         StopActivated = 41,
         Refused = 42,
         PartialAccept = 43,
-        // A robot's signal not yet sent as an order (MTS, 024).
+        // A robot's signal not yet sent as an order (MTS).
         osSignaled = 44
     }
 
@@ -80,7 +80,7 @@ namespace SELRABEX.Common.DataStructures
         Sell = -1,
         Buy = 1,
         btDirSell = Sell,
-        // Name the order ticket (016) uses.
+        // Name the order ticket (GUI) uses.
         None = Undefined
     }
 
@@ -178,7 +178,7 @@ namespace SELRABEX.Common.DataStructures
         /// Тех. РЕПО
         /// </summary>
         TechREPO = 27,
-        // Names the Core parts use (008/010/013/014/015/018/019); codes past the ones above are not known here.
+        // Names Core uses; codes past the ones above are not known here.
         DiscountLimit = 28,
         ExitOffer = 29,
         Limit = LMT,
@@ -203,12 +203,12 @@ namespace SELRABEX.Common.DataStructures
         TrailingStopLimit = 45,
         TrailingStopLimitOrder = 46,
         TrailingStopPegged = 47,
-        // Names MTS (024) uses.
+        // Names MTS uses.
         Trailing = TrailingStop,
         BuyMarketStopLoss = BRS,
         BuyProtect = BSL,
         MarketIfTouched = MIT,
-        // Names the order ticket (016 NewOrderInstrumentSelection) uses.
+        // Names the order ticket (GUI.NewOrderInstrumentSelection) uses.
         LimitIfTouch = LIT,
         MarketIfTouch = MIT,
         StopMarket = STP,
@@ -262,10 +262,10 @@ namespace SELRABEX.Common.DataStructures
         Undefined = 0,
         //activation > limit price
         Upper = 1,
-        // Names the Core parts use (008/010/013/014/015/018/019); codes past the ones above are not known here.
+        // Names Core uses; codes past the ones above are not known here.
         Down = 2,
         Up = 3,
-        // Name the order ticket (016) uses.
+        // Name the order ticket (GUI) uses.
         None = Undefined,
     }
 
@@ -322,7 +322,7 @@ namespace SELRABEX.Common.DataStructures
         /// </summary>
         [Description("30 дней")]
         D30,
-        // Names the Core parts use (008/010/013/014/015/018/019); codes past the ones above are not known here.
+        // Names Core uses; codes past the ones above are not known here.
         AndThen = 10,
         AtExchangeClosing = 11,
         CancelDate = 12,
@@ -335,11 +335,11 @@ namespace SELRABEX.Common.DataStructures
         IncludeExchangeMain = 17,
         OpenPeriod = 18,
         RestOfDay = 19,
-        // Names MTS (024) uses.
+        // Names MTS uses.
         GoodTillCancel = 20,
         GoodTillCancelled = GoodTillCancel,
         FillOrKill = 21,
-        // Names the order ticket (016) uses.
+        // Names the order ticket (GUI) uses.
         [Description("До даты")]
         TillDate = GTD,
         [Description("До даты/времени")]
@@ -441,7 +441,7 @@ namespace SELRABEX.Common.DataStructures
         Close = LAST,
         Trade = LAST,
         AnyPrice = 30,
-        // Names the Core parts use (008/010/013/014/015/018/019); codes past the ones above are not known here.
+        // Names Core uses; codes past the ones above are not known here.
         BidMinusYield = 16,
         HighestPriceDemand = 17,
         HighestYieldDemand = 18,
@@ -453,7 +453,7 @@ namespace SELRABEX.Common.DataStructures
         LowestYieldOffer = 26,
         OfferPlusYield = 28,
         Settlement = 29,
-        // Names the order ticket (016) uses: the last trade, the best bid and offer.
+        // Names the order ticket (GUI) uses: the last trade, the best bid and offer.
         ValueLast = LAST,
         BestBuy = BID,
         BestSell = ASK,
@@ -524,7 +524,7 @@ namespace SELRABEX.Common.DataStructures
         /// Минимальный размер лота сделки(заключения)
         /// </summary>
         PTRD = 13,
-        // Names the Core parts use (008/010/013/014/015/018/019); codes past the ones above are not known here.
+        // Names Core uses; codes past the ones above are not known here.
         Lot = 14,
         Modifiable = 15,
         Partial = 16,
@@ -536,9 +536,9 @@ namespace SELRABEX.Common.DataStructures
         ValueModif = 19,
         Variable = 20,
         WithOpen = 21,
-        // Name MTS (024) uses.
+        // Name MTS uses.
         InLots = Lot,
-        // Names the order ticket (016) uses.
+        // Names the order ticket (GUI) uses.
         Standard = QTY,
         Normal = QTY,
         Volume = VAL,
@@ -584,13 +584,13 @@ namespace SELRABEX.Common.DataStructures
         /// Цена инструмента в процентах от номинала
         /// </summary>
         CUP = 5,
-        // Names the Core parts use (008/010/013/014/015/018/019); codes past the ones above are not known here.
+        // Names Core uses; codes past the ones above are not known here.
         BreakEven = CUP,
         Gross = QUO,
         Net = 8,
         Reissue = 9,
         Yield = YLD,
-        // Names the order ticket (016) uses.
+        // Names the order ticket (GUI) uses.
         Market = 10,
         LastPrice = 11,
     }

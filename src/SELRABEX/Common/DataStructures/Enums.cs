@@ -44,7 +44,7 @@ namespace SELRABEX.Common.DataStructures
         KillPhone,
         NewMargincall,
         KillMargincall,
-        // Names the Core parts use (008/010/013/014/015/018/019); the commands above under the names they use; codes past them are not known here.
+        // Names Core uses; the commands above under the names they use; codes past them are not known here.
         AddEDocument = NEW,
         BackOfficeEnterOrder = 16,
         BackOfficeWithdrawOrder = 17,
@@ -103,7 +103,7 @@ namespace SELRABEX.Common.DataStructures
         /// TWAP алгоритм с “разбиванием” на сделки лимитного объ‐ ма или с шагом VALUELIMIT
         /// </summary>
         ASL,
-        // Names the Core parts use (008/010/013/014/015/018/019); codes past the ones above are not known here.
+        // Names Core uses; codes past the ones above are not known here.
         Partially = 4,
     }
 
@@ -156,13 +156,13 @@ namespace SELRABEX.Common.DataStructures
         SWA,
         Withdrawal,
         Transfer,
-        // Names the Core parts use (008/010/013/014/015/018/019); codes past the ones above are not known here.
+        // Names Core uses; codes past the ones above are not known here.
         ClientOrder = TRD,
         ClientRepoDIOrder = 14,
         ClientRepoDIOrderMargin = 15,
         ClientRepoOrder = REP,
         Order = 17,
-        // Name the order ticket (016) uses for its limit request.
+        // Name the order ticket (GUI) uses for its limit request.
         OrderClientPriceLimit = 18,
     }
 
@@ -692,7 +692,7 @@ namespace SELRABEX.Common.DataStructures
         SigningCertificateWithSmsRejected_PhoneNotRegistered = 101018,
 
         #endregion,
-        // Names the Core parts use (008/010/013/014/015/018/019); codes past the ones above are not known here.
+        // Names Core uses; codes past the ones above are not known here.
         AccessTokenExpired = 101020,
         ArchMessage = 101021,
         Connecting = 101022,
@@ -722,9 +722,9 @@ namespace SELRABEX.Common.DataStructures
         _ExchangeErrorMax = 101046,
         _GoodByExecute = 101047,
         _Ok = 101048,
-        // Name MTS (024) uses.
+        // Name MTS uses.
         CommonError = 101049,
-        // Names the order ticket (016) uses.
+        // Names the order ticket (GUI) uses.
         Error = 101050,
         Info = 101051,
     }

@@ -23,7 +23,7 @@ namespace SELRABEX.Common.DataStructures
         ptTicks = -20000,
         ptPrice = -30000,
         ptMilliSecond = -40000,
-        // Names the Core parts use (008/010/013/014/015/018/019); the same periods under the names they use (minutes; seconds negative).
+        // Names Core uses; the same periods under the names they use (minutes; seconds negative).
         Day = pt1Day,
         Day1 = pt1Day,
         DayInMinutes = pt1Day,
@@ -87,7 +87,7 @@ namespace SELRABEX.Common.DataStructures
         Ticks,
         Price,
         Unknown = 100,
-        // Names the Core parts use (008/010/013/014/015/018/019); codes past the ones above are not known here.
+        // Names Core uses; codes past the ones above are not known here.
         D = Day,
         Daily = Day,
         Day = 103,
@@ -151,7 +151,7 @@ namespace SELRABEX.Common.DataStructures
         VolumeBidAsk = 1,
         MPV = 2,
         Unknown = 100,
-        // Names the Core parts use (008/010/013/014/015/018/019); codes past the ones above are not known here.
+        // Names Core uses; codes past the ones above are not known here.
         AggregateSlab = 101,
         Bid = 102,
         OHLCV = Standard,
@@ -161,7 +161,7 @@ namespace SELRABEX.Common.DataStructures
         VBA = VolumeBidAsk,
         TICK = 105,
         MQUOTE = 106,
-        // Key of the history MTS (024) tests on.
+        // Key of the history MTS tests on.
         Archived = 107,
     }
 
@@ -171,7 +171,7 @@ namespace SELRABEX.Common.DataStructures
         Certify = 1,
         Withdraw = 2,
         SetMaster = 3,
-        // Names the Core parts use (008/010/013/014/015/018/019); codes past the ones above are not known here.
+        // Names Core uses; codes past the ones above are not known here.
         Register = 4,
         RegisterGOST = 5,
         Replase = 6,
@@ -186,7 +186,7 @@ namespace SELRABEX.Common.DataStructures
         Verifying = 3,
         Certifying = 4,
         Malformed = 5,
-        // Names the Core parts use (008/010/013/014/015/018/019); codes past the ones above are not known here.
+        // Names Core uses; codes past the ones above are not known here.
         Active = 6,
     }
 
@@ -195,7 +195,7 @@ namespace SELRABEX.Common.DataStructures
         Unknown = 0,
         Master = 1,
         Ordinary = 2,
-        // Names the Core parts use (008/010/013/014/015/018/019); codes past the ones above are not known here.
+        // Names Core uses; codes past the ones above are not known here.
         Asymmertic = 3,
         GOST = 4,
         RSA = 5,
@@ -251,7 +251,7 @@ namespace SELRABEX.Common.DataStructures
         Exchange = 11,
         PhoneSession = 12,
         ForcedClosure = 13,
-        // Names the Core parts use (008/010/013/014/015/018/019); codes past the ones above are not known here.
+        // Names Core uses; codes past the ones above are not known here.
         ElteRex = 14,
     }
 
@@ -264,24 +264,24 @@ namespace SELRABEX.Common.DataStructures
         Connecting,
         Connected,
         Authorized,
-        // Names the Core parts use (008/010/013/014/015/018/019); codes past the ones above are not known here.
+        // Names Core uses; codes past the ones above are not known here.
         AuthorizedOnWeb = 4,
         Idle = 5,
         NotConnected = Disconnected,
         OK = 6,
         UnderConstruction = 7,
-        // Names MTS (024) uses.
+        // Names MTS uses.
         Online = Connected,
         Identified = Authorized,
         ConnectionError = 8,
-        // Name the chart window (016 Charting) uses: a feed the chart must ask again.
+        // Name the chart window (GUI.Charting) uses: a feed the chart must ask again.
         NeedReconnect = 9,
     }
 
     public enum CryptoType : sbyte
     {
         CryptoPro = 1,
-        // Names the Core parts use (008/010/013/014/015/018/019); codes past the ones above are not known here.
+        // Names Core uses; codes past the ones above are not known here.
         Standard = 2,
     }
 
@@ -298,7 +298,7 @@ namespace SELRABEX.Common.DataStructures
         DpQueue = 105,
         DpAllTrade = 106,
         DpSignal = 107,
-        // Names the Core parts use (008/010/013/014/015/018/019); codes past the ones above are not known here.
+        // Names Core uses; codes past the ones above are not known here.
         Ask = 108,
         Bid = 109,
         HIGH = 110,
@@ -310,7 +310,7 @@ namespace SELRABEX.Common.DataStructures
         StandardDataPoint = DpOhlcv,
         TICK = DpAllTrade,
         VBA = 112,
-        // Names TA (027) uses: a double series is DpSimple (Inputs.Price), a candle series DpOhlcv (Inputs.Candle).
+        // Names TA uses: a double series is DpSimple (Inputs.Price), a candle series DpOhlcv (Inputs.Candle).
         SortedListLongDouble = DpSimple,
         DoubleSimplePoint = DpSimple,
         Price = DpSimple,
@@ -333,7 +333,7 @@ namespace SELRABEX.Common.DataStructures
         AllTrades = DpAllTrade,
         Trades = DpAllTrade,
         SignalField = DpSignal,
-        // Names the chart window (016 Charting) uses: Ticks is its default kind, the candles made of the
+        // Names the chart window (GUI.Charting) uses: Ticks is its default kind, the candles made of the
         // traded ticks (its tick-by-tick kind is Trades); the others are kinds of their own.
         Ticks = DpOhlcv,
         PriceVolume = 113,
@@ -344,7 +344,7 @@ namespace SELRABEX.Common.DataStructures
         IntraDayAggregates = 118,
         IntraDayAggregatesByCrossRate = 119,
         DailyAggregates = 120,
-        // Names the GUI (016) uses: a robot's equity points (EquityDataAggregator), and the best-bid and deal-volume inputs of an indicator (ScriptLibrary).
+        // Names the GUI uses: a robot's equity points (EquityDataAggregator), and the best-bid and deal-volume inputs of an indicator (ScriptLibrary).
         RealFake = 121,
         BestSellBid = 122,
         DealVolume = 123,
@@ -354,9 +354,9 @@ namespace SELRABEX.Common.DataStructures
     {
         NODSC = 1,
         PNLDSC = 2,
-        // Names the Core parts use (008/010/013/014/015/018/019); codes past the ones above are not known here.
+        // Names Core uses; codes past the ones above are not known here.
         NKD_Discount = 3,
-        // Names the order ticket (016) uses.
+        // Names the order ticket (GUI) uses.
         False = NODSC,
         True = PNLDSC,
         Last = 4,
@@ -459,7 +459,7 @@ namespace SELRABEX.Common.DataStructures
         LSE = 8,
         CME = 9,
         EQF = 10,
-        // Names the Core parts use (008/010/013/014/015/018/019); codes past the ones above are not known here.
+        // Names Core uses; codes past the ones above are not known here.
         Undefinded = 11,
     }
 
@@ -528,7 +528,7 @@ namespace SELRABEX.Common.DataStructures
         XS = 53, // индекс сроков
         XF = 54, // индекс дат
         SS  = 55, // простые векселя
-        // Names the Core parts use (008/010/013/014/015/018/019): the types above under their names, codes past them otherwise.
+        // Names Core uses: the types above under their names, codes past them otherwise.
         AuxIndex = 56,
         CURRENCY = 57,
         CrossRate = CC,
@@ -541,7 +541,7 @@ namespace SELRABEX.Common.DataStructures
         ObjectGroup = 65,
         Portfel = 66,
         RussianCurrency = 67,
-        // Kinds of index the index picker (016 IndexSymbolListControl) filters on: stock (fund), commodity, currency index, macro indicator.
+        // Kinds of index the index picker (GUI.IndexSymbolListControl) filters on: stock (fund), commodity, currency index, macro indicator.
         FondIndex = 68,
         GoodsIndex = 69,
         CurrencyIndex = 70,
@@ -568,7 +568,7 @@ namespace SELRABEX.Common.DataStructures
         [EnumDescription("Summ Bid/Summ Ask", OhlcStreams.osBidAskSum)] osBidAskSum = 11,
         [EnumDescription("Series", OhlcStreams.osSeries)] osSeries = 12,
         osSignal = 13,
-        // Names TA (027) and the chart engines (022) use.
+        // Names TA and the chart engines (ChartEngines) use.
         OPEN = osOpen, Open = osOpen, ohlcOpen = osOpen,
         HIGH = osHigh, High = osHigh,
         LOW = osLow, Low = osLow,
@@ -581,10 +581,10 @@ namespace SELRABEX.Common.DataStructures
         FiBidOrderSizeStructure = osBidAskSum,
         ohlcAverage = 14,
         ohlcMedian = 15,
-        // Names the chart window (016 Charting) uses: Value is a plain series' value, Bar/Bars the whole bar.
+        // Names the chart window (GUI.Charting) uses: Value is a plain series' value, Bar/Bars the whole bar.
         Value = osSeries, Bar = osOHLC, Bars = osOHLC,
         Typical = 16, Ask = 17, Bid = 18, Price = 19, PL = 20,
-        // Names the script library (016 ScriptLibrary) uses: the streams of the best bid/ask and of the deal volume.
+        // Names the script library (GUI.ScriptLibrary) uses: the streams of the best bid/ask and of the deal volume.
         BestSellBid = osBidAsk, DealVolume = osVolume
     }
 
@@ -599,7 +599,7 @@ namespace SELRABEX.Common.DataStructures
         Delivered = 7,
         Payed = 8,
         Default = 9,
-        // Names the Core parts use (008/010/013/014/015/018/019) for the statuses above (their texts in
+        // Names Core uses for the statuses above (their texts in
         // OperationEntityClient.OperationStatusRus go in the same order: Новая, Расчеты, Выкуп, Закрыта, ...).
         CLIENT_OPERATION_STATUS_AVANS = Payed,
         CLIENT_OPERATION_STATUS_CANCELED = Settled,
@@ -631,7 +631,7 @@ namespace SELRABEX.Common.DataStructures
         MON_PAYMENT = 14, // исполнение серийного форварда (расчёты)
         DEP_EXTRA = 15, // перемещение бумаг между счетами разделов
         DEP_INTRA = 16, // перемещение бумаг внутри раздела,
-        // Names the Core parts use (008/010/013/014/015/018/019); codes past the ones above are not known here.
+        // Names Core uses; codes past the ones above are not known here.
         CLIENT_OPERATION_TYPE_CYCLIC_HEDGE = 17,
     }
 
@@ -644,9 +644,9 @@ namespace SELRABEX.Common.DataStructures
     {
         NOPNL = 1,
         PNL = 2,
-        // Names the Core parts use (008/010/013/014/015/018/019); codes past the ones above are not known here.
+        // Names Core uses; codes past the ones above are not known here.
         Penalty = 3,
-        // Names the order ticket (016) uses.
+        // Names the order ticket (GUI) uses.
         False = NOPNL,
         True = PNL,
         Registration = 4,
@@ -661,7 +661,7 @@ namespace SELRABEX.Common.DataStructures
         Popup =     1,
         Error =     2,
         Warning =   4,
-        // Names the Core parts use (008/010/013/014/015/018/019); codes past the ones above are not known here.
+        // Names Core uses; codes past the ones above are not known here.
         DefaultRead = 8,
     }
 
@@ -673,7 +673,7 @@ namespace SELRABEX.Common.DataStructures
         New = 0,
         Read = 1,
         Deleted = 255,
-        // Names the Core parts use (008/010/013/014/015/018/019); codes past the ones above are not known here.
+        // Names Core uses; codes past the ones above are not known here.
         Showed = 2,
     }
 
@@ -698,7 +698,7 @@ namespace SELRABEX.Common.DataStructures
         MICEX = 1,
         FORTS = 2,
         SELT = 3,
-        // Names the Core parts use (008/010/013/014/015/018/019); codes past the ones above are not known here.
+        // Names Core uses; codes past the ones above are not known here.
         Bonds = 5,
         CASH = 6,
         RG_FORTS_MICEX_STOCK = 10,
@@ -729,9 +729,9 @@ namespace SELRABEX.Common.DataStructures
         TorlafenDemoCets = 23,
         TorlafenRdcSpbex = 24,
         RdcSpbex = 25,
-        // Names the Core parts use (008/010/013/014/015/018/019); codes past the ones above are not known here.
+        // Names Core uses; codes past the ones above are not known here.
         R_UNKNOWN = 26,
-        // Name the order ticket (016) uses for the razdel of a trading account.
+        // Name the order ticket (GUI) uses for the razdel of a trading account.
         TradingPlace = 27,
     }
 
@@ -754,7 +754,7 @@ namespace SELRABEX.Common.DataStructures
         Clear = 3,
         Save = 4,
         Load = 5,
-        // Names TA (027) and MTS (024) log with.
+        // Names TA and MTS log with.
         Info = 6,
         Information = Info,
         Warning = 7,
@@ -765,7 +765,7 @@ namespace SELRABEX.Common.DataStructures
     {
         User = 0,
         Program = 1,
-        // Names TA (027) and MTS (024) log with.
+        // Names TA and MTS log with.
         System = Program,
         TradingAlgorithms = 2,
         Robot = TradingAlgorithms,
@@ -935,7 +935,7 @@ namespace SELRABEX.Common.DataStructures
     {
         Backward = -1,
         Forward = 1,
-        // Names the Core parts use (008/010/013/014/015/018/019); codes past the ones above are not known here.
+        // Names Core uses; codes past the ones above are not known here.
         Future = Forward,
         Next = Forward,
         Past = Backward,
@@ -1110,14 +1110,14 @@ namespace SELRABEX.Common.DataStructures
         /// </summary>
         [System.ComponentModel.Description("Адресная")]
         NegAu = 0b10011,
-        // Names the Core parts use (008/010/013/014/015/018/019); codes past the ones above are not known here.
+        // Names Core uses; codes past the ones above are not known here.
         Auction = 20,
         Closing = 21,
         FirstHalf = 22,
         Halted = 23,
         Opened = 24,
         Trade = 25,
-        // Names MTS (024) uses.
+        // Names MTS uses.
         [System.ComponentModel.Description("Торги")]
         Trading = Trdng,
         [System.ComponentModel.Description("Завершена")]
@@ -1131,7 +1131,7 @@ namespace SELRABEX.Common.DataStructures
         RPS = 2, //Внебиржевая 
         IPO = 3, //Размещение 
         OTC = 4, //OTC,
-        // Names the Core parts use (008/010/013/014/015/018/019); codes past the ones above are not known here.
+        // Names Core uses; codes past the ones above are not known here.
         Normal = 5,
         Regular = 6,
         Trade = 7, 

@@ -30,7 +30,7 @@ namespace SELRABEX.Common.DataStructures
         StockRf = 101,
         StockUsa,
         #endregion
-        // Names the Core parts use (008/010/013/014/015/018/019): the groups above under their names, codes past them otherwise.
+        // Names Core uses: the groups above under their names, codes past them otherwise.
         DR = Receipts,
         Forward = 104,
         Index = Indexes,

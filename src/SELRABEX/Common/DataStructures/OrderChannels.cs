@@ -16,7 +16,7 @@ namespace SELRABEX.Common.DataStructures
         AI = 9,
         TM = 10,
         PHONE = 11,
-        // Names the Core parts use (008/010/013/014/015/018/019); codes past the ones above are not known here.
+        // Names Core uses; codes past the ones above are not known here.
         Empty = 12,
         SPECTRA = 13,
 

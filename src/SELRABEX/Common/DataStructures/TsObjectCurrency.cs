@@ -12,7 +12,7 @@ namespace SELRABEX.Common.DataStructures
         RUB = 174368,
         GBP = 378207,
         CHF = 422180,
-        // Names the Core parts use (008/010/013/014/015/018/019): the currencies above under their names, a code past them otherwise.
+        // Names Core uses: the currencies above under their names, a code past them otherwise.
         Dollar = USD,
         Euro = EUR,
         Ruble = RUB,

@@ -14,7 +14,7 @@ namespace SELRABEX.Common.Helpers
     {
         #region Attributes & Properties
 
-        public const int SystemIDNone = -1; // a series not (yet) drawn in a chart (016 AdSeries.SystemId)
+        public const int SystemIDNone = -1; // a series not (yet) drawn in a chart (GUI.AdSeries.SystemId)
         const Int32 RGBMAX = 255;
         public const Int32 HLSMAX = 240;
         const Int32 UNDEFINED = 160;

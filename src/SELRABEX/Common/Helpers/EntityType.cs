@@ -702,7 +702,7 @@ namespace SELRABEX.Common.Helpers
         BackOfficePapers = 64004,
 
         #endregion,
-        // Names the Core parts use (008/010/013/014/015/018/019): the tables above under their names, codes past them otherwise.
+        // Names Core uses: the tables above under their names, codes past them otherwise.
         finInstrument = FinInstrumentEntity,
         finMarketBoard = MarketBoardEntity,
         Обороты_по_клиентам_бумажный_учет = 64008,

@@ -37,15 +37,15 @@ namespace SELRABEX.Common.Helpers
         /// веб-фронт-энд авторизации (HTTP)
         /// </summary>
         Web = 10,
-        // Names the Core parts use (008/010/013/014/015/018/019); codes past the ones above are not known here.
+        // Names Core uses; codes past the ones above are not known here.
         ChatPlugin = AuthAndOperInitServer, // the chat goes over the trading server's connection (ConnectionManager sends there by default)
         Main = 33,
         Monitor = 34,
         Stocks = AuthAndOperInitServer, // the trade-limit request goes to the trading server, as the order ticket's (WPF)
         btsc_client = 36,
-        // Name MTS (024) uses for where a signal's chat message goes: the chat rides on the trading server, as ChatPlugin.
+        // Name MTS uses for where a signal's chat message goes: the chat rides on the trading server, as ChatPlugin.
         BackEndArbitrageServer = AuthAndOperInitServer,
-        // Name the order ticket (016) uses for the trading server its limit request goes to.
+        // Name the order ticket (GUI) uses for the trading server its limit request goes to.
         WPF = AuthAndOperInitServer,
     }
 }

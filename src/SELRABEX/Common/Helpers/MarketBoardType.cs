@@ -322,7 +322,7 @@ namespace SELRABEX.Common.Helpers
         /// </summary>
         KE_Neutral = None,
         NoBoard = None,
-        // Names the Core parts use (008/010/013/014/015/018/019); codes past the ones above are not known here.
+        // Names Core uses; codes past the ones above are not known here.
         Aira = 302,
         BRD = 303,
         BRI = 304,
@@ -353,12 +353,12 @@ namespace SELRABEX.Common.Helpers
         Swop = 329,
         Undefinded = 330,
         Unknown = 331,
-        // Name MTS (024) uses.
+        // Name MTS uses.
         Repo = 332,
-        // Names the order ticket (016) uses for "no board chosen".
+        // Names the order ticket (GUI) uses for "no board chosen".
         Undefined = None,
         Default = None,
-        // Index boards the index picker (016 IndexSymbolListControl) lists: stock, commodity and economic indexes.
+        // Index boards the index picker (GUI.IndexSymbolListControl) lists: stock, commodity and economic indexes.
         FobooStocksIndexes = 333,
         FobooCommoditiesIndexes = 334,
         FobooEconomicIndexes = 335,
