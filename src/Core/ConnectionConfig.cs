@@ -225,7 +225,7 @@ namespace Core
 			None = 0,
 			Explorer = 1,
 			Special,
-			// Names the preferences dialog (PreferencesForm) uses.
+			// Names the preferences dialog (GUI.PreferencesForm) uses.
 			NoProxy = None,
 			IEProxySettingsUsing = Explorer,
 			ProgramProxySettingsUsing = Special

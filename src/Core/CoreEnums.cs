@@ -75,7 +75,7 @@ namespace Core
         Production,
         Development,
         Preproduction,
-        // Names the core uses; codes past the ones above are not known here.
+        // Names Core uses; codes past the ones above are not known here.
         NORMAL = 4,
     }
 }

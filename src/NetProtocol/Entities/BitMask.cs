@@ -221,7 +221,7 @@ namespace NetProtocol.Entities
 			Expression mask;
 			if (Members.Count == 0 || name == null)
 			{
-				// name as index bitValue number
+				// name as index bit number
 				bitValue = 1 << bitNumber; // 1
 				bitConstant = Expression.Constant((1 << bitNumber));
 				mask = Expression.And(bitConstant, Masks[bitNumber/32]);

@@ -18,7 +18,7 @@ namespace Core.Enums.MetricaEnums
         ViewIndicator,
         [Description("Chart. Modify")]
         Modify,
-        // Name the chart window (Charting) uses for a drawing added (the same value may be read under either name).
+        // Name the chart window (GUI.Charting) uses for a drawing added (the same value may be read under either name).
         [Description("Chart. Add. Drawing")]
         Drawings = AddDrawing,
     }

@@ -24,7 +24,7 @@ namespace Core.Enums.MetricaEnums
         [Description("Summary. ShowOnInit")]
         SummaryShowOnInit,
         /// <summary>
-        /// A positions window with the ideas band opened (PositionsControl).
+        /// A positions window with the ideas band opened (GUI.PositionsControl).
         /// </summary>
         [Description("Position. Terminal. Create")]
         PositionTerminalCreate,

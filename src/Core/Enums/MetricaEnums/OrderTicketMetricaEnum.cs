@@ -65,7 +65,7 @@ namespace Core.Enums.MetricaEnums
         [Description("Order. Create. Idea")]
         InvestIdea,
         /// <summary>
-        /// Orders the chart moves after its own confirmation popup (OrderMoveConfirm); before
+        /// Orders the chart moves after its own confirmation popup (GUI.OrderMoveConfirm); before
         /// the aliases, so its code is a new one.
         /// </summary>
         [Description("Order. Edit. Graph. Move")]

@@ -568,7 +568,7 @@ namespace SELRABEX.Common.DataStructures
         [EnumDescription("Summ Bid/Summ Ask", OhlcStreams.osBidAskSum)] osBidAskSum = 11,
         [EnumDescription("Series", OhlcStreams.osSeries)] osSeries = 12,
         osSignal = 13,
-        // Names TA and the chart engines (ChartEngines) use.
+        // Names TA and ChartEngines use.
         OPEN = osOpen, Open = osOpen, ohlcOpen = osOpen,
         HIGH = osHigh, High = osHigh,
         LOW = osLow, Low = osLow,
