@@ -34,7 +34,7 @@ namespace MTS.Saving
 
         /// <summary>
         /// The count is written first as a zero placeholder and then patched at offset 0, since it
-        /// is only known after the loop. An empty input returns null, not a bare header.
+        /// is only known after the loop. An empty input returns the bare zero count.
         /// </summary>
         protected internal byte[] SerializeSignals(List<SignalPoint> signals)
         {
@@ -50,9 +50,9 @@ namespace MTS.Saving
                     existСount++;
                 }
 
+                res = ms.ToArray();
                 if (existСount > 0)
                 {
-                    res = ms.ToArray();
                     byte[] bCount = BitConverter.GetBytes(existСount);
 
                     bCount.CopyTo(res, 0);

@@ -256,11 +256,11 @@ namespace MTS.Saving
                     realCount++;
                 }
 
-                // For an empty list the result stays null. For three trades, the first four bytes
-                // are overwritten with the Int32 value 3.
+                // For an empty list the result is the zero count alone. For three trades, the first
+                // four bytes are overwritten with the Int32 value 3.
+                tradeBytes = memoryOpens.ToArray();
                 if (realCount > 0)
                 {
-                    tradeBytes = memoryOpens.ToArray();
                     byte[] countArray = BitConverter.GetBytes(realCount);
                     countArray.CopyTo(tradeBytes, 0);
                 }

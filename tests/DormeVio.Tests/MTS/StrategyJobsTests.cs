@@ -130,6 +130,25 @@ namespace DormeVio.Tests.MTS
             Assert.Equal(98, Assert.Single(worker.CurrentReportFullRebuilded.Trades.Values).ExitPrice, 6);
         }
 
+        // A robot kept in the file store is saved with no signal and no trade left open or closed:
+        // the files read back empty.
+        [Fact]
+        public void File_store_saves_a_robot_with_no_trades_and_reads_them_back_empty()
+        {
+            var worker = NewWorker(Source, 2);
+            var saver = new FileTradeSignalSaver(worker);
+            foreach (var name in new[] { "signals.db", "opens.db", "closes.db" })
+                files.Add(Path.Combine(SELRABEX.Common.Helpers.ApplicationPaths.Signals, worker.StrategyName, name));
+
+            saver.AddSignalPoints(new List<SignalPoint>());
+            saver.AddOpenTrades(new List<PseudoTrade>());
+            saver.AddCloseTrades(new List<PseudoTrade>());
+
+            Assert.Empty(saver.GetAllSignalPoints());
+            Assert.Empty(saver.GetAllOpenTrades(new SortedDictionary<int, SignalPoint>()));
+            Assert.Empty(saver.GetAllCloseTrades(new SortedDictionary<int, SignalPoint>()));
+        }
+
         // A tested strategy's report, saved to a file, loads back with its trade.
         [Fact]
         public void Saved_report_loads_back_with_its_trades()
