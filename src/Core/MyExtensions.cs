@@ -287,9 +287,10 @@ namespace Core
         }
 
         /// <summary>
-        /// Returns true whenever the dates match, and the caller then discards source. If the
-        /// candle ranges overlap, nothing is copied into target. Both entries must have at least
-        /// one candle, because First and Last throw on an empty sequence.
+        /// Returns true when the dates match and source's candles went into target, and the caller
+        /// then discards source. If the candle ranges overlap, nothing is copied and false is
+        /// returned. Both entries must have at least one candle, because First and Last throw on an
+        /// empty sequence.
         /// </summary>
         public static bool Merge(this ChartArchiveEntity target, ChartArchiveEntity source)
         {
@@ -304,11 +305,12 @@ namespace Core
             if (sourceStart > targetEnd) target.AppendCandles(source);
             // If source lies wholly before target, source's candles go in front and the combined
             // list is placed back on target.
-            if (sourceEnd < targetStart)
+            else if (sourceEnd < targetStart)
             {
                 source.AppendCandles(target);
                 target.Candles = source.Candles;
             }
+            else return false;
 
             return true;
         }

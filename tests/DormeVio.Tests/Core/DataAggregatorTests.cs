@@ -1,7 +1,9 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using Core.DataAggregation;
 using SELRABEX.Common.DataStructures;
+using SELRABEX.Common.Helpers;
 using Xunit;
 
 namespace DormeVio.Tests.Core
@@ -82,6 +84,21 @@ namespace DormeVio.Tests.Core
 
 			var read = aggregator.GetAllInInterval(null, IdFi + 2, 1, DataPointsEnum.OHLCV, day, day.AddDays(1));
 			Assert.Equal(new[] { 100d, 101d }, read.Values.Cast<OhlcvDataPointEntity>().Select(b => b.Close));
+		}
+
+		// Two archive entries of one day whose candles interleave are both kept with all their
+		// candles when the day's entries are merged.
+		[Fact]
+		public void ArchiveEntriesOfOneDayThatOverlapKeepAllTheirCandles()
+		{
+			var day = new DateTime(2024, 3, 6);
+			Func<int, IADSerializable> bar = minute => new OhlcvDataPointEntity(day.AddHours(10).AddMinutes(minute), 100 + minute, 1, 0, 0, 0);
+			var first = new ChartArchiveEntity { IdFi = IdFi, Date = day, Candles = new List<IADSerializable> { bar(0), bar(2) } };
+			var second = new ChartArchiveEntity { IdFi = IdFi, Date = day, Candles = new List<IADSerializable> { bar(1), bar(3) } };
+
+			var merged = global::Core.MyExtensions.MergeInDays(new List<ChartArchiveEntity> { first, second });
+
+			Assert.Equal(4, merged.Sum(e => e.Candles.Count));
 		}
 	}
 }
