@@ -49,6 +49,23 @@ namespace DormeVio.Tests.GUI
             Assert.Empty(Rows(queue).Rows);
         }
 
+        // Two levels a price step apart whose prices round to one single-precision value
+        // (200000.01 and 200000.02) are both in the queue.
+        [Fact]
+        public void Queue_shows_two_levels_a_step_apart_at_a_high_price()
+        {
+            var book = new OrderBookEntity(2) { IdFI = 90504, Flags = InitFlagType.IsInit };
+            book.Add(new OrderBookLevelEntity { LineId = -1, Price = 200000.01, BuyQty = 5, Revision = 1 });
+            book.Add(new OrderBookLevelEntity { LineId = -1, Price = 200000.02, SellQty = 7, Revision = 1 });
+            QueueManager.Instance.Update(book);
+
+            var form = new BaseForm();
+            var queue = new global::GUI.QueueControl(form, null);
+            form.Filter = new Filter(90504);
+
+            Assert.Equal(new[] { 200000.02, 200000.01 }, Rows(queue).Rows.Cast<DataRow>().Select(r => (double)r["Price"]));
+        }
+
         // After a reset, a level updated before the new snapshot and missing from it stays out of
         // the queue.
         [Fact]

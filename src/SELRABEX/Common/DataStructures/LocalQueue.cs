@@ -12,10 +12,9 @@ namespace SELRABEX.Common.DataStructures
     public class LocalQueue : RevisionEntityBase
     {
         /// <summary>
-        /// Keys are float prices, so two double prices that round to the same float share one
-        /// level.
+        /// Keys are the levels' prices.
         /// </summary>
-        public readonly SortedList<float, LocalOrderBookLevel> QueueLines = new SortedList<float, LocalOrderBookLevel>();
+        public readonly SortedList<double, LocalOrderBookLevel> QueueLines = new SortedList<double, LocalOrderBookLevel>();
 
         public long SumBuy;
         public long SumSell;

@@ -69,9 +69,7 @@ namespace SELRABEX.Common.DataStructures
 						// TimeDif3 is client time minus packet time in ms.
 						item.TimeDif3 = (int)(clienttime - packtime).TotalMilliseconds;
 					}
-					// Price is narrowed to float as the key, so two prices that round to the same
-					// float collide.
-					receivedOrderBook.QueueLines.Add((float)entity.Price, item);
+					receivedOrderBook.QueueLines.Add(entity.Price, item);
 					receivedOrderBook.SumBuy += item.BuyQty;
 					receivedOrderBook.SumSell += item.SellQty;
 

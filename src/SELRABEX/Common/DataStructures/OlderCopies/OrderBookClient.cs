@@ -373,9 +373,7 @@ namespace SELRABEX.Common.DataStructures
                         if (clientTime.Ticks != 0 && packetTime.Ticks != 0)
                             level.TimeDif3 = (int)(clientTime - packetTime).TotalMilliseconds;
                     }
-                    // Keys are narrowed to float. Two prices that round to the same float make Add
-                    // throw.
-                    orderBook.QueueLines.Add((float) levelEntity.Price, level);
+                    orderBook.QueueLines.Add(levelEntity.Price, level);
 
                     orderBook.SumBuy += level.BuyQty;
                     orderBook.SumSell += level.SellQty;
