@@ -1076,7 +1076,7 @@ namespace Core.Managers
                 case TsObjectCurrency.Euro:
                     return 149270;
                 case TsObjectCurrency.GBP:
-                    return 169639;
+                    return 169939;
                 case TsObjectCurrency.Yen:
                     return 216627;
                 default:

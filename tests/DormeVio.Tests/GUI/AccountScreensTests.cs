@@ -2,6 +2,7 @@ using System;
 using System.Data;
 using System.Drawing;
 using System.Linq;
+using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
 using Core;
@@ -125,6 +126,22 @@ namespace DormeVio.Tests.GUI
                 lock (PositionManager.Instance.Balances.Locker)
                     PositionManager.Instance.Balances.Remove(balance);
             }
+        }
+
+        // The pound's rate for valuing positions is read from the instrument the positions
+        // subscribe to, as the dollar's and the euro's are.
+        [Theory]
+        [InlineData(TsObjectCurrency.Dollar)]
+        [InlineData(TsObjectCurrency.Euro)]
+        [InlineData(TsObjectCurrency.GBP)]
+        public void Currency_rate_is_read_from_a_subscribed_instrument(TsObjectCurrency currency)
+        {
+            var manager = PositionManager.Instance;
+            var idFi = (int)typeof(PositionManager).GetMethod("GetCurrencyIdFi", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(manager, new object[] { (int)currency });
+            var subscriptions = (System.Collections.IDictionary)typeof(SubscriptionManager).GetField("_subscriptions", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(SubscriptionManager.Instance);
+
+            lock (subscriptions)
+                Assert.True(subscriptions.Contains(new SubscriptionKey(SELRABEX.Common.Helpers.EntityType.FinInfoEntity, idFi)));
         }
     }
 }
