@@ -128,6 +128,19 @@ namespace DormeVio.Tests.GUI
             }
         }
 
+        // A balance of two short positions weighs their cost prices by their own quantities: 10 at
+        // 100 and 30 at 110 give 107.5.
+        [Fact]
+        public void Balance_of_two_short_positions_weighs_their_cost_prices_by_their_quantities()
+        {
+            var balance = new ClientTradePosition { ShortPosition = 10, UchPriceShort = 100 }.CreateBalance();
+
+            balance.Merge(new ClientTradePosition { ShortPosition = 30, UchPriceShort = 110 });
+
+            Assert.Equal(107.5, balance.UchPriceShort, 6);
+            Assert.Equal(40, balance.ShortPosition);
+        }
+
         // The pound's rate for valuing positions is read from the instrument the positions
         // subscribe to, as the dollar's and the euro's are.
         [Theory]

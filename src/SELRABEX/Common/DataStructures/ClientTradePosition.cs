@@ -999,7 +999,6 @@ namespace SELRABEX.Common.DataStructures
 			this.NalPos += pos.NalPos;
 			this.NPLtoMarketCurPrice += pos.NPLtoMarketCurPrice;
 			this.NplForBalance += pos.NplForBalance;
-			this.ShortPosition += pos.ShortPosition;
 			this.UchPos += pos.UchPos;
 			this.DailyPLtoMarketCurPrice += pos.DailyPLtoMarketCurPrice;
 			this.DailyPLForBalance += pos.DailyPLForBalance;
@@ -1032,6 +1031,7 @@ namespace SELRABEX.Common.DataStructures
 					this.UchPriceShort = ClientTradePosition.UchPriceMerge(this.UchPriceShort, this.ShortPosition, pos.UchPriceShort, pos.ShortPosition);
 				}
 			}
+			this.ShortPosition += pos.ShortPosition;
 			this.PSTNKD += pos.PSTNKD;
 			// Incoming NKD is converted by pos's own rate, while this position's NKD is left as
 			// stored. Example: this.NKD 10, pos.NKD 2, pos.CurRate 90 gives 190.
