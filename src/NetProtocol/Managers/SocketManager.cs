@@ -19,6 +19,8 @@ namespace NetProtocol.Managers
     public sealed class SocketManager : ISocketManager
     {
         private const int HeaderSize = 4;
+        // The size takes the header's three low bytes, as Packer and BufferPacketExtractor read it.
+        private const int MaxPacketSize = 0xFFFFFF;
         private static readonly double TicksInMs = 1000d / Stopwatch.Frequency;
         private readonly SocketManager.CallInfo _info;
         private readonly ILogger _logger = Logger.Instace;
@@ -413,7 +415,7 @@ namespace NetProtocol.Managers
                 return;
             }
             var size = BitConverter.ToInt32(args.Buffer, 0) & int.MaxValue;
-            if (size < HeaderSize)
+            if (size < HeaderSize || size > MaxPacketSize)
             {
                 ProcessError(args, string.Format("Receive header wrong size of packet '{0}'", size));
                 return;

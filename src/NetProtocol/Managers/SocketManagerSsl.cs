@@ -30,6 +30,8 @@ namespace NetProtocol.Managers
         #region Fields
 
         private const int HeaderSize = 4;
+        // The size takes the header's three low bytes, as Packer and BufferPacketExtractor read it.
+        private const int MaxPacketSize = 0xFFFFFF;
 
         private int _totalErrorCount;
         private int _totalSyncCountTask;
@@ -563,7 +565,7 @@ namespace NetProtocol.Managers
             }
             var size = BitConverter.ToInt32(args.Buffer, 0) & int.MaxValue;
 
-            if (size < HeaderSize)
+            if (size < HeaderSize || size > MaxPacketSize)
             {
                 ProcessError(args, "Receive header wrong size of packet");
                 return;

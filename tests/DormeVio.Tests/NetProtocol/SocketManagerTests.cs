@@ -98,5 +98,26 @@ namespace DormeVio.Tests.NetProtocol
 				Assert.Equal(request, received);
 			}
 		}
+
+		[Fact]
+		public void PacketLongerThanTheThreeSizeBytesHoldIsRefused()
+		{
+			var port = FreePort();
+			var server = new SocketManager();
+			var errors = new BlockingCollection<SocketError>();
+			server.OnReceivePacket += (handle, packet, info, send) => { };
+			server.OnError += (handle, error, info) => errors.Add(error);
+			server.StartServer("127.0.0.1", port);
+
+			using (var client = new TcpClient { NoDelay = true })
+			{
+				client.Connect(IPAddress.Loopback, port);
+				// Packer and the client's extractor read the size from the header's three low bytes.
+				client.GetStream().Write(BitConverter.GetBytes(0x1000000 + 16), 0, 4);
+
+				SocketError error;
+				Assert.True(errors.TryTake(out error, 5000));
+			}
+		}
 	}
 }
