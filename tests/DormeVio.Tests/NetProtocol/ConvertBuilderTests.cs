@@ -96,6 +96,31 @@ namespace DormeVio.Tests.NetProtocol
 			Assert.Equal(tick.Size, read.Size);
 		}
 
+		public class Row
+		{
+			public long A, B, C, D, E, F, G, H, I, J;
+			public float Bid;
+			public int Size;
+		}
+
+		[Fact]
+		public void IlWriterWritesTheFieldsAndMovesStartPastThem()
+		{
+			var write = global::NetProtocol.Il.Managers.Compiler.GetWriter<Row>();
+			var bytes = new byte[90];
+			var start = 1;
+
+			Assert.True(write(new Row { A = 1L << 40, J = -5, Bid = 101.25f, Size = 300 }, bytes, ref start));
+			Assert.Equal(89, start);
+			Assert.Equal(1L << 40, BitConverter.ToInt64(bytes, 1));
+			Assert.Equal(-5, BitConverter.ToInt64(bytes, 73));
+			Assert.Equal(101.25f, BitConverter.ToSingle(bytes, 81));
+			Assert.Equal(300, BitConverter.ToInt32(bytes, 85));
+			start = 3;
+			Assert.False(write(new Row(), bytes, ref start));
+			Assert.Equal(3, start);
+		}
+
 		[Fact]
 		public void CopyMakesEqualAndEqualsSeesAChange()
 		{

@@ -38,7 +38,7 @@ namespace NetProtocol.Il.Extensions
 			var next = il.DefineLabel();
 			il.Emit(OpCodes.Ble_S, next);
 			il.Emit(OpCodes.Ldc_I4_0);
-			il.Emit(OpCodes.Br_S, exit);
+			il.Emit(OpCodes.Br, exit);
 			il.MarkLabel(next);
 		}
 		public static void Write(this ILGenerator il, byte value)

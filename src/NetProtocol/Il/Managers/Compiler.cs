@@ -44,7 +44,7 @@ namespace NetProtocol.Il.Managers
 		public static Write<T> GetWriter<T>()
 		{
 			var sb = new StringBuilder();
-			GetMap(typeof(T));
+			var map = GetMap(typeof(T));
 			var method = GetDynamicMethod(typeof(Write<T>));
 			var il = method.GetILGenerator();
 			// With InitLocals off, locals start unzeroed, so each local must be stored before it
@@ -71,13 +71,31 @@ namespace NetProtocol.Il.Managers
 			il.Emit(OpCodes.Sub);
 			il.GetAdressAsByte();
 			il.WriteStoreLast();
+			// Pointer moves to the last byte the fields take, so the room is checked before any of
+			// them is written.
+			sb.AppendLine(shift, "Pointer = Pointer + Size - 1;");
 			il.WriteLoadPointer();
-			il.Increment();
+			for (var i = 0; i < map.Items.Count; i++)
+				il.Shift(map.Items[i].Type);
+			il.Decrement();
 			il.WriteStorePointer();
 			// Returns false through exit when Pointer has moved past the last byte of the array.
 			il.WriteCheckPointer(sb, shift, exit);
+			// Each field is written at the address the one before left on the stack, from
+			// &Bytes[Start] on; Start then moves past them.
+			sb.AppendLine(shift, "Write the fields at &Bytes[Start]; Start = Start + Size;");
+			il.WriteLoadBytes();
 			il.WriteLoadStart();
-			il.Emit(OpCodes.Ldc_I4_7);
+			il.Emit(OpCodes.Ldind_I4);
+			il.GetAdressAsByte();
+			for (var i = 0; i < map.Items.Count; i++)
+				il.Write(map.Items[i].Member, map.Items[i].Type);
+			il.Emit(OpCodes.Pop);
+			il.WriteLoadStart();
+			il.Duplicate();
+			il.Emit(OpCodes.Ldind_I4);
+			for (var i = 0; i < map.Items.Count; i++)
+				il.Shift(map.Items[i].Type);
 			il.Emit(OpCodes.Stind_I4);
 			sb.AppendLine(shift, "return true;");
 			il.Emit(OpCodes.Ldc_I4_1);

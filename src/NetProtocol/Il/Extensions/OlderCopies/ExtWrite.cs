@@ -70,7 +70,7 @@ namespace NetProtocol.Il.Extensions
 			var exitFalse = il.DefineLabel();
 			il.Emit(OpCodes.Ble_S, exitFalse);
 			il.Emit(OpCodes.Ldc_I4_0);
-			il.Emit(OpCodes.Br_S, exit);
+			il.Emit(OpCodes.Br, exit);
 			il.MarkLabel(exitFalse);
 		}
 

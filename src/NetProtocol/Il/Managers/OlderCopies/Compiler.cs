@@ -88,14 +88,32 @@ namespace NetProtocol.Il.Managers
 			il.Emit(OpCodes.Sub);
 			il.GetAdressAsByte();
 			il.WriteStoreLast();
+			// Pointer moves to the last byte the fields take, so the room is checked before any of
+			// them is written.
+			code.AppendLine(stackDepth, "Pointer = Pointer + Size - 1;");
 			il.WriteLoadPointer();
-			il.Increment();
+			for (var i = 0; i < map.Items.Count; i++)
+				il.Shift(map.Items[i].Type);
+			il.Decrement();
 			il.WriteStorePointer();
 			// The generated method returns false here when Pointer has passed Last; the false
 			// value is left on the stack and jumps straight to the shared return.
 			il.WriteCheckPointer(code, stackDepth, end);
+			// Each field is written at the address the one before left on the stack, from
+			// &Bytes[Start] on; Start then moves past them.
+			code.AppendLine(stackDepth, "Write the fields at &Bytes[Start]; Start = Start + Size;");
+			il.WriteLoadBytes();
 			il.WriteLoadStart();
-			il.Emit(OpCodes.Ldc_I4_7);
+			il.Emit(OpCodes.Ldind_I4);
+			il.GetAdressAsByte();
+			for (var i = 0; i < map.Items.Count; i++)
+				il.Write(map.Items[i].Member, map.Items[i].Type);
+			il.Emit(OpCodes.Pop);
+			il.WriteLoadStart();
+			il.Duplicate();
+			il.Emit(OpCodes.Ldind_I4);
+			for (var i = 0; i < map.Items.Count; i++)
+				il.Shift(map.Items[i].Type);
 			il.Emit(OpCodes.Stind_I4);
 			code.AppendLine(stackDepth, "return true;");
 			// The success path pushes true; both paths meet at end with one int on the stack.
