@@ -85,6 +85,23 @@ namespace DormeVio.Tests.GUI
             Assert.Equal(101.5, (double)rows[0]["Last"]);
         }
 
+        // A full quote (Full flags) replaces the prices the table held for its instrument.
+        [Fact]
+        public void Quotes_take_the_prices_of_a_full_quote()
+        {
+            QuotesManager.Instance.UpdateWithMask(new FinInfoEntity { IdFiWithMask = 90603, LastWithMask = 100, BidWithMask = 99 });
+            var onQuote = (Action<FinInfoEntity, DateTime>)typeof(ConnectionManager).GetField("OnQuote", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(ConnectionManager.Instance);
+            onQuote(new FinInfoEntity { IdFiWithMask = 90603, LastWithMask = 102, FlagsWithMask = InitFlagType.Full }, DateTime.Now);
+
+            var form = new BaseForm();
+            var quotes = new global::GUI.QuotesControl(form);
+            form.Filter = new Filter("90603");
+
+            var row = Rows(quotes).Rows.Cast<DataRow>().Single();
+            Assert.Equal(102, (double)row["Last"]);
+            Assert.Equal(99, (double)row["Bid"]);
+        }
+
         // With the row highlight on (the quotes' Настройки), the row whose price just changed is
         // drawn in the highlight.
         [Fact]

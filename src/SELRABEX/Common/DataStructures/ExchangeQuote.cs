@@ -51,13 +51,13 @@ namespace SELRABEX.Common.DataStructures
                     }
                 }
 
-                // A Full update replaces the snapshot. It first copies this into the incoming
-                // entity through its mask, then copies the merged entity back into this.
+                // A Full update replaces the snapshot. It first copies the incoming entity into
+                // this through its mask, then copies the merged quote back into the entity.
                 if (finInfoEntity.Flags == InitFlagType.Full)
                 {
                     // Заполняем объекты при первичной инициализации
-                    finInfoEntity.CopyWithMask(this);
                     CopyWithMask(finInfoEntity);
+                    finInfoEntity.CopyWithMask(this);
                     Flags =  InitFlagType.Full;
                 }
                 else if (finInfoEntity.Flags == InitFlagType.Customized)

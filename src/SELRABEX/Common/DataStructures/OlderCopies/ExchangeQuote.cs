@@ -47,10 +47,10 @@ namespace SELRABEX.Common.DataStructures
                 }
                 if (finInfoEntity.Flags == InitFlagType.DELETE)
                 { // для удаления обмен софтом/сервер всегда шлет полную инфу
-                    // Both directions: the incoming packet takes this quote's masked fields, then
-                    // the quote takes the packet's, leaving both alike before marking it deleted.
-                    finInfoEntity.CopyWithMask(this);
+                    // Both directions: the quote takes the packet's masked fields, then the packet
+                    // takes the quote's, leaving both alike before marking it deleted.
                     CopyWithMask(finInfoEntity);
+                    finInfoEntity.CopyWithMask(this);
                     Flags = InitFlagType.DELETE;
                 }
                 else if (finInfoEntity.Flags == InitFlagType.UPDATE)
