@@ -88,7 +88,7 @@ namespace SELRABEX.Common.DataStructures
 		/// <summary>
 		/// No property takes Order 13, so DebugLog follows IdTradeServer directly.
 		/// </summary>
-		[BinarySerialize( Order = 14, Length = 2048, LengthType = LengthPrefixType.Signed8bits )]
+		[BinarySerialize( Order = 14, Length = 2048, LengthType = LengthPrefixType.Signed16bits )]
 		public string DebugLog { get; set; }
 
 	    /// <summary>
