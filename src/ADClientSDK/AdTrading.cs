@@ -166,7 +166,8 @@ namespace ADClientSDK
 
 		/// <summary>
 		/// Sends the order itself and blocks the calling thread until the reply for its send number
-		/// arrives. There is no timeout, so a lost reply hangs the caller forever.
+		/// arrives, for at most 5 s (as a dictionary request waits); a reply lost with the link then
+		/// gives the lost-link result below.
 		/// </summary>
 		public string CreateLimitOrderFast(string account, int idFi, OrderType idOrderType, OrderDirection direction, int quantity, double price1, double price2, LifeTime lifeTime, string comment, out string errorMessage)
 		{
@@ -197,7 +198,7 @@ namespace ADClientSDK
 
 			SharedConnection.Instance.ChannelToTerminal.Send(order);
 
-			ewh.WaitOne();
+			ewh.WaitOne(5000);
 			// The entries for orderNum are removed and the handle released once the reply is read.
 			var result = _orderSendResult[orderNum];
 			_orderSendWaiters.Remove(orderNum);
@@ -304,7 +305,7 @@ namespace ADClientSDK
 
 			SharedConnection.Instance.ChannelToTerminal.Send(order);
 
-			ewh.WaitOne();
+			ewh.WaitOne(5000);
 			var result = _orderSendResult[orderNum];
 			_orderSendWaiters.Remove(orderNum);
 			_orderSendResult.Remove(orderNum);

@@ -1,8 +1,11 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.IO.MemoryMappedFiles;
 using System.Net;
 using System.Net.Sockets;
+using System.Threading;
+using System.Threading.Tasks;
 using Core;
 using SELRABEX.Common.DataStructures;
 using SELRABEX.Common.Helpers;
@@ -71,6 +74,35 @@ namespace DormeVio.Tests.Core
 				listener.Stop();
 				AppConfig.Connection.UseSSL = useSsl;
 			}
+		}
+
+		// An SDK program in fast trade mode whose link to the terminal is there but gives no answer
+		// (the terminal gone): the order and the trade-limit request come back as link errors.
+		[Fact]
+		public void FastOrderAndTradeLimitsWithNoAnswerFromTheTerminalReturnLinkErrors()
+		{
+			var trading = new ADClientSDK.AdTrading();
+			var shared = typeof(ADClientSDK.AdTrading).Assembly.GetType("ADClientSDK.SharedConnection");
+			var connection = shared.GetField("Instance").GetValue(null);
+			shared.GetField("ChannelToTerminal", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(connection,
+				new CircularBufferMapFile(MemoryMappedFile.CreateNew("sdk" + Guid.NewGuid().ToString("N"), 65536), 65536, new EventWaitHandle(false, EventResetMode.AutoReset),
+					MemoryMappedFile.CreateNew("sdk" + Guid.NewGuid().ToString("N"), 65536), 65536, new EventWaitHandle(false, EventResetMode.AutoReset)));
+			trading.SetUnsecureFastTradeEnabled(true);
+			string orderError = null, limitError = null;
+			string id = "none";
+			int limit = 0;
+
+			var calls = Task.Run(() =>
+			{
+				id = trading.CreateLimitOrder("A1", 1, OrderDirection.Buy, 1, 100, out orderError);
+				limit = trading.RequestTradeLimits("A1", 1, OrderDirection.Buy, 100, out limitError);
+			});
+
+			Assert.True(calls.Wait(30000), "the calls still wait for the terminal");
+			Assert.Null(id);
+			Assert.Equal("Ошибка связи с терминалом. Результат выставления заявки неизвестен!!!", orderError);
+			Assert.Equal(-1, limit);
+			Assert.Equal("Ошибка связи с терминалом.", limitError);
 		}
 	}
 }
