@@ -292,7 +292,7 @@ namespace ADClientSDK
 			var orderNum = SharedConnection.Instance.ClientSendNum;
 			var order = new OrderEntity
 							{
-								IdCommandTypeWithMask = CommandType.TradeLimit,
+								IdCommandTypeWithMask = CommandType.CheckMargin,
 								IdObjectWithMask = idFi,
 								ClientNumEDocumentWithMask = account,
 								ClientOrderNumWithMask = orderNum,
