@@ -829,7 +829,8 @@ namespace TA.Script
 		public void Deserialize(BinaryReaderNullable reader)
 		{
 			// Reads the fields in the same order Serialize writes them. For String and Boolean the
-			// text is read but dropped, so parValue keeps its earlier value.
+			// text is the string or the flag; a flag text that does not parse (a number, as written
+			// before) leaves boolValue as it was.
 			parName = reader.ReadString();
 			parType = (enumAllowedTypes)reader.ReadInt32();
 			string val = reader.ReadString();
@@ -843,6 +844,13 @@ namespace TA.Script
 							NumberStyles.Any,
 							CultureInfo.InvariantCulture);
 						break;
+					case enumAllowedTypes.String:
+						stringValue = val;
+						break;
+					case enumAllowedTypes.Boolean:
+						if (Boolean.TryParse(val, out bool outBool))
+							boolValue = outBool;
+						break;
 				}
 			
 		}
@@ -851,8 +859,10 @@ namespace TA.Script
 			writer.Write(parName);
 			writer.Write((int)parType);
 			// parValue is written in current-culture text. Deserialize turns commas into dots for
-			// Double, but it would fail on Integer data written with grouping.
-			writer.Write(parValue.ToString());
+			// Double, but it would fail on Integer data written with grouping. A String parameter
+			// writes its text instead (empty when it has none), a Boolean one its flag.
+			writer.Write(parType == enumAllowedTypes.String ? stringValue ?? string.Empty
+				: parType == enumAllowedTypes.Boolean ? boolValue.ToString() : parValue.ToString());
 		}
 
 		[XmlIgnore]

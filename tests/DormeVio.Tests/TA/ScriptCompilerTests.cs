@@ -123,5 +123,23 @@ namespace DormeVio.Tests.TA
 			Assert.Null(assembly);
 			Assert.NotEmpty(errors);
 		}
+
+		[Fact]
+		public void TextAndFlagParametersReadBackTheirValuesAfterSerialize()
+		{
+			var stream = new MemoryStream();
+			new AdsFuncParameter("Ticker", "SBER", "").Serialize(new BinaryWriterNullable(stream));
+			new AdsFuncParameter("Short", true, "").Serialize(new BinaryWriterNullable(stream));
+			stream.Position = 0;
+			var reader = new BinaryReaderNullable(stream);
+			var text = new AdsFuncParameter();
+			var flag = new AdsFuncParameter();
+			text.Deserialize(reader);
+			flag.Deserialize(reader);
+
+			Assert.Equal("SBER", text.RealValue);
+			Assert.Equal(enumAllowedTypes.Boolean, flag.parType);
+			Assert.True(flag.boolValue);
+		}
 	}
 }
