@@ -183,9 +183,13 @@ namespace GUI
             return true;
         }
 
+        /// <summary>
+        /// Built from the Initialize method alone, an initializer holds no script hash, so it
+        /// confirms none.
+        /// </summary>
         public bool CheckScriptHash(string hash)
         {
-            return true;
+            return false;
         }
 
 

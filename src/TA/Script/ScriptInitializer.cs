@@ -177,9 +177,13 @@ namespace TA.Script
             return true;
         }
 
+        /// <summary>
+        /// Built from the Initialize method alone, an initializer holds no script hash, so it
+        /// confirms none.
+        /// </summary>
         public bool CheckScriptHash(string hash)
         {
-            return true;
+            return false;
         }
 
 

@@ -102,6 +102,20 @@ namespace DormeVio.Tests.TA
 		}
 
 		[Fact]
+		public void OnlyTheBuiltScriptConfirmsItsSourceHash()
+		{
+			var errors = new List<CompilerError>();
+			IScriptedCode code;
+			Build(Doubled, out code, errors);
+			var initializer = ScriptCompiler.BuildInitializer(ScriptedCodeType.Indicator, Doubled, errors);
+			var hash = ScriptCompiler.GetHashString(Doubled);
+
+			Assert.True(code.CheckScriptHash(hash));
+			// The initializer is built from Initialize alone and holds no hash to confirm.
+			Assert.False(initializer.CheckScriptHash(hash));
+		}
+
+		[Fact]
 		public void ScriptWithoutInputIsRefusedWithItsReason()
 		{
 			var errors = new List<CompilerError>();
