@@ -102,6 +102,20 @@ namespace DormeVio.Tests.TA
 		}
 
 		[Fact]
+		public void OnlyTheBuiltScriptConfirmsItsSourceHash()
+		{
+			var errors = new List<CompilerError>();
+			IScriptedCode code;
+			Build(Doubled, out code, errors);
+			var initializer = ScriptCompiler.BuildInitializer(ScriptedCodeType.Indicator, Doubled, errors);
+			var hash = ScriptCompiler.GetHashString(Doubled);
+
+			Assert.True(code.CheckScriptHash(hash));
+			// The initializer is built from Initialize alone and holds no hash to confirm.
+			Assert.False(initializer.CheckScriptHash(hash));
+		}
+
+		[Fact]
 		public void ScriptWithoutInputIsRefusedWithItsReason()
 		{
 			var errors = new List<CompilerError>();
@@ -122,6 +136,24 @@ namespace DormeVio.Tests.TA
 
 			Assert.Null(assembly);
 			Assert.NotEmpty(errors);
+		}
+
+		[Fact]
+		public void TextAndFlagParametersReadBackTheirValuesAfterSerialize()
+		{
+			var stream = new MemoryStream();
+			new AdsFuncParameter("Ticker", "SBER", "").Serialize(new BinaryWriterNullable(stream));
+			new AdsFuncParameter("Short", true, "").Serialize(new BinaryWriterNullable(stream));
+			stream.Position = 0;
+			var reader = new BinaryReaderNullable(stream);
+			var text = new AdsFuncParameter();
+			var flag = new AdsFuncParameter();
+			text.Deserialize(reader);
+			flag.Deserialize(reader);
+
+			Assert.Equal("SBER", text.RealValue);
+			Assert.Equal(enumAllowedTypes.Boolean, flag.parType);
+			Assert.True(flag.boolValue);
 		}
 	}
 }
