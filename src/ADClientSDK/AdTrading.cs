@@ -292,7 +292,7 @@ namespace ADClientSDK
 			var orderNum = SharedConnection.Instance.ClientSendNum;
 			var order = new OrderEntity
 							{
-								IdCommandTypeWithMask = CommandType.CheckMargin,
+								IdCommandTypeWithMask = CommandType.TradeLimit,
 								IdObjectWithMask = idFi,
 								ClientNumEDocumentWithMask = account,
 								ClientOrderNumWithMask = orderNum,

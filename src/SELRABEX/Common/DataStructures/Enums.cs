@@ -45,6 +45,7 @@ namespace SELRABEX.Common.DataStructures
         NewMargincall,
         KillMargincall,
         // Names Core uses; the commands above under the names they use; codes past them are not known here.
+        // TradeLimit, the SDK's trade-limit request, is the CheckMargin the terminal answers with the limit.
         AddEDocument = NEW,
         BackOfficeEnterOrder = 16,
         BackOfficeWithdrawOrder = 17,
@@ -59,7 +60,7 @@ namespace SELRABEX.Common.DataStructures
         KillEDocument = KILL,
         Place = NEW,
         ReEnterOrder = 28,
-        TradeLimit = 29,
+        TradeLimit = CheckMargin,
         WithdrawOrder = KILL,
         WithdrawOrderCrossTrade = 31,
     }
