@@ -30,6 +30,13 @@ namespace Core
 
         public bool AuthorizeConnection(string login, string password, out string message, out string key)
         {
+            if (!ConnectionManager.Instance.IsSignedInWith(login, password))
+            {
+                key = null;
+                message = "Неверный логин или пароль";
+                return false;
+            }
+
             key = Guid.NewGuid().ToString();
             message = "Success";
             return true;

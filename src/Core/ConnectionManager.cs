@@ -172,6 +172,18 @@ namespace Core
             return connection != null && connection.Status == ConnectionStatus.Authorized ? connection : null;
         }
 
+        /// <summary>
+        /// Whether the web front end accepted the sign-in made with this login and password.
+        /// </summary>
+        internal bool IsSignedInWith(string login, string password)
+        {
+            AuthenticationRequestEntity request;
+            lock (_authLocker)
+                request = _authRequest as AuthenticationRequestEntity;
+            return request != null && UserCredentials != null && UserCredentials.MessageId == Messages.Ok
+                && request.Login == login && request.Password == password;
+        }
+
         public void RequestAccountsAndPositions()
         {
             FrontEndConnection.RequestAccountsAndPositions();

@@ -104,6 +104,18 @@ namespace DormeVio.Tests.Core
 			}
 		}
 
+		// A program on this machine (the client SDK over the terminal's pipe) is let in with the
+		// signed-in user's login and password only.
+		[Fact]
+		public void SdkAuthorizationTakesOnlyTheSignedInUsersPassword()
+		{
+			SignIn(Password);
+			Assert.True(WaitFor(ZonesAuthorized), "not authorized");
+			string message, key;
+			Assert.False(new ClientConnection().AuthorizeConnection(Login, "wrong", out message, out key));
+			Assert.True(new ClientConnection().AuthorizeConnection(Login, Password, out message, out key));
+		}
+
 		// Disconnect returns once the teardown has run (the settings' clearing of the dictionaries
 		// follows it at once).
 		[Fact]
