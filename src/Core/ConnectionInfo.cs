@@ -61,11 +61,6 @@ namespace Core
 
                 foreach (var path in paths)
                 {
-                    // Each file that loads replaces the whole server list rather than merging,
-                    // while the other properties keep earlier values unless the later file sets
-                    // them.
-                    ConnectionIPs.Clear();
-
                     var xmlConfig = new XmlConfig();
                     try
                     {
@@ -78,6 +73,11 @@ namespace Core
                         // the active circuit stay as they were.
                         continue;
                     }
+
+                    // Each file that loads replaces the whole server list rather than merging,
+                    // while the other properties keep earlier values unless the later file sets
+                    // them.
+                    ConnectionIPs.Clear();
 
                     var root = xmlConfig.FirstChild;
 

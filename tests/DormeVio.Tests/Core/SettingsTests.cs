@@ -44,5 +44,24 @@ namespace DormeVio.Tests.Core
 			Assert.StartsWith("http://127.0.0.1:", AppConfig.Common.IdeaApiServer);
 			Assert.Equal(WorkingCircuit.NORMAL, AppConfig.Connection.ActiveCircuit);
 		}
+
+		// A user's ConnectionInfo.cfg that can't be read leaves the servers of the default one.
+		[Fact]
+		public void ConnectionInfoKeepsTheDefaultServersWhenTheUsersFileIsBroken()
+		{
+			ConnectionInfo.Instance.Load();
+			var user = System.IO.Path.Combine(ApplicationPaths.ElteRexDataFolder, "Config", "ConnectionInfo.cfg");
+			var old = System.IO.File.ReadAllText(user);
+			try
+			{
+				System.IO.File.WriteAllText(user, "<ConnectionInfo");
+				ConnectionInfo.Instance.Load();
+				Assert.Equal(IPAddress.Loopback, IPAddress.Parse((string)ConnectionInfo.Instance.ConnectionIPs[FrontEndType.Web].Single()));
+			}
+			finally
+			{
+				System.IO.File.WriteAllText(user, old);
+			}
+		}
 	}
 }
