@@ -117,14 +117,14 @@ namespace Core.Managers
                     if (newIdea.Any())
                         Array.ForEach(newIdea, x => x.IsNew = true);
 
+                    // Replaced before the events, so handlers that call GetIdeas see the new list.
+                    _ideas = ideas.ToList();
+
                     // Raised on every successful request, also with zero.
                     IdeasAdded?.Invoke(newIdea.Count());
 
-                    // Runs before _ideas is replaced, so IdeasUpdated handlers that call GetIdeas
-                    // still see the previous list.
                     UpdateIdeas(ideas);
 
-                    _ideas = ideas.ToList();
                     SaveIdeasToDb(_ideas);
 
                     TorlafenMetricaService.Instance.TrackIdeaEvent(null, MetricaEnums.IdeaEventCategoryType.ApiConnect, null, "Success");

@@ -221,5 +221,33 @@ namespace DormeVio.Tests.Core
 				InvestIdeaManager.Instance.IdeasAdded -= onAdded;
 			}
 		}
+
+		// A new idea is in the list that the update's listeners read (as the ideas window does).
+		[Fact]
+		public void Ideas_update_listeners_read_the_new_ideas()
+		{
+			AppConfig.Common.IdeaApiServer = "http://127.0.0.1:" + _web.Ports[1] + "/api/";
+			var seen = new List<int[]>();
+			Action onUpdated = () => seen.Add(InvestIdeaManager.Instance.GetIdeas().Select(i => i.Id).ToArray());
+			Action<int> onAdded = count => onUpdated();
+			// an id not saved with the ideas of an earlier run
+			var id = new Random().Next(1000, 1000000);
+			var idea = JObject.Parse("{ id: " + id + ", isin: 'RU0009029540', action: 'buy', date: '" + DateTime.Today.ToString("dd-MM-yyyy") + " 13:00', status: 0 }");
+			_web.Ideas.Add(idea);
+			InvestIdeaManager.Instance.IdeasAdded += onAdded;
+			InvestIdeaManager.Instance.IdeasUpdated += onUpdated;
+			try
+			{
+				InvestIdeaManager.Instance.Initialize().Wait(20000);
+				Assert.NotEmpty(seen);
+				Assert.All(seen, ids => Assert.Contains(id, ids));
+			}
+			finally
+			{
+				InvestIdeaManager.Instance.IdeasAdded -= onAdded;
+				InvestIdeaManager.Instance.IdeasUpdated -= onUpdated;
+				_web.Ideas.Remove(idea);
+			}
+		}
 	}
 }
