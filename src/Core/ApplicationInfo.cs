@@ -205,10 +205,10 @@ namespace Core
             {
                 // Settings are applied only when LoadUrls returns true.
                 ApplySoftwareSettings(circuit);
+                OnCircuitSelected?.Invoke(_ActiveCircuit);
             }
-
-            // This is raised after every success callback, whether or not the circuit changed.
-            OnCircuitCancelled?.Invoke(_ActiveCircuit);
+            else
+                OnCircuitCancelled?.Invoke(_ActiveCircuit);
         }
 
         public static void ApplySoftwareSettings(WorkingCircuit circuit)

@@ -60,6 +60,7 @@ namespace DormeVio.Tests.GUI
             var circuit = ApplicationInfo.ActiveCircuit;
             int checks = 0;
             Action<WorkingCircuit> checkDone = c => Interlocked.Increment(ref checks);
+            ApplicationInfo.OnCircuitSelected += checkDone;
             ApplicationInfo.OnCircuitCancelled += checkDone;
             try
             {
@@ -82,6 +83,7 @@ namespace DormeVio.Tests.GUI
             }
             finally
             {
+                ApplicationInfo.OnCircuitSelected -= checkDone;
                 ApplicationInfo.OnCircuitCancelled -= checkDone;
                 File.WriteAllText(protocol, old);
                 File.Delete(protocol + ".bak");
@@ -90,6 +92,37 @@ namespace DormeVio.Tests.GUI
                 File.Delete(connection + ".bak");
                 SELRABEX.Common.Helpers.Packer.Initialize(protocol);
                 ConnectionInfo.Instance.Load();
+                ApplicationInfo.SetActiveCircuit(circuit, false);
+            }
+        }
+
+        // A circuit whose version list is read is reported selected to the circuit's listeners.
+        [Fact]
+        public void A_circuit_whose_version_list_is_read_is_reported_selected()
+        {
+            DormeVio.Tests.Core.CoreSetup.Prepare();
+            ConnectionInfo.Instance.Load();
+            var circuit = ApplicationInfo.ActiveCircuit;
+            ApplicationInfo.SetActiveCircuit(WorkingCircuit.Unknown, false);
+            WorkingCircuit? selected = null;
+            Action<WorkingCircuit> onSelected = c => selected = c;
+            ApplicationInfo.OnCircuitSelected += onSelected;
+            try
+            {
+                using (var web = new WebApiServer(new JArray(), new Dictionary<string, string>(), 8080))
+                {
+                    web.Versions = new JObject { ["NORMAL"] = new JArray() };
+                    web.Start();
+                    ApplicationInfo.SetActiveCircuit(WorkingCircuit.NORMAL, true);
+                    var watch = Stopwatch.StartNew();
+                    while (selected == null && watch.Elapsed < TimeSpan.FromSeconds(15))
+                        Thread.Sleep(50);
+                }
+                Assert.Equal(WorkingCircuit.NORMAL, selected);
+            }
+            finally
+            {
+                ApplicationInfo.OnCircuitSelected -= onSelected;
                 ApplicationInfo.SetActiveCircuit(circuit, false);
             }
         }
