@@ -36,12 +36,12 @@ namespace GUI.MAT
 
             (this.gridView as BandedGridView).Appearance.Row.Font = new Font(((BandedGridView)gridView).Appearance.Row.Font.FontFamily, 10);
             this.MainGrid.OnPaintDone += MainGrid_OnPaintDone;
-            MainGrid.DataSource = dataTable;
 
             dataTable = new DataTable();
             // Columns come from TableCell property names, which the string keys in AddRow and the
             // paint handler rely on.
             dataTable = MainGrid.GenerateDataTable(typeof(TableCell), DataTableFields.ByName);
+            MainGrid.DataSource = dataTable;
 
 
             ApplySkin();

@@ -40,9 +40,9 @@ namespace GUI.MAT
         private void SetSource(MTS.IWorkerReport value)
         {
             _source = value;
-            MainGrid.DataSource = dataTable;
             dataTable = new DataTable();
             dataTable = MainGrid.GenerateDataTable(typeof(MTS.Signal4Report), DataTableFields.ByName);
+            MainGrid.DataSource = dataTable;
         }
 
         public void ApplySkin()

@@ -219,6 +219,25 @@ namespace DormeVio.Tests.GUI
             Assert.Equal("ПРАВИЛО 2", selected);
         }
 
+        // The report's summary and trades grids (a Source set): a row added to the table each made
+        // shows in its grid.
+        [Fact]
+        public void Report_grids_show_the_rows_added_to_their_tables()
+        {
+            var unused = global::GUI.Charting.ChartManager.Instance;
+            using (var summary = new global::GUI.MAT.ReportGridSummary())
+            using (var trades = new global::GUI.MAT.ReportGridTrades())
+            {
+                typeof(global::GUI.MAT.ReportGridSummary).GetMethod("AddRow", BindingFlags.Instance | BindingFlags.NonPublic)
+                    .Invoke(summary, new object[] { "Прибыль", "1", System.Drawing.Color.Black, System.Drawing.Color.Wheat });
+                trades.Source = null;
+                trades.dataTable.Rows.Add(trades.dataTable.NewRow());
+
+                Assert.Equal(1, ((DevExpress.XtraGrid.Views.Base.ColumnView)summary.GridControl.MainView).DataRowCount);
+                Assert.Equal(1, ((DevExpress.XtraGrid.Views.Base.ColumnView)trades.GridControl.MainView).DataRowCount);
+            }
+        }
+
         // Оптимизировать's report: a right click on its chart asks for the window menu, whose Настройки shows the report's pages.
         [Fact]
         public void Optimization_report_opens_the_window_menu_on_its_chart()
