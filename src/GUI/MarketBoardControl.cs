@@ -180,10 +180,9 @@ namespace GUI
                         if (obj != null)
                         {
                             _symbol = value;
-                            // Within the same object fire is false: the list is still rebuilt and
-                            // the instrument's board selected, but no event fires. Switching to a
-                            // different object fires when the board changes.
-                            SetSymbolObject(obj.IdObject, _symbolObject != obj.IdObject, (int)fi.IdMarketBoard);
+                            // The list is rebuilt even within the same object, and the instrument's
+                            // board selected; the event fires when the board changes.
+                            SetSymbolObject(obj.IdObject, true, (int)fi.IdMarketBoard);
                             return;
                         }
                     }
@@ -219,14 +218,15 @@ namespace GUI
         }
 
         /// <summary>
-        /// Rebuilds the list for an object. With fire=true and the same object it does nothing.
+        /// Rebuilds the list for an object. With fire=true, the same object and no preferredMarket
+        /// it does nothing.
         /// With fire=false it always rebuilds and never fires. The selection prefers
         /// preferredMarket, then the previous board id, then the previous name, and otherwise the
         /// first allowed board found.
         /// </summary>
         private void SetSymbolObject(int value, bool fire = true, int preferredMarket = -1)
         {
-            if (_symbolObject == value && fire)
+            if (_symbolObject == value && fire && preferredMarket == -1)
                 return;
             else
                 _symbolObject = value;

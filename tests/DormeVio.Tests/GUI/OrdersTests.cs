@@ -413,6 +413,48 @@ namespace DormeVio.Tests.GUI
 			}
 		}
 
+		// Торговый приказ's board box on an instrument, then on one of the same object on another board
+		// (as a linked window picks it): the box selects that board and tells the ticket.
+		[Fact]
+		public void Ticket_board_box_reports_the_board_of_an_instrument_of_the_same_object()
+		{
+			const int IdObject = 990001, OnShares = 990011, OnMoney = 990012;
+			const ObjectType Type = (ObjectType)9901;
+			const ObjectGroup Group = (ObjectGroup)9901;
+			DataStorageShared.Objects[IdObject] = new ObjectEntity { IdObject = IdObject, IdObjectType = Type, SymbolObject = "TWOB" };
+			DataStorageShared.ObjectTypes[Type] = new ObjectTypeEntity { IdObjectType = Type, IdObjectGroup = Group };
+			DataStorageShared.FinInstruments[OnShares] = new FinInstrumentEntity { IdFi = OnShares, IdObject = IdObject, IdMarketBoard = MarketBoardType.EQxx };
+			DataStorageShared.FinInstruments[OnMoney] = new FinInstrumentEntity { IdFi = OnMoney, IdObject = IdObject, IdMarketBoard = MarketBoardType.MONY };
+			DataStorageShared.IdFiForObjects[IdObject] = new List<int> { OnShares, OnMoney };
+			DataStorageShared.AllowedOrderParamsEx[Group] = new ConcurrentDictionaryEx<MarketBoardType, ConcurrentDictionaryEx<DocumentType, ConcurrentDictionaryEx<int, AllowedOrderParamEntity>>>
+			{
+				[MarketBoardType.EQxx] = new ConcurrentDictionaryEx<DocumentType, ConcurrentDictionaryEx<int, AllowedOrderParamEntity>>(),
+				[MarketBoardType.MONY] = new ConcurrentDictionaryEx<DocumentType, ConcurrentDictionaryEx<int, AllowedOrderParamEntity>>(),
+			};
+			try
+			{
+				using (var box = new global::GUI.MarketBoardControl())
+				{
+					box.Symbol = OnShares;
+					var reported = new List<int>();
+					box.MarketBoardChanged += (s, e) => reported.Add(e.NewSymbol);
+					box.Symbol = OnMoney;
+
+					Assert.Equal(MarketBoardType.MONY, box.MarketBoard);
+					Assert.Equal(new[] { (int)MarketBoardType.EQxx, (int)MarketBoardType.MONY }, reported);
+				}
+			}
+			finally
+			{
+				DataStorageShared.AllowedOrderParamsEx.Remove(Group);
+				DataStorageShared.IdFiForObjects.Remove(IdObject);
+				DataStorageShared.FinInstruments.Remove(OnMoney);
+				DataStorageShared.FinInstruments.Remove(OnShares);
+				DataStorageShared.ObjectTypes.Remove(Type);
+				DataStorageShared.Objects.Remove(IdObject);
+			}
+		}
+
 		// Позиции: Закр., Рев. and ×2 each show in a column of their own, in that order.
 		[Fact]
 		public void Positions_show_the_close_reverse_and_double_columns()
