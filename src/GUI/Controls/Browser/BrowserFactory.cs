@@ -60,7 +60,7 @@ namespace GUI.Controls.Browser
 
 		/// <summary>
 		/// Blocks the caller until a probe on its own STA thread either starts a navigation (true)
-		/// or throws during Initialize or Load (false).
+		/// or throws during Initialize or Load, or reports the navigation failed (false).
 		/// </summary>
 		static bool Verify(IBrowser browser)
 		{
@@ -86,7 +86,15 @@ namespace GUI.Controls.Browser
 						result.SetResult(true);
 						UnInitialize();
 					};
+					void AfterNavigationHandler(bool success, Uri uri)
+					{
+						if (success)
+							return;
+						result.SetResult(false);
+						UnInitialize();
+					};
 					browser.BeforeNavigationHandler += BeforeNavigationHandler;
+					browser.AfterNavigationHandler += AfterNavigationHandler;
 					try
 					{
 						browser.Initialize(form);
@@ -219,7 +227,14 @@ namespace GUI.Controls.Browser
 		{
 			if (_webView == null)
 				return;
-			Invoke(() => _webView.Source = uri);
+			// After a failed initialization no navigation can start, so it is reported as failed.
+			Invoke(() =>
+			{
+				if (_init.IsFaulted)
+					AfterNavigationHandler?.Invoke(false, uri);
+				else
+					_webView.Source = uri;
+			});
 		}
 
 		public void DeleteCookies(Uri uri, string name)
