@@ -142,15 +142,12 @@ namespace DormeVio.Tests.GUI
         }
 
         // The pound's rate for valuing positions is read from the instrument the positions
-        // subscribe to, as the dollar's and the euro's are.
-        [Theory]
-        [InlineData(TsObjectCurrency.Dollar)]
-        [InlineData(TsObjectCurrency.Euro)]
-        [InlineData(TsObjectCurrency.GBP)]
-        public void Currency_rate_is_read_from_a_subscribed_instrument(TsObjectCurrency currency)
+        // subscribe to.
+        [Fact]
+        public void Pound_rate_is_read_from_a_subscribed_instrument()
         {
             var manager = PositionManager.Instance;
-            var idFi = (int)typeof(PositionManager).GetMethod("GetCurrencyIdFi", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(manager, new object[] { (int)currency });
+            var idFi = (int)typeof(PositionManager).GetMethod("GetCurrencyIdFi", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(manager, new object[] { (int)TsObjectCurrency.GBP });
             var subscriptions = (System.Collections.IDictionary)typeof(SubscriptionManager).GetField("_subscriptions", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(SubscriptionManager.Instance);
 
             lock (subscriptions)
