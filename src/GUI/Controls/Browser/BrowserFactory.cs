@@ -88,7 +88,8 @@ namespace GUI.Controls.Browser
 					};
 					void AfterNavigationHandler(bool success, Uri uri)
 					{
-						if (success)
+						// A failed load of the probe's page after its navigation started is no answer.
+						if (success || result.Task.IsCompleted)
 							return;
 						result.SetResult(false);
 						UnInitialize();
