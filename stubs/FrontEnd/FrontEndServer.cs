@@ -81,6 +81,7 @@ namespace FrontEnd
             }
             catch (SocketException) { }
             catch (ObjectDisposedException) { }
+            catch (InvalidOperationException) { } // stopped before the accept began
         }
 
         private void Read(Session session)

@@ -92,6 +92,7 @@ namespace WebApi
             }
             catch (SocketException) { }
             catch (ObjectDisposedException) { }
+            catch (InvalidOperationException) { } // stopped before the accept began
         }
 
         private void Serve(TcpClient client)
