@@ -610,21 +610,21 @@ namespace NetProtocol.Converting
 
         /// <summary>
         /// Shortens a string so that its UTF-8 encoding fits in limit bytes. Strings no longer than
-        /// limit / 2 characters are returned unchanged without being measured.
+        /// limit / 3 characters are returned unchanged without being measured.
         /// </summary>
         public static string FixString(string value, int limit)
         {
-            if (value.Length <= limit / 2)
+            if (value.Length <= limit / 3)
                 return value;
             var newLimit = value.Length < limit ? value.Length : limit;
             var result = value.Substring(0, newLimit);
             var size = Encoding.UTF8.GetByteCount(result);
-            // Each pass removes about half the excess bytes, as characters. For example, with
-            // limit 10 and 10 two-byte characters: size 20, newLimit 10 - (20 - 10 + 1) / 2 = 5,
-            // size 10, done.
+            // Each pass removes a third of the excess bytes, rounded up, as characters, since a
+            // character takes at most three bytes. For example, with limit 10 and 10 three-byte
+            // characters: size 30, newLimit 10 - (30 - 10 + 2) / 3 = 3, size 9, done.
             while (size > limit)
             {
-                newLimit -= (size - limit + 1) / 2; //примерный коэффициент
+                newLimit -= (size - limit + 2) / 3; //примерный коэффициент
                 result = value.Substring(0, newLimit);
                 size = Encoding.UTF8.GetByteCount(result);
             }

@@ -247,11 +247,11 @@ namespace NetProtocol.Converting
             //Sign is extra + negative
             //Bytes == digits + 1 extra Digit (+1)
             var toString = GetNumberFormat(member.Type);
-            // Default column width is 9 for 32-bit and smaller types and 19 for 64-bit ones,
-            // widened below if the header is longer.
-            var maxWidth = 9;
+            // Default column width is 11 for 32-bit and smaller types and 20 for 64-bit ones, the
+            // length of int.MinValue and long.MinValue, widened below if the header is longer.
+            var maxWidth = 11;
             if (member.Type == typeof(long) || member.Type == typeof(ulong))
-                maxWidth = 19;
+                maxWidth = 20;
             // Types with no number formatter, such as char, use the base text output.
             if (toString == null) //this will get called for chars
                 return base.TextSingle<T>(expressions, pm, mapMember, member);

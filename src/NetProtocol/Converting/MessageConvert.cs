@@ -40,17 +40,31 @@ namespace NetProtocol.Converting
             expressions.Add(member.Assign(member.Type.New()));
             var details = (List<Expression>)null;
             var bm = pm.BitMask;
+            var src = member.Type.GetMember("SerializeMask", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.IgnoreCase | BindingFlags.Static);
             // The caller's bit mask is saved above and replaced by one sized to this message's
-            // member count (zero when the mapping has no mask); it must be restored before
-            // returning or the enclosing message would keep using the nested one.
-            pm.SetBitMask(map.UseMask ? map.MapMembers.Count : 0, false, null);
-            if (map.UseMask)
+            // member count (zero when the mapping has no mask), kept on the entity itself when its
+            // type has no SerializeMask; it must be restored before returning or the enclosing
+            // message would keep using the nested one.
+            pm.SetBitMask(map.UseMask ? map.MapMembers.Count : 0, false, map.UseMask && src.Length == 0 ? member : null);
+            if (map.UseMask && src.Length != 0)
             {
                 var mem = Expression.PropertyOrField(member, "SerializeMask");
                 // Every mask byte starts at 0xFF so all fields of the newly created message count
                 // as present.
                 details = new List<Expression>{Expression.Assign(mem,Expression.NewArrayInit(typeof(byte), Enumerable.Repeat((Expression)Expression.Constant((byte)0xFF), pm.BitMask.Size)))};
                 pm.BitMask.GetInit(details, mem, null, 0);
+            }
+            else if (map.UseMask)
+            {
+                details = new List<Expression>();
+                // Each mask member the entity has gets all bits set, so here too all fields count
+                // as present.
+                for (var i = 0; i < pm.BitMask.Masks.Length; i++)
+                {
+                    MemberExpression me;
+                    if (BitMask.TryGetMaskMember(member, i, out me))
+                        details.Add(me.Assign(pm.BitMask.Masks[i].Assign(BaseConstants.ConstantNegativeOne)));
+                }
             }
             foreach (var info in map.MapMembers)
             {

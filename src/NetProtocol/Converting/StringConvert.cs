@@ -131,7 +131,7 @@ namespace NetProtocol.Converting
             }
             
 
-            if (mapMember.Nullable)
+            if (mapMember.Nullable && !mapMember.IsArray)
             {
                 expressions.Add(value);
             }
@@ -225,7 +225,7 @@ namespace NetProtocol.Converting
                                  member, pm.Bytes, shift, BaseConstants.Constant(mapMember.MaxSize));
             }
             expressions.Add(Expression.Assign(pm.Length,
-                Expression.Condition(BaseOperators.Equal(lengthMember, BaseConstants.ConstantZero),
+                Expression.Condition(Expression.OrElse(BaseOperators.IsNull(member), BaseOperators.Equal(lengthMember, BaseConstants.ConstantZero)),
                                      BaseConstants.ConstantZero,
                                      getBytes)));
             pm.Position -= 2;

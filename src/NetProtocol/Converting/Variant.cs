@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.Linq;
 using System.Collections.Generic;
 using System.Linq.Expressions;
@@ -69,14 +70,15 @@ namespace NetProtocol.Converting
     #region OverridesEquals
 
     /// <summary>
-    /// Values that are both non-null are compared by their ToString text, so an int 5 and a long 5
-    /// compare equal; when either side is null, plain equality decides.
+    /// Values that are both non-null and of one type are compared by content (byte arrays element
+    /// by element, DateTimes by ticks); values of different types by their ToString text, so an
+    /// int 5 and a long 5 compare equal; when either side is null, plain equality decides.
     /// </summary>
     protected override bool EqualsSingle<T>(IList<Expression> expressions, IParameterManager pm, MapRow mapMember, Expression left, Expression right)
     {
       // With a null operand nothing is emitted, but the method still returns true.
       if (left != null && right != null)
-        expressions.Add(Expression.Condition(Expression.OrElse(BaseOperators.IsNull(left), BaseOperators.IsNull(right)), BaseOperators.Equal(left, right), BaseOperators.Equal(Expression.Call(BaseOperators.Convert<object>(left), "ToString", null), Expression.Call(BaseOperators.Convert<object>(right), "ToString", null))));
+        expressions.Add(Expression.Condition(Expression.OrElse(BaseOperators.IsNull(left), BaseOperators.IsNull(right)), BaseOperators.Equal(left, right), Expression.Condition(BaseOperators.Equal(Expression.Call(BaseOperators.Convert<object>(left), "GetType", null), Expression.Call(BaseOperators.Convert<object>(right), "GetType", null)), Expression.Call(Expression.Property(null, typeof(StructuralComparisons), "StructuralEqualityComparer"), "Equals", null, BaseOperators.Convert<object>(left), BaseOperators.Convert<object>(right)), BaseOperators.Equal(Expression.Call(BaseOperators.Convert<object>(left), "ToString", null), Expression.Call(BaseOperators.Convert<object>(right), "ToString", null)))));
       return true;
     }
 

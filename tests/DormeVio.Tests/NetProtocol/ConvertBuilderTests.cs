@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Text;
 using NetProtocol.Managers;
 using Xunit;
@@ -121,6 +122,67 @@ namespace DormeVio.Tests.NetProtocol
 			Assert.Equal(3, start);
 		}
 
+		public class Tags
+		{
+			public string[] Names;
+		}
+
+		[Fact]
+		public void WriteThenReadTakesANullStringInAnArrayAsEmpty()
+		{
+			var builder = NewBuilder();
+			var types = new[] { typeof(Tags) };
+			var tags = new Tags { Names = new[] { "a", null } };
+
+			var bytes = new byte[builder.GetSizeOf(null, types)(tags, typeof(Tags))];
+			var start = 0;
+			builder.GetWrite(null, types)(tags, bytes, ref start, typeof(Tags));
+			var position = 0;
+			var read = (Tags)builder.GetRead(null, types)(bytes, ref position);
+
+			Assert.Equal(start, position);
+			Assert.Equal(new[] { "a", "" }, read.Names);
+		}
+
+		public class MaskedLeg
+		{
+			public string Account;
+			public int Side;
+			protected int Mask0;
+			public bool AccountMask => (Mask0 & 1) != 0;
+			public bool SideMask => (Mask0 & 2) != 0;
+		}
+
+		public class MaskedLegHolder
+		{
+			public MaskedLeg Leg;
+		}
+
+		[Fact]
+		public void FillDirectFillsANestedMessageThatKeepsItsMaskOnTheEntity()
+		{
+			var path = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".xml");
+			File.WriteAllText(path, "<specification version=\"1.0\" maxversion=\"1.0\"><messages>"
+				+ "<message name=\"MaskedLegHolder\"><field name=\"Leg\" type=\"/messages/MaskedLeg\"/></message>"
+				+ "<messageWithMask name=\"MaskedLeg\"><field name=\"Account\" type=\"string\"/><field name=\"Side\" type=\"Int32\"/></messageWithMask>"
+				+ "</messages><enums><enum name=\"EntityType\"/><enum name=\"Messages\"/></enums></specification>");
+			var holder = new MaskedLegHolder();
+
+			try
+			{
+				new ConvertBuilder<object>(protocolPath: path, protocolVersion: new Version(1, 0))
+					.GetFillDirect(null, new[] { typeof(MaskedLegHolder) })(holder, typeof(MaskedLegHolder));
+			}
+			finally
+			{
+				File.Delete(path);
+			}
+
+			Assert.True(holder.Leg.AccountMask && holder.Leg.SideMask);
+			Assert.NotNull(holder.Leg.Account);
+			Assert.Equal(1, holder.Leg.Side);
+		}
+
 		[Fact]
 		public void CopyMakesEqualAndEqualsSeesAChange()
 		{
@@ -134,6 +196,28 @@ namespace DormeVio.Tests.NetProtocol
 			Assert.True(equals(target, source, typeof(Quote)));
 			target.Price = 2.5;
 			Assert.False(equals(target, source, typeof(Quote)));
+		}
+
+		public class Cell
+		{
+			public object Value;
+		}
+
+		[Fact]
+		public void EqualsComparesVariantBytesAndTimesByContent()
+		{
+			var equals = NewBuilder().GetEquals(null, new[] { typeof(Cell) });
+
+			Assert.True(equals(new Cell { Value = new byte[] { 1, 2 } }, new Cell { Value = new byte[] { 1, 2 } }, typeof(Cell)));
+			Assert.False(equals(new Cell { Value = new byte[] { 1, 2 } }, new Cell { Value = new byte[] { 1, 3 } }, typeof(Cell)));
+			Assert.False(equals(new Cell { Value = new DateTime(2024, 1, 2, 3, 4, 5, 6) }, new Cell { Value = new DateTime(2024, 1, 2, 3, 4, 5, 7) }, typeof(Cell)));
+		}
+
+		[Fact]
+		public void FixStringKeepsAsManyThreeByteCharactersAsFit()
+		{
+			Assert.Equal("€€€", global::NetProtocol.Converting.BaseOperators.FixString(new string('€', 10), 10));
+			Assert.Equal("€€€", global::NetProtocol.Converting.BaseOperators.FixString(new string('€', 4), 10));
 		}
 
 		[Fact]

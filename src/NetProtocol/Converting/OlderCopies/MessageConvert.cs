@@ -41,17 +41,31 @@ namespace NetProtocol.Converting
 			expressions.Add(BaseOperators.Assign(member, BaseOperators.New(member.Type, System.Array.Empty<Expression>())));
 			List<Expression> exp = null;
 			BitMask mask = pm.BitMask;
+			var props = member.Type.GetMember("SerializeMask", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.IgnoreCase);
 			// The outer mask is saved and then replaced with one sized for this message's members,
-			// so nested messages get their own mask; it is restored before returning, and any
-			// early exit between these two points would leave the child mask active.
-			pm.SetBitMask(mapping.UseMask ? mapping.MapMembers.Count : 0, false, null);
-			if (mapping.UseMask)
+			// so nested messages get their own mask, kept on the member itself when its type has no
+			// SerializeMask; it is restored before returning, and any early exit between these two
+			// points would leave the child mask active.
+			pm.SetBitMask(mapping.UseMask ? mapping.MapMembers.Count : 0, false, mapping.UseMask && props.Length == 0 ? member : null);
+			if (mapping.UseMask && props.Length != 0)
 			{
 				var serializeMask = Expression.PropertyOrField(member, "SerializeMask");
 				// Each mask byte is set to 0xFF so that every member of a directly filled message
 				// counts as present.
 				exp = new List<Expression> { Expression.Assign(serializeMask, Expression.NewArrayInit(typeof(byte), System.Linq.Enumerable.Repeat((Expression)Expression.Constant((byte)0xFF), pm.BitMask.Size))) };
 				pm.BitMask.GetInit(exp, serializeMask, null, 0);
+			}
+			else if (mapping.UseMask)
+			{
+				exp = new List<Expression>();
+				// Each mask member the entity has gets all bits set, so here too every member
+				// counts as present.
+				for (var i = 0; i < pm.BitMask.Masks.Length; i++)
+				{
+					MemberExpression maskMember;
+					if (BitMask.TryGetMaskMember(member, i, out maskMember))
+						exp.Add(BaseOperators.Assign(maskMember, BaseOperators.Assign(pm.BitMask.Masks[i], BaseConstants.ConstantNegativeOne)));
+				}
 			}
 			foreach (var mm in mapping.MapMembers)
 			{
