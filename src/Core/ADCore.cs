@@ -142,9 +142,8 @@ namespace Core
                                 // entity type, but the other types in the batch still run.
                                 foreach (Action<EntityType> action in OnTableLoadedDelayed.GetInvocationList())
                                 {
-                                    // Target is null for a static handler, so this line throws and
-                                    // the error is logged under the previous owner's name.
-                                    methodOwner = action.Target.GetType().ToString();
+                                    // A static handler has no target: its declaring class is logged.
+                                    methodOwner = (action.Target?.GetType() ?? action.Method.DeclaringType).ToString();
                                     action.Invoke(entityType);
                                 }
                             }
@@ -301,7 +300,7 @@ namespace Core
                 #endregion
             }
             // вызываем асинхронно события единоразово, чтобы последующие запросы с сервера не дожидались окончания обработки
-            DictionariesCleared?.BeginInvoke(this, EventArgs.Empty, ar => { }, null);
+            System.Threading.Tasks.Task.Run(() => DictionariesCleared?.Invoke(this, EventArgs.Empty));
         } // ClearDictionaries()
 
         public void ConfigLoaded()

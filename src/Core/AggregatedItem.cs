@@ -1005,12 +1005,12 @@ namespace Core
 		}
 
 		/// <summary>
-		/// Positional lookup; an index past the end yields null. Negative indices are not checked.
+		/// Positional lookup; an index before the start or past the end yields null.
 		/// </summary>
 		public CachedDate GetCachedDay(int index, HashSet<DateTime> times)
 		{
 			CachedDate cached = null;
-			if (index < CacheOfDays.Count)
+			if (index >= 0 && index < CacheOfDays.Count)
 			{
 				if (CacheOfDays.TryGetValue(CacheOfDays.Keys[index].Date, out cached))
 				{

@@ -104,11 +104,9 @@ namespace Core
 				string dir = Path.GetDirectoryName(path);
 				if(dir != null)
 					Directory.CreateDirectory(dir);
-				// Errors are ignored, so the caller cannot tell whether the write succeeded. The
-				// path stays registered either way.
+				// Errors reach the caller. The path stays registered either way.
 				File.WriteAllBytes(path, bytes);
 			}
-			catch { }
 			finally
 			{
 				rwLock.ExitWriteLock();

@@ -100,5 +100,26 @@ namespace DormeVio.Tests.Core
 
 			Assert.Equal(4, merged.Sum(e => e.Candles.Count));
 		}
+
+		// An instrument's aggregation with no day cached yet has no last cached day.
+		[Fact]
+		public void AnAggregationWithoutDaysHasNoLastCachedDay()
+		{
+			var item = DataAggregator.Instance.GetAggregatedItem(IdFi + 4, 1, DataPointsEnum.OHLCV, true);
+
+			Assert.Null(item.GetLastCachedDay(null));
+		}
+
+		// A day's candle file the cache can't write (a folder holds its name) reports the failure
+		// to the caller instead of passing for saved.
+		[Fact]
+		public void ACandleFileThatCannotBeWrittenReportsTheFailure()
+		{
+			var folder = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "candles-" + Guid.NewGuid().ToString("N"));
+			System.IO.Directory.CreateDirectory(System.IO.Path.Combine(folder, "day"));
+			var cache = new global::Core.FileCache(folder);
+
+			Assert.ThrowsAny<SystemException>(() => cache.WriteFile(System.IO.Path.Combine(folder, "day"), new byte[] { 1 }));
+		}
 	}
 }

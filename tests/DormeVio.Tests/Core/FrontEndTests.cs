@@ -127,6 +127,33 @@ namespace DormeVio.Tests.Core
 			Assert.Equal(LogicConnectionStatus.LoggedOff, ADConnection.Instance.Status);
 		}
 
+		// Настройки > Очистить справочники: signed out, the terminal clears its dictionaries and tells
+		// every listener; the next sign-in brings them back.
+		[Fact]
+		public void ClearedDictionariesAreToldToEveryListenerAndComeBackAtSignIn()
+		{
+			SignIn(Password);
+			Assert.True(WaitFor(() => ZonesAuthorized() && DataStorageShared.FinInstruments[3260] != null, 60000), "no dictionaries");
+			ADConnection.Instance.Disconnect();
+			DormeVio.Tests.GUI.SignedInTerminal.AfterSignOut();
+			var told = new CountdownEvent(2);
+			EventHandler first = (s, e) => told.Signal(), second = (s, e) => told.Signal();
+			ADCore.Instance.DictionariesCleared += first;
+			ADCore.Instance.DictionariesCleared += second;
+			try
+			{
+				ADCore.Instance.ClearDictionaries();
+				Assert.True(told.Wait(10000), "a listener is not told");
+			}
+			finally
+			{
+				ADCore.Instance.DictionariesCleared -= first;
+				ADCore.Instance.DictionariesCleared -= second;
+			}
+			SignIn(Password);
+			Assert.True(WaitFor(() => ZonesAuthorized() && DataStorageShared.FinInstruments[3260] != null, 60000), "no dictionaries after the clearing");
+		}
+
 		[Fact]
 		public void TerminalSignsBackInAfterFrontEndRestart()
 		{

@@ -134,6 +134,30 @@ namespace DormeVio.Tests.GUI
             }
         }
 
+        private static readonly System.Threading.ManualResetEventSlim StaticHandlerCalled = new System.Threading.ManualResetEventSlim();
+
+        private static void StaticHandler(EntityType type)
+        {
+            if (type == EntityType.AllowedDiscountTypeEntity)
+                StaticHandlerCalled.Set();
+        }
+
+        // ADCore's table-loaded call reaches a static handler (one with no object) too.
+        [Fact]
+        public void The_table_loaded_call_reaches_a_static_handler()
+        {
+            global::Core.ADCore.Instance.OnTableLoadedDelayed += StaticHandler;
+            try
+            {
+                global::Core.ADCore.Instance.NotifyOnTableLoaded(EntityType.AllowedDiscountTypeEntity);
+                Assert.True(StaticHandlerCalled.Wait(10000), "the static handler gets no call");
+            }
+            finally
+            {
+                global::Core.ADCore.Instance.OnTableLoadedDelayed -= StaticHandler;
+            }
+        }
+
         // A right click on the chart asks its window for the menu, which then holds the chart's items.
         [Fact]
         public void Right_click_opens_the_windows_menu()
