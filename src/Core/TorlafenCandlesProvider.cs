@@ -29,7 +29,7 @@ namespace Core
         /// <param name="result"></param>
         /// <param name="day"></param>
         /// <param name="trustedInterval">Информация о том на какую дату мы загрузили все свечи обратной величине те мы должны их брать только отсюда с истории.</param>
-        public override void ReadOneDay<T>(string path, SortedList<DateTime, ICollection<DataPoint>> result, DateTime day, TrustedInterval trustedInterval)
+        public override void ReadOneDay<T>(string path, SortedList<DateTime, ICollection<DataPoint>> result, DateTime day, ref TrustedInterval trustedInterval)
         {
             // The stopwatch is started but never read.
             Stopwatch sw = new Stopwatch();
@@ -40,7 +40,7 @@ namespace Core
             // partial list under that day.
             result[day] = list;
             list.AddRange(readChartArchiveEntityFromFile.Candles.OfType<DataPoint>());
-            if (trustedInterval != null)
+            if (!trustedInterval.IsNull())
             {
                 // When the file holds candles, the trusted point is the time of the last candle;
                 // when the file is empty, it is the start of the requested day. The file's hash is
@@ -73,7 +73,7 @@ namespace Core
                 Candles = points.Cast<IADSerializable>().ToList(),
                 Hash = hash,
                 IdFi = idFi,
-                TimeFrame = (BaseTimeFrame)timeFrame,
+                TimeFrame = timeFrame.ToBaseTimeFrame(),
                 Date = day,
                 FullDay = !ignoreLast
             };

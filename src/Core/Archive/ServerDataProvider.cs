@@ -330,7 +330,7 @@ namespace Core.Archive
                             case -1 when entity.Date < _startDate:
                                 _startDate = entity.Date;
                                 break;
-                            case 1 when entity.Date > _startDate:
+                            case 1 when entity.Date >= _startDate:
                                 _startDate = entity.Date.AddDays(1);
                                 break;
                         }

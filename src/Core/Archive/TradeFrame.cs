@@ -53,16 +53,16 @@ namespace Core.Archive
         public static TradeFrame Year = new TimeSpan(TimeSpanTicksPerYear);
 
         /// <summary>
-        /// This is the anchor for bucket arithmetic on periods shorter than a month. Day 3 is used
-        /// instead of day 1, so weekly buckets are counted from that day rather than from tick
-        /// zero.
+        /// This is the anchor for bucket arithmetic on periods shorter than a month. Day 1 of year 1
+        /// is a Monday (proleptic Gregorian calendar), so weekly buckets start on Mondays, as the
+        /// terminal's weeks do.
         /// </summary>
-        private static readonly long FirstDayTicksUTC = new DateTime(1, 1, 3, 0, 0, 0, DateTimeKind.Utc).Ticks;
+        private static readonly long FirstDayTicksUTC = new DateTime(1, 1, 1, 0, 0, 0, DateTimeKind.Utc).Ticks;
         /// <summary>
         /// This is a separate anchor for Local times. It has the same tick count as the UTC anchor,
         /// and only the branch selection differs by Kind.
         /// </summary>
-        private static readonly long FirstDayTicks = new DateTime(1, 1, 3, 0, 0, 0, DateTimeKind.Local).Ticks;
+        private static readonly long FirstDayTicks = new DateTime(1, 1, 1, 0, 0, 0, DateTimeKind.Local).Ticks;
 
         private TradeFrame(BaseFrameTypes frameType)
         {
@@ -273,10 +273,9 @@ namespace Core.Archive
             if (_period < TimeSpanTicksPerMonth)
             {
                 var fist = dateTime.Kind == DateTimeKind.Utc ? FirstDayTicksUTC : FirstDayTicks;
-                // Flooring is counted from the anchor day, not from tick zero, so every multi-day
-                // bucket starts on the same weekday as the anchor. For a 7-day period, day 10
-                // after the anchor aligns to day 7. Times before the anchor truncate toward zero
-                // instead of flooring.
+                // Flooring is counted from the anchor day, so every multi-day bucket starts on the
+                // same weekday as the anchor. For a 7-day period, day 10 after the anchor aligns
+                // to day 7.
                 return new DateTime((dateTime.Ticks - fist) / _period * _period + fist, dateTime.Kind);
             }
 

@@ -115,10 +115,9 @@ namespace MTS.Overrides
             }
 
             var totalCount = data[key].Count;
-            // Copies just the tail when fewer than half of all bars are wanted. Otherwise it
-            // returns the shared cached linked list with every bar, so the result may hold more
-            // than Count bars.
-            if (Count < totalCount / 2)
+            // Copies just the tail when fewer than all bars are wanted. Otherwise it returns the
+            // shared cached linked list with every bar.
+            if (Count < totalCount)
             {
                 // If Count is negative, Skip and Take give an empty result.
                 return new LinkedList<DataPoint>(data[key].Select(kvp => kvp.Value).Skip(totalCount - Count).Take(Count));

@@ -86,6 +86,13 @@ namespace DormeVio.Tests.Core
 			Assert.Equal(new[] { 100d, 101d }, read.Values.Cast<OhlcvDataPointEntity>().Select(b => b.Close));
 		}
 
+		// The archive's weekly frame starts a week on its Monday, as the terminal's weeks do.
+		[Fact]
+		public void WeeklyFrameAlignsAWednesdayToItsMonday()
+		{
+			Assert.Equal(new DateTime(2024, 3, 4), global::Core.Archive.TradeFrame.Week.AlignToBegin(new DateTime(2024, 3, 6, 10, 0, 0)));
+		}
+
 		// Two archive entries of one day whose candles interleave are both kept with all their
 		// candles when the day's entries are merged.
 		[Fact]

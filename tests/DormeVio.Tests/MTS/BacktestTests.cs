@@ -173,6 +173,19 @@ namespace DormeVio.Tests.MTS
             Assert.Equal(4, history["Input1"].Count);
         }
 
+        // A strategy's stored history served in place of the aggregator: the last 3 of its 4 bars
+        // are its 3 newest, not all 4.
+        [Fact]
+        public void StoredHistory_LastThreeBars_AreTheThreeNewest()
+        {
+            var key = new TrustedIntervalsStorage.TrustedIntervalKey(CandleType.Archived, 1440.ToBaseTimeFrame(), IdFi);
+            var history = new global::MTS.Overrides.MtsDataAggregatorDecorator(null, new Dictionary<TrustedIntervalsStorage.TrustedIntervalKey, Dictionary<long, OhlcvDataPointEntity>> { { key, Bars()["Input1"] } });
+
+            var last = history.GetNLastPoints(null, IdFi, 1440, DataPointsEnum.DpOhlcv, 3, 0, null, false);
+
+            Assert.Equal(new[] { Day0.AddDays(1), Day0.AddDays(2), Day0.AddDays(3) }, last.Select(p => p.DateTime));
+        }
+
         [Theory]
         [InlineData(1, true)]
         [InlineData(2, false)]
