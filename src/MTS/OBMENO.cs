@@ -259,7 +259,8 @@ namespace MTS
 
         public void SetBalance(MTSWorker worker)
         {
-            decimal balance = default(decimal);
+            // A tested robot's balance is its start capital, any other's the one the data access gives.
+            decimal balance = (decimal)positionDataAccess.GetBalance();
             if (worker.IsTest)
             {
                 balance = (decimal)worker.StartCapital;

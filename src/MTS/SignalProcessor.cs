@@ -263,16 +263,15 @@ namespace MTS
         }
 
         /// <summary>
-        /// Percent slippage is applied twice here, once conditionally and once always. For example,
-        /// with last price 100 and 1 percent, the result is about 102.01 before rounding to the
-        /// price step.
+        /// The last price moved up by the slippage once, as CorrectPrice moves a buy: last price
+        /// 100 with 1 percent, or with 1 in points, gives 101, then rounded to the price step.
         /// </summary>
         public int GetMaxLong()
         {
             int maxLong = 0;
             double price = worker.GetPrice(workerReport.TradingSecurity.IdFI, PriceControlType.Last);
-            price = workerParameters.SlippageType == SlippageTypes.Percent ? price * (1d + workerParameters.OrderSlippage / 100d) : price;
-            price = ADUtils.Round(price * (1d + workerParameters.OrderSlippage / 100d), workerReport.TradingSecurity.PriceStep);
+            price = workerParameters.SlippageType == SlippageTypes.Percent ? price * (1d + workerParameters.OrderSlippage / 100d) : price + workerParameters.OrderSlippage;
+            price = ADUtils.Round(price, workerReport.TradingSecurity.PriceStep);
             maxLong = GetMaxLong(price, workerReport.TradingSecurity);
             return maxLong;
         }
@@ -281,8 +280,8 @@ namespace MTS
         {
             int minShort = 0;
             double price = worker.GetPrice(workerReport.TradingSecurity.IdFI, PriceControlType.Last);
-            price = workerParameters.SlippageType == SlippageTypes.Percent ? price * (1d - workerParameters.OrderSlippage / 100d) : price;
-            price = ADUtils.Round(price * (1d - workerParameters.OrderSlippage / 100d), workerReport.TradingSecurity.PriceStep);
+            price = workerParameters.SlippageType == SlippageTypes.Percent ? price * (1d - workerParameters.OrderSlippage / 100d) : price - workerParameters.OrderSlippage;
+            price = ADUtils.Round(price, workerReport.TradingSecurity.PriceStep);
             minShort = GetMinShort(price, workerReport.TradingSecurity);
             return minShort;
         }

@@ -46,7 +46,8 @@ namespace MTS.Saving
         public override string ReadString()
         {
             string str = objects.Dequeue();
-            return Convert.ToString(str);
+            // Undoes MyBWriter's escapes of the separators and of '%' itself.
+            return str.Replace("%3B", ";").Replace("%23", "#").Replace("%25", "%");
         }
     }
 
@@ -61,7 +62,9 @@ namespace MTS.Saving
 
         public override void Write(string value)
         {
-            sb.Append(value);
+            // The separators ';' and '#' (and '%', the escape) inside a value are escaped, so the
+            // value stays one token; MyBReader.ReadString undoes it.
+            sb.Append(value?.Replace("%", "%25").Replace(";", "%3B").Replace("#", "%23"));
             sb.Append(';');
         }
         public override void Write(int value)

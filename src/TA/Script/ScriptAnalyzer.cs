@@ -198,7 +198,7 @@ namespace TA.Script
                     value = int.Parse(text);
                     break;
                 case enumAllowedTypes.Double:
-                    value = double.Parse(text);
+                    value = double.Parse(text.Replace(',', '.'), System.Globalization.CultureInfo.InvariantCulture);
                     break;
                 case enumAllowedTypes.Boolean:
                     value = bool.Parse(text);
@@ -207,8 +207,8 @@ namespace TA.Script
                     value = text;
                     break;
             }
-            // Always returns true. A text that does not parse throws from Parse, and the parse
-            // uses the current culture.
+            // Always returns true. A text that does not parse throws from Parse. A Double reads a
+            // point or a comma as its decimal separator, whatever the culture.
             return true;
         }
 

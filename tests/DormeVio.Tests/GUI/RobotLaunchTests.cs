@@ -108,5 +108,31 @@ namespace DormeVio.Tests.GUI
 
             Assert.Equal(100, limit);
         }
+
+        // Создать робот with Размер позиции «Процент от счета» 50 on an account holding 10 long at
+        // 100: the wizard's start position is the 10 held (a robot not tested had a balance of 0,
+        // so its limit was 0 lots and the position was cut to 0).
+        [Fact]
+        public void Robot_wizard_keeps_the_held_position_under_a_percent_of_balance_limit()
+        {
+            var counter = new StartPositionCounter(new Held());
+            counter.SetBalance(new Launched());
+            counter.SetNewStrategy(LimitsControl.ByPercentOfLimit);
+            counter.Init(enumStrategyEditorMode.Activate);
+            counter.MaxLongPosition = 50;
+
+            counter.SetInstrument(3240, "A1", false);
+
+            Assert.Equal(10, counter.CurrentPosition);
+        }
+
+        private sealed class Launched : MTSWorker
+        {
+        }
+
+        private sealed class Held : PositionDataAccess, IPositionDataAccess
+        {
+            public new CurrentPosition GetPosition(int idfi, string account, bool money) => new CurrentPosition(0, 10, 100);
+        }
     }
 }

@@ -234,6 +234,45 @@ namespace DormeVio.Tests.MTS
                 saver.RemoveWorker(worker);
             }
         }
+
+        // A text parameter holding the separators ';' and '#' is saved as a robot's parameters are
+        // and read back whole, and so is the parameter after it (the text was cut into more fields,
+        // and the next parameter was read from its pieces).
+        [Fact]
+        public void TextParameterWithTheSeparators_IsReadBackWhole()
+        {
+            var writer = new global::MTS.Saving.MyBWriter();
+            foreach (var parameter in new[] { new AdsFuncParameter("Note", "Buy; #1 at 5%", ""), new AdsFuncParameter("Lots", enumAllowedTypes.Double, 2d) })
+            {
+                parameter.Serialize(writer);
+                writer.EndOfObject();
+            }
+
+            var back = global::MTS.Saving.LiteDbWorkerSaver.GetParameters(writer.GetResult());
+
+            Assert.Equal(new[] { "Note", "Lots" }, back.Select(p => p.parName));
+            Assert.Equal("Buy; #1 at 5%", back[0].stringValue);
+            Assert.Equal(2, back[1].parValue);
+        }
+
+        // A limit of 100 % of the start capital 1000 at a last price of 10 with a slippage of 1: the
+        // most the strategy may hold long is 1000 / 11 = 90 with 1 in points and 1000 / 10.1 = 99
+        // with 1 percent (the point was taken as a percent, 99, and the percent applied twice, 98).
+        [Theory]
+        [InlineData(SlippageTypes.Rubles, 90)]
+        [InlineData(SlippageTypes.Percents, 99)]
+        public void MaxLongAllowed_ByPercentOfBalance_TakesTheSlippageOnce(SlippageTypes slippageType, int expected)
+        {
+            var worker = CreateWorker();
+            worker.LimitType = LimitsControl.PercentOfBalance;
+            worker.MaxLong = 100;
+            worker.SlippageType = slippageType;
+            worker.OrderSlippage = 1;
+            worker.InitParameters();
+            worker.LastPrices[IdFi] = 10;
+
+            Assert.Equal(expected, worker.GetMaxLongAllowed(worker.Strategy, DateTime.Now));
+        }
     }
 
     /// <summary>

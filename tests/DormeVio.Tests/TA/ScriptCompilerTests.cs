@@ -155,5 +155,23 @@ namespace DormeVio.Tests.TA
 			Assert.Equal(enumAllowedTypes.Boolean, flag.parType);
 			Assert.True(flag.boolValue);
 		}
+
+		// A script's 1.5 read on a machine whose culture writes 1,5 (it threw there).
+		[Fact]
+		public void DecimalValueWithAPointIsReadWhateverTheCulture()
+		{
+			var culture = System.Threading.Thread.CurrentThread.CurrentCulture;
+			System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("ru-RU");
+			try
+			{
+				ScriptAnalyzer.ParseValue4Type(enumAllowedTypes.Double, "1.5", out object value);
+
+				Assert.Equal(1.5, value);
+			}
+			finally
+			{
+				System.Threading.Thread.CurrentThread.CurrentCulture = culture;
+			}
+		}
 	}
 }
