@@ -752,7 +752,7 @@ namespace GUI
             this.AssetsPercent.RowCount = 3;
             this.AssetsPercent.Visible = true;
             this.AssetsPercent.Width = 84;
-            this.AssetsPercent.SortMode = DevExpress.XtraGrid.ColumnSortMode.DisplayText;
+            this.AssetsPercent.SortMode = DevExpress.XtraGrid.ColumnSortMode.Value;
             // 
             // YieldValue
             // 

@@ -467,6 +467,26 @@ namespace DormeVio.Tests.GUI
 			}
 		}
 
+		// Позиции sorted by Доля активов: a share of 9 comes before one of 10 (numbers, not text).
+		[Fact]
+		public void Positions_sort_by_the_asset_share_as_numbers()
+		{
+			using (var positions = new BaseForm(global::GUI.FormType.Positions, new global::GUI.Filter(), false, false))
+			{
+				var view = SignedInTerminal.Field<DevExpress.XtraGrid.Views.BandedGrid.BandedGridView>(positions.control, "gridView");
+				var share = SignedInTerminal.Field<DevExpress.XtraGrid.Columns.GridColumn>(positions.control, "AssetsPercent");
+				foreach (var value in new[] { 10.0, 9.0 })
+				{
+					var row = Rows(positions).NewRow();
+					row["IdObject"] = -1;
+					row[share.FieldName] = value;
+					Rows(positions).Rows.Add(row);
+				}
+				view.SortInfo.ClearAndAddRange(new[] { new DevExpress.XtraGrid.Columns.GridColumnSortInfo(share, DevExpress.Data.ColumnSortOrder.Ascending) });
+				Assert.Equal(new object[] { 9.0, 10.0 }, Enumerable.Range(0, view.RowCount).Where(h => Equals(view.GetRowCellValue(h, "IdObject"), -1)).Select(h => view.GetRowCellValue(h, share)).ToArray());
+			}
+		}
+
 		// Позиции: the money row offers no Закр., Рев. or ×2; a share's row does.
 		[Fact]
 		public void Money_row_of_positions_is_not_closed()
