@@ -141,6 +141,21 @@ namespace DormeVio.Tests.GUI
             Assert.Equal(40, balance.ShortPosition);
         }
 
+        // A balance begun on a short takes a long's cost price, and each side weighs its own
+        // quantities as they come: longs 10 at 100 and 30 at 110, shorts likewise, give 107.5.
+        [Fact]
+        public void Balance_of_long_and_short_positions_weighs_each_sides_cost_prices()
+        {
+            var balance = new ClientTradePosition { ShortPosition = 10, UchPriceShort = 100 }.CreateBalance();
+
+            balance.Merge(new ClientTradePosition { LongPosition = 10, UchPriceLong = 100 });
+            balance.Merge(new ClientTradePosition { LongPosition = 30, UchPriceLong = 110, ShortPosition = 30, UchPriceShort = 110 });
+
+            Assert.Equal(107.5, balance.UchPriceLong, 6);
+            Assert.Equal(40, balance.LongPosition);
+            Assert.Equal(107.5, balance.UchPriceShort, 6);
+        }
+
         // The pound's rate for valuing positions is read from the instrument the positions
         // subscribe to.
         [Fact]

@@ -981,8 +981,8 @@ namespace SELRABEX.Common.DataStructures
 
 		/// <summary>
 		/// Adds another position into this one. Amounts are summed and average prices are
-		/// volume-weighted. LongPosition itself is never summed, and Price, CurRate, finInfoExt and
-		/// identity fields keep this position's values.
+		/// volume-weighted. Price, CurRate, finInfoExt and identity fields keep this position's
+		/// values.
 		/// </summary>
 		public virtual void Merge(ClientTradePosition pos)
 		{
@@ -1008,9 +1008,8 @@ namespace SELRABEX.Common.DataStructures
 			this.TorgPosUchForBalance += pos.TorgPosUchForBalance;
 			this.TorgPosCostRur += pos.TorgPosCostRur;
 			this.TorgPosCostRurForPortfolio += pos.TorgPosCostRurForPortfolio;
-			// Long prices are weighted only when this position already holds long. The short
-			// branch depends on pos holding short, and only when this has no long.
-			if (this.LongPosition > 0.0)
+			// Each side's prices are weighted when pos holds that side, before its amount is summed.
+			if (pos.LongPosition > 0.0)
 			{
 				this.UchPriceLongRur = ClientTradePosition.UchPriceMerge(this.UchPriceLongRur, this.LongPosition, pos.UchPriceLongRur, pos.LongPosition);
 				this.UchPriceLongUsd = ClientTradePosition.UchPriceMerge(this.UchPriceLongUsd, this.LongPosition, pos.UchPriceLongUsd, pos.LongPosition);
@@ -1019,17 +1018,15 @@ namespace SELRABEX.Common.DataStructures
 				this.UchPriceLongChf = ClientTradePosition.UchPriceMerge(this.UchPriceLongChf, this.LongPosition, pos.UchPriceLongChf, pos.LongPosition);
 				this.UchPriceLong = ClientTradePosition.UchPriceMerge(this.UchPriceLong, this.LongPosition, pos.UchPriceLong, pos.LongPosition);
 			}
-			else
+			this.LongPosition += pos.LongPosition;
+			if (pos.ShortPosition > 0.0)
 			{
-				if (pos.ShortPosition > 0.0)
-				{
-					this.UchPriceShortRur = ClientTradePosition.UchPriceMerge(this.UchPriceShortRur, this.ShortPosition, pos.UchPriceShortRur, pos.ShortPosition);
-					this.UchPriceShortUsd = ClientTradePosition.UchPriceMerge(this.UchPriceShortUsd, this.ShortPosition, pos.UchPriceShortUsd, pos.ShortPosition);
-					this.UchPriceShortEur = ClientTradePosition.UchPriceMerge(this.UchPriceShortEur, this.ShortPosition, pos.UchPriceShortEur, pos.ShortPosition);
-					this.UchPriceShortGbp = ClientTradePosition.UchPriceMerge(this.UchPriceShortGbp, this.ShortPosition, pos.UchPriceShortGbp, pos.ShortPosition);
-					this.UchPriceShortChf = ClientTradePosition.UchPriceMerge(this.UchPriceShortChf, this.ShortPosition, pos.UchPriceShortChf, pos.ShortPosition);
-					this.UchPriceShort = ClientTradePosition.UchPriceMerge(this.UchPriceShort, this.ShortPosition, pos.UchPriceShort, pos.ShortPosition);
-				}
+				this.UchPriceShortRur = ClientTradePosition.UchPriceMerge(this.UchPriceShortRur, this.ShortPosition, pos.UchPriceShortRur, pos.ShortPosition);
+				this.UchPriceShortUsd = ClientTradePosition.UchPriceMerge(this.UchPriceShortUsd, this.ShortPosition, pos.UchPriceShortUsd, pos.ShortPosition);
+				this.UchPriceShortEur = ClientTradePosition.UchPriceMerge(this.UchPriceShortEur, this.ShortPosition, pos.UchPriceShortEur, pos.ShortPosition);
+				this.UchPriceShortGbp = ClientTradePosition.UchPriceMerge(this.UchPriceShortGbp, this.ShortPosition, pos.UchPriceShortGbp, pos.ShortPosition);
+				this.UchPriceShortChf = ClientTradePosition.UchPriceMerge(this.UchPriceShortChf, this.ShortPosition, pos.UchPriceShortChf, pos.ShortPosition);
+				this.UchPriceShort = ClientTradePosition.UchPriceMerge(this.UchPriceShort, this.ShortPosition, pos.UchPriceShort, pos.ShortPosition);
 			}
 			this.ShortPosition += pos.ShortPosition;
 			this.PSTNKD += pos.PSTNKD;
