@@ -23,14 +23,14 @@ namespace SELRABEX.Common.Helpers.DictionaryExtenders
         public int Count => _dictionary.Count;
 
         /// <summary>
-        /// Ключи.
+        /// Ключи (копия, снятая под блокировкой чтения).
         /// </summary>
-        public ICollection<TCompressedKey> Keys => _dictionary.Keys;
+        public ICollection<TCompressedKey> Keys { get { using (CacheLock.ReaderLock readerLock = new CacheLock.ReaderLock(_lock)) return new List<TCompressedKey>(_dictionary.Keys); } }
 
         /// <summary>
-        /// Значения.
+        /// Значения (копия, снятая под блокировкой чтения).
         /// </summary>
-        public ICollection<TValue> Values => _dictionary.Values;
+        public ICollection<TValue> Values { get { using (CacheLock.ReaderLock readerLock = new CacheLock.ReaderLock(_lock)) return new List<TValue>(_dictionary.Values); } }
 
         /// <summary>
         /// NoRecursion: a callback that calls back into this dictionary while the lock is held
