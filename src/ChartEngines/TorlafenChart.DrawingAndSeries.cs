@@ -413,8 +413,9 @@ namespace ChartEngines
                 if (axisObject.SeriesList.Count < 1)
                     axisObject.DecimalsCount = decimals;
 
-                // color.Value throws when no color is given; the catch then returns -1.
-                var series = new AcSeries(parentSeries, id, name, style, type, panelObject, axisObject, aggregate, color.Value);
+                // With no color given the series takes the chart's first color, as a series
+                // restored from saved parameters does.
+                var series = new AcSeries(parentSeries, id, name, style, type, panelObject, axisObject, aggregate, color ?? ExtGetColor(0));
                 series.OneOfColorsChanged += series_OneOfColorsChanged;
                 series.ShowInDataWindow = showInDataWindow;
                 Series.TryAdd(id, series);

@@ -151,6 +151,19 @@ namespace DormeVio.Tests.TA
 			}
 		}
 
+		// A series given no colour is still added, in the chart's first colour.
+		[Fact]
+		public void SeriesGivenNoColorIsAddedInTheChartsFirstColor()
+		{
+			using (var chart = new TorlafenChart { Size = new Size(640, 400) })
+			{
+				chart.AddPanel(-1, Color.Black, new Pen(Color.Gray), false);
+				int line = chart.AddSeries(null, "Close", SeriesStyle.Line, PointTypes.Any, 0, 1, 2, null, null, true);
+				Assert.True(line >= 0, "not added");
+				Assert.Equal(chart.ExtGetColor(0), chart.Series[line].LineColor);
+			}
+		}
+
 		private static int Count(Bitmap bitmap, Rectangle area, Color color)
 		{
 			return Count(bitmap, area, c => c.ToArgb() == color.ToArgb());
