@@ -1648,14 +1648,19 @@ namespace GUI
 
         /// <summary>
         /// An order-entry form can't be re-parented. A new page form takes over its control, and
-        /// DialogResult Abort with Tag tell the caller of ShowDialog which form replaced it.
+        /// DialogResult Abort with Tag tell the caller of ShowDialog which form replaced it. This
+        /// form lets go of the control first, so its own closing (as soon as the new form takes
+        /// the focus) no longer reaches the control.
         /// </summary>
         private void AttachForm()
         {
             switch (Type)
             {
                 case FormType.NewOrder:
-                    BaseForm newForm = new BaseForm(FormType.NewOrder, Location, control);
+                    ADControl moved = control;
+                    control = null;
+                    BaseForm newForm = new BaseForm(FormType.NewOrder, Location, moved);
+                    moved.BaseForm = newForm;
                     // Abort tells the dialog's caller that the form was replaced rather than
                     // confirmed or cancelled.
                     DialogResult = DialogResult.Abort;

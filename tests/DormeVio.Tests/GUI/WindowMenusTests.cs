@@ -57,6 +57,27 @@ namespace DormeVio.Tests.GUI
                 f.Close();
         }
 
+        // Закрепить окно on a row's pop-up ticket: the pop-up lets go of the ticket it hands over,
+        // and the ticket's pick moves the link group of the window now holding it.
+        [Fact]
+        public void A_pinned_ticket_moves_the_link_group_of_its_new_window()
+        {
+            var popup = new BaseForm(FormType.NewOrder, new Filter(Sber), false, true);
+            popup.Show();
+            var ticket = (NewOrderControl)popup.control;
+            ticket.bbiAttach.PerformClick();
+            var pinned = (BaseForm)popup.Tag;
+            Assert.Same(ticket, pinned.control);
+            Assert.Null(popup.control);
+            var detailed = BaseForm.BuildForm(FormType.DetailedQuote, new Filter(Sber));
+            pinned.LinkGroup = detailed.LinkGroup = BaseForm.LinkGroupEnum.Red;
+            ticket.GroupInstrument = Gazp;
+            Assert.True(SignedInTerminal.WaitFor(() => detailed.Filter.SecurityID == Gazp, 3000), "the linked window stays on " + detailed.Filter.SecurityID);
+            foreach (var f in new[] { detailed, pinned, popup })
+                if (!f.IsDisposed)
+                    f.Close();
+        }
+
         // Автопрокрутка on the scalper: scrolled to its top, it comes back to its centre as the book
         // refills.
         [Fact]
